@@ -1,0 +1,25 @@
+using System;
+using BIG.Static.Cls.NetDBApi;
+using BIG.Static.Classes;
+using BIG.Static.Enum;
+using System.Data.SqlClient;
+using BIG.Shared.DB.SqlServer;
+using BIG.Database.SqlServer;
+
+namespace BIG.Database.Classes
+{
+    /// <summary>
+    /// A calendar day keeps the series that produced it. FromSerie marks days that come from a
+    /// series.
+    /// </summary>
+    public interface IBIGCalendarDay
+    {
+        int Day { get; set; }
+        int Month { get; set; }
+        int Year { get; set; }
+        bool FromSerie { get; set; }
+        int SeriesCount();
+        BIGCalendarSerieDB GetSerie(int Index);
+
+    }
+}

@@ -1,0 +1,19 @@
+using System;
+using System.Data.SqlClient;
+
+using BIG.Static.Cls.NetDBApi;
+using BIG.Static.Clients;
+
+namespace BIG.Database.Classes
+{
+    /// <summary>
+    /// A single point of a series: a timestamp, given as a DateTime and a string, and a double
+    /// value.
+    /// </summary>
+    public interface IBIGChartSerieValue
+    {
+        DateTime Timestamp { get; }
+        string TimestampAsString { get; }
+        double Value { get; }
+    }
+}

@@ -1,0 +1,52 @@
+using System.Data.SqlClient;
+
+using System.Windows.Forms;
+
+using BIG.Static.GUI;
+using BIG.Static.Cls.NetDBApi;
+using BIG.Static.Enum;
+using BIG.Static.Classes;
+using BIG.Shared.Classes;
+using BIG.Shared.DB.SqlServer;
+using BIG.Shared.DB.SqlServer.Classes;
+using BIG.Database.SqlServer;
+
+namespace BIG.Database.Classes
+{
+    #region BIGCommand
+    /// <summary>
+    /// Command bound to an address. Value is what the user sets, and CommandValue is read-only.
+    /// </summary>
+    public interface IBIGCommand
+    {
+        #region "Proprieties"
+        int ID { get; }
+        string InstanceGUID { get; set; }
+        string Address { get; set; }
+        string Name { get; set; }
+        string LastValue { get; set; }
+        string LastState { get; }
+
+        /// <summary>
+        /// Timing and Order are ints. They set when and in what order commands run.
+        /// </summary>
+        OperationKind CommandKind { get; set; }
+        int CommandTiming { get; set; }
+        int CommandOrder { get; set; }
+
+        string Value { get; set; }
+        string CommandValue { get; }
+
+        bool Synchronized { get; set; }
+        /// <summary>
+        /// ReadOnly marks the command as readable but not writable.
+        /// </summary>
+        bool ReadOnly { get; set; }
+
+        string Methods { get; }
+
+        string States { get; }
+        #endregion
+    }
+    #endregion
+}

@@ -1,0 +1,16 @@
+using BIG.Static.Enum;
+using BIG.Database.Abstract;
+using System.Runtime.InteropServices.ComTypes;
+
+namespace BIG.Database.Classes
+{
+	/// <summary>
+	/// A method name and value pair, both kept as strings.
+	/// </summary>
+	public interface IBIGMethodDeviceKind
+	{
+		string MethodName { get; set; }
+		string MethodValue { get; set; }
+	}
+
+}

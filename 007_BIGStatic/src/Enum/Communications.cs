@@ -1,0 +1,48 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace BIG.Static.Enum
+{
+    [ComVisible(true)]
+    public enum Communications_InOut
+    {
+        In,
+        Out
+    }
+
+    /// <summary>
+    /// Values are implicit, Call = 0 through Push = 10, with Unknown fixed at 99. Adding a member
+    /// anywhere but the end shifts the numbers COM clients receive.
+    /// </summary>
+    [ComVisible(true)]
+    public enum Communications_Kind
+    {
+        Call,
+        SMS,
+        Mail,
+        Telegram_Msg,
+        Telegram_Contact,
+        Telegram_Callback,
+        PrintColor,
+        PrintBlackWhite,
+        Scan,
+        Copy,
+        Push,
+        Unknown = 99
+    }
+
+    [ComVisible(true)]
+    public enum Communications_Result
+    {
+        Starting,
+        Sended,
+        SendFailed,
+        Received,
+        CallStarted,
+        CallEndedWithResponse,
+        CallEndedWithoutResponse,
+        CallEndedWithResponseFalse,
+        ReceivedLater,
+        Unsupported
+    }
+}

@@ -1,0 +1,19 @@
+using System;
+using Newtonsoft.Json;
+using System.Runtime.InteropServices;
+
+namespace BIG.Static.Enum;
+[ComVisible(true)]
+/// <summary>
+/// Defines the <see cref="CustomerStaffTypeID" />.
+/// </summary>
+public enum CustomerStaffTypeID
+{
+    /// <summary>
+    /// Unknown = 0, so a default value reads as Unknown rather than Customer.
+    /// </summary>
+    Unknown,
+    Customer,
+    Staff,
+    Group,
+}

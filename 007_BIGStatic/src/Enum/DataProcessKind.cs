@@ -1,0 +1,13 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace BIG.Static.Enum;
+/// <summary>
+/// UserDataProcess = 0 is the default, and the values are implicit.
+/// </summary>
+[ComVisible(true)]
+public enum DataProcessKind
+{
+    UserDataProcess,
+    EnergyPeriod
+}

@@ -1,0 +1,14 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace BIG.Static.Enum;
+/// <summary>
+/// Unknown = 0 is the default, followed by Address = 1 and DataProcessed = 2.
+/// </summary>
+[ComVisible(true)]
+public enum DataProcessObjectKind
+{
+    Unknown,
+    Address,
+    DataProcessed
+}

@@ -1,0 +1,16 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace BIG.Static.Enum
+{
+    /// <summary>
+    /// Undefined = 0 is the default for an unset value.
+    /// </summary>
+    [ComVisible(true)]
+    public enum DeviceEntranceExit
+    {
+        Undefined = 0,
+        Entrance = 1,
+        Exit = 2
+    }
+}

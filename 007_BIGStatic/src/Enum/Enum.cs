@@ -1,0 +1,1199 @@
+using BIG.Static.Enum;
+using System;
+using System.Runtime.InteropServices;
+
+
+namespace BIG.Static.Enum
+{
+    /// <summary>
+    /// Status codes returned by the Modbus layer. No_Error is the only zero and every other member,
+    /// positive or negative, is a failure. Test for equality with No_Error, not for a sign.
+    /// </summary>
+    [ComVisible(true)]
+	public enum Modbus_Errors
+    {
+        Address_Not_Found = 1,
+        ModbusMaster_Not_Connected = 2,
+        Exception_Illegal_ReadMemoryStart = 3,
+        Exception_Illegal_ReadMemoryLenght = 4,
+        Exception_MaximumNumberOfReadableBlocksReached = 9,
+        Exception_UnknownError = 99,
+        No_Error = 0,
+        /// <summary>
+        /// Members from here to Wrong_Register_Address are framing and validation failures. They
+        /// are found while checking a reply or a request.
+        /// </summary>
+        RX_Timeout = -1,
+        /// <summary>
+        /// Transaction and protocol identifiers exist only in the Modbus TCP header, so these two
+        /// cannot arise on a serial link.
+        /// </summary>
+        Wrong_TransactionID = -2,
+        Wrong_ProtocolID = -3,
+        Wrong_Response_UnitID = -4,
+        Wrong_Response_Function_Code = -5,
+        Wrong_Message_Len = -6,
+        Wrong_Response_Address = -7,
+        Wrong_Response_Registers = -8,
+        Wrong_Response_Value = -9,
+        /// <summary>
+        /// RTU frames end in a CRC and ASCII frames in an LRC. Which of these two can occur depends
+        /// on Modbus_SerialType.
+        /// </summary>
+        Wrong_CRC = -10,
+        Wrong_LRC = -11,
+        Start_Char_Not_Found = -12,
+        End_Chars_Not_Found = -13,
+        Wrong_Response_And_Mask = -14,
+        Wrong_Response_Or_Mask = -15,
+        Thread_Block_Request = -16,
+        Wrong_Write_Single_Coil_Value = -17,
+        Too_Many_Registers_Requested = -18,
+        Zero_Registers_Requested = -19,
+        /// <summary>
+        /// These match the exception responses of the Modbus standard by name only. Illegal
+        /// Function is 1 on the wire but -20 here, so map a received exception code by name, not by
+        /// arithmetic.
+        /// </summary>
+        Exception_Illegal_Function = -20,
+        Exception_Illegal_Data_Address = -21,
+        Exception_Illegal_Data_Value = -22,
+        Exception_Slave_Device_Failure = -23,
+        Exception_Acknoledge = -24,
+        Exception_Slave_Device_Busy = -25,
+        Exception_Memory_Parity_Error = -26,
+        Exception_Gateway_Path_Unavailable = -27,
+        Exception_Gateway_Target_Device_Failed_To_Respond = -28,
+
+        Wrong_Register_Address = -29,
+        /// <summary>
+        /// The jump to -100 leaves -30 to -99 free for more framing errors without renumbering.
+        /// </summary>
+        Unable_To_Read_Mask_Version = -100,
+        No_Response_Recevied = -101,
+        Unable_To_Open_Device = 	-102
+    }
+
+    [ComVisible(true)]
+    public enum Modbus_SerialType
+    {
+        RTU = 0,
+        ASCII = 1
+    }
+
+    [ComVisible(true)]
+    public enum Modbus_IPType
+    {
+        TCP = 0,
+        UDP = 1
+    }
+
+    [ComVisible(true)]
+    public enum NotificationKind
+    {
+        Unknown = 0,
+        Popup = 1,
+        Balloon = 2,
+        Audio = 3,
+        PageJump = 4,
+        Mail = 5,
+        SMS = 6,
+        Report = 7,
+        SIP = 8,
+        Telegram = 9,
+        Push = 10
+    }
+
+    public enum MyToOperatingMode
+    {
+        Standard,
+        AccessControlMode
+    }
+    /// <summary>
+    /// Members after Nothing take implicit values, On = 1 through OffOff = 6. Inserting one in the
+    /// middle renumbers everything after it, which would change any stored or COM-side number.
+    /// </summary>
+    [ComVisible(true)]
+    public enum NotificationMode
+    {
+        Nothing = 0,
+        On ,
+        Off,
+        OnOn,
+        OnOff,
+        OffOn,
+        OffOff
+    }
+    /// <summary>
+    /// Values after TypeAlarmTrue are implicit and run consecutively up to
+    /// AccessControlExpiringCards = 32. Add new kinds at the end so existing numbers keep their
+    /// meaning.
+    /// </summary>
+    [ComVisible(true)]
+    public enum NotificationObjectKind
+    {
+        Unknown = 0,
+        TypeAlarmTrue = 1,
+        TypeAlarmFalse ,
+        AlarmTrue,
+        AlarmFalse,
+        LogicTrue,
+        LogicFalse,
+        SchedulationTrue,
+        PreconditioningTrue,
+        PreconditioningEndTrue,
+        ScenarioStart,
+        ScenarioStop,
+        ScenarioEnd,
+        AccessControlAccessGranted,
+        AccessControlAccessDenied,
+        LoginUserGranted,
+        LoginUserDenied,
+        MasterGatewayConnected,
+        MasterGatewayDisconnected,
+        FinalGatewayConnected,
+        FinalGatewayDisconnected,
+        EmergencyLampGroup,
+        AccessControlAccessGrantedGuest,
+        AccessControlAccessDeniedGuest,
+        AccessControlCardInsertedAccessGrantedGuest,
+        AccessControlCardRemovedAccessGrantedGuest,
+        AccessControlCardInsertedAccessDeniedGuest,
+        AccessControlAccessGrantedOther,
+        AccessControlAccessDeniedOther,
+        AccessControlCardInsertedAccessGrantedOther,
+        AccessControlCardRemovedAccessGrantedOther,
+        AccessControlCardInsertedAccessDeniedOther,
+
+        AccessControlExpiringCards,
+
+    }
+
+    [ComVisible(true)]
+    public enum NotificationObjectKindGroup
+    {
+        Unknown = 0,
+        Logic = 1,
+        Scenario = 2,
+        AccessControl = 3,
+        LoginUser = 4,
+        MasterGateway = 5,
+        FinalGateway = 6
+    }
+
+    [ComVisible(true)]
+	public enum OmniaManager
+    {
+        AccessManager,
+        BackupManager,
+        CoreManager,
+        EmergencyLampsManager,
+        LogicManager,
+        MobileManager
+    }
+
+    /// <summary>
+    /// All values lie between 128 and 255, the range Windows accepts for custom commands sent to a
+    /// service. A new command must stay in that range.
+    /// </summary>
+    [ComVisible(true)]
+    public enum OmniaServiceCommand
+    {
+        GeneralSettingsChanged = 128,
+        CyriDorSettingsChanged = 130,
+        BIGBackupManagerSettingsChanged = 131,
+        DalsaLixSettingsChanged = 132,
+        BIGEmergencyLampsManagerSettingsChanged = 133,
+        LorleVoSettingsChanged = 134,
+        BIGMobileManagerSettingsChanged = 135,
+        BIGPMSManagerSettingsChanged = 136,
+        ExecDatabaseBackup = 150,
+        ExecDatabaseRestore = 151,
+
+        WCS_PMSServiceStart = 250,
+        WCS_PMSServiceStop = 251
+    }
+    [ComVisible(true)]
+	public enum OperationKind
+    {
+        OperationKind_Write = 0,
+        OperationKind_Read = 1,
+        OperationKind_ExecuteScenario = 2,
+        OperationKind_Refresh = 3,
+        OperationKind_StopExecuteScenario = 4,
+        OperationKind_Add = 10,
+        OperationKind_Synchronize = 11,
+        OperationKind_GetGatewayInfo = 12,
+        OperationKind_Login = 13,
+        OperationKind_Logout = 14,
+        OperationKind_WriteSetup = 15,
+        OperationKind_DeleteAllAddresses = 16,
+        OperationKind_ReloadSettings = 17,
+        OperationKind_ReloadConfig = 18,
+
+        OperationKind_RequestRefresh = 19,
+        OperationKind_RequestWrite = 20,
+        OperationKind_RequestRead = 21,
+        OperationKind_RequestExecuteScenario = 22,
+        OperationKind_RequestStopExecuteScenario = 23,
+
+        OperationKind_ScenarioStarted = 24,
+        OperationKind_ScenarioStopped = 25,
+
+        OperationKind_RefreshAddressesReadLog = 26,
+        OperationKind_RefreshReadLogSettings = 27,
+        OperationKind_StartPeriodicalRead = 28,
+        OperationKind_EndPeriodicalRead = 29,
+
+        OperationKind_AddressLog = 30,
+        OperationKind_ResetAddressLog = 31,
+
+        OperationKind_SetAddressReadInterval = 32,
+        OperationKind_ResetAddressReadInterval = 33,
+
+        OperationKind_PingDevices = 34,
+
+        /// <summary>
+        /// This sits far above the used range, so new kinds can take 35 onward without colliding
+        /// with it.
+        /// </summary>
+        OperationKind_Undefined = 1000
+    }
+
+    [ComVisible(true)]
+	public enum OperationPOS
+    {
+        DeviceDebit = 0,
+        AppDebit = 1,
+        Recharge = 2
+    }
+
+    [ComVisible(true)]
+	public enum OperationResult
+    {
+        OperationResult_Enqueued = -10,
+        OperationResult_Unknown = -1,
+        OperationResult_ACK = 0,
+        OperationResult_NACK = 1,
+        OperationResult_WaitingResponse = 10
+    }
+
+    [ComVisible(true)]
+	public enum PMS
+    {
+        None,
+        Leonardo,
+        Fidelio,
+        /// <summary>
+        /// FIAS is an alias with the same value as Fidelio (2). ToString on either may print either
+        /// name, and a switch cannot list both as separate cases. Implicit numbering continues from
+        /// it, so NICE_Hotel2000 is 3.
+        /// </summary>
+        FIAS = Fidelio,
+        NICE_Hotel2000,
+        WCSProtocol,
+        Proxima_HotelCube,
+        Velmetra_Hotel3,
+        SolutionG_Holydays,
+        ISO,
+        SoftHotel,
+        Slope,
+        SysDat,
+        Velmetra_Hotel5,
+        CinqueStelle,
+        CiaoManager,
+        Oracle,
+        Protel,
+        BIGWeb 
+    }
+
+    [ComVisible(true)]
+	public enum PMSAction
+    {
+        NoAction,
+        WriteKey,
+        RewriteKey,
+        UpdateExpirationKey,
+        DeleteKey,
+        AllowAccessToKey,
+        DenyAccessToKey,
+        ReadKey,
+        CheckIn,
+        CheckOut,
+        MakeReservation,
+        DeleteReservation,
+        ChangeRoom,
+        CopyKey,
+        AddCard
+    }
+
+    [ComVisible(true)]
+    public enum PMSExchangeProtocol
+    {
+        Unknown,
+        ITC_Override,
+        ITC_Append
+    }
+
+    /// <summary>
+    /// No member is 0, so an unassigned field of this type holds a number that matches no name, and
+    /// Enum.IsDefined returns false for it.
+    /// </summary>
+    [ComVisible(true)]
+	public enum PMSRequestStatus
+    {
+        Active = 1,
+        Archived = 2
+    }
+
+    [ComVisible(true)]
+	public enum PMSResult
+    {
+        NoError = 0,
+        KeyNotInserted = 1,
+        KeyNotExpired = 2,
+        WriteOnBusFailed = 3,
+        WhiteKey = 4,
+        InvalidData = 10,
+        GenericError = 99,
+    }
+
+    [ComVisible(true)]
+	public enum POSKind
+    {
+        Credit,
+        Prepaid,
+        NoPOS,
+    }
+
+    [ComVisible(true)]
+	public enum PermissionColor
+    {
+        Red,
+        Yellow,
+        Green,
+        Blue,
+        Azure,
+    }
+
+    [ComVisible(true)]
+	public enum PermissionKind
+    {
+        Unknown,
+        User,
+        UserGroup,
+        Master,
+    }
+    [ComVisible(true)]
+	public enum PermissionObjectKind
+    {
+        Unknown,
+        CustomInterface,
+        Media,
+        Scenario,
+        TreeNode,
+        Environment,
+        Schedulation,
+        WeeklyPlanning
+    }
+
+    [ComVisible(true)]
+	public enum PlannerGranularity
+    {
+        /// <summary>
+        /// Values rise from the finest slot to the coarsest.
+        /// </summary>
+        Minutes15 = 0,
+        Minutes30 = 1,
+        Hour1 = 2,
+        Day = 3
+    }
+
+    [ComVisible(true)]
+	public enum PreConditioningActivation
+    {
+        BeforeReservationStart = 0,
+        OnCheckIn = 1
+    }
+
+    [ComVisible(true)]
+	public enum PreConditioningEndActivation
+    {
+        OnCheckout = 1,
+        OnReservationEnd = 2,
+    }
+
+    [ComVisible(true)]
+	public enum PreConditioningMode
+    {
+        CustomerCardPresent = 1,
+        CustomerCardNotPresent = 1,
+        SetComfort = 2,
+        ExecScenario = 3,
+        /// <summary>
+        /// ExecCommands continues implicitly from ExecScenario, giving ExecCommands = 4 up to
+        /// SetAuto = 8.
+        /// </summary>
+        ExecCommands,
+        SetStandBy,
+        SetEconomy,
+        SetProtection,
+        SetAuto,
+    }
+
+    [ComVisible(true)]
+	public enum Priority
+    {
+        PrioritySystem = 0,
+        PriorityHigh = 1,
+        PriorityAlarm = 2,
+        PriorityLow = 3,
+        /// <summary>
+        /// The top two values are 254 and 255, so every priority still fits in one byte.
+        /// </summary>
+        PriorityGatewayDefined = 254,
+        PriorityDefault = 255,
+    }
+
+    [ComVisible(true)]
+	public enum QRCodeKind
+    {
+        Object,
+        Url,
+        CardInformation,
+    }
+
+	public enum RequireConfirmation
+    {
+        YellowAmbigous = -1,
+        GreenSure = 0,
+        RedUnknown = 1,
+        DefaultAssigned = -2,
+        GreenReadFlag = 2,
+
+        YellowAmbigousBetweenSure = -3,
+
+    }
+
+    [ComVisible(true)]
+	public enum ReportHTMLKIND
+    {
+        Payments = 0,
+        AccessControlNotify = 1,
+        Notifications = 2
+
+    }
+
+    [ComVisible(true)]
+    public enum ReportExportableInPDF
+    {
+        EmergencyLamps = 0,
+        StatusOfServices = 1,
+        Payments = 2
+    }
+
+    [ComVisible(true)]
+	public enum ReservationState
+    {
+        /// <summary>
+        /// Unknown is -1 and no member is 0, so the default value of a field of this type is
+        /// neither Unknown nor any named state.
+        /// </summary>
+        Unknown = -1,
+        Archived = 1,
+        Assigned = 2,
+        CheckIn = 3,
+        Booked = 4,
+        Maintenance = 5,
+        Temporary = 6
+    }
+
+    [ComVisible(true)]
+	public enum RestoreCase
+    {
+        RestoreCase_Undefined = 0,
+        RestoreCase_Write = 1,
+        RestoreCase_Read = 2
+    }
+
+    [ComVisible(true)]
+	public enum RestoreThermostatModeActionOnCheckOut
+    {
+        NoActions = 0,
+        CancelSettings = 1,
+        RestoreFromMaster = 2,
+    }
+
+    [ComVisible(true)]
+	public enum RoomAvailableBusAction
+    {
+        Unknown,
+        ZeroOK,
+        OneOK,
+        ZeroOK_OneNotOK,
+        ZeroNotOK_OneOK,
+        AlwaysOK,
+    }
+
+    [ComVisible(true)]
+	public enum RoomAvailableOption
+    {
+        None = 0,
+        CheckServicePresence = 1,
+    }
+
+    /// <summary>
+    /// These are column indexes for the room status view. The T2 block repeats the T1 block in the
+    /// same order, offset by 115: AddressT1Mode is 38 and AddressT2Mode is 153. Keep both blocks in
+    /// step when adding a thermostat field.
+    /// </summary>
+    [ComVisible(true)]
+	public enum RoomStatusColumns
+    {
+        Indication=0,
+        EnvironmentGatewayDescription = 1,
+        EnvironmentNRoom = 2,
+        EnvironmentCustomDescription = 3,
+        CleaningActive = 4,
+        CleaningAddress = 5,
+        CleaningKind = 6,
+        CleaningOptions = 7,
+        FrigoBarActive = 8,
+        FrigoBarAddress = 9,
+        FrigoBarKind = 10,
+        FrigoBarOptions = 11,
+        AddressOpenDoor = 12,
+        AddressRoomPresence = 13,
+        AddressBathroomAlarm = 14,
+        AddressLight1 = 15,
+        AddressLight2 = 16,
+        AddressLight3 = 17,
+        AddressLight4 = 18,
+        AddressLight5 = 19,
+        AddressLight6 = 20,
+        AddressLight7 = 21,
+        AddressLight8 = 22,
+        AddressLight9 = 23,
+        AddressLight10 = 24,
+        AddressLight11 = 25,
+        AddressLight12 = 26,
+        AddressLight13 = 27,
+        AddressLight14 = 28,
+        AddressLight15 = 29,
+        AddressLight16 = 30,
+        AddressLight17 = 31,
+        AddressLight18 = 32,
+        AddressLight19 = 33,
+        AddressLight20 = 34,
+        AddressT1OnOff = 35,
+        AddressT1AutomticManual = 36,
+        AddressT1SummerWinter = 37,
+        AddressT1Mode = 38,
+        AddressT1ComfortStandby = 39,
+        AddressT1Economy = 40,
+        AddressT1Protection = 41,
+        AddressT1ActualTemperature = 42,
+        AddressT1ActualSetpoint = 43,
+        AddressT1SetpointComfortSummer = 44,
+        AddressT1SetpointComfortWinter = 45,
+        AddressT1SetpointStandbySummer = 46,
+        AddressT1SetpointStandbyWinter = 47,
+        AddressT1WindowOpen = 48,
+        AddressT1FancoilOff = 49,
+        AddressT1FancoilV1 = 50,
+        AddressT1FancoilV2 = 51,
+        AddressT1FancoilV3 = 52,
+        AddressT1ForceFancoil = 53,
+        AddressT1ForceFancoilV1 = 54,
+        AddressT1ForceFancoilV2 = 55,
+        AddressT1ForceFancoilV3 = 56,
+        AddressT1SetpointEconomySummer = 57,
+        AddressT1SetpointEconomyWinter = 58,
+        AddressT1SetpointProtectionSummer = 59,
+        AddressT1SetpointProtectionWinter = 60,
+        AddressT1ElectroValveContact = 61,
+        AddressT1ElectroValvePercent = 62,
+        AddressT2OnOff = 150,
+        AddressT2AutomticManual = 151,
+        AddressT2SummerWinter = 152,
+        AddressT2Mode = 153,
+        AddressT2ComfortStandby = 154,
+        AddressT2Economy = 155,
+        AddressT2Protection = 156,
+        AddressT2ActualTemperature = 157,
+        AddressT2ActualSetpoint = 158,
+        AddressT2SetpointComfortSummer = 159,
+        AddressT2SetpointComfortWinter = 160,
+        AddressT2SetpointStandbySummer = 161,
+        AddressT2SetpointStandbyWinter = 162,
+        AddressT2WindowOpen = 163,
+        AddressT2FancoilOff = 164,
+        AddressT2FancoilV1 = 165,
+        AddressT2FancoilV2 = 166,
+        AddressT2FancoilV3 = 167,
+        AddressT2ForceFancoil = 168,
+        AddressT2ForceFancoilV1 = 169,
+        AddressT2ForceFancoilV2 = 170,
+        AddressT2ForceFancoilV3 = 171,
+        AddressT2SetpointEconomySummer = 172,
+        AddressT2SetpointEconomyWinter = 173,
+        AddressT2SetpointProtectionSummer = 174,
+        AddressT2SetpointProtectionWinter = 175,
+        AddressT2ElectroValveContact = 176,
+        AddressT2ElectroValvePercent = 177,
+        /// <summary>
+        /// EnumCount is one past the highest column, not the number of members. Values 63 to 149
+        /// are unused, so a loop from 0 to EnumCount meets numbers with no name.
+        /// </summary>
+        EnumCount = 178,
+    };
+
+    [ComVisible(true)]
+    public enum SaflokPassNumberOption
+    {
+        Automatic = 0,
+        Manual = 1
+    }
+
+    [ComVisible(true)]
+	public enum SaltoIS_LTCardCopyNumber
+    {
+        Original = 0,
+        FirstCopy = 1,
+        SecondCopy = 2,
+        ThirdAndSuccessiveCopy = 3,
+        OneShotKey = 4,
+        Unknown = 5
+    }
+
+    [ComVisible(true)]
+	public enum SaltoIS_LTCardType
+    {
+        Guest = 0,
+        StaffOrSpecial = 1,
+        GuestSpare = 2,
+        GuestNotValid = 3,
+        Unknown = 4
+    }
+
+    /// <summary>
+    /// No member is 0, so default(SaltoKind) is neither Unknown nor a product kind.
+    /// </summary>
+    [ComVisible(true)]
+	public enum SaltoKind
+    {
+        Unknown = -1,
+        SaltoIS = 1,
+        SaltoKS = 2
+    }
+    public enum SaxosResult
+    {
+        /// <summary>
+        /// Codes are grouped by operation prefix and reuse numbers across groups: 0 is both
+        /// CreateKeyResult_FailedInsertInDB and DeleteKeyResult_Ok. Read a value only together with
+        /// the operation that produced it. ToString may return any of the names that share it.
+        /// </summary>
+        InvalidXml = -1,
+        CreateKeyResult_FailedInsertInDB = 0,
+        DeleteKeyResult_Ok = 0,
+        DeleteKeyResult_FailedRemoveFromTransponder = 1,
+        DeleteKeyResult_FailedRemoveFromDB = 2,
+        DeleteKeyResult_TagCodeUnknown = 3,
+        ReadkeyResult_CardProgrammerIDNotFound = -2 ,
+        ReadKeyResult_CardProgrammerGatewayConnectionFailed = -3 ,
+        ReadKeyResult_CardProgrammerConnectionFailed = -4 ,
+        ReadKeyResult_KeyNotPresent = -5,
+        WriteKeyREsult_TagCodeUnknown = 4,
+        WriteKeyResult_TagCodeDifferent = 3,
+
+        WriteKeyOnCardReaders_Ok = 0,
+        WriteKeyOnCardReaders_Failed = 1,
+
+        AccessRequest_ResponseResult_OK = 0,
+        AccessRequest_ResponseResult_InvalidRoomDevice = -2,
+    }
+    [ComVisible(true)]
+	public enum SecurityControlUnitKind
+    {
+        Unknown = -1,
+        TecnoAlarm = 0,
+        CentroSicurezzaItalia = 1,
+    }
+
+    [ComVisible(true)]
+	public enum ShapeKind
+    {
+        Ellipse = 0,
+        Rectangle = 1
+    }
+
+    [ComVisible(true)]
+	public enum SinapsiConnectionType
+    {
+        Alfa = 0,
+        Equobox = 1
+    }
+
+    public enum SmartComponentType
+    {
+        UNKNOWN = 0,
+        BLINDS = 1,
+        DIMMER = 2,
+        SWITCH = 3,
+        THERMOSTAT = 4
+    }
+
+    public enum SoftHotelSoldNotSold
+    {
+        NotSold = 0,
+        Sold = 1
+    }
+
+    public enum SoftHotelCheckInOut
+    {
+        CheckOut = 0,
+        CheckIn = 1
+    }
+
+    /// <summary>
+    /// Numbering starts at 1, so the default value 0 matches no state.
+    /// </summary>
+    [ComVisible(true)]
+	public enum StateControl
+    {
+        Auto = 1,
+        AutoOff = 2,
+        ForceOn = 3,
+        ForceOff = 4,
+        AutoOn = 5,
+        Restore = 6
+    }
+
+    public enum SysDatReservationValidity
+    {
+        Confirmed = 1,
+        InOption = 2,
+        Waiting = 3,
+        Granted = 4,
+        Passing = 5,
+        GroupConfirmed = 6,
+        GroupInOption = 7,
+        CheckIn = 8,
+        Cancelled = 9
+    }
+
+    [ComVisible(true)]
+	public enum TankStyle
+    {
+        Horizontal = 0,
+        Vertical = 1,
+        Ellipse = 2,
+        RoundRect = 3,
+        Crater = 4,
+        Rectangle = 5
+    }
+
+    /// <summary>
+    /// Backed by byte so each command fits in a single byte. REQ and CTRL codes interleave, with
+    /// CTRL taking 0x10 to 0x14 and 0x16, so the prefix, not a numeric range, tells a request from
+    /// a control command.
+    /// </summary>
+    public enum TechnoAlarmCommand : byte
+    {
+        REQ_STATUS_GENERAL = 0x01,
+        REQ_STATUS_ZONES = 0x02,
+        REQ_STATUS_PROGRAMS = 0x03,
+        REQ_STATUS_REMOTES = 0x04,
+        REQ_STATUS_TIME_PROGRAMMER = 0x05,
+        REQ_SYNC_DOWNLOAD_EVENTS = 0x06,
+        REQ_PREV_EVENTS = 0x07,
+        REQ_CLOCK = 0x08,
+        REQ_STATUS_KEYBOARDS = 0x09,
+        REQ_STATUS_KEY_POINTS = 0x0A,
+        REQ_STATUS_OUTS_EXPANSION = 0x0B,
+        REQ_STATUS_RADIO_MODULES = 0x0C,
+        REQ_STATUS_TECNOCELL = 0x0D,
+        REQ_STATUS_IN_MODULES = 0x0E,
+        REQ_STATUS_ZONES_EXTENDED = 0x0F,
+        REQ_VIEW_VIRTUAL_KEYBOARD = 0x15,
+        REQ_STATUS_ALARM_BUS = 0x17,
+        REQ_STATUS_CENTRAL = 0x18,
+        REQ_STATUS_ALARM_RADIO = 0x19,
+        REQ_STATUS_KEYBOARD_RADIO = 0x1a,
+        REQ_MAP_OUTS_EXPANSION = 0x1b,
+        REQ_SYNC_DOWNLOAD_EVENTS_INDEX = 0x1c,
+        REQ_PREV_EVENTS_BIN = 0x1d,
+
+        CTRL_PROGRAM = 0x10,
+        CTRL_ZONE = 0x11,
+        CTRL_REMOTES = 0x12,
+        CTRL_TIME_PROGRAMMER = 0x13,
+        CTRL_CLOCK = 0x14,
+        CTRL_VIRTUAL_KEYBOARD_KEY = 0x16
+    }
+
+    public enum TechnoAlarmCommandStatus : byte
+    {
+        /// <summary>
+        /// 0x06 and 0x15 are the ASCII ACK and NAK control characters.
+        /// </summary>
+        ACK = 0x06,
+        NAK = 0x15,
+        USY = 0x0F,
+    }
+    [ComVisible(true)]
+	public enum TelegramUserStatus
+    {
+        Confirmed = 1,
+        Forbidden = 2
+    }
+    public enum ThermostatAB
+    {
+        A = 0,
+        B = 1,
+        AB  = 2
+    }
+
+    [ComVisible(true)]
+	public enum ThermostatMode
+    {
+        Auto = 0,
+        Comfort = 1,
+        Standby = 2,
+        Economy = 3,
+        Protection = 4
+    }
+
+    [ComVisible(true)]
+	public enum ThermostatOperation
+    {
+        Both = 0,
+        Heating = 1,
+        Cooling = 2
+    }
+
+    public enum ThermostatProportional3Speed
+    {
+        Speed3 = 0,
+        Proportional = 1
+    }
+
+    [ComVisible(true)]
+	public enum Time_UM
+    {
+        /// <summary>
+        /// Values follow no duration order: None is -1 and Second is 6, after Year. Do not compare
+        /// units numerically.
+        /// </summary>
+        None = -1,
+        Minute = 0,
+        Hour = 1,
+        Day = 2,
+        Week = 3,
+        Month = 4,
+        Year = 5,
+        Second = 6
+    }
+
+
+    [ComVisible(true)]
+	public enum TimeSlotKind
+    {
+        TimeSlot_1 = 0,
+        TimeSlot_24 = 1,
+        TimeSlot_MAC2 = 2,
+    }
+
+    [ComVisible(true)]
+	public enum TimeSlotState
+    {
+        Unknown = 0,
+        Granted = 1,
+        Denied = 2
+    }
+
+    [ComVisible(true)]
+	public enum UpdateCase
+    {
+        UpdateCase_Undefined = 0,
+        UpdateCase_Write = 1,
+        UpdateCase_Read = 2,
+        UpdateCase_Response = 3,
+        UpdateCase_Update = 4,
+        UpdateCase_VariableUpdate = 10
+    }
+
+    [ComVisible(true)]
+	public enum UserKind
+    {
+        user,
+        customerStaff,
+    }
+ 
+    /// <summary>
+    /// Numbering starts at 4, so 0 to 3, including the default value, match no function.
+    /// </summary>
+    [ComVisible(true)]
+	public enum UserFunction
+    {
+        UsersManager = 4,
+        ChangePassword = 5,
+        BusConnectionParameters = 6,
+        RoomSettings = 7,
+        GeneralSettings = 8,
+        GeneralSettingsCustomization = 9,
+        BackupRestore = 10,
+        ETSConfiguration = 11,
+        ScenarioConfiguration = 12,
+        SchedulingConfiguration = 13,
+        ScenariosActivation = 14,
+        ViewCustomization = 15,
+        ViewConfiguration = 16,
+        ControlDevices = 17,
+        EventsLists = 18,
+        AlarmLists = 19,
+        AdministrationSection = 20,
+        ReceptionSection = 21,
+        AlarmsResolution = 22,
+        ControlMaster = 23,
+    }
+
+    [ComVisible(true)]
+    public enum VariablesHandles
+    {
+        VariablesNode = -1,
+        Error = -2,
+        Warning = -3,
+        Information = -4,
+        DeviceInfo = -5,
+        EmergencyLamps = -6,
+        EmergencyLampsGroups = -7,
+        PresenceCounter = -8
+    }
+
+    [ComVisible(true)]
+	public enum MelvetoWCS_AccessControlResult
+    {
+        AccessDenied = 0,
+        AccessAllowed = 40,
+
+        CardIn = 60,
+        CardOut = 40,
+
+        AccessDenied_ExpiredCard = 200,
+        AccessDenied_NotValidCard = 201,
+        AccessDenied_WrongTimeslot = 202,
+        AccessDenied_WrongCalendar = 203,
+        AccessDenied_LockedCard = 204,
+        AccessDenied_WrongPlantCode = 205,
+
+        AccessDenied_CardIDNotValid_eElectron = 1,
+        AccessDenied_DateTimeNotValid_eElectron = 2,
+        AccessDenied_TimeNotValid_eElectron = 3,
+        AccessDenied_DayOfWeekNotValid_eElectron = 4,
+        AccessDenied_AccessKindNotValid_eElectron = 5,
+        AccessDenied_NoMoney_eElectron = 6,
+
+        ACKGuestDataReceived_eElectron = 41,
+        NoDirection = 998,
+        Undefined = 999,
+    }
+
+    [ComVisible(true)]
+	public enum MelvetoWCS_BlindShutterActuatorOutput
+    {
+        A = 0,
+        B = 1,
+        C = 2,
+        D = 3,
+        E = 4,
+        F = 5,
+        G = 6,
+        H = 7
+    }
+
+    [ComVisible(true)]
+	public enum MelvetoWCS_DALIGatewayChannel
+    {
+        A = 0,
+        B = 1,
+        C = 2,
+        D = 3,
+        E = 4,
+        F = 5,
+        G = 6,
+        H = 7,
+        AH = 8,
+    }
+
+    [ComVisible(true)]
+	public enum MelvetoWCS_WidgetKind
+    {
+        Address = 1,
+        Thermostat = 2,
+        DALIGateway = 3,
+        BlindShutterActuator = 4,
+    }
+
+    public enum WCSStateBoxKind
+    {
+        DALI = 1,
+        Dimmer = 2
+    }
+
+    [ComVisible(true)]
+	public enum WeeklyPlanningResetKind
+    {
+        None = 0,
+        AtTime = 1,
+        AfterMinutes = 2
+    }
+
+
+    [ComVisible(true)]
+	public enum WeeklyPlanningWriteCase
+    {
+        Always = 1,
+        OnChange = 2
+    }
+
+    [ComVisible(true)]
+	public enum WorkStationKind
+    {
+        Server,
+        PMS,
+        Client
+    }
+
+    [ComVisible(true)]
+	public enum WriteCase
+    {
+        Write = 0,
+        ReadResponse = 1
+    }
+
+    public enum UnthorizedAccessType
+    {
+        CredentialsMismatch = 0,
+        WanBlock = 1,
+        AuthorizationHeaderEmpty = 2,
+        InvalidAccessToken = 3,
+        UserExpired = 4,
+        UserNotYetValid = 5
+    }
+
+    [ComVisible(true)]
+	public enum RS232_DeviceManufacturer
+    {
+        Siemens,
+        WaveCom,
+        DigiCom,
+        Cinterion,
+        Virtual,
+        /// <summary>
+        /// Unknown is pinned at 99, so members added before it continue from Virtual = 4 without
+        /// moving Unknown.
+        /// </summary>
+        Unknown = 99
+    }
+
+    [ComVisible(true)]
+	public enum RS232_DeviceModel
+    {
+        TC35,
+        MC35,
+        PocketGSM,
+        BGS5T,
+        Virtual,
+        /// <summary>
+        /// Unknown is pinned at 99, so members added before it continue from Virtual = 4.
+        /// </summary>
+        Unknown = 99
+    }
+    [ComVisible(true)]
+	public enum RS232_ModemGSMAllowed
+    {
+        GSM_DigicomPocketGSM,
+        GSM_SiemensMC35i,
+        GSM_Virtual
+    }
+    /// <summary>
+    /// Each member takes its number from System.IO.Ports.Parity, so a cast converts either way.
+    /// Unknown = 99 has no counterpart and casts to an undefined Parity value.
+    /// </summary>
+    [ComVisible(true)]
+	public enum RS232_Parity
+    {
+        None = System.IO.Ports.Parity.None,
+        Odd = System.IO.Ports.Parity.Odd,
+        Even = System.IO.Ports.Parity.Even,
+        Mark = System.IO.Ports.Parity.Mark,
+        Space = System.IO.Ports.Parity.Space,
+        Unknown = 99
+    }
+
+    /// <summary>
+    /// These numbers do not follow System.IO.Ports.Handshake, where 1 is XOnXOff and 2 is
+    /// RequestToSend. Convert by name, not by cast.
+    /// </summary>
+    [ComVisible(true)]
+	public enum RS232_Handshake
+    {
+        None = 0,
+        RtsCts = 1,
+        RtsCtsXonXoff = 2,
+        XonXoff = 3,
+        Unknown = 99
+    }
+
+    [ComVisible(true)]
+	public enum RS232_CommandKind
+    {
+        SendCommand = 0,
+        TransactCommand = 1,
+        WolfTransactCommand = 2,
+        /// <summary>
+        /// This takes the implicit value 3, following WolfTransactCommand.
+        /// </summary>
+        CommandAndResponseTransact,
+        Unknown = 99
+    }
+    [ComVisible(true)]
+	public enum SIPExchangeKind
+    {
+        Unify = 0,
+    }
+
+    [ComVisible(true)]
+    public enum SQLCommand_ExecutionMode
+    {
+        OnServiceStart = 0,
+        Periodically = 1,
+        OnServiceStop = 2
+    }
+
+	public enum PBXGatewayKind
+    {
+        Unknown = -1,
+        Unify = 0,
+        SIP = 1
+    }
+    [ComVisible(true)]
+	public enum ReadFrom
+    {
+        ReadFrom_Device = 0,
+        ReadFrom_Cache = 1,
+    }
+    
+    [ComVisible(true)]
+	public enum RelationalOperator
+    {
+        Lower = 0,
+        LowerEqual = 1,
+        Equal = 2,
+        GreaterEqual  = 3,
+        Greater = 4,
+        NotEqual = 5,
+        In  = 6,
+    }
+}

@@ -1,0 +1,15 @@
+using System;
+
+namespace BIG.Static.Enum
+{
+    /// <summary>
+    /// Inserted = 0 is the default value.
+    /// </summary>
+    public enum FIASRecordStatus
+    {
+        Inserted = 0,
+        Managed = 1,
+        Elaborated = 2,
+        ErrorRequest = 3
+    }
+}

@@ -1,0 +1,19 @@
+using System;
+
+namespace BIG.Static.Enum
+{
+    /// <summary>
+    /// NotConnected = 0 is the default, and all other values are explicit.
+    /// </summary>
+    public enum FIASStatus
+    {
+        NotConnected = 0,
+        Connected = 1,
+        Waiting_LS = 2,
+        Received_LS = 3,
+        Waiting_LE = 4,
+        Waiting_LA = 5,
+        Synchronized = 6,
+        Waiting_IfcLA = 7
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+
+namespace BIG.Static.Enum
+{
+    /// <summary>
+    /// Kinds are spaced by tens (0, 10, 20) and UNKONWN is 99. Alarm_RequestSolveLater = 0 is the
+    /// default.
+    /// </summary>
+    public enum IncomingMessageRequestOperationKind
+    {
+        Alarm_RequestSolveLater = 0,
+        Access_RequestAccess = 10,
+        Scenario_RequestExec = 20,
+        UNKONWN = 99
+    }
+}

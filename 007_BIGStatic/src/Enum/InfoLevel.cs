@@ -1,0 +1,19 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace BIG.Static.Enum
+{
+    /// <summary>
+    /// A lower value means more severe, from CriticalError = 1 to Info = 4. Other is 10, and 0
+    /// names no level.
+    /// </summary>
+    [ComVisible(true)]
+    public enum InfoLevel
+    {
+        CriticalError = 1,
+        Error = 2,
+        Warning = 3,
+        Info = 4,
+        Other = 10
+    }
+}

@@ -1,0 +1,15 @@
+using System;
+
+namespace BIG.Static.Enum
+{
+    /// <summary>
+    /// ExecuteCommandsAndScenarioTrue = 0 is the default.
+    /// </summary>
+    public enum LogicRequestKind
+    {
+        ExecuteCommandsAndScenarioTrue = 0,
+        ExecuteCommandsAndScenarioFalse = 1,
+        ExecuteResetCommands = 2,
+        ExecuteViewCommands = 3
+    }
+}

@@ -1,0 +1,10 @@
+namespace BIG.Static.Gateways
+{
+    public static class GSM
+    {
+        /// <summary>
+        /// Follows the srvBIG…Gateway pattern shared by the other gateway service names.
+        /// </summary>
+        public const string NAME_SERVICE_GSM = "srvBIGGSMGateway";
+    }
+}

@@ -1,0 +1,30 @@
+using System.Collections.Generic;
+using System.Net.Http;
+
+namespace BIG.Static.Models
+{
+    public class PushRequestSendNotification
+    {
+        public string app_id { get { return _app_id; } set { _app_id = value; } }
+
+        public Dictionary<string, string> headings { get { return _headings; } set { _headings = value; } }
+        public Dictionary<string, string> contents { get { return _contents; } set { _contents = value; } }
+        public string channel_for_external_user_ids { get { return _channel_for_external_user_ids; } set { _channel_for_external_user_ids = value; } }
+        public string[] include_external_user_ids { get { return _include_external_user_ids; } set { _include_external_user_ids = value; } }
+        public string small_icon { get { return _small_icon; } set { _small_icon = value; } }
+        public PushRequestButtons[] buttons { get { return _buttons; } set { _buttons = value; } }
+        public string collapse_id { get { return _collapse_id; } set { _collapse_id = value; } }
+
+        //--------------------------------- Attributes ------------------------
+        //send by default
+        private string _app_id = ""; // my app ID
+        private Dictionary<string, string> _headings = new Dictionary<string, string>(); // title localized dictionary
+        private Dictionary<string, string> _contents = new Dictionary<string, string>();
+        private string _channel_for_external_user_ids = "push";
+        private string[] _include_external_user_ids = new string[0]; // receiver by external ID
+        private string _small_icon = "ic_stat_onesignal_default";
+        private PushRequestButtons[] _buttons = new PushRequestButtons[0];
+        private string _collapse_id = "";
+        //---------------------------------------------------------------------
+    }
+}

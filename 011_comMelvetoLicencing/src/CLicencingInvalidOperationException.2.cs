@@ -1,0 +1,32 @@
+using System;
+
+namespace com.Melveto.Licencing
+{
+	/// <summary>
+	/// Handlers that catch CLicencingException also catch this.
+	/// </summary>
+	[Serializable]
+	public class CLicencingInvalidOperationException : CLicencingException
+	{
+		public CLicencingInvalidOperationException() : base()
+		{
+		}
+
+		public CLicencingInvalidOperationException(String message) : base(message)
+		{
+		}
+
+		public CLicencingInvalidOperationException(String message, Exception innerException) : base(message, innerException)
+		{
+		}
+
+		/// <summary>
+		/// The runtime calls this when deserializing; without it, deserialization fails.
+		/// </summary>
+		public CLicencingInvalidOperationException(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context)
+		{
+		}
+
+	}
+
+}

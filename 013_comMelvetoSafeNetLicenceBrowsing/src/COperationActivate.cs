@@ -1,0 +1,71 @@
+using System;
+using System.Reflection;
+using System.Text;
+using System.Xml;
+using com.Melveto.Licencing;
+
+namespace com.Melveto.SafeNet.LicenceBrowsing.Library
+{
+  public sealed class COperationActivate : COperation
+  {
+    private DateTime zdatUTCWhen;
+
+    private string zsActivationCode;
+
+    public DateTime UTCWhen
+    {
+      get { return zdatUTCWhen; }
+      set { zdatUTCWhen = value; }
+    }
+
+    public string ActivationCode
+    {
+      get { return zsActivationCode; }
+      set { zsActivationCode = value; }
+    }
+
+    public override string Content
+    {
+      get { return "ActivationCode=[" + ActivationCode + "] Data=[" + zdatUTCWhen.ToString("dd/MM/yyyy") + "]"; }
+    }
+
+    public COperationActivate()
+        : base("ACTIVATE")
+    {
+    }
+
+    protected override string CreateHashSource()
+    {
+      StringBuilder sbHashSource = new StringBuilder();
+
+      sbHashSource.Append(base.CreateHashSource());
+      sbHashSource.Append(zdatUTCWhen.Ticks.ToString());
+      sbHashSource.Append(zsActivationCode);
+
+      return sbHashSource.ToString();
+    }
+
+    protected override void DoSerialize(XmlElement elemOperation)
+    {
+      base.DoSerialize(elemOperation);
+
+      elemOperation.SetAttribute("UTCWhen", zdatUTCWhen.Ticks.ToString());
+      elemOperation.SetAttribute("ActivationCode", zsActivationCode);
+    }
+
+    protected override void DoDeserialize(XmlElement elemOperation)
+    {
+      base.DoDeserialize(elemOperation);
+
+      zdatUTCWhen = new DateTime(long.Parse(elemOperation.GetAttribute("UTCWhen")));
+      zsActivationCode = elemOperation.GetAttribute("ActivationCode");
+    }
+
+    protected override void Execute(CLicence Licence)
+    {
+      FieldInfo info = typeof(CLicence).GetField("zPActivator", BindingFlags.NonPublic | BindingFlags.Instance);
+
+      (info.GetValue(Licence) as CAbstractActivator).Activate(ActivationCode, Licence);
+    }
+  }
+}

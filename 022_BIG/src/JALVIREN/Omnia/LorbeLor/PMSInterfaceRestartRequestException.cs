@@ -1,0 +1,7 @@
+namespace JALVIREN.Omnia.LorbeLor
+{
+    /// <summary>
+    /// Takes no arguments, so a handler cannot tell which interface asked to be restarted.
+    /// </summary>
+    public delegate void PMSInterfaceRestartRequestEventHandler();
+}

@@ -1,0 +1,8 @@
+namespace JALVIREN.Omnia.LorbeLor
+{
+    /// <summary>
+    /// Carries only the scenario's ID and the client instance GUID string, passed as given.
+    /// </summary>
+    public delegate void PMSManagerScenarioExecutionRequestEventHandler(int ScenarioID, string ClientInstanceGUID);
+
+}

@@ -1,0 +1,96 @@
+using System.Configuration;
+using com.Melveto.qualara.WCStoPMSInterface.Configuration.Library;
+
+namespace com.Melveto.qualara.WCStoPMSInterface.Configuration
+{
+	/// <summary>
+	/// Section bound to "leonardoConfiguration". It has the same shape as the generic file section
+	/// but no answer statuses.
+	/// </summary>
+	internal class CLeonardoSection : ConfigurationSection
+	{
+		private const string CULTURE_INFO_ATTRIBUTE_NAME_STR = "cultureInfo";
+		private const string FILE_MANAGER_ELEMENT_NAME_STR = "fileManager";
+		private const string RECORD_FORMAT_MANAGER_ELEMENT_NAME_STR = "recordFormatManager";
+		private const string COMMAND_MANAGER_ELEMENT_NAME_STR = "commandManager";
+		private const string FIELD_MANAGER_ELEMENT_NAME_STR = "fieldManager";
+
+		private static ConfigurationPropertyCollection s_properties;
+		private static ConfigurationProperty s_cultureInfo;
+		private static ConfigurationProperty s_fileManager;
+		private static ConfigurationProperty s_recordFormatManager;
+		private static ConfigurationProperty s_commandManager;
+		private static ConfigurationProperty s_fieldManager;
+
+		/// <summary>
+		/// Every property is required. The string.Empty default never applies because the attribute
+		/// has to be present.
+		/// </summary>
+		static CLeonardoSection()
+		{
+			s_cultureInfo = new ConfigurationProperty(CULTURE_INFO_ATTRIBUTE_NAME_STR, typeof(string), string.Empty, ConfigurationPropertyOptions.IsRequired);
+			s_fileManager = new ConfigurationProperty(FILE_MANAGER_ELEMENT_NAME_STR, typeof(CFileManagerElement), null, ConfigurationPropertyOptions.IsRequired);
+			s_recordFormatManager = new ConfigurationProperty(RECORD_FORMAT_MANAGER_ELEMENT_NAME_STR, typeof(CRecordFormatManagerElement), null, ConfigurationPropertyOptions.IsRequired);
+			s_commandManager = new ConfigurationProperty(COMMAND_MANAGER_ELEMENT_NAME_STR, typeof(CCommandManagerElement), null, ConfigurationPropertyOptions.IsRequired);
+			s_fieldManager = new ConfigurationProperty(FIELD_MANAGER_ELEMENT_NAME_STR, typeof(CFieldManagerElement), null, ConfigurationPropertyOptions.IsRequired);
+
+			// Each descriptor used by a getter has to be added here, or base[...] will not find
+			// it.
+			s_properties = new ConfigurationPropertyCollection();
+			s_properties.Add(s_cultureInfo);
+			s_properties.Add(s_fileManager);
+			s_properties.Add(s_recordFormatManager);
+			s_properties.Add(s_commandManager);
+			s_properties.Add(s_fieldManager);
+		}
+
+		/// <summary>
+		/// The culture name is returned as written. Callers are responsible for turning it into a
+		/// culture.
+		/// </summary>
+		[ConfigurationProperty(CULTURE_INFO_ATTRIBUTE_NAME_STR, IsRequired = true)]
+		internal string CultureInfo
+		{
+			get
+			{
+				return (string)base[s_cultureInfo];
+			}
+		}
+
+		[ConfigurationProperty(FILE_MANAGER_ELEMENT_NAME_STR, IsRequired = true)]
+		internal CFileManagerElement FileManager
+		{
+			get
+			{
+				return (CFileManagerElement)base[s_fileManager];
+			}
+		}
+
+		[ConfigurationProperty(RECORD_FORMAT_MANAGER_ELEMENT_NAME_STR, IsRequired = true)]
+		internal CRecordFormatManagerElement RecordFormatManager
+		{
+			get
+			{
+				return (CRecordFormatManagerElement)base[s_recordFormatManager];
+			}
+		}
+
+		[ConfigurationProperty(COMMAND_MANAGER_ELEMENT_NAME_STR, IsRequired = true)]
+		internal CCommandManagerElement CommandManager
+		{
+			get
+			{
+				return (CCommandManagerElement)base[s_commandManager];
+			}
+		}
+
+		[ConfigurationProperty(FIELD_MANAGER_ELEMENT_NAME_STR, IsRequired = true)]
+		internal CFieldManagerElement FieldManager
+		{
+			get
+			{
+				return (CFieldManagerElement)base[s_fieldManager];
+			}
+		}
+	}
+}

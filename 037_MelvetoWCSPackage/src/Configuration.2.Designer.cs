@@ -1,0 +1,6 @@
+namespace Melveto.WCS.Package
+{
+    partial class Configuration
+    {
+    }
+}

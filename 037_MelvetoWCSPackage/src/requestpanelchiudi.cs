@@ -1,0 +1,7 @@
+namespace Melveto.WCS.Package
+{
+	/// <summary>
+	/// No parameters.
+	/// </summary>
+	internal delegate void apririchiestacallback();
+}
