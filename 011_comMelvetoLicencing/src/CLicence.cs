@@ -131,7 +131,14 @@ namespace com.Melveto.Licencing
             Expired,
             DemoExpired,
             Registered,
-            RegistrationExpired
+            RegistrationExpired,
+            // Names the SafeNet licences (CCRSLicence) give to the same states.
+            Disconnected = KeyNotPresent,
+            Activated = Active,
+            AfterActivationPeriod = Grace,
+            AfterActivationGracePeriod = Expired,
+            AfterDemoPeriod = DemoExpired,
+            AfterRegistrationPeriod = RegistrationExpired
         }
 
         public enum ExecutionMode

@@ -6,20 +6,8 @@ namespace com.Melveto.Licencing
 	/// Handlers that catch CLicencingException also catch this.
 	/// </summary>
 	[Serializable]
-	public class CLicencingInvalidOperationException : CLicencingException
+	public partial class CLicencingInvalidOperationException : CLicencingException
 	{
-		public CLicencingInvalidOperationException() : base()
-		{
-		}
-
-		public CLicencingInvalidOperationException(String message) : base(message)
-		{
-		}
-
-		public CLicencingInvalidOperationException(String message, Exception innerException) : base(message, innerException)
-		{
-		}
-
 		/// <summary>
 		/// The runtime calls this when deserializing; without it, deserialization fails.
 		/// </summary>

@@ -4,7 +4,7 @@ namespace com.Melveto.Licencing
 {
 
     
-    public class CLicencingInvalidOperationException : Exception
+    public partial class CLicencingInvalidOperationException
     {
         public CLicencingInvalidOperationException()
         { }

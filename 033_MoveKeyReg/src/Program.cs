@@ -11,8 +11,8 @@ namespace MoveKeyReg
             // Any failure, including a missing branch or export file, ends the run silently.
             try
             {
-                const string BIGKeyRegExportPath = ".\\BIGKeyReg.reg";
-                const string BIGKeyRegPath = "HKEY_LOCAL_MACHINE\\SOFTWARE\\WOW6432Node\\BIG\\";
+                const string BIGKeyRegExportPath = "BIGKeyReg.reg";
+                const string BIGKeyRegPath = "HKEY_LOCAL_MACHINE\\SOFTWARE\\WOW6432Node\\BIG";
                 // Export must finish before the file is read; it waits on regedit for that reason.
                 Export(BIGKeyRegExportPath, BIGKeyRegPath);
                 string NewFileContent = File.ReadAllText(BIGKeyRegExportPath);
@@ -29,8 +29,8 @@ namespace MoveKeyReg
 
 
 
-                const string MelvetoKeyRegExportPath = ".\\MelvetoKeyReg.reg";
-                const string MelvetoKeyRegPath = "HKEY_LOCAL_MACHINE\\SOFTWARE\\WOW6432Node\\Melveto\\";
+                const string MelvetoKeyRegExportPath = "MelvetoKeyReg.reg";
+                const string MelvetoKeyRegPath = "HKEY_LOCAL_MACHINE\\SOFTWARE\\WOW6432Node\\Melveto";
                 Export(MelvetoKeyRegExportPath, MelvetoKeyRegPath);
                 NewFileContent = File.ReadAllText(MelvetoKeyRegExportPath);
                 NewFileContent = NewFileContent.Replace(@"WOW6432Node\", "");
