@@ -3,6 +3,7 @@ using System.IO.Pipes;
 using System.Linq;
 using System.Text;
 using System.Threading;
+using BIG.Shared.Classes;
 
 namespace CISADeamon
 {

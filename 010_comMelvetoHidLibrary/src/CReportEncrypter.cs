@@ -30,7 +30,7 @@ namespace com.Melveto.HidLibrary
             enc.aes_encrypt(buffer1, Key);
             enc.aes_encrypt(buffer2, Key);
 
-            Report.Data = new byte[32];
+            clonedReport.Data = new byte[32];
             Buffer.BlockCopy(buffer1, 0, clonedReport.Data, 0, 16);
             Buffer.BlockCopy(buffer2, 0, clonedReport.Data, 16, 16);
 
