@@ -1,4 +1,4 @@
-namespace AlsaVio {
+namespace BIGServer3 {
     /// <summary>
     /// The numbers are exchanged as plain ints with the server, so each member must keep its value.
     /// Renumbering or inserting members in the middle would make returned codes map to the wrong

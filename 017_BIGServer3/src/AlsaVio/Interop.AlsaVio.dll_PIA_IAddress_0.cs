@@ -1,4 +1,4 @@
-namespace AlsaVio {
+namespace BIGServer3 {
     /// <summary>
     /// IAddress
     /// </summary>
@@ -48,7 +48,7 @@ namespace AlsaVio {
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [System.Runtime.InteropServices.DispIdAttribute(216)]
         [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.Interface)]
-        Method GetMethodByValue([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.Struct)] object Value, bool ReturnAskForValue);
+        Method GetMethodByValue([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.Struct)] object Value, [System.Runtime.InteropServices.Optional] bool ReturnAskForValue);
         
         /// <summary>
         /// The name is passed as a VARIANT rather than a BSTR.

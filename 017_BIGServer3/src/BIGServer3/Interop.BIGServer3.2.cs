@@ -20,7 +20,7 @@ using System.Runtime.InteropServices;
 [TypeLibType(TypeLibTypeFlags.FCanCreate)]
 [Guid("C4FDA97C-4F46-46F5-8046-F251A42AA4E0")]
 [ComImport]
-public class BIGServerClass : IBIGServer3, BIGServer, IBIGServer3Events_Event
+public partial class BIGServerClass : IBIGServer3, BIGServer, IBIGServer3Events_Event
 {
     /// <summary>
     /// Every member is virtual extern with InternalCall, so the runtime forwards the call to the

@@ -36,11 +36,4 @@ namespace BIGServer3
         vBasic,
         vTop
     }
-
-    [Guid("0E297EC6-4AEA-4300-858D-8C7C4763E620")]
-    public enum WriteCase
-    {
-        wcWrite,
-        wcReadResponse
-    }
 }

@@ -10,7 +10,7 @@ namespace BIGServer3
     [ClassInterface(ClassInterfaceType.None)]
     [Guid("1547FC86-8B6A-48CE-8C80-3A8FC7A5FDFA")]
     [ComImport()]
-    public class AddressClass : IAddress, Address
+    public partial class AddressClass : IAddress, Address
     {
         /// <summary>
         /// DispIds must match the server's type library; renumbering a member silently binds it to

@@ -4,8 +4,8 @@ namespace BIGServer3
 
     /// <summary>
     /// This is the outgoing dispatch interface the server fires on; ComEventInterface below names
-    /// it as the source of the events. It declares no members here, and calls reach the advised
-    /// sink helpers instead.
+    /// it as the source of the events. Its members are the calls the server makes on each advised
+    /// sink (IBIGServer3Events_SinkHelper, or a sink of the caller's own).
     /// </summary>
     [
         GuidAttribute("CF58DFAC-957F-4883-8C7F-56CCE2583D6D"),
@@ -14,6 +14,43 @@ namespace BIGServer3
     ]
     public interface IBIGServer3Events
     {
+        [DispId(201)]
+        void EventAddressUpdated();
+        [DispId(202)]
+        void EventGatewayInfo(long MessageID, bool SpontaneousEmission, string InstanceGUID, int InfoLevel, int InfoCode, string InfoDescription, string InfoParametersXML);
+        [DispId(203)]
+        void EventTreePopulated(TreeKind Kind);
+        [DispId(204)]
+        void EventAddressUpdated2(string InstanceGUID, string Address, string Value, string TechValue, string FormattedValue, 
+                                  string TimeStamp, Priority Priority, string HiLevelDataFormat, WriteCase UpdateCase, 
+                                  string SourceClientGUID, int NodeIndex);
+        [DispId(205)]
+        void EventMasterGatewayConnection(bool SpontaneousEmission);
+        [DispId(206)]
+        void EventTreePopulating(TreeKind Kind, string CurrentNodeName);
+        [DispId(207)]
+        void EventGatewayTCPConnected(string InstanceGUID, bool TCPConnected);
+        [DispId(208)]
+        void EventScenarioRunning(int ScenarioDBID, string ScenarioRequestGUID, bool RunningState);
+        [DispId(209)]
+        void EventGatewayDeviceConnected(string InstanceGUID, bool DeviceConnected);
+        [DispId(212)]
+        void EventAddressAdded(Address Address, int ErrCode, long MessageRequestID);
+        [DispId(213)]
+        void EventAddressRead(string InstanceGUID, string Address, string TimeStamp, Priority Priority);
+        [DispId(214)]
+        void EventOperationResult(long MessageID, int Result, int Operation, string InstanceGUID, 
+                                  string Address, string Value, int ErrorCode, string ErrorDescription);
+        [DispId(215)]
+        void EventError(int ErrorCode, string ErrorDescription);
+        [DispId(216)]
+        void EventWelbeRiaClientListUpdated();
+        [DispId(217)]
+        void EventReservedAddressUpdated(string InstanceGUID, string Address, string Value, string ClientInstanceGUID);
+        [DispId(218)]
+        void EventRequestedOperationsCount(string InstanceGUID, int Count);
+        [DispId(210)]
+        void EventScenarioSynchronized(int IDScenario, bool SynchronizedState);
     }
 
     /// <summary>

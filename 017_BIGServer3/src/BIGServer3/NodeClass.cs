@@ -8,7 +8,7 @@ namespace BIGServer3
     /// ClassInterface None means callers reach members only through the implemented interfaces.
     /// </summary>
     [ClassInterface(ClassInterfaceType.None), Guid("2AC4B3C9-35DD-4185-A6A1-5F5B8FD1A761"), ComImport]
-    public class NodeClass : INode, Node
+    public partial class NodeClass : INode, Node
     {
         [DispId(3), MethodImpl(MethodImplOptions.InternalCall)]
         [return: MarshalAs(UnmanagedType.Interface)]

@@ -9,7 +9,7 @@ namespace BIGServer3
     /// they are.
     /// </summary>
     [ClassInterface(ClassInterfaceType.None), Guid("A4E509AD-F095-414F-A05A-16EFDB0A4162"), ComImport]
-    public class ScenarioClass : IScenario, Scenario
+    public partial class ScenarioClass : IScenario, Scenario
     {
         [DispId(0xcd), MethodImpl(MethodImplOptions.InternalCall)]
         [return: MarshalAs(UnmanagedType.Interface)]

@@ -9,7 +9,7 @@ namespace BIGServer3
     /// scenario's order.
     /// </summary>
     [ComImport, ClassInterface(ClassInterfaceType.None), Guid("28C7D72E-004A-476B-8640-DF3F16020657")]
-    public class ScenarioCommandClass : IScenarioCommand, ScenarioCommand
+    public partial class ScenarioCommandClass : IScenarioCommand, ScenarioCommand
     {
         [MethodImpl(MethodImplOptions.InternalCall), DispId(0xd1)]
         public virtual extern void MoveUp();

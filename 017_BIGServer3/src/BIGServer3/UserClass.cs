@@ -9,7 +9,7 @@ namespace BIGServer3
     /// never run managed code.
     /// </summary>
     [Guid("76572306-CF5F-4AB9-8BC3-3A9989EC70BF"), ComImport, ClassInterface(ClassInterfaceType.None)]
-    public class UserClass : IUser, User
+    public partial class UserClass : IUser, User
     {
         /// <summary>
         /// Each DispId must match the server's type library exactly; late-bound callers reach a
