@@ -1,0 +1,105 @@
+-- Rows a fresh install needs to start (loaded after 01_schema.sql).
+-- Only rows that the code expects to find are here; everything else starts empty. No licence rows:
+-- the SETTINGS rows named '%LICENCE%' are left for the licence check to find missing.
+
+-- Database version. The gateway code (003 BIGGatewayServer / BIGGatewayClient4FinalGateway) reads
+-- SELECT Version FROM VERSION and treats a version of 143 or lower (or no row) as an old database whose
+-- variables, addresses and tree nodes it removes; 144 is the lowest version it treats as current.
+INSERT INTO [dbo].[VERSION] ([VERSION]) VALUES (144)
+GO
+
+-- Protection levels. Users are listed through USERS INNER JOIN LEVELS_PROTECTION ... WHERE VERSION IN (0,2);
+-- ID 1 is the super user (BIGUserDB.IsFunctionAllowed: "ID_LEVEL_PROTECTION 1 has every permission"),
+-- VERSION 1 holds the levels of the basic edition and VERSION 2 those of the top edition, numbered as the
+-- BIGServer3 enums LevelProtectionBasic / LevelProtectionTop; new users get "LEVEL_PROTECTION=5 AND
+-- Version=1" or "LEVEL_PROTECTION=7 AND Version=2" (UsersManager.btnNewUser_Click).
+SET IDENTITY_INSERT [dbo].[LEVELS_PROTECTION] ON
+GO
+INSERT INTO [dbo].[LEVELS_PROTECTION] ([ID], [LEVEL_PROTECTION], [VERSION], [DESCRIPTION], [DESCRIPTION_1033]) VALUES (1, 1, 0, N'Administrator', N'Administrator')
+INSERT INTO [dbo].[LEVELS_PROTECTION] ([ID], [LEVEL_PROTECTION], [VERSION], [DESCRIPTION], [DESCRIPTION_1033]) VALUES (2, 2, 1, N'Manager', N'Manager')
+INSERT INTO [dbo].[LEVELS_PROTECTION] ([ID], [LEVEL_PROTECTION], [VERSION], [DESCRIPTION], [DESCRIPTION_1033]) VALUES (3, 3, 1, N'Supervisor', N'Supervisor')
+INSERT INTO [dbo].[LEVELS_PROTECTION] ([ID], [LEVEL_PROTECTION], [VERSION], [DESCRIPTION], [DESCRIPTION_1033]) VALUES (4, 4, 1, N'Maintenance', N'Maintenance')
+INSERT INTO [dbo].[LEVELS_PROTECTION] ([ID], [LEVEL_PROTECTION], [VERSION], [DESCRIPTION], [DESCRIPTION_1033]) VALUES (5, 5, 1, N'User', N'User')
+INSERT INTO [dbo].[LEVELS_PROTECTION] ([ID], [LEVEL_PROTECTION], [VERSION], [DESCRIPTION], [DESCRIPTION_1033]) VALUES (6, 2, 2, N'Manager', N'Manager')
+INSERT INTO [dbo].[LEVELS_PROTECTION] ([ID], [LEVEL_PROTECTION], [VERSION], [DESCRIPTION], [DESCRIPTION_1033]) VALUES (7, 3, 2, N'Supervisor Plus', N'Supervisor Plus')
+INSERT INTO [dbo].[LEVELS_PROTECTION] ([ID], [LEVEL_PROTECTION], [VERSION], [DESCRIPTION], [DESCRIPTION_1033]) VALUES (8, 4, 2, N'Supervisor', N'Supervisor')
+INSERT INTO [dbo].[LEVELS_PROTECTION] ([ID], [LEVEL_PROTECTION], [VERSION], [DESCRIPTION], [DESCRIPTION_1033]) VALUES (9, 5, 2, N'Maintenance', N'Maintenance')
+INSERT INTO [dbo].[LEVELS_PROTECTION] ([ID], [LEVEL_PROTECTION], [VERSION], [DESCRIPTION], [DESCRIPTION_1033]) VALUES (10, 6, 2, N'User Plus', N'User Plus')
+INSERT INTO [dbo].[LEVELS_PROTECTION] ([ID], [LEVEL_PROTECTION], [VERSION], [DESCRIPTION], [DESCRIPTION_1033]) VALUES (11, 7, 2, N'User', N'User')
+GO
+SET IDENTITY_INSERT [dbo].[LEVELS_PROTECTION] OFF
+GO
+
+-- The default administrator. The database clear routine (BIGQuery.GetClearDBQueries) keeps the user
+-- 'Administrator' so that a cleared database still has a login, and BIGQuery.IsAdministratorPasswordDefault
+-- recognises the shipped password as PASSWORD = BIG.GetMd5Hash('Administrator') (MD5, lower-case hex),
+-- which is what is stored here; the program asks to change it while it is still the default.
+SET IDENTITY_INSERT [dbo].[USERS] ON
+GO
+INSERT INTO [dbo].[USERS] ([ID], [USERNAME], [PASSWORD], [SURNAME], [NAME], [TEL_N_1], [TEL_N_2], [EMAIL], [ID_LEVEL_PROTECTION], [USERN], [TIMESTAMP], [DELETED], [INTEGRATION], [API_CREDENTIAL])
+VALUES (1, N'Administrator', N'7b7bc2512ee1fedcd76bdc68926d4f7b', N'', N'Administrator', N'', N'', N'', 1, N'System', GETDATE(), 0, 0, N'')
+GO
+SET IDENTITY_INSERT [dbo].[USERS] OFF
+GO
+
+-- The 'Administrators' group with ID 1: the code treats membership of user group 1 as "master user"
+-- (BIGQuery.42/43/44: ... [USERS_USERGROUPS].ID_USERGROUP = 1) and puts every new user into it
+-- (UsersManager: INSERT INTO USERS_USERGROUPS (ID_USER,ID_USERGROUP) VALUES (...,1)); the clear routine keeps it.
+SET IDENTITY_INSERT [dbo].[USERGROUPS] ON
+GO
+INSERT INTO [dbo].[USERGROUPS] ([ID], [NAME_GROUP], [DESCRIPTION_GROUP], [DELETED], [USERNAME], [TIMESTAMP]) VALUES (1, N'Administrators', N'Administrators', 0, N'System', GETDATE())
+GO
+SET IDENTITY_INSERT [dbo].[USERGROUPS] OFF
+GO
+INSERT INTO [dbo].[USERS_USERGROUPS] ([ID_USER], [ID_USERGROUP], [USERNAME], [TIMESTAMP]) VALUES (1, 1, N'System', GETDATE())
+GO
+
+-- Language. New users get a per-user SETTINGS row DefaultLanguage='it' (BIGUserDB.SaveChanges), and the
+-- managers read the plant-wide DefaultLanguage with 'it' as fallback (WCSAccessManager, CyriDor).
+INSERT INTO [dbo].[SETTINGS] ([NAME], [VALUE]) VALUES (N'DefaultLanguage', N'it')
+INSERT INTO [dbo].[SETTINGS] ([NAME], [VALUE], [ID_USER]) VALUES (N'DefaultLanguage', N'it', 1)
+GO
+
+-- Person types: CUSTOMERS_STAFF.ID_TYPE 1 is a customer and 2 a staff member (BIGQuery.60 closed-room
+-- limits, CustomerStaffTypeID); the console finds customers through DESCRIPTION_TYPE_PERSON='Customer'.
+SET IDENTITY_INSERT [dbo].[TYPE_PERSON] ON
+GO
+INSERT INTO [dbo].[TYPE_PERSON] ([ID], [DESCRIPTION_TYPE_PERSON]) VALUES (1, N'Customer')
+INSERT INTO [dbo].[TYPE_PERSON] ([ID], [DESCRIPTION_TYPE_PERSON]) VALUES (2, N'Staff')
+GO
+SET IDENTITY_INSERT [dbo].[TYPE_PERSON] OFF
+GO
+
+-- The built-in default time slot 1: every environment made by the ETS import gets IDTimeSlotDefault = 1,
+-- and the clear routine keeps TIME_SLOTS and 24_TIME_SLOTS row 1. It is a 24-hour slot (KIND 1 =
+-- TimeSlotKind.TimeSlot_24) pointing at 24_TIME_SLOTS row 1, which is open on every day and every hour
+-- (both the ACTIVE_DAY_n/TIME_STRIP_n columns and the Monday..Sunday/HourN columns the web classes read).
+SET IDENTITY_INSERT [dbo].[24_TIME_SLOTS] ON
+GO
+INSERT INTO [dbo].[24_TIME_SLOTS] ([ID],
+    [ACTIVE_DAY_0], [ACTIVE_DAY_1], [ACTIVE_DAY_2], [ACTIVE_DAY_3], [ACTIVE_DAY_4], [ACTIVE_DAY_5], [ACTIVE_DAY_6],
+    [TIME_STRIP_0], [TIME_STRIP_1], [TIME_STRIP_2], [TIME_STRIP_3], [TIME_STRIP_4], [TIME_STRIP_5], [TIME_STRIP_6], [TIME_STRIP_7],
+    [TIME_STRIP_8], [TIME_STRIP_9], [TIME_STRIP_10], [TIME_STRIP_11], [TIME_STRIP_12], [TIME_STRIP_13], [TIME_STRIP_14], [TIME_STRIP_15],
+    [TIME_STRIP_16], [TIME_STRIP_17], [TIME_STRIP_18], [TIME_STRIP_19], [TIME_STRIP_20], [TIME_STRIP_21], [TIME_STRIP_22], [TIME_STRIP_23],
+    [MONDAY], [TUESDAY], [WEDNESDAY], [THURSDAY], [FRIDAY], [SATURDAY], [SUNDAY],
+    [HOUR0], [HOUR1], [HOUR2], [HOUR3], [HOUR4], [HOUR5], [HOUR6], [HOUR7], [HOUR8], [HOUR9], [HOUR10], [HOUR11],
+    [HOUR12], [HOUR13], [HOUR14], [HOUR15], [HOUR16], [HOUR17], [HOUR18], [HOUR19], [HOUR20], [HOUR21], [HOUR22], [HOUR23],
+    [USERNAME], [TIMESTAMP])
+VALUES (1,
+    1, 1, 1, 1, 1, 1, 1,
+    1, 1, 1, 1, 1, 1, 1, 1,
+    1, 1, 1, 1, 1, 1, 1, 1,
+    1, 1, 1, 1, 1, 1, 1, 1,
+    1, 1, 1, 1, 1, 1, 1,
+    1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1,
+    1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1,
+    N'System', GETDATE())
+GO
+SET IDENTITY_INSERT [dbo].[24_TIME_SLOTS] OFF
+GO
+SET IDENTITY_INSERT [dbo].[TIME_SLOTS] ON
+GO
+INSERT INTO [dbo].[TIME_SLOTS] ([ID], [KIND], [IS_DEFAULT], [ID_24TIMESLOT], [USERNAME], [TIMESTAMP]) VALUES (1, 1, 1, 1, N'System', GETDATE())
+GO
+SET IDENTITY_INSERT [dbo].[TIME_SLOTS] OFF
+GO
