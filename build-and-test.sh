@@ -8,4 +8,9 @@ if ! command -v mono >/dev/null || ! command -v xvfb-run >/dev/null || ! ldconfi
 fi
 export MONO_IOMAP=all
 dotnet build BIG.sln -nologo -v q -clp:ErrorsOnly
+# The tests reach the database through the SQL Server stand-in, loaded with database/.
+python3 stubs/sqlserver/tds_server.py --port 14330 --schema database/ 2>/tmp/big-sqlserver.log &
+sqlserver=$!
+trap 'kill $sqlserver 2>/dev/null || true' EXIT
+for _ in $(seq 50); do grep -q listening /tmp/big-sqlserver.log && break; sleep 0.2; done
 xvfb-run -a dotnet test tests/Tests.csproj --no-build -nologo
