@@ -10,7 +10,7 @@ namespace BIG.Shared.Classes
     /// Writes each message by opening the file, appending and closing it again, so between calls no
     /// handle stays open and the file can be replaced or rolled over.
     /// </summary>
-    public class Logger : IWCSLogger
+    public partial class Logger : IWCSLogger
     {
         /// <summary>
         /// A message is written only when its level is at least Level, so LOG_ALL lets every

@@ -4,7 +4,6 @@ using System.Data.SqlClient;
 using System.DirectoryServices;
 using BIG;
 using Microsoft.Win32;
-using BIG.SmartLogger;
 using BIG.Static;
 using BIG.Static.Enum;
 using System.Security.Cryptography;
@@ -125,13 +124,13 @@ namespace BIG.Static
                 if (Id_User > 0)
                 {
                     //imposto l'utente  
-                    sqlCommand1.CommandText = "UPDATE USERS SET START_VALIDITY =  (SELECT MIN(VALIDITY_START_DATE) FROM CARDS WHERE ID_CUSTOMER = " + IDCustomer.ToString() + " AND CARDS.VALID = 1 AND BUS_WRITTEN = 1 AND EXPIRATION_DATE > GETDATE() AND CARDS.STATE = " + ((int)BIG.Static.Enum.CardState.Registered).ToString() + ") WHERE USERS.ID = (SELECT TOP 1 CUSTOMERS_STAFF.ID_USER FROM CUSTOMERS_STAFF WHERE ID = " + IDCustomer.ToString() + ")";
+                    sqlCommand1.CommandText = "UPDATE USERS SET START_VALIDITY =  (SELECT MIN(VALIDITY_START_DATE) FROM CARDS WHERE ID_CUSTOMER = " + IDCustomer.ToString() + " AND CARDS.VALID = 1 AND BUS_WRITTEN = 1 AND EXPIRATION_DATE > GETDATE() AND CARDS.STATE = " + ((int)global::BIG.Static.Enum.CardState.Registered).ToString() + ") WHERE USERS.ID = (SELECT TOP 1 CUSTOMERS_STAFF.ID_USER FROM CUSTOMERS_STAFF WHERE ID = " + IDCustomer.ToString() + ")";
                     // Start validity is the earliest start date (statement above) and end validity
                     // the latest expiration, taken over cards that are valid, bus-written, not yet
                     // expired and Registered. Example: cards covering 1–5 and 15–20 of a month
                     // give a window of 1–20, gap included. These commands are joined without
                     // separators and run as one batch.
-                    sqlCommand1.CommandText += "UPDATE USERS SET END_VALIDITY =  (SELECT MAX(EXPIRATION_DATE) FROM CARDS WHERE ID_CUSTOMER = " + IDCustomer.ToString() + " AND CARDS.VALID = 1 AND BUS_WRITTEN = 1 AND EXPIRATION_DATE > GETDATE() AND CARDS.STATE = " + ((int)BIG.Static.Enum.CardState.Registered).ToString() + ") WHERE USERS.ID = (SELECT TOP 1 CUSTOMERS_STAFF.ID_USER FROM CUSTOMERS_STAFF WHERE ID = " + IDCustomer.ToString() + ")";
+                    sqlCommand1.CommandText += "UPDATE USERS SET END_VALIDITY =  (SELECT MAX(EXPIRATION_DATE) FROM CARDS WHERE ID_CUSTOMER = " + IDCustomer.ToString() + " AND CARDS.VALID = 1 AND BUS_WRITTEN = 1 AND EXPIRATION_DATE > GETDATE() AND CARDS.STATE = " + ((int)global::BIG.Static.Enum.CardState.Registered).ToString() + ") WHERE USERS.ID = (SELECT TOP 1 CUSTOMERS_STAFF.ID_USER FROM CUSTOMERS_STAFF WHERE ID = " + IDCustomer.ToString() + ")";
                     // These two statements have no user filter, so they touch every USERS row
                     // whose date is NULL or already the placeholder. They must stay after the two
                     // updates above. When the user has no qualifying card, MIN and MAX return
@@ -211,7 +210,7 @@ namespace BIG.Static
                         // OBJECT_KIND is part of both the existence test and the UPDATE filter.
                         // This keeps schedule rows and planning rows with the same ID_OBJECT apart
                         // in USERS_OBJECTS.
-                        sqlCommand1.CommandText = "IF (SELECT COUNT(ID) FROM USERS_OBJECTS WHERE OBJECT_KIND = " + ((int)BIG.Static.Enum.LogicObjectKind.Schedule).ToString() + " AND [ID_OBJECT]=" + r["IDSCHEDULE"] + " AND ID_USER=" + Id_User.ToString() + ") > 0 UPDATE USERS_OBJECTS SET [PERMISSION]=" + Convert.ToInt32(r["VALID"]) + ",[READONLY]=0,[FAVOURITE]=0,[TIMESTAMP]=GETDATE(),[USERNAME]='System' WHERE [ID_OBJECT]=" + r["IDSCHEDULE"] + " AND OBJECT_KIND = " + ((int)BIG.Static.Enum.LogicObjectKind.Schedule).ToString() + "  AND ID_USER= " + Id_User.ToString() + " ELSE INSERT INTO USERS_OBJECTS (ID_USER,ID_OBJECT, OBJECT_KIND ,[PERMISSION],[READONLY],[FAVOURITE],[TIMESTAMP],[USERNAME]) VALUES (" + Id_User.ToString() + "," + r["IDSCHEDULE"] + "," + ((int)BIG.Static.Enum.LogicObjectKind.Schedule).ToString() + ", " + Convert.ToInt32(r["VALID"]) + ",0,0,GETDATE(),'System');";
+                        sqlCommand1.CommandText = "IF (SELECT COUNT(ID) FROM USERS_OBJECTS WHERE OBJECT_KIND = " + ((int)global::BIG.Static.Enum.LogicObjectKind.Schedule).ToString() + " AND [ID_OBJECT]=" + r["IDSCHEDULE"] + " AND ID_USER=" + Id_User.ToString() + ") > 0 UPDATE USERS_OBJECTS SET [PERMISSION]=" + Convert.ToInt32(r["VALID"]) + ",[READONLY]=0,[FAVOURITE]=0,[TIMESTAMP]=GETDATE(),[USERNAME]='System' WHERE [ID_OBJECT]=" + r["IDSCHEDULE"] + " AND OBJECT_KIND = " + ((int)global::BIG.Static.Enum.LogicObjectKind.Schedule).ToString() + "  AND ID_USER= " + Id_User.ToString() + " ELSE INSERT INTO USERS_OBJECTS (ID_USER,ID_OBJECT, OBJECT_KIND ,[PERMISSION],[READONLY],[FAVOURITE],[TIMESTAMP],[USERNAME]) VALUES (" + Id_User.ToString() + "," + r["IDSCHEDULE"] + "," + ((int)global::BIG.Static.Enum.LogicObjectKind.Schedule).ToString() + ", " + Convert.ToInt32(r["VALID"]) + ",0,0,GETDATE(),'System');";
                         ExceptionMessage += sqlCommand1.CommandText + Environment.NewLine;
                         sqlCommand1.ExecuteNonQuery();
                     }
@@ -243,7 +242,7 @@ namespace BIG.Static
                     foreach (DataRow r in ListAssociations.Rows)
                     {
                         // Same upsert as for schedules, keyed by the Planning kind.
-                        sqlCommand1.CommandText = "IF (SELECT COUNT(ID) FROM USERS_OBJECTS WHERE OBJECT_KIND = " + ((int)BIG.Static.Enum.LogicObjectKind.Planning).ToString() + " AND [ID_OBJECT]=" + r["IDWEEKLYPLANNING"] + " AND ID_USER=" + Id_User.ToString() + ") > 0 UPDATE USERS_OBJECTS SET [PERMISSION]=" + Convert.ToInt32(r["VALID"]) + ",[READONLY]=0,[FAVOURITE]=0,[TIMESTAMP]=GETDATE(),[USERNAME]='System' WHERE [ID_OBJECT]=" + r["IDWEEKLYPLANNING"] + " AND OBJECT_KIND = " + ((int)BIG.Static.Enum.LogicObjectKind.Planning).ToString() + "  AND ID_USER= " + Id_User.ToString() + " ELSE INSERT INTO USERS_OBJECTS (ID_USER,ID_OBJECT, OBJECT_KIND ,[PERMISSION],[READONLY],[FAVOURITE],[TIMESTAMP],[USERNAME]) VALUES (" + Id_User.ToString() + "," + r["IDWEEKLYPLANNING"] + "," + ((int)BIG.Static.Enum.LogicObjectKind.Planning).ToString() + ", " + Convert.ToInt32(r["VALID"]) + ",0,0,GETDATE(),'System');";
+                        sqlCommand1.CommandText = "IF (SELECT COUNT(ID) FROM USERS_OBJECTS WHERE OBJECT_KIND = " + ((int)global::BIG.Static.Enum.LogicObjectKind.Planning).ToString() + " AND [ID_OBJECT]=" + r["IDWEEKLYPLANNING"] + " AND ID_USER=" + Id_User.ToString() + ") > 0 UPDATE USERS_OBJECTS SET [PERMISSION]=" + Convert.ToInt32(r["VALID"]) + ",[READONLY]=0,[FAVOURITE]=0,[TIMESTAMP]=GETDATE(),[USERNAME]='System' WHERE [ID_OBJECT]=" + r["IDWEEKLYPLANNING"] + " AND OBJECT_KIND = " + ((int)global::BIG.Static.Enum.LogicObjectKind.Planning).ToString() + "  AND ID_USER= " + Id_User.ToString() + " ELSE INSERT INTO USERS_OBJECTS (ID_USER,ID_OBJECT, OBJECT_KIND ,[PERMISSION],[READONLY],[FAVOURITE],[TIMESTAMP],[USERNAME]) VALUES (" + Id_User.ToString() + "," + r["IDWEEKLYPLANNING"] + "," + ((int)global::BIG.Static.Enum.LogicObjectKind.Planning).ToString() + ", " + Convert.ToInt32(r["VALID"]) + ",0,0,GETDATE(),'System');";
                         ExceptionMessage += sqlCommand1.CommandText + Environment.NewLine;
                         sqlCommand1.ExecuteNonQuery();
                     }
@@ -542,7 +541,7 @@ namespace BIG.Static
             else if (DeviceLockedState == EnvironmentDeviceLockedState.PartiallyLocked)
                 {
                 result = CardEnvironmentRoomColor.Yellow;
-            } else if (DeviceLockedState == EnvironmentDeviceLockedState.Unlocked)
+            } else if (DeviceLockedState == EnvironmentDeviceLockedState.NotLocked)
                 {
                 result = CardEnvironmentRoomColor.Grey;
             }

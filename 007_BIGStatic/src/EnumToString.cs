@@ -15,21 +15,21 @@ namespace BIG.Static
         /// Maps a registration type to its key text. The mapping is not one-to-one: two members
         /// share one string, and any unlisted value throws instead of returning a fallback.
         /// </summary>
-        public static string EnumRegistrationKeyAsString(BIG.Static.Enum.License.RegistrationType RegistrationType)
+        public static string EnumRegistrationKeyAsString(global::BIG.Static.Enum.License.RegistrationType RegistrationType)
         {
             string out_var = "";
 
             switch (RegistrationType)
             {
-                case BIG.Static.Enum.License.RegistrationType.Trial:
+                case global::BIG.Static.Enum.License.RegistrationType.Trial:
                     out_var = "TRIAL";
                     break;
 
 
-                case BIG.Static.Enum.License.RegistrationType.Full:
+                case global::BIG.Static.Enum.License.RegistrationType.Full:
                 // Full and OEM both produce "FULL". The text alone cannot tell them apart, so a
                 // caller that parses it back gets one value for both.
-                case BIG.Static.Enum.License.RegistrationType.OEM:
+                case global::BIG.Static.Enum.License.RegistrationType.OEM:
 
                     out_var = "FULL";
                     break;
@@ -49,25 +49,25 @@ namespace BIG.Static
         /// Maps a licence type to its key text. Every listed value sets the result and every other
         /// value throws, so the "-" initial value is never what the method returns.
         /// </summary>
-        public static string EnumTypeKeyAsString(BIG.Static.Enum.License.LicenceType LicenseType)
+        public static string EnumTypeKeyAsString(global::BIG.Static.Enum.License.LicenceType LicenseType)
         {
             string out_var = "-";
 
             switch (LicenseType)
             {
-                case BIG.Static.Enum.License.LicenceType.Access:
+                case global::BIG.Static.Enum.License.LicenceType.Access:
                     out_var = "ACCESS";
                     break;
 
-                case BIG.Static.Enum.License.LicenceType.Hotel:
+                case global::BIG.Static.Enum.License.LicenceType.Hotel:
                     out_var = "HOTEL";
                     break;
 
-                case BIG.Static.Enum.License.LicenceType.Bems:
+                case global::BIG.Static.Enum.License.LicenceType.Bems:
                     out_var = "BEMS";
                     break;
 
-                case BIG.Static.Enum.License.LicenceType.Building:
+                case global::BIG.Static.Enum.License.LicenceType.Building:
                     out_var = "BUILDING";
                     break;
                 default:
@@ -83,37 +83,37 @@ namespace BIG.Static
         /// Maps a licence version to its key text. Seven versions are listed, and any other value,
         /// including an integer cast to the enum, throws.
         /// </summary>
-        public static string EnumVersionTypeKeyAsString(BIG.Static.Enum.License.LicenceVersion LicenseVersion)
+        public static string EnumVersionTypeKeyAsString(global::BIG.Static.Enum.License.LicenceVersion LicenseVersion)
         {
             string out_var = "-";
 
             switch (LicenseVersion)
             {
-                case BIG.Static.Enum.License.LicenceVersion.Free:
+                case global::BIG.Static.Enum.License.LicenceVersion.Free:
                     out_var = "FREE";
                     break;
 
-                case BIG.Static.Enum.License.LicenceVersion.Mini:
+                case global::BIG.Static.Enum.License.LicenceVersion.Mini:
                     out_var = "MINI";
                     break;
 
-                case BIG.Static.Enum.License.LicenceVersion.Basic:
+                case global::BIG.Static.Enum.License.LicenceVersion.Basic:
                     out_var = "BASIC";
                     break;
 
-                case BIG.Static.Enum.License.LicenceVersion.Standard:
+                case global::BIG.Static.Enum.License.LicenceVersion.Standard:
                     out_var = "STANDARD";
                     break;
 
-                case BIG.Static.Enum.License.LicenceVersion.Professional:
+                case global::BIG.Static.Enum.License.LicenceVersion.Professional:
                     out_var = "PROFESSIONAL";
                     break;
 
-                case BIG.Static.Enum.License.LicenceVersion.Enterprise:
+                case global::BIG.Static.Enum.License.LicenceVersion.Enterprise:
                     out_var = "ENTERPRISE";
                     break;
 
-                case BIG.Static.Enum.License.LicenceVersion.Custom:
+                case global::BIG.Static.Enum.License.LicenceVersion.Custom:
                     out_var = "CUSTOM";
                     break;
 
@@ -130,7 +130,7 @@ namespace BIG.Static
         /// Maps a module to its key text. The strings are not always the enum member names, so
         /// Enum.ToString cannot stand in for this switch without changing the output.
         /// </summary>
-        public static string EnumModulesKeyAsString(BIG.Static.Enum.License.ModuleType Module)
+        public static string EnumModulesKeyAsString(global::BIG.Static.Enum.License.ModuleType Module)
         {
             string out_var = "";
             switch (Module)
@@ -140,76 +140,76 @@ namespace BIG.Static
                 // "REMOVEACTIVEMODULES". Likewise AddedGateway gives "ADDEDGATEWAYS",
                 // PlateRecognization gives "PLATERECOGNITION", EmegencyLamp gives "EMERGENCYLAMP"
                 // and Sercurity gives "SECURITY".
-                case BIG.Static.Enum.License.ModuleType.RemoveModules:
+                case global::BIG.Static.Enum.License.ModuleType.RemoveModules:
                     out_var = "REMOVEACTIVEMODULES";
                     break;
-                case BIG.Static.Enum.License.ModuleType.HospitalCall:
+                case global::BIG.Static.Enum.License.ModuleType.HospitalCall:
                     out_var = "HOSPITALCALL";
                     break;
-                case BIG.Static.Enum.License.ModuleType.Hotel:
+                case global::BIG.Static.Enum.License.ModuleType.Hotel:
                     out_var = "HOTEL";
                     break;
-                case BIG.Static.Enum.License.ModuleType.Fidelio:
+                case global::BIG.Static.Enum.License.ModuleType.Fidelio:
                     out_var = "FIDELIO";
                     break;
-                case BIG.Static.Enum.License.ModuleType.Sip:
+                case global::BIG.Static.Enum.License.ModuleType.Sip:
                     out_var = "SIP";
                     break;
-                case BIG.Static.Enum.License.ModuleType.SimonVoss:
+                case global::BIG.Static.Enum.License.ModuleType.SimonVoss:
                     out_var = "SIMONVOSS";
                     break;
-                case BIG.Static.Enum.License.ModuleType.Saflock:
+                case global::BIG.Static.Enum.License.ModuleType.Saflock:
                     out_var = "SAFLOCK";
                     break;
-                case BIG.Static.Enum.License.ModuleType.Salto:
+                case global::BIG.Static.Enum.License.ModuleType.Salto:
                     out_var = "SALTO";
                     break;
-                case BIG.Static.Enum.License.ModuleType.EmegencyLamp:
+                case global::BIG.Static.Enum.License.ModuleType.EmegencyLamp:
                     out_var = "EMERGENCYLAMP";
                     break;
-                case BIG.Static.Enum.License.ModuleType.Gsm:
+                case global::BIG.Static.Enum.License.ModuleType.Gsm:
                     out_var = "GSM";
                     break;
-                case BIG.Static.Enum.License.ModuleType.Intesis:
+                case global::BIG.Static.Enum.License.ModuleType.Intesis:
                     out_var = "INTESIS";
                     break;
-                case BIG.Static.Enum.License.ModuleType.Bluewave:
+                case global::BIG.Static.Enum.License.ModuleType.Bluewave:
                     out_var = "BLUEWAVE";
                     break;
-                case BIG.Static.Enum.License.ModuleType.AddedGateway:
+                case global::BIG.Static.Enum.License.ModuleType.AddedGateway:
                     out_var = "ADDEDGATEWAYS";
                     break;
-                case BIG.Static.Enum.License.ModuleType.PlateRecognization:
+                case global::BIG.Static.Enum.License.ModuleType.PlateRecognization:
                     out_var = "PLATERECOGNITION";
                     break;
-                case BIG.Static.Enum.License.ModuleType.Lora:
+                case global::BIG.Static.Enum.License.ModuleType.Lora:
                     out_var = "LORA";
                     break;
-                case BIG.Static.Enum.License.ModuleType.Ads:
+                case global::BIG.Static.Enum.License.ModuleType.Ads:
                     out_var = "ADS";
                     break;
-                case BIG.Static.Enum.License.ModuleType.Dahua:
+                case global::BIG.Static.Enum.License.ModuleType.Dahua:
                     out_var = "DAHUA";
                     break;
                 // Unlike the upper-case strings above, "Network", "ModBus" and "MBus" are mixed
                 // case. Any case-sensitive comparison against these values needs the exact casing
                 // kept.
-                case BIG.Static.Enum.License.ModuleType.Network:
+                case global::BIG.Static.Enum.License.ModuleType.Network:
                     out_var = "Network";
                     break;
-                case BIG.Static.Enum.License.ModuleType.Knx:
+                case global::BIG.Static.Enum.License.ModuleType.Knx:
                     out_var = "KNX";
                     break;
-                case BIG.Static.Enum.License.ModuleType.Modbus:
+                case global::BIG.Static.Enum.License.ModuleType.Modbus:
                     out_var = "ModBus";
                     break;
-                case BIG.Static.Enum.License.ModuleType.Mbus:
+                case global::BIG.Static.Enum.License.ModuleType.Mbus:
                     out_var = "MBus";
                     break;
-                case BIG.Static.Enum.License.ModuleType.Sercurity:
+                case global::BIG.Static.Enum.License.ModuleType.Sercurity:
                     out_var = "SECURITY";
                     break;
-                case BIG.Static.Enum.License.ModuleType.Lutron:
+                case global::BIG.Static.Enum.License.ModuleType.Lutron:
                     out_var = "LUTRON";
                     break;
                 default:
@@ -224,44 +224,44 @@ namespace BIG.Static
         /// an empty result means no error. Any value without a case, known or not, gets the generic
         /// message instead of throwing, unlike the licence mappings above.
         /// </summary>
-        public static string EnumExceptionKeyAsString(BIG.Static.Enum.License.KeyGeneratorException Exception)
+        public static string EnumExceptionKeyAsString(global::BIG.Static.Enum.License.KeyGeneratorException Exception)
         {
             string out_var = "";
             switch (Exception)
             {
                 // Empty text is the "no error" result. Callers testing for an empty string depend
                 // on this case staying empty.
-                case BIG.Static.Enum.License.KeyGeneratorException.NO_EXCEPTION:
+                case global::BIG.Static.Enum.License.KeyGeneratorException.NO_EXCEPTION:
                     out_var = "";
                     break;
 
-                case BIG.Static.Enum.License.KeyGeneratorException.INVALID_PARAMETER:
+                case global::BIG.Static.Enum.License.KeyGeneratorException.INVALID_PARAMETER:
                     out_var = "Un parametro è stato passato con un valore inammissiblie";
                     break;
 
-                case BIG.Static.Enum.License.KeyGeneratorException.REGISTRATION_NOT_RECOGNIZED:
+                case global::BIG.Static.Enum.License.KeyGeneratorException.REGISTRATION_NOT_RECOGNIZED:
                     out_var = "E' stato fatto riferimento ad una tipologia di registrazione non esistente";
                     break;
-                case BIG.Static.Enum.License.KeyGeneratorException.VERSION_NOT_RECOGNIZED:
+                case global::BIG.Static.Enum.License.KeyGeneratorException.VERSION_NOT_RECOGNIZED:
                     out_var = "E' stato fatto riferimento ad una versione non esistente";
                     break;
-                case BIG.Static.Enum.License.KeyGeneratorException.LICENSE_NOT_RECOGNIZED:
+                case global::BIG.Static.Enum.License.KeyGeneratorException.LICENSE_NOT_RECOGNIZED:
                     out_var = "E' stato fatto riferimento ad una tipologia di licenza non esistente";
                     break;
-                case BIG.Static.Enum.License.KeyGeneratorException.MODULE_NOT_REC:
+                case global::BIG.Static.Enum.License.KeyGeneratorException.MODULE_NOT_REC:
                     out_var = "E' stato fatto riferimento ad una tipologia di modulo aggiuntivo non esistente";
                     break;
-                case BIG.Static.Enum.License.KeyGeneratorException.KEY_NOT_GENERATED:
+                case global::BIG.Static.Enum.License.KeyGeneratorException.KEY_NOT_GENERATED:
                     out_var = "Errore nella generazione della chiave.";
                     break;
-                case BIG.Static.Enum.License.KeyGeneratorException.EXCEPTION_IN_EXCEPTION:
+                case global::BIG.Static.Enum.License.KeyGeneratorException.EXCEPTION_IN_EXCEPTION:
                     out_var = "Un ecceczione nella gestione dell'eccezione?";
                     break;
-                case BIG.Static.Enum.License.KeyGeneratorException.LICENSE_NOT_ENCRYPTED:
+                case global::BIG.Static.Enum.License.KeyGeneratorException.LICENSE_NOT_ENCRYPTED:
                     out_var = "Errore nella generazione (cifratura) della licenza";
                     break;
 
-                case BIG.Static.Enum.License.KeyGeneratorException.LICENSE_NOT_DECRYPTED:
+                case global::BIG.Static.Enum.License.KeyGeneratorException.LICENSE_NOT_DECRYPTED:
                     out_var = "Errore nella estrazione (decifratura) della licenza";
                     break;
 
@@ -279,43 +279,43 @@ namespace BIG.Static
         /// Maps a data format to its upper-case name. Multi-word formats use an underscore, e.g.
         /// ByteArray gives "BYTE_ARRAY" and DateTime gives "DATE_TIME".
         /// </summary>
-        public static string HiLevelDataFormatAsString(BIG.Static.Enum.HiLevelDataFormat HiLevelDataFormat)
+        public static string HiLevelDataFormatAsString(global::BIG.Static.Enum.HiLevelDataFormat HiLevelDataFormat)
         {
             string out_var = "";
 
             switch (HiLevelDataFormat)
             {
-                case BIG.Static.Enum.HiLevelDataFormat.Boolean:
+                case global::BIG.Static.Enum.HiLevelDataFormat.Boolean:
                     out_var = "BOOLEAN";
                     break;
-                case BIG.Static.Enum.HiLevelDataFormat.ByteArray:
+                case global::BIG.Static.Enum.HiLevelDataFormat.ByteArray:
                     out_var = "BYTE_ARRAY";
                     break;
-                case BIG.Static.Enum.HiLevelDataFormat.Char:
+                case global::BIG.Static.Enum.HiLevelDataFormat.Char:
                     out_var = "CHAR";
                     break;
-                case BIG.Static.Enum.HiLevelDataFormat.Date:
+                case global::BIG.Static.Enum.HiLevelDataFormat.Date:
                     out_var = "DATE";
                     break;
-                case BIG.Static.Enum.HiLevelDataFormat.DateTime:
+                case global::BIG.Static.Enum.HiLevelDataFormat.DateTime:
                     out_var = "DATE_TIME";
                     break;
-                case BIG.Static.Enum.HiLevelDataFormat.Float:
+                case global::BIG.Static.Enum.HiLevelDataFormat.Float:
                     out_var = "FLOAT";
                     break;
-                case BIG.Static.Enum.HiLevelDataFormat.Integer:
+                case global::BIG.Static.Enum.HiLevelDataFormat.Integer:
                     out_var = "INTEGER";
                     break;
-                case BIG.Static.Enum.HiLevelDataFormat.String:
+                case global::BIG.Static.Enum.HiLevelDataFormat.String:
                     out_var = "STRING";
                     break;
-                case BIG.Static.Enum.HiLevelDataFormat.Time:
+                case global::BIG.Static.Enum.HiLevelDataFormat.Time:
                     out_var = "TIME";
                     break;
-                case BIG.Static.Enum.HiLevelDataFormat.Unknown:
+                case global::BIG.Static.Enum.HiLevelDataFormat.Unknown:
                     out_var = "UNKNOWN";
                     break;
-                case BIG.Static.Enum.HiLevelDataFormat.XML:
+                case global::BIG.Static.Enum.HiLevelDataFormat.XML:
                     out_var = "XML";
                     break;
                 // Values without a case fall back to "STRING", not "UNKNOWN". An out-of-range
@@ -333,33 +333,33 @@ namespace BIG.Static
         /// Maps a priority to a short name without the "Priority" prefix, e.g.
         /// PriorityGatewayDefined gives "GatewayDefined".
         /// </summary>
-        public static string PriorityAsString(BIG.Static.Enum.Priority Priority)
+        public static string PriorityAsString(global::BIG.Static.Enum.Priority Priority)
         {
             string out_var = "";
 
             switch (Priority)
             {
-                case BIG.Static.Enum.Priority.PriorityAlarm:
+                case global::BIG.Static.Enum.Priority.PriorityAlarm:
                     out_var = "Alarm";
                     break;
 
-                case BIG.Static.Enum.Priority.PriorityDefault:
+                case global::BIG.Static.Enum.Priority.PriorityDefault:
                     out_var = "Default";
                     break;
 
-                case BIG.Static.Enum.Priority.PriorityGatewayDefined:
+                case global::BIG.Static.Enum.Priority.PriorityGatewayDefined:
                     out_var = "GatewayDefined";
                     break;
 
-                case BIG.Static.Enum.Priority.PriorityHigh:
+                case global::BIG.Static.Enum.Priority.PriorityHigh:
                     out_var = "High";
                     break;
 
-                case BIG.Static.Enum.Priority.PriorityLow:
+                case global::BIG.Static.Enum.Priority.PriorityLow:
                     out_var = "Low";
                     break;
 
-                case BIG.Static.Enum.Priority.PrioritySystem:
+                case global::BIG.Static.Enum.Priority.PrioritySystem:
                     out_var = "System";
                     break;
 
@@ -377,49 +377,49 @@ namespace BIG.Static
         /// Maps a guest or staff state to fixed Italian text. There is no language parameter, so
         /// the output is Italian whatever the user's language.
         /// </summary>
-        public static string CustomerStaffStateAsString(BIG.Static.Enum.CustomerStaffState Value)
+        public static string CustomerStaffStateAsString(global::BIG.Static.Enum.CustomerStaffState Value)
         {
             string out_var = "";
 
             switch (Value)
             {
-                case BIG.Static.Enum.CustomerStaffState.Archived:
+                case global::BIG.Static.Enum.CustomerStaffState.Archived:
                     out_var = "Archivio";
                     break;
 
-                case BIG.Static.Enum.CustomerStaffState.Active:
+                case global::BIG.Static.Enum.CustomerStaffState.Active:
                     out_var = "Attivo";
                     break;
 
-                case BIG.Static.Enum.CustomerStaffState.Authorized:
+                case global::BIG.Static.Enum.CustomerStaffState.Authorized:
                     out_var = "Autorizzato";
                     break;
 
-                case BIG.Static.Enum.CustomerStaffState.Blocked:
+                case global::BIG.Static.Enum.CustomerStaffState.Blocked:
                     out_var = "Bloccato";
                     break;
 
-                case BIG.Static.Enum.CustomerStaffState.CheckIn:
+                case global::BIG.Static.Enum.CustomerStaffState.CheckIn:
                     out_var = "Check-In";
                     break;
 
-                case BIG.Static.Enum.CustomerStaffState.Incoming:
+                case global::BIG.Static.Enum.CustomerStaffState.Incoming:
                     out_var = "In Arrivo";
                     break;
 
-                case BIG.Static.Enum.CustomerStaffState.Outgoing:
+                case global::BIG.Static.Enum.CustomerStaffState.Outgoing:
                     out_var = "In Partenza";
                     break;
 
-                case BIG.Static.Enum.CustomerStaffState.NotArrived:
+                case global::BIG.Static.Enum.CustomerStaffState.NotArrived:
                     out_var = "Non Arrivato";
                     break;
 
-                case BIG.Static.Enum.CustomerStaffState.Overtime:
+                case global::BIG.Static.Enum.CustomerStaffState.Overtime:
                     out_var = "Overtime";
                     break;
 
-                case BIG.Static.Enum.CustomerStaffState.Booked:
+                case global::BIG.Static.Enum.CustomerStaffState.Booked:
                     out_var = "Prenotato";
                     break;
             }
@@ -432,33 +432,33 @@ namespace BIG.Static
         /// "Prenotata" where CustomerStaffState.Booked gives "Prenotato". Unlisted values return
         /// "".
         /// </summary>
-        public static string ReservationStateAsString(BIG.Static.Enum.ReservationState Value)
+        public static string ReservationStateAsString(global::BIG.Static.Enum.ReservationState Value)
         {
             string out_var = "";
 
             switch (Value)
             {
-                case BIG.Static.Enum.ReservationState.Archived:
+                case global::BIG.Static.Enum.ReservationState.Archived:
                     out_var = "Archivio";
                     break;
 
-                case BIG.Static.Enum.ReservationState.Assigned:
+                case global::BIG.Static.Enum.ReservationState.Assigned:
                     out_var = "Assegnata";
                     break;
 
-                case BIG.Static.Enum.ReservationState.CheckIn:
+                case global::BIG.Static.Enum.ReservationState.CheckIn:
                     out_var = "Check-In";
                     break;
 
-                case BIG.Static.Enum.ReservationState.Maintenance:
+                case global::BIG.Static.Enum.ReservationState.Maintenance:
                     out_var = "Manutenzione";
                     break;
 
-                case BIG.Static.Enum.ReservationState.Booked:
+                case global::BIG.Static.Enum.ReservationState.Booked:
                     out_var = "Prenotata";
                     break;
 
-                case BIG.Static.Enum.ReservationState.Temporary:
+                case global::BIG.Static.Enum.ReservationState.Temporary:
                     out_var = "Temporanea";
                     break;
             }
@@ -470,90 +470,90 @@ namespace BIG.Static
         /// Maps a user permission to text identical to its member name. There is no default case,
         /// so an unlisted value returns "".
         /// </summary>
-        public static string UserFunctionAsString(BIG.Static.Enum.UserFunction Value)
+        public static string UserFunctionAsString(global::BIG.Static.Enum.UserFunction Value)
         {
             string out_var = "";
 
             switch (Value)
             {
-                case BIG.Static.Enum.UserFunction.AdministrationSection:
+                case global::BIG.Static.Enum.UserFunction.AdministrationSection:
                     out_var = "AdministrationSection";
                     break;
 
-                case BIG.Static.Enum.UserFunction.AlarmLists:
+                case global::BIG.Static.Enum.UserFunction.AlarmLists:
                     out_var = "AlarmLists";
                     break;
 
-                case BIG.Static.Enum.UserFunction.AlarmsResolution:
+                case global::BIG.Static.Enum.UserFunction.AlarmsResolution:
                     out_var = "AlarmsResolution";
                     break;
 
-                case BIG.Static.Enum.UserFunction.BackupRestore:
+                case global::BIG.Static.Enum.UserFunction.BackupRestore:
                     out_var = "BackupRestore";
                     break;
 
-                case BIG.Static.Enum.UserFunction.BusConnectionParameters:
+                case global::BIG.Static.Enum.UserFunction.BusConnectionParameters:
                     out_var = "BusConnectionParameters";
                     break;
 
-                case BIG.Static.Enum.UserFunction.ChangePassword:
+                case global::BIG.Static.Enum.UserFunction.ChangePassword:
                     out_var = "ChangePassword";
                     break;
 
-                case BIG.Static.Enum.UserFunction.ControlDevices:
+                case global::BIG.Static.Enum.UserFunction.ControlDevices:
                     out_var = "ControlDevices";
                     break;
 
-                case BIG.Static.Enum.UserFunction.ControlMaster:
+                case global::BIG.Static.Enum.UserFunction.ControlMaster:
                     out_var = "ControlMaster";
                     break;
 
-                case BIG.Static.Enum.UserFunction.ETSConfiguration:
+                case global::BIG.Static.Enum.UserFunction.ETSConfiguration:
                     out_var = "ETSConfiguration";
                     break;
 
-                case BIG.Static.Enum.UserFunction.EventsLists:
+                case global::BIG.Static.Enum.UserFunction.EventsLists:
                     out_var = "EventsLists";
                     break;
 
-                case BIG.Static.Enum.UserFunction.GeneralSettings:
+                case global::BIG.Static.Enum.UserFunction.GeneralSettings:
                     out_var = "GeneralSettings";
                     break;
 
-                case BIG.Static.Enum.UserFunction.GeneralSettingsCustomization:
+                case global::BIG.Static.Enum.UserFunction.GeneralSettingsCustomization:
                     out_var = "GeneralSettingsCustomization";
                     break;
 
-                case BIG.Static.Enum.UserFunction.ReceptionSection:
+                case global::BIG.Static.Enum.UserFunction.ReceptionSection:
                     out_var = "ReceptionSection";
                     break;
 
-                case BIG.Static.Enum.UserFunction.RoomSettings:
+                case global::BIG.Static.Enum.UserFunction.RoomSettings:
                     out_var = "RoomSettings";
                     break;
 
-                case BIG.Static.Enum.UserFunction.ScenarioConfiguration:
+                case global::BIG.Static.Enum.UserFunction.ScenarioConfiguration:
                     out_var = "ScenarioConfiguration";
                     break;
 
-                case BIG.Static.Enum.UserFunction.ScenariosActivation:
+                case global::BIG.Static.Enum.UserFunction.ScenariosActivation:
                     out_var = "ScenariosActivation";
                     break;
 
 
-                case BIG.Static.Enum.UserFunction.SchedulingConfiguration:
+                case global::BIG.Static.Enum.UserFunction.SchedulingConfiguration:
                     out_var = "SchedulingConfiguration";
                     break;
 
-                case BIG.Static.Enum.UserFunction.UsersManager:
+                case global::BIG.Static.Enum.UserFunction.UsersManager:
                     out_var = "UsersManager";
                     break;
 
-                case BIG.Static.Enum.UserFunction.ViewConfiguration:
+                case global::BIG.Static.Enum.UserFunction.ViewConfiguration:
                     out_var = "ViewConfiguration";
                     break;
 
-                case BIG.Static.Enum.UserFunction.ViewCustomization:
+                case global::BIG.Static.Enum.UserFunction.ViewCustomization:
                     out_var = "ViewCustomization";
                     break;
             }
@@ -569,13 +569,13 @@ namespace BIG.Static
         /// and UserLanguage is not read at all in that case. A null UserLanguage throws
         /// NullReferenceException at the first ToLower, but only when Area matches a listed case.
         /// </summary>
-        public static string BlackBoxAreaAsString(string UserLanguage, BIG.Static.Enum.BlackBox.Area Area)
+        public static string BlackBoxAreaAsString(string UserLanguage, global::BIG.Static.Enum.BlackBox.Area Area)
         {
             string out_var = "";
 
             switch (Area)
             {
-                case BIG.Static.Enum.BlackBox.Area.AccessControl:
+                case global::BIG.Static.Enum.BlackBox.Area.AccessControl:
                     // "it" is tested before "en", so a tag containing both goes to Italian. For
                     // example, "en-IT" lower-cases to "en-it" and yields "Controllo accessi".
                     // Swapping the two tests changes that result. All the BlackBox methods below
@@ -591,7 +591,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Area.Configurations:
+                case global::BIG.Static.Enum.BlackBox.Area.Configurations:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Configurazione";
@@ -603,7 +603,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Area.GroupAddresses:
+                case global::BIG.Static.Enum.BlackBox.Area.GroupAddresses:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Indirizzi di gruppo";
@@ -615,7 +615,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Area.History:
+                case global::BIG.Static.Enum.BlackBox.Area.History:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Storico";
@@ -627,7 +627,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Area.LogicsAndAlarms:
+                case global::BIG.Static.Enum.BlackBox.Area.LogicsAndAlarms:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Logiche ed allarmi";
@@ -639,7 +639,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Area.PMS:
+                case global::BIG.Static.Enum.BlackBox.Area.PMS:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Integrazione PMS";
@@ -651,7 +651,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Area.ScenariosAndSchedules:
+                case global::BIG.Static.Enum.BlackBox.Area.ScenariosAndSchedules:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Scenari e schedulazioni";
@@ -663,7 +663,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Area.Settings:
+                case global::BIG.Static.Enum.BlackBox.Area.Settings:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Impostazioni";
@@ -675,7 +675,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Area.Supervision:
+                case global::BIG.Static.Enum.BlackBox.Area.Supervision:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Supervisioni";
@@ -696,13 +696,13 @@ namespace BIG.Static
         /// Anything else gives "". Section values with no case also give "", and a null
         /// UserLanguage throws only when a listed case is hit.
         /// </summary>
-        public static string BlackBoxSectionAsString(string UserLanguage, BIG.Static.Enum.BlackBox.Section Section)
+        public static string BlackBoxSectionAsString(string UserLanguage, global::BIG.Static.Enum.BlackBox.Section Section)
         {
             string out_var = "";
 
             switch (Section)
             {
-                case BIG.Static.Enum.BlackBox.Section.AccessControl_Cards:
+                case global::BIG.Static.Enum.BlackBox.Section.AccessControl_Cards:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Tessere";
@@ -714,7 +714,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Section.AccessControl_CustomerStaff:
+                case global::BIG.Static.Enum.BlackBox.Section.AccessControl_CustomerStaff:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Clienti e personale";
@@ -726,7 +726,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Section.AccessControl_Reservation:
+                case global::BIG.Static.Enum.BlackBox.Section.AccessControl_Reservation:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Prenotazioni";
@@ -738,7 +738,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Section.AccessControl_Timeslots:
+                case global::BIG.Static.Enum.BlackBox.Section.AccessControl_Timeslots:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Fasce orarie";
@@ -753,7 +753,7 @@ namespace BIG.Static
                 // Both branches set the same text, but the language tests are still needed. A
                 // language matching neither "it" nor "en" leaves the result as "". Removing the
                 // tests would change that to the text below.
-                case BIG.Static.Enum.BlackBox.Section.Configurations_ABBMAC2:
+                case global::BIG.Static.Enum.BlackBox.Section.Configurations_ABBMAC2:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "ABB MAC2";
@@ -765,7 +765,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Section.Configurations_Calendars:
+                case global::BIG.Static.Enum.BlackBox.Section.Configurations_Calendars:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Calendari";
@@ -777,7 +777,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Section.Configurations_CardProgrammers:
+                case global::BIG.Static.Enum.BlackBox.Section.Configurations_CardProgrammers:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Programmatori di tessere";
@@ -789,7 +789,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Section.Configurations_DateTimePlantCode:
+                case global::BIG.Static.Enum.BlackBox.Section.Configurations_DateTimePlantCode:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Data, ora, codice impianto";
@@ -801,7 +801,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Section.Configurations_Devices:
+                case global::BIG.Static.Enum.BlackBox.Section.Configurations_Devices:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Dispositivi";
@@ -813,7 +813,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Section.Configurations_Gateways:
+                case global::BIG.Static.Enum.BlackBox.Section.Configurations_Gateways:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Gateways";
@@ -825,7 +825,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Section.Configurations_Topology:
+                case global::BIG.Static.Enum.BlackBox.Section.Configurations_Topology:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Topologia";
@@ -837,7 +837,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Section.Configurations_TreeNode:
+                case global::BIG.Static.Enum.BlackBox.Section.Configurations_TreeNode:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Albero degli indirizzi";
@@ -849,7 +849,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Section.Configurations_UnitOfMeasure:
+                case global::BIG.Static.Enum.BlackBox.Section.Configurations_UnitOfMeasure:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Unità di misure";
@@ -861,7 +861,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Section.Configurations_User:
+                case global::BIG.Static.Enum.BlackBox.Section.Configurations_User:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Utenti";
@@ -873,7 +873,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Section.Configurations_UserGroup:
+                case global::BIG.Static.Enum.BlackBox.Section.Configurations_UserGroup:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Gruppi di utenti";
@@ -885,7 +885,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Section.Configurations_Workstation:
+                case global::BIG.Static.Enum.BlackBox.Section.Configurations_Workstation:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Postazioni di lavoro";
@@ -897,7 +897,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Section.History_Access:
+                case global::BIG.Static.Enum.BlackBox.Section.History_Access:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Accessi";
@@ -909,7 +909,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Section.History_Logic:
+                case global::BIG.Static.Enum.BlackBox.Section.History_Logic:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Logiche ed allarmi";
@@ -920,7 +920,7 @@ namespace BIG.Static
                     }
                     break;
 
-                case BIG.Static.Enum.BlackBox.Section.LogicsAndAlarms_Alarms:
+                case global::BIG.Static.Enum.BlackBox.Section.LogicsAndAlarms_Alarms:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Allarmi";
@@ -932,7 +932,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Section.LogicsAndAlarms_CustomLogic:
+                case global::BIG.Static.Enum.BlackBox.Section.LogicsAndAlarms_CustomLogic:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Logiche personalizzate";
@@ -944,7 +944,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Section.LogicsAndAlarms_CustomMacro:
+                case global::BIG.Static.Enum.BlackBox.Section.LogicsAndAlarms_CustomMacro:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Macro personalizzate";
@@ -956,7 +956,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Section.LogicsAndAlarms_LogicGroups:
+                case global::BIG.Static.Enum.BlackBox.Section.LogicsAndAlarms_LogicGroups:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Gruppi di logiche";
@@ -968,7 +968,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Section.LogicsAndAlarms_Logics:
+                case global::BIG.Static.Enum.BlackBox.Section.LogicsAndAlarms_Logics:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Logiche";
@@ -980,7 +980,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Section.LogicsAndAlarms_Macro:
+                case global::BIG.Static.Enum.BlackBox.Section.LogicsAndAlarms_Macro:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Macro";
@@ -992,7 +992,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Section.ScenariosAndSchedules_Scenarios:
+                case global::BIG.Static.Enum.BlackBox.Section.ScenariosAndSchedules_Scenarios:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Scenari";
@@ -1004,7 +1004,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Section.ScenariosAndSchedules_Schedules:
+                case global::BIG.Static.Enum.BlackBox.Section.ScenariosAndSchedules_Schedules:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Schedulazioni";
@@ -1016,7 +1016,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Section.Settings_Server:
+                case global::BIG.Static.Enum.BlackBox.Section.Settings_Server:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Server";
@@ -1028,7 +1028,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Section.Settings_Software:
+                case global::BIG.Static.Enum.BlackBox.Section.Settings_Software:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Applicativi";
@@ -1048,13 +1048,13 @@ namespace BIG.Static
         /// Same language rules as BlackBoxAreaAsString: "it" is matched before "en", other
         /// languages give "", and unlisted Category values give "".
         /// </summary>
-        public static string BlackBoxCategoryAsString(string UserLanguage, BIG.Static.Enum.BlackBox.Category Category)
+        public static string BlackBoxCategoryAsString(string UserLanguage, global::BIG.Static.Enum.BlackBox.Category Category)
         {
             string out_var = "";
 
             switch (Category)
             {
-                case BIG.Static.Enum.BlackBox.Category.AccessControl_Cards_Accesses:
+                case global::BIG.Static.Enum.BlackBox.Category.AccessControl_Cards_Accesses:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Accessi";
@@ -1066,7 +1066,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Category.AccessControl_Cards_Card:
+                case global::BIG.Static.Enum.BlackBox.Category.AccessControl_Cards_Card:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Tessere";
@@ -1078,7 +1078,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Category.AccessControl_Cards_POSHistory:
+                case global::BIG.Static.Enum.BlackBox.Category.AccessControl_Cards_POSHistory:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Movimento POS";
@@ -1090,7 +1090,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Category.AccessControl_CustomerStaff_Customer:
+                case global::BIG.Static.Enum.BlackBox.Category.AccessControl_CustomerStaff_Customer:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Clienti";
@@ -1102,7 +1102,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Category.AccessControl_CustomerStaff_Staff:
+                case global::BIG.Static.Enum.BlackBox.Category.AccessControl_CustomerStaff_Staff:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Personale";
@@ -1114,7 +1114,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Category.Configurations_ABBMAC2_DeviceRelation:
+                case global::BIG.Static.Enum.BlackBox.Category.Configurations_ABBMAC2_DeviceRelation:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Relazioni tra dispositivi";
@@ -1126,7 +1126,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Category.Configurations_ABBMAC2_Group:
+                case global::BIG.Static.Enum.BlackBox.Category.Configurations_ABBMAC2_Group:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Gruppi";
@@ -1138,7 +1138,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Category.Configurations_ABBMAC2_PlantCode:
+                case global::BIG.Static.Enum.BlackBox.Category.Configurations_ABBMAC2_PlantCode:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Codici impianto";
@@ -1150,7 +1150,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Category.Configurations_Calendars_Calendars:
+                case global::BIG.Static.Enum.BlackBox.Category.Configurations_Calendars_Calendars:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Calendari";
@@ -1162,7 +1162,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Category.Configurations_Calendars_Series:
+                case global::BIG.Static.Enum.BlackBox.Category.Configurations_Calendars_Series:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Serie";
@@ -1174,7 +1174,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Category.Configurations_Devices_DeviceKinds:
+                case global::BIG.Static.Enum.BlackBox.Category.Configurations_Devices_DeviceKinds:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Tipologie";
@@ -1186,7 +1186,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Category.Configurations_Devices_Devices:
+                case global::BIG.Static.Enum.BlackBox.Category.Configurations_Devices_Devices:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Dispositivi";
@@ -1200,7 +1200,7 @@ namespace BIG.Static
 
                 // Brand and protocol names here are identical in both languages. The two branches
                 // exist only so that other languages still get "".
-                case BIG.Static.Enum.BlackBox.Category.Configurations_Gateways_calraViaMyHome:
+                case global::BIG.Static.Enum.BlackBox.Category.Configurations_Gateways_calraViaMyHome:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "calraVia MyHome";
@@ -1212,7 +1212,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Category.Configurations_Gateways_SaflokSystem6000:
+                case global::BIG.Static.Enum.BlackBox.Category.Configurations_Gateways_SaflokSystem6000:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Dorma Kaba Saflok System 6000";
@@ -1224,7 +1224,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Category.Configurations_Gateways_SaltoIS:
+                case global::BIG.Static.Enum.BlackBox.Category.Configurations_Gateways_SaltoIS:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "SALTO XS4 ProAccess Hams Industry Standard";
@@ -1236,7 +1236,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Category.Configurations_Gateways_CardProgrammer:
+                case global::BIG.Static.Enum.BlackBox.Category.Configurations_Gateways_CardProgrammer:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Programmatori di tessere";
@@ -1248,7 +1248,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Category.Configurations_Gateways_Clinos:
+                case global::BIG.Static.Enum.BlackBox.Category.Configurations_Gateways_Clinos:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Clinos";
@@ -1260,7 +1260,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Category.Configurations_Gateways_Crestron:
+                case global::BIG.Static.Enum.BlackBox.Category.Configurations_Gateways_Crestron:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Crestron";
@@ -1272,7 +1272,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Category.Configurations_Gateways_GSM:
+                case global::BIG.Static.Enum.BlackBox.Category.Configurations_Gateways_GSM:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "GSM";
@@ -1284,7 +1284,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Category.Configurations_Gateways_Keypad:
+                case global::BIG.Static.Enum.BlackBox.Category.Configurations_Gateways_Keypad:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Testierini";
@@ -1296,7 +1296,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Category.Configurations_Gateways_KNX:
+                case global::BIG.Static.Enum.BlackBox.Category.Configurations_Gateways_KNX:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "KNX";
@@ -1308,7 +1308,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Category.Configurations_Gateways_Master:
+                case global::BIG.Static.Enum.BlackBox.Category.Configurations_Gateways_Master:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Master";
@@ -1320,7 +1320,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Category.Configurations_Gateways_Modbus:
+                case global::BIG.Static.Enum.BlackBox.Category.Configurations_Gateways_Modbus:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Modbus";
@@ -1332,7 +1332,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Category.Configurations_Gateways_Settings:
+                case global::BIG.Static.Enum.BlackBox.Category.Configurations_Gateways_Settings:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Impostazioni";
@@ -1344,7 +1344,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Category.Configurations_Gateways_SIP:
+                case global::BIG.Static.Enum.BlackBox.Category.Configurations_Gateways_SIP:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "SIP";
@@ -1355,7 +1355,7 @@ namespace BIG.Static
                     }
                     break;
 
-                case BIG.Static.Enum.BlackBox.Category.Configurations_Topology_Area:
+                case global::BIG.Static.Enum.BlackBox.Category.Configurations_Topology_Area:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Aree";
@@ -1367,7 +1367,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Category.Configurations_Topology_Environment:
+                case global::BIG.Static.Enum.BlackBox.Category.Configurations_Topology_Environment:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Ambienti";
@@ -1379,7 +1379,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Category.Configurations_Topology_EnvironmentRelations:
+                case global::BIG.Static.Enum.BlackBox.Category.Configurations_Topology_EnvironmentRelations:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Relazione tra ambienti";
@@ -1391,7 +1391,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Category.Settings_Software_CurrentUser:
+                case global::BIG.Static.Enum.BlackBox.Category.Settings_Software_CurrentUser:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Utente corrente";
@@ -1403,7 +1403,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Category.Settings_Software_Database:
+                case global::BIG.Static.Enum.BlackBox.Category.Settings_Software_Database:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Database";
@@ -1415,7 +1415,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Category.Settings_Software_General:
+                case global::BIG.Static.Enum.BlackBox.Category.Settings_Software_General:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Generali";
@@ -1427,7 +1427,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Category.Settings_Software_Log:
+                case global::BIG.Static.Enum.BlackBox.Category.Settings_Software_Log:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Registro errori";
@@ -1439,7 +1439,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Category.Settings_Software_MasterGateway:
+                case global::BIG.Static.Enum.BlackBox.Category.Settings_Software_MasterGateway:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Master Gateway";
@@ -1460,14 +1460,14 @@ namespace BIG.Static
         /// when UserLanguage contains "it" or "en". Otherwise, or for an unlisted value, the result
         /// is "".
         /// </summary>
-        public static string BlackBoxSubCategoryAsString(string UserLanguage, BIG.Static.Enum.BlackBox.SubCategory SubCategory)
+        public static string BlackBoxSubCategoryAsString(string UserLanguage, global::BIG.Static.Enum.BlackBox.SubCategory SubCategory)
         {
             string out_var = "";
 
             switch (SubCategory)
             {
                 // The number is returned verbatim as display text for both languages.
-                case BIG.Static.Enum.BlackBox.SubCategory.Configurations_Gateways_CardProgrammer_5577:
+                case global::BIG.Static.Enum.BlackBox.SubCategory.Configurations_Gateways_CardProgrammer_5577:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "5577";
@@ -1479,7 +1479,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.SubCategory.Configurations_Gateways_CardProgrammer_eElecton:
+                case global::BIG.Static.Enum.BlackBox.SubCategory.Configurations_Gateways_CardProgrammer_eElecton:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "eElectron";
@@ -1491,7 +1491,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.SubCategory.Configurations_Gateways_CardProgrammer_Gewiss:
+                case global::BIG.Static.Enum.BlackBox.SubCategory.Configurations_Gateways_CardProgrammer_Gewiss:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Gewiss";
@@ -1503,7 +1503,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.SubCategory.Configurations_Gateways_CardProgrammer_Mifare:
+                case global::BIG.Static.Enum.BlackBox.SubCategory.Configurations_Gateways_CardProgrammer_Mifare:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Mifare";
@@ -1515,7 +1515,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.SubCategory.Configurations_Gateways_CardProgrammer_Schneider:
+                case global::BIG.Static.Enum.BlackBox.SubCategory.Configurations_Gateways_CardProgrammer_Schneider:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Schneider";
@@ -1527,7 +1527,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.SubCategory.Configurations_Gateways_CardProgrammer_Siemens:
+                case global::BIG.Static.Enum.BlackBox.SubCategory.Configurations_Gateways_CardProgrammer_Siemens:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Siemens";
@@ -1539,7 +1539,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.SubCategory.Configurations_Gateways_CardProgrammer_MelvetoWC:
+                case global::BIG.Static.Enum.BlackBox.SubCategory.Configurations_Gateways_CardProgrammer_MelvetoWC:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Melveto TalteTia";
@@ -1551,7 +1551,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.SubCategory.Configurations_Gateways_CardProgrammer_MelvetoWCP:
+                case global::BIG.Static.Enum.BlackBox.SubCategory.Configurations_Gateways_CardProgrammer_MelvetoWCP:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Melveto Weel-Contact Suite";
@@ -1571,13 +1571,13 @@ namespace BIG.Static
         /// Same language rules as BlackBoxAreaAsString: "it" wins over "en", other languages and
         /// unlisted Action values give "". A null UserLanguage throws only for a listed Action.
         /// </summary>
-        public static string BlackBoxActionAsString(string UserLanguage, BIG.Static.Enum.BlackBox.Action Action)
+        public static string BlackBoxActionAsString(string UserLanguage, global::BIG.Static.Enum.BlackBox.Action Action)
         {
             string out_var = "";
 
             switch (Action)
             {
-                case BIG.Static.Enum.BlackBox.Action.CardAccessAllow:
+                case global::BIG.Static.Enum.BlackBox.Action.CardAccessAllow:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Abilitazione accesso";
@@ -1589,7 +1589,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Action.CardAccessDeny:
+                case global::BIG.Static.Enum.BlackBox.Action.CardAccessDeny:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Blocco accesso";
@@ -1601,7 +1601,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Action.CardActivate:
+                case global::BIG.Static.Enum.BlackBox.Action.CardActivate:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Attivazione tessera";
@@ -1613,7 +1613,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Action.CardBlank:
+                case global::BIG.Static.Enum.BlackBox.Action.CardBlank:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Inizializzazione tessera";
@@ -1625,7 +1625,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Action.CardBlock:
+                case global::BIG.Static.Enum.BlackBox.Action.CardBlock:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Blocco tessera";
@@ -1637,7 +1637,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Action.CardClone:
+                case global::BIG.Static.Enum.BlackBox.Action.CardClone:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Clonazione tessera";
@@ -1649,7 +1649,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Action.CardCopy:
+                case global::BIG.Static.Enum.BlackBox.Action.CardCopy:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Copia tessera";
@@ -1661,7 +1661,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Action.CardDeactivate:
+                case global::BIG.Static.Enum.BlackBox.Action.CardDeactivate:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Disattivazione tessera";
@@ -1673,7 +1673,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Action.CardRead:
+                case global::BIG.Static.Enum.BlackBox.Action.CardRead:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Lettura tessera";
@@ -1685,7 +1685,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Action.CardRemove:
+                case global::BIG.Static.Enum.BlackBox.Action.CardRemove:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Rimozione tessera";
@@ -1697,7 +1697,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Action.CardUnblock:
+                case global::BIG.Static.Enum.BlackBox.Action.CardUnblock:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Sblocco tessera";
@@ -1709,7 +1709,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Action.CardWrite:
+                case global::BIG.Static.Enum.BlackBox.Action.CardWrite:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Scrittura tessera";
@@ -1721,7 +1721,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Action.CustomerStaffBlock:
+                case global::BIG.Static.Enum.BlackBox.Action.CustomerStaffBlock:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Blocco ospite";
@@ -1733,7 +1733,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Action.CustomerStaffUnblock:
+                case global::BIG.Static.Enum.BlackBox.Action.CustomerStaffUnblock:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Sblocco ospite";
@@ -1745,7 +1745,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Action.Database_Delete:
+                case global::BIG.Static.Enum.BlackBox.Action.Database_Delete:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Cancellazione anagrafica";
@@ -1757,7 +1757,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Action.Database_Insert:
+                case global::BIG.Static.Enum.BlackBox.Action.Database_Insert:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Inserimento anagrafica";
@@ -1769,7 +1769,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Action.Database_Update:
+                case global::BIG.Static.Enum.BlackBox.Action.Database_Update:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Modifica anagrafica";
@@ -1783,7 +1783,7 @@ namespace BIG.Static
 
                 // Check-in and check-out read the same in both languages. The branches still keep
                 // the "" result for other languages.
-                case BIG.Static.Enum.BlackBox.Action.ReservationCheckIn:
+                case global::BIG.Static.Enum.BlackBox.Action.ReservationCheckIn:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Check-in";
@@ -1795,7 +1795,7 @@ namespace BIG.Static
                     break;
 
 
-                case BIG.Static.Enum.BlackBox.Action.ReservationCheckOut:
+                case global::BIG.Static.Enum.BlackBox.Action.ReservationCheckOut:
                     if (UserLanguage.ToLower().Contains("it"))
                     {
                         out_var = "Check-out";
@@ -1814,7 +1814,7 @@ namespace BIG.Static
         /// key-generator mapping: None returns a non-empty message, and only values without a case
         /// return "".
         /// </summary>
-        public static string AccessControlExceptionAsString(BIG.Static.Enum.AccessControlException AccessControlException)
+        public static string AccessControlExceptionAsString(global::BIG.Static.Enum.AccessControlException AccessControlException)
         {
 
             string out_var = "";
@@ -1822,87 +1822,87 @@ namespace BIG.Static
             {
                 // "No exception" still produces text here. A caller cannot use an empty result to
                 // detect success the way it can with EnumExceptionKeyAsString.
-                case BIG.Static.Enum.AccessControlException.None:
+                case global::BIG.Static.Enum.AccessControlException.None:
                     out_var = "No exception returned";
                     break;
 
-                case BIG.Static.Enum.AccessControlException.EnvironmentWithoutAccessControlSystem:
+                case global::BIG.Static.Enum.AccessControlException.EnvironmentWithoutAccessControlSystem:
                     out_var = "This environment hasn't access control system";
                     break;
 
-                case BIG.Static.Enum.AccessControlException.UpdateKeyWithProgrammer:
+                case global::BIG.Static.Enum.AccessControlException.UpdateKeyWithProgrammer:
                     out_var = "Key need to be update with card programmer";
                     break;
 
-                case BIG.Static.Enum.AccessControlException.CustomerRoomAccessLimitReached:
+                case global::BIG.Static.Enum.AccessControlException.CustomerRoomAccessLimitReached:
                     out_var = "Room customer limit reached";
                     break;
 
-                case BIG.Static.Enum.AccessControlException.CustomerStaffSurnameNotValid:
+                case global::BIG.Static.Enum.AccessControlException.CustomerStaffSurnameNotValid:
                     out_var = "Customer staff surname not valid";
                     break;
 
-                case BIG.Static.Enum.AccessControlException.StaffRoomAccessLimitReached:
+                case global::BIG.Static.Enum.AccessControlException.StaffRoomAccessLimitReached:
                     out_var = "Room staff limit reached";
                     break;
 
-                case BIG.Static.Enum.AccessControlException.SaflockRoomAccessLimitReached:
+                case global::BIG.Static.Enum.AccessControlException.SaflockRoomAccessLimitReached:
                     out_var = "SAFLOCK: Room access limit reached";
                     break;
 
-                case BIG.Static.Enum.AccessControlException.SaflockCommonAreaAccessLimitReached:
+                case global::BIG.Static.Enum.AccessControlException.SaflockCommonAreaAccessLimitReached:
                     out_var = "SAFLOCK: Common area limit reached";
                     break;
 
-                case BIG.Static.Enum.AccessControlException.SaflockOnlyRoomOrCommonAccess:
+                case global::BIG.Static.Enum.AccessControlException.SaflockOnlyRoomOrCommonAccess:
                     out_var = "SAFLOCK: Room o common access are only allowed";
                     break;
 
-                case BIG.Static.Enum.AccessControlException.IncompatibleAccessControlSystem:
+                case global::BIG.Static.Enum.AccessControlException.IncompatibleAccessControlSystem:
                     out_var = "Incompatibile access control system";
                     break;
 
-                case BIG.Static.Enum.AccessControlException.CardIsNotValid:
+                case global::BIG.Static.Enum.AccessControlException.CardIsNotValid:
                     out_var = "Card is not valid";
                     break;
 
-                case BIG.Static.Enum.AccessControlException.CardStateNotValid:
+                case global::BIG.Static.Enum.AccessControlException.CardStateNotValid:
                     out_var = "Card state is not valid for this action";
                     break;
 
-                case BIG.Static.Enum.AccessControlException.CardIsNotTemplate:
+                case global::BIG.Static.Enum.AccessControlException.CardIsNotTemplate:
                     out_var = "Card is not a template";
                     break;
 
-                case BIG.Static.Enum.AccessControlException.CardEnvironmentNotExist:
+                case global::BIG.Static.Enum.AccessControlException.CardEnvironmentNotExist:
                     out_var = "Card environment doesn't exist";
                     break;
 
-                case BIG.Static.Enum.AccessControlException.CardOperationGenericException:
+                case global::BIG.Static.Enum.AccessControlException.CardOperationGenericException:
                     out_var = "Generic exception during card operation";
                     break;
 
-                case BIG.Static.Enum.AccessControlException.CardEnvironmentOperationGenericException:
+                case global::BIG.Static.Enum.AccessControlException.CardEnvironmentOperationGenericException:
                     out_var = "Generic exception during card environment operation";
                     break;
 
-                case BIG.Static.Enum.AccessControlException.EnvironmentIdNotValid:
+                case global::BIG.Static.Enum.AccessControlException.EnvironmentIdNotValid:
                     out_var = "Environment ID not valid. Must be greater then 0";
                     break;
 
-                case BIG.Static.Enum.AccessControlException.CustomerStaffNotCreated:
+                case global::BIG.Static.Enum.AccessControlException.CustomerStaffNotCreated:
                     out_var = "Customer staff not created";
                     break;
 
-                case BIG.Static.Enum.AccessControlException.EnvironmentNotFound:
+                case global::BIG.Static.Enum.AccessControlException.EnvironmentNotFound:
                     out_var = "Environment not found";
                     break;
 
-                case BIG.Static.Enum.AccessControlException.CardNotFound:
+                case global::BIG.Static.Enum.AccessControlException.CardNotFound:
                     out_var = "Card not found";
                     break;
 
-                case BIG.Static.Enum.AccessControlException.CustomerStaffEmailExist:
+                case global::BIG.Static.Enum.AccessControlException.CustomerStaffEmailExist:
                     out_var = "Customer staff mail already exist";
                     break;
 

@@ -35,7 +35,7 @@ namespace BIG.Static
         //#region Cryptography
 
 
-        string Cryptography_EncryptMessage(BIG.Static.Enum.CryptographyAlgorithm Algorithm, string PlainMessage, string Key);
+        string Cryptography_EncryptMessage(global::BIG.Static.Enum.CryptographyAlgorithm Algorithm, string PlainMessage, string Key);
 
         string Cryptography_EncryptByteArrayAsString(byte[] PlainBytes, string Key);
 

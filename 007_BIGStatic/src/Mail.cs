@@ -148,7 +148,7 @@ namespace BIG.Static
                      "TIMESTAMP_START_OPERATION,TIMESTAMP_END_OPERATION,[TEXT1],[TEXT2],"+
                      "RESULT,USERNAME,TIMESTAMP)" +
                     "values " +
-                    "(" + (int)Enum.Communications_Kind.Mail + "," + ((int)NemoEnum.Comunication_InOut.Outcoming).ToString() + ",'','OMNIA', -1," +
+                    "(" + (int)Enum.Communications_Kind.Mail + "," + ((int)Enum.Communications_InOut.Out).ToString() + ",'','OMNIA', -1," +
                     "'','',@MailSender,@MailReceiver," +
                     Conversion.DateTimeToSQL(System.DateTime.Now) + "," + Conversion.DateTimeToSQL(System.DateTime.Now) + "," + 
                     "@Text1,@Text2," +

@@ -1,7 +1,7 @@
 namespace BIG.Static
 {
-    using BIG.Static.Models;
-    using BIG.Static.Models.BIG;
+    using global::BIG.Static.Models;
+    using global::BIG.Static.Models.BIG;
     using System;
     using System.Collections.Generic;
     using System.Linq;

@@ -2,6 +2,7 @@ using Newtonsoft.Json;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Net.Http;
+using BIG.Static.Models;
 
 namespace BIG.Static
 {

@@ -1,4 +1,5 @@
 using BIG.Static.Enum;
+using BIG.Static.Gateways;
 using System;
 using System.Linq;
 using System.Runtime.InteropServices;
@@ -416,37 +417,37 @@ namespace BIG.Static
         public bool ConnectionString_GetPCNameByDBConnectionString(string ConnectionString, out string PCName, string Default)
         {
             // The parameter is named ConnectionString and hides the class of the same name inside
-            // this method. The class must therefore be written as BIG.Static.ConnectionString,
+            // this method. The class must therefore be written as global::BIG.Static.ConnectionString,
             // here and in the wrappers below that use the same parameter name. Renaming the
             // parameter would make the bare class name usable again.
-            return BIG.Static.ConnectionString.GetPCNameByDBConnectionString(ConnectionString, out PCName, Default);
+            return global::BIG.Static.ConnectionString.GetPCNameByDBConnectionString(ConnectionString, out PCName, Default);
         }
 
         // Get the value of the specified parameter from a connection string
         public string ConnectionString_GetConnectionStringParameter(string ParameterName, string ConnectionString)
         {
-            return BIG.Static.ConnectionString.GetConnectionStringParameter(ParameterName, ConnectionString);
+            return global::BIG.Static.ConnectionString.GetConnectionStringParameter(ParameterName, ConnectionString);
         }
 
         // Set the value of the specified parameter in a connection string
         public string ConnectionString_SetConnectionStringParameter(string ParameterName, string ParameterValue, string ConnectionString)
         {
-            return BIG.Static.ConnectionString.SetConnectionStringParameter(ParameterName, ParameterValue, ConnectionString);
+            return global::BIG.Static.ConnectionString.SetConnectionStringParameter(ParameterName, ParameterValue, ConnectionString);
         }
 
         public string ConnectionString_GetConnectionStringWithIntegratedSecurity(string ConnectionString)
         {
-            return BIG.Static.ConnectionString.GetConnectionStringWithIntegratedSecurity(ConnectionString);
+            return global::BIG.Static.ConnectionString.GetConnectionStringWithIntegratedSecurity(ConnectionString);
         }
 
         public string ConnectionString_GetConnectionStringMasterWithIntegratedSecurity(string ConnectionString)
         {
-            return BIG.Static.ConnectionString.GetConnectionStringMasterWithIntegratedSecurity(ConnectionString);
+            return global::BIG.Static.ConnectionString.GetConnectionStringMasterWithIntegratedSecurity(ConnectionString);
         }
 
         public string ConnectionString_GetConnectionStringMasterWithOriginalSecurity(string ConnectionString)
         {
-            return BIG.Static.ConnectionString.GetConnectionStringMasterWithOriginalSecurity(ConnectionString);
+            return global::BIG.Static.ConnectionString.GetConnectionStringMasterWithOriginalSecurity(ConnectionString);
         }
 
         #endregion

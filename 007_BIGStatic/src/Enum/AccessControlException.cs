@@ -124,7 +124,27 @@ namespace BIG.Static.Enum
     /// <summary>
     /// The ("1 floor") environment doesn't exist on the database
     /// </summary>
-    EnvironmentNotFound = 401
-
+    EnvironmentNotFound = 401,
+    // Names used by BIG.Database callers.
+    CardEnvironmentError = 402,
+    DBError = 403,
+    CardInvalid = 404,
+    ucsNONE = 405,
+    NoError = 406,
+    EnvironmentManufacturerNotValid = 407,
+    KeyNotCompatibleWithToolbox = 408,
+    CardClosedRoomEnvironmentLimitExceeded = 409,
+    StaffCardClosedRoomEnvironmentLimitExceeded = 410,
+    UTCAlreadyExistsClosedRoomKeyForCard = 411,
+    UTCUncontrolledEnvironmentLimitExceeded = 412,
+    UnknownExceptionError = 413,
+    KeyToAddNotCompatible = 414,
+    NOERROR = NoError,
+    NOT_COMPATIBLE_CARD = 415,
+    DATABASE_ERROR = 416,
+    NOT_TEMPLATE_CARD = 417,
+    INVALID_REQUEST = 418,
+    INVALID_CARDNUMBER = 419,
+    Success = 420
   }
 }

@@ -28,7 +28,9 @@ namespace BIG.Static.Enum
         Scan,
         Copy,
         Push,
-        Unknown = 99
+        Unknown = 99,
+        // Names used by BIG.Database callers.
+        NotSet = 100
     }
 
     [ComVisible(true)]
@@ -43,6 +45,8 @@ namespace BIG.Static.Enum
         CallEndedWithoutResponse,
         CallEndedWithResponseFalse,
         ReceivedLater,
-        Unsupported
+        Unsupported,
+        // Names used by BIG.Database callers.
+        NOT_EXECUTED = 10
     }
 }

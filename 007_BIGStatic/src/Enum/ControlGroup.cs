@@ -8,7 +8,14 @@ namespace BIG.Static.Enum
     {
         Starting = -1,
         Deactivating = 0,
-        Activating = 1
+        Activating = 1,
+        // Names used by the core manager (026).
+        UndetermState = Starting,
+        OffState = Deactivating,
+        ActiveState = Activating,
+        Standard = 2,
+        On = 3,
+        Off = 4
     }
 
     /// <summary>

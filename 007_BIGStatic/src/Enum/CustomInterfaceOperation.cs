@@ -11,5 +11,18 @@ public enum CustomInterfaceOperation
     None,
     Insert,
     Update,
-    Delete
+    Delete,
+    // Names used by BIG.Database callers.
+    Create = 4,
+    Copy = 5,
+    Save = 6,
+    NoActions = 7,
+    Modify = 8,
+    Erase = 9,
+    INSERT = Insert,
+    NO_OP = 10,
+    UPDATE = Update,
+    LOGIC_DELETE = 11,
+    New = 12,
+    Modified = 13
 }

@@ -20,4 +20,16 @@ public enum CustomerStaffState
     NotArrived,
     Overtime,
     Booked,
+    // Names used by BIG.Database callers.
+    valid = 11,
+    Comfortable = 12,
+    Locked = 13,
+    Disabled = 14,
+    NOTREADY = 15,
+    OUTSIDEVALIDATED = 16,
+    OUTSIDENOTVALIDATED = 17,
+    HAVECARD = 18,
+    NOSHOW = 19,
+    ACCESSGRANTED = 20,
+    NonPresent = 21
 }

@@ -16,4 +16,6 @@ public enum CustomerStaffTypeID
     Customer,
     Staff,
     Group,
+    // Names used by BIG.Database callers.
+    BigUser = 4
 }

@@ -9,5 +9,13 @@ namespace BIG.Static.Enum;
 public enum DataProcessKind
 {
     UserDataProcess,
-    EnergyPeriod
+    EnergyPeriod,
+    // Names used by BIG.Database callers.
+    DP_EnergyMeters = 2,
+    // Names used by the core manager (026).
+    Realtime = UserDataProcess,
+    PeriodEnergy = EnergyPeriod,
+    OldData = 3,
+    // Name used by the core manager (026): data processes run on each change of their address.
+    ExecuteMethodOnChange = 4
 }

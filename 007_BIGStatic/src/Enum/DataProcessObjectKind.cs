@@ -10,5 +10,9 @@ public enum DataProcessObjectKind
 {
     Unknown,
     Address,
-    DataProcessed
+    DataProcessed,
+    // Names used by the core manager (026).
+    Telegram = Address,
+    DataProcess = DataProcessed,
+    prDataProcess = DataProcessed
 }

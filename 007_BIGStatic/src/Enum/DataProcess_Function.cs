@@ -15,5 +15,14 @@ public enum DataProcess_Function
     Maximum,
     MaxMinDifference,
     PeriodChange,
-    LastValue
+    LastValue,
+    // Names used by BIG.Database callers.
+    DT_None = 8,
+    // Names used by the core manager (026).
+    First = FirstValue,
+    Last = LastValue,
+    Min = Minimum,
+    Max = Maximum,
+    Range = MaxMinDifference,
+    Difference = PeriodChange
 }

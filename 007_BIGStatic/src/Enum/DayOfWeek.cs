@@ -21,5 +21,13 @@ public enum DayOfWeek
     Thursday = 4,
     Friday = 5,
     Saturday = 6,
-    Sunday = 7
+    Sunday = 7,
+    // Names used by BIG.Database callers.
+    MONDAY = Monday,
+    TUESDAY = Tuesday,
+    WEDNESDAY = Wednesday,
+    THURSDAY = Thursday,
+    FRIDAY = Friday,
+    SATURDAY = Saturday,
+    SUNDAY = Sunday
 }

@@ -11,6 +11,8 @@ namespace BIG.Static.Enum
     {
         Undefined = 0,
         Entrance = 1,
-        Exit = 2
+        Exit = 2,
+        // Names used by BIG.Database callers.
+        Nothing = 3
     }
 }

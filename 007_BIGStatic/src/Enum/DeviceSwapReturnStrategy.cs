@@ -11,6 +11,8 @@ namespace BIG.Static.Enum
     {
         SecondaryToPrimary,
         TwoPrimary,
-        Manual
+        Manual,
+        // Names used by BIG.Database callers.
+        Nothing = 3
     }
 }

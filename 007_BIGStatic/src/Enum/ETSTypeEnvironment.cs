@@ -15,6 +15,9 @@ namespace BIG.Static.Enum
         DistributionBoard,
         Area,
         Ground,
-        Unknown = 99
+        Unknown = 99,
+        // Names used by BIG.Database callers.
+        Undefined = 100,
+        Ignore = 101
     }
 }

@@ -7,7 +7,9 @@ namespace BIG.Static.Enum
     public enum EmergencyLamps_ObjectKind
     {
         Group = 0,
-        Lamp = 1
+        Lamp = 1,
+        // Names used by BIG.Database callers.
+        Single = 2
     }
 
     /// <summary>

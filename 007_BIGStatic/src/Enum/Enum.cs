@@ -101,7 +101,30 @@ namespace BIG.Static.Enum
         Report = 7,
         SIP = 8,
         Telegram = 9,
-        Push = 10
+        Push = 10,
+        // Names used by BIG.Database callers.
+        SocialTelegram = 11,
+        SocialTextToSpeech = 12,
+        NOTIFICATION_TELEGRAM = Telegram,
+        NOTIFICATION_POPUP = Popup,
+        NOTIFICATION_AUDIO = Audio,
+        NOTIFICATION_BALLOON = Balloon,
+        NOTIFICATION_MAIL = Mail,
+        NOTIFICATION_PAGEJUMP = PageJump,
+        NOTIFICATION_REPORT = Report,
+        NOTIFICATION_SIP = SIP,
+        NOTIFICATION_SMS = SMS,
+        NOTIFICATION_PUSH = Push,
+        NOTIFICATION_UNKNOWN = Unknown,
+        NOTIFICATION_KIND_AUDIO = Audio,
+        NOTIFICATION_KIND_BALLOON = Balloon,
+        NOTIFICATION_KIND_PAGEJUMP = PageJump,
+        NOTIFICATION_KIND_POPUP = Popup,
+        // Names used by the core manager (026).
+        nkMail = Mail,
+        nkSMS = SMS,
+        nkTelegram = Telegram,
+        nkTwitter = 13
     }
 
     public enum MyToOperatingMode
@@ -166,7 +189,90 @@ namespace BIG.Static.Enum
         AccessControlCardInsertedAccessDeniedOther,
 
         AccessControlExpiringCards,
-
+        // Names used by BIG.Database callers.
+        BIGLogicFalse = 33,
+        BIGLogicTrue = 34,
+        BIGLogicAlarmTrue = AlarmTrue,
+        BIGLogicAlarmFalse = AlarmFalse,
+        BIGLogicActivationTrue = 35,
+        None = 36,
+        Report = 37,
+        ALARM_SOLUTION = 38,
+        Logic = 39,
+        Schedule = 40,
+        BIG_DEVICE = 41,
+        BIG_DEVICE_FORECAST = 42,
+        BIG_BIGTYPEALARM = 43,
+        BIG_BIGTYPEALARM_OFF = 44,
+        BIGAlarmTrue = AlarmTrue,
+        BIGAlarmFalse = AlarmFalse,
+        EmergencyLights = 45,
+        EmergencyLamp = 46,
+        ENTIRE_SETTINGS = 47,
+        TYPEALARM_ON_ALARMS = 48,
+        TYPEALARM_OFF_ALARMS = 49,
+        LOGICS_ON_ALARMS = 50,
+        LOGICS_OFF_ALARMS = 51,
+        AlarmValues = 52,
+        TypeAlarmConfiguration = 53,
+        MeasurementVariable = 54,
+        SystemVariable = 55,
+        ModuleVariable = 56,
+        KNXDevice = 57,
+        ModbusDevice = 58,
+        MBusDevice = 59,
+        DALIDevice = 60,
+        vSCADAData = 61,
+        vSCADADevice = 62,
+        Island = 63,
+        HealthCheck = 64,
+        BACnetDevice = 65,
+        KNXFunction = 66,
+        ModbusPoint = 67,
+        MBusPoint = 68,
+        DALIPoint = 69,
+        vSCADAPoint = 70,
+        BACnetPoint = 71,
+        BIGLogicCritical_Active_Occurred = 72,
+        BIGLogicCritical_NoActive_Occurred = 73,
+        BIGLogicAlert_Active_Occurred = 74,
+        BIGLogicAlert_NoActive_Occurred = 75,
+        BIGLogicConnection_Occurred = 76,
+        NOTIFICATION_OBJECTKIND_CARDENVIRONMENT_REALVARIABLE_TRUE = 77,
+        NOTIFICATION_OBJECTKIND_CARDENVIRONMENT_TEXTVARIABLE_TRUE = 78,
+        NOTIFICATION_OBJECTKIND_REPORT_TRUE = 79,
+        NOTIFICATION_OBJECTKIND_CARDENVIRONMENT_ALARM_TRUE = 80,
+        NOTIFICATION_OBJECTKIND_CARDENVIRONMENT_ALARM_END = 81,
+        NOTIFICATION_OBJECTKIND_CARDENVIRONMENT_ALARM_REF = 82,
+        NOTIFICATION_OBJECTKIND_CARDENVIRONMENT_REALVARIABLE_TRUE_CHECK = 83,
+        NOTIFICATION_OBJECTKIND_CARDENVIRONMENT_TEXTVARIABLE_TRUE_CHECK = 84,
+        NOTIFICATION_OBJECTKIND_REPORT_TRUE_CHECK = 85,
+        NOTIFICATION_OBJECTKIND_CARDENVIRONMENT_BOOLVARIABLE_TRUE = 86,
+        NOTIFICATION_OBJECTKIND_CARDENVIRONMENT_DEVICE_TRUE = 87,
+        NOTIFICATION_OBJECTKIND_CARDENVIRONMENT_CONNECTION_TRUE = 88,
+        NOTIFICATION_OBJECTKIND_CARDENVIRONMENT_BOOLVARIABLE_TRUE_CHECK = 89,
+        NOTIFICATION_OBJECTKIND_CARDENVIRONMENT_REALVARIABLE_FALSE = 90,
+        NOTIFICATION_OBJECTKIND_CARDENVIRONMENT_TEXTVARIABLE_FALSE = 91,
+        NOTIFICATION_OBJECTKIND_REPORT_FALSE = 92,
+        NOTIFICATION_OBJECTKIND_CARDENVIRONMENT_ALARM_ACK = 93,
+        NOTIFICATION_OBJECTKIND_CARDENVIRONMENT_BOOLVARIABLE_FALSE = 94,
+        NOTIFICATION_OBJECTKIND_CARDENVIRONMENT_DEVICE_FALSE = 95,
+        NOTIFICATION_OBJECTKIND_CARDENVIRONMENT_CONNECTION_FALSE = 96,
+        NOTIFTRUE = 97,
+        NOTIFFALSE = 98,
+        EMERGENCYLAMPS_GROUP = 99,
+        LogicAlarmTrue = 100,
+        LogicAlarmFalse = 101,
+        LogicAlertTrue = 102,
+        LogicAlertFalse = 103,
+        LogicPrimitive = 104,
+        nogklBIGLogic = 105,
+        BIG_BASEOBJECTKIND_SCENARIO = 106,
+        BIG_BASEOBJECTKIND_DEVICE = 107,
+        BIG_BASEOBJECTKIND_DEVICE_SCENARIO = 108,
+        // Names used by the core manager (026).
+        nokScenario = 109,
+        nokOpenTouchAlarm = 110
     }
 
     [ComVisible(true)]
@@ -257,7 +363,12 @@ namespace BIG.Static.Enum
         /// This sits far above the used range, so new kinds can take 35 onward without colliding
         /// with it.
         /// </summary>
-        OperationKind_Undefined = 1000
+        OperationKind_Undefined = 1000,
+        // Names used by BIG.Database callers.
+        Write = OperationKind_Write,
+        SendCommand = 1001,
+        // Names used by BIG.Database callers.
+        okWrite = OperationKind_Write
     }
 
     [ComVisible(true)]
@@ -324,7 +435,15 @@ namespace BIG.Static.Enum
         DeleteReservation,
         ChangeRoom,
         CopyKey,
-        AddCard
+        AddCard,
+        // Names used by BIG.Database callers.
+        Remake = 15,
+        UpdateEndValidityDate = 16,
+        Write = 17,
+        WriteFromExistentCard = 18,
+        BlockCard = 19,
+        UnBlockCard = 20,
+        CancelCommand = 21
     }
 
     [ComVisible(true)]
@@ -343,7 +462,9 @@ namespace BIG.Static.Enum
 	public enum PMSRequestStatus
     {
         Active = 1,
-        Archived = 2
+        Archived = 2,
+        // Names used by BIG.Database callers.
+        Historicized = 3
     }
 
     [ComVisible(true)]
@@ -356,6 +477,8 @@ namespace BIG.Static.Enum
         WhiteKey = 4,
         InvalidData = 10,
         GenericError = 99,
+        // Names used by BIG.Database callers.
+        None = 100
     }
 
     [ComVisible(true)]
@@ -364,6 +487,11 @@ namespace BIG.Static.Enum
         Credit,
         Prepaid,
         NoPOS,
+        // Names used by BIG.Database callers.
+        POSKindGailTec = 3,
+        POSKindVisa = 4,
+        POSKindBIG = 5,
+        POSDataEventIndex = 6
     }
 
     [ComVisible(true)]
@@ -374,6 +502,12 @@ namespace BIG.Static.Enum
         Green,
         Blue,
         Azure,
+        // Names used by BIG.Database callers.
+        pcdNone = 5,
+        pcdPermissionDenied = 6,
+        pcdPermissionGranted = 7,
+        pcdPermissionHierarchy = 8,
+        pcdPermissionSubtree = 9
     }
 
     [ComVisible(true)]
@@ -383,6 +517,12 @@ namespace BIG.Static.Enum
         User,
         UserGroup,
         Master,
+        // Names used by BIG.Database callers.
+        Read = 4,
+        ReadWrite = 5,
+        NegatedByUser = 6,
+        NegatedByGroup = 7,
+        NotNegated = 8
     }
     [ComVisible(true)]
 	public enum PermissionObjectKind
@@ -394,7 +534,20 @@ namespace BIG.Static.Enum
         TreeNode,
         Environment,
         Schedulation,
-        WeeklyPlanning
+        WeeklyPlanning,
+        // Names used by BIG.Database callers.
+        BIGEnvironment = Environment,
+        OBJKIND_BIGLOGICSCHEDULE = 8,
+        BUS_NODE = 9,
+        ENVIRONMENT = Environment,
+        BIGLogicSchedule = 10,
+        WeeklyPlannings = 11,
+        Address = 12,
+        TimerPlanning = 13,
+        Logic = 14,
+        ImageMap = 15,
+        COMMANDS = 16,
+        Environment_View = 17
     }
 
     [ComVisible(true)]
@@ -413,7 +566,14 @@ namespace BIG.Static.Enum
 	public enum PreConditioningActivation
     {
         BeforeReservationStart = 0,
-        OnCheckIn = 1
+        OnCheckIn = 1,
+        // Names used by BIG.Database callers.
+        DateTime = 2,
+        AtBooking = 3,
+        AtCheckinPlusMinutes = 4,
+        AT_CHECK_IN = 5,
+        DAY_BEFORE_ARRIVAL = 6,
+        STEP_NEGATIVE = 7
     }
 
     [ComVisible(true)]
@@ -421,6 +581,11 @@ namespace BIG.Static.Enum
     {
         OnCheckout = 1,
         OnReservationEnd = 2,
+        // Names used by BIG.Database callers.
+        CheckIn = 3,
+        AtCheckoutMinutes = 4,
+        Scenario = 5,
+        Step_Positive = 6
     }
 
     [ComVisible(true)]
@@ -439,6 +604,18 @@ namespace BIG.Static.Enum
         SetEconomy,
         SetProtection,
         SetAuto,
+        // Names used by BIG.Database callers.
+        Scena = 9,
+        Scenario = 10,
+        CardHolder = 11,
+        Thermostat_ECO = 12,
+        Thermostat_ANTIICE = 13,
+        Thermostat_OFF = 14,
+        Thermostat_Schedule = 15,
+        Thermostat_SUMMER = 16,
+        GlobalCommands = 17,
+        Run = 18,
+        MODE_NONE = 19
     }
 
     [ComVisible(true)]
@@ -453,6 +630,8 @@ namespace BIG.Static.Enum
         /// </summary>
         PriorityGatewayDefined = 254,
         PriorityDefault = 255,
+        // Names used by BIG.Database callers.
+        Low = PriorityLow
     }
 
     [ComVisible(true)]
@@ -505,7 +684,48 @@ namespace BIG.Static.Enum
         CheckIn = 3,
         Booked = 4,
         Maintenance = 5,
-        Temporary = 6
+        Temporary = 6,
+        // Names used by BIG.Database callers.
+        Deny = 7,
+        OCCUPATED = 8,
+        CHECKOUT = 9,
+        CheckedIn = 10,
+        InHouse = 11,
+        Confirmed = 12,
+        Noshow = 13,
+        Cancelled = 14,
+        Extra = 15,
+        Blocked = 16,
+        TemporaryGuest = 17,
+        Checkin = CheckIn,
+        PreCheckin = 18,
+        Preopen = 19,
+        Checked = 20,
+        New = 21,
+        CheckingIn = 22,
+        Occupied = 23,
+        Validated = 24,
+        Closed = 25,
+        Checkedout = 26,
+        PRESENT = 27,
+        CHECK_OUT = CHECKOUT,
+        Canceled = 28,
+        Finished = 29,
+        Upper = 30,
+        CHECKEDIN = CheckedIn,
+        PENDING = 31,
+        EXPIRED = 32,
+        RESERVED = 33,
+        TO_BE_RESERVED = 34,
+        NotValued = 35,
+        VALIDATED = Validated,
+        CHECK_IN = CheckIn,
+        Expected = 36,
+        CheckOut = CHECKOUT,
+        InProgress = 37,
+        Valida = 38,
+        // Names used by BIG.Database callers.
+        Reserved = RESERVED
     }
 
     [ComVisible(true)]
@@ -533,6 +753,8 @@ namespace BIG.Static.Enum
         ZeroOK_OneNotOK,
         ZeroNotOK_OneOK,
         AlwaysOK,
+        // Names used by BIG.Database callers.
+        NONE = 6
     }
 
     [ComVisible(true)]
@@ -540,6 +762,8 @@ namespace BIG.Static.Enum
     {
         None = 0,
         CheckServicePresence = 1,
+        // Names used by BIG.Database callers.
+        Nessuno = 2
     }
 
     /// <summary>
@@ -673,7 +897,12 @@ namespace BIG.Static.Enum
         StaffOrSpecial = 1,
         GuestSpare = 2,
         GuestNotValid = 3,
-        Unknown = 4
+        Unknown = 4,
+        // Names used by BIG.Database callers.
+        SaltoIS_LtGuest = 5,
+        SaltoIS_LtMaster = 6,
+        SaltoIS_LtOffline = 7,
+        SaltoIS_LtInstaller = 8
     }
 
     /// <summary>
@@ -766,7 +995,12 @@ namespace BIG.Static.Enum
         ForceOn = 3,
         ForceOff = 4,
         AutoOn = 5,
-        Restore = 6
+        Restore = 6,
+        // Names used by BIG.Database callers.
+        Unavailable = 7,
+        // Names used by the core manager (026).
+        Standard = 8,
+        Off = 9
     }
 
     public enum SysDatReservationValidity
@@ -845,7 +1079,9 @@ namespace BIG.Static.Enum
 	public enum TelegramUserStatus
     {
         Confirmed = 1,
-        Forbidden = 2
+        Forbidden = 2,
+        // Names used by BIG.Database callers.
+        Waiting = 3
     }
     public enum ThermostatAB
     {
@@ -861,7 +1097,13 @@ namespace BIG.Static.Enum
         Comfort = 1,
         Standby = 2,
         Economy = 3,
-        Protection = 4
+        Protection = 4,
+        // Names used by BIG.Database callers.
+        ECO = 5,
+        Antifrost_AntiIce = 6,
+        Off = 7,
+        Schedule = 8,
+        Sumemr = 9
     }
 
     [ComVisible(true)]
@@ -869,13 +1111,17 @@ namespace BIG.Static.Enum
     {
         Both = 0,
         Heating = 1,
-        Cooling = 2
+        Cooling = 2,
+        // Names used by BIG.Database callers.
+        OnOff = 3
     }
 
     public enum ThermostatProportional3Speed
     {
         Speed3 = 0,
-        Proportional = 1
+        Proportional = 1,
+        // Names used by BIG.Database callers.
+        R3 = 2
     }
 
     [ComVisible(true)]
@@ -892,7 +1138,31 @@ namespace BIG.Static.Enum
         Week = 3,
         Month = 4,
         Year = 5,
-        Second = 6
+        Second = 6,
+
+        // The plural names the report code uses for the same units.
+        Minutes = Minute,
+        Hours = Hour,
+        Days = Day,
+        Weeks = Week,
+        Months = Month,
+        Years = Year,
+        // Names used by BIG.Database callers.
+        MINUTES = Minutes,
+        HOURS = Hours,
+        DAYS = Days,
+        WEEKS = Weeks,
+        MONTHS = Months,
+        YEARS = Years,
+        // Names used by the core manager (026).
+        prMinute = Minute,
+        prHour = Hour,
+        prDay = Day,
+        prWeek = Week,
+        prMonth = Month,
+        prYear = Year,
+        // Name used by the data processes of the core manager (026): a window that ends each day at a set time.
+        EveryDay = 7
     }
 
 
@@ -902,6 +1172,11 @@ namespace BIG.Static.Enum
         TimeSlot_1 = 0,
         TimeSlot_24 = 1,
         TimeSlot_MAC2 = 2,
+        // Names used by BIG.Database callers.
+        I_TIMESLOT = 3,
+        _24_TIMESLOT = 4,
+        Kind24TimeSlot = 5,
+        Undefined = 6
     }
 
     [ComVisible(true)]
@@ -909,7 +1184,11 @@ namespace BIG.Static.Enum
     {
         Unknown = 0,
         Granted = 1,
-        Denied = 2
+        Denied = 2,
+        // Names used by BIG.Database callers.
+        tssUnknown = 3,
+        tssNotFilled = 4,
+        tssFilled = 5
     }
 
     [ComVisible(true)]
@@ -1009,7 +1288,24 @@ namespace BIG.Static.Enum
         E = 4,
         F = 5,
         G = 6,
-        H = 7
+        H = 7,
+        // Names used by BIG.Database callers.
+        MelvetoWCS_BlindShutterActuatorOutput_A = A,
+        MelvetoWCS_BlindShutterActuatorOutput_B = B,
+        MelvetoWCS_BlindShutterActuatorOutput_C = C,
+        MelvetoWCS_BlindShutterActuatorOutput_D = D,
+        MelvetoWCS_BlindShutterActuatorOutput_E = E,
+        MelvetoWCS_BlindShutterActuatorOutput_F = F,
+        MelvetoWCS_BlindShutterActuatorOutput_G = G,
+        MelvetoWCS_BlindShutterActuatorOutput_H = H,
+        OutputA = 8,
+        OutputB = 9,
+        OutputC = 10,
+        OutputD = 11,
+        OutputE = 12,
+        OutputF = 13,
+        OutputG = 14,
+        OutputH = 15
     }
 
     [ComVisible(true)]
@@ -1024,6 +1320,16 @@ namespace BIG.Static.Enum
         G = 6,
         H = 7,
         AH = 8,
+        // Names used by BIG.Database callers.
+        MelvetoWCS_DALIGatewayChannel_A = A,
+        MelvetoWCS_DALIGatewayChannel_B = B,
+        MelvetoWCS_DALIGatewayChannel_C = C,
+        MelvetoWCS_DALIGatewayChannel_D = D,
+        MelvetoWCS_DALIGatewayChannel_E = E,
+        MelvetoWCS_DALIGatewayChannel_F = F,
+        MelvetoWCS_DALIGatewayChannel_G = G,
+        MelvetoWCS_DALIGatewayChannel_H = H,
+        MelvetoWCS_DALIGatewayChannel_AH = AH
     }
 
     [ComVisible(true)]
@@ -1033,12 +1339,23 @@ namespace BIG.Static.Enum
         Thermostat = 2,
         DALIGateway = 3,
         BlindShutterActuator = 4,
+        // Names used by BIG.Database callers.
+        Device = 5,
+        Dali = 6,
+        Actuator = 7,
+        ShutterActuatorState = 8,
+        State = 9
     }
 
     public enum WCSStateBoxKind
     {
         DALI = 1,
-        Dimmer = 2
+        Dimmer = 2,
+        // Names used by BIG.Database callers.
+        DALI_CHANNEL_LIGHTS = 3,
+        States_NA = 4,
+        Regular = 5,
+        Light = 6
     }
 
     [ComVisible(true)]
@@ -1046,7 +1363,10 @@ namespace BIG.Static.Enum
     {
         None = 0,
         AtTime = 1,
-        AfterMinutes = 2
+        AfterMinutes = 2,
+        // Names used by the core manager (026).
+        Null = None,
+        Time = AtTime
     }
 
 
@@ -1054,7 +1374,12 @@ namespace BIG.Static.Enum
 	public enum WeeklyPlanningWriteCase
     {
         Always = 1,
-        OnChange = 2
+        OnChange = 2,
+        // Names used by BIG.Database callers.
+        Single = 3,
+        // Names used by the core manager (026).
+        Start = Always,
+        Range = OnChange
     }
 
     [ComVisible(true)]
@@ -1094,7 +1419,9 @@ namespace BIG.Static.Enum
         /// Unknown is pinned at 99, so members added before it continue from Virtual = 4 without
         /// moving Unknown.
         /// </summary>
-        Unknown = 99
+        Unknown = 99,
+        // Names used by BIG.Database callers.
+        NotDefined = 100
     }
 
     [ComVisible(true)]
@@ -1108,7 +1435,9 @@ namespace BIG.Static.Enum
         /// <summary>
         /// Unknown is pinned at 99, so members added before it continue from Virtual = 4.
         /// </summary>
-        Unknown = 99
+        Unknown = 99,
+        // Names used by BIG.Database callers.
+        NotDefined = 100
     }
     [ComVisible(true)]
 	public enum RS232_ModemGSMAllowed
@@ -1129,7 +1458,9 @@ namespace BIG.Static.Enum
         Even = System.IO.Ports.Parity.Even,
         Mark = System.IO.Ports.Parity.Mark,
         Space = System.IO.Ports.Parity.Space,
-        Unknown = 99
+        Unknown = 99,
+        // Names used by BIG.Database callers.
+        NotDefined = 100
     }
 
     /// <summary>
@@ -1143,7 +1474,9 @@ namespace BIG.Static.Enum
         RtsCts = 1,
         RtsCtsXonXoff = 2,
         XonXoff = 3,
-        Unknown = 99
+        Unknown = 99,
+        // Names used by BIG.Database callers.
+        NotDefined = 100
     }
 
     [ComVisible(true)]
@@ -1156,7 +1489,9 @@ namespace BIG.Static.Enum
         /// This takes the implicit value 3, following WolfTransactCommand.
         /// </summary>
         CommandAndResponseTransact,
-        Unknown = 99
+        Unknown = 99,
+        // Names used by BIG.Database callers.
+        NotDefined = 100
     }
     [ComVisible(true)]
 	public enum SIPExchangeKind
@@ -1169,7 +1504,9 @@ namespace BIG.Static.Enum
     {
         OnServiceStart = 0,
         Periodically = 1,
-        OnServiceStop = 2
+        OnServiceStop = 2,
+        // Names used by BIG.Database callers.
+        Single_Command = 3
     }
 
 	public enum PBXGatewayKind

@@ -150,5 +150,8 @@ namespace BIG.Static.Enum
     {
         EveryDays = 1,
         OnlyCheckInDays = 2,
+        // Names used by the core manager (026).
+        Daily = EveryDays,
+        DailyCustomerActive = OnlyCheckInDays
     }
 }

@@ -29,7 +29,28 @@ namespace BIG.Static.Enum
         /// <summary>
         /// Unknown is fixed at 99, so adding kinds after User does not shift it.
         /// </summary>
-        Unknown = 99
+        Unknown = 99,
+        // Names used by BIG.Database callers.
+        Phone = 100,
+        Device = 101,
+        Card = 102,
+        BADGE = 103,
+        PaperClip = 104,
+        Card_NumGestore = 105,
+        Key = 106,
+        GuestKey = 107,
+        Numeric = 108,
+        Alphanumeric = 109,
+        BarCode = 110,
+        Mobile = 111,
+        PHONE_NUMBER = PhoneNumber,
+        // Names used by BIG.Database callers.
+        MEMBER_CARD = 112,
+        // Names used by BIG.Database callers.
+        CardNumberBase = 113,
+        VC2 = 114,
+        // Names used by the core manager (026).
+        ID = 115
     }
     [ComVisible(true)]
     public enum CardState
@@ -38,7 +59,37 @@ namespace BIG.Static.Enum
         Registered,
         BlockedNotRegistered,
         BlockedRegistered,
-        Unknown = 99
+        Unknown = 99,
+        // Names used by BIG.Database callers.
+        Valid = 100,
+        Validated = 101,
+        Created = 102,
+        Locked = 103,
+        Blocked = 104,
+        Activated = 105,
+        StateDisableAccessControl = 106,
+        StateEnabled = 107,
+        StateDisable = 108,
+        StateDisableAllSystem = 109,
+        Cancelled = 110,
+        ConstantlyInactived = 111,
+        Deleted = 112,
+        INSERTED_NOT_WRITTEN = 113,
+        NOT_INSERTED_NOT_WRITTEN = 114,
+        INSERTED_WRITTEN = 115,
+        NOT_INSERTED_WRITTEN = 116,
+        LOCKED_BY_DIARY = 117,
+        LOCKED = Locked,
+        REGISTERED = Registered,
+        NOTDEFINED = 118,
+        RECYCLED = 119,
+        VALIDITY_LOCKED = 120,
+        PENDING = 121,
+        PENDING_ACTIVE = 122,
+        VALIDITY_DUE = 123,
+        Reserved = 124,
+        Checkout = 125,
+        NotValid = 126
     }
     /// <summary>
     /// Aliases share values: Service, SaflokSystem6000_Guest and SaltoIS_Guest are all 1, so
@@ -115,7 +166,83 @@ namespace BIG.Static.Enum
         /// <summary>
         /// NoType is 99, above the last master code 0x41, leaving 66 to 98 free for new codes.
         /// </summary>
-        NoType = 99
+        NoType = 99,
+        // Names used by BIG.Database callers.
+        Card = 100,
+        Card_Lift_UserInStandard = 101,
+        Card_Lift_UserInSilenzioso = 102,
+        Lift_UserInLifoInStandard = 103,
+        Card_Lift_UserInLifoInSilenzioso = 104,
+        Card_Lift_Custom = 105,
+        MotherCard = 106,
+        ctTechnician = 107,
+        CATERING_ALL = 108,
+        CATERING_ALL_1_5 = 109,
+        CATERING_2_3_4_5 = 110,
+        CATERING_3_4_5 = 111,
+        CATERING_4_5 = 112,
+        CATERING_6_7_8_9_10 = 113,
+        CATERING_7_8_9_10 = 114,
+        CATERING_8_9_10 = 115,
+        CATERING_9_10 = 116,
+        CATERING_1_2_3_4_5_6 = 117,
+        CATERING_ALL_1_10 = 118,
+        CATERING_ALL_1_20 = 119,
+        CATERING_ALL_1_30 = 120,
+        CATERING_11 = 121,
+        CATERING_12 = 122,
+        CATERING_13 = 123,
+        CATERING_11_12_13 = 124,
+        CATERING_11_12_13_14_15 = 125,
+        CATERING_11_12_13_14_15_16_17 = 126,
+        CATERING_11_12_13_14_15_16 = 127,
+        CATERING_14_15_16_17 = 128,
+        CATERING_19_20_21 = 129,
+        CATERING_19_20 = 130,
+        CATERING_16_17_19_20 = 131,
+        CATERING_18_19_20_21 = 132,
+        CATERING_12_13_14_15_16_17 = 133,
+        CATERING_21_22_23_24_25 = 134,
+        CATERING_21_22_23_24 = 135,
+        CATERING_22 = 136,
+        COURIER = 137,
+        TECHNICAL = 138,
+        ROOM = 139,
+        SERVICE = Service,
+        CATERING = 140,
+        CATERING_1 = 141,
+        CATERING_2 = 142,
+        CATERING_3 = 143,
+        CATERING_4 = 144,
+        CATERING_5 = 145,
+        CATERING_6 = 146,
+        CATERING_7 = 147,
+        CATERING_8 = 148,
+        CATERING_9 = 149,
+        CATERING_10 = 150,
+        CATERING_1_2 = 169,
+        CATERING_1_2_3 = 151,
+        CATERING_1_2_3_4 = 152,
+        CATERING_1_2_3_4_5 = 153,
+        MAINTENANCE = Maintenance,
+        INSTALLER = Installer,
+        SECURITY = Security,
+        ASSISTANCE = Assistance,
+        PROGRAMMING = 154,
+        Reader = 155,
+        QR = 156,
+        ctHotelMaster = 157,
+        Passpartout = 158,
+        MifareDESfire = 159,
+        DUTY = 160,
+        SYSTEM_OPERATOR = 161,
+        CUSTODIAN = 162,
+        COMPANY_OPERATOR = 163,
+        COMMON = 164,
+        INVESTOR = 165,
+        BY_BEDROOM = 166,
+        GuestCardStandard = 167,
+        UNKNOWN = 168
     }
     [ComVisible(true)]
     public enum CardTypeRanges
@@ -146,7 +273,19 @@ namespace BIG.Static.Enum
         CardIsVirgin,
         NoDataToWrite,
         Timeout,
-        Exception = 99
+        Exception = 99,
+        // Names used by BIG.Database callers.
+        cwOK = 100,
+        cwErrorUnknown = 101,
+        cwErrorIncompatibleCardProgrammerManufacturerSystem = 102,
+        cwErrorCardNotFound = 103,
+        cwErrorCISADataNotValid = 104,
+        cwErrorCardProgrammerDisconnected = 105,
+        cwErrorGeneric = 106,
+        cwErrorCardProgrammerNoCardDetected = 107,
+        cwErrorMACWriteCommandFailed = 108,
+        cwErrorReadCardValueFailed = 109,
+        cwErrorMoreThanOnePlantCodeFound = 110
     }
     [ComVisible(true)]
     public enum ChartAxisKind
@@ -193,7 +332,9 @@ namespace BIG.Static.Enum
         TriangleRight,
         Hexagon,
         Donut = 14,
-        ArrowRight
+        ArrowRight,
+        // Names used by BIG.Database callers.
+        E = 16
     }
     [ComVisible(true)]
     public enum ChartXAxis
@@ -215,7 +356,18 @@ namespace BIG.Static.Enum
         OneOK,
         ZeroOK_OneNotOK,
         ZeroNotOK_OneOK,
-        AlwaysOK
+        AlwaysOK,
+        // Names used by BIG.Database callers.
+        AssignAddressOn = 6,
+        AssignAddressOff = 7,
+        NONE = 8,
+        // Names used by the core manager (026).
+        None = NONE,
+        AlwaysDirty0 = 9,
+        AlwaysClean01 = 10,
+        AlarmDirty1ClearAfterTS = 11,
+        AlarmClearDirty01 = 12,
+        Both = 13
     }
     /// <summary>
     /// Same members in the same order as CleanBusAction, so a plain cast between the two keeps the
@@ -229,18 +381,37 @@ namespace BIG.Static.Enum
         OneOK,
         ZeroOK_OneNotOK,
         ZeroNotOK_OneOK,
-        AlwaysOK
+        AlwaysOK,
+        // Names used by BIG.Database callers.
+        AssignAddressOn = 6,
+        AssignAddressOff = 7,
+        NONE = 8,
+        // Names used by the core manager (026).
+        None = NONE,
+        AlwaysDataNotEqualValue0 = 9,
+        AlwaysDataEqualValue01 = 10,
+        AlarmDataEqualValueThenDataNotEqualValueAfterTS = 11,
+        AlarmDataNotEqualValueThenDataEqualValueAfterTS = 12,
+        Both = 13
     }
     [ComVisible(true)]
     public enum CleanFrigobarOption
     {
         None,
-        CheckServicePresence
+        CheckServicePresence,
+        // Names used by BIG.Database callers.
+        No = 2,
+        // Names used by the core manager (026).
+        OnlyIfRoomIsNotOccupied = CheckServicePresence
     }
     [ComVisible(true)]
     public enum CleanOption
     {
         None,
-        CheckServicePresence
+        CheckServicePresence,
+        // Names used by BIG.Database callers.
+        No = 2,
+        // Names used by the core manager (026).
+        OnlyIfRoomIsNotOccupied = CheckServicePresence
     }
 }

@@ -39,7 +39,24 @@ namespace BIG.Static.Enum
     {
         NotLocked = 0,
         PartiallyLocked = 1,
-        Locked = 2
+        Locked = 2,
+        // Names used by BIG.Database callers.
+        All = 3,
+        None = 4,
+        Some = 5,
+        Total = 6,
+        Partial = 7,
+        AllDevicesLocked = 8,
+        AllDevicesUnlocked = 9,
+        OneOrMoreDevicesLocked = 10,
+        AllLocked = 11,
+        AllUnlocked = 12,
+        UNLOCKED = 13,
+        LOCKED = Locked,
+        HALF_LOCKED = 14,
+        NoDeviceLocked = 15,
+        DevicesLocked = 16,
+        SomeDevicesLocked = 17
     }
 
     /// <summary>
@@ -51,7 +68,9 @@ namespace BIG.Static.Enum
         Ready = 1,
         NotReady = 2,
         Occupied = 3,
-        Maintenance = 4
+        Maintenance = 4,
+        // Names used by BIG.Database callers.
+        UndefinedStatus = 5
     }
 
     /// <summary>
@@ -64,7 +83,14 @@ namespace BIG.Static.Enum
         Clean = 2,
         Maintenance = 3,
         Blocked = 4,
-        Ok = 5
+        Ok = 5,
+        // Names used by BIG.Database callers.
+        Occupied = 6,
+        ConfortHotel = 7,
+        Reserved = 8,
+        Inspected = 9,
+        Missing = 10,
+        Configured = 11
     }
 
     /// <summary>
@@ -83,6 +109,37 @@ namespace BIG.Static.Enum
         CISAZone = 10,
         CISACategory = 11,
         MasterZone = 90,
-        Unknown = 99
+        Unknown = 99,
+        // Names used by BIG.Database callers.
+        CISA = 100,
+        SyncCustom = 101,
+        VirtualHome = 102,
+        etBuilding = 103,
+        etElevator = 104,
+        etRoom = 105,
+        doors = 106,
+        parking = 107,
+        room = Room,
+        gym = 108,
+        Common = 109,
+        CAT_GARDEN = 110,
+        ENV_STAIRCASE = 111,
+        DAL_ONBOARD = 112,
+        CATEGORY = 113,
+        SelfCheckin = 114,
+        ClosedRoom = 115,
+        Uncontrolled = 116,
+        SUITE = Suite,
+        AREA_INFOPOINT = 117,
+        AREA_WELLNESS = 118,
+        ROOM_ENVIRONMENT = 119,
+        SUITE_ENVIRONMENT = 120,
+        ActiveEnvironments = 121,
+        Hotelorsimilarstructures = 122,
+        CISAArea = 123,
+        Area = 124,
+        Gate = 125,
+        Quadrupla = 126,
+        camera = 127
     }
 }

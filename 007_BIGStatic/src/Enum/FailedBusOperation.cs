@@ -8,7 +8,22 @@ namespace BIG.Static.Enum
     {
         Unknown,
         AccessControl,
-        AccessControlNoOptimization
+        AccessControlNoOptimization,
+        // Names used by BIG.Database callers.
+        AccessControls = 3,
+        Access = 4,
+        fbokWrite = 5,
+        E2Code = 6,
+        WMBus = 7,
+        ComposizioneRF = 8,
+        FailedBusOperation_Dahua_Badge = 9,
+        FailedBusOperation_Crono4 = 10,
+        FailedBusOperation_Crono4_UserCardUse = 11,
+        FailedBusOperation_UserTable = 12,
+        FailedBusOperation_Mikrotik = 13,
+        // Names used by the core manager (026).
+        AccessControlAnaUDL = 14,
+        Other = 15
     }
 
     /// <summary>
@@ -25,6 +40,20 @@ namespace BIG.Static.Enum
         Medium = 2,
         DeviceDownload = 2,
         Low = 3,
-        Unknown = 255
+        Unknown = 255,
+        // Names used by BIG.Database callers.
+        fbopPriority_5 = 256,
+        fbopLowPrio = 257,
+        fbopHighPrio = 258,
+        fbopNormalPrio = 259,
+        IDLE = 260,
+        Keypad = 261,
+        Calendar = 262,
+        PMS = 263,
+        Normal = 264,
+        notPriority = 265,
+        checkinPriority = 266,
+        checkoutPriority = 267,
+        FailedBusOperation_Priority_Min = 268
     }
 }

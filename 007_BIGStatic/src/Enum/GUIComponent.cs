@@ -24,7 +24,9 @@ namespace BIG.Static.Enum
         Gauge = 13,
         VirtualAccessControl = 14,
         CustomComponent = 15,
-        SQLTable = 16
+        SQLTable = 16,
+        // Names used by BIG.Database callers.
+        AppButton = 17
     }
 
     /// <summary>
@@ -77,6 +79,20 @@ namespace BIG.Static.Enum
         Section = 22,
         Environment = 23,
         Chart = 24,
-        URL = 25
+        URL = 25,
+        // Names used by BIG.Database callers.
+        Image = 26,
+        Supervision = 27,
+        Enum = 28,
+        Animation = 29,
+        Event = 30,
+        STR = 31,
+        SelectItem = 32,
+        IgkImage = 33,
+        IgkScenario = 34,
+        IgkSupervision = 35,
+        IgkChart = 36,
+        IgkString = 37,
+        IgkSelect = 38
     }
 }

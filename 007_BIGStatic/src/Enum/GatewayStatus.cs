@@ -13,6 +13,9 @@ namespace BIG.Static.Enum
         Connecting,
         Connected,
         NotRespondigToHello,
-        Unknown = 99
+        Unknown = 99,
+        // Names used by BIG.Database callers.
+        gsConnected = 100,
+        Disabled = 101
     }
 }

@@ -20,6 +20,20 @@ namespace BIG.Static.Enum
         Char,
         Unknown,
         DateTime,
-        XML
+        XML,
+        // Names used by BIG.Database callers.
+        BIG_HILEVELDATA_UNKNOWN = 11,
+        BIG_HILEVELDATA_BOOLEAN = 12,
+        BIG_HILEVELDATA_INTEGER = 13,
+        BIG_HILEVELDATA_FLOAT = 14,
+        BIG_HILEVELDATA_TIME = 15,
+        BIG_HILEVELDATA_DATE = 16,
+        BIG_HILEVELDATA_STRING = 17,
+        BIG_HILEVELDATA_EXTENDED = 18,
+        BIG_HILEVELDATA_CHARACTER = 19,
+        BIG_HILEVELDATA_FULLDATE = 20,
+        BIG_HILEVELDATA_MACADDR = 21,
+        // Name used by the macros (005).
+        BIT = Boolean
     }
 }

@@ -11,6 +11,13 @@ namespace BIG.Static.Enum
         Alarm_RequestSolveLater = 0,
         Access_RequestAccess = 10,
         Scenario_RequestExec = 20,
-        UNKONWN = 99
+        UNKONWN = 99,
+        // Names used by the core manager (026).
+        imroExecuteScenario = Scenario_RequestExec,
+        RunScenario = Scenario_RequestExec,
+        Scenario = Scenario_RequestExec,
+        imroOpenTouchAlarmDetails = Alarm_RequestSolveLater,
+        SMSConfirmWorkingOver = Alarm_RequestSolveLater,
+        ScenarioCommandAck = 100
     }
 }

@@ -15,6 +15,12 @@ namespace BIG.Static.Enum
         Error = 10,
         Always = 99,
         All = 0,
-        None = 99        
+        None = 99,
+
+        // Other names the callers use for the same levels.
+        TraceData = All,
+        NORMAL = Info,
+        DAEMON = Info,
+        ERROR = Error
     }
 }

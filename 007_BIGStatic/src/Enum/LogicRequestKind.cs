@@ -10,6 +10,12 @@ namespace BIG.Static.Enum
         ExecuteCommandsAndScenarioTrue = 0,
         ExecuteCommandsAndScenarioFalse = 1,
         ExecuteResetCommands = 2,
-        ExecuteViewCommands = 3
+        ExecuteViewCommands = 3,
+
+        // The names WCSLogicManager uses for the same requests.
+        Execute = ExecuteCommandsAndScenarioTrue,
+        Stop = ExecuteCommandsAndScenarioFalse,
+        Reset = ExecuteResetCommands,
+        View = ExecuteViewCommands
     }
 }

@@ -15,6 +15,8 @@ namespace BIG.Static.Enum
         GenericError = 103,
         UserExpired = 104,
         UserNotYetValid = 105,
-        ValidCredentials = 200
+        ValidCredentials = 200,
+        // Names used by BIG.Database callers.
+        Undefined = 201
     }
 }

@@ -11,7 +11,10 @@ namespace BIG.Static.Enum
     {
         Input = 1,
         Output = 2,
-        Parameter = 3
+        Parameter = 3,
+        // Names used by BIG.Database callers.
+        In = 4,
+        Out = 5
     }
 
     /// <summary>
@@ -22,6 +25,11 @@ namespace BIG.Static.Enum
     {
         Always = 0,
         Never = 1,
-        OnChange = 2
+        OnChange = 2,
+        // Names used by BIG.Database callers.
+        OnSetAssignedValue = 3,
+        OnValueChange = 4,
+        // Name used by the macros (005).
+        ON_CHANGE = OnChange
     }
 }

@@ -13,5 +13,7 @@ public enum MaintenanceRequiredBusAction
     OneOK,
     ZeroOK_OneNotOK,
     ZeroNotOK_OneOK,
-    AlwaysOK
+    AlwaysOK,
+    // Names used by BIG.Database callers.
+    NONE = 6
 }

@@ -10,6 +10,8 @@ namespace BIG.Static.Enum
     public enum MaintenanceRequiredOption
     {
         None = 0,
-        CheckServicePresence = 1
+        CheckServicePresence = 1,
+        // Names used by BIG.Database callers.
+        No = 2
     }
 }

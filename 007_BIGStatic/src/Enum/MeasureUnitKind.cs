@@ -49,6 +49,7 @@ namespace BIG.Static.Enum
         Luminance = 32,
         LuminousFlux = 33,
         Illuminance = 34,
-        
+        // Names used by BIG.Database callers.
+        TimeZone = 35
     }
 }

@@ -13,6 +13,12 @@ namespace BIG.Static.Enum
         noAction = 1,
         popup = 2,
         genericWrite = 3,
-        standard = 99
+        standard = 99,
+        // Names used by BIG.Database callers.
+        Write = 100,
+        NotSetted = 101,
+        Read = read,
+        NoAction = noAction,
+        Popup = popup
     }
 }

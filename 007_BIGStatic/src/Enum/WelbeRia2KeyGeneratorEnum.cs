@@ -100,6 +100,13 @@ namespace BIG.Static.Enum
         Professional = 5,
         Enterprise = 6,
         Custom = 7,
+        // Names used by BIG.Database callers.
+        Small = 8,
+        Medium = 9,
+        Large = 10,
+        Medium100 = 11,
+        Medium200 = 12,
+        Large200 = 13
     }
 
     [ComVisible(true)]
@@ -111,5 +118,12 @@ namespace BIG.Static.Enum
         Hotel = 2,
         Bems = 3,
         Building = 4,
+        // Names used by BIG.Database callers.
+        Freeware = 5,
+        Custom = 6,
+        Relay = 7,
+        Nemo = 8,
+        Gold = 9,
+        Platinum = 10
     }
 }

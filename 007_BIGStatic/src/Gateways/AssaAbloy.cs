@@ -69,6 +69,25 @@ namespace BIG.Static.Gateways
             DormantModeToBLE = 2002, //	Dormant mode set  
             AdminModeToBLE = 2003, //	Admin mode set  
             NewParametersToBLE = 2004, //	New parameters set  
+            // Lock-state events the AssaAbloy VingCard gateway (021) switches on. No file gives
+            // their codes: they are numbered here in a block apart from every code above.
+            CARD_ACCEPTED = 0x1000,
+            GUEST_CARD_ACCEPTED = 0x1001,
+            M_EMPLOYEE_CARD_ACCEPTED = 0x1002,
+            M_CARD_ACCEPTED = 0x1003,
+            M_GUEST_CARD_ACCEPTED = 0x1004,
+            M_FIRST_GUEST_CARD_ACCEPTED = 0x1005,
+            LOCK_IN = 0x1006,
+            LOCK_OUT = 0x1007,
+            M_LOCK_OUT = 0x1008,
+            M_LOCK_IN = 0x1009,
+            M_IN_LOCK_IN = 0x100A,
+            LOCK_LATCH_OPEN = 0x100B,
+            LOCK_LATCH_CLOSE = 0x100C,
+            LOCK_GUEST_MODE_EXIT = 0x100D,
+            LOCK_MAID_MODE_ENTER = 0x100E,
+            LOCK_OPEN_DURING_MAID = 0x100F,
+            LOCK_GUEST_MODE_ENTER = 0x1010,
         }
 
         /// <summary>
@@ -85,6 +104,14 @@ namespace BIG.Static.Gateways
             LowBattery = 5, //State of lock battery
             LostCommunication = 6, //State of lock communication
             BatteryLevel = 7, //Actual value for battery level
+            // Lock states the AssaAbloy VingCard gateway (021) writes; used by name in addresses.
+            IsLocked = 8,
+            IsGuestMode = 9,
+            IsMaid = 10,
+            IsEmployee = 11,
+            IsLatchlocked = 12,
+            BatteryStatus = 13,
+            DoorDisconnected = 14,
         }
 
         /// <summary>

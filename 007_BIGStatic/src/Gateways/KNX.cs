@@ -1,5 +1,4 @@
 using BIG.Static.Enum;
-using BIG.Static.GroupFunction;
 using System;
 
 namespace BIG.Static.Gateways

@@ -39,6 +39,32 @@ namespace BIG.Static.Gateways
             CommunicationReestablished_Device = 1000, //Communication reestablished with the device
             DoorLeftOpened_Start = 62, //Door left opened event starts
             DoorLeftOpened_End = 63, //Door left opened event ends
+            // The names the Salto gateway (032) uses for the codes above.
+            DoorOpenedInsideHandle = DoorOpened_InsideHandle,
+            DoorOpenedKey = DoorOpened_Key,
+            DoorOpenedKeyAndKeyboard = DoorOpened_KeyKeypad,
+            DoorOpenedMultipleGuestKey = DoorOpened_MultipleGuestKey,
+            DoorOpenedUniqueOpening = DoorOpened_UniqueOpening,
+            DoorOpenedSwitch = DoorOpened_Switch,
+            DoorOpenedMechanicalKey = DoorOpened_MechanicalKey,
+            DoorOpenedPPD = DoorOpened_PPD,
+            DoorOpenedKeyboard = DoorOpened_Keypad,
+            DoorOpenedSpareCard = DoorOpened_SpareKey,
+            DoorOpenedOnlineCommand = DoorOpened_Online,
+            DoorClosedKey = DoorClosed_Key,
+            DoorClosedKeyAndKeyboard = DoorClosed_KeyKeypad,
+            DoorClosedKeyboard = DoorClosed_Keypad,
+            DoorClosedSwitch = DoorClosed_Switch,
+            DeviceOnline = CommunicationReestablished_Device,
+            DeviceOffline = CommunicationLost_Device,
+            StartOfOfficeMode = 49, //Start of office mode
+            EndOfOfficeMode = 50, //End of office mode
+            StartOfOfficeModeOnline = 65, //Start of office mode (online)
+            EndOfOfficeModeOnline = 66, //End of office mode (online)
+            Tampering = 61, //Alarm: tamper
+            // No file gives these two codes: numbered after the device codes above.
+            OpenUntilNextPassageByHUB = 1002,
+            CancelOpenUntilNextPassageByHUB = 1003,
         }
         /// <summary>
         /// Members are written into addresses by name, so renaming one changes every address built
@@ -52,6 +78,13 @@ namespace BIG.Static.Gateways
             DoorOpenTooLong = 4, //Number of door open too long events
             LowBattery = 5, //State of lock battery
             LostCommunication = 6, //State of lock communication
+            // Lock states the Salto gateway (032) writes; used by name in addresses.
+            UnlockActive = 7,
+            KnownUser = 8,
+            UnknownUser = 9,
+            LockMode = 10,
+            Online = 11,
+            TamperingAlarm = 12,
         }
 
         /// <summary>

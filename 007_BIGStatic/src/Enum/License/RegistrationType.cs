@@ -11,5 +11,6 @@ namespace BIG.Static.Enum.License
         Trial = 0,
         Full = 1,
         Full365 = 2,
+        OEM = 3,
     }
 }

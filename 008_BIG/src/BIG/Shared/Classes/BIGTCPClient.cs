@@ -182,7 +182,7 @@ namespace BIG.Shared.Classes
             {
                 if (_logger != null)
                 {
-                    _logger.Log(MessageType.Exception, GetType().Name, "Constructor (TcpClient)", exc.Message);
+                    _logger.Log(Logger.LOG_ERROR, GetType().Name, "Constructor (TcpClient)", exc.Message);
                 }
             }
         }
@@ -308,7 +308,7 @@ namespace BIG.Shared.Classes
             }
             catch (Exception exc)
             {
-                _logger?.Log(MessageType.Exception, GetType().Name, MethodBase.GetCurrentMethod().Name, exc.Message);
+                _logger?.Log(Logger.LOG_ERROR, GetType().Name, MethodBase.GetCurrentMethod().Name, exc.Message);
             }
         }
 
@@ -327,7 +327,7 @@ namespace BIG.Shared.Classes
             {
                 if (_logger != null)
                 {
-                    _logger.Log(MessageType.Exception, GetType().Name, MethodBase.GetCurrentMethod().Name, exc.Message);
+                    _logger.Log(Logger.LOG_ERROR, GetType().Name, MethodBase.GetCurrentMethod().Name, exc.Message);
                 }
             }
 
@@ -392,7 +392,7 @@ namespace BIG.Shared.Classes
             {
                 if (_logger != null)
                 {
-                    _logger.Log(MessageType.Exception, GetType().Name, MethodBase.GetCurrentMethod().Name + " [void]", exc.Message);
+                    _logger.Log(Logger.LOG_ERROR, GetType().Name, MethodBase.GetCurrentMethod().Name + " [void]", exc.Message);
                 }
             }
         }
@@ -423,7 +423,7 @@ namespace BIG.Shared.Classes
             {
                 if (_logger != null)
                 {
-                    _logger.Log(MessageType.Exception, GetType().Name, MethodBase.GetCurrentMethod().Name, exc.Message);
+                    _logger.Log(Logger.LOG_ERROR, GetType().Name, MethodBase.GetCurrentMethod().Name, exc.Message);
                 }
             }
         }
@@ -454,7 +454,7 @@ namespace BIG.Shared.Classes
             {
                 if (_logger != null)
                 {
-                    _logger.Log(MessageType.Exception, GetType().Name, MethodBase.GetCurrentMethod().Name + " [bool]", exc.Message);
+                    _logger.Log(Logger.LOG_ERROR, GetType().Name, MethodBase.GetCurrentMethod().Name + " [bool]", exc.Message);
                 }
 
                 return true;

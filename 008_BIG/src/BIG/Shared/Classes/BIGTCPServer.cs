@@ -186,7 +186,7 @@ namespace BIG.Shared.Classes
 								listClients[idx].RequestedKeepAlive = true;
 								listClients[idx].ReceivedKeepAliveResponse = false;
 								bigLogger.Log(99, "KeepAliveTimer_Elapsed sended next hello to " + listClients[idx].TCPClientPort.ToString());
-								string keepAliveHello = MakeMessage.MakeInfoMessage(0, false, "", Static.Enum.InfoLevel.System, 5004, "Hello!", "");
+								string keepAliveHello = MakeMessage.MakeInfoMessage(0, false, "", Static.Enum.InfoLevel.Info, 5004, "Hello!", "");
 								SendData(keepAliveHello, listClients[idx]);
 								idx++;
 							}

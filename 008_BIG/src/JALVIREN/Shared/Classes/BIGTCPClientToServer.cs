@@ -7,10 +7,10 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 
-using JALVIREN.Static;
-using JALVIREN.Static.Enum;
+using BIG.Static;
+using BIG.Static.Enum;
 
-namespace JALVIREN.Shared.Classes
+namespace BIG.Shared.Classes
 {
     /// <summary>
     /// One background thread owns connecting, reading and reconnecting. Callers read messages from
@@ -186,7 +186,7 @@ namespace JALVIREN.Shared.Classes
 
                 catch (Exception ex)
                 {
-                    jalvirenLogger?.Log(LogServerities.Error, GetType().Name, "ConnectionStatus", ex.Message);
+                    jalvirenLogger?.Log(Logger.LOG_ERROR, GetType().Name, "ConnectionStatus", ex.Message);
                     return false;
                 }
             }
@@ -274,7 +274,7 @@ namespace JALVIREN.Shared.Classes
 
             catch (Exception ex)
             {
-                jalvirenLogger?.Log(LogServerities.Error, GetType().Name, "ClearListeningSplitSeparators", ex.Message);
+                jalvirenLogger?.Log(Logger.LOG_ERROR, GetType().Name, "ClearListeningSplitSeparators", ex.Message);
             }
         }
 
@@ -298,7 +298,7 @@ namespace JALVIREN.Shared.Classes
 
             catch (Exception ex)
             {
-                jalvirenLogger?.Log(LogServerities.Error, GetType().Name, "AddListeningSplitSeparator", ex.Message);
+                jalvirenLogger?.Log(Logger.LOG_ERROR, GetType().Name, "AddListeningSplitSeparator", ex.Message);
             }
         }
 
@@ -377,7 +377,7 @@ namespace JALVIREN.Shared.Classes
 
                         catch (Exception ex)
                         {
-                            jalvirenLogger?.Log(LogServerities.Error, GetType().Name, "Listening 1", ex.Message);
+                            jalvirenLogger?.Log(Logger.LOG_ERROR, GetType().Name, "Listening 1", ex.Message);
                         }
 
                         // Reconnection is attempted only with a host and a nonzero port.
@@ -416,7 +416,7 @@ namespace JALVIREN.Shared.Classes
 
                                 // The counter is passed by ref, so WaitStrategy may change it. The
                                 // result is used as a sleep time in milliseconds.
-                                int EstimatedTimeUntilReconnection = Static.JALVIREN.WaitStrategy(ref connectionFailedCounter);
+                                int EstimatedTimeUntilReconnection = Static.BIG.WaitStrategy(ref connectionFailedCounter);
                                 
                                 // No sleep happens once an abort has been requested.
                                 if (listeningThread.ThreadState == ThreadState.Running)
@@ -592,7 +592,7 @@ namespace JALVIREN.Shared.Classes
 
             catch (Exception ex)
             {
-                jalvirenLogger?.Log(LogServerities.Error, GetType().Name, "Listening 2", ex.Message);
+                jalvirenLogger?.Log(Logger.LOG_ERROR, GetType().Name, "Listening 2", ex.Message);
             }
         }
         
@@ -645,7 +645,7 @@ namespace JALVIREN.Shared.Classes
 
             catch (Exception ex)
             {
-                jalvirenLogger?.Log(LogServerities.Error, GetType().Name, "Connect", ex.Message);
+                jalvirenLogger?.Log(Logger.LOG_ERROR, GetType().Name, "Connect", ex.Message);
             }
 
             return true;
@@ -688,7 +688,7 @@ namespace JALVIREN.Shared.Classes
 
             catch (Exception ex)
             {
-                jalvirenLogger?.Log(LogServerities.Error, GetType().Name, "Disconnect", ex.Message);
+                jalvirenLogger?.Log(Logger.LOG_ERROR, GetType().Name, "Disconnect", ex.Message);
             }
             finally
             {
@@ -733,7 +733,7 @@ namespace JALVIREN.Shared.Classes
 
             catch (Exception ex)
             {
-                jalvirenLogger?.Log(LogServerities.Error, GetType().Name, "GetOldestMessage", ex.Message);
+                jalvirenLogger?.Log(Logger.LOG_ERROR, GetType().Name, "GetOldestMessage", ex.Message);
                 return false;
             }
         }
@@ -782,7 +782,7 @@ namespace JALVIREN.Shared.Classes
 
             catch (Exception ex)
             {
-                jalvirenLogger?.Log(LogServerities.Error, GetType().Name, "Disconnect", ex.Message);
+                jalvirenLogger?.Log(Logger.LOG_ERROR, GetType().Name, "Disconnect", ex.Message);
                 return false;
             }
         }

@@ -1,0 +1,76 @@
+using System.Runtime.InteropServices;
+
+namespace BIG.Static.Enum
+{
+    /// <summary>
+    /// Members as the callers use them (added for BIG.Database); values are sequential.
+    /// </summary>
+    [ComVisible(true)]
+    public enum BIGLogicKind
+    {
+        Unknown = 0,
+        ACTIVATION = 1,
+        ADVANCED = 2,
+        ALARM = 3,
+        Alarm = ALARM,
+        BIGLOGIC_ALARM = ALARM,
+        AlarmGroup = 4,
+        AlarmReset = 5,
+        AlarmSimple = 6,
+        ALERT = 7,
+        Alert = ALERT,
+        All = 8,
+        AutomaticSystem = 9,
+        BASE = 10,
+        Calculus = 11,
+        Calendar = 12,
+        CheckAlarm = 13,
+        blkComplexCondition = 14,
+        Cond = 15,
+        Condition = 16,
+        ConditionalOrInterrupt = 17,
+        Connection = 18,
+        Critical = 19,
+        Data = 20,
+        DateActivation = 21,
+        DateDeactivation = 22,
+        Function = 23,
+        BIGLOGIC_GENERIC = 24,
+        blGENERIC_ELABORATION = 25,
+        INHIBITED = 26,
+        INTERLOGIC = 27,
+        BIGLogic = 28,
+        LogicGroup = 29,
+        NotifyLogic = 30,
+        NUMBER = 31,
+        OnEvaluation = 32,
+        BIGLOGIC_OUTPUT_VARIABLE = 33,
+        Peripheral = 34,
+        BIGLOGIC_PRECEDENCE_VALUE = 35,
+        BIGLOGIC_PRECONDITIONING = 36,
+        blkPreConditioning = BIGLOGIC_PRECONDITIONING,
+        BIGLOGIC_PRECONDITIONING_END = 37,
+        PreConditioningEnd = BIGLOGIC_PRECONDITIONING_END,
+        blkPreConditioningEnd = BIGLOGIC_PRECONDITIONING_END,
+        PreConditioningStart = 38,
+        Primitive = 39,
+        PRODUCTION_VALID = 40,
+        ReservedAddress = 41,
+        Resu = 42,
+        Safety = 43,
+        Schedulation = 44,
+        Scheduler = 45,
+        SecondaryAlarm = 46,
+        SystemAlert = 47,
+        TEMPORARY = 48,
+        Time = 49,
+        Toggle = 50,
+        ToggleOn = 51,
+        Trigger_Allarme = 52,
+        TypeAlarm = 53,
+        VARIABLE = 54,
+        Weather = 55,
+        // Names used by BIG.Database callers.
+        ActivationLogic = 56
+    }
+}

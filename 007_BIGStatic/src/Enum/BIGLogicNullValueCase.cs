@@ -1,0 +1,15 @@
+using System.Runtime.InteropServices;
+
+namespace BIG.Static.Enum
+{
+    /// <summary>
+    /// Members as the callers use them (added for BIG.Database); values are sequential.
+    /// </summary>
+    [ComVisible(true)]
+    public enum BIGLogicNullValueCase
+    {
+        ncvDefaultValueDevice = 0,
+        ncvNone = 1,
+        ncvReadDevice = 2
+    }
+}

@@ -1,0 +1,14 @@
+using System.Runtime.InteropServices;
+
+namespace BIG.Static.Enum
+{
+    /// <summary>
+    /// Members as the callers use them (added for BIG.Database); values are sequential.
+    /// </summary>
+    [ComVisible(true)]
+    public enum BacnetObjectTypes
+    {
+        ANALOG_INPUT = 0,
+        TYPE_UNKNOWN = 1
+    }
+}

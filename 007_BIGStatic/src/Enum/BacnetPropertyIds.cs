@@ -1,0 +1,13 @@
+using System.Runtime.InteropServices;
+
+namespace BIG.Static.Enum
+{
+    /// <summary>
+    /// Members as the callers use them (added for BIG.Database); values are sequential.
+    /// </summary>
+    [ComVisible(true)]
+    public enum BacnetPropertyIds
+    {
+        BACNET_PROPERTY_ID_ALL = 0
+    }
+}
