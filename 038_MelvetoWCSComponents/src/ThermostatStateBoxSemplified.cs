@@ -7,7 +7,6 @@ using System.Drawing.Extended;
 using System.ComponentModel;
 using System.Globalization;
 using System.Threading;
-using Melveto.WCSStandardsComponent;
 
 namespace Melveto.WCSComponents
 {

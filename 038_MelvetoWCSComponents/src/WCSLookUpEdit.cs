@@ -3,7 +3,6 @@ using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Popup;
 using DevExpress.XtraEditors.Registrator;
 using DevExpress.XtraEditors.ViewInfo;
-using DevExpress.XtraEditors.ViewInfo.Registrator;
 using System.ComponentModel;
 using System.Drawing.Design;
 using System.Windows.Forms;
