@@ -64,17 +64,17 @@ namespace BIG.Database
             // The text fields go through SQLToStr, while PHYSICAL_ADDRESS, LASTVALUE and
             // SEND_ON_VALUE_MIN_CHANGE are copied as read.
             if (!Reader["ADDRESS"].Equals(DBNull.Value))
-                address = Convert.ToString(Reader["ADDRESS"]).SQLToStr();
+                address = global::BIG.Static.Conversion.SQLToStr(Convert.ToString(Reader["ADDRESS"]));
             if (!Reader["NAME"].Equals(DBNull.Value))
-                name = Convert.ToString(Reader["NAME"]).SQLToStr();
+                name = global::BIG.Static.Conversion.SQLToStr(Convert.ToString(Reader["NAME"]));
             if (!Reader["HILEVELDATAFORMAT"].Equals(DBNull.Value))
-                hiLevelDataFormat = Convert.ToString(Reader["HILEVELDATAFORMAT"]).SQLToStr();
+                hiLevelDataFormat = global::BIG.Static.Conversion.SQLToStr(Convert.ToString(Reader["HILEVELDATAFORMAT"]));
             if (!Reader["GATEWAYDATAFORMAT"].Equals(DBNull.Value))
-                gatewayDataFormat = Convert.ToString(Reader["GATEWAYDATAFORMAT"]).SQLToStr();
+                gatewayDataFormat = global::BIG.Static.Conversion.SQLToStr(Convert.ToString(Reader["GATEWAYDATAFORMAT"]));
             if (!Reader["PRIORITY"].Equals(DBNull.Value))
-                priority = Convert.ToString(Reader["PRIORITY"]).SQLToStr().PriorityFromString();
+                priority = global::BIG.Static.StringToEnum.PriorityFromString(global::BIG.Static.Conversion.SQLToStr(Convert.ToString(Reader["PRIORITY"])));
             if (!Reader["RELATED_ADDRESSES"].Equals(DBNull.Value))
-                relatedAddress = Convert.ToString(Reader["RELATED_ADDRESSES"]).SQLToStr();
+                relatedAddress = global::BIG.Static.Conversion.SQLToStr(Convert.ToString(Reader["RELATED_ADDRESSES"]));
 
             if (!Reader["SEND_ON_VALUE_MIN_CHANGE"].Equals(DBNull.Value))
                 sendOnValueMinChange = Convert.ToString(Reader["SEND_ON_VALUE_MIN_CHANGE"]);
@@ -84,13 +84,13 @@ namespace BIG.Database
             // Numeric limits are read as text and parsed with SQLToFloat instead of being cast
             // straight from the reader.
             if (!Reader["MAX_ALLOWED_VALUE"].Equals(DBNull.Value))
-                maxAllowedValue = Reader["MAX_ALLOWED_VALUE"].ToString().SQLToFloat();
+                maxAllowedValue = global::BIG.Static.Conversion.SQLToFloat(Reader["MAX_ALLOWED_VALUE"].ToString());
             if (!Reader["MIN_ALLOWED_VALUE"].Equals(DBNull.Value))
-                minAllowedValue = Reader["MIN_ALLOWED_VALUE"].ToString().SQLToFloat();
+                minAllowedValue = global::BIG.Static.Conversion.SQLToFloat(Reader["MIN_ALLOWED_VALUE"].ToString());
             if (!Reader["LOG_OFFSET"].Equals(DBNull.Value))
-                logOffset = Reader["LOG_OFFSET"].ToString().SQLToFloat();
+                logOffset = global::BIG.Static.Conversion.SQLToFloat(Reader["LOG_OFFSET"].ToString());
             if (!Reader["RESTORE_AFTER_RESET"].Equals(DBNull.Value))
-                restoreAfterReset = Reader["RESTORE_AFTER_RESET"].GetBoolFromObjectValue();
+                restoreAfterReset = global::BIG.Static.Conversion.GetBoolFromObjectValue(Reader["RESTORE_AFTER_RESET"]);
 
             if (!Reader["PHYSICAL_ADDRESS"].Equals(DBNull.Value))
                 physicalAddress = Convert.ToString(Reader["PHYSICAL_ADDRESS"]);

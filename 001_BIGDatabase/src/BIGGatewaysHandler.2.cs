@@ -1,7 +1,5 @@
 using BIG.Database.Classes;
 using BIG.Static.Enum;
-using BIG.Static.Enum.Configuration;
-using Microsoft.Web.Administration;
 using System;
 
 namespace BIG.Database

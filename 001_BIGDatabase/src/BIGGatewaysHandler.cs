@@ -67,16 +67,16 @@ namespace BIG.Database
                 {
                     // log
                     if (bigLogger != null)
-                        bigLogger.Log((int)Log.TypeLog.LIGHT_WARNING, "+++gateway handler " + this.gatewayKind.ToString() + " need restart...");
+                        bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_WARNING, "+++gateway handler " + this.gatewayKind.ToString() + " need restart...");
                     // end log
                     string errorStop = "";
                     string errorSec = "";
                     // Stop
-                    Static.OperatingSystem.StopService(gatewayKind.ServiceNameFromGatewayKind(), out errorStop);
+                    Static.OperatingSystem.StopService(StringToEnum.ServiceNameFromGatewayKind(gatewayKind), out errorStop);
                     Error += errorStop;
                     // log
                     if (bigLogger != null)
-                        bigLogger.Log((int)Log.TypeLog.LIGHT_WARNING, "+++gateway handler " + this.gatewayKind.ToString() + " stop service!" + errorStop);
+                        bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_WARNING, "+++gateway handler " + this.gatewayKind.ToString() + " stop service!" + errorStop);
                     // end log
                     // Check need restart
                     bool needRestart = false;
@@ -94,7 +94,7 @@ namespace BIG.Database
                             {
                                 // log
                                 if (bigLogger != null)
-                                    bigLogger.Log((int)Log.TypeLog.LIGHT_WARNING, "+++gateway handler " + this.gatewayKind.ToString() + " need to start on step 1");
+                                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_WARNING, "+++gateway handler " + this.gatewayKind.ToString() + " need to start on step 1");
                                 // end log
                                 needRestart = true;
                                 break;
@@ -103,7 +103,7 @@ namespace BIG.Database
                             {
                                 // log
                                 if (bigLogger != null)
-                                    bigLogger.Log((int)Log.TypeLog.LIGHT_WARNING, "+++gateway handler " + this.gatewayKind.ToString() + " need to start on step 2");
+                                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_WARNING, "+++gateway handler " + this.gatewayKind.ToString() + " need to start on step 2");
                                 // end log
                                 WorkstationSettings BIGWorkstationSetting = Newtonsoft.Json.JsonConvert.DeserializeObject<WorkstationSettings>(File.ReadAllText((AppDomain.CurrentDomain.BaseDirectory + "WorkstationSetting.json")));
                                 // The settings file is read again for every bound gateway it
@@ -119,7 +119,7 @@ namespace BIG.Database
                     catch (InvalidOperationException ex) { }
                     // log
                     if (bigLogger != null)
-                        bigLogger.Log((int)Log.TypeLog.LIGHT_WARNING, "+++gateway handler " + this.gatewayKind.ToString() + " need restart: " + needRestart.ToString() +"!");
+                        bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_WARNING, "+++gateway handler " + this.gatewayKind.ToString() + " need restart: " + needRestart.ToString() +"!");
                     // end log
 
 
@@ -129,13 +129,13 @@ namespace BIG.Database
                         // missing, and a failed install skips the recovery step.
                         string errorInstall = "";
                         // Install
-                        if (!Static.OperatingSystem.Exist(gatewayKind.ServiceNameFromGatewayKind()))
+                        if (!Static.OperatingSystem.Exist(StringToEnum.ServiceNameFromGatewayKind(gatewayKind)))
                         {
                             if(!Static.OperatingSystem.InstallService(gatewayKind, out errorInstall))
                             {
                                 // log
                                 if (bigLogger != null)
-                                    bigLogger.Log((int)Log.TypeLog.LIGHT_WARNING, "+++gateway handler " + this.gatewayKind.ToString() + " installed service error" + errorInstall);
+                                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_WARNING, "+++gateway handler " + this.gatewayKind.ToString() + " installed service error" + errorInstall);
                                 // end log
                                 Error += errorInstall;
                             }
@@ -143,41 +143,41 @@ namespace BIG.Database
                             {
                                 // log
                                 if (bigLogger != null)
-                                    bigLogger.Log((int)Log.TypeLog.LIGHT_WARNING, "+++gateway handler " + this.gatewayKind.ToString() + " installed service!");
+                                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_WARNING, "+++gateway handler " + this.gatewayKind.ToString() + " installed service!");
                                 // end log
 
                                 // re set recovery service
-                                if (!Static.OperatingSystem.SetRecoveryOptions(gatewayKind.ServiceNameFromGatewayKind(), out errorInstall))
+                                if (!Static.OperatingSystem.SetRecoveryOptions(StringToEnum.ServiceNameFromGatewayKind(gatewayKind), out errorInstall))
                                 {
                                     // log
                                     if (bigLogger != null)
-                                        bigLogger.Log((int)Log.TypeLog.LIGHT_WARNING, "+++gateway handler " + this.gatewayKind.ToString() + " recovery option service error" + errorInstall);
+                                        bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_WARNING, "+++gateway handler " + this.gatewayKind.ToString() + " recovery option service error" + errorInstall);
                                     // end log
                                     Error += errorInstall;
                                 }
                             }
                         }
                         // Stop
-                        Static.OperatingSystem.StopService(gatewayKind.ServiceNameFromGatewayKind(), out errorStop);
+                        Static.OperatingSystem.StopService(StringToEnum.ServiceNameFromGatewayKind(gatewayKind), out errorStop);
                         // Automatic
-                        Static.OperatingSystem.SetServiceStartMode(gatewayKind.ServiceNameFromGatewayKind(), ServiceStartMode.Automatic, out errorInstall);
+                        Static.OperatingSystem.SetServiceStartMode(StringToEnum.ServiceNameFromGatewayKind(gatewayKind), ServiceStartMode.Automatic, out errorInstall);
                         // Start
-                        Static.OperatingSystem.StartService(gatewayKind.ServiceNameFromGatewayKind(), out errorSec);
+                        Static.OperatingSystem.StartService(StringToEnum.ServiceNameFromGatewayKind(gatewayKind), out errorSec);
                         // log
                         if (bigLogger != null)
-                            bigLogger.Log((int)Log.TypeLog.LIGHT_WARNING, "+++gateway handler " + this.gatewayKind.ToString() + " setted automatic and started!" + errorInstall + "|" + errorSec);
+                            bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_WARNING, "+++gateway handler " + this.gatewayKind.ToString() + " setted automatic and started!" + errorInstall + "|" + errorSec);
                         // end log
                         Error += errorInstall + errorSec;
                     }
                     else
                     {
                         // Stop
-                        Static.OperatingSystem.StopService(gatewayKind.ServiceNameFromGatewayKind(), out errorStop);
+                        Static.OperatingSystem.StopService(StringToEnum.ServiceNameFromGatewayKind(gatewayKind), out errorStop);
                         // Disabled
-                        Static.OperatingSystem.SetServiceStartMode(gatewayKind.ServiceNameFromGatewayKind(), ServiceStartMode.Disabled, out errorSec);
+                        Static.OperatingSystem.SetServiceStartMode(StringToEnum.ServiceNameFromGatewayKind(gatewayKind), ServiceStartMode.Disabled, out errorSec);
                         // log
                         if (bigLogger != null)
-                            bigLogger.Log((int)Log.TypeLog.LIGHT_WARNING, "+++gateway handler " + this.gatewayKind.ToString() + " setted disabled and stopped!" + errorStop + "|" + errorSec);
+                            bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_WARNING, "+++gateway handler " + this.gatewayKind.ToString() + " setted disabled and stopped!" + errorStop + "|" + errorSec);
                         // end log
                         Error += errorStop + errorSec;
                     }
@@ -186,7 +186,7 @@ namespace BIG.Database
             catch (Exception ex)
             {
                 if (bigLogger != null)
-                    bigLogger.Log((int)Log.TypeLog.ERROR, this.GetType().Name, "ReloadServiceAfterChange", ex.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "ReloadServiceAfterChange", ex.Message);
                 retValue = false;
                 Error += ex.Message;
             }
@@ -218,7 +218,7 @@ namespace BIG.Database
             } catch (Exception ex)
             {
                 if (bigLogger != null)
-                    bigLogger.Log((int)Log.TypeLog.ERROR, "GetGateway", "GetGateway index " + Index.ToString() + " failed!", ex.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, "GetGateway", "GetGateway index " + Index.ToString() + " failed!", ex.Message);
                 return null;
             }
         }
@@ -414,7 +414,7 @@ namespace BIG.Database
             } catch (Exception ex)
             {
                 if (bigLogger != null)
-                    bigLogger.Log((int)Log.TypeLog.ERROR, this.GetType().Name, "AddNewGateway", ex.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "AddNewGateway", ex.Message);
             }
             this.needRestartService = true;
             return this;
@@ -435,7 +435,7 @@ namespace BIG.Database
             } catch (Exception ex)
             {
                 if (bigLogger != null)
-                    bigLogger.Log((int)Log.TypeLog.ERROR, this.GetType().Name, "AddGateway", ex.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "AddGateway", ex.Message);
             }
         }
         /// <summary>
@@ -458,7 +458,7 @@ namespace BIG.Database
             } catch (Exception ex)
             {
                 if (bigLogger != null)
-                    bigLogger.Log((int)Log.TypeLog.ERROR, this.GetType().Name, "DeleteGateway", ex.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "DeleteGateway", ex.Message);
                 retValue = false;
             }
             this.needRestartService = true;

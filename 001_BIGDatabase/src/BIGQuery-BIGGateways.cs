@@ -78,7 +78,7 @@ namespace BIG.Database
             catch (Exception E)
             {
                 if (_bigLogger != null)
-                    _bigLogger.Log(LogClass.Error, this.GetType().Name, "SetBIGCustomLogicsUpdateFalse", E.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "SetBIGCustomLogicsUpdateFalse", E.Message);
                 Result = false;
             }
             finally
@@ -115,7 +115,7 @@ namespace BIG.Database
             catch (Exception E)
             {
                 if (_bigLogger != null)
-                    _bigLogger.Log(LogClass.Error, this.GetType().Name, "RemoveDeletedBIGCustomLogics", E.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "RemoveDeletedBIGCustomLogics", E.Message);
                 Result = false;
             }
             finally
@@ -174,7 +174,7 @@ namespace BIG.Database
             catch (Exception E)
             {
                 if (_bigLogger != null)
-                    _bigLogger.Log(LogClass.Error, this.GetType().Name, "GetBIGCustomLogicsByWhereClause WHERE='" + Where + "', exception: ", E.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetBIGCustomLogicsByWhereClause WHERE='" + Where + "', exception: ", E.Message);
                 Result = false;
             }
             finally
@@ -247,7 +247,7 @@ namespace BIG.Database
             catch (Exception E)
             {
                 if (_bigLogger != null)
-                    _bigLogger.Log(LogClass.Error, this.GetType().Name, "SetBIGLogicsUpdateFalse", E.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "SetBIGLogicsUpdateFalse", E.Message);
                 Result = false;
             }
             finally
@@ -346,7 +346,7 @@ namespace BIG.Database
             catch (Exception E)
             {
                 if (_bigLogger != null)
-                    _bigLogger.Log(LogClass.Error, this.GetType().Name, "RemoveDeletedBIGLogics", E.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "RemoveDeletedBIGLogics", E.Message);
                 Result = false;
             }
             finally
@@ -565,7 +565,7 @@ namespace BIG.Database
             catch (Exception E)
             {
                 if (_bigLogger != null)
-                    _bigLogger.Log(LogClass.Error, this.GetType().Name, "GenerateLogicRPN, exception: ", E.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GenerateLogicRPN, exception: ", E.Message);
                 LogicFunction = "";
                 Result = false;
             }
@@ -722,7 +722,7 @@ namespace BIG.Database
                 // tell a failed query from an empty result.
                 ExceptionObj = E;
                 if (_bigLogger != null)
-                    _bigLogger.Log(LogClass.Error, this.GetType().Name, "GetBIGLogicsByWhereClause WHERE='" + Where + "', exception: ", E.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetBIGLogicsByWhereClause WHERE='" + Where + "', exception: ", E.Message);
                 Result = false;
             }
             finally
@@ -855,7 +855,7 @@ namespace BIG.Database
             catch (Exception E)
             {
                 if (_bigLogger != null)
-                    _bigLogger.Log(LogClass.Error, this.GetType().Name, "GetBIGLogicGroupsByWhereClause WHERE='" + Where + "', exception: ", E.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetBIGLogicGroupsByWhereClause WHERE='" + Where + "', exception: ", E.Message);
                 Result = false;
             }
             finally
@@ -932,7 +932,7 @@ namespace BIG.Database
             catch (Exception E)
             {
                 if (_bigLogger != null)
-                    _bigLogger.Log(LogClass.Error, this.GetType().Name, "GetBIGLogicScenarioFalseByQuery", E.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetBIGLogicScenarioFalseByQuery", E.Message);
                 Result = false;
             }
             finally
@@ -1014,7 +1014,7 @@ namespace BIG.Database
             catch (Exception E)
             {
                 if (_bigLogger != null)
-                    _bigLogger.Log(LogClass.Error, this.GetType().Name, "GetBIGLogicScenarioTrueByQuery", E.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetBIGLogicScenarioTrueByQuery", E.Message);
                 Result = false;
             }
             finally

@@ -5,7 +5,6 @@ using System.Data.SqlClient;
 
 using BIG.Static;
 using BIG.Shared.Classes;
-using BIG.Static.Class;
 using BIG.Static.Enum;
 using BIG.Database.Classes;
 
@@ -495,7 +494,7 @@ namespace BIG.Database
                 "SELECT DISTINCT C.ID,1,ISNULL(CE.[ID_TIMESLOT_2],1)," + IDEnv.ToString() + ",0,0,'" + Conversion.StrToSQL(Username) + "',GETDATE(),0,-1 \r\n" +
                 "FROM [CARDS] C \r\n" +
                 "LEFT OUTER JOIN [CARD_ENVIRONMENT] CE ON CE.ID_CARD=C.ID AND ID_ENVIRONMENT IN (\r\n" +
-                "\tSELECT ID FROM ENVIRONMENT WHERE TYPE_ENVIRONMENT IN (" + ((int)EnvironmentDataImportType.CISA).ToString() + "," + DEFAULT_REFRESH_DELAY.ToString() + ")\r\n" +
+                "\tSELECT ID FROM ENVIRONMENT WHERE TYPE_ENVIRONMENT IN (" + ((int)global::BIG.Static.Enum.EnvironmentType.CISA).ToString() + "," + DEFAULT_REFRESH_DELAY.ToString() + ")\r\n" +
                 ")";
                 cmd.ExecuteNonQuery();
 

@@ -58,15 +58,15 @@ namespace BIG.Database
                                     " ON ENVIRONMENT.ID = CARD_ENVIRONMENT.ID_ENVIRONMENT" +
                                     " WHERE CARD_ENVIRONMENT.ID_CARD=" + CardID.ToString() +
                                     " AND CARD_ENVIRONMENT.VALID=1" +
-                                    " AND (KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)Static.Enum.LongDeviceNone.Irox_Hub).ToString() +
-                                    " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)Static.Enum.LongDeviceNone.Irox_Keypad).ToString() +
-                                    " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)Static.Enum.LogicalDeviceByte1.EmbConcentrator).ToString() +
-                                    " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)Static.Enum.LongDeviceNone.Irox_KeypadLCGRA).ToString() +
-                                    " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)Static.Enum.LongDeviceNone.Irox_B3).ToString() +
-                                    " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)Static.Enum.LongDeviceNone.Irox_B2).ToString() +
-                                    " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)Static.Enum.LongDeviceNone.Irox_B1).ToString() +
-                                    " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)Static.Enum.LogicalDeviceByte1.GenericKeypad).ToString() +
-                                    " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)Static.Enum.LogicalDeviceByte1.Blumotix).ToString() +
+                                    " AND (KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)global::BIG.Static.Enum.DeviceFamily.Irox_Hub).ToString() +
+                                    " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)global::BIG.Static.Enum.DeviceFamily.Irox_Keypad).ToString() +
+                                    " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)global::BIG.Static.Enum.DeviceFamily.EmbConcentrator).ToString() +
+                                    " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)global::BIG.Static.Enum.DeviceFamily.Irox_KeypadLCGRA).ToString() +
+                                    " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)global::BIG.Static.Enum.DeviceFamily.Irox_B3).ToString() +
+                                    " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)global::BIG.Static.Enum.DeviceFamily.Irox_B2).ToString() +
+                                    " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)global::BIG.Static.Enum.DeviceFamily.Irox_B1).ToString() +
+                                    " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)global::BIG.Static.Enum.DeviceFamily.GenericKeypad).ToString() +
+                                    " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)global::BIG.Static.Enum.DeviceFamily.Blumotix).ToString() +
                                     ");";
 
                 rowReader = sqlCmd.ExecuteReader();

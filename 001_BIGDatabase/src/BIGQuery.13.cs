@@ -12,12 +12,12 @@ using BIG.Database.Classes.Web;
 using BIG.Shared.Classes;
 using BIG.Static;
 using BIG.Static.Enum;
-using BIG.Static.Extensions;
 using BIGServer3;
 
 using static BIG.Static.AccessControl;
 using Enum = System.Enum;
 using Task = System.Threading.Tasks.Task;
+using Priority = BIGServer3.Priority;
 
 namespace BIG.Database
 {
@@ -188,9 +188,9 @@ namespace BIG.Database
                             {
                                 // CISAOptions is searched as text for the numeric value of each
                                 // permission.
-                                bool bPH = card.CISAOptions.Contains(Convert.ToString((int)CISAPermissions.PH));
-                                bool bW = card.CISAOptions.Contains(Convert.ToString((int)CISAPermissions.W));
-                                bool bREFEL = card.CISAOptions.Contains(Convert.ToString((int)CISAPermissions.REFEL));
+                                bool bPH = card.CISAOptions.Contains(Convert.ToString((int)global::BIG.Static.Enum.CISAPermissions.PH));
+                                bool bW = card.CISAOptions.Contains(Convert.ToString((int)global::BIG.Static.Enum.CISAPermissions.W));
+                                bool bREFEL = card.CISAOptions.Contains(Convert.ToString((int)global::BIG.Static.Enum.CISAPermissions.REFEL));
 
                                 string vTPPW = "";
                                 // An IDMACGroup of 0 or 1 means no time slot, so the card gets the
@@ -288,7 +288,7 @@ namespace BIG.Database
                                     {
                                         // The first argument is true for every card type except
                                         // technician.
-                                        DataWCP = MakeCardDataCISAWCP(card.CardType != CardType.ctTechnician, card.ValidFromDate, card.ExpirationDate, SecondVRoom, vRoom, customerstaff.Surname + " " + customerstaff.Name, bPH, bW, bREFEL, card.CISANCopy, vTPPW);
+                                        DataWCP = MakeCardDataCISAWCP((CardType)Convert.ToInt32(card.CardType != CardType.ctTechnician), card.ValidFromDate, card.ExpirationDate, SecondVRoom, vRoom, customerstaff.Surname + " " + customerstaff.Name, bPH, bW, bREFEL, card.CISANCopy, vTPPW);
                                         if (_bigLogger != null) _bigLogger.Log(1, "DataToWrite : " + DataWCP);
                                         Address = "AC_CARDDATA_CISA";
                                         res = bigSrv3.WriteWaiting(InstanceGUIDGateway, Address, DataWCP, out TID, "", "", "", false, Priority.prHigh, BIGServer3.WriteCase.wcWrite, DEFAULT_REFRESH_DELAY, out ValueReaded);

@@ -407,7 +407,7 @@ namespace BIG.Database
             catch (Exception e)
             {
                 if (_bigLogger != null)
-                    _bigLogger.Log((Byte)Shared.Classes.Logger.MessageType.Exception, GetType().Name, "GetImportCardsByQuery QUERY='" + Query + "', exception: ", e.Message);
+                    _bigLogger.Log((Byte)global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "GetImportCardsByQuery QUERY='" + Query + "', exception: ", e.Message);
                 bResult = false;
             }
             finally
@@ -497,7 +497,7 @@ namespace BIG.Database
             catch (Exception e)
             {
                 if (_bigLogger != null)
-                    _bigLogger.Log((Byte)Shared.Classes.Logger.MessageType.Exception, GetType().Name, "GetCardAreaByQuery QUERY='" + Query + "', exception: ", e.Message);
+                    _bigLogger.Log((Byte)global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "GetCardAreaByQuery QUERY='" + Query + "', exception: ", e.Message);
                 bResult = false;
             }
             finally

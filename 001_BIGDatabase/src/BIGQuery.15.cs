@@ -97,7 +97,7 @@ namespace BIG.Database
       {
         if (_bigLogger != null)
         {
-          _bigLogger.Log((int)DebugLevels.AlsoAFileOutput, this.GetType().Name, "UpdateCardMovingEnvironmentUnderGroupOfEnvironment EnvironmentID='" +
+          _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "UpdateCardMovingEnvironmentUnderGroupOfEnvironment EnvironmentID='" +
       EnvironmentID.ToString() + "',GroupOfEnvID='" + GroupOfEnvID.ToString() + "' exception: ", ex.Message);
         }
         Successo = false;
@@ -175,7 +175,7 @@ namespace BIG.Database
       {
         if (_bigLogger != null)
         {
-          _bigLogger.Log((int)DebugLevels.AlsoAFileOutput, this.GetType().Name, "AddAllCommonAccesses, exception: ", ex.Message);
+          _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "AddAllCommonAccesses, exception: ", ex.Message);
         }
         Successo = false;
       }
@@ -212,9 +212,9 @@ namespace BIG.Database
         // no access row here.
         WhereClause += " AND ID IN (SELECT ID_ENVIRONMENT FROM ENVIRONMENT_DEVICES INNER JOIN DEVICES ON DEVICES.ID = ENVIRONMENT_DEVICES.ID_DEVICE " +
           " INNER JOIN KNOWN_DEVICES ON DEVICES.ID_MELVETO_DEVICE = KNOWN_DEVICES.ID " +
-          " WHERE (MANUFACTURER_SYSTEM = " + ((int)Enum.ManufacturerSystemType.Melveto).ToString() +
-          " AND (DEVICE_FAMILY = "+((int)Enum.MelvetoDeviceFamilyType.ActuatorStart).ToString()+" OR DEVICE_FAMILY = " + ((int)Enum.MelvetoDeviceFamilyType.ActuatorGateway).ToString() + ")) OR " +
-          " (MANUFACTURER_SYSTEM = " + ((int)Enum.ManufacturerSystemType.Wolf).ToString() + "  AND DEVICE_FAMILY = " + ((int)Enum.WolfDeviceFamilyType.SmartCart).ToString() + ") " +
+          " WHERE (MANUFACTURER_SYSTEM = " + ((int)global::BIG.Static.Enum.ManufacturerSystem.Melveto).ToString() +
+          " AND (DEVICE_FAMILY = "+((int)global::BIG.Static.Enum.DeviceFamily.ActuatorStart).ToString()+" OR DEVICE_FAMILY = " + ((int)global::BIG.Static.Enum.DeviceFamily.ActuatorGateway).ToString() + ")) OR " +
+          " (MANUFACTURER_SYSTEM = " + ((int)global::BIG.Static.Enum.ManufacturerSystem.Wolf).ToString() + "  AND DEVICE_FAMILY = " + ((int)global::BIG.Static.Enum.DeviceFamily.SmartCart).ToString() + ") " +
           " ))";
 
         // This OR sits outside the room parenthesis, so every gym environment is selected
@@ -258,7 +258,7 @@ namespace BIG.Database
       {
         if (_bigLogger != null)
         {
-          _bigLogger.Log((int)DebugLevels.AlsoAFileOutput, this.GetType().Name, "AddAllRoomAccesses, exception: ", ex.Message);
+          _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "AddAllRoomAccesses, exception: ", ex.Message);
         }
         Successo = false;
       }
@@ -314,7 +314,7 @@ namespace BIG.Database
       {
         if (_bigLogger != null)
         {
-          _bigLogger.Log((int)DebugLevels.AlsoAFileOutput, this.GetType().Name, "AddAutomaticRoomAccess, exception: ", ex.Message);
+          _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "AddAutomaticRoomAccess, exception: ", ex.Message);
         }
         Successo = false;
       }
@@ -370,7 +370,7 @@ namespace BIG.Database
       {
         if (_bigLogger != null)
         {
-          _bigLogger.Log((int)DebugLevels.AlsoAFileOutput, this.GetType().Name, "GetCardEnvironmentForAccessMaintenanceByQuery QUERY='" + Query + "', exception: ", ex.Message);
+          _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetCardEnvironmentForAccessMaintenanceByQuery QUERY='" + Query + "', exception: ", ex.Message);
         }
         result = false;
       }
@@ -426,7 +426,7 @@ namespace BIG.Database
       {
         if (_bigLogger != null)
         {
-          _bigLogger.Log((int)DebugLevels.AlsoAFileOutput, this.GetType().Name, "GetCardEnvironmentByQuery QUERY='" + Query + "', exception: ", ex.Message);
+          _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetCardEnvironmentByQuery QUERY='" + Query + "', exception: ", ex.Message);
         }
         result = false;
       }
@@ -624,7 +624,7 @@ namespace BIG.Database
       {
         if (_bigLogger != null)
         {
-          _bigLogger.Log((int)DebugLevels.AlsoAFileOutput, this.GetType().Name, "GetCustomerStaffSurnameAndStateByID, exception: ", ex.Message);
+          _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetCustomerStaffSurnameAndStateByID, exception: ", ex.Message);
         }
         result = false;
       }
@@ -956,7 +956,7 @@ public Boolean GetCustomerStaffByWhereClauseWithoutGroup(string Where, out List<
       {
         if (_bigLogger != null)
         {
-          _bigLogger.Log((int)DebugLevels.AlsoAFileOutput, this.GetType().Name, "LoadRowsOfQuery QUERY='" + Query + "', exception: ", ex.Message);
+          _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "LoadRowsOfQuery QUERY='" + Query + "', exception: ", ex.Message);
         }
       }
       finally
@@ -991,7 +991,7 @@ public Boolean GetCustomerStaffByWhereClauseWithoutGroup(string Where, out List<
       {
         if (_bigLogger != null)
         {
-          _bigLogger.Log((int)DebugLevels.AlsoAFileOutput, this.GetType().Name, "LoadRowsOfQuery QUERY='" + Query + "', exception: ", ex.Message);
+          _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "LoadRowsOfQuery QUERY='" + Query + "', exception: ", ex.Message);
         }
       }
       finally

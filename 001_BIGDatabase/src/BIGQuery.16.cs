@@ -4,7 +4,6 @@ using BIG.Static;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Data;
-using BIGDatabase1301;
 using BIG.Database.Classes;
 using System.Net.Mail;
 

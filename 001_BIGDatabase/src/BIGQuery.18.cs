@@ -120,16 +120,16 @@ namespace BIG.Database
                                     {
                                         switch (Convert.ToInt32(reader["COMMAND1"].ToString()))
                                         {
-                                            case (int)ThermostatCommand.ON1:
+                                            case (int)global::BIG.Static.Enum.ThermostatCommand.ON1:
                                                 byMeDevice.CommandOn = "Comfort";
                                                 break;
-                                            case (int)ThermostatCommand.ON2:
+                                            case (int)global::BIG.Static.Enum.ThermostatCommand.ON2:
                                                 byMeDevice.CommandOn = "Standby";
                                                 break;
-                                            case (int)ThermostatCommand.ON3:
+                                            case (int)global::BIG.Static.Enum.ThermostatCommand.ON3:
                                                 byMeDevice.CommandOn = "Economy";
                                                 break;
-                                            case (int)ThermostatCommand.ON4:
+                                            case (int)global::BIG.Static.Enum.ThermostatCommand.ON4:
                                                 byMeDevice.CommandOn = "Off/Protection";
                                                 break;
                                         }
@@ -139,16 +139,16 @@ namespace BIG.Database
                                     {
                                         switch (Convert.ToInt32(reader["COMMAND2"].ToString()))
                                         {
-                                            case (int)ThermostatCommand.ON1:
+                                            case (int)global::BIG.Static.Enum.ThermostatCommand.ON1:
                                                 byMeDevice.CommandOff = "Comfort";
                                                 break;
-                                            case (int)ThermostatCommand.ON2:
+                                            case (int)global::BIG.Static.Enum.ThermostatCommand.ON2:
                                                 byMeDevice.CommandOff = "Standby";
                                                 break;
-                                            case (int)ThermostatCommand.ON3:
+                                            case (int)global::BIG.Static.Enum.ThermostatCommand.ON3:
                                                 byMeDevice.CommandOff = "Economy";
                                                 break;
-                                            case (int)ThermostatCommand.ON4:
+                                            case (int)global::BIG.Static.Enum.ThermostatCommand.ON4:
                                                 byMeDevice.CommandOff = "Off/Protection";
                                                 break;
                                         }

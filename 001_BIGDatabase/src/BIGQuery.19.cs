@@ -40,7 +40,7 @@ namespace BIG.Database
                 // with no devices, or only other devices, gives 0.
                 if (EnvType == BIG.Static.Enum.EnvironmentType.DAL_ONBOARD)
                 {
-                    strQuery = strQuery + " AND KNOWN_DEVICES.MANUFACTURER_SYSTEM = " + ((Int32)BIG.Static.Enum.MelvetoWCS_ManufacturerSystem.MelvetoWCS_ManufacturerSystem_DALI_Gateway_Native).ToString();
+                    strQuery = strQuery + " AND KNOWN_DEVICES.MANUFACTURER_SYSTEM = " + ((Int32)global::BIG.Static.Enum.ManufacturerSystem.MelvetoWCS_ManufacturerSystem_DALI_Gateway_Native).ToString();
                 }
 
                 // The value is passed through unchanged. Callers that test for the documented 0 or

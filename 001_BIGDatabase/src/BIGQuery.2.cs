@@ -6,7 +6,6 @@
 
 using BIG.Shared.Classes;
 using BIG.Static;
-using Microsoft.Web.Administration;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
@@ -17,7 +16,7 @@ using System.Linq;
 using System.Net.Mail;
 using System.Net.Sockets;
 using System.ServiceProcess;
-using static BIG.Static.Enum;
+using BIG.Static.Enum;
 
 namespace BIG.Database
 {

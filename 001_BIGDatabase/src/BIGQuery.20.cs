@@ -152,7 +152,7 @@ namespace BIG.Database
             {
                 if (this._bigLogger != null)
                 {
-                    this._bigLogger.Log(Enum.LogEvent.Exception, this.GetType().Name, "ClearDuplicatedDeviceKinds", ex.Message);
+                    this._bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "ClearDuplicatedDeviceKinds", ex.Message);
                 }
                 toReturn = false;
             }
@@ -198,7 +198,7 @@ namespace BIG.Database
             {
                 if (this._bigLogger != null)
                 {
-                    this._bigLogger.Log(Enum.LogEvent.Exception, this.GetType().Name, "GetIDDeviceKindByIDDeviceAndPropertyID", ex.Message);
+                    this._bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetIDDeviceKindByIDDeviceAndPropertyID", ex.Message);
                 }
                 toReturn = 0;
             }
@@ -250,7 +250,7 @@ namespace BIG.Database
             {
                 if (this._bigLogger != null)
                 {
-                    this._bigLogger.Log(Enum.LogEvent.Exception, this.GetType().Name, "GetDeviceKindByWhereClause WHERE='" + Where + "', exception: ", ex.Message);
+                    this._bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetDeviceKindByWhereClause WHERE='" + Where + "', exception: ", ex.Message);
                 }
                 toReturn = false;
             }
@@ -278,7 +278,7 @@ namespace BIG.Database
             {
                 if (this._bigLogger != null)
                 {
-                    this._bigLogger.Log(Enum.LogEvent.Exception, this.GetType().Name, "GetDeviceKindByWhereClause WHERE='" + Where + "', exception: ", ex.Message);
+                    this._bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetDeviceKindByWhereClause WHERE='" + Where + "', exception: ", ex.Message);
                 }
                 toReturn = false;
             }
@@ -405,7 +405,7 @@ namespace BIG.Database
             {
                 if (this._bigLogger != null)
                 {
-                    this._bigLogger.Log(Enum.LogEvent.Exception, this.GetType().Name,
+                    this._bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name,
                                  "GetIDDeviceKindByGatewayDataFormat", ex.Message);
                 }
                 toReturn = 0;
@@ -429,7 +429,7 @@ namespace BIG.Database
             {
                 if (this._bigLogger != null)
                 {
-                    this._bigLogger.Log(Enum.LogEvent.Exception, this.GetType().Name,
+                    this._bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name,
                                  "GetIDDeviceKindByGatewayDataFormat", ex.Message);
                 }
                 toReturn = 0;
@@ -482,7 +482,7 @@ namespace BIG.Database
             }
             catch (Exception ex)
             {
-                this._bigLogger.Log(Enum.LogEvent.Exception, this.GetType().Name, "GetIDDeviceKindByGatewayDataFormatMethodsAndStates", ex.Message);
+                this._bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetIDDeviceKindByGatewayDataFormatMethodsAndStates", ex.Message);
                 toReturn = 0;
             }
             finally
@@ -518,7 +518,7 @@ namespace BIG.Database
             {
                 if (this._bigLogger != null)
                 {
-                    this._bigLogger.Log(Enum.LogEvent.Exception, this.GetType().Name,
+                    this._bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name,
                                  "GetIDDeviceKindByGatewayDataFormat", ex.Message);
                 }
                 toReturn = "Unknown";
@@ -556,7 +556,7 @@ namespace BIG.Database
             {
                 if (this._bigLogger != null)
                 {
-                    this._bigLogger.Log(Enum.LogEvent.Exception, this.GetType().Name, "PropagateModifiedImages", "Invalid device kind ID list");
+                    this._bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "PropagateModifiedImages", "Invalid device kind ID list");
                 }
                 return false;
             }
@@ -589,19 +589,19 @@ namespace BIG.Database
                     while (Reader.Read())
                     {
                         deviceKindID = Convert.ToInt32(Reader["ID_DEVICE_KIND"].ToString());
-                        this._bigLogger.Log(Enum.LogEvent.Message, "PropagateModifiedImages: component  " + Convert.ToInt32(Reader["ID"].ToString()) + " with device kind " + deviceKindID);
+                        this._bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_INFO, "PropagateModifiedImages: component  " + Convert.ToInt32(Reader["ID"].ToString()) + " with device kind " + deviceKindID);
                         BIGDeviceKindDB temp = ResultList.Find(dk => dk.ID == deviceKindID);
                         if (temp != null)
                         {
                             temp.UserLanguage = "it";
                             string states = temp.States;
-                            this._bigLogger.Log(Enum.LogEvent.Message, "PropagateModifiedImages: updated normal with id " + temp.IDImageOff);
+                            this._bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_INFO, "PropagateModifiedImages: updated normal with id " + temp.IDImageOff);
                             this.ExecuteNonQueryRequest("update CUSTOM_INTERFACE_COMPONENTS_PROPERTIES set CUSTOM_INTERFACE_COMPONENTS_PROPERTIES.value = '" + Convert.ToString(temp.IDImageOff) + "' from CUSTOM_INTERFACE_COMPONENTS_PROPERTIES  where CUSTOM_INTERFACE_COMPONENTS_PROPERTIES.ID_COMPONENT_PROPERTY = (select id from[GUI_COMPONENTS_PROPERTIES] where ID_PROPERTY = (select id from GUI_PROPERTIES where code = 'NormalImage') and id_component = (select id from GUI_COMPONENTS where code = 'CommandButton') )  and CUSTOM_INTERFACE_COMPONENTS_PROPERTIES.ID_CUSTOMINTERFACE_COMPONENT = " + Convert.ToInt32(Reader["ID"].ToString()), 30);
-                            this._bigLogger.Log(Enum.LogEvent.Message, "PropagateModifiedImages: updated pressed with id " + temp.IDImagePressed);
+                            this._bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_INFO, "PropagateModifiedImages: updated pressed with id " + temp.IDImagePressed);
                             this.ExecuteNonQueryRequest("update CUSTOM_INTERFACE_COMPONENTS_PROPERTIES set CUSTOM_INTERFACE_COMPONENTS_PROPERTIES.value = '" + Convert.ToString(temp.IDImagePressed) + "' from CUSTOM_INTERFACE_COMPONENTS_PROPERTIES  where CUSTOM_INTERFACE_COMPONENTS_PROPERTIES.ID_COMPONENT_PROPERTY = (select id from[GUI_COMPONENTS_PROPERTIES] where ID_PROPERTY = (select id from GUI_PROPERTIES where code = 'PressedImage') and id_component = (select id from GUI_COMPONENTS where code = 'CommandButton') )  and CUSTOM_INTERFACE_COMPONENTS_PROPERTIES.ID_CUSTOMINTERFACE_COMPONENT = " + Convert.ToInt32(Reader["ID"].ToString()), 30);
 
                             //Check state combinations...
-                            this._bigLogger.Log(Enum.LogEvent.Message, "PropagateModifiedImages: updated states images...");
+                            this._bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_INFO, "PropagateModifiedImages: updated states images...");
                             Command1.CommandText = "SELECT[CUSTOM_INTERFACE_COMPONENTS_STATEIMAGES].*,[NAME],[IMAGES].FORMAT FROM [CUSTOM_INTERFACE_COMPONENTS_STATEIMAGES] LEFT OUTER JOIN [IMAGES] ON [IMAGES].ID=[CUSTOM_INTERFACE_COMPONENTS_STATEIMAGES].[ID_IMAGE] WHERE ID_CUSTOMINTERFACE_COMPONENT IN (SELECT ID FROM CUSTOM_INTERFACE_COMPONENTS WHERE [ID_CUSTOMINTERFACE_COMPONENT]=" + Convert.ToInt32(Reader["ID"].ToString()) + "); ";
                             Reader1 = Command1.ExecuteReader();
                             if (Reader1.HasRows)
@@ -613,7 +613,7 @@ namespace BIG.Database
                                     {
                                         if (temp.State(i).StateValue == CompData.Value)
                                         {
-                                            this._bigLogger.Log(Enum.LogEvent.Message, "PropagateModifiedImages: updated states images " + CompData.ID + " with value " + CompData.Value + " with id " + temp.State(i).IdStateImage);
+                                            this._bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_INFO, "PropagateModifiedImages: updated states images " + CompData.ID + " with value " + CompData.Value + " with id " + temp.State(i).IdStateImage);
                                             CompData.IdCustominterfaceComponent = Convert.ToInt32(Reader["ID"].ToString());
                                             CompData.IdImage = Convert.ToInt32(temp.State(i).IdStateImage);
                                             CompData.SaveChanges("import");
@@ -628,7 +628,7 @@ namespace BIG.Database
                 }
                 else
                 {
-                    this._bigLogger.Log(Enum.LogEvent.Message, "PropagateModifiedImages: no component with device kinds " + idList);
+                    this._bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_INFO, "PropagateModifiedImages: no component with device kinds " + idList);
                 }
 
                 Reader.Close();
@@ -640,7 +640,7 @@ namespace BIG.Database
             {
                 if (this._bigLogger != null)
                 {
-                    this._bigLogger.Log(Enum.LogEvent.Exception, this.GetType().Name, "PropagateModifiedImages", ex.Message);
+                    this._bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "PropagateModifiedImages", ex.Message);
                 }
                 toReturn = false;
             }

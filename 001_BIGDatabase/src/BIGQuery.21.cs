@@ -50,7 +50,7 @@ namespace BIG.Database
             }
             catch (Exception ex)
             {
-                _bigLogger?.Log((int)Static.Constants.LogEvents.Error, this.GetType().Name, "CheckImportDeviceKinds", ex.Message);
+                _bigLogger?.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "CheckImportDeviceKinds", ex.Message);
                 listAlreadyPresentDeviceKind = ex.Message;
                 ret = false;
             }
@@ -71,9 +71,9 @@ namespace BIG.Database
                         String[] images = System.IO.Directory.GetFiles(Directory);
                         for (int i = 0; i < images.Length; i++)
                         {
-                            _bigLogger?.Log((int)Static.Constants.LogEvents.Information, "ImportDeviceKinds: " + images[i]);
+                            _bigLogger?.Log(global::BIG.Shared.Classes.Logger.LOG_INFO, "ImportDeviceKinds: " + images[i]);
                             string[] fileName = Path.GetFileName(images[i]).Split('_');
-                            _bigLogger?.Log((int)Static.Constants.LogEvents.Information, "ImportDeviceKinds: " + images[i] + " - HASH=" + (fileName.Length > 1 ? fileName[1] : ""));
+                            _bigLogger?.Log(global::BIG.Shared.Classes.Logger.LOG_INFO, "ImportDeviceKinds: " + images[i] + " - HASH=" + (fileName.Length > 1 ? fileName[1] : ""));
                             BIGImageDB img=null;
                             if (fileName.Length>1)
                             {
@@ -89,7 +89,7 @@ namespace BIG.Database
                                     img.Name = string.Join("_", fileName.Skip(2));
                                     string[] ext = fileName[fileName.Length - 1].Split('.');
                                     img.Format = ext[ext.Length - 1];
-                                    _bigLogger?.Log((int)Static.Constants.LogEvents.Information, "ImportDeviceKinds: " + images[i] + " - NAME=" + img.Name+" - FORMAT="+img.Format);
+                                    _bigLogger?.Log(global::BIG.Shared.Classes.Logger.LOG_INFO, "ImportDeviceKinds: " + images[i] + " - NAME=" + img.Name+" - FORMAT="+img.Format);
                                     img.SaveChanges("Importer");
                                     hashImages[Convert.ToInt32(fileName[0])] = img.ID;
                                 }
@@ -165,7 +165,7 @@ namespace BIG.Database
                             }                            
                             if (deviceKindToImport[j].IDImageStates != "")
                             {
-                                _bigLogger?.Log((int)Static.Constants.LogEvents.Information, "ImportDeviceKinds: " + deviceKindToImport[j].Name + " - IDImageStates=" + deviceKindToImport[j].IDImageStates);
+                                _bigLogger?.Log(global::BIG.Shared.Classes.Logger.LOG_INFO, "ImportDeviceKinds: " + deviceKindToImport[j].Name + " - IDImageStates=" + deviceKindToImport[j].IDImageStates);
                                 string[] list = deviceKindToImport[j].IDImageStates.Split('|');
                                 string newstring = "";
                                 for (int k = 0; k < list.Length; k++)
@@ -197,7 +197,7 @@ namespace BIG.Database
             }
             catch (Exception ex)
             {
-                _bigLogger?.Log((int)Static.Constants.LogEvents.Error, this.GetType().Name, "ImportDeviceKinds", ex.Message);
+                _bigLogger?.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "ImportDeviceKinds", ex.Message);
                 ret = false;
             }
             return ret;
@@ -208,7 +208,7 @@ namespace BIG.Database
             bool ret = false;
             try
             {
-                _bigLogger?.Log((int)Static.Constants.LogEvents.Information, "ExportDeviceKinds " + IDsToExport);
+                _bigLogger?.Log(global::BIG.Shared.Classes.Logger.LOG_INFO, "ExportDeviceKinds " + IDsToExport);
                 FilePath = FilePath + @"\" + FolderName + @"\";
                 if (!System.IO.Directory.Exists(FilePath))
                 {
@@ -224,13 +224,13 @@ namespace BIG.Database
                         listDeviceKind[i].ImageOn = null;
                         listDeviceKind[i].ImageRunning = null;
                     }
-                    _bigLogger?.Log((int)Static.Constants.LogEvents.Information, "ExportDeviceKinds preserialize ");
+                    _bigLogger?.Log(global::BIG.Shared.Classes.Logger.LOG_INFO, "ExportDeviceKinds preserialize ");
                     string json = JsonConvert.SerializeObject(listDeviceKind, Newtonsoft.Json.Formatting.None);
 
                     File.WriteAllText(FilePath + @"DeviceKinds.json", json);
                     for (int i = 0; i < listDeviceKind.Count; i++)
                     {
-                        _bigLogger?.Log((int)Static.Constants.LogEvents.Information, "ExportDeviceKinds device kind  " + listDeviceKind[i].ID.ToString());
+                        _bigLogger?.Log(global::BIG.Shared.Classes.Logger.LOG_INFO, "ExportDeviceKinds device kind  " + listDeviceKind[i].ID.ToString());
                         BIGImageDB img;
                         if (listDeviceKind[i].IDImageOff > 0)
                         {
@@ -291,7 +291,7 @@ namespace BIG.Database
             }
             catch (Exception ex)
             {
-                _bigLogger?.Log((int)Static.Constants.LogEvents.Error, this.GetType().Name, "ExportDeviceKinds", ex.Message);
+                _bigLogger?.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "ExportDeviceKinds", ex.Message);
             }
             return ret;
         }
@@ -320,7 +320,7 @@ namespace BIG.Database
             }
             catch (Exception ex)
             {
-                _bigLogger?.Log((int)Static.Constants.LogEvents.Error, this.GetType().Name, "ClearDefaultImageValueForBIGDeviceKind", ex.Message);
+                _bigLogger?.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "ClearDefaultImageValueForBIGDeviceKind", ex.Message);
             }
             return ret;
         }
@@ -416,7 +416,7 @@ namespace BIG.Database
             }
             catch (Exception ex)
             {
-                _bigLogger?.Log((int)Static.Constants.LogEvents.Error, this.GetType().Name, "SetDefaultImageValueForBIGDeviceKind", ex.Message);
+                _bigLogger?.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "SetDefaultImageValueForBIGDeviceKind", ex.Message);
             }
             return ret;
         }                                        
@@ -459,7 +459,7 @@ namespace BIG.Database
             }
             catch (Exception ex)
             {
-                _bigLogger?.Log((int)Static.Constants.LogEvents.Error, this.GetType().Name, "GetGatewayDataFormatByGatewayKind GatewayKind='" + GatewayKind.ToString() + "', exception: ", ex.Message);
+                _bigLogger?.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetGatewayDataFormatByGatewayKind GatewayKind='" + GatewayKind.ToString() + "', exception: ", ex.Message);
                 ret = false;
                 return ret;
             }
@@ -512,7 +512,7 @@ namespace BIG.Database
             }
             catch (Exception ex)
             {
-                _bigLogger?.Log((int)Static.Constants.LogEvents.Error, this.GetType().Name, "GetMeasureUnitByQuery QUERY='" + Query + "', exception: ", ex.Message);
+                _bigLogger?.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetMeasureUnitByQuery QUERY='" + Query + "', exception: ", ex.Message);
                 ret = false;
                 return ret;
             }
@@ -579,16 +579,16 @@ namespace BIG.Database
 
                     //Aggiunge il prefisso internazionale
                     sNumber = "+" + converted.CountryCode.ToString() + sNumber.PadLeft(10, '0');
-                    _bigLogger?.Log((int)Static.Constants.LogEvents.Information, "GetPhoneNumberClear: original number = " + PhoneNumberOriginal + " | clear number = " + sNumber);
+                    _bigLogger?.Log(global::BIG.Shared.Classes.Logger.LOG_INFO, "GetPhoneNumberClear: original number = " + PhoneNumberOriginal + " | clear number = " + sNumber);
                 }
                 catch (NumberParseException npe)
                 {
-                    _bigLogger?.Log((int)Static.Constants.LogEvents.Error, this.GetType().Name, "NumberParseException, exception: ", npe.Message);
+                    _bigLogger?.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "NumberParseException, exception: ", npe.Message);
                 }
             }
             catch (Exception ex)
             {
-                _bigLogger?.Log((int)Static.Constants.LogEvents.Error, this.GetType().Name, "GetPhoneNumberClear, exception: ", ex.Message);
+                _bigLogger?.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetPhoneNumberClear, exception: ", ex.Message);
             }
             return sNumber;
         }
@@ -649,7 +649,7 @@ namespace BIG.Database
             }
             catch (Exception ex)
             {
-                _bigLogger?.Log((int)Static.Constants.LogEvents.Error, this.GetType().Name, "GetEnvironmentsToOpenOnIncomingCallByNumber, exception: ", ex.Message);
+                _bigLogger?.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetEnvironmentsToOpenOnIncomingCallByNumber, exception: ", ex.Message);
                 ret = false;
             }
             return ret;
@@ -712,7 +712,7 @@ namespace BIG.Database
                                         Query += " AND ENVIRONMENT.N_ROOM = '" + EscapeSqlLiteral(roomNumber.Trim()) + "'";
                                     } else
                                     {
-                                        Query += " AND CARD_ENVIRONMENT.KIND = " + ((int)Static.Enum.EnvironmentKind.Environment).ToString();
+                                        Query += " AND CARD_ENVIRONMENT.KIND = " + ((int)global::BIG.Static.Enum.CardEnvironmentKind.Environment).ToString();
                                     }
                                     break;
                                 case Static.Enum.CardKind.Device:
@@ -733,7 +733,7 @@ namespace BIG.Database
             }
             catch (Exception ex)
             {
-                _bigLogger?.Log((int)Static.Constants.LogEvents.Error, this.GetType().Name, "GetEnvironmentsToOpenOnIncomingCallByNumber, exception: ", ex.Message);
+                _bigLogger?.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetEnvironmentsToOpenOnIncomingCallByNumber, exception: ", ex.Message);
                 ret = false;
             }
             return ret;

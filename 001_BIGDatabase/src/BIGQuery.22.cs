@@ -95,7 +95,7 @@ namespace BIG.Database
             catch (Exception ex)
             {
                 if (_bigLogger != null)
-                    _bigLogger.Log(addebug.level.Critical, this.GetType().Name, "GetEnvironmentsByQuery QUERY='" + Query + "', exception: ", ex.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetEnvironmentsByQuery QUERY='" + Query + "', exception: ", ex.Message);
                 return false;
             }
             finally
@@ -140,7 +140,7 @@ namespace BIG.Database
             catch (Exception ex)
             {
                 if (_bigLogger != null)
-                    _bigLogger.Log(addebug.level.Critical, this.GetType().Name, "GetEnvironmentsByQuery QUERY='" + Query + "', exception: ", ex.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetEnvironmentsByQuery QUERY='" + Query + "', exception: ", ex.Message);
                 return false;
             }
             finally
@@ -257,7 +257,7 @@ namespace BIG.Database
             catch (Exception ex)
             {
                 if (_bigLogger != null)
-                    _bigLogger.Log(addebug.level.Critical, this.GetType().Name, "GetEnvironmentsByQuery QUERY='" + Query + "', exception: ", ex.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetEnvironmentsByQuery QUERY='" + Query + "', exception: ", ex.Message);
                 return false;
             }
             finally
@@ -330,7 +330,7 @@ namespace BIG.Database
             catch (Exception ex)
             {
                 if (_bigLogger != null)
-                    _bigLogger.Log(addebug.level.Critical, this.GetType().Name, "GetEnvironmentsByQuery QUERY='" + Query + "', exception: ", ex.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetEnvironmentsByQuery QUERY='" + Query + "', exception: ", ex.Message);
                 return false;
             }
             finally
@@ -903,7 +903,7 @@ namespace BIG.Database
             catch (Exception ex)
             {
                 if (_bigLogger != null)
-                    _bigLogger.Log(addebug.level.Critical, this.GetType().Name, "GetEnvironmentsForAccessMaintenanceByQuery QUERY='" + Query + "', exception: ", ex.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetEnvironmentsForAccessMaintenanceByQuery QUERY='" + Query + "', exception: ", ex.Message);
                 return false;
             }
             finally
@@ -990,7 +990,7 @@ namespace BIG.Database
             {
                 // On an exception, the list keeps whatever was built before the failure.
                 if (_bigLogger != null)
-                    _bigLogger.Log(addebug.level.Critical, this.GetType().Name, "GetEnvironmentsTreeByWhereClause, exception: ", Ex.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetEnvironmentsTreeByWhereClause, exception: ", Ex.Message);
                 bRetVal = false;
             }
 

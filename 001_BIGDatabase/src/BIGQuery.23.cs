@@ -86,15 +86,15 @@ namespace BIG.Database
                                                 + "INNER JOIN KNOWN_DEVICES ON DEVICES.ID_MELVETO_DEVICE = KNOWN_DEVICES.ID "
                                                 + "WHERE ENVIRONMENT.ID=" + Environments[i].ID.ToString()
                                                 + " AND (KNOWN_DEVICES.DEVICE_FAMILY="
-                                                + (int)MelvetoDeviceKnownFamilies.NumericKeypadWireLess + " OR KNOWN_DEVICES.DEVICE_FAMILY="
-                                                + (int)MelvetoDeviceKnownFamilies.VirtualKey + " OR KNOWN_DEVICES.DEVICE_FAMILY="
-                                                + (int)MelvetoDeviceKnownFamilies.ManualActiveLED + " OR KNOWN_DEVICES.DEVICE_FAMILY="
-                                                + (int)MelvetoDeviceKnownFamilies.GIC + " OR KNOWN_DEVICES.DEVICE_FAMILY="
-                                                + (int)MelvetoDeviceKnownFamilies.SmartLock + " OR KNOWN_DEVICES.DEVICE_FAMILY="
-                                                + (int)MelvetoDeviceKnownFamilies.QRScanner + " OR KNOWN_DEVICES.DEVICE_FAMILY="
-                                                + (int)MelvetoDeviceKnownFamilies.NumericKeypadEvo + " OR KNOWN_DEVICES.DEVICE_FAMILY="
-                                                + (int)MelvetoDeviceKnownFamilies.NumericKeypadSmart + " OR KNOWN_DEVICES.DEVICE_FAMILY="
-                                                + (int)MelvetoDeviceKnownFamilies.NumericKeypad + ");";
+                                                + (int)DeviceFamily.NumericKeypadWireLess + " OR KNOWN_DEVICES.DEVICE_FAMILY="
+                                                + (int)DeviceFamily.VirtualKey + " OR KNOWN_DEVICES.DEVICE_FAMILY="
+                                                + (int)DeviceFamily.ManualActiveLED + " OR KNOWN_DEVICES.DEVICE_FAMILY="
+                                                + (int)DeviceFamily.GIC + " OR KNOWN_DEVICES.DEVICE_FAMILY="
+                                                + (int)DeviceFamily.SmartLock + " OR KNOWN_DEVICES.DEVICE_FAMILY="
+                                                + (int)DeviceFamily.QRScanner + " OR KNOWN_DEVICES.DEVICE_FAMILY="
+                                                + (int)DeviceFamily.NumericKeypadEvo + " OR KNOWN_DEVICES.DEVICE_FAMILY="
+                                                + (int)DeviceFamily.NumericKeypadSmart + " OR KNOWN_DEVICES.DEVICE_FAMILY="
+                                                + (int)DeviceFamily.NumericKeypad + ");";
                         myReader = myCommand.ExecuteReader();
 
                         if (myReader.HasRows)
@@ -143,8 +143,8 @@ namespace BIG.Database
                                                     "WHERE [ID_MELVETO_DEVICE] IN (" +
                                                     "SELECT [ID] " +
                                                     "FROM [KNOWN_DEVICES] " +
-                                                    "WHERE [DEVICE_FAMILY] IN (" + ((int)MelvetoDeviceKnownFamilies.ManualActiveLED).ToString() + ", " +
-                                                                                                          ((int)MelvetoDeviceKnownFamilies.NumericKeypad).ToString() + ")" +
+                                                    "WHERE [DEVICE_FAMILY] IN (" + ((int)DeviceFamily.ManualActiveLED).ToString() + ", " +
+                                                                                                          ((int)DeviceFamily.NumericKeypad).ToString() + ")" +
                                                                 ")" +
                                                                 " AND [ID] IN (" +
                                                                 "SELECT [ID_DEVICE] " +
@@ -202,15 +202,15 @@ namespace BIG.Database
                                                 + "INNER JOIN KNOWN_DEVICES ON DEVICES.ID_MELVETO_DEVICE = KNOWN_DEVICES.ID "
                                                 + "WHERE ENVIRONMENT.ID=" + Environments[i].ID.ToString()
                                                 + " AND (KNOWN_DEVICES.DEVICE_FAMILY="
-                                                + (int)MelvetoDeviceKnownFamilies.NumericKeypadWireLess + " OR KNOWN_DEVICES.DEVICE_FAMILY="
-                                                + (int)MelvetoDeviceKnownFamilies.VirtualKey + " OR KNOWN_DEVICES.DEVICE_FAMILY="
-                                                + (int)MelvetoDeviceKnownFamilies.ManualActiveLED + " OR KNOWN_DEVICES.DEVICE_FAMILY="
-                                                + (int)MelvetoDeviceKnownFamilies.SmartLock + " OR KNOWN_DEVICES.DEVICE_FAMILY="
-                                                + (int)MelvetoDeviceKnownFamilies.GIC + " OR KNOWN_DEVICES.DEVICE_FAMILY="
-                                                + (int)MelvetoDeviceKnownFamilies.QRScanner + " OR KNOWN_DEVICES.DEVICE_FAMILY="
-                                                + (int)MelvetoDeviceKnownFamilies.NumericKeypadEvo + " OR KNOWN_DEVICES.DEVICE_FAMILY="
-                                                + (int)MelvetoDeviceKnownFamilies.NumericKeypadSmart + " OR KNOWN_DEVICES.DEVICE_FAMILY="
-                                                + (int)MelvetoDeviceKnownFamilies.NumericKeypad + ");";
+                                                + (int)DeviceFamily.NumericKeypadWireLess + " OR KNOWN_DEVICES.DEVICE_FAMILY="
+                                                + (int)DeviceFamily.VirtualKey + " OR KNOWN_DEVICES.DEVICE_FAMILY="
+                                                + (int)DeviceFamily.ManualActiveLED + " OR KNOWN_DEVICES.DEVICE_FAMILY="
+                                                + (int)DeviceFamily.SmartLock + " OR KNOWN_DEVICES.DEVICE_FAMILY="
+                                                + (int)DeviceFamily.GIC + " OR KNOWN_DEVICES.DEVICE_FAMILY="
+                                                + (int)DeviceFamily.QRScanner + " OR KNOWN_DEVICES.DEVICE_FAMILY="
+                                                + (int)DeviceFamily.NumericKeypadEvo + " OR KNOWN_DEVICES.DEVICE_FAMILY="
+                                                + (int)DeviceFamily.NumericKeypadSmart + " OR KNOWN_DEVICES.DEVICE_FAMILY="
+                                                + (int)DeviceFamily.NumericKeypad + ");";
                         myReader = myCommand.ExecuteReader();
 
                         if (myReader.HasRows)
@@ -262,11 +262,11 @@ namespace BIG.Database
                                                     + "INNER JOIN KNOWN_DEVICES ON DEVICES.ID_MELVETO_DEVICE = KNOWN_DEVICES.ID "
                                                     + "WHERE ENVIRONMENT.ID=" + Environments[i].ID.ToString()
                                                     + " AND (KNOWN_DEVICES.DEVICE_FAMILY="
-                                                    + (int)MelvetoDeviceKnownFamilies.NumericKeypadWireLess + " OR KNOWN_DEVICES.DEVICE_FAMILY="
-                                                    + (int)MelvetoDeviceKnownFamilies.VirtualKey + " OR KNOWN_DEVICES.DEVICE_FAMILY="
-                                                    + (int)MelvetoDeviceKnownFamilies.SmartLock + " OR KNOWN_DEVICES.DEVICE_FAMILY="
-                                                    + (int)MelvetoDeviceKnownFamilies.ManualActiveLED + " OR KNOWN_DEVICES.DEVICE_FAMILY="
-                                                    + (int)MelvetoDeviceKnownFamilies.NumericKeypad + ");";
+                                                    + (int)DeviceFamily.NumericKeypadWireLess + " OR KNOWN_DEVICES.DEVICE_FAMILY="
+                                                    + (int)DeviceFamily.VirtualKey + " OR KNOWN_DEVICES.DEVICE_FAMILY="
+                                                    + (int)DeviceFamily.SmartLock + " OR KNOWN_DEVICES.DEVICE_FAMILY="
+                                                    + (int)DeviceFamily.ManualActiveLED + " OR KNOWN_DEVICES.DEVICE_FAMILY="
+                                                    + (int)DeviceFamily.NumericKeypad + ");";
                             myReader = myCommand.ExecuteReader();
 
                             if (myReader.HasRows)
@@ -330,7 +330,7 @@ namespace BIG.Database
             catch (Exception ex)
             {
                 if (_bigLogger != null)
-                    _bigLogger.Log((int)LogReason.DbGenericError, this.GetType().Name, "GetEnvironmentsForAccessMaintenanceByQuery QUERY='" + Query + "', exception: ", ex.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetEnvironmentsForAccessMaintenanceByQuery QUERY='" + Query + "', exception: ", ex.Message);
                 ret = false;
             }
             finally
@@ -384,35 +384,35 @@ namespace BIG.Database
                           + "on ENVIRONMENT_DEVICES.ID_DEVICE = devicesLocked.ID and devicesLocked.locked = 1  "
                           + "LEFT join  KNOWN_DEVICES as kdLocked "
                           + "ON devicesLocked.ID_MELVETO_DEVICE = kdLocked.ID  "
-                          + "and (kdLocked.DEVICE_FAMILY="+(int)MelvetoDeviceKnownFamilies.NumericKeypadWireLess+" "
-                          + "OR kdLocked.DEVICE_FAMILY="+ (int)MelvetoDeviceKnownFamilies.ManualActiveLED+" "
-                          + "OR kdLocked.DEVICE_FAMILY="+(int)MelvetoDeviceKnownFamilies.NumericKeypadSmart+" "
-                          + "OR kdLocked.DEVICE_FAMILY="+(int)MelvetoDeviceKnownFamilies.SmartLock+" "
-                          + "OR kdLocked.DEVICE_FAMILY="+(int)MelvetoDeviceKnownFamilies.QRScanner+" "
-                          + "OR kdLocked.DEVICE_FAMILY="+ (int)MelvetoDeviceKnownFamilies.NumericKeypadEvo+" "
-                          + "OR kdLocked.DEVICE_FAMILY="+(int)MelvetoDeviceKnownFamilies.NumericKeypad+") "
+                          + "and (kdLocked.DEVICE_FAMILY="+(int)DeviceFamily.NumericKeypadWireLess+" "
+                          + "OR kdLocked.DEVICE_FAMILY="+ (int)DeviceFamily.ManualActiveLED+" "
+                          + "OR kdLocked.DEVICE_FAMILY="+(int)DeviceFamily.NumericKeypadSmart+" "
+                          + "OR kdLocked.DEVICE_FAMILY="+(int)DeviceFamily.SmartLock+" "
+                          + "OR kdLocked.DEVICE_FAMILY="+(int)DeviceFamily.QRScanner+" "
+                          + "OR kdLocked.DEVICE_FAMILY="+ (int)DeviceFamily.NumericKeypadEvo+" "
+                          + "OR kdLocked.DEVICE_FAMILY="+(int)DeviceFamily.NumericKeypad+") "
 
                           //VirtualDevices
                           + "LEFT join "
                           + "(SELECT devicesVirtual.ID FROM devices as devicesVirtual  "
                           + "INNER join  KNOWN_DEVICES as kdVirtual "
                           + "ON devicesVirtual.ID_MELVETO_DEVICE = kdVirtual.ID  "
-                          + "and (kdVirtual.DEVICE_FAMILY="+ (int)MelvetoDeviceKnownFamilies.VirtualKey+")) AS devicesVirtual "
+                          + "and (kdVirtual.DEVICE_FAMILY="+ (int)DeviceFamily.VirtualKey+")) AS devicesVirtual "
                           + "on ENVIRONMENT_DEVICES.ID_DEVICE = devicesVirtual.ID "
 
                           //QRScanner devices
                           + "LEFT join (SELECT devicesQRScanner.ID FROM devices as devicesQRScanner  "
                           + "inner join  KNOWN_DEVICES as kdQRScanner "
                           + "ON devicesQRScanner.ID_MELVETO_DEVICE = kdQRScanner.ID  "
-                          + "and (kdQRScanner.DEVICE_FAMILY="+(int)MelvetoDeviceKnownFamilies.QRScanner+")) AS devicesQRScanner  "
+                          + "and (kdQRScanner.DEVICE_FAMILY="+(int)DeviceFamily.QRScanner+")) AS devicesQRScanner  "
                           + "on ENVIRONMENT_DEVICES.ID_DEVICE = devicesQRScanner.ID "
 
                           //NumericKeypad devices
                           + "LEFT join (SELECT devicesNumericKeypad.ID FROM devices as devicesNumericKeypad  "
                           + "inner join  KNOWN_DEVICES as kdNumericKeypad "
                           + "ON devicesNumericKeypad.ID_MELVETO_DEVICE = kdNumericKeypad.ID  "
-                          + "and (kdNumericKeypad.DEVICE_FAMILY="+(int)MelvetoDeviceKnownFamilies.NumericKeypad+" "
-                          + "OR kdNumericKeypad.DEVICE_FAMILY="+ (int)MelvetoDeviceKnownFamilies.NumericKeypadEvo+")) AS devicesNumericKeypad "
+                          + "and (kdNumericKeypad.DEVICE_FAMILY="+(int)DeviceFamily.NumericKeypad+" "
+                          + "OR kdNumericKeypad.DEVICE_FAMILY="+ (int)DeviceFamily.NumericKeypadEvo+")) AS devicesNumericKeypad "
                           + "on ENVIRONMENT_DEVICES.ID_DEVICE = devicesNumericKeypad.ID "
 
                           //UnLocked
@@ -420,27 +420,27 @@ namespace BIG.Database
                           + "on ENVIRONMENT_DEVICES.ID_DEVICE = devicesUnLocked.ID and devicesUnLocked.locked = 0  "
                           + "LEFT join  KNOWN_DEVICES as kdUnLocked "
                           + "ON devicesUnLocked.ID_MELVETO_DEVICE = kdUnLocked.ID  "
-                          + "and (kdUnLocked.DEVICE_FAMILY="+ (int)MelvetoDeviceKnownFamilies.NumericKeypadWireLess+" "
-                          + "OR kdUnLocked.DEVICE_FAMILY="+(int)MelvetoDeviceKnownFamilies.ManualActiveLED+" "
-                          + "OR kdUnLocked.DEVICE_FAMILY="+(int)MelvetoDeviceKnownFamilies.NumericKeypadSmart+" "
-                          + "OR kdUnLocked.DEVICE_FAMILY="+(int)MelvetoDeviceKnownFamilies.SmartLock+" "
-                          + "OR kdUnLocked.DEVICE_FAMILY="+(int)MelvetoDeviceKnownFamilies.QRScanner+" "
-                          + "OR kdUnLocked.DEVICE_FAMILY="+(int)MelvetoDeviceKnownFamilies.NumericKeypadEvo+" "
-                          + "OR kdUnLocked.DEVICE_FAMILY="+(int)MelvetoDeviceKnownFamilies.NumericKeypad+") "
+                          + "and (kdUnLocked.DEVICE_FAMILY="+ (int)DeviceFamily.NumericKeypadWireLess+" "
+                          + "OR kdUnLocked.DEVICE_FAMILY="+(int)DeviceFamily.ManualActiveLED+" "
+                          + "OR kdUnLocked.DEVICE_FAMILY="+(int)DeviceFamily.NumericKeypadSmart+" "
+                          + "OR kdUnLocked.DEVICE_FAMILY="+(int)DeviceFamily.SmartLock+" "
+                          + "OR kdUnLocked.DEVICE_FAMILY="+(int)DeviceFamily.QRScanner+" "
+                          + "OR kdUnLocked.DEVICE_FAMILY="+(int)DeviceFamily.NumericKeypadEvo+" "
+                          + "OR kdUnLocked.DEVICE_FAMILY="+(int)DeviceFamily.NumericKeypad+") "
 
                           //no timeslot
                           + "LEFT join devices as devicesTimeSlotEnabled "
                           + "on ENVIRONMENT_DEVICES.ID_DEVICE = devicesTimeSlotEnabled.ID and devicesTimeSlotEnabled.MAC2_TIMESLOTENABLED = 0  "
                           + "LEFT join  KNOWN_DEVICES as kdTimeSlot "
                           + "ON devicesTimeSlotEnabled.ID_MELVETO_DEVICE = kdTimeSlot.ID  "
-                          + "and (kdTimeSlot.DEVICE_FAMILY="+(int)MelvetoDeviceKnownFamilies.NumericKeypadWireLess+" "
-                          + "OR kdTimeSlot.DEVICE_FAMILY="+(int)MelvetoDeviceKnownFamilies.VirtualKey+" "
-                          + "OR kdTimeSlot.DEVICE_FAMILY="+(int)MelvetoDeviceKnownFamilies.NumericKeypadSmart+" "
-                          + "OR kdTimeSlot.DEVICE_FAMILY="+(int)MelvetoDeviceKnownFamilies.SmartLock+" "
-                          + "OR kdTimeSlot.DEVICE_FAMILY="+(int)MelvetoDeviceKnownFamilies.QRScanner+" "
-                          + "OR kdTimeSlot.DEVICE_FAMILY="+(int)MelvetoDeviceKnownFamilies.NumericKeypadEvo+" "
-                          + "OR kdTimeSlot.DEVICE_FAMILY="+ (int)MelvetoDeviceKnownFamilies.ManualActiveLED+" "
-                          + "OR kdTimeSlot.DEVICE_FAMILY="+(int)MelvetoDeviceKnownFamilies.NumericKeypad+") "
+                          + "and (kdTimeSlot.DEVICE_FAMILY="+(int)DeviceFamily.NumericKeypadWireLess+" "
+                          + "OR kdTimeSlot.DEVICE_FAMILY="+(int)DeviceFamily.VirtualKey+" "
+                          + "OR kdTimeSlot.DEVICE_FAMILY="+(int)DeviceFamily.NumericKeypadSmart+" "
+                          + "OR kdTimeSlot.DEVICE_FAMILY="+(int)DeviceFamily.SmartLock+" "
+                          + "OR kdTimeSlot.DEVICE_FAMILY="+(int)DeviceFamily.QRScanner+" "
+                          + "OR kdTimeSlot.DEVICE_FAMILY="+(int)DeviceFamily.NumericKeypadEvo+" "
+                          + "OR kdTimeSlot.DEVICE_FAMILY="+ (int)DeviceFamily.ManualActiveLED+" "
+                          + "OR kdTimeSlot.DEVICE_FAMILY="+(int)DeviceFamily.NumericKeypad+") "
 
 
 
@@ -462,13 +462,13 @@ namespace BIG.Database
                             + "WHERE (TYPE_ENVIRONMENT = " + (int)EnvironmentType.Room + " "
                             + "OR TYPE_ENVIRONMENT = " + (int)EnvironmentType.Common + " "
                             + "OR TYPE_ENVIRONMENT = " + (int)EnvironmentType.Suite + ") "
-                            + "AND (KNOWN_DEVICES.DEVICE_FAMILY = " + (int)MelvetoDeviceKnownFamilies.NumericKeypadWireLess + " "
-                            + "OR  KNOWN_DEVICES.DEVICE_FAMILY = " + (int)MelvetoDeviceKnownFamilies.ManualActiveLED + " "
-                            + "OR KNOWN_DEVICES.DEVICE_FAMILY = " + (int)MelvetoDeviceKnownFamilies.NumericKeypad + " "
-                            + "OR KNOWN_DEVICES.DEVICE_FAMILY = " + (int)MelvetoDeviceKnownFamilies.GIC + " "
-                            + "OR KNOWN_DEVICES.DEVICE_FAMILY = " + (int)MelvetoDeviceKnownFamilies.AirQuality + " "
-                            + "OR KNOWN_DEVICES.DEVICE_FAMILY = " + (int)MelvetoDeviceKnownFamilies.QRScanner + " "
-                            + "OR KNOWN_DEVICES.DEVICE_FAMILY = " + (int)MelvetoDeviceKnownFamilies.NumericKeypadSmart + ")";
+                            + "AND (KNOWN_DEVICES.DEVICE_FAMILY = " + (int)DeviceFamily.NumericKeypadWireLess + " "
+                            + "OR  KNOWN_DEVICES.DEVICE_FAMILY = " + (int)DeviceFamily.ManualActiveLED + " "
+                            + "OR KNOWN_DEVICES.DEVICE_FAMILY = " + (int)DeviceFamily.NumericKeypad + " "
+                            + "OR KNOWN_DEVICES.DEVICE_FAMILY = " + (int)DeviceFamily.GIC + " "
+                            + "OR KNOWN_DEVICES.DEVICE_FAMILY = " + (int)DeviceFamily.AirQuality + " "
+                            + "OR KNOWN_DEVICES.DEVICE_FAMILY = " + (int)DeviceFamily.QRScanner + " "
+                            + "OR KNOWN_DEVICES.DEVICE_FAMILY = " + (int)DeviceFamily.NumericKeypadSmart + ")";
 
             string scalarValue = GetScalarRequestValue(Query);
 
@@ -547,7 +547,7 @@ namespace BIG.Database
             catch (Exception ex)
             {
                 if (_bigLogger != null)
-                    _bigLogger.Log((int)LogReason.DbGenericError, this.GetType().Name, "GetAccessesForUser UserID='" + UserID.ToString() + "', exception: ", ex.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetAccessesForUser UserID='" + UserID.ToString() + "', exception: ", ex.Message);
                 ret = false;
             }
 
@@ -642,7 +642,7 @@ namespace BIG.Database
             catch (Exception ex)
             {
                 if (_bigLogger != null)
-                    _bigLogger.Log((int)LogReason.DbGenericError, this.GetType().Name, "CloneBIGEnvironment", ex.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "CloneBIGEnvironment", ex.Message);
                 newEnvironment = null;
             }
             return newEnvironment;
@@ -667,7 +667,7 @@ namespace BIG.Database
             catch (Exception ex)
             {
                 if (_bigLogger != null)
-                    _bigLogger.Log((int)LogReason.DbGenericError, this.GetType().Name, "AddRoomToSuite", ex.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "AddRoomToSuite", ex.Message);
             }
         }
 

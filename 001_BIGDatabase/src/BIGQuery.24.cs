@@ -8,7 +8,6 @@ using BIG.Database.Classes;
 
 using BIG.Static.Enum;
 using BIG.Static;
-using BIG.WebCanvas.Shared.Serialization;
 
 namespace BIG.Database
 {
@@ -69,7 +68,7 @@ namespace BIG.Database
             {
                 // The logger is optional. When it is null, failures here leave no trace.
                 if (_bigLogger != null)
-                    _bigLogger.Log((int)Logger.LogLevel.LOG_EXCEPTION, this.GetType().Name, "RemoveRoomFromSuite", e.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "RemoveRoomFromSuite", e.Message);
             }
         }
 
@@ -118,7 +117,7 @@ namespace BIG.Database
             {
                 if (_bigLogger != null)
                     _bigLogger.Log(
-                        (int)Logger.LogLevel.LOG_EXCEPTION,
+                        global::BIG.Shared.Classes.Logger.LOG_ERROR,
                         this.GetType().Name,
                         "GetIDsEnvironmentByIDDevice IDDevice=" + IDDevice.ToString() + ", exception: ",
                         e.Message);
@@ -193,7 +192,7 @@ namespace BIG.Database
                 // search the log for that label.
                 if (_bigLogger != null)
                     _bigLogger.Log(
-                        (int)Logger.LogLevel.LOG_EXCEPTION,
+                        global::BIG.Shared.Classes.Logger.LOG_ERROR,
                         this.GetType().Name,
                         "GetIDsCustomerStaffByReservationCode ReservationCode='" + ReservationCode + "', exception: ",
                         e.Message);
@@ -259,7 +258,7 @@ namespace BIG.Database
                 // the state-filtered variant, so log entries from the two cannot be told apart.
                 if (_bigLogger != null)
                     _bigLogger.Log(
-                        (int)Logger.LogLevel.LOG_EXCEPTION,
+                        global::BIG.Shared.Classes.Logger.LOG_ERROR,
                         this.GetType().Name,
                         "GetIDsCustomerStaffByReservationCode ReservationCode='" + ReservationCode + "', exception: ",
                         e.Message);
@@ -305,7 +304,7 @@ namespace BIG.Database
             {
                 if (_bigLogger != null)
                     _bigLogger.Log(
-                        (int)Logger.LogLevel.LOG_EXCEPTION,
+                        global::BIG.Shared.Classes.Logger.LOG_ERROR,
                         this.GetType().Name,
                         "ResetAllEnvironmentDeviceToSameAccessStrategy IDDevice='" + IDDevice.ToString() + "' NewAccessStrategy='" + NewAccessStrategy.ToString() + "',, exception: ",
                         e.Message);
@@ -378,7 +377,7 @@ namespace BIG.Database
             catch (Exception e)
             {
                 if (_bigLogger != null)
-                    _bigLogger.Log((int)Logger.LogLevel.LOG_EXCEPTION, this.GetType().Name, "GetEnvironmentAreaRelations", e.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetEnvironmentAreaRelations", e.Message);
                 result = false;
             }
             finally
@@ -454,7 +453,7 @@ namespace BIG.Database
             catch (Exception e)
             {
                 if (_bigLogger != null)
-                    _bigLogger.Log((int)Logger.LogLevel.LOG_EXCEPTION, this.GetType().Name, "GetEnvironmentAreaByEnvironmentIDAndAreaID", e.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetEnvironmentAreaByEnvironmentIDAndAreaID", e.Message);
                 result = false;
             }
             finally
@@ -525,7 +524,7 @@ namespace BIG.Database
             {
                 if (_bigLogger != null)
                     _bigLogger.Log(
-                        (int)Logger.LogLevel.LOG_EXCEPTION,
+                        global::BIG.Shared.Classes.Logger.LOG_ERROR,
                         this.GetType().Name,
                         "GetEnvironmentDeviceByDeviceID",
                         e.Message);
@@ -598,7 +597,7 @@ namespace BIG.Database
             {
                 if (_bigLogger != null)
                     _bigLogger.Log(
-                        (int)Logger.LogLevel.LOG_EXCEPTION,
+                        global::BIG.Shared.Classes.Logger.LOG_ERROR,
                         this.GetType().Name,
                         "GetEnvironmentDeviceByEnvironmentIDAndDeviceID",
                         e.Message);
@@ -712,7 +711,7 @@ namespace BIG.Database
             {
                 if (_bigLogger != null)
                     _bigLogger.Log(
-                        (int)Logger.LogLevel.LOG_EXCEPTION,
+                        global::BIG.Shared.Classes.Logger.LOG_ERROR,
                         this.GetType().Name,
                         "AddEnvironmentDeviceRelation, exception: ",
                         e.Message);

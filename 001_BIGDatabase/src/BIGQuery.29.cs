@@ -5,8 +5,8 @@ using System.Data.SqlClient;
 using BIG.Shared.Classes;
 using BIG.Static;
 using BIG.Static.Enum;
-using BIG.Static.Static_Methods;
 using BIGStatic = BIG.Static.BIG;
+using Enum = BIG.Static.Enum;
 
 namespace BIG.Database
 {
@@ -243,7 +243,7 @@ namespace BIG.Database
                     int count = 0;
                     do
                     {
-                        _dbCommand.CommandText = "DELETE FROM ACCESS_HISTORY WHERE ID IN (SELECT TOP(20000) ID FROM ACCESS_HISTORY WHERE [EVENT]=" + ((int)EventKind.Access).ToString() +
+                        _dbCommand.CommandText = "DELETE FROM ACCESS_HISTORY WHERE ID IN (SELECT TOP(20000) ID FROM ACCESS_HISTORY WHERE [EVENT]=" + ((int)global::BIG.Static.Enum.AccessHistoryType.Access).ToString() +
                                                  " AND TIMESTAMP < " +
                                                  Conversion.DateTimeToSQL(tmp) + ");";
                         count = _dbCommand.ExecuteNonQuery();
@@ -279,7 +279,7 @@ namespace BIG.Database
                 int count = 0;
                 do
                 {
-                    _dbCommand.CommandText = "DELETE TOP(50000) FROM ACCESS_HISTORY WHERE [EVENT]=" + ((int)EventKind.Access).ToString() + ";";
+                    _dbCommand.CommandText = "DELETE TOP(50000) FROM ACCESS_HISTORY WHERE [EVENT]=" + ((int)global::BIG.Static.Enum.AccessHistoryType.Access).ToString() + ";";
                     count = _dbCommand.ExecuteNonQuery();
                 } while (count > 0);
                 _dbConnection.Close();
@@ -317,7 +317,7 @@ namespace BIG.Database
                     int count = 0;
                     do
                     {
-                        _dbCommand.CommandText = "DELETE FROM ACCESS_HISTORY WHERE ID IN (SELECT TOP(20000) ID FROM ACCESS_HISTORY WHERE [EVENT]=" + ((int)EventKind.Presence).ToString() + " AND TIMESTAMP < " +
+                        _dbCommand.CommandText = "DELETE FROM ACCESS_HISTORY WHERE ID IN (SELECT TOP(20000) ID FROM ACCESS_HISTORY WHERE [EVENT]=" + ((int)global::BIG.Static.Enum.AccessHistoryType.Presence).ToString() + " AND TIMESTAMP < " +
                                                  Conversion.DateTimeToSQL(tmp) + ");";
                         count = _dbCommand.ExecuteNonQuery();
                     } while (count > 0);
@@ -353,7 +353,7 @@ namespace BIG.Database
                 int count = 0;
                 do
                 {
-                    _dbCommand.CommandText = "DELETE TOP(50000) FROM ACCESS_HISTORY WHERE [EVENT]=" + ((int)EventKind.Presence).ToString() + ";";
+                    _dbCommand.CommandText = "DELETE TOP(50000) FROM ACCESS_HISTORY WHERE [EVENT]=" + ((int)global::BIG.Static.Enum.AccessHistoryType.Presence).ToString() + ";";
                     count = _dbCommand.ExecuteNonQuery();
                 } while (count > 0);
                 _dbConnection.Close();
@@ -425,7 +425,7 @@ namespace BIG.Database
                 int count = 0;
                 do
                 {
-                    _dbCommand.CommandText = "DELETE TOP(50000) FROM BIGLOGICS_LOG WHERE [Kind]=" + ((int)Enum.EventKind.Alarm).ToString() + "; ";
+                    _dbCommand.CommandText = "DELETE TOP(50000) FROM BIGLOGICS_LOG WHERE [Kind]=" + ((int)global::BIG.Static.Enum.AccessHistoryType.Alarm).ToString() + "; ";
                     count = _dbCommand.ExecuteNonQuery();
                 } while (count > 0);
                 _dbConnection.Close();
@@ -458,7 +458,7 @@ namespace BIG.Database
                 int count = 0;
                 do
                 {
-                    _dbCommand.CommandText = "DELETE TOP(50000) FROM BIGLOGICS_LOG WHERE [Kind]<>" + ((int)Enum.EventKind.Alarm).ToString() + "; ";
+                    _dbCommand.CommandText = "DELETE TOP(50000) FROM BIGLOGICS_LOG WHERE [Kind]<>" + ((int)global::BIG.Static.Enum.AccessHistoryType.Alarm).ToString() + "; ";
                     count = _dbCommand.ExecuteNonQuery();
                 } while (count > 0);
                 _dbConnection.Close();

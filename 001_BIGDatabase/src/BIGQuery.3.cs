@@ -1,7 +1,6 @@
 using BIG.Static;
 using System;
 using System.Data.SqlClient;
-using BIG.Static.Utilities;
 
 namespace BIG.Database
 {

@@ -308,11 +308,11 @@ namespace BIG.Database
                 SqlConn.Open();
                 if ((Where != null) && (Where.Length > 0))
                 {
-                    SqlConnCmd.CommandText = "SELECT ACCESS_HISTORY.ID, ACCESS_HISTORY.RESULT_EVENT,  case WHEN Convert(varchar(50), ACCESS_HISTORY.CARD_NUMBER) = '0' THEN  ACCESS_HISTORY.CARD_CODE else Convert(varchar(50), ACCESS_HISTORY.CARD_NUMBER)  end as CARD_NUMBER,ACCESS_HISTORY.CARD_IDENTIFICATION, ACCESS_HISTORY.CARDUID, ACCESS_HISTORY.CUSTOMER_NAME, ACCESS_HISTORY.DESCRIPTION_DEVICE, ACCESS_HISTORY.DESCRIPTION_ENVIRONMENT, ACCESS_HISTORY.TIMESTAMP, ACCESS_HISTORY.N_ROOM, ENVIRONMENT.N_ROOM AS ENV_N_ROOM, ENVIRONMENT.ID AS ID_ENVIRONMENT FROM ACCESS_HISTORY LEFT OUTER JOIN CUSTOMERS_STAFF ON ACCESS_HISTORY.ID_CUSTOMER = CUSTOMERS_STAFF.ID LEFT OUTER JOIN ENVIRONMENT ON ACCESS_HISTORY.ID_ENVIRONMENT = ENVIRONMENT.ID WHERE " + Where + " AND EVENT=" + ((int)BIG.Static.Enum.AccessEventType.AccessEvent).ToString();
+                    SqlConnCmd.CommandText = "SELECT ACCESS_HISTORY.ID, ACCESS_HISTORY.RESULT_EVENT,  case WHEN Convert(varchar(50), ACCESS_HISTORY.CARD_NUMBER) = '0' THEN  ACCESS_HISTORY.CARD_CODE else Convert(varchar(50), ACCESS_HISTORY.CARD_NUMBER)  end as CARD_NUMBER,ACCESS_HISTORY.CARD_IDENTIFICATION, ACCESS_HISTORY.CARDUID, ACCESS_HISTORY.CUSTOMER_NAME, ACCESS_HISTORY.DESCRIPTION_DEVICE, ACCESS_HISTORY.DESCRIPTION_ENVIRONMENT, ACCESS_HISTORY.TIMESTAMP, ACCESS_HISTORY.N_ROOM, ENVIRONMENT.N_ROOM AS ENV_N_ROOM, ENVIRONMENT.ID AS ID_ENVIRONMENT FROM ACCESS_HISTORY LEFT OUTER JOIN CUSTOMERS_STAFF ON ACCESS_HISTORY.ID_CUSTOMER = CUSTOMERS_STAFF.ID LEFT OUTER JOIN ENVIRONMENT ON ACCESS_HISTORY.ID_ENVIRONMENT = ENVIRONMENT.ID WHERE " + Where + " AND EVENT=" + ((int)global::BIG.Static.Enum.AccessHistoryType.AccessEvent).ToString();
                 }
                 else
                 {
-                    SqlConnCmd.CommandText = "SELECT ACCESS_HISTORY.ID, ACCESS_HISTORY.RESULT_EVENT,  case WHEN Convert(varchar(50), ACCESS_HISTORY.CARD_NUMBER) = '0' THEN  ACCESS_HISTORY.CARD_CODE else Convert(varchar(50), ACCESS_HISTORY.CARD_NUMBER)  end as CARD_NUMBER,ACCESS_HISTORY.CARD_IDENTIFICATION, ACCESS_HISTORY.CARDUID, ACCESS_HISTORY.CUSTOMER_NAME, ACCESS_HISTORY.DESCRIPTION_DEVICE, ACCESS_HISTORY.DESCRIPTION_ENVIRONMENT, ACCESS_HISTORY.TIMESTAMP, ACCESS_HISTORY.N_ROOM, ENVIRONMENT.N_ROOM AS ENV_N_ROOM, ENVIRONMENT.ID AS ID_ENVIRONMENT FROM ACCESS_HISTORY LEFT OUTER JOIN CUSTOMERS_STAFF ON ACCESS_HISTORY.ID_CUSTOMER = CUSTOMERS_STAFF.ID LEFT OUTER JOIN ENVIRONMENT ON ACCESS_HISTORY.ID_ENVIRONMENT = ENVIRONMENT.ID WHERE ACCESS_HISTORY.TIMESTAMP>=" + BIG.Static.Conversion.DateTimeToSQL(DateTime.Today.AddDays(-1)) + " AND EVENT=" + ((int)BIG.Static.Enum.AccessEventType.AccessEvent).ToString();
+                    SqlConnCmd.CommandText = "SELECT ACCESS_HISTORY.ID, ACCESS_HISTORY.RESULT_EVENT,  case WHEN Convert(varchar(50), ACCESS_HISTORY.CARD_NUMBER) = '0' THEN  ACCESS_HISTORY.CARD_CODE else Convert(varchar(50), ACCESS_HISTORY.CARD_NUMBER)  end as CARD_NUMBER,ACCESS_HISTORY.CARD_IDENTIFICATION, ACCESS_HISTORY.CARDUID, ACCESS_HISTORY.CUSTOMER_NAME, ACCESS_HISTORY.DESCRIPTION_DEVICE, ACCESS_HISTORY.DESCRIPTION_ENVIRONMENT, ACCESS_HISTORY.TIMESTAMP, ACCESS_HISTORY.N_ROOM, ENVIRONMENT.N_ROOM AS ENV_N_ROOM, ENVIRONMENT.ID AS ID_ENVIRONMENT FROM ACCESS_HISTORY LEFT OUTER JOIN CUSTOMERS_STAFF ON ACCESS_HISTORY.ID_CUSTOMER = CUSTOMERS_STAFF.ID LEFT OUTER JOIN ENVIRONMENT ON ACCESS_HISTORY.ID_ENVIRONMENT = ENVIRONMENT.ID WHERE ACCESS_HISTORY.TIMESTAMP>=" + BIG.Static.Conversion.DateTimeToSQL(DateTime.Today.AddDays(-1)) + " AND EVENT=" + ((int)global::BIG.Static.Enum.AccessHistoryType.AccessEvent).ToString();
                 }
                 SqlConnCmd.CommandText += " ORDER BY ACCESS_HISTORY.TIMESTAMP DESC";
 
@@ -404,7 +404,7 @@ namespace BIG.Database
                         LEFT OUTER JOIN CUSTOMERS_STAFF ON ACCESS_HISTORY.ID_CUSTOMER = CUSTOMERS_STAFF.ID
                         LEFT OUTER JOIN ENVIRONMENT ON ACCESS_HISTORY.ID_ENVIRONMENT = ENVIRONMENT.ID 
                     WHERE {0} AND EVENT = {1}
-                    ORDER BY ACCESS_HISTORY.TIMESTAMP DESC", Where, ((int)BIG.Static.Enum.AccessEventType.AccessEvent));
+                    ORDER BY ACCESS_HISTORY.TIMESTAMP DESC", Where, ((int)global::BIG.Static.Enum.AccessHistoryType.AccessEvent));
 
                 SqlConnCmd.CommandText = selectQuery;
 
@@ -504,7 +504,7 @@ namespace BIG.Database
                                 RESULT_EVENT = {1} AND 
                                 CARD_NUMBER = StartTable.CARD_NUMBER AND 
                                 ID_DEVICE = StartTable.ID_DEVICE AND 
-                                ID_ENVIRONMENT = StartTable.ID_ENVIRONMENT", ((int)BIG.Static.Enum.AccessEventType.PresenceEvent), ((int)BIG.Static.Enum.AccessEventResult.Entrance_Fullset));
+                                ID_ENVIRONMENT = StartTable.ID_ENVIRONMENT", ((int)global::BIG.Static.Enum.AccessHistoryType.PresenceEvent), ((int)global::BIG.Static.Enum.AccessResultType.Entrance_Fullset));
                 if (EndPresenceDate != DateTime.MinValue)
                 {
                     selectQuery += " AND TIMESTAMP <= " + BIG.Static.Conversion.DateTimeToSQL(EndPresenceDate.AddDays(1)); // add 1 days to take events from 00:00 to 23:59:59,998
@@ -523,7 +523,7 @@ namespace BIG.Database
                             RESULT_EVENT = {2} OR 
                             RESULT_EVENT = {3}
                         )
-                    ORDER BY StartTable.[TIMESTAMP] DESC", Where, ((int)BIG.Static.Enum.AccessEventType.PresenceEvent), ((int)BIG.Static.Enum.AccessEventResult.Presence_Start), ((int)BIG.Static.Enum.AccessEventResult.Entrance_Open));
+                    ORDER BY StartTable.[TIMESTAMP] DESC", Where, ((int)global::BIG.Static.Enum.AccessHistoryType.PresenceEvent), ((int)global::BIG.Static.Enum.AccessResultType.Presence_Start), ((int)global::BIG.Static.Enum.AccessResultType.Entrance_Open));
 
                 SqlConnCmd.CommandText = selectQuery;
 
@@ -586,7 +586,7 @@ namespace BIG.Database
 
                 SqlConn.Open();
 
-                SqlConnCmd.CommandText = "SELECT EndTable.RemovedTag,StartTable.ID,StartTable.EVENT,StartTable.RESULT_EVENT,StartTable.ID_CARD,StartTable.CARD_NUMBER, StartTable.CARD_IDENTIFICATION,StartTable.ID_CUSTOMER,StartTable.CUSTOMER_NAME,StartTable.ID_DEVICE, StartTable.DESCRIPTION_DEVICE,StartTable.ID_ENVIRONMENT,StartTable.DESCRIPTION_ENVIRONMENT, StartTable.TIMESTAMP,ENVIRONMENT.N_ROOM, ENVIRONMENT.ID AS ID_ENVIRONMENT FROM ACCESS_HISTORY AS StartTable LEFT outer join CUSTOMERS_STAFF ON StartTable.ID_CUSTOMER = CUSTOMERS_STAFF.ID INNER JOIN ENVIRONMENT ON StartTable.ID_ENVIRONMENT = ENVIRONMENT.ID OUTER APPLY (SELECT TOP 1 [TIMESTAMP] AS RemovedTag FROM ACCESS_HISTORY WHERE [TIMESTAMP]>=StartTable.[TIMESTAMP] AND [EVENT]=" + ((int)BIG.Static.Enum.AccessEventType.PresenceEvent).ToString() + " AND RESULT_EVENT=" + ((int)BIG.Static.Enum.AccessEventResult.Entrance_Fullset).ToString() + " AND CARD_NUMBER=StartTable.CARD_NUMBER AND ID_DEVICE=StartTable.ID_DEVICE AND ID_ENVIRONMENT=StartTable.ID_ENVIRONMENT ";
+                SqlConnCmd.CommandText = "SELECT EndTable.RemovedTag,StartTable.ID,StartTable.EVENT,StartTable.RESULT_EVENT,StartTable.ID_CARD,StartTable.CARD_NUMBER, StartTable.CARD_IDENTIFICATION,StartTable.ID_CUSTOMER,StartTable.CUSTOMER_NAME,StartTable.ID_DEVICE, StartTable.DESCRIPTION_DEVICE,StartTable.ID_ENVIRONMENT,StartTable.DESCRIPTION_ENVIRONMENT, StartTable.TIMESTAMP,ENVIRONMENT.N_ROOM, ENVIRONMENT.ID AS ID_ENVIRONMENT FROM ACCESS_HISTORY AS StartTable LEFT outer join CUSTOMERS_STAFF ON StartTable.ID_CUSTOMER = CUSTOMERS_STAFF.ID INNER JOIN ENVIRONMENT ON StartTable.ID_ENVIRONMENT = ENVIRONMENT.ID OUTER APPLY (SELECT TOP 1 [TIMESTAMP] AS RemovedTag FROM ACCESS_HISTORY WHERE [TIMESTAMP]>=StartTable.[TIMESTAMP] AND [EVENT]=" + ((int)global::BIG.Static.Enum.AccessHistoryType.PresenceEvent).ToString() + " AND RESULT_EVENT=" + ((int)global::BIG.Static.Enum.AccessResultType.Entrance_Fullset).ToString() + " AND CARD_NUMBER=StartTable.CARD_NUMBER AND ID_DEVICE=StartTable.ID_DEVICE AND ID_ENVIRONMENT=StartTable.ID_ENVIRONMENT ";
                 if (EndPresenceDate != DateTime.MinValue)
                 {
                     SqlConnCmd.CommandText += "AND TIMESTAMP <= " + BIG.Static.Conversion.DateTimeToSQL(EndPresenceDate.AddDays(1)) + " "; // add 1 days to take events from 00:00 to 23:59:59,998
@@ -595,11 +595,11 @@ namespace BIG.Database
 
                 if ((Where != null) && (Where.Length > 0))
                 {
-                    SqlConnCmd.CommandText += "WHERE " + Where + " AND EVENT = " + ((int)BIG.Static.Enum.AccessEventType.PresenceEvent).ToString() + " AND (RESULT_EVENT = " + ((int)BIG.Static.Enum.AccessEventResult.Presence_Start).ToString() + " OR RESULT_EVENT = " + ((int)BIG.Static.Enum.AccessEventResult.Entrance_Open).ToString() + ")";
+                    SqlConnCmd.CommandText += "WHERE " + Where + " AND EVENT = " + ((int)global::BIG.Static.Enum.AccessHistoryType.PresenceEvent).ToString() + " AND (RESULT_EVENT = " + ((int)global::BIG.Static.Enum.AccessResultType.Presence_Start).ToString() + " OR RESULT_EVENT = " + ((int)global::BIG.Static.Enum.AccessResultType.Entrance_Open).ToString() + ")";
                 }
                 else
                 {
-                    SqlConnCmd.CommandText += "WHERE StartTable.TIMESTAMP>=" + BIG.Static.Conversion.DateTimeToSQL(DateTime.Today.AddDays(-1)) + " AND EVENT = " + ((int)BIG.Static.Enum.AccessEventType.PresenceEvent).ToString() + " AND (RESULT_EVENT = " + ((int)BIG.Static.Enum.AccessEventResult.Presence_Start).ToString() + " OR RESULT_EVENT = " + ((int)BIG.Static.Enum.AccessEventResult.Entrance_Open).ToString() + ")";
+                    SqlConnCmd.CommandText += "WHERE StartTable.TIMESTAMP>=" + BIG.Static.Conversion.DateTimeToSQL(DateTime.Today.AddDays(-1)) + " AND EVENT = " + ((int)global::BIG.Static.Enum.AccessHistoryType.PresenceEvent).ToString() + " AND (RESULT_EVENT = " + ((int)global::BIG.Static.Enum.AccessResultType.Presence_Start).ToString() + " OR RESULT_EVENT = " + ((int)global::BIG.Static.Enum.AccessResultType.Entrance_Open).ToString() + ")";
                 }
                 SqlConnCmd.CommandText += " ORDER BY StartTable.[TIMESTAMP] DESC";
 

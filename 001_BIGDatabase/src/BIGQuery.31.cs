@@ -1,7 +1,5 @@
 using BIG.Database.Classes;
 using BIG.Shared.Classes;
-using BIG.Shared.Helpers;
-using BIG.Shared.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -650,17 +648,17 @@ namespace BIG.Database
                             " ISNULL(USERMEDIA.ID, -1) AS USER_ID, ISNULL(CUSTSTAFF.ID, -1) AS CUST_ID, " +
                            " ISNULL(USERMEDIA.LEVEL_PROTECTION, -1)  AS LEVEL_PROTECTION ," +
                             " ISNULL(CUSTSTAFF.ID_TYPE,-1) AS CUST_TYPE, " +
-                            " CASE WHEN EXISTS(SELECT 1 FROM USERS_MEDIA INNER JOIN MEDIA ON USERS_MEDIA.ID_MEDIA = MEDIA.ID WHERE MEDIA.KIND = " + (byte)BIGMediaDB.enumTypeMedia.TELEGRAM + " AND MEDIA.PROPERTY_1 = TELEGRAM_USERS.PHONE_NUMBER ) THEN 1 ELSE 0 END AS CHECKMEDIATELEGRAM " +
+                            " CASE WHEN EXISTS(SELECT 1 FROM USERS_MEDIA INNER JOIN MEDIA ON USERS_MEDIA.ID_MEDIA = MEDIA.ID WHERE MEDIA.KIND = " + (byte)global::BIG.Static.Enum.MediaKind.TELEGRAM + " AND MEDIA.PROPERTY_1 = TELEGRAM_USERS.PHONE_NUMBER ) THEN 1 ELSE 0 END AS CHECKMEDIATELEGRAM " +
                              " FROM TELEGRAM_USERS LEFT OUTER JOIN " +
                             " (SELECT USERS.ID, LEVELS_PROTECTION.LEVEL_PROTECTION, MEDIA.PROPERTY_1 " +
                             " FROM USERS LEFT OUTER JOIN USERS_MEDIA on USERS.ID= USERS_MEDIA.ID_USER " +
                             " LEFT OUTER JOIN MEDIA ON USERS_MEDIA.ID_MEDIA = MEDIA.ID " +
                            " LEFT OUTER JOIN LEVELS_PROTECTION ON USERS.ID_LEVEL_PROTECTION = LEVELS_PROTECTION.ID " +
-                            " WHERE MEDIA.KIND= " + (byte)BIGMediaDB.enumTypeMedia.USER_TELEGRAM + ") AS USERMEDIA ON TELEGRAM_USERS.CHATID = USERMEDIA.PROPERTY_1 " +
+                            " WHERE MEDIA.KIND= " + (byte)global::BIG.Static.Enum.MediaKind.USER_TELEGRAM + ") AS USERMEDIA ON TELEGRAM_USERS.CHATID = USERMEDIA.PROPERTY_1 " +
                             " LEFT OUTER JOIN " +
                             " (SELECT CUSTOMERS_STAFF.ID, CUSTOMERS_STAFF.ID_TYPE, CARDS.CARD_CODE " +
                           " FROM CARDS INNER JOIN CUSTOMERS_STAFF ON CARDS.ID_CUSTOMER = CUSTOMERS_STAFF.ID " +
-                           " WHERE CARDS.CARD_KIND = " + (byte)BIGCardsDB.enumCardsKind.BADGE + ") AS CUSTSTAFF ON TELEGRAM_USERS.PHONE_NUMBER = CUSTSTAFF.CARD_CODE ";
+                           " WHERE CARDS.CARD_KIND = " + (byte)global::BIG.Static.Enum.CardKind.BADGE + ") AS CUSTSTAFF ON TELEGRAM_USERS.PHONE_NUMBER = CUSTSTAFF.CARD_CODE ";
                          
 
             if (Where != null && Where.Length > 0)

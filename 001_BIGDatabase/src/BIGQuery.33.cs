@@ -29,7 +29,7 @@ namespace BIG.Database
         public bool AddUserObjectRelation(int IDUser, int IDObject, PermissionObjectKind ObjectKind, bool Permission, bool ReadOnly, bool Favourite, string Username)
         {
 
-            // The table and key column are picked from ObjectKind. Kinds that are not mapped leave
+            // The table and key column are picked from global::BIG.Static.Enum.NotificationObjectKind. Kinds that are not mapped leave
             // uotable empty and the method returns false without touching the database.
             string uotable = "";
             string uoID = "";
@@ -369,7 +369,7 @@ namespace BIG.Database
             {
                 if (_bigLogger != null)
                 {
-                    _bigLogger.Log((int)LogClass.ErrorDevelopment, GetType().Name, "GetPermissionObjectByIDUser IDUser=" + IDUser.ToString() + ", exception: ", exc.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "GetPermissionObjectByIDUser IDUser=" + IDUser.ToString() + ", exception: ", exc.Message);
                 }
 
                 retVal = false;
@@ -495,7 +495,7 @@ namespace BIG.Database
             {
                 if (_bigLogger != null)
                 {
-                    _bigLogger.Log((int)LogClass.ErrorDevelopment, GetType().Name, "GetTreeNodesByWhereClause WHERE='" + Where + "', exception: ", exc.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "GetTreeNodesByWhereClause WHERE='" + Where + "', exception: ", exc.Message);
                 }
 
                 retVal = false;
@@ -541,7 +541,7 @@ namespace BIG.Database
             {
                 if (_bigLogger != null)
                 {
-                    _bigLogger.Log((int)LogClass.ErrorDevelopment, GetType().Name, "GetTreeNodesByWhereClause WHERE='" + Where + "', exception: ", exc.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "GetTreeNodesByWhereClause WHERE='" + Where + "', exception: ", exc.Message);
                 }
 
                 retVal = false;
@@ -686,7 +686,7 @@ namespace BIG.Database
                 {
                     if (_bigLogger != null)
                     {
-                        _bigLogger.Log((int)LogClass.ErrorDevelopment, GetType().Name, "CreateTreeNode, error on saving: ", msg);
+                        _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "CreateTreeNode, error on saving: ", msg);
                     }
 
                     retval = false;
@@ -696,7 +696,7 @@ namespace BIG.Database
             {
                 if (_bigLogger != null)
                 {
-                    _bigLogger.Log((int)LogClass.ErrorDevelopment, GetType().Name, "CreateTreeNode, exception: ", exc.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "CreateTreeNode, exception: ", exc.Message);
                 }
 
                 retval = false;

@@ -580,8 +580,8 @@ namespace BIG.Database
                         if (Ids[i].Length > 0)
                         {
                             myCommand.CommandText = "IF (SELECT COUNT(ID) FROM NOTIFICATION_RELATIONS WHERE ID_Notification=" + dbResult.ToString() +
-                                " AND [ObjectKind]=" + ((int)Global.NotificationTarget.Report).ToString() + " AND [ObjectID]=@ObjectID) = 0 " +
-                                "INSERT INTO NOTIFICATION_RELATIONS (ID_Notification, [ObjectKind], [ObjectID]) VALUES (" + dbResult.ToString() + ", " + ((int)Global.NotificationTarget.Report).ToString() + ", @ObjectID);";
+                                " AND [ObjectKind]=" + ((int)global::BIG.Static.Enum.NotificationObjectKind.Report).ToString() + " AND [ObjectID]=@ObjectID) = 0 " +
+                                "INSERT INTO NOTIFICATION_RELATIONS (ID_Notification, [ObjectKind], [ObjectID]) VALUES (" + dbResult.ToString() + ", " + ((int)global::BIG.Static.Enum.NotificationObjectKind.Report).ToString() + ", @ObjectID);";
                             myCommand.Parameters.Clear();
                             myCommand.Parameters.AddWithValue("@ObjectID", Ids[i]);
                             myCommand.ExecuteNonQuery();
@@ -638,7 +638,7 @@ namespace BIG.Database
                     object dbResult = myCommand.ExecuteScalar();
                     if (dbResult != null)
                     {
-                        myCommand.CommandText = "DELETE FROM [NOTIFICATION_RELATIONS] WHERE [ObjectKind]=" + ((int)Global.NotificationTarget.Report).ToString() + " AND [ObjectID] IN (" + Ids_List + ") AND [ID_Notification] = " + dbResult.ToString();
+                        myCommand.CommandText = "DELETE FROM [NOTIFICATION_RELATIONS] WHERE [ObjectKind]=" + ((int)global::BIG.Static.Enum.NotificationObjectKind.Report).ToString() + " AND [ObjectID] IN (" + Ids_List + ") AND [ID_Notification] = " + dbResult.ToString();
                         myCommand.ExecuteNonQuery();
                     }
                 }
@@ -683,8 +683,8 @@ namespace BIG.Database
                         if (dbResult != null)
                         {
                             myCommand.CommandText = "IF (SELECT COUNT(ID) FROM NOTIFICATION_RELATIONS WHERE ID_Notification=" + dbResult.ToString() +
-                                " AND [ObjectKind]=" + ((int)Global.NotificationTarget.Report).ToString() + " AND [ObjectID]=" + idLogic.ToString() + ") = 0 " +
-                                "INSERT INTO NOTIFICATION_RELATIONS (ID_Notification, [ObjectKind], [ObjectID]) VALUES (" + dbResult.ToString() + ", " + ((int)Global.NotificationTarget.Report).ToString() + ", " + idLogic.ToString() + ");";
+                                " AND [ObjectKind]=" + ((int)global::BIG.Static.Enum.NotificationObjectKind.Report).ToString() + " AND [ObjectID]=" + idLogic.ToString() + ") = 0 " +
+                                "INSERT INTO NOTIFICATION_RELATIONS (ID_Notification, [ObjectKind], [ObjectID]) VALUES (" + dbResult.ToString() + ", " + ((int)global::BIG.Static.Enum.NotificationObjectKind.Report).ToString() + ", " + idLogic.ToString() + ");";
                             myCommand.ExecuteNonQuery();
                         }
                     }
@@ -727,7 +727,7 @@ namespace BIG.Database
                     object dbResult = myCommand.ExecuteScalar();
                     if (dbResult != null)
                     {
-                        myCommand.CommandText = "DELETE FROM [NOTIFICATION_RELATIONS] WHERE [ObjectKind]=" + ((int)Global.NotificationTarget.Report).ToString() + " AND [ObjectID] = " + IDLogic.ToString() + " AND [ID_Notification] = " + dbResult.ToString();
+                        myCommand.CommandText = "DELETE FROM [NOTIFICATION_RELATIONS] WHERE [ObjectKind]=" + ((int)global::BIG.Static.Enum.NotificationObjectKind.Report).ToString() + " AND [ObjectID] = " + IDLogic.ToString() + " AND [ID_Notification] = " + dbResult.ToString();
                         myCommand.ExecuteNonQuery();
                     }
                 }

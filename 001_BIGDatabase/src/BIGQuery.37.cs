@@ -10,6 +10,7 @@ using BIG.Database.Classes;
 using BIG.Database.DataManager;
 using BIG.Static;
 using BIG.Static.Enum;
+using OperationKind = BIG.Static.Enum.OperationKind;
 
 namespace BIG.Database
 {

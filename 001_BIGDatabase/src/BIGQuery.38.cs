@@ -536,7 +536,7 @@ namespace BIG.Database
             {
                 if (this._bigLogger != null)
                 {
-                    this._bigLogger.Log(Priority.high_priority, this.GetType().Name, $"GetWorkstationGatewayByQuery QUERY='{Query}', exception: ", ex.Message);
+                    this._bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, $"GetWorkstationGatewayByQuery QUERY='{Query}', exception: ", ex.Message);
                 }
                 Result = false;
             }

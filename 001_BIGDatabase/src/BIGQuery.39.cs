@@ -4,7 +4,6 @@ using System.Data;
 using System.Data.SqlClient;
 using BIG.Static;
 using BIG.Static.Enum;
-using BIG.Shared.Enum;
 using BIG.Database.Classes;
 using BIG.Database.Classes.Web;
 
@@ -77,7 +76,7 @@ namespace BIG.Database
                 // logger may be absent, in which case the failure is silent.
                 if (_bigLogger != null)
                 {
-                    _bigLogger.Log(Shared.Enum.LogType.DATABASE, GetType().Name, "GetWorkstationByQuery QUERY='" + Query + "', exception: ", ex.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "GetWorkstationByQuery QUERY='" + Query + "', exception: ", ex.Message);
                 }
                 returnValue = false;
             }
@@ -313,7 +312,7 @@ namespace BIG.Database
             {
                 if (_bigLogger != null)
                 {
-                    _bigLogger.Log(Shared.Enum.LogType.DATABASE, GetType().Name, "GetPMSRequestToClientByBIGWorkstationID IDWorkstationDB='" + IDWorkstationDB.ToString() + "', exception: ", ex.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "GetPMSRequestToClientByBIGWorkstationID IDWorkstationDB='" + IDWorkstationDB.ToString() + "', exception: ", ex.Message);
                 }
                 returnValue = false;
             }
@@ -383,7 +382,7 @@ namespace BIG.Database
             {
                 if (_bigLogger != null)
                 {
-                    _bigLogger.Log(Shared.Enum.LogType.DATABASE, GetType().Name, "GetPMSClientActionsByRequestID RequestID='" + RequestID.ToString() + "', exception: ", ex.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "GetPMSClientActionsByRequestID RequestID='" + RequestID.ToString() + "', exception: ", ex.Message);
                 }
                 returnValue = false;
             }
@@ -428,7 +427,7 @@ namespace BIG.Database
             // timer stopped, since Start at the end is never reached.
             try
             {
-                if (_bigLogger != null)_bigLogger.Log(Shared.Enum.LogType.DEBUG, "ReloadTodayInCalendar started...");
+                if (_bigLogger != null)_bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_VERBOSE, "ReloadTodayInCalendar started...");
 
                 // Resetto l'intervallo successivo del timer
                 if (timerReloadTodayIsIncalendar == null)
@@ -471,7 +470,7 @@ namespace BIG.Database
                 // RIlancio il timer 
                 DateTime next_execution_date = new DateTime(DateTime.Today.AddDays(1).Year, DateTime.Today.AddDays(1).Month, DateTime.Today.AddDays(1).Day, 0, DEFAULT_REFRESH_DELAY, 0);
 
-                if (_bigLogger != null) _bigLogger.Log(Shared.Enum.LogType.DEBUG, "ReloadTodayInCalendar ended, next execution will be at " + next_execution_date.ToShortDateString() + " - " + next_execution_date.ToShortTimeString());
+                if (_bigLogger != null) _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_VERBOSE, "ReloadTodayInCalendar ended, next execution will be at " + next_execution_date.ToShortDateString() + " - " + next_execution_date.ToShortTimeString());
                 // Measured from DateTime.Now, so the delay shrinks as the day goes on and the next
                 // run lands at the same clock time whenever this one ran.
                 timerReloadTodayIsIncalendar.Interval = (next_execution_date - DateTime.Now).TotalMilliseconds;
@@ -479,7 +478,7 @@ namespace BIG.Database
             }
             catch (Exception ex)
             {
-                if (_bigLogger != null) _bigLogger.Log(Shared.Enum.LogType.DATABASE, GetType().Name, "ReloadTodayInCalendar, exception: ", ex.Message);
+                if (_bigLogger != null) _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "ReloadTodayInCalendar, exception: ", ex.Message);
             }
         }
 
@@ -491,7 +490,7 @@ namespace BIG.Database
             // Replaces the in-memory time-slot cache with every row in the time-slot table.
             try
             {
-                if (_bigLogger != null) _bigLogger.Log(Shared.Enum.LogType.DEBUG, "ReloadTimeSlots started...");
+                if (_bigLogger != null) _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_VERBOSE, "ReloadTimeSlots started...");
 
                 // Reset dati di carica corrente
                 if (this.timeSlots == null)
@@ -515,7 +514,7 @@ namespace BIG.Database
             }
             catch (Exception ex)
             {
-                if (_bigLogger != null) _bigLogger.Log(Shared.Enum.LogType.DATABASE, GetType().Name, "ReloadTimeSlots, exception: ", ex.Message);
+                if (_bigLogger != null) _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "ReloadTimeSlots, exception: ", ex.Message);
             }
         }
 
@@ -572,7 +571,7 @@ namespace BIG.Database
             {
                 if (_bigLogger != null)
                 {
-                    _bigLogger.Log(Shared.Enum.LogType.DATABASE, GetType().Name, "GetCalendarIDsByIDBIGLogic IDBigLogic='" + IDBigLogic.ToString() + "', exception: ", ex.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "GetCalendarIDsByIDBIGLogic IDBigLogic='" + IDBigLogic.ToString() + "', exception: ", ex.Message);
                 }
                 returnValue = false;
             }
@@ -645,7 +644,7 @@ namespace BIG.Database
             {
                 if (_bigLogger != null)
                 {
-                    _bigLogger.Log(Shared.Enum.LogType.DATABASE, GetType().Name, "GetCalendarsByQuery QUERY='" + Query + "', exception: ", ex.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "GetCalendarsByQuery QUERY='" + Query + "', exception: ", ex.Message);
                 }
                 returnValue = false;
             }
@@ -696,7 +695,7 @@ namespace BIG.Database
                 // the result is false.
                 if (_bigLogger != null)
                 {
-                    _bigLogger.Log(Shared.Enum.LogType.DATABASE, GetType().Name, "CheckIfCalendarHasRelations IDCalendar='" + IDCalendar.ToString() + "', exception: ", ex.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "CheckIfCalendarHasRelations IDCalendar='" + IDCalendar.ToString() + "', exception: ", ex.Message);
                 }
             }
 
@@ -833,7 +832,7 @@ namespace BIG.Database
             {
                 if (_bigLogger != null)
                 {
-                    _bigLogger.Log(Shared.Enum.LogType.DATABASE, GetType().Name, "GetCalendarSeriesByQuery QUERY='" + Query + "', exception: ", ex.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "GetCalendarSeriesByQuery QUERY='" + Query + "', exception: ", ex.Message);
                 }
                 returnValue = false;
             }
@@ -1044,7 +1043,7 @@ namespace BIG.Database
             {
                 if (_bigLogger != null)
                 {
-                    _bigLogger.Log(Shared.Enum.LogType.DATABASE, GetType().Name, "SaveLogicScenariosRelation, exception: ", ex.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "SaveLogicScenariosRelation, exception: ", ex.Message);
                 }
             }
             finally
@@ -1100,11 +1099,11 @@ namespace BIG.Database
                     // KIND condition.
                     if (Active)
                     {
-                        strWhrInternal = strWhrInternal + " AND [STATE]<" + ((int)BIGAlarm.AlarmState.SOLVED).ToString();
+                        strWhrInternal = strWhrInternal + " AND [STATE]<" + ((int)global::BIG.Static.Enum.BIGLogicLogState.SOLVED).ToString();
                     }
                     if (Solved)
                     {
-                        strWhrInternal = strWhrInternal + " AND [STATE]=" + ((int)BIGAlarm.AlarmState.SOLVED).ToString();
+                        strWhrInternal = strWhrInternal + " AND [STATE]=" + ((int)global::BIG.Static.Enum.BIGLogicLogState.SOLVED).ToString();
                     }
                 }
 
@@ -1115,7 +1114,7 @@ namespace BIG.Database
                     " LEFT OUTER JOIN ENVIRONMENT ON ENVIRONMENT.ID=BIGLOGICS_LOG.ID_ENVIRONMENT" +
                     " LEFT OUTER JOIN TYPE_ALARM ON TYPE_ALARM.ID=BIGLOGICS_LOG.ID_TYPEALARM" +
                     " LEFT OUTER JOIN IMAGES ON IMAGES.ID=TYPE_ALARM.ID_IMAGEON" +
-                    " WHERE KIND=" + ((int)LogType.ALARM).ToString()
+                    " WHERE KIND=" + ((int)global::BIG.Static.Enum.BIGLogicLogKind.ALARM).ToString()
                     + " " + strWhrInternal +
                     " ORDER BY BIGLOGICS_LOG.[TIMESTAMP] DESC";
 
@@ -1140,7 +1139,7 @@ namespace BIG.Database
             {
                 if (_bigLogger != null)
                 {
-                    _bigLogger.Log(Shared.Enum.LogType.DATABASE, GetType().Name, "GetAlarms Active='" + Active.ToString() + "', Solved='" + Solved.ToString() + "', exception: ", ex.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "GetAlarms Active='" + Active.ToString() + "', Solved='" + Solved.ToString() + "', exception: ", ex.Message);
                 }
                 returnValue = false;
             }
@@ -1321,7 +1320,7 @@ namespace BIG.Database
             {
                 if (_bigLogger != null)
                 {
-                    _bigLogger.Log(Shared.Enum.LogType.DATABASE, GetType().Name, "GetGenericArrayFromQuery QUERY='" + Query + "', exception: ", ex.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "GetGenericArrayFromQuery QUERY='" + Query + "', exception: ", ex.Message);
                 }
                 returnValue = false;
             }
@@ -1364,7 +1363,7 @@ namespace BIG.Database
             {
                 if (_bigLogger != null)
                 {
-                    _bigLogger.Log(Shared.Enum.LogType.DATABASE, GetType().Name, "GetGenericArrayFromQuery QUERY='" + Query + "', exception: ", ex.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "GetGenericArrayFromQuery QUERY='" + Query + "', exception: ", ex.Message);
                 }
                 returnValue = false;
             }

@@ -2,10 +2,7 @@ using System;
 using System.Data.SqlClient;
 using BIG.Database.Classes;
 using BIG.Shared.Classes;
-using BIG.Shared;
 using BIG.Static;
-using BIG.Static.Connectors;
-using BIG.Static.Protocols;
 using DocumentFormat.OpenXml.Spreadsheet;
 
 namespace BIG.Database

@@ -9,14 +9,8 @@ using System.Security.Cryptography;
 
 namespace BIG.Database
 {
-    public class BIGQuery
+    public partial class BIGQuery
     {
-        #region Logger
-        private Logger _bigLogger;
-        #endregion
-        private string _connectionString;
-        public string ConnectionString { get; set; }
-        bool traceActive;
         /// <summary>
         /// Writes one BLACK_BOX audit row stamped with the server's GETDATE(); returns false and
         /// logs instead of throwing when the insert fails.

@@ -7,7 +7,6 @@ using System.Text.RegularExpressions;
 using System.Data;
 using BIG.Database.Classes;
 using BIG.Database.Classes.Web;
-using BIG.BIGMail;
 using Enum = BIG.Static.Enum;
 
 namespace BIG.Database
@@ -44,14 +43,14 @@ namespace BIG.Database
                     "[ID_IMAGEOFF], " +
                     "COUNT(NTRUE.[ID_NOTIFICATION]) AS AlarmNotificationsCount " +
                     "FROM [TYPE_ALARM] " +
-                    "LEFT OUTER JOIN [NOTIFICATION_RELATIONS] NTRUE ON NTRUE.[ObjectID] =[TYPE_ALARM].[ID] AND NTRUE.[ObjectKind]=" + (int)BIGObjectKind.BIG_BIGTYPEALARM + " " +
+                    "LEFT OUTER JOIN [NOTIFICATION_RELATIONS] NTRUE ON NTRUE.[ObjectID] =[TYPE_ALARM].[ID] AND NTRUE.[ObjectKind]=" + (int)global::BIG.Static.Enum.NotificationObjectKind.BIG_BIGTYPEALARM + " " +
                     "WHERE [TYPE_ALARM].[ID]=" + ID.ToString() + " " +
                     "GROUP BY [TYPE_ALARM].[ID],[TYPE_ALARM].[DESCRIPTION],[MESSAGE],[MESSAGE_SOLUTION],[LEVEL],[BACKCOLOR]," +
                     "[IS_DEFAULTTYPE],[DESCRIPTION_1031],[DESCRIPTION_1033],[DESCRIPTION_1034],[DESCRIPTION_1036]," +
                     "[MESSAGE_1031],[MESSAGE_1033],[MESSAGE_1034],[MESSAGE_1036]," +
                     "[MESSAGE_SOLUTION_1031],[MESSAGE_SOLUTION_1033],[MESSAGE_SOLUTION_1034],[MESSAGE_SOLUTION_1036]," +
                     "[ID_IMAGEON],[ID_IMAGEOFF]) AS T1 " +
-                    "LEFT OUTER JOIN [NOTIFICATION_RELATIONS] NFALSE ON NFALSE.[ObjectID] =[T1].[ID] AND NFALSE.[ObjectKind]=" + (int)BIGObjectKind.BIG_BIGTYPEALARM_OFF + " " +
+                    "LEFT OUTER JOIN [NOTIFICATION_RELATIONS] NFALSE ON NFALSE.[ObjectID] =[T1].[ID] AND NFALSE.[ObjectKind]=" + (int)global::BIG.Static.Enum.NotificationObjectKind.BIG_BIGTYPEALARM_OFF + " " +
                     "GROUP BY [T1].[ID],[DESCRIPTION],[MESSAGE],[MESSAGE_SOLUTION],[LEVEL],[BACKCOLOR]," +
                     "[IS_DEFAULTTYPE],[DESCRIPTION_1031],[DESCRIPTION_1033],[DESCRIPTION_1034],[DESCRIPTION_1036]," +
                     "[MESSAGE_1031],[MESSAGE_1033],[MESSAGE_1034],[MESSAGE_1036]," +
@@ -75,12 +74,12 @@ namespace BIG.Database
                     reader.Close();
 
                     // LOAD ALARM NOTIFICATION IDs
-                    strSQL = "SELECT CONVERT(varchar(1000), ISNULL((SELECT CONVERT(varchar(10), [ID_Notification]) + '|' FROM [NOTIFICATION_RELATIONS] WHERE [ObjectKind]=" + (int)BIGObjectKind.BIG_BIGTYPEALARM + " AND [ObjectID]=" + BIGTypeAlarm.ID.ToString() + " FOR XML PATH ('')), '')) AS IDsNotificationTrue";
+                    strSQL = "SELECT CONVERT(varchar(1000), ISNULL((SELECT CONVERT(varchar(10), [ID_Notification]) + '|' FROM [NOTIFICATION_RELATIONS] WHERE [ObjectKind]=" + (int)global::BIG.Static.Enum.NotificationObjectKind.BIG_BIGTYPEALARM + " AND [ObjectID]=" + BIGTypeAlarm.ID.ToString() + " FOR XML PATH ('')), '')) AS IDsNotificationTrue";
                     cmd.CommandText = strSQL;
                     BIGTypeAlarm.AlarmNotificationIDs = cmd.ExecuteScalar().ToString();
 
                     // LOAD NO ALARM NOTIFICATION IDs
-                    strSQL = "SELECT CONVERT(varchar(1000), ISNULL((SELECT CONVERT(varchar(10), [ID_Notification]) + '|' FROM [NOTIFICATION_RELATIONS] WHERE [ObjectKind]=" + (int)BIGObjectKind.BIG_BIGTYPEALARM_OFF + " AND [ObjectID]=" + BIGTypeAlarm.ID.ToString() + " FOR XML PATH ('')), '')) AS IDsNotificationTrue";
+                    strSQL = "SELECT CONVERT(varchar(1000), ISNULL((SELECT CONVERT(varchar(10), [ID_Notification]) + '|' FROM [NOTIFICATION_RELATIONS] WHERE [ObjectKind]=" + (int)global::BIG.Static.Enum.NotificationObjectKind.BIG_BIGTYPEALARM_OFF + " AND [ObjectID]=" + BIGTypeAlarm.ID.ToString() + " FOR XML PATH ('')), '')) AS IDsNotificationTrue";
                     cmd.CommandText = strSQL;
                     BIGTypeAlarm.NoAlarmNotificationIDs = cmd.ExecuteScalar().ToString();
                 }
@@ -94,7 +93,7 @@ namespace BIG.Database
             catch (Exception ex)
             {
                 if (this._bigLogger != null)
-                    this._bigLogger.Log((int)BIGLogLevels.LOG_ERROR, $"{GetType().Name}", "WWW_GetAlarmTypeByID, exception: ", ex.Message);
+                    this._bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, $"{GetType().Name}", "WWW_GetAlarmTypeByID, exception: ", ex.Message);
                 BIGTypeAlarm = null;
             }
             finally
@@ -141,7 +140,7 @@ namespace BIG.Database
             catch (Exception ex)
             {
                 if (this._bigLogger != null)
-                    this._bigLogger.Log((int)BIGLogLevels.LOG_ERROR, $"{GetType().Name}", "WWW_GetImageSoundByID, exception: ", ex.Message);
+                    this._bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, $"{GetType().Name}", "WWW_GetImageSoundByID, exception: ", ex.Message);
                 BIGImage = null;
             }
             finally
@@ -215,7 +214,7 @@ namespace BIG.Database
             catch (Exception ex)
             {
                 if (this._bigLogger != null)
-                    this._bigLogger.Log((int)BIGLogLevels.LOG_ERROR, $"{GetType().Name}", "WWW_GetDevices, exception: ", ex.Message);
+                    this._bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, $"{GetType().Name}", "WWW_GetDevices, exception: ", ex.Message);
                 answer = false;
             }
             finally
@@ -254,7 +253,7 @@ namespace BIG.Database
                     "(SELECT [NOTIFICATION_RELATIONS].ID_Notification,[ObjectKind],DEVICES.ID AS ObjectID,[DEVICES].[DESCRIPTION], " +
                     "[GATEWAYS].DESCRIPTION AS GatewayDescription,[GATEWAYS].Kind AS Kind, PHYSICAL_ADDRESS " +
                     "FROM [DEVICES] LEFT OUTER JOIN [NOTIFICATION_RELATIONS] " +
-                    "ON [DEVICES].[ID]=[NOTIFICATION_RELATIONS].[ObjectID] AND [ObjectKind]>=" + (int)BIGObjectKind.BIG_DEVICE + " AND [ObjectKind]<=" + (int)BIGObjectKind.BIG_DEVICE_FORECAST + " " +
+                    "ON [DEVICES].[ID]=[NOTIFICATION_RELATIONS].[ObjectID] AND [ObjectKind]>=" + (int)global::BIG.Static.Enum.NotificationObjectKind.BIG_DEVICE + " AND [ObjectKind]<=" + (int)global::BIG.Static.Enum.NotificationObjectKind.BIG_DEVICE_FORECAST + " " +
                     "INNER JOIN [GATEWAYS] ON [DEVICES].[INSTANCEGUID]=[GATEWAYS].[INSTANCEGUID] " +
                     "INNER JOIN KNOWN_DEVICES ON DEVICES.ID_MELVETO_DEVICE = KNOWN_DEVICES.ID " +
                     "WHERE KNOWN_DEVICES.DEVICE_FAMILY = " + (int)Enum.DeviceFamily.BIG_DEVICE_FAMILY_SWITCH + " " +
@@ -289,7 +288,7 @@ namespace BIG.Database
             catch (Exception ex)
             {
                 if (this._bigLogger != null)
-                    this._bigLogger.Log((int)BIGLogLevels.LOG_ERROR, $"{GetType().Name}", "WWW_GetDeviceNotification, exception: ", ex.Message);
+                    this._bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, $"{GetType().Name}", "WWW_GetDeviceNotification, exception: ", ex.Message);
                 answer = false;
             }
             finally
@@ -371,7 +370,7 @@ namespace BIG.Database
             catch (Exception ex)
             {
                 if (this._bigLogger != null)
-                    this._bigLogger.Log((int)BIGLogLevels.LOG_ERROR, $"{GetType().Name}", "WWW_GetDeviceActions, exception: ", ex.Message);
+                    this._bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, $"{GetType().Name}", "WWW_GetDeviceActions, exception: ", ex.Message);
                 Exception = ex;
                 answer = false;
             }
@@ -497,7 +496,7 @@ namespace BIG.Database
             catch (Exception ex)
             {
                 if (this._bigLogger != null)
-                    this._bigLogger.Log((int)BIGLogLevels.LOG_ERROR, $"{GetType().Name}", "CheckValidValueForAddress, exception: ", ex.Message);
+                    this._bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, $"{GetType().Name}", "CheckValidValueForAddress, exception: ", ex.Message);
                 answer = false;
             }
 

@@ -104,7 +104,7 @@ namespace BIG.Database
             catch (Exception ex)
             {
                 if (_bigLogger != null)
-                    _bigLogger.Log((int)Logger.LogLevels.ERROR, this.GetType().Name, "GetAddressByWhereClause, exception: ", ex.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetAddressByWhereClause, exception: ", ex.Message);
 
                 bOut = false;
             }
@@ -136,7 +136,7 @@ namespace BIG.Database
             catch (Exception ex)
             {
                 if (_bigLogger != null)
-                    _bigLogger.Log((int)Logger.LogLevels.ERROR, this.GetType().Name, "GetAddressByWhereClause, exception: ", ex.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetAddressByWhereClause, exception: ", ex.Message);
 
                 bOut = false;
             }
@@ -199,7 +199,7 @@ namespace BIG.Database
             catch (Exception ex)
             {
                 if (_bigLogger != null)
-                    _bigLogger.Log((int)Logger.LogLevels.ERROR, this.GetType().Name, "GetAddressesByQuery QUERY='" + Query + "', exception: ", ex.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetAddressesByQuery QUERY='" + Query + "', exception: ", ex.Message);
 
                 bOut = false;
             }
@@ -343,7 +343,7 @@ namespace BIG.Database
             catch (Exception ex)
             {
                 if (_bigLogger != null)
-                    _bigLogger.Log((int)Logger.LogLevels.ERROR, this.GetType().Name, "WWW_GetAddress, exception: ", ex.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "WWW_GetAddress, exception: ", ex.Message);
 
                 bOut = false;
             }
@@ -428,7 +428,7 @@ namespace BIG.Database
             catch (Exception ex)
             {
                 if (_bigLogger != null)
-                    _bigLogger.Log((int)Logger.LogLevels.ERROR, this.GetType().Name, "WWW_GetTemplateCards, exception: ", ex.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "WWW_GetTemplateCards, exception: ", ex.Message);
 
                 bOut = false;
             }
@@ -631,7 +631,7 @@ namespace BIG.Database
             {
                 exception = ex;
                 if (_bigLogger != null)
-                    _bigLogger.Log((int)Logger.LogLevels.ERROR, this.GetType().Name, "WWW_GetCardsExtendByWhereClause, exception: ", ex.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "WWW_GetCardsExtendByWhereClause, exception: ", ex.Message);
 
                 bOut = false;
             }

@@ -8,8 +8,6 @@ using BIG.Database.Classes.Web;
 using BIG.Shared.Classes;
 using System.Collections.Generic;
 using System.Linq;
-using BIG.Static.Types;
-using BIG.Database.Expressions;
 using Newtonsoft.Json;
 using Enum = BIG.Static.Enum;
 namespace BIG.Database
@@ -93,7 +91,7 @@ namespace BIG.Database
             {
                 Exception = e;
                 if (_bigLogger != null)
-                    _bigLogger.Log((int)BIG.Static.Enum.LogType.ERROR_FILE, GetType().Name, "WWW_GetCardsByWhereClause, exception: ", e.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "WWW_GetCardsByWhereClause, exception: ", e.Message);
                 result = false;
             }
             finally
@@ -221,14 +219,14 @@ namespace BIG.Database
                             "INNER JOIN DEVICES ON ENVIRONMENT_DEVICES.ID_DEVICE = DEVICES.ID " +
                             "INNER JOIN KNOWN_DEVICES ON DEVICES.ID_MELVETO_DEVICE = KNOWN_DEVICES.ID " +
                             "WHERE ENVIRONMENT.ID=" + CardEnvs[i].IDEnvironment.ToString() +
-                            " AND (KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)Enum.KnownDeviceFamily.Matix3CC).ToString() +
-                            " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)Enum.KnownDeviceFamily.Matix4CC).ToString() +
-                            " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)Enum.KnownDeviceFamily.Matix5CC).ToString() +
-                            " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)Enum.KnownDeviceFamily.SimonitoWay).ToString() +
-                            " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)Enum.KnownDeviceFamily.Mac7).ToString() +
-                            " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)Enum.KnownDeviceFamily.Mac7S).ToString() +
-                            " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)Enum.KnownDeviceFamily.Mac2).ToString() +
-                            " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)Enum.KnownDeviceFamily.Mac1).ToString() +
+                            " AND (KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)Enum.DeviceFamily.Matix3CC).ToString() +
+                            " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)Enum.DeviceFamily.Matix4CC).ToString() +
+                            " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)Enum.DeviceFamily.Matix5CC).ToString() +
+                            " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)Enum.DeviceFamily.SimonitoWay).ToString() +
+                            " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)Enum.DeviceFamily.Mac7).ToString() +
+                            " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)Enum.DeviceFamily.Mac7S).ToString() +
+                            " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)Enum.DeviceFamily.Mac2).ToString() +
+                            " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)Enum.DeviceFamily.Mac1).ToString() +
                             ");";
                             // rcast a MAC1/2 non configurati correttamente, caso in cui timeslot attivo se istanze diverse da 0... risolvo non consentendo la scelta della timeslot
                             reader = cmd.ExecuteReader();
@@ -255,7 +253,7 @@ namespace BIG.Database
                             CardEnvs[i].TimeSlotEnable = false;
                         else
                             CardEnvs[i].TimeSlotEnable = true;
-                        cmd.CommandText = "SELECT DISTINCT ISNULL([LOCKED], 0) AS LOCKED FROM [DEVICES] WHERE [ID_MELVETO_DEVICE] IN (SELECT [ID] FROM [KNOWN_DEVICES] WHERE [DEVICE_FAMILY] IN (" + ((int)Enum.KnownDeviceFamily.Mac2).ToString() + ", " + ((int)Enum.KnownDeviceFamily.Mac1).ToString() + ")) AND [ID] IN (SELECT [ID_DEVICE] FROM [ENVIRONMENT_DEVICES] WHERE [ID_ENVIRONMENT]=" + CardEnvs[i].IDEnvironment.ToString() + ")";
+                        cmd.CommandText = "SELECT DISTINCT ISNULL([LOCKED], 0) AS LOCKED FROM [DEVICES] WHERE [ID_MELVETO_DEVICE] IN (SELECT [ID] FROM [KNOWN_DEVICES] WHERE [DEVICE_FAMILY] IN (" + ((int)Enum.DeviceFamily.Mac2).ToString() + ", " + ((int)Enum.DeviceFamily.Mac1).ToString() + ")) AND [ID] IN (SELECT [ID_DEVICE] FROM [ENVIRONMENT_DEVICES] WHERE [ID_ENVIRONMENT]=" + CardEnvs[i].IDEnvironment.ToString() + ")";
                         reader = cmd.ExecuteReader();
                         if (reader.HasRows)
                         {
@@ -296,7 +294,7 @@ namespace BIG.Database
             {
                 exception = e;
                 if (_bigLogger != null)
-                    _bigLogger.Log((int)BIG.Static.Enum.LogType.ERROR_FILE, GetType().Name, "WWW_GetCardEnvironments, exception: ", e.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "WWW_GetCardEnvironments, exception: ", e.Message);
                 result = false;
             }
             finally
@@ -365,14 +363,14 @@ namespace BIG.Database
                             "INNER JOIN DEVICES ON ENVIRONMENT_DEVICES.ID_DEVICE = DEVICES.ID " +
                             "INNER JOIN KNOWN_DEVICES ON DEVICES.ID_MELVETO_DEVICE = KNOWN_DEVICES.ID " +
                             "WHERE ENVIRONMENT.ID=" + CardEnvs[i].IDEnvironment.ToString() +
-                            " AND (KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)Enum.KnownDeviceFamily.Matix3CC).ToString() +
-                            " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)Enum.KnownDeviceFamily.Matix4CC).ToString() +
-                            " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)Enum.KnownDeviceFamily.Matix5CC).ToString() +
-                            " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)Enum.KnownDeviceFamily.SimonitoWay).ToString() +
-                            " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)Enum.KnownDeviceFamily.Mac7).ToString() +
-                            " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)Enum.KnownDeviceFamily.Mac7S).ToString() +
-                            " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)Enum.KnownDeviceFamily.Mac2).ToString() +
-                            " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)Enum.KnownDeviceFamily.Mac1).ToString() +
+                            " AND (KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)Enum.DeviceFamily.Matix3CC).ToString() +
+                            " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)Enum.DeviceFamily.Matix4CC).ToString() +
+                            " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)Enum.DeviceFamily.Matix5CC).ToString() +
+                            " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)Enum.DeviceFamily.SimonitoWay).ToString() +
+                            " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)Enum.DeviceFamily.Mac7).ToString() +
+                            " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)Enum.DeviceFamily.Mac7S).ToString() +
+                            " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)Enum.DeviceFamily.Mac2).ToString() +
+                            " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)Enum.DeviceFamily.Mac1).ToString() +
                             ");";
                             // rcast a MAC1/2 non configurati correttamente, caso in cui timeslot attivo se istanze diverse da 0... risolvo non consentendo la scelta della timeslot
                             reader = cmd.ExecuteReader();
@@ -399,7 +397,7 @@ namespace BIG.Database
                             CardEnvs[i].TimeSlotEnable = false;
                         else
                             CardEnvs[i].TimeSlotEnable = true;
-                        cmd.CommandText = "SELECT DISTINCT ISNULL([LOCKED], 0) AS LOCKED FROM [DEVICES] WHERE [ID_MELVETO_DEVICE] IN (SELECT [ID] FROM [KNOWN_DEVICES] WHERE [DEVICE_FAMILY] IN (" + ((int)Enum.KnownDeviceFamily.Mac2).ToString() + ", " + ((int)Enum.KnownDeviceFamily.Mac1).ToString() + ")) AND [ID] IN (SELECT [ID_DEVICE] FROM [ENVIRONMENT_DEVICES] WHERE [ID_ENVIRONMENT]=" + CardEnvs[i].IDEnvironment.ToString() + ")";
+                        cmd.CommandText = "SELECT DISTINCT ISNULL([LOCKED], 0) AS LOCKED FROM [DEVICES] WHERE [ID_MELVETO_DEVICE] IN (SELECT [ID] FROM [KNOWN_DEVICES] WHERE [DEVICE_FAMILY] IN (" + ((int)Enum.DeviceFamily.Mac2).ToString() + ", " + ((int)Enum.DeviceFamily.Mac1).ToString() + ")) AND [ID] IN (SELECT [ID_DEVICE] FROM [ENVIRONMENT_DEVICES] WHERE [ID_ENVIRONMENT]=" + CardEnvs[i].IDEnvironment.ToString() + ")";
                         reader = cmd.ExecuteReader();
                         if (reader.HasRows)
                         {
@@ -440,7 +438,7 @@ namespace BIG.Database
             {
                 exception = e;
                 if (_bigLogger != null)
-                    _bigLogger.Log((int)BIG.Static.Enum.LogType.ERROR_FILE, GetType().Name, "WWW_GetCardEnvironments, exception: ", e.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "WWW_GetCardEnvironments, exception: ", e.Message);
                 result = false;
             }
             finally
@@ -466,15 +464,15 @@ namespace BIG.Database
                     "LEFT OUTER JOIN ENVIRONMENT_DEVICES ON CARD_ENVIRONMENT.ID_ENVIRONMENT = ENVIRONMENT_DEVICES.ID_ENVIRONMENT " +
                     "LEFT OUTER JOIN DEVICES ON ENVIRONMENT_DEVICES.ID_DEVICE = DEVICES.ID " +
                     "LEFT OUTER JOIN KNOWN_DEVICES ON DEVICES.ID_MELVETO_DEVICE = KNOWN_DEVICES.ID " +
-                    "AND (KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)Enum.KnownDeviceFamily.Matix3CC).ToString() +
-                    " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)Enum.KnownDeviceFamily.Mac2).ToString() +
-                    " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)Enum.KnownDeviceFamily.Matix4CC).ToString() +
-                    " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)Enum.KnownDeviceFamily.Mac7S).ToString() +
-                    " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)Enum.KnownDeviceFamily.Matix3CCX).ToString() +
-                    " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)Enum.KnownDeviceFamily.Matix5CC).ToString() +
-                    " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)Enum.KnownDeviceFamily.SimonitoWay).ToString() +
-                    " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)Enum.KnownDeviceFamily.Mac7).ToString() +
-                    " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)Enum.KnownDeviceFamily.Mac1).ToString() +
+                    "AND (KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)Enum.DeviceFamily.Matix3CC).ToString() +
+                    " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)Enum.DeviceFamily.Mac2).ToString() +
+                    " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)Enum.DeviceFamily.Matix4CC).ToString() +
+                    " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)Enum.DeviceFamily.Mac7S).ToString() +
+                    " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)Enum.DeviceFamily.Matix3CCX).ToString() +
+                    " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)Enum.DeviceFamily.Matix5CC).ToString() +
+                    " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)Enum.DeviceFamily.SimonitoWay).ToString() +
+                    " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)Enum.DeviceFamily.Mac7).ToString() +
+                    " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)Enum.DeviceFamily.Mac1).ToString() +
                     ")" +
                     "LEFT OUTER JOIN GATEWAYS ON GATEWAYS.INSTANCEGUID = ENVIRONMENT.INSTANCEGUID " +
                     "LEFT OUTER JOIN ENVIRONMENT_AREA ON ENVIRONMENT.ID = ENVIRONMENT_AREA.ID_ENVIRONMENT " +
@@ -482,7 +480,7 @@ namespace BIG.Database
             }
             catch (Exception e) {
                 if (_bigLogger != null) 
-                    _bigLogger.Log((int)BIG.Static.Enum.LogType.ERROR_FILE, GetType().Name, "WWW_GetCardEnvironmentReader, exception: ", e.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "WWW_GetCardEnvironmentReader, exception: ", e.Message);
             }
             return cmd;
         }
@@ -542,7 +540,7 @@ namespace BIG.Database
                 catch (Exception e)
                 {
                     if (_bigLogger != null)
-                        _bigLogger.Log((int)BIG.Static.Enum.LogType.ERROR_FILE, GetType().Name, "isMyCard, exception: ", e.Message);
+                        _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "isMyCard, exception: ", e.Message);
                     result = false;
                 }
                 finally
@@ -607,7 +605,7 @@ namespace BIG.Database
                 catch (Exception e)
                 {
                     if (_bigLogger != null)
-                        _bigLogger.Log((int)BIG.Static.Enum.LogType.ERROR_FILE, GetType().Name, "isMyCard, exception: ", e.Message);
+                        _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "isMyCard, exception: ", e.Message);
                     result = false;
                 }
                 finally

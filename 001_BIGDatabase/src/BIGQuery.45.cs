@@ -8,12 +8,11 @@ using BIG.Static;
 using BIG.Database.Classes;
 using BIG.Database.Classes.Web;
 using Newtonsoft.Json;
-using BIG.Shared.Communication;
 using BIG.Shared.Classes;
 using System.Threading;
-using static BIG.Static.Enum;
-using BIG.Static.Minibar;
+using BIG.Static.Enum;
 using System.Threading.Tasks;
+using Enum = BIG.Static.Enum;
 
 namespace BIG.Database
 {
@@ -186,7 +185,7 @@ namespace BIG.Database
             {
                 exception = ex;
                 if (_bigLogger != null)
-                    _bigLogger.Log((int)Shared.Enum.LogLevel.Error, this.GetType().Name, "WWW_GetEnvironmentExtendedByWhereClause, exception: ", ex.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "WWW_GetEnvironmentExtendedByWhereClause, exception: ", ex.Message);
                 result = false;
             }
             finally
@@ -401,7 +400,7 @@ namespace BIG.Database
             {
                 exception = ex;
                 if (_bigLogger != null)
-                    _bigLogger.Log((int)Shared.Enum.LogLevel.Error, this.GetType().Name, "WWW_GetEnvirontmentByWhereClause, exception: ", ex.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "WWW_GetEnvirontmentByWhereClause, exception: ", ex.Message);
                 result = false;
             }
             finally

@@ -5,12 +5,8 @@ using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Spreadsheet;
 using Newtonsoft.Json;
-using Microsoft.Web.Administration;
-using BIG;
 using BIG.Static;
 using BIG.Static.Enum;
-using BIG.Shared.Enum;
-using Wintell = BIG.Shared.Devices;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -19,9 +15,6 @@ using Excel = DocumentFormat.OpenXml.Office2010.Excel;
 using System.Data.SqlClient;
 
 using BIGServer3;
-using BIG.Shared.Timber;
-using BIG.Shared.Timber.Format;
-using static BIG.Database.Classes.BIGBackup;
 
 namespace BIG.Database
 {
@@ -47,7 +40,7 @@ namespace BIG.Database
                         + "  ENVIRONMENT_CUSTOMERS.AUTOCHECKOUT,"
                         + "  ENVIRONMENT_CUSTOMERS.ALLDAY,"
                         + "  ENVIRONMENT_CUSTOMERS.RESERVATION_CODE"
-                        + " FROM ENVIRONMENT_CUSTOMERS LEFT OUTER JOIN CUSTOMERS_STAFF ON CUSTOMERS_STAFF.ID=ENVIRONMENT_CUSTOMERS.ID_CUSTOMER AND CUSTOMERS_STAFF.ID_TYPE=" + ((int)CustomersStaffKind.Customer).ToString() + " LEFT OUTER JOIN ENVIRONMENT ON ENVIRONMENT.ID = ENVIRONMENT_CUSTOMERS.ID_ENVIRONMENT WHERE 1=1 " + Where + " ORDER BY DATE_ARRIVAL;";
+                        + " FROM ENVIRONMENT_CUSTOMERS LEFT OUTER JOIN CUSTOMERS_STAFF ON CUSTOMERS_STAFF.ID=ENVIRONMENT_CUSTOMERS.ID_CUSTOMER AND CUSTOMERS_STAFF.ID_TYPE=" + ((int)global::BIG.Static.Enum.CustomerStaffTypeID.Customer).ToString() + " LEFT OUTER JOIN ENVIRONMENT ON ENVIRONMENT.ID = ENVIRONMENT_CUSTOMERS.ID_ENVIRONMENT WHERE 1=1 " + Where + " ORDER BY DATE_ARRIVAL;";
 
                     SqlDataReader reader = comm.ExecuteReader();
                     if (reader.HasRows)
@@ -79,7 +72,7 @@ namespace BIG.Database
             catch (Exception ex)
             {
                 exception = ex;
-                if (_bigLogger != null) _bigLogger.Log(BIG.Shared.Enum.LogLevel.LogError, this.GetType().Name, "WWW_GetEnvironmentReservationByWhereClause, exception: ", ex.Message);
+                if (_bigLogger != null) _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "WWW_GetEnvironmentReservationByWhereClause, exception: ", ex.Message);
                 res = false;
             }
             return res;
@@ -234,7 +227,7 @@ namespace BIG.Database
             catch (Exception ex)
             {
 
-                if (_bigLogger != null) _bigLogger.Log(BIG.Shared.Enum.LogLevel.LogError, this.GetType().Name, "WWW_GetAreaByWhereCluse, exception: ", ex.Message);
+                if (_bigLogger != null) _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "WWW_GetAreaByWhereCluse, exception: ", ex.Message);
                 res = false;
                 Exception = ex;
 
@@ -272,7 +265,7 @@ namespace BIG.Database
                 conn.Open();
 
                 comm.CommandText = "SELECT ID, DESCRIPTION_ENVIRONMENT, N_ROOM, [PRECONDITIONING],[PRECONDITIONING_MINUTES], [PRECONDITIONING_MODE], [PRECONDITIONING_IDSCENARIO], [PRECONDITIONING_COMMANDS], [PRECONDITIONING_END], [PRECONDITIONING_END_ACTIVATION], [PRECONDITIONING_END_MODE], [PRECONDITIONING_END_IDSCENARIO], [PRECONDITIONING_END_COMMANDS], [PRECONDITIONING_IN_PROGRESS], [PRECONDITIONING_ACTIVATION] "
-                    + "FROM [ENVIRONMENT] WHERE [ENVIRONMENT].TYPE_ENVIRONMENT = " + ((int)EnvironmentKind.Room).ToString() + " " + where;
+                    + "FROM [ENVIRONMENT] WHERE [ENVIRONMENT].TYPE_ENVIRONMENT = " + ((int)global::BIG.Static.Enum.EnvironmentType.Room).ToString() + " " + where;
                 reader = comm.ExecuteReader();
                 if (reader.HasRows)
                 {
@@ -290,7 +283,7 @@ namespace BIG.Database
             }
             catch (Exception ex)
             {
-                if (_bigLogger != null) _bigLogger.Log(BIG.Shared.Enum.LogLevel.LogError, this.GetType().Name, "WWW_GetEnvironmentPreconditiong, exception: ", ex.Message);
+                if (_bigLogger != null) _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "WWW_GetEnvironmentPreconditiong, exception: ", ex.Message);
                 res = false;
             }
             finally
@@ -359,7 +352,7 @@ namespace BIG.Database
             catch (Exception ex)
             {
                 excetpion = ex;
-                if (_bigLogger != null) _bigLogger.Log(BIG.Shared.Enum.LogLevel.LogError, this.GetType().Name, "WWW_GetFinalGatewaysByWhereClause, exception: ", ex.Message);
+                if (_bigLogger != null) _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "WWW_GetFinalGatewaysByWhereClause, exception: ", ex.Message);
                 res = false;
             }
             finally
@@ -392,7 +385,7 @@ namespace BIG.Database
                 comm.CommandType = CommandType.Text;
                 conn.Open();
 
-                comm.CommandText = "SELECT [GATEWAYS].[INSTANCEGUID], [GATEWAYS].[DESCRIPTION], [GATEWAYS].[KIND], ISNULL(DEVICES.ID, -1) AS IDMac FROM [GATEWAYS] LEFT JOIN DEVICES ON GATEWAYS.INSTANCEGUID = DEVICES.[INSTANCEGUID]  WHERE DEVICES.[MAC2_USEASPROGRAMMER] = 1 OR KIND IN ( " + ((int)BIG.Static.Enum.BIGGatewayKind.CardProgammerZ38EthA).ToString() + " , " + ((int)BIG.Static.Enum.BIGGatewayKind.CardProgammerZ38USBA).ToString() + ")";
+                comm.CommandText = "SELECT [GATEWAYS].[INSTANCEGUID], [GATEWAYS].[DESCRIPTION], [GATEWAYS].[KIND], ISNULL(DEVICES.ID, -1) AS IDMac FROM [GATEWAYS] LEFT JOIN DEVICES ON GATEWAYS.INSTANCEGUID = DEVICES.[INSTANCEGUID]  WHERE DEVICES.[MAC2_USEASPROGRAMMER] = 1 OR KIND IN ( " + ((int)global::BIG.Static.Enum.GatewayKind.CardProgammerZ38EthA).ToString() + " , " + ((int)global::BIG.Static.Enum.GatewayKind.CardProgammerZ38USBA).ToString() + ")";
                 reader = comm.ExecuteReader();
                 if (reader.HasRows)
                 {
@@ -408,7 +401,7 @@ namespace BIG.Database
             catch (Exception ex)
             {
                 excetpion = ex;
-                if (_bigLogger != null) _bigLogger.Log(BIG.Shared.Enum.LogLevel.LogError, this.GetType().Name, "WWW_GetCardProgrammers, exception: ", ex.Message);
+                if (_bigLogger != null) _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "WWW_GetCardProgrammers, exception: ", ex.Message);
                 res = false;
             }
             finally
@@ -434,7 +427,7 @@ namespace BIG.Database
             SqlCommand comm = null;
             SqlDataReader reader = null;
             int idUserGroup = -1;
-            List<string> lsFindWrong = new List<string>() { ((int)AccessResult.ACCESS_NOT_FOUND).ToString(), ((int)AccessResult.ACCESS_OBJECT_REQUIRED).ToString(), ((int)AccessResult.ACCESS_OBJECT_NOT_FOUND).ToString(), ((int)AccessResult.ACCESS_NOT_VALID).ToString(), ((int)AccessResult.ACCESS_OBJECT_IN_STANDBY).ToString(), ((int)AccessResult.ACCESS_VERIFY_KO).ToString() };
+            List<string> lsFindWrong = new List<string>() { ((int)global::BIG.Static.Enum.AccessResultType.ACCESS_NOT_FOUND).ToString(), ((int)global::BIG.Static.Enum.AccessResultType.ACCESS_OBJECT_REQUIRED).ToString(), ((int)global::BIG.Static.Enum.AccessResultType.ACCESS_OBJECT_NOT_FOUND).ToString(), ((int)global::BIG.Static.Enum.AccessResultType.ACCESS_NOT_VALID).ToString(), ((int)global::BIG.Static.Enum.AccessResultType.ACCESS_OBJECT_IN_STANDBY).ToString(), ((int)global::BIG.Static.Enum.AccessResultType.ACCESS_VERIFY_KO).ToString() };
             ListHistoryAccess = new List<BIGHistoryAccess>();
             if (DB.GetDatabaseParameterAsBool(_connectionString, "SETTINGS", new string[] { }, new string[] { }, "NAME", "ViewCustomerStaffDividedByUserGroup", "VALUE", false, true))
             {
@@ -450,7 +443,7 @@ namespace BIG.Database
                 conn.Open();
                 comm.CommandText = "SELECT RESULT_EVENT, ACCESS_HISTORY.ID_DEVICE,ACCESS_HISTORY.CARDUID, ACCESS_HISTORY.CARD_NUMBER,ACCESS_HISTORY.ID_CREATOR_USER, ACCESS_HISTORY.CARD_CODE, ACCESS_HISTORY.CARD_KIND, ACCESS_HISTORY.CARD_IDENTIFICATION, CARDS.CARD_TYPE, CUSTOMER_NAME, DESCRIPTION_DEVICE, ACCESS_HISTORY.DESCRIPTION_ENVIRONMENT, ACCESS_HISTORY.[TIMESTAMP], ACCESS_HISTORY.N_ROOM, ENVIRONMENT.N_ROOM AS ENV_N_ROOM, ENVIRONMENT.ID AS ID_ENV "
                     + "FROM ACCESS_HISTORY LEFT OUTER JOIN ENVIRONMENT ON ACCESS_HISTORY.ID_ENVIRONMENT = ENVIRONMENT.ID LEFT OUTER JOIN CARDS ON ACCESS_HISTORY.ID_CARD = CARDS.ID LEFT OUTER JOIN CUSTOMERS_STAFF ON ACCESS_HISTORY.ID_CUSTOMER = CUSTOMERS_STAFF.ID"
-                    + " WHERE [EVENT]=" + ((int)EventKind.Access).ToString();
+                    + " WHERE [EVENT]=" + ((int)global::BIG.Static.Enum.AccessHistoryType.Access).ToString();
 
                 if (EnvironmentDescription.Length > 0)
                 {
@@ -494,7 +487,7 @@ namespace BIG.Database
                 {
                     if (Result == 40)
                     {
-                        comm.CommandText += " AND RESULT_EVENT = " + ((int)AccessResult.ACCESS_OBJECT_DENIED).ToString();
+                        comm.CommandText += " AND RESULT_EVENT = " + ((int)global::BIG.Static.Enum.AccessResultType.ACCESS_OBJECT_DENIED).ToString();
 
                     }
                     else if (Result == 0)
@@ -540,7 +533,7 @@ namespace BIG.Database
             catch (Exception ex)
             {
 
-                if (_bigLogger != null) _bigLogger.Log(BIG.Shared.Enum.LogLevel.LogError, this.GetType().Name, "WWW_GetHistoryAccesses, exception: ", ex.Message);
+                if (_bigLogger != null) _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "WWW_GetHistoryAccesses, exception: ", ex.Message);
                 res = false;
 
             }
@@ -628,7 +621,7 @@ namespace BIG.Database
             catch (Exception ex)
             {
 
-                if (_bigLogger != null) _bigLogger.Log(BIG.Shared.Enum.LogLevel.LogError, this.GetType().Name, "WWW_GetHistoryAlarms, exception: ", ex.Message);
+                if (_bigLogger != null) _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "WWW_GetHistoryAlarms, exception: ", ex.Message);
                 res = false;
             }
             finally

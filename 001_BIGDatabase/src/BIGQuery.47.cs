@@ -3,11 +3,8 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using System.Linq;
-using BIG;
-using BIG.Interface;
 using BIG.Static;
 using BIG.Shared.Classes;
-using BIG.Shared.IPC;
 using BIG.Database;
 using BIG.Database.Classes;
 
@@ -68,7 +65,7 @@ namespace BIG.Database
             catch (Exception ex)
             {
                 if (_bigLogger != null)
-                    _bigLogger.Log(Logger.LogLevels.Error, this.GetType().Name, "WWW_GetHistoryLogics, exception: ", ex.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "WWW_GetHistoryLogics, exception: ", ex.Message);
                 Result = false;
             }
             finally
@@ -138,7 +135,7 @@ namespace BIG.Database
             catch (Exception ex)
             {
                 if (_bigLogger != null)
-                    _bigLogger.Log(Logger.LogLevels.Error, this.GetType().Name, "WWW_GetHistoryScenariosExecution, exception: ", ex.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "WWW_GetHistoryScenariosExecution, exception: ", ex.Message);
                 Result = false;
             }
             finally
@@ -230,7 +227,7 @@ namespace BIG.Database
             catch (Exception ex)
             {
                 if (_bigLogger != null)
-                    _bigLogger.Log(Logger.LogLevels.Error, this.GetType().Name, "WWW_GetHistoryCommands, exception: ", ex.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "WWW_GetHistoryCommands, exception: ", ex.Message);
                 result = false;
             }
             finally
@@ -287,7 +284,7 @@ namespace BIG.Database
             catch (Exception ex)
             {
                 if (_bigLogger != null)
-                    _bigLogger.Log(Logger.LogLevels.Error, this.GetType().Name, "WWW_GetHistoryLogins, exception: ", ex.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "WWW_GetHistoryLogins, exception: ", ex.Message);
                 Result = false;
             }
             finally
@@ -392,7 +389,7 @@ namespace BIG.Database
             catch (Exception ex)
             {
                 if (_bigLogger != null)
-                    _bigLogger.Log(Logger.LogLevels.Error, this.GetType().Name, "WWW_GetHistoryPresences, exception: ", ex.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "WWW_GetHistoryPresences, exception: ", ex.Message);
                 result = false;
             }
             finally

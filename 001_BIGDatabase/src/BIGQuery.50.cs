@@ -4,7 +4,6 @@ using System.Data;
 using System.Data.SqlClient;
 using BIG.Database.Classes;
 using BIG.Database.Classes.Web;
-using BIG.Shared.Constants;
 using BIG.Shared.Classes;
 
 namespace BIG.Database {
@@ -51,11 +50,11 @@ namespace BIG.Database {
                                 + "[GUI_PROPERTIES].[DESCRIPTION_1033] AS PropertyDescription1033,[GUI_PROPERTIES].[KIND] AS PropertyKind,[GUI_PROPERTY_GROUPS].[ID] AS IDGroup,[GUI_PROPERTY_GROUPS].[NAME_1040] AS GroupName1040,[GUI_PROPERTY_GROUPS].[NAME_1033] AS GroupName1033,"
                                 + "[GUI_COMPONENTS_PROPERTIES].[ID] AS ID_ComponentProperty,[CUSTOM_INTERFACE_COMPONENTS_PROPERTIES].[ID] AS ID_CustomInterfaceComponentProperty,[GUI_COMPONENTS_PROPERTIES].[SELECT_1040] AS PropertySelect1040,"
                                 + "[GUI_COMPONENTS_PROPERTIES].[SELECT_1033] AS PropertySelect1033,[GUI_COMPONENTS_PROPERTIES].[DEFAULT_VALUE] AS PropertyDefaultValue,[CUSTOM_INTERFACE_COMPONENTS_PROPERTIES].[VALUE] AS PropertyValue,"
-                                + " CASE [GUI_PROPERTIES].[KIND] WHEN " + ((int)BIGPropertyKind.Image).ToString() + " THEN [IMAGES].[FORMAT] ELSE NULL END AS Format,"
-                                + " CASE [GUI_PROPERTIES].[KIND] WHEN " + ((int)BIGPropertyKind.Image).ToString() + " THEN [IMAGES].[ID] ELSE NULL END AS ID_Image,"
-                                + " CASE [GUI_PROPERTIES].[KIND] WHEN " + ((int)BIGPropertyKind.Scenario).ToString() + " THEN [SCENARIOS].[NAME] ELSE NULL END AS ScenarioName,"
-                                + " CASE [GUI_PROPERTIES].[KIND] WHEN " + ((int)BIGPropertyKind.Chart).ToString() + " THEN [CHARTS].[NAME] ELSE NULL END AS ChartName,"
-                                + " CASE [GUI_PROPERTIES].[KIND] WHEN " + ((int)BIGPropertyKind.Supervision).ToString() + " THEN [CUSTOM_INTERFACE].[GUIDNAME] ELSE NULL END AS SupervisionName "
+                                + " CASE [GUI_PROPERTIES].[KIND] WHEN " + ((int)global::BIG.Static.Enum.GUIPropertyKind.Image).ToString() + " THEN [IMAGES].[FORMAT] ELSE NULL END AS Format,"
+                                + " CASE [GUI_PROPERTIES].[KIND] WHEN " + ((int)global::BIG.Static.Enum.GUIPropertyKind.Image).ToString() + " THEN [IMAGES].[ID] ELSE NULL END AS ID_Image,"
+                                + " CASE [GUI_PROPERTIES].[KIND] WHEN " + ((int)global::BIG.Static.Enum.GUIPropertyKind.Scenario).ToString() + " THEN [SCENARIOS].[NAME] ELSE NULL END AS ScenarioName,"
+                                + " CASE [GUI_PROPERTIES].[KIND] WHEN " + ((int)global::BIG.Static.Enum.GUIPropertyKind.Chart).ToString() + " THEN [CHARTS].[NAME] ELSE NULL END AS ChartName,"
+                                + " CASE [GUI_PROPERTIES].[KIND] WHEN " + ((int)global::BIG.Static.Enum.GUIPropertyKind.Supervision).ToString() + " THEN [CUSTOM_INTERFACE].[GUIDNAME] ELSE NULL END AS SupervisionName "
                                 + "FROM [CUSTOM_INTERFACE_COMPONENTS] "
                                 + "INNER JOIN [GUI_COMPONENTS] ON [CUSTOM_INTERFACE_COMPONENTS].ID_COMPONENT=[GUI_COMPONENTS].[ID] "
                                 + "INNER JOIN [GUI_COMPONENTS_PROPERTIES] ON [GUI_COMPONENTS_PROPERTIES].[ID_COMPONENT]=[GUI_COMPONENTS].[ID] "
@@ -155,7 +154,7 @@ namespace BIG.Database {
                 //chart series
                 myCommand.CommandText = "SELECT CUSTOM_INTERFACE_COMPONENTS_CHART_SERIES.*,CHARTS_SERIES.NAME,CHARTS_SERIES.DESCRIPTION,CHARTS_SERIES.ID_DATAPROCESS,DATA_PROCESS.NAME AS DATAPROCESS_NAME,CHARTS_SERIES.ADDRESS,CHARTS_SERIES.INSTANCEGUID,TREENODES.FULL_NAME FROM [CUSTOM_INTERFACE_COMPONENTS_CHART_SERIES] INNER JOIN CHARTS_SERIES ON CHARTS_SERIES.ID=CUSTOM_INTERFACE_COMPONENTS_CHART_SERIES.ID_CHART_SERIE LEFT OUTER JOIN DATA_PROCESS ON DATA_PROCESS.ID=CHARTS_SERIES.ID_DataProcess LEFT OUTER JOIN ADDRESSES ON ADDRESSES.ADDRESS=CHARTS_SERIES.ADDRESS AND ADDRESSES.INSTANCEGUID=CHARTS_SERIES.INSTANCEGUID LEFT OUTER JOIN TREENODES ON TREENODES.ID_ADDRESS=ADDRESSES.ID WHERE ID_CUSTOMINTERFACE_COMPONENT IN (SELECT ID FROM CUSTOM_INTERFACE_COMPONENTS WHERE [ID_CUSTOMINTERFACE]=" + IDCustomInterface.ToString() + ");";
                 if (_bigLogger != null)
-                    _bigLogger.Log((int)BIGLogEvent.Error, this.GetType().Name, "GetGUIComponentByIDCustomInterface ", myCommand.CommandText);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetGUIComponentByIDCustomInterface ", myCommand.CommandText);
                 reader = myCommand.ExecuteReader();
                 if (reader.HasRows) {
                     while (reader.Read()) {
@@ -176,7 +175,7 @@ namespace BIG.Database {
                 // be told apart from an empty list.
                 ExceptionObj = ex;
                 if (_bigLogger != null)
-                    _bigLogger.Log((int)BIGLogEvent.Error, this.GetType().Name, "GetGUIComponentByIDCustomInterface (IDCustomInterface = " + IDCustomInterface.ToString() + ")", ex.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetGUIComponentByIDCustomInterface (IDCustomInterface = " + IDCustomInterface.ToString() + ")", ex.Message);
                 componentsCustomInterface = null;
             }
             finally {
@@ -228,11 +227,11 @@ namespace BIG.Database {
                                         "[GUI_PROPERTIES].[DESCRIPTION_1033] AS PropertyDescription1033,[GUI_PROPERTIES].[KIND] AS PropertyKind,[GUI_PROPERTY_GROUPS].[ID] AS IDGroup,[GUI_PROPERTY_GROUPS].[NAME_1040] AS GroupName1040,[GUI_PROPERTY_GROUPS].[NAME_1033] AS GroupName1033," +
                                         "[GUI_COMPONENTS_PROPERTIES].[ID] AS ID_ComponentProperty,[CUSTOM_INTERFACE_COMPONENTS_PROPERTIES].[ID] AS ID_CustomInterfaceComponentProperty,[GUI_COMPONENTS_PROPERTIES].[SELECT_1040] AS PropertySelect1040," +
                                         "[GUI_COMPONENTS_PROPERTIES].[SELECT_1033] AS PropertySelect1033,[GUI_COMPONENTS_PROPERTIES].[DEFAULT_VALUE] AS PropertyDefaultValue,[CUSTOM_INTERFACE_COMPONENTS_PROPERTIES].[VALUE] AS PropertyValue," +
-                                        " CASE [GUI_PROPERTIES].[KIND] WHEN " + ((int)BIGPropertyKind.Image).ToString() + " THEN [IMAGES].[FORMAT] ELSE NULL END AS Format,"+
-                                        " CASE [GUI_PROPERTIES].[KIND] WHEN " + ((int)BIGPropertyKind.Image).ToString() + " THEN [IMAGES].[ID] ELSE NULL END AS ID_Image,"+
-                                        " CASE [GUI_PROPERTIES].[KIND] WHEN " + ((int)BIGPropertyKind.Scenario).ToString() + " THEN [SCENARIOS].[NAME] ELSE NULL END AS ScenarioName,"+
-                                        " CASE [GUI_PROPERTIES].[KIND] WHEN " + ((int)BIGPropertyKind.Chart).ToString() + " THEN [CHARTS].[NAME] ELSE NULL END AS ChartName,"+
-                                        " CASE [GUI_PROPERTIES].[KIND] WHEN " + ((int)BIGPropertyKind.Supervision).ToString() + " THEN [CUSTOM_INTERFACE].[GUIDNAME] ELSE NULL END AS SupervisionName " + 
+                                        " CASE [GUI_PROPERTIES].[KIND] WHEN " + ((int)global::BIG.Static.Enum.GUIPropertyKind.Image).ToString() + " THEN [IMAGES].[FORMAT] ELSE NULL END AS Format,"+
+                                        " CASE [GUI_PROPERTIES].[KIND] WHEN " + ((int)global::BIG.Static.Enum.GUIPropertyKind.Image).ToString() + " THEN [IMAGES].[ID] ELSE NULL END AS ID_Image,"+
+                                        " CASE [GUI_PROPERTIES].[KIND] WHEN " + ((int)global::BIG.Static.Enum.GUIPropertyKind.Scenario).ToString() + " THEN [SCENARIOS].[NAME] ELSE NULL END AS ScenarioName,"+
+                                        " CASE [GUI_PROPERTIES].[KIND] WHEN " + ((int)global::BIG.Static.Enum.GUIPropertyKind.Chart).ToString() + " THEN [CHARTS].[NAME] ELSE NULL END AS ChartName,"+
+                                        " CASE [GUI_PROPERTIES].[KIND] WHEN " + ((int)global::BIG.Static.Enum.GUIPropertyKind.Supervision).ToString() + " THEN [CUSTOM_INTERFACE].[GUIDNAME] ELSE NULL END AS SupervisionName " + 
                                         "FROM [CUSTOM_INTERFACE_COMPONENTS] "+
                                         "INNER JOIN [GUI_COMPONENTS] ON [CUSTOM_INTERFACE_COMPONENTS].ID_COMPONENT=[GUI_COMPONENTS].[ID] " +
                                         "INNER JOIN [GUI_COMPONENTS_PROPERTIES] ON [GUI_COMPONENTS_PROPERTIES].[ID_COMPONENT]=[GUI_COMPONENTS].[ID] " +
@@ -311,7 +310,7 @@ namespace BIG.Database {
                                         {    
                                             componentsCustomInterface.Add(_lastComponent);
                                             if (_bigLogger != null)
-                                                _bigLogger.Log((int)BIGLogEvent.Admin, "GetGUIComponentDBByIDCustomInterface _visible idscenario:" + idScenario.ToString());
+                                                _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_INFO, "GetGUIComponentDBByIDCustomInterface _visible idscenario:" + idScenario.ToString());
                                         }
                                     }
                                     else
@@ -356,7 +355,7 @@ namespace BIG.Database {
                                 {    
                                     componentsCustomInterface.Add(_lastComponent);
                                     if (_bigLogger != null)
-                                        _bigLogger.Log((int)BIGLogEvent.Admin, "GetGUIComponentDBByIDCustomInterface _visible idscenario:" + idScenario.ToString());
+                                        _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_INFO, "GetGUIComponentDBByIDCustomInterface _visible idscenario:" + idScenario.ToString());
                                 }
                             }
                             else
@@ -422,7 +421,7 @@ namespace BIG.Database {
             }
             catch (Exception ex) {
                 if (_bigLogger != null)
-                    _bigLogger.Log((int)BIGLogEvent.Error, this.GetType().Name, "GetGUIComponentDBByIDCustomInterface (IDCustomInterface = " + IDCustomInterface.ToString() + ")", ex.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetGUIComponentDBByIDCustomInterface (IDCustomInterface = " + IDCustomInterface.ToString() + ")", ex.Message);
                 // This overload has no exception output. A null return is the only sign of
                 // failure, and the details are written to the logger when one is set.
                 componentsCustomInterface = null;

@@ -109,7 +109,7 @@ namespace BIG.Database
             catch (Exception ex)
             {
                 ExceptionObj = ex;
-                if (_bigLogger != null) { _bigLogger.Log((int)Logger.loggerSource.errori, this.GetType().Name, "GetInvisibleStateAddressesByIDCustomInterface (IDCustomInterface = " + IDCustomInterface.ToString() + ")", ex.Message); }
+                if (_bigLogger != null) { _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetInvisibleStateAddressesByIDCustomInterface (IDCustomInterface = " + IDCustomInterface.ToString() + ")", ex.Message); }
                 InvisibleStateAddresses = null;
             }
             finally
@@ -176,7 +176,7 @@ namespace BIG.Database
             }
             catch (Exception ex)
             {
-                if (_bigLogger != null) { _bigLogger.Log((int)Logger.loggerSource.errori, this.GetType().Name, "GetInvisibleAddressesInListAddresses (inClause = " + inClause.ToString() + ")", ex.Message); }
+                if (_bigLogger != null) { _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetInvisibleAddressesInListAddresses (inClause = " + inClause.ToString() + ")", ex.Message); }
                 InvisibleAddresses = null;
             }
             finally
@@ -271,7 +271,7 @@ namespace BIG.Database
             catch (Exception ex)
             {
                 ExceptionObj = ex;
-                if (_bigLogger != null) { _bigLogger.Log((int)Logger.loggerSource.errori, this.GetType().Name, "GetReadonlyCommandAddressesByIDCustomInterface (IDCustomInterface = " + IDCustomInterface.ToString() + ")", ex.Message); }
+                if (_bigLogger != null) { _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetReadonlyCommandAddressesByIDCustomInterface (IDCustomInterface = " + IDCustomInterface.ToString() + ")", ex.Message); }
                 ReadonlyCommandAddresses = null;
             }
             finally
@@ -329,7 +329,7 @@ namespace BIG.Database
             }
             catch (Exception ex)
             {
-                if (_bigLogger != null) { _bigLogger.Log((int)Logger.loggerSource.errori, this.GetType().Name, "GetReadonlyCommandAddressesByIDCustomInterface (inClause, = " + inClause.ToString() + ")", ex.Message); }
+                if (_bigLogger != null) { _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetReadonlyCommandAddressesByIDCustomInterface (inClause, = " + inClause.ToString() + ")", ex.Message); }
                 ReadonlyCommandAddresses = null;
             }
             finally
@@ -419,7 +419,7 @@ namespace BIG.Database
             catch (Exception ex)
             {
                 ExceptionObj = ex;
-                if (_bigLogger != null) { _bigLogger.Log((int)Logger.loggerSource.errori, this.GetType().Name, "GetInvisibleScenarioByIDCustomInterface (IDCustomInterface = " + IDCustomInterface.ToString() + ")", ex.Message); }
+                if (_bigLogger != null) { _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetInvisibleScenarioByIDCustomInterface (IDCustomInterface = " + IDCustomInterface.ToString() + ")", ex.Message); }
                 InvisibleScenario = null;
             }
             finally
@@ -568,7 +568,7 @@ namespace BIG.Database
             }
             catch (Exception ex)
             {
-                if (_bigLogger != null) { _bigLogger.Log((int)Logger.loggerSource.errori, this.GetType().Name, "GetCustomInterfaceDBByID (IDCustomInterface = " + IDCustomInterface.ToString() + ")", ex.Message); }
+                if (_bigLogger != null) { _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetCustomInterfaceDBByID (IDCustomInterface = " + IDCustomInterface.ToString() + ")", ex.Message); }
                 customInterface = null;
             }
             finally
@@ -630,7 +630,7 @@ namespace BIG.Database
             }
             catch (Exception ex)
             {
-                if (_bigLogger != null) { _bigLogger.Log((int)Logger.loggerSource.errori, this.GetType().Name, "GetCustomInterfacesDBByWhereClause", ex.Message); }
+                if (_bigLogger != null) { _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetCustomInterfacesDBByWhereClause", ex.Message); }
                 result = false;
             }
             finally

@@ -61,13 +61,13 @@ namespace BIG.Database
                         "SELECT  m.INSTANCEGUID,m.[ADDRESS], m.COMMAND_VALUE, m.COMMAND_KIND, CASE WHEN ISNUMERIC(m.COMMAND_VALUE) = 0 THEN 0 ELSE m.COMMAND_VALUE END JoinScenario " +
                         "FROM COMMANDS m " +
                         "INNER JOIN ScenarioCommands ON m.ID_SCENARIO=ScenarioCommands.COMMAND_VALUE " +
-                        "AND ScenarioCommands.COMMAND_KIND=" + ((int)IBCommandKind.StartScenario).ToString() +
+                        "AND ScenarioCommands.COMMAND_KIND=" + ((int)global::BIG.Static.Enum.IBCommandKind.StartScenario).ToString() +
                         " )" +
                         "SELECT COUNT(*) AS NotSynchronized FROM ScenarioCommands " +
                         "LEFT OUTER JOIN ADDRESSES ON ADDRESSES.[ADDRESS] = ScenarioCommands.[ADDRESS] AND ADDRESSES.[INSTANCEGUID] = ScenarioCommands.[INSTANCEGUID] " +
-                        "LEFT OUTER JOIN SCENARIOS ON ScenarioCommands.COMMAND_KIND=" + ((int)IBCommandKind.Scenario).ToString() + " AND SCENARIOS.ID = ScenarioCommands.JoinScenario " +
-                        "WHERE (COMMAND_KIND=" + ((int)IBCommandKind.Address).ToString() + " AND convert(nvarchar(255), COMMAND_VALUE) <> convert(nvarchar(255), LASTVALUE)) " +
-                        "OR (COMMAND_KIND = " + ((int)IBCommandKind.Scenario).ToString() + " AND Running = 1)";
+                        "LEFT OUTER JOIN SCENARIOS ON ScenarioCommands.COMMAND_KIND=" + ((int)global::BIG.Static.Enum.IBCommandKind.Scenario).ToString() + " AND SCENARIOS.ID = ScenarioCommands.JoinScenario " +
+                        "WHERE (COMMAND_KIND=" + ((int)global::BIG.Static.Enum.IBCommandKind.Address).ToString() + " AND convert(nvarchar(255), COMMAND_VALUE) <> convert(nvarchar(255), LASTVALUE)) " +
+                        "OR (COMMAND_KIND = " + ((int)global::BIG.Static.Enum.IBCommandKind.Scenario).ToString() + " AND Running = 1)";
                     // The scenario is synchronized only when no out-of-step row exists. For
                     // example, a count of 2 gives false.
                     ReturnScenarios[i].Synchronized = Convert.ToInt32(sqlCommand.ExecuteScalar()) == 0;
@@ -86,7 +86,7 @@ namespace BIG.Database
             catch (Exception ex)
             {
                 if (_bigLogger != null)
-                    _bigLogger.Log(Logger.MessageKind.Fatal, this.GetType().Name, "WWW_GetScenarioSynchronization, exception: ", ex.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "WWW_GetScenarioSynchronization, exception: ", ex.Message);
                 // Updates made for earlier scenarios in this call stay written even though null is
                 // returned.
                 ReturnScenarios = null;
@@ -166,16 +166,16 @@ namespace BIG.Database
                         "(SELECT [SCENARIOS].[ID] AS ID_Scene,[NAME],[SCENARIOS].[DESCRIPTION],[TXT],[Running],[Synchronized], " +
                         "COUNT([BIGLOGIC_SCENARIO_TRUE].[ID]) AS ScheduleCount FROM [SCENARIOS] " +
                         "LEFT OUTER JOIN [BIGLOGIC_SCENARIO_TRUE] ON [BIGLOGIC_SCENARIO_TRUE].[ID_SCENARIO] =[SCENARIOS].[ID] " +
-                        "LEFT OUTER JOIN [BIGLOGICS] ON [BIGLOGICS].[ID]=[BIGLOGIC_SCENARIO_TRUE].[ID_BIGLOGIC] AND [BIGLOGICS].Kind=" + (int)BIGLogicKind.Scheduler + " " +
+                        "LEFT OUTER JOIN [BIGLOGICS] ON [BIGLOGICS].[ID]=[BIGLOGIC_SCENARIO_TRUE].[ID_BIGLOGIC] AND [BIGLOGICS].Kind=" + (int)global::BIG.Static.Enum.BIGLogicKind.Scheduler + " " +
                         "GROUP BY [SCENARIOS].[ID],[NAME],[SCENARIOS].[DESCRIPTION],[TXT],[Running],[Synchronized] ) AS T1 " +
                         "LEFT OUTER JOIN [NOTIFICATION_RELATIONS] ON [NOTIFICATION_RELATIONS].[ObjectID] =[T1].[ID_Scene] " +
                         "AND [NOTIFICATION_RELATIONS].[ObjectKind]=" + DEFAULT_REFRESH_DELAY.ToString() + " " +
                         "GROUP BY T1.[ID_Scene],[NAME],[DESCRIPTION],[TXT],[Running],[Synchronized],ScheduleCount ) AS T2 " +
                         "LEFT OUTER JOIN [NOTIFICATION_RELATIONS] ON [NOTIFICATION_RELATIONS].[ObjectID]=[T2].[ID_Scene] " +
-                        "AND [NOTIFICATION_RELATIONS].[ObjectKind]=" + ((int)IBNotificationKind.ScenarioStop).ToString() + " " +
+                        "AND [NOTIFICATION_RELATIONS].[ObjectKind]=" + ((int)global::BIG.Static.Enum.NotificationObjectKind.ScenarioStop).ToString() + " " +
                         "GROUP BY T2.[ID_Scene],[NAME],[DESCRIPTION],[TXT],[Running],[Synchronized],ScheduleCount,NotificationStartCount ) AS T3 " +
                         "LEFT OUTER JOIN [NOTIFICATION_RELATIONS] ON[NOTIFICATION_RELATIONS].[ObjectID]=[T3].[ID_Scene] " +
-                        "AND [NOTIFICATION_RELATIONS].[ObjectKind]=" + ((int)IBNotificationKind.ScenarioEnd).ToString() +
+                        "AND [NOTIFICATION_RELATIONS].[ObjectKind]=" + ((int)global::BIG.Static.Enum.NotificationObjectKind.ScenarioEnd).ToString() +
                         " WHERE 1=1 " + whereClause +
                         " GROUP BY T3.[ID_Scene],[NAME],[DESCRIPTION],[TXT],[Running],[Synchronized],ScheduleCount,NotificationStartCount,NotificationStopCount " +
                         "ORDER BY [Name]";
@@ -216,7 +216,7 @@ namespace BIG.Database
                     {
                         sqlCommand.CommandText = "SELECT ID_BIGLOGIC AS ScheduleIDs FROM [BIGLOGIC_SCENARIO_TRUE] " +
                             " INNER JOIN [BIGLOGICS] ON [BIGLOGICS].[ID]=[BIGLOGIC_SCENARIO_TRUE].[ID_BIGLOGIC] " +
-                            " WHERE [BIGLOGICS].Kind=" + ((int)BIGLogicKind.Scheduler).ToString() + " AND [ID_SCENARIO]=" + Scenario.ID.ToString();
+                            " WHERE [BIGLOGICS].Kind=" + ((int)global::BIG.Static.Enum.BIGLogicKind.Scheduler).ToString() + " AND [ID_SCENARIO]=" + Scenario.ID.ToString();
                         sqlDataReader = sqlCommand.ExecuteReader();
                         while (sqlDataReader.Read())
                         {
@@ -239,7 +239,7 @@ namespace BIG.Database
                     if (Scenario.NotificationStopCount > 0)
                     {
                         sqlCommand.CommandText = "SELECT ID_Notification AS NotificationStopIDs FROM [NOTIFICATION_RELATIONS] " +
-                            " WHERE [ObjectKind]=" + ((int)IBNotificationKind.ScenarioStop).ToString() +
+                            " WHERE [ObjectKind]=" + ((int)global::BIG.Static.Enum.NotificationObjectKind.ScenarioStop).ToString() +
                             " AND [ObjectID]=" + Scenario.ID.ToString();
                         sqlDataReader = sqlCommand.ExecuteReader();
                         while (sqlDataReader.Read())
@@ -251,7 +251,7 @@ namespace BIG.Database
                     if (Scenario.NotificationEndCount > 0)
                     {
                         sqlCommand.CommandText = "SELECT ID_Notification AS NotificationEndIDs FROM [NOTIFICATION_RELATIONS] " +
-                            " WHERE [ObjectKind]=" + ((int)IBNotificationKind.ScenarioEnd).ToString() +
+                            " WHERE [ObjectKind]=" + ((int)global::BIG.Static.Enum.NotificationObjectKind.ScenarioEnd).ToString() +
                             " AND [ObjectID]=" + Scenario.ID.ToString();
                         sqlDataReader = sqlCommand.ExecuteReader();
                         while (sqlDataReader.Read())
@@ -268,7 +268,7 @@ namespace BIG.Database
             {
                 ExceptionObj = ex;
                 if (_bigLogger != null)
-                    _bigLogger.Log(Logger.MessageKind.Fatal, this.GetType().Name, "WWW_GetScenariosByWhereClause, exception: ", ex.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "WWW_GetScenariosByWhereClause, exception: ", ex.Message);
                 ReturnValue = false;
             }
             finally
@@ -323,16 +323,16 @@ namespace BIG.Database
                 // localized method and state texts. An AddressOnly command always counts as
                 // synchronized; an Address command counts as synchronized only when its value
                 // equals LASTVALUE.
-                sqlCommand.CommandText = "SELECT * FROM (SELECT [COMMANDS].[ID],[ID_SCENARIO],[ADDRESS_NAME],[COMMANDS].[ADDRESS],[COMMANDS].[INSTANCEGUID],[READONLY],[COMMAND_KIND],[COMMAND_TIMING],[COMMAND_ORDER],[COMMAND_VALUE],[LASTVALUE],CASE WHEN [COMMAND_VALUE]=[LASTVALUE] OR [COMMAND_KIND]=" + ((int)IBCommandKind.AddressOnly).ToString() + " THEN 1 ELSE 0 END AS Synchronized,[METHODS],[METHODS_1031],[METHODS_1033],[METHODS_1034],[METHODS_1036],[STATES],[STATES_1031],[STATES_1033],[STATES_1034],[STATES_1036]" +
+                sqlCommand.CommandText = "SELECT * FROM (SELECT [COMMANDS].[ID],[ID_SCENARIO],[ADDRESS_NAME],[COMMANDS].[ADDRESS],[COMMANDS].[INSTANCEGUID],[READONLY],[COMMAND_KIND],[COMMAND_TIMING],[COMMAND_ORDER],[COMMAND_VALUE],[LASTVALUE],CASE WHEN [COMMAND_VALUE]=[LASTVALUE] OR [COMMAND_KIND]=" + ((int)global::BIG.Static.Enum.IBCommandKind.AddressOnly).ToString() + " THEN 1 ELSE 0 END AS Synchronized,[METHODS],[METHODS_1031],[METHODS_1033],[METHODS_1034],[METHODS_1036],[STATES],[STATES_1031],[STATES_1033],[STATES_1034],[STATES_1036]" +
                     " FROM [COMMANDS]" +
                     " LEFT OUTER JOIN [ADDRESSES] ON [ADDRESSES].[ADDRESS]=[COMMANDS].[ADDRESS] AND [ADDRESSES].[INSTANCEGUID]=[COMMANDS].[INSTANCEGUID]" +
                     " LEFT OUTER JOIN [DEVICE_KINDS] ON [DEVICE_KINDS].[ID]=[ADDRESSES].[ID_DEVICE_KIND]" +
-                    " WHERE " + WhereClause + " AND (COMMAND_KIND=" + ((int)IBCommandKind.Address).ToString() + " OR COMMAND_KIND=" + ((int)IBCommandKind.AddressOnly).ToString() + ")" +
+                    " WHERE " + WhereClause + " AND (COMMAND_KIND=" + ((int)global::BIG.Static.Enum.IBCommandKind.Address).ToString() + " OR COMMAND_KIND=" + ((int)global::BIG.Static.Enum.IBCommandKind.AddressOnly).ToString() + ")" +
                     " UNION " +
-                    "SELECT [COMMANDS].[ID],[ID_SCENARIO],[ADDRESS_NAME],[COMMANDS].[ADDRESS],[COMMANDS].[INSTANCEGUID],0 AS [READONLY],[COMMAND_KIND],[COMMAND_TIMING],[COMMAND_ORDER],[COMMAND_VALUE],CONVERT(varchar, ISNULL([Running],0)) AS LASTVALUE,CASE WHEN ([COMMAND_KIND]=" + ((int)IBCommandKind.Scenario).ToString() + " AND ISNULL([Running],0)=0) OR ([COMMAND_KIND]=" + ((int)IBCommandKind.StartScenario).ToString() + " AND ISNULL([Running],0)>0) THEN 1 ELSE 0 END AS Synchronized,'' AS [METHODS],'' AS [METHODS_1031],'' AS [METHODS_1033],'' AS [METHODS_1034],'' AS [METHODS_1036],'' AS [STATES],'' AS [STATES_1031],'' AS [STATES_1033],'' AS [STATES_1034],'' AS [STATES_1036]" +
+                    "SELECT [COMMANDS].[ID],[ID_SCENARIO],[ADDRESS_NAME],[COMMANDS].[ADDRESS],[COMMANDS].[INSTANCEGUID],0 AS [READONLY],[COMMAND_KIND],[COMMAND_TIMING],[COMMAND_ORDER],[COMMAND_VALUE],CONVERT(varchar, ISNULL([Running],0)) AS LASTVALUE,CASE WHEN ([COMMAND_KIND]=" + ((int)global::BIG.Static.Enum.IBCommandKind.Scenario).ToString() + " AND ISNULL([Running],0)=0) OR ([COMMAND_KIND]=" + ((int)global::BIG.Static.Enum.IBCommandKind.StartScenario).ToString() + " AND ISNULL([Running],0)>0) THEN 1 ELSE 0 END AS Synchronized,'' AS [METHODS],'' AS [METHODS_1031],'' AS [METHODS_1033],'' AS [METHODS_1034],'' AS [METHODS_1036],'' AS [STATES],'' AS [STATES_1031],'' AS [STATES_1033],'' AS [STATES_1034],'' AS [STATES_1036]" +
                     " FROM [COMMANDS]" +
                     " LEFT OUTER JOIN [SCENARIOS] ON [SCENARIOS].[ID]=[COMMANDS].[COMMAND_VALUE]" +
-                    " WHERE " + WhereClause + " AND (COMMAND_KIND=" + ((int)IBCommandKind.Scenario).ToString() + " OR COMMAND_KIND=" + ((int)IBCommandKind.StartScenario).ToString() + ")" +
+                    " WHERE " + WhereClause + " AND (COMMAND_KIND=" + ((int)global::BIG.Static.Enum.IBCommandKind.Scenario).ToString() + " OR COMMAND_KIND=" + ((int)global::BIG.Static.Enum.IBCommandKind.StartScenario).ToString() + ")" +
                     ") AS T1 ORDER BY [COMMAND_TIMING],[COMMAND_ORDER]";
                 sqlDataReader = sqlCommand.ExecuteReader();
                 if (sqlDataReader.HasRows)
@@ -355,7 +355,7 @@ namespace BIG.Database
             catch (Exception ex)
             {
                 if (_bigLogger != null)
-                    _bigLogger.Log(Logger.MessageKind.Fatal, this.GetType().Name, "WWW_GetScenarioCommandsByWhereClause (" + WhereClause + "), exception: ", ex.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "WWW_GetScenarioCommandsByWhereClause (" + WhereClause + "), exception: ", ex.Message);
                 ReturnValue = false;
             }
             finally
@@ -390,16 +390,16 @@ namespace BIG.Database
                 sqlCommand.CommandType = CommandType.Text;
                 sqlConnection.Open();
 
-                sqlCommand.CommandText = "SELECT * FROM (SELECT [COMMANDS].[ID],[ID_SCENARIO],[ADDRESS_NAME],[COMMANDS].[ADDRESS],[COMMANDS].[INSTANCEGUID],[READONLY],[COMMAND_KIND],[COMMAND_TIMING],[COMMAND_ORDER],[COMMAND_VALUE],[LASTVALUE],CASE WHEN [COMMAND_VALUE]=[LASTVALUE] OR [COMMAND_KIND]=" + ((int)IBCommandKind.AddressOnly).ToString() + " THEN 1 ELSE 0 END AS Synchronized,[METHODS],[METHODS_1031],[METHODS_1033],[METHODS_1034],[METHODS_1036],[STATES],[STATES_1031],[STATES_1033],[STATES_1034],[STATES_1036]" +
+                sqlCommand.CommandText = "SELECT * FROM (SELECT [COMMANDS].[ID],[ID_SCENARIO],[ADDRESS_NAME],[COMMANDS].[ADDRESS],[COMMANDS].[INSTANCEGUID],[READONLY],[COMMAND_KIND],[COMMAND_TIMING],[COMMAND_ORDER],[COMMAND_VALUE],[LASTVALUE],CASE WHEN [COMMAND_VALUE]=[LASTVALUE] OR [COMMAND_KIND]=" + ((int)global::BIG.Static.Enum.IBCommandKind.AddressOnly).ToString() + " THEN 1 ELSE 0 END AS Synchronized,[METHODS],[METHODS_1031],[METHODS_1033],[METHODS_1034],[METHODS_1036],[STATES],[STATES_1031],[STATES_1033],[STATES_1034],[STATES_1036]" +
                     " FROM [COMMANDS]" +
                     " LEFT OUTER JOIN [ADDRESSES] ON [ADDRESSES].[ADDRESS]=[COMMANDS].[ADDRESS] AND [ADDRESSES].[INSTANCEGUID]=[COMMANDS].[INSTANCEGUID]" +
                     " LEFT OUTER JOIN [DEVICE_KINDS] ON [DEVICE_KINDS].[ID]=[ADDRESSES].[ID_DEVICE_KIND]" +
-                    " WHERE [COMMANDS].[ID]=" + ID.ToString() + " AND (COMMAND_KIND=" + ((int)IBCommandKind.Address).ToString() + " OR COMMAND_KIND=" + ((int)IBCommandKind.AddressOnly).ToString() + ")" +
+                    " WHERE [COMMANDS].[ID]=" + ID.ToString() + " AND (COMMAND_KIND=" + ((int)global::BIG.Static.Enum.IBCommandKind.Address).ToString() + " OR COMMAND_KIND=" + ((int)global::BIG.Static.Enum.IBCommandKind.AddressOnly).ToString() + ")" +
                     " UNION " +
-                    "SELECT [COMMANDS].[ID],[ID_SCENARIO],[ADDRESS_NAME],[COMMANDS].[ADDRESS],[COMMANDS].[INSTANCEGUID],0 AS [READONLY],[COMMAND_KIND],[COMMAND_TIMING],[COMMAND_ORDER],[COMMAND_VALUE],CONVERT(varchar, ISNULL([Running],0)) AS LASTVALUE,CASE WHEN ([COMMAND_KIND]=" + ((int)IBCommandKind.Scenario).ToString() + " AND ISNULL([Running],0)=0) OR ([COMMAND_KIND]=" + ((int)IBCommandKind.StartScenario).ToString() + " AND ISNULL([Running],0)>0) THEN 1 ELSE 0 END AS Synchronized,'' AS [METHODS],'' AS [METHODS_1031],'' AS [METHODS_1033],'' AS [METHODS_1034],'' AS [METHODS_1036],'' AS [STATES],'' AS [STATES_1031],'' AS [STATES_1033],'' AS [STATES_1034],'' AS [STATES_1036]" +
+                    "SELECT [COMMANDS].[ID],[ID_SCENARIO],[ADDRESS_NAME],[COMMANDS].[ADDRESS],[COMMANDS].[INSTANCEGUID],0 AS [READONLY],[COMMAND_KIND],[COMMAND_TIMING],[COMMAND_ORDER],[COMMAND_VALUE],CONVERT(varchar, ISNULL([Running],0)) AS LASTVALUE,CASE WHEN ([COMMAND_KIND]=" + ((int)global::BIG.Static.Enum.IBCommandKind.Scenario).ToString() + " AND ISNULL([Running],0)=0) OR ([COMMAND_KIND]=" + ((int)global::BIG.Static.Enum.IBCommandKind.StartScenario).ToString() + " AND ISNULL([Running],0)>0) THEN 1 ELSE 0 END AS Synchronized,'' AS [METHODS],'' AS [METHODS_1031],'' AS [METHODS_1033],'' AS [METHODS_1034],'' AS [METHODS_1036],'' AS [STATES],'' AS [STATES_1031],'' AS [STATES_1033],'' AS [STATES_1034],'' AS [STATES_1036]" +
                     " FROM [COMMANDS]" +
                     " LEFT OUTER JOIN [SCENARIOS] ON [SCENARIOS].[ID]=[COMMANDS].[COMMAND_VALUE]" +
-                    " WHERE [COMMANDS].[ID]=" + ID.ToString() + " AND(COMMAND_KIND=" + ((int)IBCommandKind.Scenario).ToString() + " OR COMMAND_KIND=" + ((int)IBCommandKind.StartScenario).ToString() + ")" +
+                    " WHERE [COMMANDS].[ID]=" + ID.ToString() + " AND(COMMAND_KIND=" + ((int)global::BIG.Static.Enum.IBCommandKind.Scenario).ToString() + " OR COMMAND_KIND=" + ((int)global::BIG.Static.Enum.IBCommandKind.StartScenario).ToString() + ")" +
                     ") AS T1 ORDER BY [COMMAND_ORDER],[COMMAND_TIMING]";
                 // Only the first row is read, so any further matching rows are ignored.
                 sqlDataReader = sqlCommand.ExecuteReader();
@@ -419,7 +419,7 @@ namespace BIG.Database
             catch (Exception ex)
             {
                 if (_bigLogger != null)
-                    _bigLogger.Log(Logger.MessageKind.Fatal, this.GetType().Name, "WWW_GetScenarioCommandByID, exception: ", ex.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "WWW_GetScenarioCommandByID, exception: ", ex.Message);
                 ReturnValue = null;
             }
             finally
@@ -489,7 +489,7 @@ namespace BIG.Database
             catch (Exception ex)
             {
                 if (_bigLogger != null)
-                    _bigLogger.Log(Logger.MessageKind.Fatal, this.GetType().Name, "WWW_GetTreeAddresses, exception: ", ex.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "WWW_GetTreeAddresses, exception: ", ex.Message);
                 ReturnValue = false;
             }
             finally
@@ -548,7 +548,7 @@ namespace BIG.Database
             catch (Exception ex)
             {
                 if (_bigLogger != null)
-                    _bigLogger.Log(Logger.MessageKind.Fatal, this.GetType().Name, "WWW_GetTreeAddresses, exception: ", ex.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "WWW_GetTreeAddresses, exception: ", ex.Message);
                 ReturnValue = false;
             }
             finally
@@ -650,7 +650,7 @@ namespace BIG.Database
             catch (Exception ex)
             {
                 if (_bigLogger != null)
-                    _bigLogger.Log(Logger.MessageKind.Fatal, this.GetType().Name, "WWW_GetTreeNodes, exception: ", ex.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "WWW_GetTreeNodes, exception: ", ex.Message);
                 ReturnValue = false;
             }
             finally

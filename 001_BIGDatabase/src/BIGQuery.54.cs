@@ -1,16 +1,11 @@
 using BIG.Database.Classes;
-using BIG.Database.Classes.Writers;
 using BIG.Database.Classes.Web;
 using BIG.Shared.Classes;
 using BIG.Static;
-using BIG.Static.SocialNetworks.Facebook;
-using BIG.Static.SocialNetworks.Instagram;
-using BIG.Static.SocialNetworks.VKontakte;
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Spreadsheet;
 using DocumentFormat.OpenXml.Wordprocessing;
-using Microsoft.Web.Administration;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -83,7 +78,7 @@ namespace BIG.Database
             catch (Exception Ex)
             {
                 if (_bigLogger != null)
-                    _bigLogger.Log(LogSeverityType.Error, this.GetType().Name, "WWW_GetTreeNodesByParentID, exception: ", Ex.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "WWW_GetTreeNodesByParentID, exception: ", Ex.Message);
                 ReturnValue = false;
             }
             finally
@@ -152,7 +147,7 @@ namespace BIG.Database
             catch (Exception Ex)
             {
                 if (_bigLogger != null)
-                    _bigLogger.Log(LogSeverityType.Error, this.GetType().Name, "WWW_GetPaymentProfile, exception: ", Ex.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "WWW_GetPaymentProfile, exception: ", Ex.Message);
                 ReturnValue = false;
             }
             finally
@@ -241,7 +236,7 @@ namespace BIG.Database
             catch (Exception Ex)
             {
                 if (_bigLogger != null)
-                    _bigLogger.Log(LogSeverityType.Error, this.GetType().Name, "WWW_GetPaymentNote, exception: ", Ex.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "WWW_GetPaymentNote, exception: ", Ex.Message);
                 ReturnValue = false;
             }
             finally
@@ -318,7 +313,7 @@ namespace BIG.Database
             catch (Exception Ex)
             {
                 if (_bigLogger != null)
-                    _bigLogger.Log(LogSeverityType.Error, this.GetType().Name, "WWW_GetPaymentNoteDetailByWhereClause, exception: ", Ex.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "WWW_GetPaymentNoteDetailByWhereClause, exception: ", Ex.Message);
                 ReturnValue = false;
             }
             finally
@@ -344,7 +339,7 @@ namespace BIG.Database
             try
             {
                 if (_bigLogger != null)
-                    _bigLogger.Log(LogSeverityType.Information, "ExportPresenceForCustomerInPeriodSingleDay, row=" + row.ToString() + " CustomerName=" + CustomerName + ", NRoom=" + NRoom + ", StartDate=" + StartDate.ToString() + ", EndDate=" + EndDate.ToString() + ", DestintionFullPath=" + DestintionFullPath);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_INFO, "ExportPresenceForCustomerInPeriodSingleDay, row=" + row.ToString() + " CustomerName=" + CustomerName + ", NRoom=" + NRoom + ", StartDate=" + StartDate.ToString() + ", EndDate=" + EndDate.ToString() + ", DestintionFullPath=" + DestintionFullPath);
 
 
                 List<BIGHistoryPresence> ret;
@@ -420,16 +415,16 @@ namespace BIG.Database
                 else
                 {
                     if (_bigLogger != null)
-                        _bigLogger.Log(LogSeverityType.Error, "ExportPresenceForCustomerInPeriodSingleDAy, No presence readed! ");
+                        _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, "ExportPresenceForCustomerInPeriodSingleDAy, No presence readed! ");
                 }
 
                 if (_bigLogger != null)
-                    _bigLogger.Log(LogSeverityType.Information, "ExportPresenceForCustomerInPeriodSingleDay, exiting row=" + row.ToString());
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_INFO, "ExportPresenceForCustomerInPeriodSingleDay, exiting row=" + row.ToString());
             }
             catch (Exception Ex)
             {
                 if (_bigLogger != null)
-                    _bigLogger.Log(LogSeverityType.Error, this.GetType().Name, "ExportPresenceForCustomerInPeriodSingleDAy, exception: ", Ex.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "ExportPresenceForCustomerInPeriodSingleDAy, exception: ", Ex.Message);
             }
         }
 
@@ -444,7 +439,7 @@ namespace BIG.Database
             {
                 DestintionFullPath += "\\Export_" + CustomerName.Replace(" ", "_") + "_" + NRoom.Replace(" ", "_") + "_" + DateTime.Now.Year.ToString() + "_" + DateTime.Now.Month.ToString() + "_" + DateTime.Now.Day.ToString() + "_" + DateTime.Now.Hour.ToString() + "_" + DateTime.Now.Minute.ToString() + ".xlsx";
                 if (_bigLogger != null)
-                    _bigLogger.Log(LogSeverityType.Information, "ExportPresenceForCustomerInPeriod, CustomerName=" + CustomerName + ", NRoom=" + NRoom + ", StartDate=" + StartDate.ToString() + ", EndDate=" + EndDate.ToString() + ", DestintionFullPath=" + DestintionFullPath);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_INFO, "ExportPresenceForCustomerInPeriod, CustomerName=" + CustomerName + ", NRoom=" + NRoom + ", StartDate=" + StartDate.ToString() + ", EndDate=" + EndDate.ToString() + ", DestintionFullPath=" + DestintionFullPath);
 
                 OpenXML.CreateSpreadsheetWorkbook(DestintionFullPath);
 
@@ -479,7 +474,7 @@ namespace BIG.Database
                     else
                     {
                         if (_bigLogger != null)
-                            _bigLogger.Log(LogSeverityType.Error, "ExportPresenceForCustomerInPeriod, No worksheet found! ");
+                            _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, "ExportPresenceForCustomerInPeriod, No worksheet found! ");
                         return false;
                     }
                 }
@@ -488,7 +483,7 @@ namespace BIG.Database
             {
                 ReturnValue = false;
                 if (_bigLogger != null)
-                    _bigLogger.Log(LogSeverityType.Error, this.GetType().Name, "ExportPresenceForCustomerInPeriod, exception: ", Ex.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "ExportPresenceForCustomerInPeriod, exception: ", Ex.Message);
             }
 
             return ReturnValue;
@@ -567,7 +562,7 @@ namespace BIG.Database
             catch (Exception Ex)
             {
                 if (_bigLogger != null)
-                    _bigLogger.Log(LogSeverityType.Error, this.GetType().Name, "WWW_GetCustomReport, exception: ", Ex.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "WWW_GetCustomReport, exception: ", Ex.Message);
                 ReturnValue = false;
             }
             finally
@@ -631,7 +626,7 @@ namespace BIG.Database
             catch (Exception Ex)
             {
                 if (_bigLogger != null)
-                    _bigLogger.Log(LogSeverityType.Error, this.GetType().Name, "WWW_GetCustomReportColumn, exception: ", Ex.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "WWW_GetCustomReportColumn, exception: ", Ex.Message);
                 ReturnValue = false;
             }
             finally
@@ -690,7 +685,7 @@ namespace BIG.Database
             catch (Exception Ex)
             {
                 if (_bigLogger != null)
-                    _bigLogger.Log(LogSeverityType.Error, this.GetType().Name, "WWW_GetCustomReportColumnByID, exception: ", Ex.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "WWW_GetCustomReportColumnByID, exception: ", Ex.Message);
                 ReturnValue = false;
             }
             finally

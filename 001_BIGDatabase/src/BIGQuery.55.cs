@@ -7,13 +7,8 @@ using BIG.Database.Classes.Web;
 
 namespace BIG.Database
 {
-    public class BIGQuery
+    public partial class BIGQuery
     {
-        private Logger _bigLogger;
-        private string _connectionString;
-
-        public string ConnectionString { get; set; }
-
 
         #region [ Logica ]
         /// <summary>
@@ -125,7 +120,7 @@ namespace BIG.Database
                 ExceptionObj = ex;
                 if (_bigLogger != null)
                 {
-                    _bigLogger.Log((int)Logger.LogEventType.Exception, this.GetType().Name, "WWW_GetCalendars, exception: ", ex.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "WWW_GetCalendars, exception: ", ex.Message);
                 }
                 result = false;
                 return result;
@@ -210,7 +205,7 @@ namespace BIG.Database
             }
             catch (Exception ex)
             {
-                if (_bigLogger != null) _bigLogger.Log((int)Logger.LogEventType.Exception, this.GetType().Name, "WWW_GetLogicCroup, exception: ", ex.Message);
+                if (_bigLogger != null) _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "WWW_GetLogicCroup, exception: ", ex.Message);
                 result = false;
                 return result;
             }
@@ -262,11 +257,11 @@ namespace BIG.Database
                                     ISNULL(RESET_COMMANDS, '') AS ResetCommands, ISNULL(VIEW_COMMANDS,'') AS ViewCommands FROM BIGLOGICS 
                                     LEFT OUTER JOIN [BIGLOGIC_GROUPS] ON [BIGLOGICS].GroupID = [BIGLOGIC_GROUPS].ID
                                     LEFT OUTER JOIN [TYPE_ALARM] ON [BIGLOGICS].ID_TYPEALARM = [TYPE_ALARM].ID
-                                    wHERE [BIGLOGICS].Kind = " + ((int)BIGLogic.LogicKind.Alarm).ToString() + @") AS T1
-                                    LEFT OUTER JOIN [NOTIFICATION_RELATIONS] ON T1.ID = [NOTIFICATION_RELATIONS].ObjectID AND [NOTIFICATION_RELATIONS].ObjectKind = " + ((int)BIGNotificationRelation.RelationKind.BIGAlarmTrue).ToString() + @"
+                                    wHERE [BIGLOGICS].Kind = " + ((int)global::BIG.Static.Enum.BIGLogicKind.Alarm).ToString() + @") AS T1
+                                    LEFT OUTER JOIN [NOTIFICATION_RELATIONS] ON T1.ID = [NOTIFICATION_RELATIONS].ObjectID AND [NOTIFICATION_RELATIONS].ObjectKind = " + ((int)global::BIG.Static.Enum.NotificationObjectKind.BIGAlarmTrue).ToString() + @"
                                     GROUP BY T1.ID, T1.Name, T1.GroupId, T1.GroupName, T1.Active, T1.NotificationKind, T1.Log, T1.IDTypeAlarm, T1.NameTypeAlarm, T1.TrueCommands, T1.FalseCommands, T1.ResetCommands, T1.ViewCommands
                                     ) AS T2
-                                    LEFT OUTER JOIN [NOTIFICATION_RELATIONS] ON T2.ID = [NOTIFICATION_RELATIONS].ObjectID AND [NOTIFICATION_RELATIONS].ObjectKind = " + ((int)BIGNotificationRelation.RelationKind.BIGAlarmFalse).ToString() + @"
+                                    LEFT OUTER JOIN [NOTIFICATION_RELATIONS] ON T2.ID = [NOTIFICATION_RELATIONS].ObjectID AND [NOTIFICATION_RELATIONS].ObjectKind = " + ((int)global::BIG.Static.Enum.NotificationObjectKind.BIGAlarmFalse).ToString() + @"
                                      GROUP BY T2.ID, T2.Name, T2.GroupId, T2.GroupName, T2.Active, T2.NotificationKind, T2.Log, T2.IDTypeAlarm, T2.NameTypeAlarm, T2.NotificationTrueCount, T2.TrueCommands, T2.FalseCommands, T2.ResetCommands, T2.ViewCommands
                                     ) AS T3
                                     LEFT OUTER JOIN [BIGLOGIC_SCENARIO_TRUE] ON T3.ID = [BIGLOGIC_SCENARIO_TRUE].ID_BIGLOGIC
@@ -295,13 +290,13 @@ namespace BIG.Database
                 {
                     if (alarmList[i].NotificationTrueCount > 0)
                     {
-                        comm.CommandText = @"SELECT CONVERT(varchar(max), ISNULL((SELECT CONVERT(varchar(10), [ID_Notification]) + '|' FROM [NOTIFICATION_RELATIONS] WHERE [ObjectKind] = " + ((int)BIGNotificationRelation.RelationKind.BIGAlarmTrue).ToString() +
+                        comm.CommandText = @"SELECT CONVERT(varchar(max), ISNULL((SELECT CONVERT(varchar(10), [ID_Notification]) + '|' FROM [NOTIFICATION_RELATIONS] WHERE [ObjectKind] = " + ((int)global::BIG.Static.Enum.NotificationObjectKind.BIGAlarmTrue).ToString() +
                         " AND [ObjectID]=" + alarmList[i].ID.ToString() + " FOR XML PATH ('')), '')) AS NotificationTrueIDs";
                         alarmList[i].NotificationTrueIDs = comm.ExecuteScalar().ToString();
                     }
                     if (alarmList[i].NotificationFalseCount > 0)
                     {
-                        comm.CommandText = @"SELECT CONVERT(varchar(max), ISNULL((SELECT CONVERT(varchar(10), [ID_Notification]) + '|' FROM [NOTIFICATION_RELATIONS] WHERE [ObjectKind] = " + ((int)BIGNotificationRelation.RelationKind.BIGAlarmFalse).ToString() +
+                        comm.CommandText = @"SELECT CONVERT(varchar(max), ISNULL((SELECT CONVERT(varchar(10), [ID_Notification]) + '|' FROM [NOTIFICATION_RELATIONS] WHERE [ObjectKind] = " + ((int)global::BIG.Static.Enum.NotificationObjectKind.BIGAlarmFalse).ToString() +
                         " AND [ObjectID]=" + alarmList[i].ID.ToString() + " FOR XML PATH ('')), '')) AS NotificationFalseIDs";
                         alarmList[i].NotificationFalseIDs = comm.ExecuteScalar().ToString();
                     }
@@ -324,7 +319,7 @@ namespace BIG.Database
             }
             catch (Exception ex)
             {
-                if (_bigLogger != null) _bigLogger.Log((int)Logger.LogEventType.Exception, this.GetType().Name, "WWW_GetAlarm, exception: ", ex.Message);
+                if (_bigLogger != null) _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "WWW_GetAlarm, exception: ", ex.Message);
                 result = false;
                 return result;
             }
@@ -374,12 +369,12 @@ namespace BIG.Database
                                     ISNULL(RESET_COMMANDS, '') AS ResetCommands, ISNULL(VIEW_COMMANDS,'') AS ViewCommands FROM BIGLOGICS 
                                     LEFT OUTER JOIN [BIGLOGIC_GROUPS] ON [BIGLOGICS].GroupID = [BIGLOGIC_GROUPS].ID
                                     LEFT OUTER JOIN [TYPE_ALARM] ON [BIGLOGICS].ID_TYPEALARM = [TYPE_ALARM].ID
-                                    wHERE [BIGLOGICS].Kind = " + ((int)BIGLogic.LogicKind.Alarm).ToString() +
+                                    wHERE [BIGLOGICS].Kind = " + ((int)global::BIG.Static.Enum.BIGLogicKind.Alarm).ToString() +
                                     " AND [BIGLOGICS].ID = " + idAlarm.ToString() + @") AS T1
-                                    LEFT OUTER JOIN [NOTIFICATION_RELATIONS] ON T1.ID = [NOTIFICATION_RELATIONS].ObjectID AND [NOTIFICATION_RELATIONS].ObjectKind = " + ((int)BIGNotificationRelation.RelationKind.BIGAlarmTrue).ToString() + @"
+                                    LEFT OUTER JOIN [NOTIFICATION_RELATIONS] ON T1.ID = [NOTIFICATION_RELATIONS].ObjectID AND [NOTIFICATION_RELATIONS].ObjectKind = " + ((int)global::BIG.Static.Enum.NotificationObjectKind.BIGAlarmTrue).ToString() + @"
                                     GROUP BY T1.ID, T1.Name, T1.GroupId, T1.GroupName, T1.Active, T1.NotificationKind, T1.Log, T1.IDTypeAlarm, T1.NameTypeAlarm, T1.TrueCommands, T1.FalseCommands, T1.ResetCommands, T1.ViewCommands
                                     ) AS T2
-                                    LEFT OUTER JOIN [NOTIFICATION_RELATIONS] ON T2.ID = [NOTIFICATION_RELATIONS].ObjectID AND [NOTIFICATION_RELATIONS].ObjectKind = " + ((int)BIGNotificationRelation.RelationKind.BIGAlarmFalse).ToString() + @"
+                                    LEFT OUTER JOIN [NOTIFICATION_RELATIONS] ON T2.ID = [NOTIFICATION_RELATIONS].ObjectID AND [NOTIFICATION_RELATIONS].ObjectKind = " + ((int)global::BIG.Static.Enum.NotificationObjectKind.BIGAlarmFalse).ToString() + @"
                                      GROUP BY T2.ID, T2.Name, T2.GroupId, T2.GroupName, T2.Active, T2.NotificationKind, T2.Log, T2.IDTypeAlarm, T2.NameTypeAlarm, T2.NotificationTrueCount, T2.TrueCommands, T2.FalseCommands, T2.ResetCommands, T2.ViewCommands
                                     ) AS T3
                                     LEFT OUTER JOIN [BIGLOGIC_SCENARIO_TRUE] ON T3.ID = [BIGLOGIC_SCENARIO_TRUE].ID_BIGLOGIC
@@ -406,13 +401,13 @@ namespace BIG.Database
 
                 if (alarm.NotificationTrueCount > 0)
                 {
-                    comm.CommandText = @"SELECT CONVERT(varchar(max), ISNULL((SELECT CONVERT(varchar(10), [ID_Notification]) + '|' FROM [NOTIFICATION_RELATIONS] WHERE [ObjectKind] = " + ((int)BIGNotificationRelation.RelationKind.BIGAlarmTrue).ToString() +
+                    comm.CommandText = @"SELECT CONVERT(varchar(max), ISNULL((SELECT CONVERT(varchar(10), [ID_Notification]) + '|' FROM [NOTIFICATION_RELATIONS] WHERE [ObjectKind] = " + ((int)global::BIG.Static.Enum.NotificationObjectKind.BIGAlarmTrue).ToString() +
                         " AND [ObjectID]=" + alarm.ID.ToString() + " FOR XML PATH ('')), '')) AS NotificationTrueIDs";
                     alarm.NotificationTrueIDs = comm.ExecuteScalar().ToString();
                 }
                 if (alarm.NotificationFalseCount > 0)
                 {
-                    comm.CommandText = @"SELECT CONVERT(varchar(max), ISNULL((SELECT CONVERT(varchar(10), [ID_Notification]) + '|' FROM [NOTIFICATION_RELATIONS] WHERE [ObjectKind] = " + ((int)BIGNotificationRelation.RelationKind.BIGAlarmFalse).ToString() +
+                    comm.CommandText = @"SELECT CONVERT(varchar(max), ISNULL((SELECT CONVERT(varchar(10), [ID_Notification]) + '|' FROM [NOTIFICATION_RELATIONS] WHERE [ObjectKind] = " + ((int)global::BIG.Static.Enum.NotificationObjectKind.BIGAlarmFalse).ToString() +
                         " AND [ObjectID]=" + alarm.ID.ToString() + " FOR XML PATH ('')), '')) AS NotificationFalseIDs";
                     alarm.NotificationFalseIDs = comm.ExecuteScalar().ToString();
                 }
@@ -434,7 +429,7 @@ namespace BIG.Database
             }
             catch (Exception ex)
             {
-                if (_bigLogger != null) _bigLogger.Log((int)Logger.LogEventType.Exception, this.GetType().Name, "WWW_GetAlarm, exception: ", ex.Message);
+                if (_bigLogger != null) _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "WWW_GetAlarm, exception: ", ex.Message);
                 result = false;
                 return result;
             }
@@ -488,12 +483,12 @@ namespace BIG.Database
                                     ISNULL(RESET_COMMANDS, '') AS ResetCommands, ISNULL(VIEW_COMMANDS,'') AS ViewCommands FROM BIGLOGICS 
                                     LEFT OUTER JOIN [BIGLOGIC_GROUPS] ON [BIGLOGICS].GroupID = [BIGLOGIC_GROUPS].ID
                                     LEFT OUTER JOIN [TYPE_ALARM] ON [BIGLOGICS].ID_TYPEALARM = [TYPE_ALARM].ID
-                                    wHERE [BIGLOGICS].Kind = " + ((int)BIGLogic.LogicKind.Alarm).ToString() +
-                                    " OR [BIGLOGICS].Kind = " + ((int)BIGLogic.LogicKind.ActivationLogic).ToString() + @") AS T1
-                                    LEFT OUTER JOIN [NOTIFICATION_RELATIONS] ON T1.ID = [NOTIFICATION_RELATIONS].ObjectID AND [NOTIFICATION_RELATIONS].ObjectKind = " + ((int)BIGNotificationRelation.RelationKind.BIGAlarmTrue).ToString() + @"
+                                    wHERE [BIGLOGICS].Kind = " + ((int)global::BIG.Static.Enum.BIGLogicKind.Alarm).ToString() +
+                                    " OR [BIGLOGICS].Kind = " + ((int)global::BIG.Static.Enum.BIGLogicKind.ActivationLogic).ToString() + @") AS T1
+                                    LEFT OUTER JOIN [NOTIFICATION_RELATIONS] ON T1.ID = [NOTIFICATION_RELATIONS].ObjectID AND [NOTIFICATION_RELATIONS].ObjectKind = " + ((int)global::BIG.Static.Enum.NotificationObjectKind.BIGAlarmTrue).ToString() + @"
                                     GROUP BY T1.ID, T1.Name, T1.LogicKind, T1.IDActivationLogic, T1.GroupId, T1.GroupName, T1.Active, T1.NotificationKind, T1.Log, T1.IDTypeAlarm, T1.NameTypeAlarm, T1.TrueCommands, T1.FalseCommands, T1.ResetCommands, T1.ViewCommands
                                     ) AS T2
-                                    LEFT OUTER JOIN [NOTIFICATION_RELATIONS] ON T2.ID = [NOTIFICATION_RELATIONS].ObjectID AND [NOTIFICATION_RELATIONS].ObjectKind = " + ((int)BIGNotificationRelation.RelationKind.BIGAlarmFalse).ToString() + @"
+                                    LEFT OUTER JOIN [NOTIFICATION_RELATIONS] ON T2.ID = [NOTIFICATION_RELATIONS].ObjectID AND [NOTIFICATION_RELATIONS].ObjectKind = " + ((int)global::BIG.Static.Enum.NotificationObjectKind.BIGAlarmFalse).ToString() + @"
                                      GROUP BY T2.ID, T2.Name, T2.LogicKind,  T2.IDActivationLogic, T2.GroupId, T2.GroupName, T2.Active, T2.NotificationKind, T2.Log, T2.IDTypeAlarm, T2.NameTypeAlarm, T2.NotificationTrueCount, T2.TrueCommands, T2.FalseCommands, T2.ResetCommands, T2.ViewCommands
                                     ) AS T3
                                     LEFT OUTER JOIN [BIGLOGIC_SCENARIO_TRUE] ON T3.ID = [BIGLOGIC_SCENARIO_TRUE].ID_BIGLOGIC
@@ -523,13 +518,13 @@ namespace BIG.Database
                 {
                     if (logicList[i].NotificationTrueCount > 0)
                     {
-                        comm.CommandText = @"SELECT CONVERT(varchar(max), ISNULL((SELECT CONVERT(varchar(10), [ID_Notification]) + '|' FROM [NOTIFICATION_RELATIONS] WHERE [ObjectKind] = " + ((int)BIGNotificationRelation.RelationKind.BIGAlarmTrue).ToString() +
+                        comm.CommandText = @"SELECT CONVERT(varchar(max), ISNULL((SELECT CONVERT(varchar(10), [ID_Notification]) + '|' FROM [NOTIFICATION_RELATIONS] WHERE [ObjectKind] = " + ((int)global::BIG.Static.Enum.NotificationObjectKind.BIGAlarmTrue).ToString() +
                         " AND [ObjectID]=" + logicList[i].ID.ToString() + " FOR XML PATH ('')), '')) AS NotificationTrueIDs";
                         logicList[i].NotificationTrueIDs = comm.ExecuteScalar().ToString();
                     }
                     if (logicList[i].NotificationFalseCount > 0)
                     {
-                        comm.CommandText = @"SELECT CONVERT(varchar(max), ISNULL((SELECT CONVERT(varchar(10), [ID_Notification]) + '|' FROM [NOTIFICATION_RELATIONS] WHERE [ObjectKind] = " + ((int)BIGNotificationRelation.RelationKind.BIGAlarmFalse).ToString() +
+                        comm.CommandText = @"SELECT CONVERT(varchar(max), ISNULL((SELECT CONVERT(varchar(10), [ID_Notification]) + '|' FROM [NOTIFICATION_RELATIONS] WHERE [ObjectKind] = " + ((int)global::BIG.Static.Enum.NotificationObjectKind.BIGAlarmFalse).ToString() +
                         " AND [ObjectID]=" + logicList[i].ID.ToString() + " FOR XML PATH ('')), '')) AS NotificationFalseIDs";
                         logicList[i].NotificationFalseIDs = comm.ExecuteScalar().ToString();
                     }
@@ -552,7 +547,7 @@ namespace BIG.Database
             }
             catch (Exception ex)
             {
-                if (_bigLogger != null) _bigLogger.Log((int)Logger.LogEventType.Exception, this.GetType().Name, "WWW_GetGenericLogics, exception: ", ex.Message);
+                if (_bigLogger != null) _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "WWW_GetGenericLogics, exception: ", ex.Message);
                 result = false;
                 return result;
             }

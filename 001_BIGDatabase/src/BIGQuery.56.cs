@@ -1,11 +1,9 @@
-using BIG.Shared.Helpers;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using BIGDB = BIG.Database;
 using BIGStatic = BIG.Static;
-using BIGSettings = BIG.Settings;
 using BIGShared = BIG.Shared;
 using BIG.Shared.Classes;
 using BIG.Database.Classes.Web;
@@ -63,13 +61,13 @@ namespace BIG.Database
                                              ") AS T1 " +
                                         "LEFT OUTER JOIN [NOTIFICATION_RELATIONS] " +
                                         "ON T1.ID = [NOTIFICATION_RELATIONS].ObjectID " +
-                                            "AND [NOTIFICATION_RELATIONS].ObjectKind = " + ((int)BIGLogicTrueFalse.LogicTrue).ToString() + " " +
+                                            "AND [NOTIFICATION_RELATIONS].ObjectKind = " + ((int)global::BIG.Static.Enum.NotificationObjectKind.LogicTrue).ToString() + " " +
                                         "GROUP BY T1.ID, T1.Name, T1.LogicKind, T1.GroupId, T1.IDActivationLogic, T1.GroupName, T1.Active, T1.NotificationKind, T1.Log, T1.IDTypeAlarm, " +
                                             "T1.NameTypeAlarm, T1.TrueCommands, T1.FalseCommands, T1.ResetCommands, T1.ViewCommands " +
                                        ") AS T2 " +
                             "LEFT OUTER JOIN [NOTIFICATION_RELATIONS] " +
                             "ON T2.ID = [NOTIFICATION_RELATIONS].ObjectID " +
-                                "AND [NOTIFICATION_RELATIONS].ObjectKind = " + ((int)BIGLogicTrueFalse.LogicFalse).ToString() + " " +
+                                "AND [NOTIFICATION_RELATIONS].ObjectKind = " + ((int)global::BIG.Static.Enum.NotificationObjectKind.LogicFalse).ToString() + " " +
                             "GROUP BY T2.ID, T2.Name, T2.LogicKind, T2.GroupId, T2.IDActivationLogic, T2.GroupName, T2.Active, T2.NotificationKind, T2.Log, T2.IDTypeAlarm, T2.NameTypeAlarm, " +
                                 "T2.NotificationTrueCount, T2.TrueCommands, T2.FalseCommands, T2.ResetCommands, T2.ViewCommands " +
                         ") AS T3 " +
@@ -115,7 +113,7 @@ namespace BIG.Database
                 {
                     //Prelevo gli ID delle notifiche di vero e li metto nel dictionary
                     cmd.CommandText = ("SELECT CONVERT(varchar(max), ISNULL((SELECT CONVERT(varchar(10), [ID_Notification]) + '|' FROM [NOTIFICATION_RELATIONS] WHERE [ObjectKind] = "
-                                                            + ((int)BIGLogicTrueFalse.LogicTrue).ToString() + " AND [ObjectID]=" + logic.ID.ToString() + " FOR XML PATH ('')), '')) AS NotificationTrueIDs");
+                                                            + ((int)global::BIG.Static.Enum.NotificationObjectKind.LogicTrue).ToString() + " AND [ObjectID]=" + logic.ID.ToString() + " FOR XML PATH ('')), '')) AS NotificationTrueIDs");
                     // The count above zero means a row existed when the main query ran, so a
                     // non-empty list is expected. The list property keeps its default when the
                     // count is zero.
@@ -126,7 +124,7 @@ namespace BIG.Database
                 {
                     //Prelevo gli ID delle notifiche di falso e li metto nel dictionary
                     cmd.CommandText = ("SELECT CONVERT(varchar(max), ISNULL((SELECT CONVERT(varchar(10), [ID_Notification]) + '|' FROM [NOTIFICATION_RELATIONS] WHERE [ObjectKind] = "
-                                                            + ((int)BIGLogicTrueFalse.LogicFalse).ToString() + " AND [ObjectID]=" + logic.ID.ToString() + " FOR XML PATH ('')), '')) AS NotificationFalseIDs");
+                                                            + ((int)global::BIG.Static.Enum.NotificationObjectKind.LogicFalse).ToString() + " AND [ObjectID]=" + logic.ID.ToString() + " FOR XML PATH ('')), '')) AS NotificationFalseIDs");
                     logic.NotificationFalseIDs = (cmd.ExecuteScalar()).ToString();
                 }
 
@@ -648,7 +646,7 @@ namespace BIG.Database
                                     " GROUP BY [EMERGENCY_LAMPS_GROUPS].ID, [EMERGENCY_LAMPS_GROUPS].NAME, [EMERGENCY_LAMPS_GROUPS].DESCRIPTION, [EMERGENCY_LAMPS_GROUPS].DELAY, " +
                                         "[EMERGENCY_LAMPS_GROUPS].INSTANCEGUID " +
                                     ") AS t1 " +
-                                    "LEFT JOIN [NOTIFICATION_RELATIONS] ON [NOTIFICATION_RELATIONS].ObjectID = t1.ID AND ObjectKind = " + ((int)BIGLogicTrueFalse.EmergencyLights) + " " +
+                                    "LEFT JOIN [NOTIFICATION_RELATIONS] ON [NOTIFICATION_RELATIONS].ObjectID = t1.ID AND ObjectKind = " + ((int)global::BIG.Static.Enum.NotificationObjectKind.EmergencyLights) + " " +
                                     "LEFT JOIN NOTIFICATIONS ON NOTIFICATIONS.ID = NOTIFICATION_RELATIONS.ID_Notification ";
 
                 dr = cmd.ExecuteReader();

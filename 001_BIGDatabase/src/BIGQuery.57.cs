@@ -4,13 +4,11 @@ using System.Collections.Generic;
 using System.Linq;
 using BIGServer3;
 using BIG.Static;
-using BIG.Static.Database;
 using BIG.Database.Classes;
 using System.Data;
 using BIG.Database.Classes.Web;
 using System.Threading;
 using System.Threading.Tasks;
-using BIG.Database.Controllers;
 using System.Collections.Concurrent;
 
 //  Classi per l'accesso ai dati di BigLogger via Sql
@@ -135,7 +133,7 @@ namespace BIG.Database
         public bool WWW_GetEmergencyLampReportByIDLamp(int IDEmergencyLamp, out List<BIGEmergencyLampReport> emergencyLampReport)
         {
             return WWW_GetEmergencyLampReportByWhereClause(" AND OBJECT_KIND = " +
-                                                                        ((int)BIG.Static.Enum.EmergencyLampObjectKind.EmergencyLamp).ToString()
+                                                                        ((int)global::BIG.Static.Enum.NotificationObjectKind.EmergencyLamp).ToString()
                                                                         + " AND OBJECT_ID = " +
                                                                         IDEmergencyLamp.ToString()
                                                                         , out emergencyLampReport);
@@ -144,7 +142,7 @@ namespace BIG.Database
         public bool WWW_GetEmergencyLampReportByIDReport(int IDReport, out List<BIGEmergencyLampReport> emergencyLampReport)
         {
             return WWW_GetEmergencyLampReportByWhereClause(" AND OBJECT_KIND = " +
-                                                                ((int)BIG.Static.Enum.EmergencyLampObjectKind.EmergencyLampGroup).ToString()
+                                                                ((int)global::BIG.Static.Enum.NotificationObjectKind.EmergencyLampGroup).ToString()
                                                                 + " AND OBJECT_ID = " +
                                                                 IDReport.ToString()
                                                                 , out emergencyLampReport);

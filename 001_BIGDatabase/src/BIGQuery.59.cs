@@ -5,10 +5,11 @@ using System.Data.SqlClient;
 using System.Linq;
 using BIGServer3;
 using BIG.Database.Classes;
-using BIG.Static.AccessControl;
 using BIG.Static;
 using BIG.Static.Enum;
 using BIG.Shared.Classes;
+using static BIG.Static.AccessControl;
+using Priority = BIGServer3.Priority;
 
 namespace BIG.Database
 {
@@ -65,7 +66,7 @@ namespace BIG.Database
                 // Refreshes the whole customer record with delay 0. GUIDs of failed bus operations
                 // are only added to InstanceGUIDs here and are left for the caller to refresh.
                 BIGServer.Refresh("11111111-1111-1111-1111-111111111111", "RESERVED_DB_ACCESSCONTROL_DATAUPDATED",
-                    MakeMessage.MakeUpdateCustomerDataMessage(Username, BIGServer.MachineName, true, CustomerStaff.ID), 0, "XML", out Dummy,
+                    MakeMessage.MakeUpdateCustomerDataMessage(Username, BIGServer.MachineName, true, CustomerStaff.ID, false, 0, false, 0), 0, "XML", out Dummy,
                     Priority.prLow);
 
                 retVal = true;
@@ -173,7 +174,7 @@ namespace BIG.Database
                 // Restlos refreshen!
                 long Dummy;
                 BIGServer.Refresh("11111111-1111-1111-1111-111111111111", "RESERVED_DB_ACCESSCONTROL_DATAUPDATED",
-                    MakeMessage.MakeUpdateCustomerDataMessage(Username, BIGServer.MachineName, true, CustomerStaff.ID), 0, "XML", out Dummy,
+                    MakeMessage.MakeUpdateCustomerDataMessage(Username, BIGServer.MachineName, true, CustomerStaff.ID, false, 0, false, 0), 0, "XML", out Dummy,
                     Priority.prLow);
 
                 retVal = true;

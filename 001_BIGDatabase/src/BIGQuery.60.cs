@@ -97,7 +97,7 @@ namespace BIG.Database {
                                 // A failed queue insert is only logged; the method still returns
                                 // normally and the caller is not told.
                                 if (_bigLogger != null)
-                                    _bigLogger.Log((int)Static.Enum.LogLevel.Warning, "AccessControl_RemoveCardFromTransponder card " + CardNumber.ToString() + " to device " + Device.Description + " (" + Device.PhysicalAddress + ") [" + Device.ManufacturerSystem.ToString() + "] " + "UNABLE TO ADD FAILED BUS OPERATION!");
+                                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_WARNING, "AccessControl_RemoveCardFromTransponder card " + CardNumber.ToString() + " to device " + Device.Description + " (" + Device.PhysicalAddress + ") [" + Device.ManufacturerSystem.ToString() + "] " + "UNABLE TO ADD FAILED BUS OPERATION!");
                             }
                         }
                     }
@@ -136,7 +136,7 @@ namespace BIG.Database {
                             else
                             {
                                 if (_bigLogger != null)
-                                    _bigLogger.Log((int)Static.Enum.LogLevel.Warning, "AccessControl_RemoveCardFromTransponder card " + CardNumber.ToString() + " to device " + Device.Description + " (" + Device.PhysicalAddress + ") [" + Device.ManufacturerSystem.ToString() + "] " + "UNABLE TO ADD FAILED BUS OPERATION!");
+                                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_WARNING, "AccessControl_RemoveCardFromTransponder card " + CardNumber.ToString() + " to device " + Device.Description + " (" + Device.PhysicalAddress + ") [" + Device.ManufacturerSystem.ToString() + "] " + "UNABLE TO ADD FAILED BUS OPERATION!");
                             }
                         }
                     }
@@ -177,7 +177,7 @@ namespace BIG.Database {
             }
             catch (Exception e) {
                 if (_bigLogger != null)
-                    _bigLogger.Log((int)Static.Enum.LogLevel.Error, GetType().Name, "AccessControl_RemoveCardFromTransponder, exception: ", e.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "AccessControl_RemoveCardFromTransponder, exception: ", e.Message);
                 returnVal = false;
             }
             return returnVal;
@@ -236,7 +236,7 @@ namespace BIG.Database {
             bool bReturn = false;
             ManufacturerSystem = Static.Enum.ManufacturerSystem.NoManufacturer;
             if (_bigLogger != null)
-                _bigLogger.Log((int)Static.Enum.LogLevel.Information, "AccessControl_AddAccess card " + CurrentCard.CardNumber.ToString());
+                _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_INFO, "AccessControl_AddAccess card " + CurrentCard.CardNumber.ToString());
             try {
                 // The environment's lock system is resolved first because every later decision
                 // depends on whether the card's system is compatible with it.
@@ -292,7 +292,7 @@ namespace BIG.Database {
                     else CardEnvToAdd.IsValid = true;
                     if (CardEnvToAdd.SaveChanges(Username)) {
                         if (_bigLogger != null)
-                            _bigLogger.Log((int)Static.Enum.LogLevel.Information, "AccessControl_AddAccess card " + CurrentCard.ID.ToString() + 
+                            _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_INFO, "AccessControl_AddAccess card " + CurrentCard.ID.ToString() + 
                                            " precheck: CurrentCard.State" + CurrentCard.State.ToString() +
                                            "| ForceCardWriteToTransponders:" + ForceCardWriteToTransponders.ToString() + 
                                            "| CardEnvToAdd.IsValid:" + 
@@ -323,7 +323,7 @@ namespace BIG.Database {
             }
             catch (Exception e) {
                 if (_bigLogger != null)
-                    _bigLogger.Log((int)Static.Enum.LogLevel.Error, "AccessControl_AddAccess exception: " + e.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, "AccessControl_AddAccess exception: " + e.Message);
             }
             return bReturn;
         }
@@ -339,7 +339,7 @@ namespace BIG.Database {
             bool bReturn = false;
             ManufacturerSystem = Static.Enum.ManufacturerSystem.NoManufacturer;
             if (_bigLogger != null)
-                _bigLogger.Log((int)Static.Enum.LogLevel.Information, "AccessControl_AddAccess card " + CurrentCard.CardNumber.ToString());
+                _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_INFO, "AccessControl_AddAccess card " + CurrentCard.CardNumber.ToString());
 
             try {
                 ManufacturerSystem = GetAccessManufacturerSystemByEnvironmentID(CardEnvToAdd.IDEnvironment);
@@ -469,7 +469,7 @@ namespace BIG.Database {
                     else CardEnvToAdd.IsValid = true;
                     if (CardEnvToAdd.SaveChanges(Username)) {
                         if (_bigLogger != null)
-                            _bigLogger.Log((int)Static.Enum.LogLevel.Information, "AccessControl_AddAccess card " + CurrentCard.CardNumber.ToString()
+                            _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_INFO, "AccessControl_AddAccess card " + CurrentCard.CardNumber.ToString()
                                            + " precheck: CurrentCard.State:" + CurrentCard.State.ToString()
                                            + "|ForceCardWriteToTransponders:"
                                            + ForceCardWriteToTransponders.ToString()
@@ -521,7 +521,7 @@ namespace BIG.Database {
             }
             catch (Exception e) {
                 if (_bigLogger != null)
-                    _bigLogger.Log((int)Static.Enum.LogLevel.Error, "AccessControl_AddAccess exception: " + e.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, "AccessControl_AddAccess exception: " + e.Message);
             }
             return bReturn;
         }
@@ -560,7 +560,7 @@ namespace BIG.Database {
             }
             catch (Exception e) {
                 if (_bigLogger != null)
-                    _bigLogger.Log((int)Static.Enum.LogLevel.Error, "AddCardToArea exception: " + e.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, "AddCardToArea exception: " + e.Message);
                 bReturn = false;
             }
             return bReturn;

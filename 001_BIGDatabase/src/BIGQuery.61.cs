@@ -221,7 +221,7 @@ namespace BIG.Database
             {
                 if (_bigLogger != null)
                 {
-                    _bigLogger.Log(Shared.Enums.LoggerLevel.Exceptions, "AddCardToCardArea exception: " + c.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, "AddCardToCardArea exception: " + c.Message);
                 }
 
                 result = false;
@@ -242,7 +242,7 @@ namespace BIG.Database
             {
                 if (_bigLogger != null)
                 {
-                    _bigLogger.Log(Shared.Enums.LoggerLevel.Exceptions, "RemoveCardFromCardArea IDCard = " + cardToAdd.ID + "| Area = " + areaToAdd.AreaDescription);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, "RemoveCardFromCardArea IDCard = " + cardToAdd.ID + "| Area = " + areaToAdd.AreaDescription);
                 }
 
                 BIGCardAreaDB currentCardArea = null;
@@ -252,7 +252,7 @@ namespace BIG.Database
                 {
                     if (_bigLogger != null)
                     {
-                        _bigLogger.Log(Shared.Enums.LoggerLevel.Exceptions, "RemoveCardFromCardArea create new card area IDCard = " + cardToAdd.ID + "| IDArea = " + areaToAdd.ID);
+                        _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, "RemoveCardFromCardArea create new card area IDCard = " + cardToAdd.ID + "| IDArea = " + areaToAdd.ID);
                     }
 
                     currentCardArea = new BIGCardAreaDB(ref _bigLogger, _connectionString, true);
@@ -271,7 +271,7 @@ namespace BIG.Database
                     case CardAreaValidKind.NO:
                         if (_bigLogger != null)
                         {
-                            _bigLogger.Log(Shared.Enums.LoggerLevel.Exceptions, "RemoveCardFromCardArea area " + areaToAdd.AreaDescription + " previous NO");
+                            _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, "RemoveCardFromCardArea area " + areaToAdd.AreaDescription + " previous NO");
                         }
 
                         //Non è il caso di fare nulla
@@ -280,7 +280,7 @@ namespace BIG.Database
                     case CardAreaValidKind.YES:
                         if (_bigLogger != null)
                         {
-                            _bigLogger.Log(Shared.Enums.LoggerLevel.Exceptions, "RemoveCardFromCardArea area " + areaToAdd.AreaDescription + " previous YES");
+                            _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, "RemoveCardFromCardArea area " + areaToAdd.AreaDescription + " previous YES");
                         }
 
                         List<BIGEnvironmentDB> foundEnvironments;
@@ -294,7 +294,7 @@ namespace BIG.Database
 
                             if (_bigLogger != null)
                             {
-                                _bigLogger.Log(Shared.Enums.LoggerLevel.Exceptions, "RemoveCardFromCardArea area " + areaToAdd.AreaDescription + " has more child: PARTIAL");
+                                _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, "RemoveCardFromCardArea area " + areaToAdd.AreaDescription + " has more child: PARTIAL");
                             }
                         }
                         else
@@ -302,7 +302,7 @@ namespace BIG.Database
                             currentCardArea.IsValid = CardAreaValidKind.NO;
                             if (_bigLogger != null)
                             {
-                                _bigLogger.Log(Shared.Enums.LoggerLevel.Exceptions, "RemoveCardFromCardArea area " + areaToAdd.AreaDescription + " without child: NO");
+                                _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, "RemoveCardFromCardArea area " + areaToAdd.AreaDescription + " without child: NO");
                             }
                             currentCardArea.SaveChanges(Username);
                         }
@@ -312,7 +312,7 @@ namespace BIG.Database
                     case CardAreaValidKind.PARTIAL:
                         if (_bigLogger != null)
                         {
-                            _bigLogger.Log(Shared.Enums.LoggerLevel.Exceptions, "RemoveCardFromCardArea area " + areaToAdd.AreaDescription + " previous PARTIAL");
+                            _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, "RemoveCardFromCardArea area " + areaToAdd.AreaDescription + " previous PARTIAL");
                         }
 
                         // The scalar is the area's environment count minus this card's invalid
@@ -339,7 +339,7 @@ namespace BIG.Database
 
                             if (_bigLogger != null)
                             {
-                                _bigLogger.Log(Shared.Enums.LoggerLevel.Exceptions, "RemoveCardFromCardArea area " + areaToAdd.AreaDescription + " validCardEnvironmentUnderArea = 0: NO");
+                                _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, "RemoveCardFromCardArea area " + areaToAdd.AreaDescription + " validCardEnvironmentUnderArea = 0: NO");
                             }
                         }
                         else
@@ -348,7 +348,7 @@ namespace BIG.Database
 
                             if (_bigLogger != null)
                             {
-                                _bigLogger.Log(Shared.Enums.LoggerLevel.Exceptions, "RemoveCardFromCardArea area " + areaToAdd.AreaDescription + " validCardEnvironmentUnderArea > 0: PARTIAL");
+                                _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, "RemoveCardFromCardArea area " + areaToAdd.AreaDescription + " validCardEnvironmentUnderArea > 0: PARTIAL");
                             }
 
                             currentCardArea.SaveChanges(Username);
@@ -364,7 +364,7 @@ namespace BIG.Database
                 {
                     if (_bigLogger != null)
                     {
-                        _bigLogger.Log(Shared.Enums.LoggerLevel.Exceptions, "RemoveCardFromCardArea GetAreasByWhereClause " + foundAreas.Count + " CHILDAREAS");
+                        _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, "RemoveCardFromCardArea GetAreasByWhereClause " + foundAreas.Count + " CHILDAREAS");
                     }
 
                     //Cerco la tessera sulle aree contenute in quella aggiunta
@@ -419,7 +419,7 @@ namespace BIG.Database
 
                     if (_bigLogger != null)
                     {
-                        _bigLogger.Log(Shared.Enums.LoggerLevel.Exceptions, "RemoveCardFromCardArea CARDAREA FROM CHILD AREA " + currentCardArea.IsValid);
+                        _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, "RemoveCardFromCardArea CARDAREA FROM CHILD AREA " + currentCardArea.IsValid);
                     }
 
                     currentCardArea.SaveChanges(Username);
@@ -438,7 +438,7 @@ namespace BIG.Database
             {
                 if (_bigLogger != null)
                 {
-                    _bigLogger.Log(Shared.Enums.LoggerLevel.Exceptions, "AddCardToCardArea exception: " + c.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, "AddCardToCardArea exception: " + c.Message);
                 }
 
                 result = false;
@@ -578,7 +578,7 @@ namespace BIG.Database
             {
                 if (_bigLogger != null)
                 {
-                    _bigLogger.Log(Shared.Enums.LoggerLevel.Exceptions, "AccessControl_RemoveAccess exception: " + c.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, "AccessControl_RemoveAccess exception: " + c.Message);
                 }
 
                 result = false;
@@ -730,7 +730,7 @@ namespace BIG.Database
             {
                 if (_bigLogger != null)
                 {
-                    _bigLogger.Log(Shared.Enums.LoggerLevel.Exceptions, GetType().Name, @"AccessControl_RemoveAccessToRoom, exception: ", c.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, @"AccessControl_RemoveAccessToRoom, exception: ", c.Message);
                 }
             }
 
@@ -781,7 +781,7 @@ namespace BIG.Database
             {
                 if (_bigLogger != null)
                 {
-                    _bigLogger.Log(Shared.Enums.LoggerLevel.Exceptions, GetType().Name, @"AccessControl_RemoveAccessToRoom, exception: ", c.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, @"AccessControl_RemoveAccessToRoom, exception: ", c.Message);
                 }
             }
 
@@ -848,7 +848,7 @@ namespace BIG.Database
             {
                 if (_bigLogger != null)
                 {
-                    _bigLogger.Log(Shared.Enums.LoggerLevel.Exceptions, GetType().Name, @"AccessControl_RemoveAccessToRoom, exception: ", c.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, @"AccessControl_RemoveAccessToRoom, exception: ", c.Message);
                 }
             }
 

@@ -53,7 +53,7 @@ namespace BIG.Database
             {
                 if (_bigLogger != null)
                 {
-                    _bigLogger.Log((int)LogVerboseLevel.ERRORI, GetType().Name, "SaveNotificationTimeslots, exception: ", ex.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "SaveNotificationTimeslots, exception: ", ex.Message);
                 }
             }
             finally
@@ -107,7 +107,7 @@ namespace BIG.Database
             {
                 if (_bigLogger != null)
                 {
-                    _bigLogger.Log((int)LogVerboseLevel.ERRORI, GetType().Name, "RemoveNotificationTimeSlots, exception: ", ex.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "RemoveNotificationTimeSlots, exception: ", ex.Message);
                 }
             }
             finally
@@ -202,7 +202,7 @@ namespace BIG.Database
             {
                 if (_bigLogger != null)
                 {
-                    _bigLogger.Log((int)LogVerboseLevel.ERRORI, GetType().Name, "GetNotificationTimeSlotByNotificationIDTimeSlotIDNotificationKind, exception: ", ex.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "GetNotificationTimeSlotByNotificationIDTimeSlotIDNotificationKind, exception: ", ex.Message);
                 }
                 bRes = false;
             }
@@ -251,7 +251,7 @@ namespace BIG.Database
             {
                 if (_bigLogger != null)
                 {
-                    _bigLogger.Log((int)LogVerboseLevel.ERRORI, GetType().Name, "SaveNotificationCalendars, exception: ", ex.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "SaveNotificationCalendars, exception: ", ex.Message);
                 }
             }
             finally
@@ -302,7 +302,7 @@ namespace BIG.Database
             {
                 if (_bigLogger != null)
                 {
-                    _bigLogger.Log((int)LogVerboseLevel.ERRORI, GetType().Name, "RemoveNotificationCalendars, exception: ", ex.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "RemoveNotificationCalendars, exception: ", ex.Message);
                 }
             }
             finally
@@ -392,7 +392,7 @@ namespace BIG.Database
             {
                 if (_bigLogger != null)
                 {
-                    _bigLogger.Log((int)LogVerboseLevel.ERRORI, GetType().Name, "GetNotificationCalendarsByNotificationIDCalendarIDNotificationKind, exception: ", ex.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "GetNotificationCalendarsByNotificationIDCalendarIDNotificationKind, exception: ", ex.Message);
                 }
                 bRes = false;
             }
@@ -474,7 +474,7 @@ namespace BIG.Database
             {
                 if (_bigLogger != null)
                 {
-                    _bigLogger.Log((int)LogVerboseLevel.ERRORI, GetType().Name, "GetNotificationUserPermission, exception: ", ex.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "GetNotificationUserPermission, exception: ", ex.Message);
                 }
                 bRes = false;
             }
@@ -562,7 +562,7 @@ namespace BIG.Database
             {
                 if (_bigLogger != null)
                 {
-                    _bigLogger.Log((int)LogVerboseLevel.ERRORI, GetType().Name, "GetMediaForNotificationFromUserUserGroup, exception: ", ex.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "GetMediaForNotificationFromUserUserGroup, exception: ", ex.Message);
                 }
                 sRes = "";
             }
@@ -635,7 +635,7 @@ namespace BIG.Database
             {
                 if (_bigLogger != null)
                 {
-                    _bigLogger.Log((int)LogVerboseLevel.ERRORI, GetType().Name, "GetMediaForNotificationFromUserUserGroup, exception: ", ex.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "GetMediaForNotificationFromUserUserGroup, exception: ", ex.Message);
                 }
                 sRes = "";
             }
@@ -697,7 +697,7 @@ namespace BIG.Database
             {
                 if (_bigLogger != null)
                 {
-                    _bigLogger.Log((int)LogVerboseLevel.ERRORI, GetType().Name, "GetFirstNotificationByObjectKindAndID, exception: ", ex.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "GetFirstNotificationByObjectKindAndID, exception: ", ex.Message);
                 }
                 bRes = false;
             }
@@ -732,7 +732,7 @@ namespace BIG.Database
             {
                 if (_bigLogger != null)
                 {
-                    _bigLogger.Log((int)LogVerboseLevel.ERRORI, GetType().Name, "GetNotificationByID, exception: ", ex.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "GetNotificationByID, exception: ", ex.Message);
                 }
                 bRes = false;
             }
@@ -838,7 +838,7 @@ namespace BIG.Database
                 ExceptionObj = ex;
                 if (_bigLogger != null)
                 {
-                    _bigLogger.Log((int)LogVerboseLevel.ERRORI, GetType().Name, "SaveNotificationRelation, exception: ", ex.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "SaveNotificationRelation, exception: ", ex.Message);
                 }
             }
             finally
@@ -916,7 +916,7 @@ namespace BIG.Database
                 ExceptionObj = ex;
                 if (_bigLogger != null)
                 {
-                    _bigLogger.Log((int)LogVerboseLevel.ERRORI, GetType().Name, "RemoveNotificationRelation, exception: ", ex.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "RemoveNotificationRelation, exception: ", ex.Message);
                 }
             }
             finally

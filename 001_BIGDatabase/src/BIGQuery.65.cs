@@ -18,9 +18,7 @@ namespace BIG.Database
     using ZXing;
     using System.Linq;
     using System.Security.Cryptography;
-    using ThirdPartFeatures;
     using DocumentFormat.OpenXml.Spreadsheet;
-    using BIG.ThirdPartFeatures.Helikon;
     using PhoneNumbers;
 
     #endregion
@@ -41,8 +39,6 @@ namespace BIG.Database
     using BIG.Database.Classes;
     using BIGServer3;
     using Newtonsoft.Json.Linq;
-    using Microsoft.Web.Administration;
-    using BIG.Agents;
     using System.ServiceProcess;
 
     #endregion
@@ -281,7 +277,7 @@ namespace BIG.Database
                             string TextCardPerKeyPad = TextToSend.Substring(TextToSend.IndexOf("#STARTLIST_KEYPAD") + 17);
                             TextCardPerKeyPad = TextCardPerKeyPad.Substring(0, TextCardPerKeyPad.IndexOf("#ENDLIST_KEYPAD"));
                             List<BIGCardDB> Cards;
-                            if (GetCardsByWhereClause("CARDS.ID_CUSTOMER = "+CurrentCustomer.ID.ToString()+" AND CARDS.VALID = 1 AND CARDS.BUS_WRITTEN = 1 AND CARDS.EXPIRATION_DATE >= GETDATE() AND CARDS.MANUFACTURER_SYSTEM = "+((int)AccessManufacturerSystem.APori).ToString(), out Cards))
+                            if (GetCardsByWhereClause("CARDS.ID_CUSTOMER = "+CurrentCustomer.ID.ToString()+" AND CARDS.VALID = 1 AND CARDS.BUS_WRITTEN = 1 AND CARDS.EXPIRATION_DATE >= GETDATE() AND CARDS.MANUFACTURER_SYSTEM = "+((int)global::BIG.Static.Enum.ManufacturerSystem.APori).ToString(), out Cards))
                             {
                                 for (int i = 0; i < Cards.Count; i++)
                                 {
@@ -669,7 +665,7 @@ namespace BIG.Database
 
             if (!Convert.IsDBNull(Reader["TIMESTAMP"]))
             {
-                AddressesForward.TimeStamp = Convert.ToDateTime(Reader["TIMESTAMP"], BIG.Static.BIG.ITCultureInfo());
+                AddressesForward.TimeStamp = Convert.ToDateTime(Reader["TIMESTAMP"], global::BIG.Static.BIG.ITCultureInfo());
             }
 
             AddressesForward.UpdatePreviousValues();

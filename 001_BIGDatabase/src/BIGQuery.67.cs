@@ -592,7 +592,7 @@ namespace BIG.Database
             if (OnlyVisible)
                 Where += " AND [WCS_DALIGATEWAY_STATEBOX].[VISIBLE] = 1 ";
             if (OnlyDali)
-                Where += string.Format(" AND [WCS_DALIGATEWAY_STATEBOX].[KIND] = {0}", (int)MelvetoWCS_DALIGatewayStateBoxKind.DALI);
+                Where += string.Format(" AND [WCS_DALIGATEWAY_STATEBOX].[KIND] = {0}", (int)global::BIG.Static.Enum.WCSStateBoxKind.DALI);
 
             string Query = @"
                 SELECT 
@@ -629,7 +629,7 @@ namespace BIG.Database
         /// </summary>
         public bool WCSGetDimmerStateBoxesByIDEnvironment(int IDEnvironment, bool OnlyVisible, out List<WCSDALIGatewayStateBox> DALIGatewayStateBoxes)
         {
-            return WCSGetDALIGatewayStateBoxesByWhereClause(string.Format("[CUSTOM_INTERFACE].[ID_ENVIRONMENT] = {0} AND [WCS_DALIGATEWAY_STATEBOX].[KIND] = {1}", IDEnvironment, (int)MelvetoWCS_DALIGatewayStateBoxKind.Dimmer), OnlyVisible, out DALIGatewayStateBoxes, false);
+            return WCSGetDALIGatewayStateBoxesByWhereClause(string.Format("[CUSTOM_INTERFACE].[ID_ENVIRONMENT] = {0} AND [WCS_DALIGATEWAY_STATEBOX].[KIND] = {1}", IDEnvironment, (int)global::BIG.Static.Enum.WCSStateBoxKind.Dimmer), OnlyVisible, out DALIGatewayStateBoxes, false);
         }
 
         public bool WCSGetDALIGatewayStateBoxMastersByQuery(string Query, out List<WCSDALIGatewayStateBoxMaster> DALIGatewayStateBoxes)
@@ -680,13 +680,13 @@ namespace BIG.Database
         {
             // The master DALI and dimmer lookups share one table and differ only in the KIND
             // value.
-            string Query = @"SELECT * FROM WCS_DALIGATEWAY_STATEBOX_MASTER INNER JOIN CUSTOM_INTERFACE ON CUSTOM_INTERFACE.ID=WCS_DALIGATEWAY_STATEBOX_MASTER.ID_CUSTOM_INTERFACE AND CUSTOM_INTERFACE.ID_MASTERZONE=" + IDMasterZone.ToString() + " WHERE WCS_DALIGATEWAY_STATEBOX_MASTER.KIND = " + ((int)MelvetoWCS_DALIGatewayStateBoxKind.DALI).ToString();
+            string Query = @"SELECT * FROM WCS_DALIGATEWAY_STATEBOX_MASTER INNER JOIN CUSTOM_INTERFACE ON CUSTOM_INTERFACE.ID=WCS_DALIGATEWAY_STATEBOX_MASTER.ID_CUSTOM_INTERFACE AND CUSTOM_INTERFACE.ID_MASTERZONE=" + IDMasterZone.ToString() + " WHERE WCS_DALIGATEWAY_STATEBOX_MASTER.KIND = " + ((int)global::BIG.Static.Enum.WCSStateBoxKind.DALI).ToString();
             return WCSGetDALIGatewayStateBoxMastersByQuery(Query, out DALIGatewayStateBoxes);
         }
 
         public bool WCSGetDimmerStateBoxMastersByIDMasterZone(int IDMasterZone, out List<WCSDALIGatewayStateBoxMaster> DALIGatewayStateBoxes)
         {
-            string Query = @"SELECT * FROM WCS_DALIGATEWAY_STATEBOX_MASTER INNER JOIN CUSTOM_INTERFACE ON CUSTOM_INTERFACE.ID=WCS_DALIGATEWAY_STATEBOX_MASTER.ID_CUSTOM_INTERFACE AND CUSTOM_INTERFACE.ID_MASTERZONE=" + IDMasterZone.ToString() + " WHERE WCS_DALIGATEWAY_STATEBOX_MASTER.KIND = " + ((int)MelvetoWCS_DALIGatewayStateBoxKind.Dimmer).ToString();
+            string Query = @"SELECT * FROM WCS_DALIGATEWAY_STATEBOX_MASTER INNER JOIN CUSTOM_INTERFACE ON CUSTOM_INTERFACE.ID=WCS_DALIGATEWAY_STATEBOX_MASTER.ID_CUSTOM_INTERFACE AND CUSTOM_INTERFACE.ID_MASTERZONE=" + IDMasterZone.ToString() + " WHERE WCS_DALIGATEWAY_STATEBOX_MASTER.KIND = " + ((int)global::BIG.Static.Enum.WCSStateBoxKind.Dimmer).ToString();
             return WCSGetDALIGatewayStateBoxMastersByQuery(Query, out DALIGatewayStateBoxes);
         }
     }

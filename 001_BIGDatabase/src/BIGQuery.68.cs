@@ -8,29 +8,11 @@ using System.ServiceProcess;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using System.IO.Compression;
-using Microsoft.Web.Administration;
 
-using BIG.Share;
 using BIG.Database.Classes;
-using BIG.Database.Modules;
-using BIG.Database.Modules.PhoneNumbers;
 using BIG.Database.WCS.GridElements;
-using BIG.Database.Modules.SecurityAndSafety;
-using BIG.Database.Modules.Thermostats;
-using BIG.Static.Gateways.CalraVia.AC145;
-using BIG.Static.Gateways.CalraVia.MyHome;
-using BIG.Static.Gateways.CalraVia.MyHome.Enumerations;
 using BIGServer3;
 using DocumentFormat.OpenXml;
-using BIG.Database.Modules.Profiles;
-using BIG.Static.Gateways.Yanbo;
-using BIG.Static.Gateways.Shelly;
-using BIG.Static.Gateways.Shelly.Shelly1L;
-using BIG.Static.Gateways.Shelly.Shelly1Plus;
-using BIG.Static.Gateways.Shelly.Shelly2Plus;
-using BIG.Static.Gateways.Virtualized;
-using BIG.Static.Gateways.Shelly.ShellyPlugs;
-using BIG.Static.Gateways.Shelly.Shelly2;
 
 namespace BIG.Database
 {

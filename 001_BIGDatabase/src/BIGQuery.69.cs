@@ -3,10 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using BIG.Static;
 using BIG.Static.Enum;
-using BIG.Shared.Classes.Extensions;
 using BIGServer3;
 using BIG.Static.Gateways;
 using BIG.Database.Classes;
+using Priority = BIGServer3.Priority;
 
 namespace BIG.Database
 {
@@ -305,7 +305,7 @@ namespace BIG.Database
                         WHERE 
                             [BIGLOGIC_CONDITIONS].[ID_BIGLogic] = [BIGLOGICS].[ID] AND
                             [BIGLOGIC_CONDITIONS].[Operand1] = '{BIGAddress?.Replace("'", "''")}' AND
-                            [BIGLOGIC_CONDITIONS].[Operand2] IN ('{(int)WCStateType.wcEVENT}', '{(int)WCStateType.wcSTATE}')
+                            [BIGLOGIC_CONDITIONS].[Operand2] IN ('{(int)BIG.Static.Enum.WCStateType.wcEVENT}', '{(int)BIG.Static.Enum.WCStateType.wcSTATE}')
                     ) AND
                     [BIGLOGICS].[Kind] = {(int)BIGLogicKind.blGENERIC_ELABORATION}";
 
@@ -378,7 +378,7 @@ namespace BIG.Database
                             Operand1Kind = BIGLogicOperandKind.boADDRESS,
                             Operand1 = Static.BIG.AddressJoin(SaltoAddress.Address, SaltoAddress.InstanceGUID),
                             Operand2Kind = BIGLogicOperandKind.boVALUE,
-                            Operand2 = ((int)WCStateType.wcEVENT).ToString(),
+                            Operand2 = ((int)global::BIG.Static.Enum.WCStateType.wcEVENT).ToString(),
                             Operator = BIGLogicOperator.boEQ
                         };
                         blc.SaveChanges(System.Reflection.MethodBase.GetCurrentMethod().Name);

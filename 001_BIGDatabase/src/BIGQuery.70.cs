@@ -7,13 +7,7 @@ using System.Security.Principal;
 
 using BIG.Static;
 using BIG.Shared.Classes;
-using BIG.Static.DB;
 
-using BIG.Database.Classes.EmbeddedApps;
-using BIG.Database.Classes.Email;
-using BIG.Database.Classes.Interfaces;
-using BIG.Database.Classes.Web.Panels;
-using BIG.Database.DataSets;
 using BIG.Database.WCS.GridElements;
 using BIG.Database.WCS.Models;
 using BIG.Database.Web;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using BIG.Database.Classes;
-using BIG.Shared;
 using BIG.Static;
 using BIG.Static.Enum.BlackBox;
 

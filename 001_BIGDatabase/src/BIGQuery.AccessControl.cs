@@ -202,7 +202,7 @@ namespace BIG.Database
                 ACException = AccessControlException.DATABASE_ERROR;
                 if (_bigLogger != null)
                 {
-                    _bigLogger.Log((int)BIG.Shared.Classes.Logger.LogTypeId.Error, this.GetType().Name, "AccessControl_SetTemplateToCard, exception: ", ex.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "AccessControl_SetTemplateToCard, exception: ", ex.Message);
                 }
                 
             }
@@ -297,7 +297,7 @@ namespace BIG.Database
                             {
                                 //card need rewrite!!!                    
                                 //the interface need to transponde bacause card is written
-                                this._bigLogger.Log((int)BIG.Shared.Classes.Logger.LogTypeId.Info, "SetTemplateToCard: Card:" + Card.CardNumber.ToString() + " need rewrite!");
+                                this._bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_INFO, "SetTemplateToCard: Card:" + Card.CardNumber.ToString() + " need rewrite!");
                                 // _bigLogger is used here without a null check, unlike the catch
                                 // blocks, so a null logger ends in the catch with DATABASE_ERROR.
                                 if (Card.State == CardState.INSERTED_WRITTEN)
@@ -329,7 +329,7 @@ namespace BIG.Database
                     Card.ValidFromDate = TemplateCard.ValidFromDate;
                     Card.CardAutoCheckIn = TemplateCard.CardAutoCheckIn;
 
-                    _bigLogger.Log((int)BIG.Shared.Classes.Logger.LogTypeId.Info, "AccessControl_TransferParameterBetweenTwoCards: Card:" + Card.CardNumber.ToString() + " | ExpirationDate = " + Card.ExpirationDate.ToString() + " | CardType=" + Card.CardType.ToString());
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_INFO, "AccessControl_TransferParameterBetweenTwoCards: Card:" + Card.CardNumber.ToString() + " | ExpirationDate = " + Card.ExpirationDate.ToString() + " | CardType=" + Card.CardType.ToString());
 
                     // Everything, including a changed system, number or state from the region
                     // above, is persisted only here. An incompatible card keeps those in-memory
@@ -348,7 +348,7 @@ namespace BIG.Database
                 ACException = AccessControlException.DATABASE_ERROR;
                 if (_bigLogger != null)
                 {
-                    _bigLogger.Log((int)BIG.Shared.Classes.Logger.LogTypeId.Error, this.GetType().Name, "AccessControl_TransferParameterBetweenTwoCards, exception: ", ex.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "AccessControl_TransferParameterBetweenTwoCards, exception: ", ex.Message);
                 }
             }
             return result;
@@ -401,7 +401,7 @@ namespace BIG.Database
                     }
                     else
                     {
-                        _bigLogger.Log((int)BIG.Shared.Classes.Logger.LogTypeId.Info, "<<<<<<<<<<<<<<<<<<<<< AccessControl_ApplyTemplateToCards - BIGSERVER3 REFERENCE IS NULL ->  FIND OTHER WAY TO PROPAGATE RESERVED_DB_ACCESSCONTROL_FAILEDOPERATION_INSERTED RESERVED");
+                        _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_INFO, "<<<<<<<<<<<<<<<<<<<<< AccessControl_ApplyTemplateToCards - BIGSERVER3 REFERENCE IS NULL ->  FIND OTHER WAY TO PROPAGATE RESERVED_DB_ACCESSCONTROL_FAILEDOPERATION_INSERTED RESERVED");
                     }
                     return Result;
                 }
@@ -497,7 +497,7 @@ namespace BIG.Database
                 ACException = AccessControlException.DATABASE_ERROR;
                 if (_bigLogger != null)
                 {
-                    _bigLogger.Log((int)BIG.Shared.Classes.Logger.LogTypeId.Error, this.GetType().Name, "AccessControl_ApplyTemplateToCards, exception: ", ex.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "AccessControl_ApplyTemplateToCards, exception: ", ex.Message);
                 }
                 Result = false;
             }
@@ -540,7 +540,7 @@ namespace BIG.Database
                         {
 
                             if (_bigLogger != null)
-                                _bigLogger.Log((int)BIG.Shared.Classes.Logger.LogTypeId.Info, "AccessControl_ApplyGroupToCards: assigning group card with id " + Card.ID.ToString() + " to other cards of kind " + Card.CardKind.ToString());
+                                _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_INFO, "AccessControl_ApplyGroupToCards: assigning group card with id " + Card.ID.ToString() + " to other cards of kind " + Card.CardKind.ToString());
 
                             KindDone.Add(Card.CardKind);
                             if (Card.CardKind == CardKind.VC2)  //Check if card is a VC2
@@ -567,7 +567,7 @@ namespace BIG.Database
 
                                         BIGCardDB NewCard;
                                         this.AccessControl_CreateNewCard(ref BIGServer,
-                                                    Username, WorkStation, CSItr, null, out NewCard, out ACException, BIG.Static.Enum.CardKind.MEMBER_CARD);   //Create Card - not written so that interface will generate a new number for it
+                                                    Username, WorkStation, CSItr, null, out NewCard, out ACException, global::BIG.Static.Enum.CardKind.MEMBER_CARD);   //Create Card - not written so that interface will generate a new number for it
 
                                         // The new card takes the card type of the VC2 template. It
                                         // then needs a fresh number for that type, since the
@@ -578,7 +578,7 @@ namespace BIG.Database
                                         NewCard.SaveChanges(Username);
 
                                         if (_bigLogger != null)
-                                            _bigLogger.Log((int)BIG.Shared.Classes.Logger.LogTypeId.Info, "AccessControl_ApplyGroupToCards CREATED CARD FOR CUSTOMER " + CSItr.Surname + " " + CSItr.Name + " WITH CARD NUMBER " + NewCard.CardNumber.ToString());
+                                            _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_INFO, "AccessControl_ApplyGroupToCards CREATED CARD FOR CUSTOMER " + CSItr.Surname + " " + CSItr.Name + " WITH CARD NUMBER " + NewCard.CardNumber.ToString());
 
                                         NCreatedCards++;
                                             
@@ -595,7 +595,7 @@ namespace BIG.Database
                             sql = "ID_CUSTOMER IN (SELECT ID FROM CUSTOMERS_STAFF WHERE ID_GROUP =" + Card.IDCustomer.ToString() + ") AND VALID = 1 AND CARD_KIND = "+((int)CK).ToString();
                             
                             if (_bigLogger != null)
-                                _bigLogger.Log((int)BIG.Shared.Classes.Logger.LogTypeId.Info, "AccessControl_ApplyGroupToCards load cards to update where  " + sql);
+                                _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_INFO, "AccessControl_ApplyGroupToCards load cards to update where  " + sql);
                             
                             List<BIGCardDB> CDs;
                             if (GetCardsByWhereClause(sql, out CDs))
@@ -604,7 +604,7 @@ namespace BIG.Database
                                 {
                                     BIGCardDB CD = CDs[i];
                                     if (_bigLogger != null)
-                                        _bigLogger.Log((int)BIG.Shared.Classes.Logger.LogTypeId.Info, "AccessControl_ApplyGroupToCards SET TEMPLATE TO CARD " + CD.CardNumber.ToString() + " (ID: " + CD.ID.ToString() + ", Kind: " + CD.CardKind.ToString()+")");                                    
+                                        _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_INFO, "AccessControl_ApplyGroupToCards SET TEMPLATE TO CARD " + CD.CardNumber.ToString() + " (ID: " + CD.ID.ToString() + ", Kind: " + CD.CardKind.ToString()+")");                                    
                                     CardState Cs = CD.State;
                                     // The loop card is copied into Tpl because it is passed by
                                     // ref, and the callee could otherwise reassign the foreach
@@ -657,7 +657,7 @@ namespace BIG.Database
                             NUpdatedCards = NUpdatedCards - NCreatedCards;
 
                             if (_bigLogger != null)
-                                _bigLogger.Log((int)BIG.Shared.Classes.Logger.LogTypeId.Info, "AccessControl_ApplyGroupToCards CREATED " + NCreatedCards.ToString() + " CARDS, UPDATED " + NUpdatedCards.ToString() + " CARDS");
+                                _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_INFO, "AccessControl_ApplyGroupToCards CREATED " + NCreatedCards.ToString() + " CARDS, UPDATED " + NUpdatedCards.ToString() + " CARDS");
                         }
                     }
                 }
@@ -667,7 +667,7 @@ namespace BIG.Database
                 Result = false;
                 if (this._bigLogger != null)
                 {
-                    this._bigLogger.Log((int)BIG.Shared.Classes.Logger.LogTypeId.Error, this.GetType().Name, "AccessControl_ApplyGroupToCards, exception: ", exception.Message);
+                    this._bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "AccessControl_ApplyGroupToCards, exception: ", exception.Message);
                 }
 
             }
@@ -760,7 +760,7 @@ namespace BIG.Database
             string Username, string WorkStation,
             int IDCustomerStaff, int IDReservation,
             out BIGCardDB NewCard, out AccessControlException ACException,
-            BIG.Static.Enum.CardKind CardKind = BIG.Static.Enum.CardKind.MEMBER_CARD)
+            global::BIG.Static.Enum.CardKind CardKind = global::BIG.Static.Enum.CardKind.MEMBER_CARD)
         {
             ACException = AccessControlException.NOERROR;
             BIGServer BIGServer = null;
@@ -784,7 +784,7 @@ namespace BIG.Database
             string Username, string WorkStation,
             BIGCustomerStaffDB Owner, SelraLio Reservation,
             out BIGCardDB NewCard,
-            BIG.Static.Enum.CardKind CardKind = BIG.Static.Enum.CardKind.MEMBER_CARD)
+            global::BIG.Static.Enum.CardKind CardKind = global::BIG.Static.Enum.CardKind.MEMBER_CARD)
         {
 
             AccessControlException ACException;

@@ -3,12 +3,9 @@ using System.Linq;
 using System.Data.SqlClient;
 using System.Collections.Generic;
 using System.Collections;
-using Microsoft.Web.Administration;
 
 using BIG.Static;
 using BIG.Database.Classes;
-using BIG.Database.BuildingCard;
-using BIG.Database.BuildingCard.Classes;
 
 using System.Data;
 
@@ -34,7 +31,7 @@ namespace BIG.Database
             BIGCardDB Card = null;
             // NOT_ALLOWED is the default, so any exception caught below leaves the caller with a
             // denial unless a later result was already assigned before the throw.
-            AccessResult = (int)BIG_ACCESS_RESULT.NOT_ALLOWED;
+            AccessResult = (int)global::BIG.Static.Enum.BIG_ACCESS_RESULT.NOT_ALLOWED;
             try
             {
                 if (_bigLogger != null) _bigLogger.Log(1, "GetAccessResultOnDeviceCentralized: start on cardnumber : " + CardNumber + " or cardCode:" + CardCode);
@@ -60,7 +57,7 @@ namespace BIG.Database
                     if (Card.State == BIG.Static.Enum.CardState.LOCKED || Card.State == BIG.Static.Enum.CardState.LOCKED_BY_DIARY)
                     {
                         if (_bigLogger != null) _bigLogger.Log(1, "GetAccessResultOnDeviceCentralized: CARD " + Card.ID + " LOCKED");
-                        AccessResult = (int)BIG_ACCESS_RESULT.LOCKED_BY_MANAGER;
+                        AccessResult = (int)global::BIG.Static.Enum.BIG_ACCESS_RESULT.LOCKED_BY_MANAGER;
                     }
                     else
                     {
@@ -70,7 +67,7 @@ namespace BIG.Database
                         if (Card.ExpirationDate < DateTime.Now)
                         {
                             if (_bigLogger != null) _bigLogger.Log(1, "GetAccessResultOnDeviceCentralized: CARD " + Card.ID + " EXPIRED");
-                            AccessResult = (int)BIG_ACCESS_RESULT.EXPIRED;
+                            AccessResult = (int)global::BIG.Static.Enum.BIG_ACCESS_RESULT.EXPIRED;
 
                         }
                         else
@@ -127,12 +124,12 @@ namespace BIG.Database
                                         if (todayIsIncalendar[items[0].IDCalendar])
                                         {
                                             if (_bigLogger != null) _bigLogger.Log(1, "GetAccessResultOnDeviceCentralized: CARD " + Card.ID + " CALENDAR OK");
-                                            AccessResult = (int)BIG_ACCESS_RESULT.ALLOWED;
+                                            AccessResult = (int)global::BIG.Static.Enum.BIG_ACCESS_RESULT.ALLOWED;
                                         }
                                         else
                                         {
                                             if (_bigLogger != null) _bigLogger.Log(1, "GetAccessResultOnDeviceCentralized: CARD " + Card.ID + " CALENDAR WRONG!");
-                                            AccessResult = (int)BIG_ACCESS_RESULT.WRONG_CALENDAR;
+                                            AccessResult = (int)global::BIG.Static.Enum.BIG_ACCESS_RESULT.WRONG_CALENDAR;
                                         }
                                         #endregion
 
@@ -140,7 +137,7 @@ namespace BIG.Database
                                     else
                                     {
                                         if (_bigLogger != null) _bigLogger.Log(1, "GetAccessResultOnDeviceCentralized: CARD " + Card.ID + " TIMESLOT WRONG OR NOT EXIST!");
-                                        AccessResult = (int)BIG_ACCESS_RESULT.WRONG_TIMESLOT;
+                                        AccessResult = (int)global::BIG.Static.Enum.BIG_ACCESS_RESULT.WRONG_TIMESLOT;
                                     }
                                     #endregion
 
@@ -151,7 +148,7 @@ namespace BIG.Database
                                 else
                                 {
                                     if (_bigLogger != null) _bigLogger.Log(1, "GetAccessResultOnDeviceCentralized: CARD " + Card.ID + " NO CARD_ENVIRONMENT");
-                                    AccessResult = (int)BIG_ACCESS_RESULT.NOT_ALLOWED;
+                                    AccessResult = (int)global::BIG.Static.Enum.BIG_ACCESS_RESULT.NOT_ALLOWED;
                                 }
                                 #endregion
 
@@ -164,7 +161,7 @@ namespace BIG.Database
                                 if (_bigLogger != null) _bigLogger.Log(1, "GetAccessResultOnDeviceCentralized: CARD " + Card.ID + " STATE NOT REGISTERED OR NOT BUS WRITTEN");
                                 // Covers not-enrolled cards, cards not yet written to the bus and
                                 // cards whose valid-from date is still ahead.
-                                AccessResult = (int)BIG_ACCESS_RESULT.DO_NOT_ENJOY;
+                                AccessResult = (int)global::BIG.Static.Enum.BIG_ACCESS_RESULT.DO_NOT_ENJOY;
                             }
                             #endregion
                         }
@@ -174,7 +171,7 @@ namespace BIG.Database
                 else
                 {
                     if (_bigLogger != null) _bigLogger.Log(1, "GetAccessResultOnDeviceCentralized: CARD " + CardNumber + " or cardCode:" + CardCode + " UNKNOWN OR NOT VALID");
-                    AccessResult = (int)BIG_ACCESS_RESULT.NOT_ALLOWED;
+                    AccessResult = (int)global::BIG.Static.Enum.BIG_ACCESS_RESULT.NOT_ALLOWED;
                 }
 
                 #region === Caso EasyTouch ===
@@ -190,9 +187,9 @@ namespace BIG.Database
                         // calendar and so on) are collapsed to NOT_ALLOWED for this family, so the
                         // device only ever sees the coarser outcome; this relies on the numeric
                         // order of BIG_ACCESS_RESULT values.
-                        if (AccessResult >= (int)BIG_ACCESS_RESULT.EXPIRED)
+                        if (AccessResult >= (int)global::BIG.Static.Enum.BIG_ACCESS_RESULT.EXPIRED)
                         {
-                            AccessResult = (int)BIG_ACCESS_RESULT.NOT_ALLOWED;
+                            AccessResult = (int)global::BIG.Static.Enum.BIG_ACCESS_RESULT.NOT_ALLOWED;
                         }
                         else
                         {
@@ -201,16 +198,16 @@ namespace BIG.Database
                             // unchanged.
                             if (Device.ManufacturerSystem != Static.Enum.ManufacturerSystem.CALRAVIA)
                             {
-                                if (AccessResult == (int)BIG_ACCESS_RESULT.ALLOWED)
+                                if (AccessResult == (int)global::BIG.Static.Enum.BIG_ACCESS_RESULT.ALLOWED)
                                 {
-                                    AccessResult = (int)BIG_ACCESS_RESULT.ALLOWED_FOR_UPDATE;
+                                    AccessResult = (int)global::BIG.Static.Enum.BIG_ACCESS_RESULT.ALLOWED_FOR_UPDATE;
                                 }
                             }
                             else
                             {
-                                if (AccessResult == (int)BIG_ACCESS_RESULT.ALLOWED)
+                                if (AccessResult == (int)global::BIG.Static.Enum.BIG_ACCESS_RESULT.ALLOWED)
                                 {
-                                    AccessResult = (int)BIG_ACCESS_RESULT.ALLOWED_FOR_UPDATE;
+                                    AccessResult = (int)global::BIG.Static.Enum.BIG_ACCESS_RESULT.ALLOWED_FOR_UPDATE;
                                 }
                             }
                         }
@@ -221,7 +218,7 @@ namespace BIG.Database
             }
             catch (Exception ex)
             {
-                if (_bigLogger != null) _bigLogger.Log((int)LogEntryType.ERROR, this.GetType().Name, "GetAccessResultOnDeviceCentralized, exception: ", ex.Message);
+                if (_bigLogger != null) _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetAccessResultOnDeviceCentralized, exception: ", ex.Message);
 
             }
             finally
@@ -265,7 +262,7 @@ namespace BIG.Database
             }
             catch (Exception ex)
             {
-                if (_bigLogger != null) _bigLogger.Log((int)LogEntryType.ERROR, this.GetType().Name, "GetEnvironmentsValidForCard, exception: ", ex.Message);
+                if (_bigLogger != null) _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetEnvironmentsValidForCard, exception: ", ex.Message);
                 b = false;
             }
             return b;
@@ -315,7 +312,7 @@ namespace BIG.Database
             }
             catch (Exception ex)
             {
-                if (_bigLogger != null) _bigLogger.Log((int)LogEntryType.ERROR, this.GetType().Name, "GetEnvironmentsValidForCard, exception: ", ex.Message);
+                if (_bigLogger != null) _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetEnvironmentsValidForCard, exception: ", ex.Message);
                 b = false;
             }
             return b;
@@ -420,7 +417,7 @@ namespace BIG.Database
             }
             catch (Exception ex)
             {
-                if (_bigLogger != null) _bigLogger.Log((int)LogEntryType.ERROR, this.GetType().Name, "GetRoomIDBySuiteID, exception: ", ex.Message);
+                if (_bigLogger != null) _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetRoomIDBySuiteID, exception: ", ex.Message);
                 b1 = false;
             }
             finally
@@ -477,7 +474,7 @@ namespace BIG.Database
             }
             catch (Exception ex)
             {
-                if (_bigLogger != null) _bigLogger.Log((int)LogEntryType.ERROR, this.GetType().Name, "GetSuiteIDByRoomID, exception: ", ex.Message);
+                if (_bigLogger != null) _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetSuiteIDByRoomID, exception: ", ex.Message);
                 b1 = false;
             }
             finally
@@ -533,7 +530,7 @@ namespace BIG.Database
             }
             catch (Exception ex)
             {
-                if (_bigLogger != null) _bigLogger.Log((int)LogEntryType.ERROR, this.GetType().Name, "GetInstanceGUIDFromEnvironmentID, exception: ", ex.Message);
+                if (_bigLogger != null) _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetInstanceGUIDFromEnvironmentID, exception: ", ex.Message);
                 sResult = "";
             }
             finally
@@ -600,7 +597,7 @@ namespace BIG.Database
             }
             catch (Exception ex)
             {
-                if (_bigLogger != null) _bigLogger.Log((int)LogEntryType.ERROR, this.GetType().Name, "GetEnvironmentLockedInfoByID, exception: ", ex.Message);
+                if (_bigLogger != null) _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetEnvironmentLockedInfoByID, exception: ", ex.Message);
                 b = false;
             }
             finally
@@ -687,7 +684,7 @@ namespace BIG.Database
             }
             catch (Exception ex)
             {
-                if (_bigLogger != null) _bigLogger.Log((int)LogEntryType.ERROR, this.GetType().Name, "GetEnvironmentDeviceLockedStateByEnvironmentID , exception: ", ex.Message);
+                if (_bigLogger != null) _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetEnvironmentDeviceLockedStateByEnvironmentID , exception: ", ex.Message);
                 iResult = BIG.Static.Enum.EnvironmentDeviceLockedState.UNLOCKED;
             }
             finally
@@ -795,7 +792,7 @@ namespace BIG.Database
             }
             catch (Exception ex)
             {
-                if (_bigLogger != null) _bigLogger.Log((int)LogEntryType.ERROR, this.GetType().Name, "GetManufacturerSystemByEnvironmentID , exception: ", ex.Message);
+                if (_bigLogger != null) _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetManufacturerSystemByEnvironmentID , exception: ", ex.Message);
                 iResult = BIG.Static.Enum.ManufacturerSystem.CALRAVIA;
             }
             finally
@@ -901,7 +898,7 @@ namespace BIG.Database
             }
             catch (Exception ex)
             {
-                if (_bigLogger != null) _bigLogger.Log((int)LogEntryType.ERROR, this.GetType().Name, "GetAccessStrategyByEnvironmentID , exception: ", ex.Message);
+                if (_bigLogger != null) _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetAccessStrategyByEnvironmentID , exception: ", ex.Message);
                 iResult = BIG.Static.Enum.AccessStrategy.CALENDAR_CHECK;
             }
             finally
@@ -971,7 +968,7 @@ namespace BIG.Database
             }
             catch (Exception ex)
             {
-                if (_bigLogger != null) _bigLogger.Log((int)LogEntryType.ERROR, this.GetType().Name, "GetRoomNumbersByReservationCode , exception: ", ex.Message);
+                if (_bigLogger != null) _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetRoomNumbersByReservationCode , exception: ", ex.Message);
                 b = false;
             }
             finally

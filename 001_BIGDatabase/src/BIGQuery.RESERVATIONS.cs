@@ -1,7 +1,5 @@
 using FMSC = BIG.Static;
-using DatabaseNames = BIG.Static.BIG.DatabaseNames;
 using Enum = BIG.Static.Enum;
-using Log = BIG.Static.BIG.LogFacility;
 using Conversion = BIG.Static.Conversion;
 using System;
 using System.Collections.Generic;

@@ -10,7 +10,6 @@ using System.Globalization;
 using System.IO.Compression;
 using System.Linq;
 using System.Timers;
-using static BIG.Database.Classes.ContactDB.AddressItems;
 
 namespace BIG.Database
 {
@@ -429,7 +428,7 @@ namespace BIG.Database
                 if (_bigLogger != null)
                     _bigLogger.Log(99, "                  - if empty, add records to CALENDARS and CALENDARS_* tables...");
 
-                string strNumCalendars = GetScalarRequestValue("SELECT COUNT(ID) FROM CALENDARS WHERE SYSTEM_DEFINED=" + ((int)BIG.Static.Enum.CalendarKindSystemDefined.Holiday).ToString() + " OR SYSTEM_DEFINED=" + ((int)BIG.Static.Enum.CalendarKindSystemDefined.PreHoliday).ToString() + ";");
+                string strNumCalendars = GetScalarRequestValue("SELECT COUNT(ID) FROM CALENDARS WHERE SYSTEM_DEFINED=" + ((int)global::BIG.Static.Enum.CalendarSystemDefined.Holiday).ToString() + " OR SYSTEM_DEFINED=" + ((int)global::BIG.Static.Enum.CalendarSystemDefined.PreHoliday).ToString() + ";");
 
                 int numCalendars = 0;
                 // A null or non-numeric count is treated as zero, which triggers seeding.
@@ -448,18 +447,18 @@ namespace BIG.Database
                     // SET NOCOUNT ON plus SELECT SCOPE_IDENTITY() makes ExecuteScalar return the
                     // ID of the row just inserted. That ID is needed to link the series and the
                     // aggregations below.
-                    cmd.CommandText = "SET NOCOUNT ON; INSERT INTO [CALENDARS] ([ACTIVE],[SYSTEM_DEFINED],[KIND],[NAME],[DESCRIPTION],[COLOR]) VALUES (" + BIG.Static.Conversion.GetBitFromBoolean(true).ToString() + ", " + ((int)BIG.Static.Enum.CalendarKindSystemDefined.Holiday).ToString() + ", " + ((int)BIG.Static.Enum.CalendarKind.Calendar).ToString() + ", 'Domenica', 'Domenica', " + redColor + ") SELECT SCOPE_IDENTITY() AS ANAID;";
+                    cmd.CommandText = "SET NOCOUNT ON; INSERT INTO [CALENDARS] ([ACTIVE],[SYSTEM_DEFINED],[KIND],[NAME],[DESCRIPTION],[COLOR]) VALUES (" + BIG.Static.Conversion.GetBitFromBoolean(true).ToString() + ", " + ((int)global::BIG.Static.Enum.CalendarSystemDefined.Holiday).ToString() + ", " + ((int)BIG.Static.Enum.CalendarKind.Calendar).ToString() + ", 'Domenica', 'Domenica', " + redColor + ") SELECT SCOPE_IDENTITY() AS ANAID;";
                     Int32 idCalendarWE = Convert.ToInt32(cmd.ExecuteScalar());
                     DateTime dtMin = new DateTime(2013, 1, 6);
                     // This weekly series repeats every 1 unit on the Sunday week-day flag,
                     // forever. The start date is a fixed Sunday, so the series lines up with the
                     // flag. The Saturday series below does the same with a fixed Saturday.
-                    cmd.CommandText = "INSERT INTO [CALENDARS_SERIES] ([ID_CALENDAR],[NAME],[START_DATE],[REPEAT_KIND],[REPEAT_EVERY],[REPEAT_END_KIND],[REPEAT_WEEK_DAYS])  VALUES (" + idCalendarWE.ToString() + ",'Domenica'," + BIG.Static.Conversion.DateTimeToSQL(dtMin) + "," + ((int)BIG.Static.Enum.CalendarSeriesRepeatKindEveryDays.UnitMinutesOrDays).ToString() + ",1," + ((int)BIG.Static.Enum.CalendarSeriesRepeatEndKind.Forever).ToString() + "," + ((int)BIG.Static.Enum.CalendarSeriesRepeatKind.Sunday).ToString() + ");";
+                    cmd.CommandText = "INSERT INTO [CALENDARS_SERIES] ([ID_CALENDAR],[NAME],[START_DATE],[REPEAT_KIND],[REPEAT_EVERY],[REPEAT_END_KIND],[REPEAT_WEEK_DAYS])  VALUES (" + idCalendarWE.ToString() + ",'Domenica'," + BIG.Static.Conversion.DateTimeToSQL(dtMin) + "," + ((int)BIG.Static.Enum.CalendarSeriesRepeatKindEveryDays.UnitMinutesOrDays).ToString() + ",1," + ((int)global::BIG.Static.Enum.CalendarSerieRepeatEndKind.Forever).ToString() + "," + ((int)global::BIG.Static.Enum.CalendarSerieRepeatKind.Sunday).ToString() + ");";
                     cmd.ExecuteNonQuery();
-                    cmd.CommandText = "SET NOCOUNT ON; INSERT INTO [CALENDARS] ([ACTIVE],[SYSTEM_DEFINED],[KIND],[NAME],[DESCRIPTION],[COLOR]) VALUES (" + BIG.Static.Conversion.GetBitFromBoolean(true).ToString() + ", " + ((int)BIG.Static.Enum.CalendarKindSystemDefined.PreHoliday).ToString() + ", " + ((int)BIG.Static.Enum.CalendarKind.Calendar).ToString() + ", 'Sabato', 'Sabato', " + orangeColor + ") SELECT SCOPE_IDENTITY() AS ANAID;";
+                    cmd.CommandText = "SET NOCOUNT ON; INSERT INTO [CALENDARS] ([ACTIVE],[SYSTEM_DEFINED],[KIND],[NAME],[DESCRIPTION],[COLOR]) VALUES (" + BIG.Static.Conversion.GetBitFromBoolean(true).ToString() + ", " + ((int)global::BIG.Static.Enum.CalendarSystemDefined.PreHoliday).ToString() + ", " + ((int)BIG.Static.Enum.CalendarKind.Calendar).ToString() + ", 'Sabato', 'Sabato', " + orangeColor + ") SELECT SCOPE_IDENTITY() AS ANAID;";
                     Int32 idCalendarS = Convert.ToInt32(cmd.ExecuteScalar());
                     DateTime dtMinS = new DateTime(2013, 1, 5);
-                    cmd.CommandText = "INSERT INTO [CALENDARS_SERIES] ([ID_CALENDAR],[NAME],[START_DATE],[REPEAT_KIND],[REPEAT_EVERY],[REPEAT_END_KIND],[REPEAT_WEEK_DAYS])  VALUES (" + idCalendarS.ToString() + ",'Sabato'," + BIG.Static.Conversion.DateTimeToSQL(dtMinS) + "," + ((int)BIG.Static.Enum.CalendarSeriesRepeatKindEveryDays.UnitMinutesOrDays).ToString() + ",1," + ((int)BIG.Static.Enum.CalendarSeriesRepeatEndKind.Forever).ToString() + "," + ((int)BIG.Static.Enum.CalendarSeriesRepeatKind.Saturday).ToString() + ");";
+                    cmd.CommandText = "INSERT INTO [CALENDARS_SERIES] ([ID_CALENDAR],[NAME],[START_DATE],[REPEAT_KIND],[REPEAT_EVERY],[REPEAT_END_KIND],[REPEAT_WEEK_DAYS])  VALUES (" + idCalendarS.ToString() + ",'Sabato'," + BIG.Static.Conversion.DateTimeToSQL(dtMinS) + "," + ((int)BIG.Static.Enum.CalendarSeriesRepeatKindEveryDays.UnitMinutesOrDays).ToString() + ",1," + ((int)global::BIG.Static.Enum.CalendarSerieRepeatEndKind.Forever).ToString() + "," + ((int)global::BIG.Static.Enum.CalendarSerieRepeatKind.Saturday).ToString() + ");";
                     cmd.ExecuteNonQuery();
 
                     //carico le feste nazionali
@@ -482,10 +481,10 @@ namespace BIG.Database
                         // calendars created above as slaves.
                         if (currNation != arrHoliday[0])
                         {
-                            cmd.CommandText = "SET NOCOUNT ON; INSERT INTO [CALENDARS] ([ACTIVE],[SYSTEM_DEFINED],[KIND],[NAME],[DESCRIPTION],[COLOR],COUNTRY_CODE) VALUES (" + BIG.Static.Conversion.GetBitFromBoolean(true).ToString() + ", " + ((int)BIG.Static.Enum.CalendarKindSystemDefined.Holiday).ToString() + ", " + ((int)BIG.Static.Enum.CalendarKind.Calendar).ToString() + ", 'Festivi nazionali', 'Festivi nazionali', " + redColor + ",'" + arrHoliday[0].ToUpper() + "') SELECT SCOPE_IDENTITY() AS ANAID;";
+                            cmd.CommandText = "SET NOCOUNT ON; INSERT INTO [CALENDARS] ([ACTIVE],[SYSTEM_DEFINED],[KIND],[NAME],[DESCRIPTION],[COLOR],COUNTRY_CODE) VALUES (" + BIG.Static.Conversion.GetBitFromBoolean(true).ToString() + ", " + ((int)global::BIG.Static.Enum.CalendarSystemDefined.Holiday).ToString() + ", " + ((int)BIG.Static.Enum.CalendarKind.Calendar).ToString() + ", 'Festivi nazionali', 'Festivi nazionali', " + redColor + ",'" + arrHoliday[0].ToUpper() + "') SELECT SCOPE_IDENTITY() AS ANAID;";
                             idCalendarNation = Convert.ToInt32(cmd.ExecuteScalar());
 
-                            cmd.CommandText = "SET NOCOUNT ON; INSERT INTO [CALENDARS] ([ACTIVE],[SYSTEM_DEFINED],[KIND],[NAME],[DESCRIPTION],[COLOR],COUNTRY_CODE) VALUES (" + BIG.Static.Conversion.GetBitFromBoolean(true).ToString() + ", " + ((int)BIG.Static.Enum.CalendarKindSystemDefined.Holiday).ToString() + ", " + ((int)BIG.Static.Enum.CalendarKind.Aggregation).ToString() + ", 'Festivi', 'Festivi (domenica + festivi nazionali)', " + redColor + ",'" + arrHoliday[0].ToUpper() + "') SELECT SCOPE_IDENTITY() AS ANAID;";
+                            cmd.CommandText = "SET NOCOUNT ON; INSERT INTO [CALENDARS] ([ACTIVE],[SYSTEM_DEFINED],[KIND],[NAME],[DESCRIPTION],[COLOR],COUNTRY_CODE) VALUES (" + BIG.Static.Conversion.GetBitFromBoolean(true).ToString() + ", " + ((int)global::BIG.Static.Enum.CalendarSystemDefined.Holiday).ToString() + ", " + ((int)BIG.Static.Enum.CalendarKind.Aggregation).ToString() + ", 'Festivi', 'Festivi (domenica + festivi nazionali)', " + redColor + ",'" + arrHoliday[0].ToUpper() + "') SELECT SCOPE_IDENTITY() AS ANAID;";
                             idCalendarNationWithWE = Convert.ToInt32(cmd.ExecuteScalar());
 
                             cmd.CommandText = "INSERT INTO [CALENDARS_CALENDARS] ([ID_CALENDAR_MASTER],[ID_CALENDAR_SLAVE]) VALUES (" + idCalendarNationWithWE.ToString() + ", " + idCalendarWE.ToString() + ")";
@@ -494,10 +493,10 @@ namespace BIG.Database
                             cmd.CommandText = "INSERT INTO [CALENDARS_CALENDARS] ([ID_CALENDAR_MASTER],[ID_CALENDAR_SLAVE]) VALUES (" + idCalendarNationWithWE.ToString() + ", " + idCalendarNation.ToString() + ")";
                             cmd.ExecuteNonQuery();
 
-                            cmd.CommandText = "SET NOCOUNT ON; INSERT INTO [CALENDARS] ([ACTIVE],[SYSTEM_DEFINED],[KIND],[NAME],[DESCRIPTION],[COLOR],COUNTRY_CODE) VALUES (" + BIG.Static.Conversion.GetBitFromBoolean(true).ToString() + ", " + ((int)BIG.Static.Enum.CalendarKindSystemDefined.PreHoliday).ToString() + ", " + ((int)BIG.Static.Enum.CalendarKind.Calendar).ToString() + ", 'Prefestivi nazionali', 'Prefestivi nazionali', " + orangeColor + ",'" + arrHoliday[0].ToUpper() + "') SELECT SCOPE_IDENTITY() AS ANAID;";
+                            cmd.CommandText = "SET NOCOUNT ON; INSERT INTO [CALENDARS] ([ACTIVE],[SYSTEM_DEFINED],[KIND],[NAME],[DESCRIPTION],[COLOR],COUNTRY_CODE) VALUES (" + BIG.Static.Conversion.GetBitFromBoolean(true).ToString() + ", " + ((int)global::BIG.Static.Enum.CalendarSystemDefined.PreHoliday).ToString() + ", " + ((int)BIG.Static.Enum.CalendarKind.Calendar).ToString() + ", 'Prefestivi nazionali', 'Prefestivi nazionali', " + orangeColor + ",'" + arrHoliday[0].ToUpper() + "') SELECT SCOPE_IDENTITY() AS ANAID;";
                             idCalendarNationPre = Convert.ToInt32(cmd.ExecuteScalar());
 
-                            cmd.CommandText = "SET NOCOUNT ON; INSERT INTO [CALENDARS] ([ACTIVE],[SYSTEM_DEFINED],[KIND],[NAME],[DESCRIPTION],[COLOR],COUNTRY_CODE) VALUES (" + BIG.Static.Conversion.GetBitFromBoolean(true).ToString() + ", " + ((int)BIG.Static.Enum.CalendarKindSystemDefined.PreHoliday).ToString() + ", " + ((int)BIG.Static.Enum.CalendarKind.Aggregation).ToString() + ", 'Prefestivi', 'Prefestivi (sabato + prefestivi nazionali)', " + orangeColor + ",'" + arrHoliday[0].ToUpper() + "') SELECT SCOPE_IDENTITY() AS ANAID;";
+                            cmd.CommandText = "SET NOCOUNT ON; INSERT INTO [CALENDARS] ([ACTIVE],[SYSTEM_DEFINED],[KIND],[NAME],[DESCRIPTION],[COLOR],COUNTRY_CODE) VALUES (" + BIG.Static.Conversion.GetBitFromBoolean(true).ToString() + ", " + ((int)global::BIG.Static.Enum.CalendarSystemDefined.PreHoliday).ToString() + ", " + ((int)BIG.Static.Enum.CalendarKind.Aggregation).ToString() + ", 'Prefestivi', 'Prefestivi (sabato + prefestivi nazionali)', " + orangeColor + ",'" + arrHoliday[0].ToUpper() + "') SELECT SCOPE_IDENTITY() AS ANAID;";
                             idCalendarNationPreWithWE = Convert.ToInt32(cmd.ExecuteScalar());
 
                             cmd.CommandText = "INSERT INTO [CALENDARS_CALENDARS] ([ID_CALENDAR_MASTER],[ID_CALENDAR_SLAVE]) VALUES (" + idCalendarNationPreWithWE.ToString() + ", " + idCalendarS.ToString() + ")";

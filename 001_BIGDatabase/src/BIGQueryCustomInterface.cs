@@ -87,7 +87,7 @@ namespace BIG.Database
 
                 if (_bigLogger != null)
                 {
-                    _bigLogger.Log((int)BIG.Shared.Classes.logCode.reservedMessage, "GetStateAddressesByIDCustomInterfaceAndEnvironmentID (IDCustomInterface = " + IDCustomInterface.ToString() + "): " + cmd.CommandText);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_INFO, "GetStateAddressesByIDCustomInterfaceAndEnvironmentID (IDCustomInterface = " + IDCustomInterface.ToString() + "): " + cmd.CommandText);
                 }
                 String addrFilter = "";
                 reader = cmd.ExecuteReader();
@@ -110,7 +110,7 @@ namespace BIG.Database
                             addrFilter += "'" + addr.Replace("'", "''") + "'";
                             if (_bigLogger != null)
                             {
-                                _bigLogger.Log((int)BIG.Shared.Classes.logCode.reservedMessage, "function address added :" + addr + "|" + functionName);
+                                _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_INFO, "function address added :" + addr + "|" + functionName);
                             }
                             // The same address may be listed for several functions. Every name is
                             // kept, in row order.
@@ -137,7 +137,7 @@ namespace BIG.Database
                 reader.Close();
                 if (_bigLogger != null)
                 {
-                    _bigLogger.Log((int)BIG.Shared.Classes.logCode.reservedMessage, "GetStateAddressesByIDCustomInterfaceAndEnvironmentID (IDCustomInterface = " + IDCustomInterface.ToString() + ") in clause : " + addrFilter);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_INFO, "GetStateAddressesByIDCustomInterfaceAndEnvironmentID (IDCustomInterface = " + IDCustomInterface.ToString() + ") in clause : " + addrFilter);
                 }
 
                 // With no addresses collected, the detail query is skipped, and the result is an
@@ -206,7 +206,7 @@ namespace BIG.Database
             {
                 if (_bigLogger != null)
                 {
-                    _bigLogger.Log((int)BIG.Shared.Classes.logCode.reservedMessage, this.GetType().Name, "GetStateAddressesByIDCustomInterfaceAndEnvironmentID (IDCustomInterface = " + IDCustomInterface.ToString() + ")", error.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_INFO, this.GetType().Name, "GetStateAddressesByIDCustomInterfaceAndEnvironmentID (IDCustomInterface = " + IDCustomInterface.ToString() + ")", error.Message);
                 }
                 // Partial results are discarded on any exception, and the caller sees only null.
                 addresses = null;
@@ -273,7 +273,7 @@ namespace BIG.Database
             {
                 if (_bigLogger != null)
                 {
-                    _bigLogger.Log((int)BIG.Shared.Classes.logCode.reservedMessage, this.GetType().Name, "GetStateAddressesByIDCustomInterfaceAsString (IDCustomInterface = " + IDCustomInterface.ToString() + ")", error.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_INFO, this.GetType().Name, "GetStateAddressesByIDCustomInterfaceAsString (IDCustomInterface = " + IDCustomInterface.ToString() + ")", error.Message);
                 }
                 // Returns null on failure, not a partial list.
                 addresses = null;
@@ -382,7 +382,7 @@ namespace BIG.Database
             {
                 if (_bigLogger != null)
                 {
-                    _bigLogger.Log((int)BIG.Shared.Classes.logCode.reservedMessage, this.GetType().Name, "GetCommandAddressesByIDCustomInterface (IDCustomInterface = " + IDCustomInterface.ToString() + ")", error.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_INFO, this.GetType().Name, "GetCommandAddressesByIDCustomInterface (IDCustomInterface = " + IDCustomInterface.ToString() + ")", error.Message);
                 }
                 addresses = null;
             }

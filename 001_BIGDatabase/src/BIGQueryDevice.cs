@@ -73,13 +73,13 @@ namespace BIG.Database
                 Device.CheckoutDisabling = (Convert.ToInt32(Reader["CHECKOUT_DISABLING"]));
 
             if (!(System.DBNull.Value.Equals(Reader["MASTER_MANAGED"])))
-                Device.MasterManaged = (Reader["MASTER_MANAGED"].ToString()).GetBoolFromObjectValue();
+                Device.MasterManaged = global::BIG.Static.Conversion.GetBoolFromObjectValue((Reader["MASTER_MANAGED"].ToString()));
 
             if (!(System.DBNull.Value.Equals(Reader["CHECKOUT_RESTOREMASTERSETPOINT"])))
-                Device.CheckoutRestoreMasterSetpoint = (Reader["CHECKOUT_RESTOREMASTERSETPOINT"].ToString()).GetBoolFromObjectValue();
+                Device.CheckoutRestoreMasterSetpoint = global::BIG.Static.Conversion.GetBoolFromObjectValue((Reader["CHECKOUT_RESTOREMASTERSETPOINT"].ToString()));
 
             if (!(System.DBNull.Value.Equals(Reader["CHECKOUT_RESTOREMASTERMODE"])))
-                Device.CheckoutRestoreMasterMode = (Reader["CHECKOUT_RESTOREMASTERMODE"].ToString()).GetBoolFromObjectValue();
+                Device.CheckoutRestoreMasterMode = global::BIG.Static.Conversion.GetBoolFromObjectValue((Reader["CHECKOUT_RESTOREMASTERMODE"].ToString()));
 
             if (!(System.DBNull.Value.Equals(Reader["INSTANCEGUID"])))
                 Device.InstanceGUID = Convert.ToString(Reader["INSTANCEGUID"]);
@@ -88,7 +88,7 @@ namespace BIG.Database
                 Device.UserNameEdit = Convert.ToString(Reader["USERNAME"]);
 
             if (!(System.DBNull.Value.Equals(Reader["REIMPORTED"])))
-                Device.Reimported = (Reader["REIMPORTED"].ToString()).GetBoolFromObjectValue();
+                Device.Reimported = global::BIG.Static.Conversion.GetBoolFromObjectValue((Reader["REIMPORTED"].ToString()));
 
             if (!(System.DBNull.Value.Equals(Reader["MANUFACTURER"])))
                 Device.Manufacturer = Convert.ToString(Reader["MANUFACTURER"]);
@@ -123,31 +123,31 @@ namespace BIG.Database
                 Device.AccessStrategy = (Static.Enum.AccessStrategy)Convert.ToInt32(Reader["ACCESS_STRATEGY"]);
 
             if (!(System.DBNull.Value.Equals(Reader["HANDSHAKE_ENABLED"])))
-                Device.HandshakeEnabled = (Reader["HANDSHAKE_ENABLED"].ToString()).GetBoolFromObjectValue();
+                Device.HandshakeEnabled = global::BIG.Static.Conversion.GetBoolFromObjectValue((Reader["HANDSHAKE_ENABLED"].ToString()));
 
             if (!(System.DBNull.Value.Equals(Reader["NOTIFICATION_METHOD"])))
                 Device.AccessNotificationMethod = (BIG.Static.Enum.AccessNotificationMethod)Convert.ToInt32(Reader["NOTIFICATION_METHOD"]);
 
             if (!(System.DBNull.Value.Equals(Reader["LOCKED"])))
-                Device.Locked = (Reader["LOCKED"].ToString()).GetBoolFromObjectValue();
+                Device.Locked = global::BIG.Static.Conversion.GetBoolFromObjectValue((Reader["LOCKED"].ToString()));
 
             if (!(System.DBNull.Value.Equals(Reader["MAC2_FIRMWARERELEASE"])))
                 Device.MAC2_FirmwareRelease = (Static.Enum.MAC_Release)Convert.ToInt32(Reader["MAC2_FIRMWARERELEASE"]);
 
             if (!(System.DBNull.Value.Equals(Reader["MAC2_USEASPOS"])))
-                Device.MAC2_UseAsPOS = (Reader["MAC2_USEASPOS"].ToString()).GetBoolFromObjectValue();
+                Device.MAC2_UseAsPOS = global::BIG.Static.Conversion.GetBoolFromObjectValue((Reader["MAC2_USEASPOS"].ToString()));
 
             if (!(System.DBNull.Value.Equals(Reader["MAC2_USEASPBI"])))
-                Device.MAC2_UseAsPBI = (Reader["MAC2_USEASPBI"].ToString()).GetBoolFromObjectValue();
+                Device.MAC2_UseAsPBI = global::BIG.Static.Conversion.GetBoolFromObjectValue((Reader["MAC2_USEASPBI"].ToString()));
 
             if (!(System.DBNull.Value.Equals(Reader["MAC2_USEASPROGRAMMER"])))
-                Device.MAC2_UseAsProgrammer = (Reader["MAC2_USEASPROGRAMMER"].ToString()).GetBoolFromObjectValue();
+                Device.MAC2_UseAsProgrammer = global::BIG.Static.Conversion.GetBoolFromObjectValue((Reader["MAC2_USEASPROGRAMMER"].ToString()));
 
             if (!(System.DBNull.Value.Equals(Reader["MAC2_ENABLED"])))
-                Device.MAC2_Enabled = (Reader["MAC2_ENABLED"].ToString()).GetBoolFromObjectValue();
+                Device.MAC2_Enabled = global::BIG.Static.Conversion.GetBoolFromObjectValue((Reader["MAC2_ENABLED"].ToString()));
 
             if (!(System.DBNull.Value.Equals(Reader["MAC2_TIMESLOTENABLED"])))
-                Device.MAC2_TimeslotEnabled = (Reader["MAC2_TIMESLOTENABLED"].ToString()).GetBoolFromObjectValue();
+                Device.MAC2_TimeslotEnabled = global::BIG.Static.Conversion.GetBoolFromObjectValue((Reader["MAC2_TIMESLOTENABLED"].ToString()));
 
             // Prices go through the column's string form and SQLToFloat, not Convert.ToSingle, so
             // their parsing follows that helper's rules, not the current culture.
@@ -164,7 +164,7 @@ namespace BIG.Database
                 Device.MAC2_Price4 = Conversion.SQLToFloat(Reader["MAC2_PRICE4"].ToString());
 
             if (!(System.DBNull.Value.Equals(Reader["POLLING_ENABLED"])))
-                Device.PollingEnabled = (Reader["POLLING_ENABLED"].ToString()).GetBoolFromObjectValue();
+                Device.PollingEnabled = global::BIG.Static.Conversion.GetBoolFromObjectValue((Reader["POLLING_ENABLED"].ToString()));
 
             if (!(System.DBNull.Value.Equals(Reader["POLLING_DELAY"])))
                 Device.PollingDelay = (Convert.ToInt32(Reader["POLLING_DELAY"]));
@@ -176,16 +176,16 @@ namespace BIG.Database
                 Device.BlueWave_TagCodeSecondsDelay = (Convert.ToInt32(Reader["BlueWave_TagCodeSecondsDelay"]));
 
             if (!(System.DBNull.Value.Equals(Reader["ThermostatA_NeutralZone"])))
-                Device.ThermostatA_NeutralZone = (Reader["ThermostatA_NeutralZone"].ToString()).GetBoolFromObjectValue();
+                Device.ThermostatA_NeutralZone = global::BIG.Static.Conversion.GetBoolFromObjectValue((Reader["ThermostatA_NeutralZone"].ToString()));
 
             if (!(System.DBNull.Value.Equals(Reader["ThermostatB_NeutralZone"])))
-                Device.ThermostatB_NeutralZone = (Reader["ThermostatB_NeutralZone"].ToString()).GetBoolFromObjectValue();
+                Device.ThermostatB_NeutralZone = global::BIG.Static.Conversion.GetBoolFromObjectValue((Reader["ThermostatB_NeutralZone"].ToString()));
 
             if (!(System.DBNull.Value.Equals(Reader["Notification"])))
                 Device.Notification = Convert.ToString(Reader["Notification"]);
 
             if (!(System.DBNull.Value.Equals(Reader["MULTIPLE_ACCESS_DEVICE"])))
-                Device.MultipleAccessDevice = (Reader["MULTIPLE_ACCESS_DEVICE"].ToString()).GetBoolFromObjectValue();
+                Device.MultipleAccessDevice = global::BIG.Static.Conversion.GetBoolFromObjectValue((Reader["MULTIPLE_ACCESS_DEVICE"].ToString()));
 
             if (!(System.DBNull.Value.Equals(Reader["VALID_ACCESS_COMMANDS"])))
                 Device.ValidAccessCommands = Convert.ToString(Reader["VALID_ACCESS_COMMANDS"]);
@@ -209,7 +209,7 @@ namespace BIG.Database
                 Device.GatewayDescription = Convert.ToString(Reader["GATEWAYS_DESCRIPTION"]);
 
             if (!(System.DBNull.Value.Equals(Reader["ENABLE_PING"])))
-                Device.EnablePing = (Reader["ENABLE_PING"].ToString()).GetBoolFromObjectValue();
+                Device.EnablePing = global::BIG.Static.Conversion.GetBoolFromObjectValue((Reader["ENABLE_PING"].ToString()));
 
             if (!(System.DBNull.Value.Equals(Reader["PING_DELAY"])))
                 Device.PingDelay = Convert.ToInt32(Reader["PING_DELAY"]);
@@ -264,7 +264,7 @@ namespace BIG.Database
                 Device.Time1 = Convert.ToInt32(Reader["TIME1"].ToString());
 
             if (!(System.DBNull.Value.Equals(Reader["USE_SLAT"])))
-                Device.UseSlat = ((Reader["USE_SLAT"].ToString()).GetBoolFromObjectValue());
+                Device.UseSlat = (global::BIG.Static.Conversion.GetBoolFromObjectValue((Reader["USE_SLAT"].ToString())));
 
             if (!(System.DBNull.Value.Equals(Reader["PROPORTIONAL_3V"])))
                 Device.Proportional3Speed = (BIG.Static.Enum.ThermostatProportional3Speed)Convert.ToInt32(Reader["PROPORTIONAL_3V"].ToString());
@@ -360,10 +360,10 @@ namespace BIG.Database
                 DeviceKindDB.GatewayDataFormat = Reader["GATEWAYDATAFORMAT"].ToString();
 
             if (!(System.DBNull.Value.Equals(Reader["IS_DEFAULT"])))
-                DeviceKindDB.IsDefault = (Reader["IS_DEFAULT"].ToString()).GetBoolFromObjectValue();
+                DeviceKindDB.IsDefault = global::BIG.Static.Conversion.GetBoolFromObjectValue((Reader["IS_DEFAULT"].ToString()));
 
             if (!(System.DBNull.Value.Equals(Reader["DISPLAYED"])))
-                DeviceKindDB.Displayed = (Reader["DISPLAYED"].ToString()).GetBoolFromObjectValue();
+                DeviceKindDB.Displayed = global::BIG.Static.Conversion.GetBoolFromObjectValue((Reader["DISPLAYED"].ToString()));
 
             if (!(System.DBNull.Value.Equals(Reader["ID_IMAGEON"])))
                 DeviceKindDB.IDImageOn = (Convert.ToInt32(Reader["ID_IMAGEON"].ToString()));
@@ -401,7 +401,7 @@ namespace BIG.Database
                 DeviceKindDB.GatewayKind = (BIG.Static.Enum.GatewayKind)Reader["GATEWAY_KIND"];
 
             if (!(System.DBNull.Value.Equals(Reader["SYSTEM_DEFINED"])))
-                DeviceKindDB.SystemDefined = (Reader["SYSTEM_DEFINED"].ToString()).GetBoolFromObjectValue();
+                DeviceKindDB.SystemDefined = global::BIG.Static.Conversion.GetBoolFromObjectValue((Reader["SYSTEM_DEFINED"].ToString()));
 
             BIGImageDB Image;
 

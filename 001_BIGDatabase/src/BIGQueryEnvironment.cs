@@ -152,7 +152,7 @@ namespace BIG.Database
                 "MIN(ISNULL(DATA_PROCESS.ADDRESSES_READINTERVAL, -1)) AS DataProcessReadInterval, " +
                 "MIN(ISNULL(TYPE_ALARM.ADDRESSES_READINTERVAL, -1)) AS TypeAlarmReadInterval " +
                 "FROM ADDRESSES LEFT OUTER JOIN " +
-                "DATA_PROCESS ON DATA_PROCESS.ObjectID=ADDRESSES.ID AND DATA_PROCESS.ObjectKind=" + ((int)BIG.Static.Enum.BIGLogicsObjectKind.Address).ToString() + " LEFT OUTER JOIN " +
+                "DATA_PROCESS ON DATA_PROCESS.ObjectID=ADDRESSES.ID AND DATA_PROCESS.ObjectKind=" + ((int)global::BIG.Static.Enum.DataProcessObjectKind.Address).ToString() + " LEFT OUTER JOIN " +
                 "(SELECT [ID_BIGLogic],[Operand1] AS InstanceGUIDAddress FROM [BIGLOGIC_CONDITIONS] WHERE [Operand1_Kind]=" + ((int)BIG.Static.Enum.LogicsCoditionEntityType.Address).ToString() + " UNION " +
                 "SELECT [ID_BIGLogic],[Operand2] AS InstanceGUIDAddress FROM [BIGLOGIC_CONDITIONS] WHERE [Operand2_Kind]=" + ((int)BIG.Static.Enum.LogicsCoditionEntityType.Address).ToString() + " ) AS tCondition ON tCondition.InstanceGUIDAddress=ADDRESSES.[INSTANCEGUID] + '_' + ADDRESSES.[ADDRESS] LEFT OUTER JOIN " +
                 "BIGLOGICS ON BIGLOGICS.ID=tCondition.[ID_BIGLogic] AND BIGLOGICS.Kind=" + ((int)BIG.Static.Enum.BIGLogicKind.TypeAlarm).ToString() + " LEFT OUTER JOIN " +

@@ -2,6 +2,7 @@ using System;
 using System.Data.SqlClient;
 using BIG.Database.Classes;
 using BIG.Shared.Classes;
+using Enum = BIG.Static.Enum;
 
 namespace BIG.Database
 {
@@ -45,7 +46,7 @@ namespace BIG.Database
                     card.IsValid = Conversion.GetBoolFromObjectValue(Reader["VALID"].ToString());
 
                 if (!DBNull.Value.Equals(Reader["EXPIRATION_DATE"]))
-                    card.ExpirationDate = Convert.ToDateTime(Reader["EXPIRATION_DATE"],BIG.ITCultureInfo());
+                    card.ExpirationDate = Convert.ToDateTime(Reader["EXPIRATION_DATE"],Static.BIG.ITCultureInfo());
 
                 if (!DBNull.Value.Equals(Reader["STATE"]))
                     card.State = (Enum.CardState)Reader["STATE"];
@@ -71,7 +72,7 @@ namespace BIG.Database
                     card.Credit = Conversion.SQLToFloat(Reader["CREDIT"].ToString());
 
                 if (!DBNull.Value.Equals(Reader["VALIDITY_START_DATE"]))
-                    card.ValidFromDate = Convert.ToDateTime(Reader["VALIDITY_START_DATE"], BIG.ITCultureInfo());
+                    card.ValidFromDate = Convert.ToDateTime(Reader["VALIDITY_START_DATE"], Static.BIG.ITCultureInfo());
 
                 if (!DBNull.Value.Equals(Reader["MACPLANTCOODE_DESCRIPTION"]))
                     card.MACPlantCodeDescription = Reader["MACPLANTCOODE_DESCRIPTION"].ToString();
@@ -92,10 +93,10 @@ namespace BIG.Database
                     card.CustomerCity = Conversion.SQLToStr(Cryptography.DecryptMessage(Enum.CryptographyAlgorithm.DES, Convert.ToString(Reader["CITY"]), "<CARD_DATA_KEY>"));
 
                 if (!DBNull.Value.Equals(Reader["DATE_ARRIVAL"]))
-                    card.ReservationArrivalDate = Convert.ToDateTime(Reader["DATE_ARRIVAL"], BIG.ITCultureInfo());
+                    card.ReservationArrivalDate = Convert.ToDateTime(Reader["DATE_ARRIVAL"], Static.BIG.ITCultureInfo());
 
                 if (!DBNull.Value.Equals(Reader["DATE_DEPARTURE"]))
-                    card.ReservationDepartureDate = Convert.ToDateTime(Reader["DATE_DEPARTURE"], BIG.ITCultureInfo());
+                    card.ReservationDepartureDate = Convert.ToDateTime(Reader["DATE_DEPARTURE"], Static.BIG.ITCultureInfo());
 
                 if (!DBNull.Value.Equals(Reader["RESERVATION_STATE"]))
                     card.ReservationState = StringToEnum.ReservationStateFromString(Convert.ToString(Reader["RESERVATION_STATE"]));
@@ -115,10 +116,10 @@ namespace BIG.Database
                     card.IdCreatorUser = Convert.ToInt32(Reader["ID_CREATOR_USER"]);
 
                 if (!DBNull.Value.Equals(Reader["CREATION_DATE"]))
-                    card.CreationDatetime = Convert.ToDateTime(Reader["CREATION_DATE"], BIG.ITCultureInfo());
+                    card.CreationDatetime = Convert.ToDateTime(Reader["CREATION_DATE"], Static.BIG.ITCultureInfo());
 
                 if (!DBNull.Value.Equals(Reader["TEMPLATE"]))
-                    card.Template = Convert.ToString(Reader["TEMPLATE"], BIG.ITCultureInfo());
+                    card.Template = Convert.ToString(Reader["TEMPLATE"], Static.BIG.ITCultureInfo());
             }
             else
             {
@@ -141,7 +142,7 @@ namespace BIG.Database
                     card.IsValid = Conversion.GetBoolFromObjectValue(Reader["VALID"].ToString());
 
                 if (!DBNull.Value.Equals(Reader["EXPIRATION_DATE"]))
-                    card.ExpirationDate = Convert.ToDateTime(Reader["EXPIRATION_DATE"], BIG.ITCultureInfo());
+                    card.ExpirationDate = Convert.ToDateTime(Reader["EXPIRATION_DATE"], Static.BIG.ITCultureInfo());
 
                 if (!DBNull.Value.Equals(Reader["STATE"]))
                     card.State = (Enum.CardState)Reader["STATE"];
@@ -165,7 +166,7 @@ namespace BIG.Database
                     card.Credit = Conversion.SQLToFloat(Reader["CREDIT"].ToString());
 
                 if (!DBNull.Value.Equals(Reader["VALIDITY_START_DATE"]))
-                    card.ValidFromDate = Convert.ToDateTime(Reader["VALIDITY_START_DATE"], BIG.ITCultureInfo());
+                    card.ValidFromDate = Convert.ToDateTime(Reader["VALIDITY_START_DATE"], Static.BIG.ITCultureInfo());
 
                 if (!DBNull.Value.Equals(Reader["MACPLANTCOODE_DESCRIPTION"]))
                     card.MACPlantCodeDescription = Reader["MACPLANTCOODE_DESCRIPTION"].ToString();
@@ -185,10 +186,10 @@ namespace BIG.Database
                     card.CustomerCity = Conversion.SQLToStr(Convert.ToString(Reader["CITY"]));
 
                 if (!DBNull.Value.Equals(Reader["DATE_ARRIVAL"]))
-                    card.ReservationArrivalDate = Convert.ToDateTime(Reader["DATE_ARRIVAL"], BIG.ITCultureInfo());
+                    card.ReservationArrivalDate = Convert.ToDateTime(Reader["DATE_ARRIVAL"], Static.BIG.ITCultureInfo());
 
                 if (!DBNull.Value.Equals(Reader["DATE_DEPARTURE"]))
-                    card.ReservationDepartureDate = Convert.ToDateTime(Reader["DATE_DEPARTURE"], BIG.ITCultureInfo());
+                    card.ReservationDepartureDate = Convert.ToDateTime(Reader["DATE_DEPARTURE"], Static.BIG.ITCultureInfo());
 
                 if (!DBNull.Value.Equals(Reader["RESERVATION_STATE"]))
                     card.ReservationState = StringToEnum.ReservationStateFromString(Convert.ToString(Reader["RESERVATION_STATE"]));
@@ -206,10 +207,10 @@ namespace BIG.Database
                     card.IdCreatorUser = Convert.ToInt32(Reader["ID_CREATOR_USER"]);
 
                 if (!DBNull.Value.Equals(Reader["CREATION_DATE"]))
-                    card.CreationDatetime = Convert.ToDateTime(Reader["CREATION_DATE"], BIG.ITCultureInfo());
+                    card.CreationDatetime = Convert.ToDateTime(Reader["CREATION_DATE"], Static.BIG.ITCultureInfo());
 
                 if (!DBNull.Value.Equals(Reader["TEMPLATE"]))
-                    card.Template = Convert.ToString(Reader["TEMPLATE"], BIG.ITCultureInfo());
+                    card.Template = Convert.ToString(Reader["TEMPLATE"], Static.BIG.ITCultureInfo());
             }
             return card;
         }
@@ -224,7 +225,7 @@ namespace BIG.Database
                 pub.ID = Convert.ToInt32(Reader["ID"]);
 
             if (!DBNull.Value.Equals(Reader["TIMESTAMP"]))
-                pub.TimeStamp = Convert.ToDateTime(Reader["TIMESTAMP"], BIG.ITCultureInfo());
+                pub.TimeStamp = Convert.ToDateTime(Reader["TIMESTAMP"], Static.BIG.ITCultureInfo());
 
             if (!DBNull.Value.Equals(Reader["ID_CARD"]))
                 pub.IDCard = Convert.ToInt32(Reader["ID_CARD"]);

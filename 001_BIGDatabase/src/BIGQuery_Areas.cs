@@ -115,7 +115,7 @@ namespace BIG.Database
                         // prendo tutti i device dell'ambiente che hanno accesso
                         // se sono tutti MERGE o VDE il risultato è quell'accesso (VDE o MERGE)
                         // se c'è anche un ambiente codificato ABB il risultato è ABB
-                        accesscommand.CommandText = "SELECT DISTINCT DEVICES.ACCESS_STRATEGY FROM ENVIRONMENT INNER JOIN ENVIRONMENT_DEVICES ON ENVIRONMENT.ID = ENVIRONMENT_DEVICES.ID_ENVIRONMENT INNER JOIN DEVICES ON ENVIRONMENT_DEVICES.ID_DEVICE = DEVICES.ID INNER JOIN KNOWN_DEVICES ON DEVICES.ID_MELVETO_DEVICE = KNOWN_DEVICES.ID WHERE ENVIRONMENT.ID=" + EnvHaveAccessPermission[i].ToString() + " AND (KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)MelvetoDeviceFamily.Keypad).ToString() + " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)MelvetoDeviceFamily.Thermostat).ToString() + " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)MelvetoDeviceFamily.Actuator).ToString() + " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)MelvetoDeviceFamily.ActuatorGateway).ToString() + " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)MelvetoDeviceFamily.Display).ToString() + " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)MelvetoDeviceFamily.Remote_Thermoregulation).ToString() + " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)MelvetoDeviceFamily.MIXER).ToString() + " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)MelvetoDeviceFamily.DigitalOut).ToString() + " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)MelvetoDeviceFamily.RemoteMonitoring).ToString() + ")";
+                        accesscommand.CommandText = "SELECT DISTINCT DEVICES.ACCESS_STRATEGY FROM ENVIRONMENT INNER JOIN ENVIRONMENT_DEVICES ON ENVIRONMENT.ID = ENVIRONMENT_DEVICES.ID_ENVIRONMENT INNER JOIN DEVICES ON ENVIRONMENT_DEVICES.ID_DEVICE = DEVICES.ID INNER JOIN KNOWN_DEVICES ON DEVICES.ID_MELVETO_DEVICE = KNOWN_DEVICES.ID WHERE ENVIRONMENT.ID=" + EnvHaveAccessPermission[i].ToString() + " AND (KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)DeviceFamily.Keypad).ToString() + " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)DeviceFamily.Thermostat).ToString() + " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)DeviceFamily.Actuator).ToString() + " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)DeviceFamily.ActuatorGateway).ToString() + " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)DeviceFamily.Display).ToString() + " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)DeviceFamily.Remote_Thermoregulation).ToString() + " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)DeviceFamily.MIXER).ToString() + " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)DeviceFamily.DigitalOut).ToString() + " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)DeviceFamily.RemoteMonitoring).ToString() + ")";
                         SQLReader = accesscommand.ExecuteReader();
 
                         if (SQLReader.HasRows)
@@ -150,7 +150,7 @@ namespace BIG.Database
                         SQLReader.Close();
 
                         // controllo lo stato delle serrature
-                        accesscommand.CommandText = "SELECT DISTINCT ISNULL([LOCKED], 0) AS LOCKED FROM [DEVICES] WHERE [ID_MELVETO_DEVICE] IN (SELECT [ID] FROM [KNOWN_DEVICES] WHERE [DEVICE_FAMILY] IN (" + ((int)MelvetoDeviceFamily.Keypad).ToString() + ", " + ((int)MelvetoDeviceFamily.DigitalOut).ToString() + ")) AND [ID] IN (SELECT [ID_DEVICE] FROM [ENVIRONMENT_DEVICES] WHERE [ID_ENVIRONMENT]=" + EnvHaveAccessPermission[i] + ")";
+                        accesscommand.CommandText = "SELECT DISTINCT ISNULL([LOCKED], 0) AS LOCKED FROM [DEVICES] WHERE [ID_MELVETO_DEVICE] IN (SELECT [ID] FROM [KNOWN_DEVICES] WHERE [DEVICE_FAMILY] IN (" + ((int)DeviceFamily.Keypad).ToString() + ", " + ((int)DeviceFamily.DigitalOut).ToString() + ")) AND [ID] IN (SELECT [ID_DEVICE] FROM [ENVIRONMENT_DEVICES] WHERE [ID_ENVIRONMENT]=" + EnvHaveAccessPermission[i] + ")";
                         SQLReader = accesscommand.ExecuteReader();
                         if (SQLReader.HasRows)
                         {
@@ -193,7 +193,7 @@ namespace BIG.Database
 
 
                         // controllo la compatibilità dei device
-                        accesscommand.CommandText = "SELECT DISTINCT KNOWN_DEVICES.MANUFACTURER_SYSTEM FROM ENVIRONMENT INNER JOIN ENVIRONMENT_DEVICES ON ENVIRONMENT.ID = ENVIRONMENT_DEVICES.ID_ENVIRONMENT INNER JOIN DEVICES ON ENVIRONMENT_DEVICES.ID_DEVICE = DEVICES.ID INNER JOIN KNOWN_DEVICES ON DEVICES.ID_MELVETO_DEVICE = KNOWN_DEVICES.ID WHERE ENVIRONMENT.ID=" + EnvHaveAccessPermission[i] + " AND (KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)MelvetoDeviceFamily.Keypad).ToString() + " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)MelvetoDeviceFamily.Thermostat).ToString() + " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)MelvetoDeviceFamily.Actuator).ToString() + " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)MelvetoDeviceFamily.ActuatorGateway).ToString() + " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)MelvetoDeviceFamily.Display).ToString() + " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)MelvetoDeviceFamily.Remote_Thermoregulation).ToString() + " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)MelvetoDeviceFamily.DigitalOut).ToString() + " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)MelvetoDeviceFamily.MIXER).ToString() + " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)MelvetoDeviceFamily.RemoteMonitoring).ToString() + ");";
+                        accesscommand.CommandText = "SELECT DISTINCT KNOWN_DEVICES.MANUFACTURER_SYSTEM FROM ENVIRONMENT INNER JOIN ENVIRONMENT_DEVICES ON ENVIRONMENT.ID = ENVIRONMENT_DEVICES.ID_ENVIRONMENT INNER JOIN DEVICES ON ENVIRONMENT_DEVICES.ID_DEVICE = DEVICES.ID INNER JOIN KNOWN_DEVICES ON DEVICES.ID_MELVETO_DEVICE = KNOWN_DEVICES.ID WHERE ENVIRONMENT.ID=" + EnvHaveAccessPermission[i] + " AND (KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)DeviceFamily.Keypad).ToString() + " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)DeviceFamily.Thermostat).ToString() + " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)DeviceFamily.Actuator).ToString() + " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)DeviceFamily.ActuatorGateway).ToString() + " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)DeviceFamily.Display).ToString() + " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)DeviceFamily.Remote_Thermoregulation).ToString() + " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)DeviceFamily.DigitalOut).ToString() + " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)DeviceFamily.MIXER).ToString() + " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)DeviceFamily.RemoteMonitoring).ToString() + ");";
                         SQLReader = accesscommand.ExecuteReader();
 
 
@@ -229,7 +229,7 @@ namespace BIG.Database
 
                         if (manufSystem == ManufacturerSystem.MAC2 || manufSystem == ManufacturerSystem.MERGE || manufSystem == ManufacturerSystem.MERGE_Actuator)
                         {
-                            accesscommand.CommandText = "SELECT DISTINCT DEVICES.MAC2_TIMESLOTENABLED FROM ENVIRONMENT INNER JOIN ENVIRONMENT_DEVICES ON ENVIRONMENT.ID = ENVIRONMENT_DEVICES.ID_ENVIRONMENT INNER JOIN DEVICES ON ENVIRONMENT_DEVICES.ID_DEVICE = DEVICES.ID INNER JOIN KNOWN_DEVICES ON DEVICES.ID_MELVETO_DEVICE = KNOWN_DEVICES.ID WHERE ENVIRONMENT.ID=" + EnvHaveAccessPermission[i] + " AND (KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)MelvetoDeviceFamily.Keypad).ToString() + " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)MelvetoDeviceFamily.Thermostat).ToString() + " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)MelvetoDeviceFamily.DigitalOut).ToString() + " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)MelvetoDeviceFamily.Actuator).ToString() + " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)MelvetoDeviceFamily.ActuatorGateway).ToString() + ");";
+                            accesscommand.CommandText = "SELECT DISTINCT DEVICES.MAC2_TIMESLOTENABLED FROM ENVIRONMENT INNER JOIN ENVIRONMENT_DEVICES ON ENVIRONMENT.ID = ENVIRONMENT_DEVICES.ID_ENVIRONMENT INNER JOIN DEVICES ON ENVIRONMENT_DEVICES.ID_DEVICE = DEVICES.ID INNER JOIN KNOWN_DEVICES ON DEVICES.ID_MELVETO_DEVICE = KNOWN_DEVICES.ID WHERE ENVIRONMENT.ID=" + EnvHaveAccessPermission[i] + " AND (KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)DeviceFamily.Keypad).ToString() + " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)DeviceFamily.Thermostat).ToString() + " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)DeviceFamily.DigitalOut).ToString() + " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)DeviceFamily.Actuator).ToString() + " OR KNOWN_DEVICES.DEVICE_FAMILY=" + ((int)DeviceFamily.ActuatorGateway).ToString() + ");";
                             SQLReader = accesscommand.ExecuteReader();
                             if (SQLReader.HasRows)
                             {
@@ -289,7 +289,7 @@ namespace BIG.Database
             {
                 if (_bigLogger != null)
                 {
-                    _bigLogger.Log(Logger.severity.level99, this.GetType().Name, "GetAreaForAccessMaintenanceByInstanceGUID, exception: ", e.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ALWAYS, this.GetType().Name, "GetAreaForAccessMaintenanceByInstanceGUID, exception: ", e.Message);
                 }
                 retVal = false;
             }
@@ -321,7 +321,7 @@ namespace BIG.Database
             {
                 if (_bigLogger != null)
                 {
-                    _bigLogger.Log(Logger.severity.level99, this.GetType().Name, "GetAreaForAccessMaintenanceByInstanceGUID, exception: ", e.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ALWAYS, this.GetType().Name, "GetAreaForAccessMaintenanceByInstanceGUID, exception: ", e.Message);
                 }
                 retVal = false;
             }
@@ -360,7 +360,7 @@ namespace BIG.Database
             {
                 if (_bigLogger != null)
                 {
-                    _bigLogger.Log(Logger.severity.level99, this.GetType().Name, "GetAreasTreeByWhereClause, exception: ", e.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ALWAYS, this.GetType().Name, "GetAreasTreeByWhereClause, exception: ", e.Message);
                 }
                 retVal = false;
             }
@@ -398,7 +398,7 @@ namespace BIG.Database
             {
                 if (_bigLogger != null)
                 {
-                    _bigLogger.Log(Logger.severity.level99, this.GetType().Name, "LoadAreaChildren, exception: ", e.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ALWAYS, this.GetType().Name, "LoadAreaChildren, exception: ", e.Message);
                 }
                 retVal = false;
             }
@@ -488,7 +488,7 @@ namespace BIG.Database
             {
                 if (_bigLogger != null)
                 {
-                    _bigLogger.Log(Logger.severity.level99, this.GetType().Name, "GetAreasByWhereClause WHERE='" + Where + "', exception: ", e.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ALWAYS, this.GetType().Name, "GetAreasByWhereClause WHERE='" + Where + "', exception: ", e.Message);
                 }
                 retVal = false;
             }
@@ -519,7 +519,7 @@ namespace BIG.Database
             {
                 if (_bigLogger != null)
                 {
-                    _bigLogger.Log(Logger.severity.level99, this.GetType().Name, "GetAreasByWhereClause WHERE='" + Where + "', exception: ", e.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ALWAYS, this.GetType().Name, "GetAreasByWhereClause WHERE='" + Where + "', exception: ", e.Message);
                 }
                 retVal = false;
             }
@@ -586,7 +586,7 @@ namespace BIG.Database
             {
                 if (_bigLogger != null)
                 {
-                    _bigLogger.Log(Logger.severity.level99, this.GetType().Name, "GetAreasByQuery query='" + Query + "', exception: ", e.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ALWAYS, this.GetType().Name, "GetAreasByQuery query='" + Query + "', exception: ", e.Message);
                 }
                 retVal = false;
             }
@@ -713,7 +713,7 @@ namespace BIG.Database
             {
                 if (_bigLogger != null)
                 {
-                    _bigLogger.Log(Logger.severity.level99, this.GetType().Name, "GetAreaIDsByIDEnvironment", e.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ALWAYS, this.GetType().Name, "GetAreaIDsByIDEnvironment", e.Message);
                 }
             }
             finally
@@ -756,7 +756,7 @@ namespace BIG.Database
             {
                 if (_bigLogger != null)
                 {
-                    _bigLogger.Log(Logger.severity.level99, this.GetType().Name, "EnvironmentIDRelatedToArea", e.Message);
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ALWAYS, this.GetType().Name, "EnvironmentIDRelatedToArea", e.Message);
                 }
             }
             return retVal;

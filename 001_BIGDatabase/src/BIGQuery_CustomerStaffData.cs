@@ -6,7 +6,6 @@ using System.Runtime.CompilerServices;
 using System.Data.SqlClient;
 #endregion using
 using BIG.Database.Classes;
-using BIG.Shared;
 using System.Security.Cryptography;
 
 namespace BIG.Database

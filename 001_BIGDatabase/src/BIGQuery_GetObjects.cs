@@ -565,7 +565,7 @@ namespace BIG.Database
 
                                     "FROM [TYPE_ALARM] " +
                                     "LEFT OUTER JOIN [NOTIFICATION_RELATIONS] NTRUE " +
-                                    "ON NTRUE.[ObjectID] =[TYPE_ALARM].[ID] AND NTRUE.[ObjectKind]="+((int)BIGNotificationKind.NOTIFTRUE).ToString()+" "+
+                                    "ON NTRUE.[ObjectID] =[TYPE_ALARM].[ID] AND NTRUE.[ObjectKind]="+((int)global::BIG.Static.Enum.NotificationObjectKind.NOTIFTRUE).ToString()+" "+
                                     "GROUP BY [TYPE_ALARM].[ID]" +
                                    ",[TYPE_ALARM].[DESCRIPTION]" +
                                      ",[MESSAGE]" +
@@ -590,7 +590,7 @@ namespace BIG.Database
                                     ") AS T1 " +
 
                                     "LEFT OUTER JOIN [NOTIFICATION_RELATIONS] NFALSE " +
-                                    "ON NFALSE.[ObjectID] =[T1].[ID] AND NFALSE.[ObjectKind]=" + ((int)BIGNotificationKind.NOTIFFALSE).ToString() + " "+
+                                    "ON NFALSE.[ObjectID] =[T1].[ID] AND NFALSE.[ObjectKind]=" + ((int)global::BIG.Static.Enum.NotificationObjectKind.NOTIFFALSE).ToString() + " "+
                                     "GROUP BY [T1].[ID]" +
                                     ",[DESCRIPTION]" +
                                     ",[MESSAGE]" +
@@ -664,10 +664,10 @@ namespace BIG.Database
                     for (int i = 0; i < AlarmTypes.Count; i++)
                     {
                      
-                        cmd.CommandText = "SELECT CONVERT(varchar(max), ISNULL((SELECT CONVERT(varchar(10), [ID_Notification]) + '|' FROM [NOTIFICATION_RELATIONS] WHERE [ObjectKind]=" +((int)BIGNotificationKind.NOTIFTRUE).ToString()+" AND [ObjectID]=" + AlarmTypes[i].ID.ToString() + " FOR XML PATH ('')), '')) AS IDsNotificationTrue";
+                        cmd.CommandText = "SELECT CONVERT(varchar(max), ISNULL((SELECT CONVERT(varchar(10), [ID_Notification]) + '|' FROM [NOTIFICATION_RELATIONS] WHERE [ObjectKind]=" +((int)global::BIG.Static.Enum.NotificationObjectKind.NOTIFTRUE).ToString()+" AND [ObjectID]=" + AlarmTypes[i].ID.ToString() + " FOR XML PATH ('')), '')) AS IDsNotificationTrue";
                         AlarmTypes[i].AlarmNotificationIDs = cmd.ExecuteScalar().ToString();
 
-                        cmd.CommandText = "SELECT CONVERT(varchar(max), ISNULL((SELECT CONVERT(varchar(10), [ID_Notification]) + '|' FROM [NOTIFICATION_RELATIONS] WHERE [ObjectKind]="+ ((int)BIGNotificationKind.NOTIFFALSE).ToString()+" AND [ObjectID]=" + AlarmTypes[i].ID.ToString() + " FOR XML PATH ('')), '')) AS IDsNotificationTrue";
+                        cmd.CommandText = "SELECT CONVERT(varchar(max), ISNULL((SELECT CONVERT(varchar(10), [ID_Notification]) + '|' FROM [NOTIFICATION_RELATIONS] WHERE [ObjectKind]="+ ((int)global::BIG.Static.Enum.NotificationObjectKind.NOTIFFALSE).ToString()+" AND [ObjectID]=" + AlarmTypes[i].ID.ToString() + " FOR XML PATH ('')), '')) AS IDsNotificationTrue";
                         AlarmTypes[i].NoAlarmNotificationIDs = cmd.ExecuteScalar().ToString();
                     }
                 }

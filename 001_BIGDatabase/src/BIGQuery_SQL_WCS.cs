@@ -5,7 +5,6 @@ using System.Data.SqlClient;
 using System.Linq;
 using BIG.Static.Enum;
 using BIG.Database.WCS.DBClasses;
-using BIG.Database.Models.DBClasses;
 using BIG.Shared.Classes;
 
 namespace BIG.Database

@@ -6,6 +6,7 @@ using BIG.Static;
 using BIG.Static.Enum;
 using BIG.Database.Classes;
 using BIGServer3;
+using Priority = BIGServer3.Priority;
 
 namespace BIG.Database
 {

@@ -6,7 +6,6 @@ using System.Security.Cryptography;
 using BIG.Database.Classes;
 using BIG.Database.Classes.Web;
 using BIG.Shared.Classes;
-using BIG.Shared.Interfaces;
 using BIG.Static.Enum;
 using BIGServer3;
 using BIG.Database;
@@ -137,9 +136,9 @@ namespace BIG.Database
 			return Result;
 		}
 
-		public HiLevelDataFormat IsValidValueForAddress(string InstanceGUI, string Address, string Value)
+		public BIG.Static.Enum.HiLevelDataFormat IsValidValueForAddress(string InstanceGUI, string Address, string Value)
 		{
-			HiLevelDataFormat HiLevelDataFormatResult = HiLevelDataFormat.Invalid;
+			BIG.Static.Enum.HiLevelDataFormat HiLevelDataFormatResult = BIG.Static.Enum.HiLevelDataFormat.Invalid;
 
 			if (bigQuery != null)
 			{

@@ -659,7 +659,7 @@ namespace BIG.Database {
             }
             return 0;
         }
-        public Web.BIGCustomInterfaceSimple GetCustomInterfaceSimple(int Index) {
+        public Classes.Web.BIGCustomInterfaceSimple GetCustomInterfaceSimple(int Index) {
             if (listCustomInterfacesSimple != null && Index < listCustomInterfacesSimple.Count) {
                 return listCustomInterfacesSimple[Index];
             }
@@ -675,7 +675,7 @@ namespace BIG.Database {
         /// The exception reported by the query is discarded, so the caller sees only the returned
         /// object or null.
         /// </summary>
-        public Web.BIGCustomInterface GetCustomInterfaceByID(int ID) {
+        public Classes.Web.BIGCustomInterface GetCustomInterfaceByID(int ID) {
             Exception eThrow = null;
             if (bigQuery != null) {
                 return bigQuery.GetCustomInterfaceByID(ID, out eThrow);
@@ -712,7 +712,7 @@ namespace BIG.Database {
             return 0;
         }
 
-        public Web.BIGComponentGUI GetComponent(int Index) {
+        public Classes.Web.BIGComponentGUI GetComponent(int Index) {
             if (listComponents != null && Index < listComponents.Count) {
                 return listComponents[Index];
             }
@@ -736,7 +736,7 @@ namespace BIG.Database {
                 retVal.readOnlyCommandAddress = bigQuery.GetReadonlyCommandAddressesByIDCustomInterface(ID, IDUser, out eThrow);
                 retVal.invisibleScenario = bigQuery.GetInvisibleScenarioByIDCustomInterface(ID, IDUser, out eThrow);
 
-                List<Web.BIGCustomInterfaceAddress> ListAddresses_States = bigQuery.GetStateAddressesByIDCustomInterface(ID, UserLanguage, out eThrow);
+                List<Classes.Web.BIGCustomInterfaceAddress> ListAddresses_States = bigQuery.GetStateAddressesByIDCustomInterface(ID, UserLanguage, out eThrow);
                 retVal.Components = bigQuery.GetGUIComponentDBByIDCustomInterface(retVal.ID, UserLanguage, ShowGroups, retVal.invisibleStateAddress, retVal.readOnlyCommandAddress, retVal.invisibleScenario, ListAddresses_States);
             }
             return retVal;

@@ -1,18 +1,11 @@
 using BIG.Static.Enum;
-using BIG.Static.BIGLanguage.Class;
 using BIG.Static;
 
 using BIG.Database.Classes;
 using BIG.Database.Classes.Web;
-using BIG.Database.Static;
 
-using BIG.Logger;
 
-using BIGQR;
-using BIGReader;
 
-using Customers.API;
-using Customers.Classes;
 
 using System;
 using System.Collections.Generic;

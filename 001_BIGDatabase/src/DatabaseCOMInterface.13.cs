@@ -1,5 +1,4 @@
 using BIG.Database.Classes;
-using BIG.Database.ModelClasses;
 using System;
 using System.Collections.Generic;
 

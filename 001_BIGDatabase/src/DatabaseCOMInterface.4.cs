@@ -1,5 +1,4 @@
 using BIG.Database.Classes;
-using BIG.Database.Enum;
 using BIG.Shared.Classes;
 using BIG.Static;
 using BIG.Static.Enum;
@@ -11,7 +10,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Runtime.InteropServices;
-using BIG.Database.DBDaos;
 
 namespace BIG.Database
 {

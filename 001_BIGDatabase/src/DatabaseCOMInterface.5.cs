@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
 using BIG.Database.Classes;
-using BIG.Licence;
 using BIG.Shared.Classes;
 using BIG.Static;
 using BIG.Static.Enum;

@@ -401,7 +401,7 @@ PAYMENT_PROFILES.DISCOUNT_1, PAYMENT_PROFILES.DISCOUNT_2, PAYMENT_PROFILES.DISCO
                                 " INNER JOIN EMERGENCY_LAMPS_EMERGENCY_LAMPS_GROUPS ON" +
                                 " EMERGENCY_LAMPS_EMERGENCY_LAMPS_GROUPS.ID_EMERGENCY_LAMPS_GROUP = EMERGENCY_LAMPS_GROUPS.ID " +
                                  "left join NOTIFICATION_RELATIONS ON " +
-                                " NOTIFICATION_RELATIONS.ObjectID = EMERGENCY_LAMPS_GROUPS.ID AND ObjectKind = " + (int)Enum.ObjectKind.EMERGENCY_LAMPS_GROUP +
+                                " NOTIFICATION_RELATIONS.ObjectID = EMERGENCY_LAMPS_GROUPS.ID AND ObjectKind = " + (int)global::BIG.Static.Enum.NotificationObjectKind.EMERGENCY_LAMPS_GROUP +
                                 " LEFT JOIN NOTIFICATIONS ON NOTIFICATIONS.ID = NOTIFICATION_RELATIONS.ID_Notification " +
                                 " WHERE ID_EMERGENCY_LAMP = " + LampId;
                 return bigQuery.GetEmergencyLampsGroupsByQuery(strSQL, out listEmergencyLampsGroups);

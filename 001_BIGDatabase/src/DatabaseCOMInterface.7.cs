@@ -130,7 +130,7 @@ namespace BIG.Database
 		{
 			string _Username = BIG.Static.Conversion.DelphiValueToString(Username);
 
-			this.bigLogger?.Log(BIG.Static.Enum.LogType.INFO, "userkind = " + UserKind  + "| username = " + BIG.Static.Conversion.StrToSQL(_Username) + "| CurrentUserLogged_IDLevelProtection = " + CurrentUserLogged_IDLevelProtection);
+			this.bigLogger?.Log(global::BIG.Shared.Classes.Logger.LOG_INFO, "userkind = " + UserKind  + "| username = " + BIG.Static.Conversion.StrToSQL(_Username) + "| CurrentUserLogged_IDLevelProtection = " + CurrentUserLogged_IDLevelProtection);
 			string whereClause;
 			this.ClearUserList();
 			if (this.bigQuery != null)
@@ -920,7 +920,7 @@ namespace BIG.Database
 						}
 						else 
 						{
-							this.bigLogger?.Log(BIG.Static.Enum.LogType.ERROR, "CreateUpdateDeleteCameraAddresses GatewayKIND UNEXPETED ");
+							this.bigLogger?.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, "CreateUpdateDeleteCameraAddresses GatewayKIND UNEXPETED ");
 						}
 					}
 				}
@@ -954,7 +954,7 @@ namespace BIG.Database
 						}
 						else 
 						{
-							this.bigLogger?.Log(BIG.Static.Enum.LogType.ERROR, "CreateUpdateDeleteAccessControlComponentsAddresses GatewayKIND UNEXPETED ");
+							this.bigLogger?.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, "CreateUpdateDeleteAccessControlComponentsAddresses GatewayKIND UNEXPETED ");
 						}
 					}
 				}

@@ -1,12 +1,10 @@
 using System;
 using System.Runtime.InteropServices;
-using BIG.Logger;
 using BIG.Static;
 using BIG.Database.Classes; 
 using System.IO;
 using System.Collections.Generic;
 using BIG.Database.Classes.Web;
-using BIG.Licence.Classes;
 
 
 namespace BIG.Database

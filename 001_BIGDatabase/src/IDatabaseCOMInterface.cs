@@ -5,16 +5,11 @@ using System.Data.Common;
 using System.Reflection;
 using System.Data.SqlTypes;
 using BIG.Database.Classes;
-using BIG.Database.Connection.Connector;
-using BIG.Database.Enum;
-using BIG.Static.Common;
 using System.Security.Cryptography;
 using System.Text.RegularExpressions;
-using BIGLogger;
 
 using BIG.Database.Classes.Web;
 using System.Linq;
-using BIG.Database.Connection;
 using Dapper;
 
 namespace BIG.Database
@@ -2833,7 +2828,7 @@ namespace BIG.Database
         bool GenerateChartSerieValues(string Address, string InstanceGUID, string FromDatetime, string ToDatetime, string DateTimeExcluded, BIG.Static.Enum.ChartSerieKind ChartSerieKind);
         void ClearChartSerieValuesList();
         int ChartSerieValuesCount();
-        BIGChartSerieValue GetChartSerieValue(int Index);
+        Classes.BIGChartSerieValue GetChartSerieValue(int Index);
         #endregion
 
         #region ChartFolder

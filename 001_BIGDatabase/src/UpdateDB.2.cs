@@ -17,11 +17,6 @@ namespace BIG.Database
 {
     public partial class UpdateDB
     {
-        #region Variables
-        private Logger _logger;
-        BIGQuery _bigQuery;
-        #endregion
-
         #region insert default new column
         /// <summary>
         /// Adds the default device kinds and events for both lock makers after an upgrade. Any
@@ -33,7 +28,7 @@ namespace BIG.Database
             {
                 // Known devices are reloaded first so the generation steps below see the upgraded
                 // device list.
-                _bigQuery.LoadKnownDevice(ref Connection, pReset: true, pCheckDevice: false);
+                _bigQuery.LoadKnownDevice(ref Connection, ForceReload: true, DuringUpdateDB: false);
                 GenerateAssaAbloyMelvetoDeviceDeviceKind(ref Connection);
                 InsertDefaultAssaAbloyEvents(ref Connection);
                 GenerateSaltoMelvetoDeviceDeviceKind(ref Connection);

@@ -1,5 +1,4 @@
 using BIG.Database.Classes;
-using BIG.Logger.Static;
 using BIG.Static;
 using BIG.Static.Enum;
 using Newtonsoft.Json;

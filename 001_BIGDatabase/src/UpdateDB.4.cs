@@ -10,11 +10,6 @@ namespace BIG.Database
 {
     public partial class UpdateDB
     {
-        #region private variables
-        private Logger _logger;
-        private BIGQuery _bigQuery;
-        #endregion 
-
         #region private methods
 
         /// <summary>

@@ -1,11 +1,9 @@
 using BIG.Shared.Classes;
-using BIGStatic;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Spreadsheet;
 using System.Data.SqlClient;
 using System.Xml.Serialization;
 using System.Net.NetworkInformation;
-using Microsoft.Web.Administration;
 using Newtonsoft.Json.Linq;
 using DocumentFormat.OpenXml.Office.CustomUI;
 

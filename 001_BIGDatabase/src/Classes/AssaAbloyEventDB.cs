@@ -1,5 +1,3 @@
-using BIG.Database.Abstract;
-using BIG.Database.Interfaces;
 using BIG.Shared.Classes;
 using BIG.Static;
 using BIG.Static.Enum;
@@ -8,6 +6,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using System.Reflection;
+using BlackBox = BIG.Static.Enum.BlackBox;
 
 namespace BIG.Database.Classes
 {

@@ -4,7 +4,6 @@ using System.Data.SqlClient;
 using BIG.Shared.Classes;
 using BIG.Static;
 
-using BIG_Static.Enum;
 
 
 /**
@@ -66,7 +65,7 @@ namespace BIG.Database.Classes
          * @param Logger The logger object
          * @param BIGQuery The Query object
          */
-        public AssaAbloyEventEnvironmentDB(Logger Logger, Database.Classes.BIGQuery BIGQuery) : base(Logger, BIGQuery)
+        public AssaAbloyEventEnvironmentDB(Logger Logger, BIGQuery BIGQuery) : base(Logger, BIGQuery)
 		{
 		}
         
@@ -117,7 +116,7 @@ namespace BIG.Database.Classes
             }
             catch (Exception ex)
             {
-                bigLogger?.Log(BIG_Static.Enum.LogLevel.MsgTypeError, this.GetType().Name, "GetSaveChangesTraceNotes", ex.Message);
+                bigLogger?.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetSaveChangesTraceNotes", ex.Message);
             }
             return sRet;
         }

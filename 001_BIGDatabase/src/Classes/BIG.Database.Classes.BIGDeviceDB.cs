@@ -5,6 +5,8 @@ using System.Collections;
 using System.Data;
 using System.Data.SqlClient;
 using System.Runtime.InteropServices;
+using BlackBox = BIG.Static.Enum.BlackBox;
+using Gateways = BIG.Static.Gateways;
 
 namespace BIG.Database.Classes
 {
@@ -1688,7 +1690,7 @@ namespace BIG.Database.Classes
 
                 // Time-slot relations are refreshed after the device is gone, so the refresh no
                 // longer finds it.
-                Static.SharedFunctions.RefreshMACTimeSlotDeviceRelations(-1,-1,fi, true, connectionString, "");
+                global::BIG.Database.SharedFunctions.RefreshMACTimeSlotDeviceRelations(-1,-1,fi, true, connectionString, "");
                 
                 // The trace records the final DELETE text and all field values as they were before
                 // deletion.

@@ -1,3 +1,4 @@
+using BlackBox = BIG.Static.Enum.BlackBox;
 namespace BIG.Database.Classes
 {
     using System;

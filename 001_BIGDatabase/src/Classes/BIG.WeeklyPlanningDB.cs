@@ -1,3 +1,4 @@
+using BlackBox = BIG.Static.Enum.BlackBox;
 namespace BIG.Database.Classes
 {
     using System;
@@ -53,7 +54,7 @@ namespace BIG.Database.Classes
         /// Stored as its integer value in WRITECASE, so renumbering the enum members changes how
         /// existing rows are read back.
         /// </summary>
-        private WeeklyPlanningWriteCase writecase = BIG.Static.Enum.WeeklyPlanningWriteCase.Single;
+        private WeeklyPlanningWriteCase writecase = global::BIG.Static.Enum.WeeklyPlanningWriteCase.Single;
         public WeeklyPlanningWriteCase Writecase
         {
             get { return this.writecase; }
@@ -72,7 +73,7 @@ namespace BIG.Database.Classes
             set => suspendOnExternalVariation = value;
         }
 
-        private WeeklyPlanningResetKind resetkind = BIG.Static.Enum.WeeklyPlanningResetKind.None;
+        private WeeklyPlanningResetKind resetkind = global::BIG.Static.Enum.WeeklyPlanningResetKind.None;
         public WeeklyPlanningResetKind Resetkind
         {
             get { return this.resetkind; }
@@ -218,8 +219,8 @@ namespace BIG.Database.Classes
         private bool previous_active = false;
         private string previous_instanceguid = "";
         private string previous_address = "";
-        private WeeklyPlanningWriteCase previous_writecase = BIG.Static.Enum.WeeklyPlanningWriteCase.Single;
-        private WeeklyPlanningResetKind previous_resetkind = BIG.Static.Enum.WeeklyPlanningResetKind.None;
+        private WeeklyPlanningWriteCase previous_writecase = global::BIG.Static.Enum.WeeklyPlanningWriteCase.Single;
+        private WeeklyPlanningResetKind previous_resetkind = global::BIG.Static.Enum.WeeklyPlanningResetKind.None;
         private DateTime previous_resettime = DateTime.MinValue;
         private Int32 previous_resetminutes = -1;
         private string previous_instanceguidCommandAddress = "";

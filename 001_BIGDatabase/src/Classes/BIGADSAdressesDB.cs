@@ -243,7 +243,7 @@ namespace BIG.Database.Classes
             {
                 if (bigLogger != null)
                 {
-                    bigLogger.Log((int)BIG.Static.Enum.BlackBox.logCode.OnException, this.GetType().Name, "SaveChanges", exc.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "SaveChanges", exc.Message);
                 }
                 ExceptionMessage = exc.Message;
                 retVal = false;
@@ -290,7 +290,7 @@ namespace BIG.Database.Classes
             {
                 if (bigLogger != null)
                 {
-                    bigLogger.Log((int)BIG.Static.Enum.BlackBox.logCode.OnException, this.GetType().Name, "Delete", exc.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "Delete", exc.Message);
                 }
                 retVal = false;
             }

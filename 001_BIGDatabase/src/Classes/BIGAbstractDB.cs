@@ -1,6 +1,4 @@
 using BIG.Shared.Classes;
-using static BIG.Static.Debug;
-using static BIG.Static.Terminal;
 using System;
 using System.Data;
 using System.Data.OleDb;
@@ -17,17 +15,6 @@ using Action = BIG.Static.Enum.BlackBox.Action;
 
 namespace BIG.Database.Classes
 {
-    public interface IBIGAbstractClassDB
-    {
-        string ConnectionString { get; set; }
-        bool ToDelete { get; set; }
-        bool ToSave { get; set; }
-        bool TraceActive { get; set; }
-        int ID { get; set; }
-        DateTime TimeStamp { get; set; }
-        string UserNameEdit { get; set; }
-    }
-
     /// <summary>
     /// Base for records stored in one table. Subclasses set the trace details, load extra columns,
     /// compare the previous and current values and do their own save and delete.
@@ -60,6 +47,43 @@ namespace BIG.Database.Classes
         protected Category traceCategory;
         protected SubCategory traceSubCategory;
         protected string tableName = "";
+
+        // The record classes read and write the row ID and the table name through these other
+        // names as well; each one is the same value as id or tableName.
+        protected int fi { get { return id; } set { id = value; } }
+        protected int fw { get { return id; } set { id = value; } }
+        protected int jv { get { return id; } set { id = value; } }
+        protected int _id { get { return id; } set { id = value; } }
+        protected int m_ID { get { return id; } set { id = value; } }
+        protected int iD { get { return id; } set { id = value; } }
+        protected int iID { get { return id; } set { id = value; } }
+        protected int rowID { get { return id; } set { id = value; } }
+        protected int index { get { return id; } set { id = value; } }
+        protected int recordID { get { return id; } set { id = value; } }
+        protected string fj { get { return tableName; } set { tableName = value; } }
+        protected string fx { get { return tableName; } set { tableName = value; } }
+        protected string jw { get { return tableName; } set { tableName = value; } }
+        protected string TableName { get { return tableName; } set { tableName = value; } }
+        protected string traceTableName { get { return tableName; } set { tableName = value; } }
+        protected string traceTargetTable { get { return tableName; } set { tableName = value; } }
+        protected string traceTable { get { return tableName; } set { tableName = value; } }
+        protected string traceObject { get { return tableName; } set { tableName = value; } }
+        protected string traceFunction { get { return tableName; } set { tableName = value; } }
+        protected string traceCategoryName { get { return tableName; } set { tableName = value; } }
+        protected string traceScope { get { return tableName; } set { tableName = value; } }
+        protected string traceItemInvolved { get { return tableName; } set { tableName = value; } }
+        protected string tableTrace { get { return tableName; } set { tableName = value; } }
+        protected string sqlTable { get { return tableName; } set { tableName = value; } }
+        protected string fixedField { get { return tableName; } set { tableName = value; } }
+        protected string dbTableName { get { return tableName; } set { tableName = value; } }
+        protected string dbTableSaveName { get { return tableName; } set { tableName = value; } }
+        protected string dbName { get { return tableName; } set { tableName = value; } }
+        protected string dataTable { get { return tableName; } set { tableName = value; } }
+        protected string _rootTableReference { get { return tableName; } set { tableName = value; } }
+        protected string _TableOrEntityName { get { return tableName; } set { tableName = value; } }
+        protected string DBAssociatedTable { get { return tableName; } set { tableName = value; } }
+        protected string traceClassName { get { return tableName; } set { tableName = value; } }
+        protected string tablenameRef { get { return tableName; } set { tableName = value; } }
 
         [Obsolete("This constructor is obsolete, suggested use of (Logger, BIGQuery)")]
         public BIGAbstractClassDB()

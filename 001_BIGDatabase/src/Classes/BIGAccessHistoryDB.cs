@@ -6,6 +6,7 @@ using BIG.Shared.Classes;
 using BIG.Static;
 using BIG.Static.Enum;
 using System.Runtime.InteropServices;
+using BlackBox = BIG.Static.Enum.BlackBox;
 
 namespace BIG.Database.Classes
 {

@@ -1068,7 +1068,7 @@ namespace BIG.Database.Classes
                         }
                         else
                         {
-                            if (bigLogger != null) bigLogger.Log((int)BIG.Static.Enum.BIG_ERROR_KIND.AddressesValues_NOT_EQUAL_NUMBER, "CheckIsCounter - Node not found!");
+                            if (bigLogger != null) bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, "CheckIsCounter - Node not found!");
                         }
                     }
                 }

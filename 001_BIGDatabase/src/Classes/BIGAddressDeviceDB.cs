@@ -151,7 +151,7 @@ namespace BIG.Database.Classes
       {
         Logger bigLogger = this.bigLogger;
         if (bigLogger != null)
-          bigLogger.Log(BlackBox.Area.Exception, this.GetType().Name, nameof (GetSaveChangesTraceNotes), ex.Message, new object[0]);
+          bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, nameof (GetSaveChangesTraceNotes), ex.Message);
       }
       return stringAsMultilined;
     }
@@ -188,7 +188,7 @@ namespace BIG.Database.Classes
         sqlCommand.CommandText = "SELECT ID FROM ADDRESSES_DEVICES " + "WHERE ID_ADDRESS=" + this.idAddress.ToString() + " " + "AND ID_DEVICE=" + this.idDevice.ToString() + " " + "AND PROPERTY_IDENTIFICATION=" + this.propertyIdentification.ToString() + " " + "AND SEND_FLAG='" + this.sendFlag.ToString() + "';";
         object obj = sqlCommand.ExecuteScalar();
         // No match or a non-numeric id leaves the record id at -1, so the insert path is taken.
-        if (obj == null || !int.TryParse(obj.ToString(), out this.fi))
+        if (obj == null || !int.TryParse(obj.ToString(), out this.id))
           this.fi = -1;
         if (this.fi == -1)
         {
@@ -238,7 +238,7 @@ namespace BIG.Database.Classes
       {
         Logger bigLogger = this.bigLogger;
         if (bigLogger != null)
-          bigLogger.Log(BlackBox.Area.Exception, this.GetType().Name, nameof (SaveChanges), ex.Message, new object[0]);
+          bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, nameof (SaveChanges), ex.Message);
         ExceptionMessage = ex.Message;
         flag = false;
       }
@@ -275,7 +275,7 @@ namespace BIG.Database.Classes
       {
         Logger bigLogger = this.bigLogger;
         if (bigLogger != null)
-          bigLogger.Log(BlackBox.Area.Exception, this.GetType().Name, nameof (Delete), ex.Message, new object[0]);
+          bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, nameof (Delete), ex.Message);
         flag = false;
       }
       finally

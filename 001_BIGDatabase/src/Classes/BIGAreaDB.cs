@@ -426,7 +426,7 @@ namespace BIG.Database.Classes
             {
                 if (presenceEnabled)
                 {
-                    if (bigQuery == null) bigQuery = new BIGQuery(ref bigLogger, ConnectionString.GetConnectionStringForDotNet2(connectionString));
+                    if (bigQuery == null) bigQuery = new BIGQuery(ref bigLogger, Static.ConnectionString.GetConnectionStringForDotNet2(connectionString));
                     List<BIGTreeNodeDB> PresenceFolder = null;
                     // Expects at least one 'Variables' folder for this instance; the first one
                     // found is used as the root.

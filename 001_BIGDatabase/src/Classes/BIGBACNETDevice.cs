@@ -6,7 +6,6 @@ using System.Linq;
 using BIG.Shared.Classes;
 using BIG.Static;
 using BIG.Static.Enum;
-using BIG_Static.Enum;
 
 
 namespace BIG.Database.Classes
@@ -99,7 +98,7 @@ namespace BIG.Database.Classes
             }
             catch (Exception ex)
             {
-                bigLogger?.Log(LogLevel.MsgTypeError, this.GetType().Name, "ExecuteScalarRequest (" + CommandText + ")", ex.Message);
+                bigLogger?.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "ExecuteScalarRequest (" + CommandText + ")", ex.Message);
                 nRet = 0;
             }
             finally

@@ -7,7 +7,6 @@ using BIG.Database.Classes;
 using BIG.Shared.Classes;
 using BIG.Static;
 using BIG.Static.Enum;
-using BIG_Static.Enum;
 
 namespace BIG.Database.Classes
 {
@@ -269,7 +268,7 @@ namespace BIG.Database.Classes
 
                 if (bigLogger != null)
                 {
-                    bigLogger.Log(BIG_Static.Enum.LogLevel.MsgTypeError, this.GetType().Name, "SaveChanges", ex.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "SaveChanges", ex.Message);
                 }
                 // On error the message is handed back and the call returns false.
                 ExceptionMessage = ex.Message;
@@ -328,7 +327,7 @@ namespace BIG.Database.Classes
                 if (bigLogger != null)
                 {
                     // A failure in the cleanup is only logged, and deletion goes on.
-                    bigLogger.Log(BIG_Static.Enum.LogLevel.MsgTypeError, this.GetType().Name, "Delete", ex.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "Delete", ex.Message);
                 }
             }
             finally
@@ -377,7 +376,7 @@ namespace BIG.Database.Classes
             {
                 if (bigLogger != null)
                 {
-                    bigLogger.Log(BIG_Static.Enum.LogLevel.MsgTypeError, this.GetType().Name, "Delete", ex.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "Delete", ex.Message);
                 }
                 bRet = false;
             }

@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 using BIG.Static;
 using BIG.Static.Enum;
 using BIG.Shared.Classes;
-using BIG.Database.BLL;
+using BlackBox = BIG.Static.Enum.BlackBox;
 
 
 namespace BIG.Database.Classes

@@ -6,6 +6,7 @@ using System.Data.SqlClient;
 using BIG.Static;
 using System.Runtime.InteropServices;
 using BIGServer3;
+using Enum = BIG.Static.Enum;
 
 namespace BIG.Database.Classes
 {
@@ -360,7 +361,7 @@ namespace BIG.Database.Classes
                                 // matching row's CustomSetting names one bit of the credit.
                                 dbCommand.CommandText = "SELECT CustomSetting FROM ENVIRONMENT INNER JOIN CARD_ENVIRONMENT ON CARD_ENVIRONMENT.ID_ENVIRONMENT=ENVIRONMENT.ID AND ID_CARD="
                                                         + ((int)fi).ToString()
-                                                        + " AND VALID=1 AND LOCKED=0 INNER JOIN ENVIRONMENT_DEVICES ON ENVIRONMENT_DEVICES.ID_ENVIRONMENT=ENVIRONMENT.ID INNER JOIN DEVICES ON DEVICES.ID=ENVIRONMENT_DEVICES.ID_DEVICE INNER JOIN KNOWN_DEVICES ON KNOWN_DEVICES.ID=DEVICES.ID_MELVETO_DEVICE AND MANUFACTURER_SYSTEM=" + ((int)Enum.KnownDevices_ManufacturerSystem.GTS).ToString() + " AND DEVICE_FAMILY=" + ((int)Enum.KnownDevices_DeviceFamily.GAILTEC_ELECTROLOCK).ToString() + " WHERE TYPE_ENVIRONMENT=" + ((int)Enum.EnvironmentType.Customized).ToString() + ";";
+                                                        + " AND VALID=1 AND LOCKED=0 INNER JOIN ENVIRONMENT_DEVICES ON ENVIRONMENT_DEVICES.ID_ENVIRONMENT=ENVIRONMENT.ID INNER JOIN DEVICES ON DEVICES.ID=ENVIRONMENT_DEVICES.ID_DEVICE INNER JOIN KNOWN_DEVICES ON KNOWN_DEVICES.ID=DEVICES.ID_MELVETO_DEVICE AND MANUFACTURER_SYSTEM=" + ((int)global::BIG.Static.Enum.ManufacturerSystem.GTS).ToString() + " AND DEVICE_FAMILY=" + ((int)Enum.DeviceFamily.GAILTEC_ELECTROLOCK).ToString() + " WHERE TYPE_ENVIRONMENT=" + ((int)Enum.EnvironmentType.Customized).ToString() + ";";
                                 myReader = dbCommand.ExecuteReader();
 
                                 if (myReader.HasRows)
@@ -400,7 +401,7 @@ namespace BIG.Database.Classes
                             }
                             catch (Exception excp)
                             {
-                                if (bigLogger != null) bigLogger.Log((int)BIG.Static.Enum.Logger.SubSystemType.SS_BIG,
+                                if (bigLogger != null) bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR,
                                                                      this.GetType().Name, "Credit", excp.Message);
                             }
                             finally
@@ -562,7 +563,7 @@ namespace BIG.Database.Classes
                     }
                     catch (Exception excp)
                     {
-                        if (bigLogger != null) bigLogger.Log((int)BIG.Static.Enum.Logger.SubSystemType.SS_BIG,
+                        if (bigLogger != null) bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR,
                                                              this.GetType().Name, "Credit", excp.Message);
                     }
                     finally
@@ -608,7 +609,7 @@ namespace BIG.Database.Classes
                 }
                 catch (Exception excp)
                 {
-                    if (bigLogger != null) bigLogger.Log((int)BIG.Static.Enum.Logger.SubSystemType.SS_BIG,
+                    if (bigLogger != null) bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR,
                                                          this.GetType().Name, "HasCISAEnvironamentsAccesses", excp.Message);
                 }
                 finally
@@ -618,7 +619,7 @@ namespace BIG.Database.Classes
             }
             catch (Exception excp)
             {
-                if (bigLogger != null) bigLogger.Log((int)BIG.Static.Enum.Logger.SubSystemType.SS_BIG,
+                if (bigLogger != null) bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR,
                                                      this.GetType().Name, "HasCISAInformation", excp.Message);
             }
             return bHasAccess;
@@ -668,7 +669,7 @@ namespace BIG.Database.Classes
                 }
                 catch (Exception excp)
                 {
-                    if (bigLogger != null) bigLogger.Log((int)BIG.Static.Enum.Logger.SubSystemType.SS_BIG,
+                    if (bigLogger != null) bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR,
                                                          this.GetType().Name, "HasCISAEnvironamentsAccesses", excp.Message);
                 }
                 finally
@@ -678,7 +679,7 @@ namespace BIG.Database.Classes
             }
             catch (Exception excp)
             {
-                if (bigLogger != null) bigLogger.Log((int)BIG.Static.Enum.Logger.SubSystemType.SS_BIG,
+                if (bigLogger != null) bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR,
                                                      this.GetType().Name, "HasCISAInformation", excp.Message);
             }
             return bHasAccess;
@@ -711,7 +712,7 @@ namespace BIG.Database.Classes
                 }
                 catch (Exception excp)
                 {
-                    if (bigLogger != null) bigLogger.Log((int)BIG.Static.Enum.Logger.SubSystemType.SS_BIG,
+                    if (bigLogger != null) bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR,
                                                          this.GetType().Name, "HasCISARoomsAccesses", excp.Message);
                 }
                 finally
@@ -721,7 +722,7 @@ namespace BIG.Database.Classes
             }
             catch (Exception excp)
             {
-                if (bigLogger != null) bigLogger.Log((int)BIG.Static.Enum.Logger.SubSystemType.SS_BIG,
+                if (bigLogger != null) bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR,
                                                      this.GetType().Name, "HasCISAInformation", excp.Message);
             }
             return bHasAccess;
@@ -750,7 +751,7 @@ namespace BIG.Database.Classes
                 }
                 catch (Exception excp)
                 {
-                    if (bigLogger != null) bigLogger.Log((int)BIG.Static.Enum.Logger.SubSystemType.SS_BIG,
+                    if (bigLogger != null) bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR,
                                                          this.GetType().Name, "RemoveAccessToCISACategory", excp.Message);
                 }
                 finally
@@ -760,7 +761,7 @@ namespace BIG.Database.Classes
             }
             catch (Exception excp)
             {
-                if (bigLogger != null) bigLogger.Log((int)BIG.Static.Enum.Logger.SubSystemType.SS_BIG,
+                if (bigLogger != null) bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR,
                                                      this.GetType().Name, "HasCISAInformation", excp.Message);
             }
         }
@@ -821,7 +822,7 @@ namespace BIG.Database.Classes
             }
             catch (Exception excp)
             {
-                if (bigLogger != null) bigLogger.Log((int)BIG.Static.Enum.Logger.SubSystemType.SS_BIG, this.GetType().Name, "LoadLDAPData", excp.Message);
+                if (bigLogger != null) bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "LoadLDAPData", excp.Message);
             }
         }
 
@@ -960,7 +961,7 @@ namespace BIG.Database.Classes
                 if (bTraceAll || previous_maxConnection != maxConnection) AddDifferenceToTraceNote("MAX_CONNECTION", previous_maxConnection, maxConnection, ref TraceNotes);
             } catch (Exception excp)
             {
-                if (bigLogger != null) bigLogger.Log((int)BIG.Static.Enum.Logger.SubSystemType.SS_BIG, this.GetType().Name, "GetSaveChangesTraceNotes", excp.Message);
+                if (bigLogger != null) bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetSaveChangesTraceNotes", excp.Message);
             }
             return TraceNotes;
         }
@@ -1238,7 +1239,7 @@ namespace BIG.Database.Classes
                     // On failure the error is only logged, and the save result is not affected.
                     if (!BIG.Static.AccessControl.UpdateUserOnChangeCustomerStaff(connectionString, IDCustomer, out errMsg, out xmlRefresh))
                     {
-                        if (bigLogger != null) bigLogger.Log((int)BIG.Static.Enum.Logger.SubSystemType.SS_BIG, this.GetType().Name,
+                        if (bigLogger != null) bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name,
                                                              "SaveChanges", errMsg);
                     }
                     else
@@ -1256,7 +1257,7 @@ namespace BIG.Database.Classes
                 if ((LDAPEnabled) && (cardUID != "") 
                     && (state == Enum.CardState.Reserved) && ((expiredAndRemoved == false) && busWritten))
                 {
-                    Classes.BIGQuery qry = new BIGQuery(connectionString);
+                    BIGQuery qry = new BIGQuery(connectionString);
                     BIG.Database.Classes.BIGCustomerStaffDB CustomerStaff = null;
                     if (qry.GetCustomerStaffByID(idCustomer, out CustomerStaff, true))
                     {
@@ -1274,12 +1275,12 @@ namespace BIG.Database.Classes
                                     if (BIG.Static.LDAP.LDAPCheckUserPresence(LDAPServerIP + ":" + LDAPServerPort, LDAPUsername, LDAPPassword, LDAPBaseDN, split[i], 3))
                                         BIG.Static.LDAP.LDAPRemoveUser(LDAPServerIP + ":" + LDAPServerPort, LDAPUsername, LDAPPassword, LDAPBaseDN, split[i], 3);
                                     BIG.Static.LDAP.LDAPAddUser(LDAPServerIP + ":" + LDAPServerPort, LDAPUsername, LDAPPassword, LDAPBaseDN, split[i], CustomerStaff.Name, CustomerStaff.Surname, cardUID, 3);
-                                    if (bigLogger != null) bigLogger.Log((int)Enum.BlackBox.CustomerType.BIG, "SaveChanges: added/changed LDAPUser on " + LDAPBaseDN + " with cn " + split[i]);
+                                    if (bigLogger != null) bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_INFO, "SaveChanges: added/changed LDAPUser on " + LDAPBaseDN + " with cn " + split[i]);
                                 }
                                 else
                                 {
                                     BIG.Static.LDAP.LDAPRemoveUser(LDAPServerIP + ":" + LDAPServerPort, LDAPUsername, LDAPPassword, LDAPBaseDN, split[i], 3);
-                                    if (bigLogger != null) bigLogger.Log((int)Enum.BlackBox.CustomerType.BIG, "SaveChanges: removed LDAPUser on " + LDAPBaseDN + " with cn " + split[i]);
+                                    if (bigLogger != null) bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_INFO, "SaveChanges: removed LDAPUser on " + LDAPBaseDN + " with cn " + split[i]);
                                 }
                             }
                         }
@@ -1293,7 +1294,7 @@ namespace BIG.Database.Classes
 
             catch (Exception excp)
             {
-                if (bigLogger != null) bigLogger.Log((int)BIG.Static.Enum.Logger.SubSystemType.SS_BIG, this.GetType().Name, "SaveChanges", excp.Message);
+                if (bigLogger != null) bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "SaveChanges", excp.Message);
                 ExceptionMessage = excp.Message;
                 // Any exception fails the save, including failures in the notification or LDAP
                 // steps that run after the row was already written.
@@ -1335,7 +1336,7 @@ namespace BIG.Database.Classes
             }
             catch (Exception excp)
             {
-                if (bigLogger != null) bigLogger.Log((int)BIG.Static.Enum.Logger.SubSystemType.SS_BIG,
+                if (bigLogger != null) bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR,
                                                      this.GetType().Name, "UpdateCardUID", excp.Message);
                 blnOperation = false;
             }
@@ -1370,7 +1371,7 @@ namespace BIG.Database.Classes
             }
             catch (Exception excp)
             {
-                if (bigLogger != null) bigLogger.Log((int)BIG.Static.Enum.Logger.SubSystemType.SS_BIG,
+                if (bigLogger != null) bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR,
                                                      this.GetType().Name, "AssignTimeSlot2ToOtherCardEnvs", excp.Message);
                 blnOperation = false;
             }
@@ -1426,7 +1427,7 @@ namespace BIG.Database.Classes
             }
             catch (Exception excp)
             {
-                if (bigLogger != null) bigLogger.Log((int)BIG.Static.Enum.Logger.SubSystemType.SS_BIG, this.GetType().Name, "Delete", excp.Message);
+                if (bigLogger != null) bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "Delete", excp.Message);
                 blnOperation = false;
             }
             finally
@@ -1454,7 +1455,7 @@ namespace BIG.Database.Classes
             }
             catch (Exception excp)
             {
-                if (bigLogger != null) bigLogger.Log((int)BIG.Static.Enum.Logger.SubSystemType.SS_BIG, this.GetType().Name, "GetValidAccessCount", excp.Message);
+                if (bigLogger != null) bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetValidAccessCount", excp.Message);
                 // -1 tells a failed query apart from a card with no valid links.
                 AccessCount = -1;
             }
@@ -1484,7 +1485,7 @@ namespace BIG.Database.Classes
             }
             catch (Exception excp)
             {
-                if (bigLogger != null) bigLogger.Log((int)BIG.Static.Enum.Logger.SubSystemType.SS_BIG, this.GetType().Name, "GetValidAccessCountByEnvironmentType", excp.Message);
+                if (bigLogger != null) bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetValidAccessCountByEnvironmentType", excp.Message);
                 AccessCount = -1;
             }
             finally
@@ -1512,7 +1513,7 @@ namespace BIG.Database.Classes
             }
             catch (Exception excp)
             {
-                if (bigLogger != null) bigLogger.Log((int)BIG.Static.Enum.Logger.SubSystemType.SS_BIG, this.GetType().Name, "AccessAllowedToEnvironment", excp.Message);
+                if (bigLogger != null) bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "AccessAllowedToEnvironment", excp.Message);
 
                 blnOperation = false;
             }
@@ -1548,7 +1549,7 @@ namespace BIG.Database.Classes
             }
             catch (Exception excp)
             {
-                if (bigLogger != null) bigLogger.Log((int)BIG.Static.Enum.Logger.SubSystemType.SS_BIG, this.GetType().Name, "AccessAllowedOnlyToEnvironment", excp.Message);
+                if (bigLogger != null) bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "AccessAllowedOnlyToEnvironment", excp.Message);
 
                 blnOperation = false;
             }
@@ -1604,7 +1605,7 @@ namespace BIG.Database.Classes
                 }
                 catch (Exception excp)
                 {
-                    if (bigLogger != null) bigLogger.Log((int)BIG.Static.Enum.Logger.SubSystemType.SS_BIG, this.GetType().Name, "GetMaxDepartureDate", excp.Message);
+                    if (bigLogger != null) bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetMaxDepartureDate", excp.Message);
                 }
                 finally
                 {
@@ -1669,7 +1670,7 @@ namespace BIG.Database.Classes
 
                     if (OnlyBlackBox)
                     {
-                        dbCommand.CommandText += " AND ENVIRONMENT.ID IN (SELECT DISTINCT ENVIRONMENT_DEVICES.ID_ENVIRONMENT FROM ENVIRONMENT_DEVICES INNER JOIN DEVICES ON ENVIRONMENT_DEVICES.ID_DEVICE = DEVICES.ID WHERE DEVICES.ACCESS_STRATEGY = " + ((int)Enum.EnvironmentDevicesAccessStrategy.Automatism).ToString() + ")";
+                        dbCommand.CommandText += " AND ENVIRONMENT.ID IN (SELECT DISTINCT ENVIRONMENT_DEVICES.ID_ENVIRONMENT FROM ENVIRONMENT_DEVICES INNER JOIN DEVICES ON ENVIRONMENT_DEVICES.ID_DEVICE = DEVICES.ID WHERE DEVICES.ACCESS_STRATEGY = " + ((int)global::BIG.Static.Enum.AccessStrategy.Automatism).ToString() + ")";
                     }//riga aggiunta per non alterare gli accessi di tutti gli apmlifichi al lato app
 
                     myReader = dbCommand.ExecuteReader();
@@ -1700,7 +1701,7 @@ namespace BIG.Database.Classes
                         if(OnlyBlackBox)
                         {
                             dbCommand.CommandText += " AND ENVIRONMENT.ID IN (SELECT DISTINCT ENVIRONMENT_DEVICES.ID_ENVIRONMENT FROM ENVIRONMENT_DEVICES INNER JOIN DEVICES ON ENVIRONMENT_DEVICES.ID_DEVICE = DEVICES.ID WHERE DEVICES.ACCESS_STRATEGY = "
-                                + ((int)Enum.EnvironmentDevicesAccessStrategy.Automatism).ToString() + ")";
+                                + ((int)global::BIG.Static.Enum.AccessStrategy.Automatism).ToString() + ")";
                         }
                         
                         myReader = dbCommand.ExecuteReader();
@@ -1728,7 +1729,7 @@ namespace BIG.Database.Classes
                         if (OnlyBlackBox)
                         {
                             dbCommand.CommandText += " AND ENVIRONMENT.ID IN (SELECT DISTINCT ENVIRONMENT_DEVICES.ID_ENVIRONMENT FROM ENVIRONMENT_DEVICES INNER JOIN DEVICES ON ENVIRONMENT_DEVICES.ID_DEVICE = DEVICES.ID WHERE DEVICES.ACCESS_STRATEGY = "
-                                + ((int)Enum.EnvironmentDevicesAccessStrategy.Automatism).ToString() + ")";
+                                + ((int)global::BIG.Static.Enum.AccessStrategy.Automatism).ToString() + ")";
                         }
 
                         myReader = dbCommand.ExecuteReader();
@@ -1752,7 +1753,7 @@ namespace BIG.Database.Classes
                 }
                 catch (Exception excp)
                 {
-                    if (bigLogger != null) bigLogger.Log((int)BIG.Static.Enum.Logger.SubSystemType.SS_BIG, this.GetType().Name, "AddMissingEnvironmentsRelation", excp.Message);
+                    if (bigLogger != null) bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "AddMissingEnvironmentsRelation", excp.Message);
                     ExceptionMessage = excp.Message;
                 }
                 finally
@@ -1861,7 +1862,7 @@ namespace BIG.Database.Classes
                 }
                 catch (Exception excp)
                 {
-                    if (bigLogger != null) bigLogger.Log((int)BIG.Static.Enum.Logger.SubSystemType.SS_BIG, this.GetType().Name, "AddMissingEnvironmentsRelation", excp.Message);
+                    if (bigLogger != null) bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "AddMissingEnvironmentsRelation", excp.Message);
                     ExceptionMessage = excp.Message;
                 }
                 finally
@@ -1919,7 +1920,7 @@ namespace BIG.Database.Classes
             LEFT JOIN KNOWN_DEVICES ON DEVICES.ID_MELVETO_DEVICE = KNOWN_DEVICES.ID 
             WHERE" + and + " ( ( TYPE_ENVIRONMENT = " + ((int)Enum.EnvironmentType.Gate).ToString() + @" AND 
             (KNOWN_DEVICES.MANUFACTURER_SYSTEM = " + ((int)BIG.Static.Enum.ManufacturerSystem.BIG).ToString() + @"  AND 
-            (KNOWN_DEVICES.DEVICE_FAMILY = " + ((int)BIG.Static.Enum.KnownDevices_DeviceFamily.BIG_Z).ToString() + " or KNOWN_DEVICES.DEVICE_FAMILY = " + ((int)BIG.Static.Enum.KnownDevices_DeviceFamily.BIG_POD).ToString() + @")) 
+            (KNOWN_DEVICES.DEVICE_FAMILY = " + ((int)BIG.Static.Enum.DeviceFamily.BIG_Z).ToString() + " or KNOWN_DEVICES.DEVICE_FAMILY = " + ((int)BIG.Static.Enum.DeviceFamily.BIG_POD).ToString() + @")) 
             OR 
             (ENVIRONMENT.ID IN (SELECT DISTINCT ISNULL(ID_RELATED_ENVIRONMENT,-1) FROM ENVIRONMENT)) 
             ) OR 
@@ -1952,9 +1953,9 @@ namespace BIG.Database.Classes
                                                     LEFT JOIN DEVICES ON ENVIRONMENT_DEVICES.ID_DEVICE = DEVICES.ID
                                                     LEFT JOIN KNOWN_DEVICES ON DEVICES.ID_MELVETO_DEVICE = KNOWN_DEVICES.ID 
                                                     WHERE" + and + @"((TYPE_ENVIRONMENT = " + ((int)Enum.EnvironmentType.Room).ToString() + @" AND KNOWN_DEVICES.MANUFACTURER_SYSTEM = " + ((int)BIG.Static.Enum.ManufacturerSystem.BIG).ToString() + @"  AND 
-                                                    (KNOWN_DEVICES.DEVICE_FAMILY = " + ((int)BIG.Static.Enum.KnownDevices_DeviceFamily.BIG_Z).ToString() + @" or KNOWN_DEVICES.DEVICE_FAMILY = " + ((int)BIG.Static.Enum.KnownDevices_DeviceFamily.BIG_POD).ToString() + @")) 
+                                                    (KNOWN_DEVICES.DEVICE_FAMILY = " + ((int)BIG.Static.Enum.DeviceFamily.BIG_Z).ToString() + @" or KNOWN_DEVICES.DEVICE_FAMILY = " + ((int)BIG.Static.Enum.DeviceFamily.BIG_POD).ToString() + @")) 
                                                      OR (TYPE_ENVIRONMENT = " + ((int)Enum.EnvironmentType.Room).ToString() + @" AND KNOWN_DEVICES.MANUFACTURER_SYSTEM = " + ((int)BIG.Static.Enum.ManufacturerSystem.MELVETO).ToString() + @"  AND 
-                                                    KNOWN_DEVICES.DEVICE_FAMILY = " + ((int)BIG.Static.Enum.KnownDevices_DeviceFamily.VIMARBYLEMe4).ToString() + @") 
+                                                    KNOWN_DEVICES.DEVICE_FAMILY = " + ((int)BIG.Static.Enum.DeviceFamily.VIMARBYLEMe4).ToString() + @") 
                                                      OR TYPE_ENVIRONMENT = " + ((int)Enum.EnvironmentType.Area).ToString() + ") " +
                                                     @"AND ENVIRONMENT.ID NOT IN (SELECT ENVIRONMENT.ID FROM ENVIRONMENT INNER JOIN CARD_ENVIRONMENT ON ENVIRONMENT.ID=CARD_ENVIRONMENT.ID_ENVIRONMENT 
                                                     WHERE (TYPE_ENVIRONMENT=" + ((int)Enum.EnvironmentType.Room).ToString() + @" OR TYPE_ENVIRONMENT=" + ((int)Enum.EnvironmentType.Area).ToString() + @") 
@@ -2007,7 +2008,7 @@ namespace BIG.Database.Classes
                 }
                 catch (Exception excp)
                 {
-                    if (bigLogger != null) bigLogger.Log((int)BIG.Static.Enum.Logger.SubSystemType.SS_BIG, this.GetType().Name, "AddMissingEnvironmentsRelation", excp.Message);
+                    if (bigLogger != null) bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "AddMissingEnvironmentsRelation", excp.Message);
                     ExceptionMessage = excp.Message;
                 }
                 finally

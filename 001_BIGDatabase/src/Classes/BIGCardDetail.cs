@@ -1,5 +1,4 @@
 using System;
-using BIG.Database.Interfaces;
 using BIG.Static;
 using BIG.Static.Enum;
 using BIG.Shared.Classes;

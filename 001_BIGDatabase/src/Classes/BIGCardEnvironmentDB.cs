@@ -3,8 +3,9 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Runtime.InteropServices;
 using BIG.Static;
-using static BIG.Static.Enum;
+using BIG.Static.Enum;
 using BIGServer3;
+using BlackBox = BIG.Static.Enum.BlackBox;
 
 namespace BIG.Database.Classes
 {

@@ -2,7 +2,6 @@ using BIG.Shared.Classes;
 using System;
 using System.Runtime.InteropServices;
 using System.Data.SqlClient;
-using BIG.Database.Abstract;
 using System.Xml;
 using BIG.Static.Enum;
 using BIG.Static;

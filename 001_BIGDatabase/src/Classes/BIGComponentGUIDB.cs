@@ -9,6 +9,7 @@ using BIG.Database.Classes.Web;
 using static BIG.Database.Classes.Web.BIGCustomInterfaceAddress;
 using BIG.Static;
 using System.Xml;
+using BlackBox = BIG.Static.Enum.BlackBox;
 
 namespace BIG.Database.Classes
 {

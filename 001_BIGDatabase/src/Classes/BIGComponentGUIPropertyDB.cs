@@ -7,6 +7,7 @@ using System.Data.SqlClient;
 using System.Xml;
 using BIG.Static;
 using BIG.Static.Enum;
+using BlackBox = BIG.Static.Enum.BlackBox;
 
 namespace BIG.Database.Classes
 {
@@ -448,7 +449,7 @@ namespace BIG.Database.Classes
             catch (Exception ex)
             {
                 if (bigLogger != null)
-                    bigLogger.Log((int)Logger.TraceLevel.Errore, this.GetType().Name, "GetSaveChangesTraceNotes", ex.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetSaveChangesTraceNotes", ex.Message);
             }
 
             return mTraceNote;
@@ -610,7 +611,7 @@ namespace BIG.Database.Classes
             {
                 // Errors are logged and returned in ExceptionMessage, never thrown to the caller.
                 if (bigLogger != null)
-                    bigLogger.Log((int)Logger.TraceLevel.Errore, this.GetType().Name, "SaveChanges", ex.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "SaveChanges", ex.Message);
                 ExceptionMessage = ex.Message;
                 mRet = false;
             }
@@ -655,7 +656,7 @@ namespace BIG.Database.Classes
             catch (Exception ex)
             {
                 if (bigLogger != null)
-                    bigLogger.Log((int)Logger.TraceLevel.Errore, this.GetType().Name, "Delete", ex.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "Delete", ex.Message);
 
                 mRet = false;
             }
@@ -688,7 +689,7 @@ namespace BIG.Database.Classes
             catch (Exception ex)
             {
                 if (bigLogger != null)
-                    bigLogger.Log((int)Logger.TraceLevel.Errore, this.GetType().Name, "Duplicate", ex.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "Duplicate", ex.Message);
             }
 
             return ProprietaDestinazione;

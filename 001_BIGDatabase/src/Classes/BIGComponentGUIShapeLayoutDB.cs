@@ -384,7 +384,7 @@ namespace BIG.Database.Classes
             catch (Exception ex)
             {
                 if (bigLogger != null)
-                    bigLogger.Log((int)BIG.Shared.Enum.VERBOSE_LEVEL.FULL,
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_VERBOSE,
                         this.GetType().Name,
                         "GetSaveChangesTraceNotes",
                         ex.Message);
@@ -625,7 +625,7 @@ namespace BIG.Database.Classes
 			catch(Exception Ex)
 			{
                 if (bigLogger != null)
-                    bigLogger.Log((int)BIG.Shared.Enum.VERBOSE_LEVEL.FULL,
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_VERBOSE,
                         this.GetType().Name,
                         "SaveChanges",
                         Ex.Message);
@@ -671,7 +671,7 @@ namespace BIG.Database.Classes
             catch (Exception Ex)
             {
                 if (bigLogger != null)
-                    bigLogger.Log((int)BIG.Shared.Enum.VERBOSE_LEVEL.FULL,
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_VERBOSE,
                         this.GetType().Name,
                         "Delete",
                         Ex.Message);
@@ -724,7 +724,7 @@ namespace BIG.Database.Classes
 			catch(Exception Ex)
 			{
                 if (bigLogger != null)
-                    bigLogger.Log((int)BIG.Shared.Enum.VERBOSE_LEVEL.FULL,
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_VERBOSE,
                         this.GetType().Name,
                         "Duplicate",
                         Ex.Message);

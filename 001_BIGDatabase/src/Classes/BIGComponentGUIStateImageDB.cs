@@ -265,7 +265,7 @@ namespace BIG.Database.Classes
             { 
                 if (bigLogger != null)
                 {
-                    bigLogger.Log((int)BIG.Static.Enum.BlackBox.Log.ERROR, this.GetType().Name, "GetSaveChangesTraceNotes", exc.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetSaveChangesTraceNotes", exc.Message);
                 }
             }
             
@@ -372,7 +372,7 @@ namespace BIG.Database.Classes
             {
                 if (bigLogger != null)
                 {
-                    bigLogger.Log((int)BIG.Static.Enum.BlackBox.Log.ERROR, this.GetType().Name, "SaveChanges", exc.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "SaveChanges", exc.Message);
                 }
 
                 ExceptionMessage = exc.Message;
@@ -440,7 +440,7 @@ namespace BIG.Database.Classes
             {
                 if (bigLogger != null)
                 {
-                    bigLogger.Log((int)BIG.Static.Enum.BlackBox.Log.ERROR, this.GetType().Name, "Delete", exc.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "Delete", exc.Message);
                 }
 
                 Result = false;
@@ -486,7 +486,7 @@ namespace BIG.Database.Classes
             {
                 if (bigLogger != null)
                 {
-                    bigLogger.Log((int)BIG.Static.Enum.BlackBox.Log.ERROR, this.GetType().Name, "Delete", exc.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "Delete", exc.Message);
                 }
             }
             return Clone;
@@ -516,7 +516,7 @@ namespace BIG.Database.Classes
                 xmlWriter.WriteEndElement();
 
 
-                BIG.Database.Classes.BIGQuery bigQueryImages = new BIGQuery(connectionString);
+                BIGQuery bigQueryImages = new BIGQuery(connectionString);
 
                 BIG.Database.Classes.BIGImageDB imgDB;
                 // An IdImage of 0 or less means no image, so no lookup and no file are made.

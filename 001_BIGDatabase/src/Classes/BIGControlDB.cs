@@ -326,7 +326,7 @@ namespace BIG.Database.Classes
             {
                 // The exception is logged and returned as a message rather than thrown to the
                 // caller.
-                if (bigLogger != null) { bigLogger.Log(Logger.SeverityType.Exception, GetType().Name, "SaveChanges", ex.Message); }
+                if (bigLogger != null) { bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "SaveChanges", ex.Message); }
                 ExceptionMessage = ex.Message;
                 result = false;
             }
@@ -372,7 +372,7 @@ namespace BIG.Database.Classes
             }
             catch (Exception ex)
             {
-                if (bigLogger != null) { bigLogger.Log(Logger.SeverityType.Exception, GetType().Name, "Delete", ex.Message); }
+                if (bigLogger != null) { bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "Delete", ex.Message); }
                 result = false;
             }
             finally

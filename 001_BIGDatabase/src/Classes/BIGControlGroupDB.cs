@@ -362,7 +362,7 @@ namespace BIG.Database.Classes
             }
             catch (Exception ex)
             {
-                if (bigLogger != null) { bigLogger.Log(Logger.SeverityType.Exception, GetType().Name, "SaveChanges", ex.Message); }
+                if (bigLogger != null) { bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "SaveChanges", ex.Message); }
                 // The message is appended with += so that the SQL text set earlier stays in front
                 // of the error.
                 ExceptionMessage += ex.Message + " " + ex.StackTrace;
@@ -414,7 +414,7 @@ namespace BIG.Database.Classes
             }
             catch (Exception ex)
             {
-                if (bigLogger != null) { bigLogger.Log(Logger.SeverityType.Exception, GetType().Name, "Delete", ex.Message); }
+                if (bigLogger != null) { bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "Delete", ex.Message); }
                 result = false;
             }
             finally

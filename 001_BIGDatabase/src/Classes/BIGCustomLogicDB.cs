@@ -1,11 +1,9 @@
 using System;
-using BIG.Database.Interfaces;
 using System.Data.SqlClient;
 using BIG.Shared.Classes;
 using System.Runtime.InteropServices;
 using BIG.Static;
 using System.Data;
-using BIG.Shared.Interfaces;
 
 namespace BIG.Database.Classes
 {

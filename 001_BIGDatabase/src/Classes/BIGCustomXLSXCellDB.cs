@@ -196,7 +196,7 @@ namespace BIG.Database.Classes
             {
                 if (bigLogger != null)
                 {
-                    bigLogger.Log((int)BIG.Static.Enum.LogId.ERROR, GetType().Name, "GetSaveChangesTraceNotes", ex.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "GetSaveChangesTraceNotes", ex.Message);
                 }
             }
             return traceNotes;
@@ -302,7 +302,7 @@ namespace BIG.Database.Classes
             {
                 if (bigLogger != null)
                 {
-                    bigLogger.Log((int)BIG.Static.Enum.LogId.ERROR, GetType().Name, "SaveChanges", ex.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "SaveChanges", ex.Message);
                 }
                 ExceptionMessage = ex.Message;
                 bResult = false;
@@ -360,7 +360,7 @@ namespace BIG.Database.Classes
             {
                 if (bigLogger != null)
                 {
-                    bigLogger.Log((int)BIG.Static.Enum.LogId.ERROR, GetType().Name, "Delete", ex.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "Delete", ex.Message);
                 }
                 bResult = false;
             }

@@ -196,7 +196,7 @@ namespace BIG.Database.Classes
             }
             catch (Exception ex)
             {
-                bigLogger?.Log(BIG.Shared.Classes.Enum.VerbosityLevel.ERROR, $"DeleteStateAndMethodByValue {ex.Message}");
+                bigLogger?.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, $"DeleteStateAndMethodByValue {ex.Message}");
                 retVal = false;
             }
             return retVal;
@@ -248,7 +248,7 @@ namespace BIG.Database.Classes
                     }
                     catch (Exception)
                     {
-                        bigLogger?.Log(BIG.Shared.Classes.Enum.VerbosityLevel.ERROR, "EXCEPTION ");
+                        bigLogger?.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, "EXCEPTION ");
                     }
                 }
                 return _methodsList.Count;
@@ -377,7 +377,7 @@ namespace BIG.Database.Classes
                     }
                     catch (Exception)
                     {
-                        bigLogger?.Log(BIG.Shared.Classes.Enum.VerbosityLevel.ERROR, "EXCEPTION ");
+                        bigLogger?.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, "EXCEPTION ");
                     }
                 }
                 return _statesList.Count;
@@ -767,7 +767,7 @@ namespace BIG.Database.Classes
             }
             catch (Exception ex)
             {
-                bigLogger?.Log(BIG.Shared.Classes.Enum.VerbosityLevel.ERROR, this.GetType().Name, "GetSaveChangesTraceNotes", ex.Message);
+                bigLogger?.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetSaveChangesTraceNotes", ex.Message);
             }
 
             return retVal;
@@ -891,7 +891,7 @@ namespace BIG.Database.Classes
             }
             catch (Exception ex)
             {
-                bigLogger?.Log(BIG.Shared.Classes.Enum.VerbosityLevel.ERROR, this.GetType().Name, "SaveChanges", ex.Message);
+                bigLogger?.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "SaveChanges", ex.Message);
                 ExceptionMessage = ex.Message;
                 retVal = false;
             }
@@ -938,7 +938,7 @@ namespace BIG.Database.Classes
             }
             catch (Exception ex)
             {
-                bigLogger?.Log(BIG.Shared.Classes.Enum.VerbosityLevel.ERROR, this.GetType().Name, "Delete", ex.Message);
+                bigLogger?.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "Delete", ex.Message);
                 retVal = false;
             }
             finally

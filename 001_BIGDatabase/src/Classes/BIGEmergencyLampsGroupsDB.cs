@@ -179,7 +179,7 @@ namespace BIG.Database.Classes
             {
                 if (this.bigLogger != null)
                 {
-                    this.bigLogger.Log((int)LogEventLevel.EXCEPTION, this.GetType().Name, "GetSaveChangesTraceNotes", ex.Message);
+                    this.bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetSaveChangesTraceNotes", ex.Message);
                 }
             }
             return ret;
@@ -247,7 +247,7 @@ namespace BIG.Database.Classes
                     // object kind and the new group ID.
                     cmd.CommandText = "SET NOCOUNT ON; INSERT INTO NOTIFICATION_RELATIONS " +
                                 "(ID_Notification, ObjectKind, ObjectID) " +
-                                " VALUES(" + idNotification.ToString() + "," + ((int)ObjectKind.EMERGENCYLAMPS_GROUP).ToString() + "," +  this.fi.ToString() + " ); SELECT SCOPE_IDENTITY() AS ANAID;";
+                                " VALUES(" + idNotification.ToString() + "," + ((int)global::BIG.Static.Enum.NotificationObjectKind.EMERGENCYLAMPS_GROUP).ToString() + "," +  this.fi.ToString() + " ); SELECT SCOPE_IDENTITY() AS ANAID;";
                     cmd.ExecuteNonQuery();
 
                     if (traceActive)
@@ -294,7 +294,7 @@ namespace BIG.Database.Classes
                         // ExecuteScalar returns null and Convert.ToInt32 gives 0, so the update
                         // below matches nothing.
                         cmd.CommandText = "  select ID_Notification from NOTIFICATION_RELATIONS " +
-                             " where ObjectKind = " + ((int)ObjectKind.EMERGENCYLAMPS_GROUP).ToString() +
+                             " where ObjectKind = " + ((int)global::BIG.Static.Enum.NotificationObjectKind.EMERGENCYLAMPS_GROUP).ToString() +
                              " and ObjectID = " + this.ID.ToString();
                         idNotification = Convert.ToInt32(cmd.ExecuteScalar());
 
@@ -340,7 +340,7 @@ namespace BIG.Database.Classes
             {
                 if (this.bigLogger != null)
                 {
-                    this.bigLogger.Log((int)LogEventLevel.EXCEPTION, this.GetType().Name, "SaveChanges", ex.Message);
+                    this.bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "SaveChanges", ex.Message);
                 }
                 ExceptionMessage = ex.Message;
                 ret = false;
@@ -386,7 +386,7 @@ namespace BIG.Database.Classes
                 // rows are left in the database.
                 cmd.CommandText = "DELETE FROM NOTIFICATION_RELATIONS" +
                     " WHERE ID_Notification =" + idNotification.ToString() + 
-                    " AND ObjectKind = " + ((int)ObjectKind.EMERGENCYLAMPS_GROUP).ToString() +
+                    " AND ObjectKind = " + ((int)global::BIG.Static.Enum.NotificationObjectKind.EMERGENCYLAMPS_GROUP).ToString() +
                     " AND ObjectID = " + this.ID.ToString();
                 cmd.ExecuteNonQuery();
 
@@ -413,7 +413,7 @@ namespace BIG.Database.Classes
             {
                 if (this.bigLogger != null)
                 {
-                    this.bigLogger.Log((int)LogEventLevel.EXCEPTION, this.GetType().Name, "Delete", ex.Message);
+                    this.bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "Delete", ex.Message);
                 }
                 ret = false;
             }

@@ -199,7 +199,7 @@ namespace BIG.Database.Classes
             {
                 if (this.bigLogger != null)
                 {
-                    this.bigLogger.Log((int)LogEventLevel.EXCEPTION, this.GetType().Name, "GetSaveChangesTraceNotes", ex.Message);
+                    this.bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetSaveChangesTraceNotes", ex.Message);
                 }
             }
             return ret;
@@ -317,7 +317,7 @@ namespace BIG.Database.Classes
             {
                 if (this.bigLogger != null)
                 {
-                    this.bigLogger.Log((int)LogEventLevel.EXCEPTION, this.GetType().Name, "SaveChanges", ex.Message);
+                    this.bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "SaveChanges", ex.Message);
                 }
                 ExceptionMessage = ex.Message;
                 // The diff is not refreshed on failure, so a retry still sees the same changes.
@@ -370,7 +370,7 @@ namespace BIG.Database.Classes
             {
                 if (this.bigLogger != null)
                 {
-                    this.bigLogger.Log((int)LogEventLevel.EXCEPTION, this.GetType().Name, "Delete", ex.Message);
+                    this.bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "Delete", ex.Message);
                 }
                 ret = false;
             }

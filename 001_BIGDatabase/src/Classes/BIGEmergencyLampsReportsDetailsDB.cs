@@ -4,6 +4,7 @@ using System.Runtime.InteropServices;
 using BIG.Static.Enum;
 using BIG.Shared.Classes;
 using BIG.Static;
+using BlackBox = BIG.Static.Enum.BlackBox;
 
 namespace BIG.Database.Classes
 {

@@ -170,7 +170,7 @@ namespace BIG.Database.Classes
         // record as unchanged.
         Logger bigLogger = this.bigLogger;
         if (bigLogger != null)
-          bigLogger.Log(BlackBox.Area.Exception, this.GetType().Name, nameof (GetSaveChangesTraceNotes), ex.Message, new object[0]);
+          bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, nameof (GetSaveChangesTraceNotes), ex.Message);
       }
       return stringAsMultilined;
     }
@@ -258,7 +258,7 @@ namespace BIG.Database.Classes
       {
         Logger bigLogger = this.bigLogger;
         if (bigLogger != null)
-          bigLogger.Log(BlackBox.Area.Exception, this.GetType().Name, nameof (SaveChanges), ex.Message, new object[0]);
+          bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, nameof (SaveChanges), ex.Message);
         ExceptionMessage = ex.Message;
         flag = false;
       }
@@ -298,7 +298,7 @@ namespace BIG.Database.Classes
       {
         Logger bigLogger = this.bigLogger;
         if (bigLogger != null)
-          bigLogger.Log(BlackBox.Area.Exception, this.GetType().Name, nameof (Delete), ex.Message, new object[0]);
+          bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, nameof (Delete), ex.Message);
         flag = false;
       }
       finally

@@ -1,6 +1,4 @@
 using BIG.Shared.Classes;
-using static BIG.Static.Debug;
-using static BIG.Static.Terminal;
 using System;
 using System.Data;
 using System.Data.OleDb;

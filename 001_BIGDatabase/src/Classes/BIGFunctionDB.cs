@@ -10,7 +10,7 @@ namespace BIG.Database.Classes
     /// </summary>
     [ClassInterface(ClassInterfaceType.None)]
     [ComVisible(true)]
-    public class BIGFunctionDB : BIGAbstractClassDB, BIG.Database.Classes.IBIGFunctionDB
+    public class BIGFunctionDB : BIGAbstractClassDB, global::BIG.Database.Classes.IBIGFunctionDB
     {
         /// <summary>
         /// Each field has a previous_ copy taken by UpdatePreviousValues; GetSaveChangesTraceNotes
@@ -22,14 +22,14 @@ namespace BIG.Database.Classes
         private string description1033 = "";
         private string description1034 = "";
         private string description1036 = "";
-        private BIG.Static.Enum.FunctionsCategory category;
+        private global::BIG.Static.Enum.FunctionsCategory category;
         private string previous_name = "";
         private string previous_description1040 = "";
         private string previous_description1031 = "";
         private string previous_description1033 = "";
         private string previous_description1034 = "";
         private string previous_description1036 = "";
-        private BIG.Static.Enum.FunctionsCategory previous_category;
+        private global::BIG.Static.Enum.FunctionsCategory previous_category;
         /// <summary>
         /// Defaults to Italian, so Description reads and writes description1040 until UserLanguage
         /// is set.
@@ -37,7 +37,7 @@ namespace BIG.Database.Classes
         private string userLanguage = "it";
 
         // Methods
-        public BIGFunctionDB(ref BIG.Shared.Classes.Logger BIGLogger, string DBConnectionString, bool TraceActive) : base(ref BIGLogger, DBConnectionString, TraceActive)
+        public BIGFunctionDB(ref global::BIG.Shared.Classes.Logger BIGLogger, string DBConnectionString, bool TraceActive) : base(ref BIGLogger, DBConnectionString, TraceActive)
         {
         }
 
@@ -91,10 +91,10 @@ namespace BIG.Database.Classes
         /// </summary>
         protected override void SetTraceDetails()
         {
-            this.traceArea = BIG.Static.Enum.BlackBox.Area.FunctionsEditor;
-            this.traceSection = BIG.Static.Enum.BlackBox.Section.FunctionsSection;
-            this.traceCategory = BIG.Static.Enum.BlackBox.Category.None;
-            this.traceSubCategory = BIG.Static.Enum.BlackBox.SubCategory.None;
+            this.traceArea = global::BIG.Static.Enum.BlackBox.Area.FunctionsEditor;
+            this.traceSection = global::BIG.Static.Enum.BlackBox.Section.FunctionsSection;
+            this.traceCategory = global::BIG.Static.Enum.BlackBox.Category.None;
+            this.traceSubCategory = global::BIG.Static.Enum.BlackBox.SubCategory.None;
             this.fj = "FUNCTIONS";
         }
 
@@ -121,7 +121,7 @@ namespace BIG.Database.Classes
         }
 
         // Properties
-        public BIG.Static.Enum.FunctionsCategory Category
+        public global::BIG.Static.Enum.FunctionsCategory Category
         {
             get
             {
@@ -192,23 +192,23 @@ namespace BIG.Database.Classes
                 // branches, the value is dropped and no field changes.
                 if (this.userLanguage.ToLower().Contains("it"))
                 {
-                    this.description1040 = BIG.Static.Conversion.DelphiValueToString(value);
+                    this.description1040 = global::BIG.Static.Conversion.DelphiValueToString(value);
                 }
                 else if (this.userLanguage.ToLower().Contains("en"))
                 {
-                    this.description1033 = BIG.Static.Conversion.DelphiValueToString(value);
+                    this.description1033 = global::BIG.Static.Conversion.DelphiValueToString(value);
                 }
                 else if (this.userLanguage.ToLower().Contains("es"))
                 {
-                    this.description1034 = BIG.Static.Conversion.DelphiValueToString(value);
+                    this.description1034 = global::BIG.Static.Conversion.DelphiValueToString(value);
                 }
                 else if (this.userLanguage.ToLower().Contains("fr"))
                 {
-                    this.description1036 = BIG.Static.Conversion.DelphiValueToString(value);
+                    this.description1036 = global::BIG.Static.Conversion.DelphiValueToString(value);
                 }
                 else if (this.userLanguage.ToLower().Contains("de"))
                 {
-                    this.description1031 = BIG.Static.Conversion.DelphiValueToString(value);
+                    this.description1031 = global::BIG.Static.Conversion.DelphiValueToString(value);
                 }
             }
         }
@@ -221,7 +221,7 @@ namespace BIG.Database.Classes
             }
             set
             {
-                this.description1031 = BIG.Static.Conversion.DelphiValueToString(value);
+                this.description1031 = global::BIG.Static.Conversion.DelphiValueToString(value);
             }
         }
 
@@ -233,7 +233,7 @@ namespace BIG.Database.Classes
             }
             set
             {
-                this.description1033 = BIG.Static.Conversion.DelphiValueToString(value);
+                this.description1033 = global::BIG.Static.Conversion.DelphiValueToString(value);
             }
         }
 
@@ -245,7 +245,7 @@ namespace BIG.Database.Classes
             }
             set
             {
-                this.description1034 = BIG.Static.Conversion.DelphiValueToString(value);
+                this.description1034 = global::BIG.Static.Conversion.DelphiValueToString(value);
             }
         }
 
@@ -257,7 +257,7 @@ namespace BIG.Database.Classes
             }
             set
             {
-                this.description1036 = BIG.Static.Conversion.DelphiValueToString(value);
+                this.description1036 = global::BIG.Static.Conversion.DelphiValueToString(value);
             }
         }
 
@@ -269,7 +269,7 @@ namespace BIG.Database.Classes
             }
             set
             {
-                this.description1040 = BIG.Static.Conversion.DelphiValueToString(value);
+                this.description1040 = global::BIG.Static.Conversion.DelphiValueToString(value);
             }
         }
 
@@ -281,7 +281,7 @@ namespace BIG.Database.Classes
             }
             set
             {
-                this.name = BIG.Static.Conversion.DelphiValueToString(value);
+                this.name = global::BIG.Static.Conversion.DelphiValueToString(value);
             }
         }
 
@@ -293,7 +293,7 @@ namespace BIG.Database.Classes
             }
             set
             {
-                this.userLanguage = BIG.Static.Conversion.DelphiValueToString(value);
+                this.userLanguage = global::BIG.Static.Conversion.DelphiValueToString(value);
             }
         }
     }

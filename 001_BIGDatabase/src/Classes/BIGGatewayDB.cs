@@ -1,7 +1,6 @@
 using System;
 using BIG.Static;
 using BIG.Shared.Classes;
-using BIG.Database.Common_Interface;
 using System.Data.SqlClient;
 using System.Data;
 
@@ -197,7 +196,7 @@ namespace BIG.Database.Classes
             catch (Exception exc)
             {
                 // A failure is logged and the notes built so far are returned.
-                if (bigLogger != null) bigLogger.Log((int)BIG.Static.Enum.Logger.Level.WindowsPlatformError, GetType().Name, "GetSaveChangesTraceNotes", exc.Message);
+                if (bigLogger != null) bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "GetSaveChangesTraceNotes", exc.Message);
             }
             return notes;
         }
@@ -311,7 +310,7 @@ namespace BIG.Database.Classes
             }
             catch (Exception exc)
             {
-                if (bigLogger != null) bigLogger.Log((int)BIG.Static.Enum.Logger.Level.WindowsPlatformError, GetType().Name, "SaveChanges", exc.Message);
+                if (bigLogger != null) bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "SaveChanges", exc.Message);
                 ExceptionMessage = exc.Message;
                 bChangesSaved = false;
             }
@@ -411,7 +410,7 @@ namespace BIG.Database.Classes
             }
             catch (Exception exc)
             {
-                if (bigLogger != null) bigLogger.Log((int)BIG.Static.Enum.Logger.Level.WindowsPlatformError, GetType().Name, "Delete", exc.Message);
+                if (bigLogger != null) bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "Delete", exc.Message);
                 bChangesSaved = false;
             }
             finally

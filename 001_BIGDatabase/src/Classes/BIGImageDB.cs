@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Security.Cryptography;
 using BIG.Shared.Classes;
 using BIG.Static;
-using BIG.Database.Common_Interface;
 using System.Data.SqlClient;
 using System.Data;
 
@@ -133,7 +132,7 @@ namespace BIG.Database.Classes
             }
             catch (Exception exc)
             {
-                if (bigLogger != null) bigLogger.Log((int)BIG.Static.Enum.Logger.Level.WindowsPlatformError, GetType().Name, "GetSaveChangesTraceNotes", exc.Message);
+                if (bigLogger != null) bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "GetSaveChangesTraceNotes", exc.Message);
             }
             return notes;
         }
@@ -220,7 +219,7 @@ namespace BIG.Database.Classes
             }
             catch (Exception exc)
             {
-                if (bigLogger != null) bigLogger.Log((int)BIG.Static.Enum.Logger.Level.WindowsPlatformError, GetType().Name, "SaveChanges " + this.name + "|" + this.hashCode, exc.Message);
+                if (bigLogger != null) bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "SaveChanges " + this.name + "|" + this.hashCode, exc.Message);
                 ExceptionMessage = exc.Message;
                 bChangesSaved = false;
             }
@@ -248,7 +247,7 @@ namespace BIG.Database.Classes
             }
             catch (Exception exc)
             {
-                if (bigLogger != null) bigLogger.Log((int)BIG.Static.Enum.Logger.Level.WindowsPlatformError, GetType().Name, "Delete", exc.Message);
+                if (bigLogger != null) bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "Delete", exc.Message);
                 bChangesSaved = false;
             }
             return bChangesSaved;

@@ -30,10 +30,10 @@ namespace BIG.Database.Classes
         private string _orderNumber3 = "";
         private string _orderNumber4 = "";
         private string _orderNumber5 = "";
-        private BIG.Static.Enum.DeviceFamily _deviceFamily = BIG.Static.Enum.DeviceFamily.Gateway;
-        private BIG.Static.Enum.ManufacturerSystem _manufacturerSystem = BIG.Static.Enum.ManufacturerSystem.Melveto;
+        private global::BIG.Static.Enum.DeviceFamily _deviceFamily = global::BIG.Static.Enum.DeviceFamily.Gateway;
+        private global::BIG.Static.Enum.ManufacturerSystem _manufacturerSystem = global::BIG.Static.Enum.ManufacturerSystem.Melveto;
         private string _vendor = "";
-        private BIG.Static.Enum.GatewayKind _gatewayKind = BIG.Static.Enum.GatewayKind.ECS;
+        private global::BIG.Static.Enum.GatewayKind _gatewayKind = global::BIG.Static.Enum.GatewayKind.ECS;
         private string _previous_deviceDescription = "";
         private int _previous_propertyAccessCode = -1;
         private int _previous_propertyGuestData = -1;
@@ -44,10 +44,10 @@ namespace BIG.Database.Classes
         private string _previous_orderNumber3 = "";
         private string _previous_orderNumber4 = "";
         private string _previous_orderNumber5 = "";
-        private BIG.Static.Enum.DeviceFamily _previous_deviceFamily = BIG.Static.Enum.DeviceFamily.Gateway;
-        private BIG.Static.Enum.ManufacturerSystem _previous_manufacturerSystem = BIG.Static.Enum.ManufacturerSystem.Melveto;
+        private global::BIG.Static.Enum.DeviceFamily _previous_deviceFamily = global::BIG.Static.Enum.DeviceFamily.Gateway;
+        private global::BIG.Static.Enum.ManufacturerSystem _previous_manufacturerSystem = global::BIG.Static.Enum.ManufacturerSystem.Melveto;
         private string _previous_vendor = "";
-        private BIG.Static.Enum.GatewayKind _previous_gatewayKind = BIG.Static.Enum.GatewayKind.ECS;
+        private global::BIG.Static.Enum.GatewayKind _previous_gatewayKind = global::BIG.Static.Enum.GatewayKind.ECS;
         private int _deviceType;
         private int _programVersion;
         private bool _userDefined;
@@ -66,15 +66,15 @@ namespace BIG.Database.Classes
         {
         }
         [Obsolete("This constructor is obsolete, suggested use of (Logger, BIGQuery)")]
-        public BIGKnownDeviceDB(ref BIG.Shared.Classes.Logger BIGLogger, string DBConnectionString, bool TraceActive) : base(ref BIGLogger, DBConnectionString, TraceActive)
+        public BIGKnownDeviceDB(ref global::BIG.Shared.Classes.Logger BIGLogger, string DBConnectionString, bool TraceActive) : base(ref BIGLogger, DBConnectionString, TraceActive)
         {
         }
         // Methods
-        public BIGKnownDeviceDB(BIG.Shared.Classes.Logger Logger, BIGQuery BIGQuery) : base(Logger, BIGQuery)
+        public BIGKnownDeviceDB(global::BIG.Shared.Classes.Logger Logger, BIGQuery BIGQuery) : base(Logger, BIGQuery)
         {
         }
 
-        public BIGKnownDeviceDB(BIG.Shared.Classes.Logger Logger, BIGQuery BIGQuery, SqlDataReader Reader) : base(Logger, BIGQuery, Reader)
+        public BIGKnownDeviceDB(global::BIG.Shared.Classes.Logger Logger, BIGQuery BIGQuery, SqlDataReader Reader) : base(Logger, BIGQuery, Reader)
         {
         }
 
@@ -223,10 +223,10 @@ namespace BIG.Database.Classes
 
         protected override void SetTraceDetails()
         {
-            traceArea = BIG.Static.Enum.BlackBox.Area.KnownDeviceEditor;
-            traceSection = BIG.Static.Enum.BlackBox.Section.KnownDevicesSection;
-            traceCategory = BIG.Static.Enum.BlackBox.Category.UpdateDB;
-            traceSubCategory = BIG.Static.Enum.BlackBox.SubCategory.None;
+            traceArea = global::BIG.Static.Enum.BlackBox.Area.KnownDeviceEditor;
+            traceSection = global::BIG.Static.Enum.BlackBox.Section.KnownDevicesSection;
+            traceCategory = global::BIG.Static.Enum.BlackBox.Category.UpdateDB;
+            traceSubCategory = global::BIG.Static.Enum.BlackBox.SubCategory.None;
             fj = "KNOWN_DEVICES";
         }
 
@@ -298,26 +298,26 @@ namespace BIG.Database.Classes
                         {12}, {13}, '{14}',
                         @USERNAME, GETDATE(), {15}, 
                         {16}",
-                        BIG.Static.Conversion.StrToSQL(_deviceDescription),
+                        global::BIG.Static.Conversion.StrToSQL(_deviceDescription),
                         sPropertyAccessCode,
                         sPropertyGuestData,
                         sPropertyServerConfirmation,
-                        BIG.Static.Conversion.StrToSQL(_manufacturer),
+                        global::BIG.Static.Conversion.StrToSQL(_manufacturer),
                         _deviceType,
                         _programVersion,
-                        BIG.Static.Conversion.StrToSQL(_orderNumber1),
-                        BIG.Static.Conversion.StrToSQL(_orderNumber2),
-                        BIG.Static.Conversion.StrToSQL(_orderNumber3),
-                        BIG.Static.Conversion.StrToSQL(_orderNumber4),
-                        BIG.Static.Conversion.StrToSQL(_orderNumber5),
+                        global::BIG.Static.Conversion.StrToSQL(_orderNumber1),
+                        global::BIG.Static.Conversion.StrToSQL(_orderNumber2),
+                        global::BIG.Static.Conversion.StrToSQL(_orderNumber3),
+                        global::BIG.Static.Conversion.StrToSQL(_orderNumber4),
+                        global::BIG.Static.Conversion.StrToSQL(_orderNumber5),
                         (int)_manufacturerSystem,
                         (int)_deviceFamily,
-                        BIG.Static.Conversion.StrToSQL(_vendor),
+                        global::BIG.Static.Conversion.StrToSQL(_vendor),
                         (int)_gatewayKind,
-                            BIG.Static.Conversion.GetBitFromBoolean(_userDefined));
+                            global::BIG.Static.Conversion.GetBitFromBoolean(_userDefined));
 
                     if (DuringUpdateDB == false)
-                        sSQL += string.Format(@", {0}", BIG.Static.Conversion.GetBitFromBoolean(_virtual));
+                        sSQL += string.Format(@", {0}", global::BIG.Static.Conversion.GetBitFromBoolean(_virtual));
 
                     // SCOPE_IDENTITY returns the ID generated by this insert in this scope, which
                     // then becomes fi so the next save runs an update.
@@ -327,7 +327,7 @@ namespace BIG.Database.Classes
                     bResult = true;
 
                     if (this.traceActive == true)
-                        this.SaveTrace(CurrentUsernameEdit, BIG.Static.Enum.BlackBox.Action.Added, cmd.CommandText, "New record ID = " + this.fi.ToString() + " " + GetSaveChangesTraceNotes(true));
+                        this.SaveTrace(CurrentUsernameEdit, global::BIG.Static.Enum.BlackBox.Action.Added, cmd.CommandText, "New record ID = " + this.fi.ToString() + " " + GetSaveChangesTraceNotes(true));
                 }
                 else
                 {
@@ -359,27 +359,27 @@ namespace BIG.Database.Classes
                                 DEVICE_FAMILY = {14},
                                 GATEWAY_KIND = {15},
                                 [UserDefined] = {16},",
-                            BIG.Static.Conversion.StrToSQL(_deviceDescription),
+                            global::BIG.Static.Conversion.StrToSQL(_deviceDescription),
                             sPropertyAccessCode,
                             sPropertyGuestData,
                             sPropertyServerConfirmation,
-                            BIG.Static.Conversion.StrToSQL(_manufacturer),
-                            BIG.Static.Conversion.StrToSQL(_vendor),
+                            global::BIG.Static.Conversion.StrToSQL(_manufacturer),
+                            global::BIG.Static.Conversion.StrToSQL(_vendor),
                             _deviceType,
                             _programVersion,
-                            BIG.Static.Conversion.StrToSQL(_orderNumber1),
-                            BIG.Static.Conversion.StrToSQL(_orderNumber2),
-                            BIG.Static.Conversion.StrToSQL(_orderNumber3),
-                            BIG.Static.Conversion.StrToSQL(_orderNumber4),
-                            BIG.Static.Conversion.StrToSQL(_orderNumber5),
+                            global::BIG.Static.Conversion.StrToSQL(_orderNumber1),
+                            global::BIG.Static.Conversion.StrToSQL(_orderNumber2),
+                            global::BIG.Static.Conversion.StrToSQL(_orderNumber3),
+                            global::BIG.Static.Conversion.StrToSQL(_orderNumber4),
+                            global::BIG.Static.Conversion.StrToSQL(_orderNumber5),
                             (int)_manufacturerSystem,
                             (int)_deviceFamily,
                             (int)_gatewayKind,
-                            BIG.Static.Conversion.GetBitFromBoolean(_userDefined)
+                            global::BIG.Static.Conversion.GetBitFromBoolean(_userDefined)
                             );
 
                         if (DuringUpdateDB == false)
-                            sSQL += string.Format(@"[IS_VIRTUAL] = {0},", BIG.Static.Conversion.GetBitFromBoolean(_virtual));
+                            sSQL += string.Format(@"[IS_VIRTUAL] = {0},", global::BIG.Static.Conversion.GetBitFromBoolean(_virtual));
 
                         sSQL += string.Format(@"
                             USERNAME = @USERNAME,
@@ -393,7 +393,7 @@ namespace BIG.Database.Classes
                         bResult = cmd.ExecuteNonQuery() > 0;
 
                         if (this.traceActive == true)
-                            this.SaveTrace(CurrentUsernameEdit, BIG.Static.Enum.BlackBox.Action.Modified, cmd.CommandText, sTrace);
+                            this.SaveTrace(CurrentUsernameEdit, global::BIG.Static.Enum.BlackBox.Action.Modified, cmd.CommandText, sTrace);
                     }
                     else
                         bResult = true;
@@ -457,7 +457,7 @@ namespace BIG.Database.Classes
                 cmd.ExecuteNonQuery();
 
                 if (this.traceActive == true)
-                    this.SaveTrace(CurrentUsernameEdit, BIG.Static.Enum.BlackBox.Action.Removed, "", "Removed record ID = " + this.fi.ToString() + " " + this.GetSaveChangesTraceNotes(true));
+                    this.SaveTrace(CurrentUsernameEdit, global::BIG.Static.Enum.BlackBox.Action.Removed, "", "Removed record ID = " + this.fi.ToString() + " " + this.GetSaveChangesTraceNotes(true));
 
                 // Resetting fi to -1 makes a later SaveChanges insert the record again as a new
                 // row.
@@ -526,22 +526,22 @@ namespace BIG.Database.Classes
                     _orderNumber5 = Reader["ORDER_NUMBER_5"].ToString();
 
                 if (HasColumn(Reader, "DEVICE_FAMILY"))
-                    _deviceFamily = (BIG.Static.Enum.DeviceFamily)Convert.ToInt32(Reader["DEVICE_FAMILY"]);
+                    _deviceFamily = (global::BIG.Static.Enum.DeviceFamily)Convert.ToInt32(Reader["DEVICE_FAMILY"]);
                 
                 if (HasColumn(Reader, "MANUFACTURER_SYSTEM"))
-                    _manufacturerSystem = (BIG.Static.Enum.ManufacturerSystem)Convert.ToInt32(Reader["MANUFACTURER_SYSTEM"]);
+                    _manufacturerSystem = (global::BIG.Static.Enum.ManufacturerSystem)Convert.ToInt32(Reader["MANUFACTURER_SYSTEM"]);
                 
                 if (HasColumn(Reader, "VENDOR"))
                     _vendor = Reader["VENDOR"].ToString();
                 
                 if (HasColumn(Reader, "GATEWAY_KIND"))
-                    _gatewayKind = (BIG.Static.Enum.GatewayKind)Convert.ToInt32(Reader["GATEWAY_KIND"]);
+                    _gatewayKind = (global::BIG.Static.Enum.GatewayKind)Convert.ToInt32(Reader["GATEWAY_KIND"]);
 
                 if (HasColumn(Reader, "UserDefined"))
-                    _userDefined = BIG.Static.Conversion.GetBoolFromObjectValue(Reader["UserDefined"].ToString());
+                    _userDefined = global::BIG.Static.Conversion.GetBoolFromObjectValue(Reader["UserDefined"].ToString());
 
                 if (HasColumn(Reader, "IS_VIRTUAL"))
-                    _virtual = BIG.Static.Conversion.GetBoolFromObjectValue(Reader["IS_VIRTUAL"].ToString());
+                    _virtual = global::BIG.Static.Conversion.GetBoolFromObjectValue(Reader["IS_VIRTUAL"].ToString());
             }
             catch (Exception e)
             {
@@ -562,7 +562,7 @@ namespace BIG.Database.Classes
             }
             set
             {
-                this._deviceDescription = BIG.Static.Conversion.DelphiValueToString(value);
+                this._deviceDescription = global::BIG.Static.Conversion.DelphiValueToString(value);
             }
         }
 
@@ -610,7 +610,7 @@ namespace BIG.Database.Classes
             }
             set
             {
-                this._manufacturer = BIG.Static.Conversion.DelphiValueToString(value);
+                this._manufacturer = global::BIG.Static.Conversion.DelphiValueToString(value);
             }
         }
 
@@ -682,7 +682,7 @@ namespace BIG.Database.Classes
             }
             set
             {
-                this._orderNumber1 = BIG.Static.Conversion.DelphiValueToString(value);
+                this._orderNumber1 = global::BIG.Static.Conversion.DelphiValueToString(value);
             }
         }
 
@@ -694,7 +694,7 @@ namespace BIG.Database.Classes
             }
             set
             {
-                this._orderNumber2 = BIG.Static.Conversion.DelphiValueToString(value);
+                this._orderNumber2 = global::BIG.Static.Conversion.DelphiValueToString(value);
             }
         }
 
@@ -706,7 +706,7 @@ namespace BIG.Database.Classes
             }
             set
             {
-                this._orderNumber3 = BIG.Static.Conversion.DelphiValueToString(value);
+                this._orderNumber3 = global::BIG.Static.Conversion.DelphiValueToString(value);
             }
         }
 
@@ -718,7 +718,7 @@ namespace BIG.Database.Classes
             }
             set
             {
-                this._orderNumber4 = BIG.Static.Conversion.DelphiValueToString(value);
+                this._orderNumber4 = global::BIG.Static.Conversion.DelphiValueToString(value);
             }
         }
 
@@ -730,11 +730,11 @@ namespace BIG.Database.Classes
             }
             set
             {
-                this._orderNumber5 = BIG.Static.Conversion.DelphiValueToString(value);
+                this._orderNumber5 = global::BIG.Static.Conversion.DelphiValueToString(value);
             }
         }
 
-        public BIG.Static.Enum.DeviceFamily DeviceFamily
+        public global::BIG.Static.Enum.DeviceFamily DeviceFamily
         {
             get
             {
@@ -755,7 +755,7 @@ namespace BIG.Database.Classes
         }
 
 
-        public BIG.Static.Enum.ManufacturerSystem ManufacturerSystem
+        public global::BIG.Static.Enum.ManufacturerSystem ManufacturerSystem
         {
             get
             {
@@ -775,11 +775,11 @@ namespace BIG.Database.Classes
             }
             set
             {
-                this._vendor = BIG.Static.Conversion.DelphiValueToString(value);
+                this._vendor = global::BIG.Static.Conversion.DelphiValueToString(value);
             }
         }
 
-        public BIG.Static.Enum.GatewayKind GatewayKind
+        public global::BIG.Static.Enum.GatewayKind GatewayKind
         {
             get
             {

@@ -143,7 +143,7 @@ namespace BIG.Database.Classes
             {
                 // Failures are logged and returned as false with the message, not thrown, so
                 // callers must check the return value.
-                if (bigLogger != null) { bigLogger.Log(BIG.Static.Enum.Framework.Error.AbstractError, GetType().Name, "SaveChanges", ex.Message); }
+                if (bigLogger != null) { bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "SaveChanges", ex.Message); }
                 ExceptionMessage = ex.Message;
                 retVal = false;
             }
@@ -190,7 +190,7 @@ namespace BIG.Database.Classes
             }
             catch (Exception ex)
             {
-                if (bigLogger != null) { bigLogger.Log(BIG.Static.Enum.Framework.Error.AbstractError, GetType().Name, "Delete", ex.Message); }
+                if (bigLogger != null) { bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "Delete", ex.Message); }
                 retVal = false;
             }
             finally

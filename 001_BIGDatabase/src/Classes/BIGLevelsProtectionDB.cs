@@ -258,7 +258,7 @@ namespace BIG.Database.Classes
             }
             catch (Exception ex)
             {
-                if (bigLogger != null) { bigLogger.Log(BIG.Static.Enum.Framework.Error.AbstractError, GetType().Name, "LoadPermissionFromDB", ex.Message); }
+                if (bigLogger != null) { bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "LoadPermissionFromDB", ex.Message); }
                 retVal = false;
             }
             finally
@@ -307,7 +307,7 @@ namespace BIG.Database.Classes
             }
             catch (Exception ex)
             {
-                if (bigLogger != null) { bigLogger.Log(BIG.Static.Enum.Framework.Error.AbstractError, GetType().Name, "IsFunctionAllowed", ex.Message); }
+                if (bigLogger != null) { bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "IsFunctionAllowed", ex.Message); }
                 retVal = false;
             }
 
@@ -359,7 +359,7 @@ namespace BIG.Database.Classes
             }
             catch (Exception ex)
             {
-                if (bigLogger != null) { bigLogger.Log(BIG.Static.Enum.Framework.Error.AbstractError, GetType().Name, "AddFunctionByName", ex.Message); }
+                if (bigLogger != null) { bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "AddFunctionByName", ex.Message); }
                 retVal = false;
             }
             finally
@@ -414,7 +414,7 @@ namespace BIG.Database.Classes
             }
             catch (Exception ex)
             {
-                if (bigLogger != null) { bigLogger.Log(BIG.Static.Enum.Framework.Error.AbstractError, GetType().Name, "RemoveFunctionByName", ex.Message); }
+                if (bigLogger != null) { bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "RemoveFunctionByName", ex.Message); }
                 retVal = false;
             }
             finally
@@ -470,7 +470,7 @@ namespace BIG.Database.Classes
             }
             catch (Exception ex)
             {
-                if (bigLogger != null) { bigLogger.Log(BIG.Static.Enum.Framework.Error.AbstractError, GetType().Name, "AddFunctionByID", ex.Message); }
+                if (bigLogger != null) { bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "AddFunctionByID", ex.Message); }
                 retVal = false;
             }
             finally
@@ -526,7 +526,7 @@ namespace BIG.Database.Classes
             }
             catch (Exception ex)
             {
-                if (bigLogger != null) { bigLogger.Log(BIG.Static.Enum.Framework.Error.AbstractError, GetType().Name, "RemoveFunctionByID", ex.Message); }
+                if (bigLogger != null) { bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "RemoveFunctionByID", ex.Message); }
                 retVal = false;
             }
             finally

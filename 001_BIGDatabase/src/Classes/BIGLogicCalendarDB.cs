@@ -86,7 +86,7 @@ namespace BIG.Database.Classes
                 // an empty note, and the UPDATE would then be skipped.
                 if (bigLogger != null)
                 {
-                    bigLogger.Log(BIG.Static.Enum.Framework.Error.AbstractError,
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR,
                         GetType().Name,
                         "GetSaveChangesTraceNotes",
                         eGen.Message);
@@ -186,7 +186,7 @@ namespace BIG.Database.Classes
             }
             catch (Exception ex)
             {
-                if (bigLogger != null) { bigLogger.Log(BIG.Static.Enum.Framework.Error.AbstractError,
+                if (bigLogger != null) { bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR,
                     GetType().Name, "SaveChanges", ex.Message); }
                 ExceptionMessage = ex.Message;
                 retVal = false;
@@ -237,7 +237,7 @@ namespace BIG.Database.Classes
             }
             catch (Exception ex)
             {
-                if (bigLogger != null) { bigLogger.Log(BIG.Static.Enum.Framework.Error.AbstractError, GetType().Name, "Delete", ex.Message); }
+                if (bigLogger != null) { bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "Delete", ex.Message); }
                 retVal = false;
             }
             finally

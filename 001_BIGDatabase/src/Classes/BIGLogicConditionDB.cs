@@ -12,7 +12,7 @@ namespace BIG.Database.Classes
     /// BIGLOGIC_CONDITIONS table mapping
     /// </summary>
     [System.Runtime.InteropServices.ComVisible(true), System.Runtime.InteropServices.ClassInterface(System.Runtime.InteropServices.ClassInterfaceType.None)]
-    public class BIGLogicConditionDB : BIGAbstractClassDB, Interfaces.IBIGLogicConditionDB
+    public class BIGLogicConditionDB : BIGAbstractClassDB, IBIGLogicConditionDB
     {
 
         private int idBigLogic;

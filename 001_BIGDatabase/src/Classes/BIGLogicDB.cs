@@ -818,11 +818,11 @@ namespace BIG.Database.Classes
                 // system alerts each have a true kind and a false kind. Primitives have a single
                 // kind.
                 if (kind == BIG.Static.Enum.BIGLogicKind.Alarm)
-                    sqlCommand.CommandText = "DELETE FROM NOTIFICATION_RELATIONS WHERE ObjectID=" + ID.ToString() + " AND (ObjectKind=" + (int)BIG.Static.Enum.ObjectKind.LogicAlarmTrue + " OR ObjectKind=" + (int)BIG.Static.Enum.ObjectKind.LogicAlarmFalse + ")";
+                    sqlCommand.CommandText = "DELETE FROM NOTIFICATION_RELATIONS WHERE ObjectID=" + ID.ToString() + " AND (ObjectKind=" + (int)global::BIG.Static.Enum.NotificationObjectKind.LogicAlarmTrue + " OR ObjectKind=" + (int)global::BIG.Static.Enum.NotificationObjectKind.LogicAlarmFalse + ")";
                 else if (kind == BIG.Static.Enum.BIGLogicKind.SystemAlert)
-                    sqlCommand.CommandText = "DELETE FROM NOTIFICATION_RELATIONS WHERE ObjectID=" + ID.ToString() + " AND (ObjectKind=" + (int)BIG.Static.Enum.ObjectKind.LogicAlertTrue + " OR ObjectKind=" + (int)BIG.Static.Enum.ObjectKind.LogicAlertFalse + ")";
+                    sqlCommand.CommandText = "DELETE FROM NOTIFICATION_RELATIONS WHERE ObjectID=" + ID.ToString() + " AND (ObjectKind=" + (int)global::BIG.Static.Enum.NotificationObjectKind.LogicAlertTrue + " OR ObjectKind=" + (int)global::BIG.Static.Enum.NotificationObjectKind.LogicAlertFalse + ")";
                 else if (kind == BIG.Static.Enum.BIGLogicKind.Primitive)
-                    sqlCommand.CommandText = "DELETE FROM NOTIFICATION_RELATIONS WHERE ObjectID=" + ID.ToString() + " AND ObjectKind=" + (int)BIG.Static.Enum.ObjectKind.LogicPrimitive;
+                    sqlCommand.CommandText = "DELETE FROM NOTIFICATION_RELATIONS WHERE ObjectID=" + ID.ToString() + " AND ObjectKind=" + (int)global::BIG.Static.Enum.NotificationObjectKind.LogicPrimitive;
 
                 if (sqlCommand.CommandText != "")
                     sqlCommand.ExecuteNonQuery();

@@ -7,6 +7,7 @@ using BIG.Static.Enum;
 using System.Data;
 using BIG.Static;
 using BIG.Shared.Classes;
+using BlackBox = BIG.Static.Enum.BlackBox;
 
 namespace BIG.Database.Classes
 {
@@ -352,7 +353,7 @@ namespace BIG.Database.Classes
             }
             catch (Exception ex)
             {
-                if (bigLogger != null) bigLogger.Log((int)BIG.Static.Enum.Level.ERROR, this.GetType().Name, "SaveChanges", ex.Message);
+                if (bigLogger != null) bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "SaveChanges", ex.Message);
                 ExceptionMessage = ex.Message;
                 saved = false;
             }
@@ -393,7 +394,7 @@ namespace BIG.Database.Classes
             }
             catch (Exception ex)
             {
-                if (bigLogger != null) bigLogger.Log((int)BIG.Static.Enum.Level.ERROR, this.GetType().Name, "Delete", ex.Message);
+                if (bigLogger != null) bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "Delete", ex.Message);
 
                 deleted = false;
             }

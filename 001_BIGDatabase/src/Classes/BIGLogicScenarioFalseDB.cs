@@ -101,7 +101,7 @@ namespace BIG.Database.Classes
             }
             catch (Exception ex)
             {
-                if (bigLogger != null) bigLogger.Log((int)BIG.Static.Enum.Level.ERROR, this.GetType().Name, "GetSaveChangesTraceNotes", ex.Message);
+                if (bigLogger != null) bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetSaveChangesTraceNotes", ex.Message);
             }
 
             return traceNotes;
@@ -174,7 +174,7 @@ namespace BIG.Database.Classes
             }
             catch (Exception ex)
             {
-                if (bigLogger != null) bigLogger.Log((int)BIG.Static.Enum.Level.ERROR, this.GetType().Name, "SaveChanges", ex.Message);
+                if (bigLogger != null) bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "SaveChanges", ex.Message);
                 ExceptionMessage = ex.Message;
                 saved = false;
             }
@@ -216,7 +216,7 @@ namespace BIG.Database.Classes
             }
             catch (Exception ex)
             {
-                if (bigLogger != null) bigLogger.Log((int)BIG.Static.Enum.Level.ERROR, this.GetType().Name, "Delete", ex.Message);
+                if (bigLogger != null) bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "Delete", ex.Message);
 
                 deleted = false;
             }

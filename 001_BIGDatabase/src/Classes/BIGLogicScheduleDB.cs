@@ -233,7 +233,7 @@ namespace BIG.Database.Classes
             catch(Exception exc)
             {
                 if(bigLogger != null)
-                    bigLogger.Log( BIG.Shared.Enum.BIGErrorLevel.Error, this.GetType().Name, "GetSaveChangesTraceNotes", exc.Message);
+                    bigLogger.Log( global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetSaveChangesTraceNotes", exc.Message);
             }
             return note;
         }
@@ -323,14 +323,14 @@ namespace BIG.Database.Classes
                     BIGDeviceKindDB deviceKindOnOff = null;
                     BIGDeviceKindDB deviceKindDateTime = null;
                     System.Collections.Generic.List<BIGDeviceKindDB> deviceKindList;                
-                    if (bigQuery.GetDeviceKindByWhereClause("[GATEWAY_KIND]=" + ((int)BIG.Static.Enum.DevicesGateway.SystemKindValues.SkVariables).ToString() + " AND Name = 'On - Off'", out deviceKindList))
+                    if (bigQuery.GetDeviceKindByWhereClause("[GATEWAY_KIND]=" + ((int)global::BIG.Static.Enum.GatewayKind.SkVariables).ToString() + " AND Name = 'On - Off'", out deviceKindList))
                     {
                         // Only the first match is used. If no device kind matches, the variable
                         // stays null and creating the variable below throws, sending SaveChanges
                         // to the catch.
                         deviceKindOnOff = deviceKindList[0];
                     }
-                    if (bigQuery.GetDeviceKindByWhereClause("[GATEWAY_KIND]=" + ((int)BIG.Static.Enum.DevicesGateway.SystemKindValues.SkVariables).ToString() + " AND GATEWAYDATAFORMAT = 'DateTime'", out deviceKindList))
+                    if (bigQuery.GetDeviceKindByWhereClause("[GATEWAY_KIND]=" + ((int)global::BIG.Static.Enum.GatewayKind.SkVariables).ToString() + " AND GATEWAYDATAFORMAT = 'DateTime'", out deviceKindList))
                     {
                         deviceKindDateTime = deviceKindList[0];
                     }                
@@ -401,7 +401,7 @@ namespace BIG.Database.Classes
             {
                 //Log
                 if (bigLogger != null)
-                    bigLogger.Log( BIG.Shared.Enum.BIGErrorLevel.Error, this.GetType().Name, "SaveChanges", exc.Message);
+                    bigLogger.Log( global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "SaveChanges", exc.Message);
 
                 ExceptionMessage = exc.Message;
                 bRet = false;
@@ -449,7 +449,7 @@ namespace BIG.Database.Classes
             {
                 //Log
                 if (bigLogger != null)
-                    bigLogger.Log( BIG.Shared.Enum.BIGErrorLevel.Error, this.GetType().Name, "Delete", e.Message);
+                    bigLogger.Log( global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "Delete", e.Message);
                 bRet = false;
             }
             finally

@@ -5,6 +5,7 @@ using BIG.Static.Enum;
 using BIG.Shared.Classes;
 using System.Data.SqlClient;
 using System.Data;
+using BlackBox = BIG.Static.Enum.BlackBox;
 
 namespace BIG.Database.Classes
 {

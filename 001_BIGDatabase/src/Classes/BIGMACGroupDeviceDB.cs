@@ -1,5 +1,4 @@
 using System;
-using BIG.Static.Classes;
 using System.Data;
 using System.Data.SqlClient;
 using System.Runtime.InteropServices;
@@ -106,7 +105,7 @@ namespace BIG.Database.Classes
             {
                 // bigLogger can be null. The error is then dropped.
                 if (bigLogger != null)
-                    bigLogger.Log(BIG.Static.Enum.BlackBox.Severity.CATCH_ERROR, this.GetType().Name, "GetSaveChangesTraceNotes", Ex.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetSaveChangesTraceNotes", Ex.Message);
             }
 
             return TraceNotes;
@@ -209,7 +208,7 @@ namespace BIG.Database.Classes
             catch (Exception Ex)
             {
                 if (bigLogger != null)
-                    bigLogger.Log(BIG.Static.Enum.BlackBox.Severity.CATCH_ERROR, this.GetType().Name, "SaveChanges", Ex.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "SaveChanges", Ex.Message);
 
                 ExceptionMessage = Ex.Message;
 
@@ -265,7 +264,7 @@ namespace BIG.Database.Classes
             catch (Exception Ex)
             {
                 if (bigLogger != null)
-                    bigLogger.Log(BIG.Static.Enum.BlackBox.Severity.CATCH_ERROR, this.GetType().Name, "Delete", Ex.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "Delete", Ex.Message);
 
                 bReturn = false;
             }

@@ -1,5 +1,4 @@
 using System;
-using BIG.Static.Classes;
 using System.Data;
 using System.Data.SqlClient;
 using System.Runtime.InteropServices;
@@ -105,7 +104,7 @@ namespace BIG.Database.Classes
             {
                 // With no logger the exception is swallowed here.
                 if (bigLogger != null)
-                    bigLogger.Log(BIG.Static.Enum.BlackBox.Severity.CATCH_ERROR, this.GetType().Name, "GetSaveChangesTraceNotes", Ex.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetSaveChangesTraceNotes", Ex.Message);
             }
 
             return TraceNotes;
@@ -207,7 +206,7 @@ namespace BIG.Database.Classes
             catch (Exception Ex)
             {
                 if (bigLogger != null)
-                    bigLogger.Log(BIG.Static.Enum.BlackBox.Severity.CATCH_ERROR, this.GetType().Name, "SaveChanges", Ex.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "SaveChanges", Ex.Message);
 
                 ExceptionMessage = Ex.Message;
 
@@ -262,7 +261,7 @@ namespace BIG.Database.Classes
             catch (Exception Ex)
             {
                 if (bigLogger != null)
-                    bigLogger.Log(BIG.Static.Enum.BlackBox.Severity.CATCH_ERROR, this.GetType().Name, "Delete", Ex.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "Delete", Ex.Message);
 
                 bReturn = false;
             }

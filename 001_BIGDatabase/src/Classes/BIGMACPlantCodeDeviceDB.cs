@@ -82,7 +82,7 @@ namespace BIG.Database.Classes
                     AddDifferenceToTraceNote("ID_DEVICE", previous_idDevice, idDevice, ref returnString);
                 }
             }
-            catch (Exception Ex) { if (bigLogger != null)bigLogger.Log((int)BIG.Static.Enum.BlackBox.Category.DatabaseError, this.GetType().Name, "GetSaveChangesTraceNotes", Ex.Message); }
+            catch (Exception Ex) { if (bigLogger != null)bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetSaveChangesTraceNotes", Ex.Message); }
 
             return returnString;
         }
@@ -189,7 +189,7 @@ namespace BIG.Database.Classes
             }
             catch (Exception Ex)
             {
-                if (bigLogger != null)bigLogger.Log((int)BIG.Static.Enum.BlackBox.Category.DatabaseError, this.GetType().Name, "SaveChanges", Ex.Message);
+                if (bigLogger != null)bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "SaveChanges", Ex.Message);
                 // ExceptionMessage is set only here. A false return without an exception leaves it
                 // empty.
                 ExceptionMessage = Ex.Message;
@@ -236,7 +236,7 @@ namespace BIG.Database.Classes
             }
             catch (Exception Ex)
             {
-                if (bigLogger != null)bigLogger.Log((int)BIG.Static.Enum.BlackBox.Category.DatabaseError, this.GetType().Name, "Delete", Ex.Message);
+                if (bigLogger != null)bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "Delete", Ex.Message);
                 bExecute = false;
             }
             finally

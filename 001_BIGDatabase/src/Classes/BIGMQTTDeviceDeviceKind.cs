@@ -215,7 +215,7 @@ namespace BIG.Database.Classes
             catch (Exception ex)
             {
                 if (this.bigLogger != null)
-                    this.bigLogger.Log((int)Static.Enum.DiagnoseType.ERROR, this.GetType().Name, "SaveChanges", ex.Message);
+                    this.bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "SaveChanges", ex.Message);
                 ExceptionMessage = ex.Message;
                 return false;
             }
@@ -257,7 +257,7 @@ namespace BIG.Database.Classes
             catch (Exception ex)
             {
                 if (this.bigLogger != null)
-                    this.bigLogger.Log((int)Static.Enum.DiagnoseType.ERROR, this.GetType().Name, "Delete", ex.Message);
+                    this.bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "Delete", ex.Message);
                 res = false;
                 return res;
             }

@@ -156,7 +156,7 @@ namespace BIG.Database.Classes
             catch (Exception e)
             {
                 if (bigLogger != null)
-                    bigLogger.Log((int)BIG.Static.Enum.BlackBox.Category.Error, this.GetType().Name, "SaveChanges", e.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "SaveChanges", e.Message);
                 ExceptionMessage = e.Message;
                 saveChangesResult = false;
             }
@@ -199,7 +199,7 @@ namespace BIG.Database.Classes
             catch (Exception ex)
             {
                 if (bigLogger != null)
-                    bigLogger.Log((int)BIG.Static.Enum.BlackBox.Category.Error, GetType().Name, "GetSaveChangesTraceNotes", ex.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "GetSaveChangesTraceNotes", ex.Message);
             }
 
             return traceNotes;
@@ -239,7 +239,7 @@ namespace BIG.Database.Classes
             catch (Exception e)
             {
                 if (bigLogger != null)
-                    bigLogger.Log((int)BIG.Static.Enum.BlackBox.Category.Error, this.GetType().Name, "Delete", e.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "Delete", e.Message);
                 deleteResult = false;
             }
             //--------------------------------------------------------------------------------------------------
@@ -615,7 +615,7 @@ namespace BIG.Database.Classes
             catch (Exception e)
             {
                 if (bigLogger != null)
-                    bigLogger.Log((int)BIG.Static.Enum.BlackBox.Category.Error, this.GetType().Name, "SaveChanges", e.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "SaveChanges", e.Message);
                 ExceptionMessage = e.Message;
                 saveChangesResult = false;
             }
@@ -657,7 +657,7 @@ namespace BIG.Database.Classes
             catch (Exception ex)
             {
                 if (bigLogger != null)
-                    bigLogger.Log((int)BIG.Static.Enum.BlackBox.Category.Error, GetType().Name, "GetSaveChangesTraceNotes", ex.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "GetSaveChangesTraceNotes", ex.Message);
             }
 
             return traceNotes;
@@ -694,7 +694,7 @@ namespace BIG.Database.Classes
             catch (Exception e)
             {
                 if (bigLogger != null)
-                    bigLogger.Log((int)BIG.Static.Enum.BlackBox.Category.Error, this.GetType().Name, "Delete", e.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "Delete", e.Message);
                 deleteResult = false;
             }
             //--------------------------------------------------------------------------------------------------
@@ -1103,7 +1103,7 @@ namespace BIG.Database.Classes
             catch (Exception ex)
             {
                 if (bigLogger != null)
-                    bigLogger.Log((int)BIG.Static.Enum.BlackBox.Category.Error, GetType().Name, "GetSaveChangesTraceNotes", ex.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "GetSaveChangesTraceNotes", ex.Message);
             }
 
             return traceNotes;
@@ -1227,7 +1227,7 @@ namespace BIG.Database.Classes
             catch (Exception e)
             {
                 if (bigLogger != null)
-                    bigLogger.Log((int)BIG.Static.Enum.BlackBox.Category.Error, this.GetType().Name, "SaveChanges", e.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "SaveChanges", e.Message);
                 ExceptionMessage = e.Message;
                 saveChangesResult = false;
             }
@@ -1280,7 +1280,7 @@ namespace BIG.Database.Classes
                 // Failures are logged and reported only as false. Delete has no out message,
                 // unlike SaveChanges.
                 if (bigLogger != null)
-                    bigLogger.Log((int)BIG.Static.Enum.BlackBox.Category.Error, this.GetType().Name, "Delete", e.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "Delete", e.Message);
                 deleteResult = false;
             }
             //--------------------------------------------------------------------------------------------------

@@ -224,7 +224,7 @@ namespace BIG.Database.Classes
             catch (Exception ex)
             {
                 if (bigLogger != null)
-                    bigLogger.Log((Int32)Shared.Classes.BIGLog.Level.llError, this.GetType().Name, MethodBase.GetCurrentMethod().Name, ex.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, MethodBase.GetCurrentMethod().Name, ex.Message);
             }
             return ret;
         }
@@ -345,7 +345,7 @@ namespace BIG.Database.Classes
             catch (Exception ex)
             {
                 if (bigLogger != null)
-                    bigLogger.Log((Int32)Shared.Classes.BIGLog.Level.llError, this.GetType().Name, MethodBase.GetCurrentMethod().Name, ex.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, MethodBase.GetCurrentMethod().Name, ex.Message);
                 ExceptionMessage = ex.Message;
                 ret = false;
             }
@@ -454,7 +454,7 @@ namespace BIG.Database.Classes
                         // All existing notification links on the rule are removed before the
                         // current one is added. This way changing the notification does not leave
                         // the old one attached or create a duplicate.
-                        if (myBIGQuery.GetNotificationsByObjectKindAndID(Static.Enum.NotificationObjectKind.nogklBIGLogic, idNotificationLogicNotice, out mybignotificationDB, Mute: true))
+                        if (myBIGQuery.GetNotificationsByObjectKindAndID(Static.Enum.NotificationObjectKind.nogklBIGLogic, idNotificationLogicNotice, out mybignotificationDB, SystemDefined: true))
                         {
                             for (int i = 0; i < mybignotificationDB.Count; i++)
                             {
@@ -479,7 +479,7 @@ namespace BIG.Database.Classes
                         {
                             //remove past notification relation just in case
                             List<BIGNotificationDB> mybignotificationDB = null;
-                            if (myBIGQuery.GetNotificationsByObjectKindAndID(Static.Enum.NotificationObjectKind.nogklBIGLogic, idNotificationLogicNotice, out mybignotificationDB, Mute: true))
+                            if (myBIGQuery.GetNotificationsByObjectKindAndID(Static.Enum.NotificationObjectKind.nogklBIGLogic, idNotificationLogicNotice, out mybignotificationDB, SystemDefined: true))
                             {
                                 for (int i = 0; i < mybignotificationDB.Count; i++)
                                 {
@@ -568,7 +568,7 @@ namespace BIG.Database.Classes
 
                         //remove past notification relation just in case
                         List<BIGNotificationDB> mybignotificationDB = null;
-                        if (myBIGQuery.GetNotificationsByObjectKindAndID(Static.Enum.NotificationObjectKind.nogklBIGLogic, idNotificationLogicDelay, out mybignotificationDB, Mute: true))
+                        if (myBIGQuery.GetNotificationsByObjectKindAndID(Static.Enum.NotificationObjectKind.nogklBIGLogic, idNotificationLogicDelay, out mybignotificationDB, SystemDefined: true))
                         {
                             for (int i = 0; i < mybignotificationDB.Count; i++)
                             {
@@ -588,7 +588,7 @@ namespace BIG.Database.Classes
                         {
                             //remove past notification relation just in case
                             List<BIGNotificationDB> mybignotificationDB = null;
-                            if (myBIGQuery.GetNotificationsByObjectKindAndID(Static.Enum.NotificationObjectKind.nogklBIGLogic, idNotificationLogicDelay, out mybignotificationDB, Mute: true))
+                            if (myBIGQuery.GetNotificationsByObjectKindAndID(Static.Enum.NotificationObjectKind.nogklBIGLogic, idNotificationLogicDelay, out mybignotificationDB, SystemDefined: true))
                             {
                                 for (int i = 0; i < mybignotificationDB.Count; i++)
                                 {
@@ -634,7 +634,7 @@ namespace BIG.Database.Classes
             catch (Exception ex)
             {
                 if (bigLogger != null)
-                    bigLogger.Log((Int32)Shared.Classes.BIGLog.Level.llError, this.GetType().Name, MethodBase.GetCurrentMethod().Name, ex.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, MethodBase.GetCurrentMethod().Name, ex.Message);
             }
             return ret;
         }
@@ -664,7 +664,7 @@ namespace BIG.Database.Classes
             catch (Exception ex)
             {
                 if (bigLogger != null)
-                    bigLogger.Log((Int32)Shared.Classes.BIGLog.Level.llError, this.GetType().Name, MethodBase.GetCurrentMethod().Name, ex.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, MethodBase.GetCurrentMethod().Name, ex.Message);
                 ret = false;
             }
             finally

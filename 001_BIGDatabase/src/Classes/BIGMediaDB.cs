@@ -169,7 +169,7 @@ namespace BIG.Database.Classes
             catch (Exception ex)
             {
                 if (this.bigLogger != null)
-                    bigLogger.Log((int)Static.Enum.DiagnoseType.ERROR, this.GetType().Name, "GetSaveChangesTraceNotes", ex.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetSaveChangesTraceNotes", ex.Message);
             }
             return result;
         }
@@ -273,7 +273,7 @@ namespace BIG.Database.Classes
             catch (Exception ex)
             {
                 if (this.bigLogger != null)
-                    bigLogger.Log((int)Static.Enum.DiagnoseType.ERROR, this.GetType().Name, "SaveChanges", ex.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "SaveChanges", ex.Message);
                 ExceptionMessage = ex.Message;
                 return false;
             }
@@ -344,7 +344,7 @@ namespace BIG.Database.Classes
             catch (Exception ex)
             {
                 if (this.bigLogger != null)
-                    bigLogger.Log((int)Static.Enum.DiagnoseType.ERROR, this.GetType().Name, "Delete", ex.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "Delete", ex.Message);
                 res = false;
                 return res;
             }

@@ -128,7 +128,7 @@ namespace BIG.Database.Classes
                 {
                     //LOG ERROR
                     bigLogger.Log(
-                        (LoggerPriority)LoggerPriority.Error,
+                        global::BIG.Shared.Classes.Logger.LOG_ERROR,
                         this.GetType().Name,
                         "GetSaveChangesTraceNotes",
                         ex.Message);
@@ -264,7 +264,7 @@ namespace BIG.Database.Classes
                 {
                     //LOG ERROR
                     bigLogger.Log(
-                        (LoggerPriority)LoggerPriority.Error,
+                        global::BIG.Shared.Classes.Logger.LOG_ERROR,
                         this.GetType().Name,
                         "SaveChanges",
                         ex.Message);
@@ -331,7 +331,7 @@ namespace BIG.Database.Classes
                 {
                     //LOG ERROR
                     bigLogger.Log(
-                        (LoggerPriority)LoggerPriority.Error,
+                        global::BIG.Shared.Classes.Logger.LOG_ERROR,
                         this.GetType().Name,
                         "Delete",
                         ex.Message);

@@ -317,7 +317,7 @@ namespace BIG.Database.Classes
                 // Errors end here as false plus ExceptionMessage; nothing reaches the caller as an
                 // exception.
                 if (bigLogger != null)
-                    bigLogger.Log((int)Static.Enum.Log.GenericLog, GetType().Name, "SaveChanges", ex.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_INFO, GetType().Name, "SaveChanges", ex.Message);
                 ExceptionMessage = ex.Message;
                 bCommandResult = false;
             }
@@ -358,7 +358,7 @@ namespace BIG.Database.Classes
             catch (Exception ex)
             {
                 if (bigLogger != null)
-                    bigLogger.Log((int)Static.Enum.Log.GenericLog, GetType().Name, "Delete", ex.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_INFO, GetType().Name, "Delete", ex.Message);
                 bCommandResult = false;
             }
             finally

@@ -10,7 +10,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Data.SqlClient;
 using System.Runtime.InteropServices;
-using BIG.Database.Classes.Interfaces;
 
 namespace BIG.Database.Classes
 {/// <summary>
@@ -209,7 +208,7 @@ public class BIGModbusMemoryAddressDB : BIGAbstractClassDB, IBIGModbusMemoryAddr
                 // can go ahead with partial notes.
                 if (bigLogger != null)
                 {
-                    bigLogger.Log((int)Log.Error, GetType().Name, "GetSaveChangesTraceNotes", Exc.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "GetSaveChangesTraceNotes", Exc.Message);
                 }
             }
             return Notes;
@@ -305,7 +304,7 @@ public class BIGModbusMemoryAddressDB : BIGAbstractClassDB, IBIGModbusMemoryAddr
             {
                 if (bigLogger != null)
                 {
-                    bigLogger.Log((int)Log.Error, GetType().Name, "SaveChanges", Exc.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "SaveChanges", Exc.Message);
                 }
                 ExceptionMessage = Exc.Message;
                 bRetval = false;
@@ -368,7 +367,7 @@ public class BIGModbusMemoryAddressDB : BIGAbstractClassDB, IBIGModbusMemoryAddr
             {
                 if (bigLogger != null)
                 {
-                    bigLogger.Log((int)Log.Error, GetType().Name, "SaveChanges", Exc.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "SaveChanges", Exc.Message);
                 }
                 bRetval = false;
             }

@@ -2040,7 +2040,7 @@ namespace BIG.Database.Classes
             catch (Exception ex)
             {
                 if (this.bigLogger != null)
-                    this.bigLogger.Log(Convert.ToInt32(BIG.Static.Enum.LogType.lgError), GetType().Name, "GetSaveChangesTraceNotes", ex.Message);
+                    this.bigLogger.Log(Convert.ToInt32(global::BIG.Shared.Classes.Logger.LOG_ERROR), GetType().Name, "GetSaveChangesTraceNotes", ex.Message);
             }
             return strResult;
         }
@@ -2152,7 +2152,7 @@ namespace BIG.Database.Classes
             catch (Exception ex)
             {
                 if (this.bigLogger != null)
-                    this.bigLogger.Log(Convert.ToInt32(BIG.Static.Enum.LogType.lgError), GetType().Name, "SaveChanges", ex.Message);
+                    this.bigLogger.Log(Convert.ToInt32(global::BIG.Shared.Classes.Logger.LOG_ERROR), GetType().Name, "SaveChanges", ex.Message);
                 ExceptionMessage = ex.Message;
                 bResult = false;
             }
@@ -2195,7 +2195,7 @@ namespace BIG.Database.Classes
             catch (Exception ex)
             {
                 if (this.bigLogger != null)
-                    this.bigLogger.Log(Convert.ToInt32(BIG.Static.Enum.LogType.lgError), GetType().Name, "Delete", ex.Message);
+                    this.bigLogger.Log(Convert.ToInt32(global::BIG.Shared.Classes.Logger.LOG_ERROR), GetType().Name, "Delete", ex.Message);
                 bResult = false;
             }
             finally

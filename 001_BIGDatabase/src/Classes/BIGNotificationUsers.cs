@@ -3,10 +3,8 @@ using System.Data.SqlClient;
 using System.Runtime.InteropServices;
 
 
-using BIG.Static.Settings;
 using BIG.Static.Enum;
 using BIG.Static;
-using BIG.Logger;
 
 namespace BIG.Database.Classes
 {

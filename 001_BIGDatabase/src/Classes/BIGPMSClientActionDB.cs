@@ -17,16 +17,16 @@ namespace BIG.Database.Classes
         private string pmsWorkstation = "";
         private int idPMSRequest = -1;
         private int idCard = -1;
-        private BIG.Static.Enum.PMSAction actionKind;
-        private BIG.Static.Enum.PMSResult resultCode;
+        private global::BIG.Static.Enum.PMSAction actionKind;
+        private global::BIG.Static.Enum.PMSResult resultCode;
         private string resultDescription = "";
 
         private int previous_idWorkstation = -1;
         private string previous_pmsWorkstation = "";
         private int previous_idPMSRequest = -1;
         private int previous_idCard = -1;
-        private BIG.Static.Enum.PMSAction previous_actionKind;
-        private BIG.Static.Enum.PMSResult previous_resultCode;
+        private global::BIG.Static.Enum.PMSAction previous_actionKind;
+        private global::BIG.Static.Enum.PMSResult previous_resultCode;
         private string previous_resultDescription = "";
 
         public int IDWorkstation
@@ -81,7 +81,7 @@ namespace BIG.Database.Classes
             }
         }
 
-        public BIG.Static.Enum.PMSAction ActionKind
+        public global::BIG.Static.Enum.PMSAction ActionKind
         {
             get
             {
@@ -94,7 +94,7 @@ namespace BIG.Database.Classes
             }
         }
 
-        public BIG.Static.Enum.PMSResult ResultCode
+        public global::BIG.Static.Enum.PMSResult ResultCode
         {
             get
             {
@@ -137,27 +137,27 @@ namespace BIG.Database.Classes
             {
                 switch (ActionKind)
                 {
-                    case BIG.Static.Enum.PMSAction.Remake:
+                    case global::BIG.Static.Enum.PMSAction.Remake:
                         {
                             return "Ri-scrittura";
                         }
-                    case BIG.Static.Enum.PMSAction.UpdateEndValidityDate:
+                    case global::BIG.Static.Enum.PMSAction.UpdateEndValidityDate:
                         {
                             return "Aggiornamento scadenza";
                         }
-                    case BIG.Static.Enum.PMSAction.Write:
+                    case global::BIG.Static.Enum.PMSAction.Write:
                         {
                             return "Scrittura";
                         }
-                    case BIG.Static.Enum.PMSAction.WriteFromExistentCard:
+                    case global::BIG.Static.Enum.PMSAction.WriteFromExistentCard:
                         {
                             return "Scrittura (copia)";
                         }
-                    case BIG.Static.Enum.PMSAction.BlockCard:
+                    case global::BIG.Static.Enum.PMSAction.BlockCard:
                         {
                             return "Blocco accessi";
                         }
-                    case BIG.Static.Enum.PMSAction.UnBlockCard:
+                    case global::BIG.Static.Enum.PMSAction.UnBlockCard:
                         {
                             return "Abilitazione accessi";
                         }
@@ -245,7 +245,7 @@ namespace BIG.Database.Classes
             {
                 if (bigLogger != null)
                 {
-                    bigLogger.Log((short)BIG.Static.Enum.Level.Error, this.GetType().Name, "GetSaveChangesTraceNotes", Ex.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetSaveChangesTraceNotes", Ex.Message);
                 }
             }
 
@@ -254,10 +254,10 @@ namespace BIG.Database.Classes
 
         protected override void SetTraceDetails()
         {
-            traceArea = BIG.Static.Enum.BlackBox.Area.BIGPMSQueue;
-            traceSection = BIG.Static.Enum.BlackBox.Section.BIGPMSQueueSection;
-            traceCategory = BIG.Static.Enum.BlackBox.Category.None;
-            traceSubCategory = BIG.Static.Enum.BlackBox.SubCategory.None;
+            traceArea = global::BIG.Static.Enum.BlackBox.Area.BIGPMSQueue;
+            traceSection = global::BIG.Static.Enum.BlackBox.Section.BIGPMSQueueSection;
+            traceCategory = global::BIG.Static.Enum.BlackBox.Category.None;
+            traceSubCategory = global::BIG.Static.Enum.BlackBox.SubCategory.None;
             fj = "PMS_CLIENT_ACTIONS";
         }
 
@@ -315,7 +315,7 @@ namespace BIG.Database.Classes
 
                 if (traceActive == true)
                 {
-                    this.SaveTrace(CurrentUsernameEdit, BIG.Static.Enum.BlackBox.Action.Insert, SQLComm.CommandText, "New record ID = " + fi.ToString() + " " + GetSaveChangesTraceNotes(true));
+                    this.SaveTrace(CurrentUsernameEdit, global::BIG.Static.Enum.BlackBox.Action.Insert, SQLComm.CommandText, "New record ID = " + fi.ToString() + " " + GetSaveChangesTraceNotes(true));
                 }
 
                 UpdatePreviousValues();
@@ -324,7 +324,7 @@ namespace BIG.Database.Classes
             {
                 if (bigLogger != null)
                 {
-                    bigLogger.Log((short)BIG.Static.Enum.Level.Error, this.GetType().Name, "SaveChanges", Ex.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "SaveChanges", Ex.Message);
                 }
 
                 ExceptionMessage = Ex.Message;
@@ -361,7 +361,7 @@ namespace BIG.Database.Classes
 
                 if (traceActive == true)
                 {
-                    this.SaveTrace(CurrentUsernameEdit, BIG.Static.Enum.BlackBox.Action.Delete, SQLComm.CommandText, "Removed record ID = " + fi.ToString() + " " + GetSaveChangesTraceNotes(true));
+                    this.SaveTrace(CurrentUsernameEdit, global::BIG.Static.Enum.BlackBox.Action.Delete, SQLComm.CommandText, "Removed record ID = " + fi.ToString() + " " + GetSaveChangesTraceNotes(true));
                 }
 
                 fi = -1;
@@ -371,7 +371,7 @@ namespace BIG.Database.Classes
             {
                 if (bigLogger != null)
                 {
-                    bigLogger.Log((short)BIG.Static.Enum.Level.Error, this.GetType().Name, "Delete", Ex.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "Delete", Ex.Message);
                 }
 
                 result = false;

@@ -3,8 +3,6 @@ using System.Data;
 using System.Data.SqlClient;
 using BIG.Shared.Classes;
 using BIG.Static;
-using BIG.Database.Interfaces;
-using BIG.Database.ServicesAndDelegates;
 using System.Data.OleDb;
 
 namespace BIG.Database.Classes

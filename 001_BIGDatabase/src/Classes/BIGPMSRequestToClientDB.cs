@@ -17,7 +17,7 @@ namespace BIG.Database.Classes
         private int idWorkstation = -1;
         private string pmsWorkstation = "";
         private int idCard = -1;
-        private BIG.Static.Enum.PMSAction requestKind;
+        private global::BIG.Static.Enum.PMSAction requestKind;
 
         private BIGCardDB card = null;
         private SelraLio reservation = null;
@@ -27,7 +27,7 @@ namespace BIG.Database.Classes
 
         private int previous_idWorkstation = -1;
         private string previous_pmsWorkstation = "";
-        private BIG.Static.Enum.PMSAction previous_requestKind;
+        private global::BIG.Static.Enum.PMSAction previous_requestKind;
         private int previous_idCard = -1;
 
         public int IDWorkstation
@@ -69,7 +69,7 @@ namespace BIG.Database.Classes
             }
         }
 
-        public BIG.Static.Enum.PMSAction RequestKind
+        public global::BIG.Static.Enum.PMSAction RequestKind
         {
             get
             {
@@ -88,31 +88,31 @@ namespace BIG.Database.Classes
         /// than None. If any action still has no result, it counts as Active. Example: three
         /// actions, two with results and one None, gives Active.
         /// </summary>
-        public BIG.Static.Enum.PMSRequestStatus State
+        public global::BIG.Static.Enum.PMSRequestStatus State
         {
             get
             {
                 if (clientActions != null && clientActions.Count > 0)
                 {
-                    List<BIGPMSClientActionDB> abortedOrCanceledEntries = clientActions.FindAll((action) => action.ActionKind == BIG.Static.Enum.PMSAction.CancelCommand);
+                    List<BIGPMSClientActionDB> abortedOrCanceledEntries = clientActions.FindAll((action) => action.ActionKind == global::BIG.Static.Enum.PMSAction.CancelCommand);
                     if (abortedOrCanceledEntries.Count == clientActions.Count)
                     {
-                        return BIG.Static.Enum.PMSRequestStatus.Historicized;
+                        return global::BIG.Static.Enum.PMSRequestStatus.Historicized;
                     }
 
-                    List<BIGPMSClientActionDB> processedEntries = clientActions.FindAll((action) => action.ResultCode != BIG.Static.Enum.PMSResult.None);
+                    List<BIGPMSClientActionDB> processedEntries = clientActions.FindAll((action) => action.ResultCode != global::BIG.Static.Enum.PMSResult.None);
                     if (processedEntries.Count == clientActions.Count)
                     {
-                        return BIG.Static.Enum.PMSRequestStatus.Historicized;
+                        return global::BIG.Static.Enum.PMSRequestStatus.Historicized;
                     }
                     else
                     {
-                        return BIG.Static.Enum.PMSRequestStatus.Active;
+                        return global::BIG.Static.Enum.PMSRequestStatus.Active;
                     }
                 }
                 else
                 {
-                    return BIG.Static.Enum.PMSRequestStatus.Historicized;
+                    return global::BIG.Static.Enum.PMSRequestStatus.Historicized;
                 }
             }
         }
@@ -185,19 +185,19 @@ namespace BIG.Database.Classes
                 // Italian display labels. Kinds without a label fall back to the enum name.
                 switch (requestKind)
                 {
-                    case BIG.Static.Enum.PMSAction.Remake:
+                    case global::BIG.Static.Enum.PMSAction.Remake:
                         {
                             return "Ri-scrittura";
                         }
-                    case BIG.Static.Enum.PMSAction.UpdateEndValidityDate:
+                    case global::BIG.Static.Enum.PMSAction.UpdateEndValidityDate:
                         {
                             return "Aggiornamento scadenza";
                         }
-                    case BIG.Static.Enum.PMSAction.Write:
+                    case global::BIG.Static.Enum.PMSAction.Write:
                         {
                             return "Scrittura";
                         }
-                    case BIG.Static.Enum.PMSAction.WriteFromExistentCard:
+                    case global::BIG.Static.Enum.PMSAction.WriteFromExistentCard:
                         {
                             return "Scrittura (copia)";
                         }
@@ -379,7 +379,7 @@ namespace BIG.Database.Classes
             {
                 if (bigLogger != null)
                 {
-                    bigLogger.Log((short)BIG.Static.Enum.Level.Error, this.GetType().Name, "GetSaveChangesTraceNotes", Ex.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetSaveChangesTraceNotes", Ex.Message);
                 }
             }
 
@@ -388,10 +388,10 @@ namespace BIG.Database.Classes
 
         protected override void SetTraceDetails()
         {
-            traceArea = BIG.Static.Enum.BlackBox.Area.BIGPMSQueue;
-            traceSection = BIG.Static.Enum.BlackBox.Section.BIGPMSQueueSection;
-            traceCategory = BIG.Static.Enum.BlackBox.Category.None;
-            traceSubCategory = BIG.Static.Enum.BlackBox.SubCategory.None;
+            traceArea = global::BIG.Static.Enum.BlackBox.Area.BIGPMSQueue;
+            traceSection = global::BIG.Static.Enum.BlackBox.Section.BIGPMSQueueSection;
+            traceCategory = global::BIG.Static.Enum.BlackBox.Category.None;
+            traceSubCategory = global::BIG.Static.Enum.BlackBox.SubCategory.None;
             fj = "PMS_REQUESTS_TO_CLIENT";
         }
 
@@ -433,7 +433,7 @@ namespace BIG.Database.Classes
                             Conversion.StrToSQL(pmsWorkstation) + "'," +
                             ((int)requestKind).ToString() + "," +
                             idCardString + ",'" +
-                            Conversion.StrToSQL(CurrentUsernameEdit ?? "") + "'," + BIG.Static.Conversion.DateTimeToSQL(timeStamp) + ")" +
+                            Conversion.StrToSQL(CurrentUsernameEdit ?? "") + "'," + global::BIG.Static.Conversion.DateTimeToSQL(timeStamp) + ")" +
                             "SELECT SCOPE_IDENTITY() AS ANAID;";
 
                     fi = Convert.ToInt32(SQLComm.ExecuteScalar());
@@ -441,7 +441,7 @@ namespace BIG.Database.Classes
 
                     if (traceActive == true)
                     {
-                        this.SaveTrace(CurrentUsernameEdit, BIG.Static.Enum.BlackBox.Action.Insert, SQLComm.CommandText, "New record ID = " + fi.ToString() + " " + GetSaveChangesTraceNotes(true));
+                        this.SaveTrace(CurrentUsernameEdit, global::BIG.Static.Enum.BlackBox.Action.Insert, SQLComm.CommandText, "New record ID = " + fi.ToString() + " " + GetSaveChangesTraceNotes(true));
                     }
                 }
 
@@ -453,7 +453,7 @@ namespace BIG.Database.Classes
             {
                 if (bigLogger != null)
                 {
-                    bigLogger.Log((short)BIG.Static.Enum.Level.Error, this.GetType().Name, "SaveChanges", Ex.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "SaveChanges", Ex.Message);
                 }
 
                 ExceptionMessage = Ex.Message;
@@ -505,7 +505,7 @@ namespace BIG.Database.Classes
 
                 if (traceActive == true)
                 {
-                    this.SaveTrace(CurrentUsernameEdit, BIG.Static.Enum.BlackBox.Action.Delete, SQLComm.CommandText, "Removed record ID = " + fi.ToString() + " " + GetSaveChangesTraceNotes(true));
+                    this.SaveTrace(CurrentUsernameEdit, global::BIG.Static.Enum.BlackBox.Action.Delete, SQLComm.CommandText, "Removed record ID = " + fi.ToString() + " " + GetSaveChangesTraceNotes(true));
                 }
 
                 fi = -1;
@@ -515,7 +515,7 @@ namespace BIG.Database.Classes
             {
                 if (bigLogger != null)
                 {
-                    bigLogger.Log((short)BIG.Static.Enum.Level.Error, this.GetType().Name, "Delete", Ex.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "Delete", Ex.Message);
                 }
 
                 result = false;

@@ -119,7 +119,7 @@ namespace BIG.Database.Classes
             catch (Exception ex)
             {
                 if (this.bigLogger != null)
-                    bigLogger.Log((int)Static.Enum.DiagnoseType.ERROR, this.GetType().Name, "GetSaveChangesTraceNotes", ex.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetSaveChangesTraceNotes", ex.Message);
             }
             return result;
         }
@@ -237,7 +237,7 @@ namespace BIG.Database.Classes
             catch (Exception ex)
             {
                 if (this.bigLogger != null)
-                    bigLogger.Log((int)Static.Enum.DiagnoseType.ERROR, this.GetType().Name, "SaveChanges", ex.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "SaveChanges", ex.Message);
 
                 ExceptionMessage = ex.Message;
 
@@ -281,7 +281,7 @@ namespace BIG.Database.Classes
             catch (Exception ex)
             {
                 if (this.bigLogger != null)
-                    bigLogger.Log((int)Static.Enum.DiagnoseType.ERROR, this.GetType().Name, "SaveChanges", ex.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "SaveChanges", ex.Message);
                 res = false;
                 return res;
             }

@@ -116,7 +116,7 @@ namespace BIG.Database.Classes
             catch(Exception exc)
             {
                 if(bigLogger != null)
-                    bigLogger.Log( BIG.Shared.Enum.BIGErrorLevel.Error, this.GetType().Name, "GetSaveChangesTraceNotes", exc.Message);
+                    bigLogger.Log( global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetSaveChangesTraceNotes", exc.Message);
             }
             return note;
         }
@@ -222,7 +222,7 @@ namespace BIG.Database.Classes
             {
                 //Log
                 if (bigLogger != null)
-                    bigLogger.Log( BIG.Shared.Enum.BIGErrorLevel.Error, this.GetType().Name, "SaveChanges", exc.Message);
+                    bigLogger.Log( global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "SaveChanges", exc.Message);
 
                 ExceptionMessage = exc.Message;
                 bRet = false;
@@ -264,7 +264,7 @@ namespace BIG.Database.Classes
             {
                 //Log
                 if (bigLogger != null)
-                    bigLogger.Log( BIG.Shared.Enum.BIGErrorLevel.Error, this.GetType().Name, "Delete", e.Message);
+                    bigLogger.Log( global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "Delete", e.Message);
                 bRet = false;
             }
             finally

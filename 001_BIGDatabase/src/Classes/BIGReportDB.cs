@@ -33,7 +33,7 @@ namespace BIG.Database.Classes
             // getter may not return exactly what was assigned.
             set
             {
-                this.name = value.DelphiValueToString();
+                this.name = global::BIG.Static.Conversion.DelphiValueToString(value);
             }
         }
 
@@ -46,7 +46,7 @@ namespace BIG.Database.Classes
 
             set
             {
-                this.description = value.DelphiValueToString();
+                this.description = global::BIG.Static.Conversion.DelphiValueToString(value);
             }
         }
 
@@ -85,7 +85,7 @@ namespace BIG.Database.Classes
 
             set
             {
-                this.sendToMail = value.DelphiValueToString();
+                this.sendToMail = global::BIG.Static.Conversion.DelphiValueToString(value);
             }
         }
 
@@ -163,7 +163,7 @@ namespace BIG.Database.Classes
             {
                 if (this.bigLogger != null)
                 {
-                    this.bigLogger.Log((int)Enum.eLog.exception, this.GetType().Name, "GetSaveChangesTraceNotes", ex.Message);
+                    this.bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetSaveChangesTraceNotes", ex.Message);
                 }
             }
 
@@ -249,7 +249,7 @@ namespace BIG.Database.Classes
                     // The server sets TIMESTAMP with GETDATE(), so it is read back here instead of
                     // being taken from the local clock.
                     myCommand.CommandText = "SELECT TIMESTAMP FROM REPORTS WHERE ID=" + this.fi.ToString();
-                    this.timeStamp = Convert.ToDateTime(myCommand.ExecuteScalar(), BIG.Static.BIG.ITCultureInfo());
+                    this.timeStamp = Convert.ToDateTime(myCommand.ExecuteScalar(), global::BIG.Static.BIG.ITCultureInfo());
                     this.usernameEdit = CurrentUsernameEdit;
 
                     bRes = true;
@@ -284,7 +284,7 @@ namespace BIG.Database.Classes
                         if (bRes)
                         {
                             myCommand.CommandText = "SELECT TIMESTAMP FROM REPORTS WHERE ID=" + this.fi.ToString();
-                            this.timeStamp = Convert.ToDateTime(myCommand.ExecuteScalar(), BIG.Static.BIG.ITCultureInfo());
+                            this.timeStamp = Convert.ToDateTime(myCommand.ExecuteScalar(), global::BIG.Static.BIG.ITCultureInfo());
                             this.usernameEdit = CurrentUsernameEdit;
 
                             bRes = true;
@@ -336,7 +336,7 @@ namespace BIG.Database.Classes
             {
                 if (this.bigLogger != null)
                 {
-                    this.bigLogger.Log((int)Enum.eLog.exception, this.GetType().Name, "SaveChanges", ex.Message);
+                    this.bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "SaveChanges", ex.Message);
                 }
                 ExceptionMessage = ex.Message;
                 bRes = false;
@@ -409,7 +409,7 @@ namespace BIG.Database.Classes
             {
                 if (this.bigLogger != null)
                 {
-                    this.bigLogger.Log((int)Enum.eLog.exception, this.GetType().Name, "Delete", ex.Message);
+                    this.bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "Delete", ex.Message);
                 }
                 bRes = false;
             }

@@ -381,7 +381,7 @@ namespace BIG.Database.Classes
                 myCommand.ExecuteNonQuery();
 
                 //Rimozione scenario dalle notifiche
-                myCommand.CommandText = "DELETE FROM NOTIFICATION_RELATIONS WHERE ObjectID=" + this.id.ToString() + " AND (ObjectKind=" + ((int)BIG.Static.Enum.BIGBaseObjectKind.BIG_BASEOBJECTKIND_SCENARIO).ToString() + " OR ObjectKind=" + ((int)BIG.Static.Enum.BIGBaseObjectKind.BIG_BASEOBJECTKIND_DEVICE).ToString() + " OR ObjectKind=" + ((int)BIG.Static.Enum.BIGBaseObjectKind.BIG_BASEOBJECTKIND_DEVICE_SCENARIO).ToString() + ")";
+                myCommand.CommandText = "DELETE FROM NOTIFICATION_RELATIONS WHERE ObjectID=" + this.id.ToString() + " AND (ObjectKind=" + ((int)global::BIG.Static.Enum.NotificationObjectKind.BIG_BASEOBJECTKIND_SCENARIO).ToString() + " OR ObjectKind=" + ((int)global::BIG.Static.Enum.NotificationObjectKind.BIG_BASEOBJECTKIND_DEVICE).ToString() + " OR ObjectKind=" + ((int)global::BIG.Static.Enum.NotificationObjectKind.BIG_BASEOBJECTKIND_DEVICE_SCENARIO).ToString() + ")";
                 myCommand.ExecuteNonQuery();
 
                 //Rimozione scenario dai COMMANDS

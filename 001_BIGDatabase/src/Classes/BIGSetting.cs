@@ -2,7 +2,6 @@ using System;
 using System.Data.SqlClient;
 using System.Runtime.InteropServices;
 using BIG.Static;
-using BIG.Database.Interfaces;
 
 namespace BIG.Database.Classes
 {

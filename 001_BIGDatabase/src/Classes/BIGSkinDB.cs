@@ -173,7 +173,7 @@ namespace BIG.Database.Classes
 			}
 			catch (Exception exc)
 			{
-                if (bigLogger != null) bigLogger.Log((int)BIG.Static.Enum.Logger.Level.WindowsPlatformError, GetType().Name, "SaveChanges", exc.Message);
+                if (bigLogger != null) bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "SaveChanges", exc.Message);
                 ExceptionMessage = exc.Message;
                 bChangesSaved = false;
 			}
@@ -202,7 +202,7 @@ namespace BIG.Database.Classes
 			}
 			catch (Exception exc)
 			{
-				if(bigLogger!=null) bigLogger.Log((int)BIG.Static.Enum.Logger.Level.WindowsPlatformError,GetType().Name,  "Delete", exc.Message);
+				if(bigLogger!=null) bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR,GetType().Name,  "Delete", exc.Message);
 				bChangesSaved=false;
 			}
 			return bChangesSaved;

@@ -6,27 +6,10 @@ using System.Data.SqlClient;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Timers;
+using BlackBox = BIG.Static.Enum.BlackBox;
 
 namespace BIG.Database.Classes
 {
-    #region IBIGSmartComponentDB - IBIGSmartComponentDB
-    /// <summary>
-    /// COM-visible dual interface, so COM clients can bind early through this GUID or late by name;
-    /// changing members or order breaks existing clients.
-    /// </summary>
-    [ComVisible(true)]
-    [Guid("66A740F2-092C-420D-BC98-E3B2C63108C3")]
-    [InterfaceType(ComInterfaceType.InterfaceIsDual)]
-    public interface IBIGSmartComponentDB
-    {
-        string Name { get; set; }
-        string FriendlyName { get; set; }
-        SmartComponentType ComponentType { get; set; }
-        bool ControlFromAlexa { get; set; }
-        string Username { get; set; }
-    }
-    #endregion
-
     #region BIGSmartComponentDB - BIGSmartComponentDB
     /// <summary>
     /// Exposes only the explicit interface to COM; inherited members from BIGAbstractClassDB are

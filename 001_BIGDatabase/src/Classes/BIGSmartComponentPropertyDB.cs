@@ -6,25 +6,10 @@ using System.Data.SqlClient;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Timers;
+using BlackBox = BIG.Static.Enum.BlackBox;
 
 namespace BIG.Database.Classes
 {
-    #region IBIGSmartComponentPropertyDB - IBIGSmartComponentPropertyDB
-    /// <summary>
-    /// COM-visible dual interface with its own GUID; member order is part of the COM contract.
-    /// </summary>
-    [ComVisible(true)]
-    [Guid("970dd76f-e87f-4192-bfe4-175fce01f2fb")]
-    [InterfaceType(ComInterfaceType.InterfaceIsDual)]
-    public interface IBIGSmartComponentPropertyDB
-    {
-        int IdCapability { get; set; }
-        int IdComponent { get; set; }
-        int IdCommandAddress { get; set; }
-        int IdStateAddress { get; set; }
-        string Username { get; set; }
-    }
-    #endregion
     #region BIGSmartComponentPropertyDB - BIGSmartComponentPropertyDB
     [ClassInterface(ClassInterfaceType.None)]
     [ComVisible(true)]

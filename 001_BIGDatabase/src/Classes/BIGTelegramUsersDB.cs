@@ -230,7 +230,7 @@ namespace BIG.Database.Classes
             {
                 if (this.bigLogger != null)
                 {
-                    this.bigLogger.Log((int)Enum.eLog.exception, this.GetType().Name, "GetSaveChangesTraceNotes", ex.Message);
+                    this.bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetSaveChangesTraceNotes", ex.Message);
                 }
             }
 
@@ -352,7 +352,7 @@ namespace BIG.Database.Classes
             {
                 if (this.bigLogger != null)
                 {
-                    this.bigLogger.Log((int)Enum.eLog.exception, this.GetType().Name, "SaveChanges", ex.Message);
+                    this.bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "SaveChanges", ex.Message);
                 }
                 ExceptionMessage = ex.Message;
                 bRes = false;
@@ -400,7 +400,7 @@ namespace BIG.Database.Classes
             {
                 if (this.bigLogger != null)
                 {
-                    this.bigLogger.Log((int)Enum.eLog.exception, this.GetType().Name, "Delete", ex.Message);
+                    this.bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "Delete", ex.Message);
                 }
                 bRes = false;
             }

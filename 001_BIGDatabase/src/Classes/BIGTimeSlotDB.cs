@@ -6,7 +6,7 @@ using System.Data;
 namespace BIG.Database.Classes
 {
     [System.Runtime.InteropServices.ClassInterface(System.Runtime.InteropServices.ClassInterfaceType.None), System.Runtime.InteropServices.ComVisible(true)]
-    public class BIGTimeSlotDB : BIG.Database.Classes.BIGAbstractClassDB, BIG.Interface.IBIGTimeSlotDB
+    public class BIGTimeSlotDB : BIG.Database.Classes.BIGAbstractClassDB, IBIGTimeSlotDB
     {
         #region "Getter/Setter"
 

@@ -289,7 +289,7 @@ namespace BIG.Database.Classes
             {
                 if (this.bigLogger != null)
                 {
-                    this.bigLogger.Log((int)Enum.eLog.exception, this.GetType().Name, "SaveChanges", ex.Message);
+                    this.bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "SaveChanges", ex.Message);
                 }
 
                 ExceptionMessage = ex.Message;
@@ -337,7 +337,7 @@ namespace BIG.Database.Classes
             {
                 if (this.bigLogger != null)
                 {
-                    this.bigLogger.Log((int)Enum.eLog.exception, this.GetType().Name, "Delete", ex.Message);
+                    this.bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "Delete", ex.Message);
                 }
                 bRes = false;
             }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using BIG.Shared.Classes;
-using BIG.Shared.Interfaces;
 using BIG.Static;
 using System.Runtime.InteropServices;
 

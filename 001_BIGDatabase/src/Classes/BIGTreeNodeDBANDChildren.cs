@@ -6,7 +6,7 @@ using System.Linq;
 namespace BIG.Database.Classes
 {
     [System.Runtime.InteropServices.ClassInterface(System.Runtime.InteropServices.ClassInterfaceType.None), System.Runtime.InteropServices.ComVisible(true)]
-    public class BIGTreeNodeDBANDChildren : BIG.Interface.IBIGTreeNodeDBANDChildren
+    public class BIGTreeNodeDBANDChildren : IBIGTreeNodeDBANDChildren
     {
         public BIG.Database.Classes.BIGTreeNodeDB treeNode;
         public bool permission;

@@ -61,23 +61,23 @@ namespace BIG.Database.Classes
                 // none of the five, the value is silently dropped.
                 if (userLanguage.ToLower().Contains("it"))
                 {
-                    description1040 = value.DelphiValueToString();
+                    description1040 = global::BIG.Static.Conversion.DelphiValueToString(value);
                 }
                 else if (userLanguage.ToLower().Contains("en"))
                 {
-                    description1033 = value.DelphiValueToString();
+                    description1033 = global::BIG.Static.Conversion.DelphiValueToString(value);
                 }
                 else if (userLanguage.ToLower().Contains("es"))
                 {
-                    description1034 = value.DelphiValueToString();
+                    description1034 = global::BIG.Static.Conversion.DelphiValueToString(value);
                 }
                 else if (userLanguage.ToLower().Contains("fr"))
                 {
-                    description1036 = value.DelphiValueToString();
+                    description1036 = global::BIG.Static.Conversion.DelphiValueToString(value);
                 }
                 else if (userLanguage.ToLower().Contains("de"))
                 {
-                    description1031 = value.DelphiValueToString();
+                    description1031 = global::BIG.Static.Conversion.DelphiValueToString(value);
                 }
             }
         }
@@ -93,7 +93,7 @@ namespace BIG.Database.Classes
             }
             set
             {
-                this.description1040 = value.DelphiValueToString();
+                this.description1040 = global::BIG.Static.Conversion.DelphiValueToString(value);
             }
         }
         /// <summary>
@@ -107,7 +107,7 @@ namespace BIG.Database.Classes
             }
             set
             {
-                this.description1031 = value.DelphiValueToString();
+                this.description1031 = global::BIG.Static.Conversion.DelphiValueToString(value);
             }
         }
 
@@ -122,7 +122,7 @@ namespace BIG.Database.Classes
             }
             set
             {
-                this.description1033 = value.DelphiValueToString();
+                this.description1033 = global::BIG.Static.Conversion.DelphiValueToString(value);
             }
         }
 
@@ -137,7 +137,7 @@ namespace BIG.Database.Classes
             }
             set
             {
-                this.description1034 = value.DelphiValueToString();
+                this.description1034 = global::BIG.Static.Conversion.DelphiValueToString(value);
             }
         }
 
@@ -152,7 +152,7 @@ namespace BIG.Database.Classes
             }
             set
             {
-                this.description1036 = value.DelphiValueToString();
+                this.description1036 = global::BIG.Static.Conversion.DelphiValueToString(value);
             }
         }
 
@@ -193,23 +193,23 @@ namespace BIG.Database.Classes
             {
                 if (userLanguage.ToLower().Contains("it"))
                 {
-                    message1040 = value.DelphiValueToString();
+                    message1040 = global::BIG.Static.Conversion.DelphiValueToString(value);
                 }
                 else if (userLanguage.ToLower().Contains("en"))
                 {
-                    message1033 = value.DelphiValueToString();
+                    message1033 = global::BIG.Static.Conversion.DelphiValueToString(value);
                 }
                 else if (userLanguage.ToLower().Contains("es"))
                 {
-                    message1034 = value.DelphiValueToString();
+                    message1034 = global::BIG.Static.Conversion.DelphiValueToString(value);
                 }
                 else if (userLanguage.ToLower().Contains("fr"))
                 {
-                    message1036 = value.DelphiValueToString();
+                    message1036 = global::BIG.Static.Conversion.DelphiValueToString(value);
                 }
                 else if (userLanguage.ToLower().Contains("de"))
                 {
-                    message1031 = value.DelphiValueToString();
+                    message1031 = global::BIG.Static.Conversion.DelphiValueToString(value);
                 }
             }
         }
@@ -244,7 +244,7 @@ namespace BIG.Database.Classes
             }
             set
             {
-                this.message1040 = value.DelphiValueToString();
+                this.message1040 = global::BIG.Static.Conversion.DelphiValueToString(value);
             }
         }
 
@@ -259,7 +259,7 @@ namespace BIG.Database.Classes
             }
             set
             {
-                this.message1031 = value.DelphiValueToString();
+                this.message1031 = global::BIG.Static.Conversion.DelphiValueToString(value);
             }
         }
 
@@ -274,7 +274,7 @@ namespace BIG.Database.Classes
             }
             set
             {
-                this.message1033 = value.DelphiValueToString();
+                this.message1033 = global::BIG.Static.Conversion.DelphiValueToString(value);
             }
         }
 
@@ -289,7 +289,7 @@ namespace BIG.Database.Classes
             }
             set
             {
-                this.message1034 = value.DelphiValueToString();
+                this.message1034 = global::BIG.Static.Conversion.DelphiValueToString(value);
             }
         }
 
@@ -304,7 +304,7 @@ namespace BIG.Database.Classes
             }
             set
             {
-                this.message1036 = value.DelphiValueToString();
+                this.message1036 = global::BIG.Static.Conversion.DelphiValueToString(value);
             }
         }
 
@@ -346,23 +346,23 @@ namespace BIG.Database.Classes
                 // setters.
                 if (userLanguage.ToLower().Contains("it"))
                 {
-                    messageSolution1040 = value.DelphiValueToString();
+                    messageSolution1040 = global::BIG.Static.Conversion.DelphiValueToString(value);
                 }
                 else if (userLanguage.ToLower().Contains("en"))
                 {
-                    messageSolution1033 = value.DelphiValueToString();
+                    messageSolution1033 = global::BIG.Static.Conversion.DelphiValueToString(value);
                 }
                 else if (userLanguage.ToLower().Contains("es"))
                 {
-                    messageSolution1034 = value.DelphiValueToString();
+                    messageSolution1034 = global::BIG.Static.Conversion.DelphiValueToString(value);
                 }
                 else if (userLanguage.ToLower().Contains("fr"))
                 {
-                    messageSolution1036 = value.DelphiValueToString();
+                    messageSolution1036 = global::BIG.Static.Conversion.DelphiValueToString(value);
                 }
                 else if (userLanguage.ToLower().Contains("de"))
                 {
-                    messageSolution1031 = value.DelphiValueToString();
+                    messageSolution1031 = global::BIG.Static.Conversion.DelphiValueToString(value);
                 }
             }
         }
@@ -378,7 +378,7 @@ namespace BIG.Database.Classes
             }
             set
             {
-                this.messageSolution1040 = value.DelphiValueToString();
+                this.messageSolution1040 = global::BIG.Static.Conversion.DelphiValueToString(value);
             }
         }
 
@@ -393,7 +393,7 @@ namespace BIG.Database.Classes
             }
             set
             {
-                this.messageSolution1031 = value.DelphiValueToString();
+                this.messageSolution1031 = global::BIG.Static.Conversion.DelphiValueToString(value);
             }
         }
 
@@ -408,7 +408,7 @@ namespace BIG.Database.Classes
             }
             set
             {
-                this.messageSolution1033 = value.DelphiValueToString();
+                this.messageSolution1033 = global::BIG.Static.Conversion.DelphiValueToString(value);
             }
         }
 
@@ -423,7 +423,7 @@ namespace BIG.Database.Classes
             }
             set
             {
-                this.messageSolution1034 = value.DelphiValueToString();
+                this.messageSolution1034 = global::BIG.Static.Conversion.DelphiValueToString(value);
             }
         }
 
@@ -438,7 +438,7 @@ namespace BIG.Database.Classes
             }
             set
             {
-                this.messageSolution1036 = value.DelphiValueToString();
+                this.messageSolution1036 = global::BIG.Static.Conversion.DelphiValueToString(value);
             }
         }
 
@@ -513,7 +513,7 @@ namespace BIG.Database.Classes
             }
             set
             {
-                this.backcolor = value.DelphiValueToString();
+                this.backcolor = global::BIG.Static.Conversion.DelphiValueToString(value);
             }
         }
 
@@ -543,7 +543,7 @@ namespace BIG.Database.Classes
             }
             set
             {
-                this.userLanguage = value.DelphiValueToString();
+                this.userLanguage = global::BIG.Static.Conversion.DelphiValueToString(value);
             }
         }
 
@@ -786,26 +786,26 @@ namespace BIG.Database.Classes
                     // SELECT.
                     updCom.CommandText = "SET NOCOUNT ON; INSERT INTO Type_Alarm(DESCRIPTION, MESSAGE, MESSAGE_SOLUTION, LEVEL, ID_IMAGEON, ID_IMAGEOFF, BACKCOLOR, IS_DEFAULTTYPE, DESCRIPTION_1031, MESSAGE_1031, DESCRIPTION_1033, MESSAGE_1033, DESCRIPTION_1034, MESSAGE_1034, DESCRIPTION_1036, MESSAGE_1036, MESSAGE_SOLUTION_1031, MESSAGE_SOLUTION_1033, MESSAGE_SOLUTION_1034, MESSAGE_SOLUTION_1036,USERNAME, [TIMESTAMP], ADDRESSES_READINTERVAL)" +
                         "VALUES(" +
-                        "'" + this.description1040.StrToSQL() + "'," +
-                        "'" + this.message1040.StrToSQL() + "'," +
-                        "'" + this.messageSolution1040.StrToSQL() + "'," +
+                        "'" + global::BIG.Static.Conversion.StrToSQL(this.description1040) + "'," +
+                        "'" + global::BIG.Static.Conversion.StrToSQL(this.message1040) + "'," +
+                        "'" + global::BIG.Static.Conversion.StrToSQL(this.messageSolution1040) + "'," +
                         this.priority.ToString() + "," +
                         this.idImageOn.ToString() + "," +
                         this.idImageOff.ToString() + "," +
                         "@BACKCOLOR," +
-                        this.isDefaultType.GetBitFromBoolean() + ", " +
-                        "'" + this.description1031.StrToSQL() + "'," +
-                        "'" + this.message1031.StrToSQL() + "', " +
-                        "'" + this.description1033.StrToSQL() + "'," +
-                        "'" + this.message1033.StrToSQL() + "', " +
-                        "'" + this.description1034.StrToSQL() + "'," +
-                        "'" + this.message1034.StrToSQL() + "', " +
-                        "'" + this.description1036.StrToSQL() + "'," +
-                        "'" + this.message1036.StrToSQL() + "', " +
-                        "'" + this.messageSolution1031.StrToSQL() + "'," +
-                        "'" + this.messageSolution1033.StrToSQL() + "', " +
-                        "'" + this.messageSolution1034.StrToSQL() + "'," +
-                        "'" + this.messageSolution1036.StrToSQL() + "', " +
+                        global::BIG.Static.Conversion.GetBitFromBoolean(this.isDefaultType) + ", " +
+                        "'" + global::BIG.Static.Conversion.StrToSQL(this.description1031) + "'," +
+                        "'" + global::BIG.Static.Conversion.StrToSQL(this.message1031) + "', " +
+                        "'" + global::BIG.Static.Conversion.StrToSQL(this.description1033) + "'," +
+                        "'" + global::BIG.Static.Conversion.StrToSQL(this.message1033) + "', " +
+                        "'" + global::BIG.Static.Conversion.StrToSQL(this.description1034) + "'," +
+                        "'" + global::BIG.Static.Conversion.StrToSQL(this.message1034) + "', " +
+                        "'" + global::BIG.Static.Conversion.StrToSQL(this.description1036) + "'," +
+                        "'" + global::BIG.Static.Conversion.StrToSQL(this.message1036) + "', " +
+                        "'" + global::BIG.Static.Conversion.StrToSQL(this.messageSolution1031) + "'," +
+                        "'" + global::BIG.Static.Conversion.StrToSQL(this.messageSolution1033) + "', " +
+                        "'" + global::BIG.Static.Conversion.StrToSQL(this.messageSolution1034) + "'," +
+                        "'" + global::BIG.Static.Conversion.StrToSQL(this.messageSolution1036) + "', " +
                         "@USERNAME, " +
                         "GETDATE(), " + addressesReadInterval.ToString() + ") " +
                         "SELECT SCOPE_IDENTITY() AS ANAID;";
@@ -830,25 +830,25 @@ namespace BIG.Database.Classes
                         // Every column is rewritten, not only the ones that changed. USERNAME and
                         // TIMESTAMP are refreshed on each real update.
                         updCom.CommandText = "UPDATE Type_Alarm" +     // UPDATE
-                           " SET DESCRIPTION='" + this.description1040.StrToSQL() + "'," +
-                           "MESSAGE='" + this.message1040.StrToSQL() + "', MESSAGE_SOLUTION='" + this.messageSolution1040.StrToSQL() + "'," +
+                           " SET DESCRIPTION='" + global::BIG.Static.Conversion.StrToSQL(this.description1040) + "'," +
+                           "MESSAGE='" + global::BIG.Static.Conversion.StrToSQL(this.message1040) + "', MESSAGE_SOLUTION='" + global::BIG.Static.Conversion.StrToSQL(this.messageSolution1040) + "'," +
                            "LEVEL=" + this.priority.ToString() + "," +
                            "ID_IMAGEON=" + this.IDImageOn.ToString() + "," +
                            "ID_IMAGEOFF=" + this.idImageOff.ToString() + "," +
                            "BACKCOLOR=@BACKCOLOR," +
-                           "IS_DEFAULTTYPE=" + this.isDefaultType.GetBitFromBoolean() + "," +
-                           "DESCRIPTION_1031='" + this.description1031.StrToSQL() + "'," +
-                           "MESSAGE_1031='" + this.message1031.StrToSQL() + "'," +
-                           "DESCRIPTION_1033='" + this.description1033.StrToSQL() + "'," +
-                           "MESSAGE_1033='" + this.message1033.StrToSQL() + "'," +
-                           "DESCRIPTION_1034='" + this.description1034.StrToSQL() + "'," +
-                           "MESSAGE_1034='" + this.message1034.StrToSQL() + "'," +
-                           "DESCRIPTION_1036='" + this.description1036.StrToSQL() + "'," +
-                           "MESSAGE_1036='" + this.message1036.StrToSQL() + "'," +
-                           "MESSAGE_SOLUTION_1031='" + this.messageSolution1031.StrToSQL() + "'," +
-                           "MESSAGE_SOLUTION_1033='" + this.messageSolution1033.StrToSQL() + "'," +
-                           "MESSAGE_SOLUTION_1034='" + this.messageSolution1034.StrToSQL() + "'," +
-                           "MESSAGE_SOLUTION_1036='" + this.messageSolution1036.StrToSQL() + "'," +
+                           "IS_DEFAULTTYPE=" + global::BIG.Static.Conversion.GetBitFromBoolean(this.isDefaultType) + "," +
+                           "DESCRIPTION_1031='" + global::BIG.Static.Conversion.StrToSQL(this.description1031) + "'," +
+                           "MESSAGE_1031='" + global::BIG.Static.Conversion.StrToSQL(this.message1031) + "'," +
+                           "DESCRIPTION_1033='" + global::BIG.Static.Conversion.StrToSQL(this.description1033) + "'," +
+                           "MESSAGE_1033='" + global::BIG.Static.Conversion.StrToSQL(this.message1033) + "'," +
+                           "DESCRIPTION_1034='" + global::BIG.Static.Conversion.StrToSQL(this.description1034) + "'," +
+                           "MESSAGE_1034='" + global::BIG.Static.Conversion.StrToSQL(this.message1034) + "'," +
+                           "DESCRIPTION_1036='" + global::BIG.Static.Conversion.StrToSQL(this.description1036) + "'," +
+                           "MESSAGE_1036='" + global::BIG.Static.Conversion.StrToSQL(this.message1036) + "'," +
+                           "MESSAGE_SOLUTION_1031='" + global::BIG.Static.Conversion.StrToSQL(this.messageSolution1031) + "'," +
+                           "MESSAGE_SOLUTION_1033='" + global::BIG.Static.Conversion.StrToSQL(this.messageSolution1033) + "'," +
+                           "MESSAGE_SOLUTION_1034='" + global::BIG.Static.Conversion.StrToSQL(this.messageSolution1034) + "'," +
+                           "MESSAGE_SOLUTION_1036='" + global::BIG.Static.Conversion.StrToSQL(this.messageSolution1036) + "'," +
                            "USERNAME = @USERNAME, [TIMESTAMP] = GETDATE(), ADDRESSES_READINTERVAL=" + addressesReadInterval.ToString() +
                            " WHERE ID=" + ID.ToString() + ";";
                         // The result is false when the update touches zero rows, even though no

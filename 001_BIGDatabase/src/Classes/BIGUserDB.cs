@@ -356,7 +356,7 @@ namespace BIG.Database.Classes
             {
                 if (bigLogger != null)
                 {
-                    bigLogger.Log((int)BIG.Static.Enum.MessageKind.ERROR, this.GetType().Name, "GetSaveChangesTraceNotes", excp.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetSaveChangesTraceNotes", excp.Message);
                 }
             }
             return result;
@@ -469,7 +469,7 @@ namespace BIG.Database.Classes
             {
                 if (bigLogger != null)
                 {
-                    bigLogger.Log((int)BIG.Static.Enum.MessageKind.ERROR, this.GetType().Name, "SaveChanges", excp.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "SaveChanges", excp.Message);
                 }
                 ExceptionMessage = excp.Message;
                 result = false;
@@ -644,7 +644,7 @@ namespace BIG.Database.Classes
             {
                 if (bigLogger != null)
                 {
-                    bigLogger.Log((int)BIG.Static.Enum.MessageKind.ERROR, this.GetType().Name, "Delete", excp.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "Delete", excp.Message);
                 }
                 result = false;
             }
@@ -690,7 +690,7 @@ namespace BIG.Database.Classes
             {
                 if (bigLogger != null)
                 {
-                    bigLogger.Log((int)BIG.Static.Enum.MessageKind.ERROR, this.GetType().Name, "LoadPermissionFromDB", excp.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "LoadPermissionFromDB", excp.Message);
                 }
                 result = false;
             }
@@ -730,7 +730,7 @@ namespace BIG.Database.Classes
             {
                 if (bigLogger != null)
                 {
-                    bigLogger.Log((int)BIG.Static.Enum.MessageKind.ERROR, this.GetType().Name, "IsFunctionAllowed", excp.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "IsFunctionAllowed", excp.Message);
                 }
                 result = false;
             }
@@ -761,7 +761,7 @@ namespace BIG.Database.Classes
             {
                 if (bigLogger != null)
                 {
-                    bigLogger.Log((int)BIG.Static.Enum.MessageKind.ERROR, this.GetType().Name, "AddUserIntoGroupID", excp.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "AddUserIntoGroupID", excp.Message);
                 }
                 result = false;
             }
@@ -799,7 +799,7 @@ namespace BIG.Database.Classes
             {
                 if (bigLogger != null)
                 {
-                    bigLogger.Log((int)BIG.Static.Enum.MessageKind.ERROR, this.GetType().Name, "RemoveUserFromGroupID", excp.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "RemoveUserFromGroupID", excp.Message);
                 }
                 result = false;
             }

@@ -3,9 +3,8 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Runtime.InteropServices;
 using BIG.Shared.Classes;
-using BIG.Shared.Control;
 using BIG.Static;
-using BIG.Static.Database;
+using Enum = BIG.Static.Enum;
 
 namespace BIG.Database.Classes
 {

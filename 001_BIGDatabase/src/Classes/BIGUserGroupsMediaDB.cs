@@ -125,7 +125,7 @@ namespace BIG.Database.Classes
                 // A failure is only logged and the partial note is returned; SaveChanges reads an
                 // empty note as "no changes" and skips the UPDATE.
                 if (bigLogger != null)
-                    bigLogger.Log((int)Static.Enum.Log.GenericLog, GetType().Name, "GetSaveChangesTraceNotes", ex.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_INFO, GetType().Name, "GetSaveChangesTraceNotes", ex.Message);
             }
             return traceNote;
         }
@@ -231,7 +231,7 @@ namespace BIG.Database.Classes
                 // Failures are reported only through the return value and ExceptionMessage;
                 // nothing is rethrown.
                 if (bigLogger != null)
-                    bigLogger.Log((int)Static.Enum.Log.GenericLog, GetType().Name, "SaveChanges", ex.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_INFO, GetType().Name, "SaveChanges", ex.Message);
                 ExceptionMessage = ex.Message;
                 bCommandResult = false;
             }
@@ -272,7 +272,7 @@ namespace BIG.Database.Classes
             catch (Exception ex)
             {
                 if (bigLogger != null)
-                    bigLogger.Log((int)Static.Enum.Log.GenericLog, GetType().Name, "Delete", ex.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_INFO, GetType().Name, "Delete", ex.Message);
                 bCommandResult = false;
             }
             finally

@@ -2,9 +2,8 @@ using System;
 using System.Data;
 using System.Data.SqlClient;
 using BIG.Shared.Classes;
-using BIG.Shared.Control;
 using BIG.Static;
-using BIG.Static.Database;
+using Enum = BIG.Static.Enum;
 
 namespace BIG.Database.Classes
 {

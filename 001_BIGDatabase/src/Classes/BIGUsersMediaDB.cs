@@ -125,7 +125,7 @@ namespace BIG.Database.Classes
                 // Exceptions are logged and swallowed, returning whatever note was built; an empty
                 // note makes SaveChanges skip the UPDATE.
                 if (bigLogger != null)
-                    bigLogger.Log((int)Static.Enum.Log.GenericLog, GetType().Name, "GetSaveChangesTraceNotes", ex.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_INFO, GetType().Name, "GetSaveChangesTraceNotes", ex.Message);
             }
             return traceNote;
         }
@@ -228,7 +228,7 @@ namespace BIG.Database.Classes
             {
                 // The caller sees failures only as false plus ExceptionMessage.
                 if (bigLogger != null)
-                    bigLogger.Log((int)Static.Enum.Log.GenericLog, GetType().Name, "SaveChanges", ex.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_INFO, GetType().Name, "SaveChanges", ex.Message);
                 ExceptionMessage = ex.Message;
                 bCommandResult = false;
             }
@@ -269,7 +269,7 @@ namespace BIG.Database.Classes
             catch (Exception ex)
             {
                 if (bigLogger != null)
-                    bigLogger.Log((int)Static.Enum.Log.GenericLog, GetType().Name, "Delete", ex.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_INFO, GetType().Name, "Delete", ex.Message);
                 bCommandResult = false;
             }
             finally

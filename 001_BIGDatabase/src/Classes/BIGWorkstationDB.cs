@@ -126,7 +126,7 @@ namespace BIG.Database.Classes
                 // save itself still goes ahead.
                 if (bigLogger != null)
                 {
-                    bigLogger.Log((short)BIG.Static.Enum.Level.Error, this.GetType().Name, "GetSaveChangesTraceNotes", Ex.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetSaveChangesTraceNotes", Ex.Message);
                 }
             }
 
@@ -135,10 +135,10 @@ namespace BIG.Database.Classes
 
         protected override void SetTraceDetails()
         {
-            traceArea = BIG.Static.Enum.BlackBox.Area.BIGWorkstation;
-            traceSection = BIG.Static.Enum.BlackBox.Section.BIGWorkstationSection;
-            traceCategory = BIG.Static.Enum.BlackBox.Category.None;
-            traceSubCategory = BIG.Static.Enum.BlackBox.SubCategory.None;
+            traceArea = global::BIG.Static.Enum.BlackBox.Area.BIGWorkstation;
+            traceSection = global::BIG.Static.Enum.BlackBox.Section.BIGWorkstationSection;
+            traceCategory = global::BIG.Static.Enum.BlackBox.Category.None;
+            traceSubCategory = global::BIG.Static.Enum.BlackBox.SubCategory.None;
             // Table name used by the base trace logic.
             fj = "WORKSTATIONS";
         }
@@ -189,7 +189,7 @@ namespace BIG.Database.Classes
                     {
                         // Trace after insert lists every field, since there is no earlier state to
                         // compare with.
-                        this.SaveTrace(CurrentUsernameEdit, BIG.Static.Enum.BlackBox.Action.Insert, SQLComm.CommandText, "New record ID = " + fi.ToString() + " " + GetSaveChangesTraceNotes(true));
+                        this.SaveTrace(CurrentUsernameEdit, global::BIG.Static.Enum.BlackBox.Action.Insert, SQLComm.CommandText, "New record ID = " + fi.ToString() + " " + GetSaveChangesTraceNotes(true));
                     }
                 }
                 else
@@ -206,7 +206,7 @@ namespace BIG.Database.Classes
                         result = (SQLComm.ExecuteNonQuery() > 0);
                         if (traceActive == true)
                         {
-                            this.SaveTrace(CurrentUsernameEdit, BIG.Static.Enum.BlackBox.Action.Update, SQLComm.CommandText, notes);
+                            this.SaveTrace(CurrentUsernameEdit, global::BIG.Static.Enum.BlackBox.Action.Update, SQLComm.CommandText, notes);
                         }
                     }
                     else
@@ -223,7 +223,7 @@ namespace BIG.Database.Classes
             {
                 if (bigLogger != null)
                 {
-                    bigLogger.Log((short)BIG.Static.Enum.Level.Error, this.GetType().Name, "SaveChanges", Ex.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "SaveChanges", Ex.Message);
                 }
 
                 ExceptionMessage = Ex.Message;
@@ -270,7 +270,7 @@ namespace BIG.Database.Classes
 
                 if (traceActive == true)
                 {
-                    this.SaveTrace(CurrentUsernameEdit, BIG.Static.Enum.BlackBox.Action.Delete, SQLComm.CommandText, "Removed record ID = " + fi.ToString() + " " + GetSaveChangesTraceNotes(true));
+                    this.SaveTrace(CurrentUsernameEdit, global::BIG.Static.Enum.BlackBox.Action.Delete, SQLComm.CommandText, "Removed record ID = " + fi.ToString() + " " + GetSaveChangesTraceNotes(true));
                 }
 
                 // Resetting fi makes a later SaveChanges insert a fresh row.
@@ -281,7 +281,7 @@ namespace BIG.Database.Classes
             {
                 if (bigLogger != null)
                 {
-                    bigLogger.Log((short)BIG.Static.Enum.Level.Error, this.GetType().Name, "Delete", Ex.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "Delete", Ex.Message);
                 }
 
                 result = false;

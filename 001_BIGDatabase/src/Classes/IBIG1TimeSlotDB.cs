@@ -1,7 +1,6 @@
 using System;
 using System.Data.SqlClient;
 using BIG.Static.Enum;
-using BIG.Static.Helpers;
 using BIG.Static;
 using BIG.Shared.Classes;
 using Newtonsoft.Json;

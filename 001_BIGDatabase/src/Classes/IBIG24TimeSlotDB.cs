@@ -1,6 +1,5 @@
 using System.Data.SqlClient;
 using BIG.Static.Enum;
-using BIG.Static.Helpers;
 using BIG.Static;
 using BIG.Shared.Classes;
 using Newtonsoft.Json;

@@ -1,6 +1,5 @@
 using BIG.Static.Enum;
 using BIG.Shared.Classes;
-using BIG.Static.Helpers;
 using BIG.Static;
 using System;
 using System.Data.SqlClient;
@@ -21,6 +20,8 @@ namespace BIG.Database.Classes
         /// ToDelete marks the record for removal on the next save instead of deleting it at once.
         /// </summary>
         bool ToDelete { get; set; }
+
+        bool ToSave { get; set; }
 
         bool TraceActive { get; set; }
 

@@ -1,5 +1,4 @@
 using System.Data.SqlClient;
-using BIG.Static.Cls.NetDBApi;
 using BIG.Static.Enum;
 
 namespace BIG.Database.Classes

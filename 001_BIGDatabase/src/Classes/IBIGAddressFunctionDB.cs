@@ -1,6 +1,5 @@
 using System.Data.SqlClient;
 
-using BIG.Static.Cls.NetDBApi;
 using BIG.Static.Enum;
 
 namespace BIG.Database.Classes

@@ -1,7 +1,4 @@
 using BIG.Static.Enum;
-using BIG.Static.Cls.NetDBApi;
-using BIG.Static.Classes;
-using BIG.Shared.DB.SqlServer.Classes;
 using BIG.Shared.Classes;
 
 using System;

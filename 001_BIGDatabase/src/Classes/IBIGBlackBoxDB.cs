@@ -1,6 +1,5 @@
 using System;
 using System.Data.SqlClient;
-using BIG.Static.Cls.NetDBApi;
 using BIG.Static.Enum;
 
 using BIG.Static.Enum.BlackBox;

@@ -1,4 +1,3 @@
-using BIG.Static.Cls.NetDBApi;
 using BIG.Static.Enum;
 
 using System;

@@ -1,10 +1,6 @@
 using System;
-using BIG.Static.Cls.NetDBApi;
-using BIG.Static.Classes;
 using BIG.Static.Enum;
 using System.Data.SqlClient;
-using BIG.Shared.DB.SqlServer;
-using BIG.Database.SqlServer;
 
 namespace BIG.Database.Classes
 {

@@ -1,8 +1,4 @@
-using BIG.Database.SqlServer;
-using BIG.Shared.DB.SqlServer;
-using BIG.Static.Cls.NetDBApi;
 using BIG.Static.Enum;
-using BIG.Static.Classes;
 
 using System;
 using System.Data.SqlClient;

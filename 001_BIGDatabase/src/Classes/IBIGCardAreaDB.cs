@@ -1,10 +1,7 @@
 using System;
 
 using System.Data.SqlClient;
-using BIG.Static.Cls.NetDBApi;
-using BIG.Shared.DB.SqlServer.Classes;
 using BIG.Static.Enum;
-using BIG.Static.Cls.NetDBApi.BITC;
 using BIG.Shared.Classes;
 
 namespace BIG.Database.Classes

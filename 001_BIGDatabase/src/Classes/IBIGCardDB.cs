@@ -3,13 +3,8 @@ using System;
 using System.Data.SqlClient;
 
 
-using BIG.Static.Classes;
 using BIG.Static.Enum;
-using BIG.Static.Cls.NetDBApi;
 using BIG.Shared.Classes;
-using BIG.Shared.DB.SqlServer.Classes;
-using BIG.Database.SqlServer;
-using BIGLL;
 using BIG.Database.Classes.Web;
 #endregion
 

@@ -2,7 +2,6 @@ using System;
 using System.Data.SqlClient;
 
 using BIG.Static.Enum;
-using BIG.Static.Cls.NetDBApi;
 
 namespace BIG.Database.Classes
 {

@@ -1,13 +1,8 @@
 using System;
 using System.Data.SqlClient;
-using BIG.Static.Cls.NetDBApi;
-using BIG.Static.Classes;
-using BIG.Shared.DB.SqlServer.Classes;
 using BIG.Static.Enum;
-using BIG.Database.SqlServer;
 using BIG.Shared.Classes;
 using BIGServer3;
-using BIG.Static.Classes.EventArgs;
 
 namespace BIG.Database.Classes
 {

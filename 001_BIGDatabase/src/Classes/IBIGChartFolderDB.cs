@@ -1,7 +1,6 @@
 using System;
 using System.Data.SqlClient;
 
-using BIG.Static.Cls.NetDBApi;
 using BIG.Static.Enum;
 
 namespace BIG.Database.Classes

@@ -1,8 +1,6 @@
 using System;
 using System.Data.SqlClient;
 
-using BIG.Static.Cls.NetDBApi;
-using BIG.Static.Clients;
 
 namespace BIG.Database.Classes
 {

@@ -2,14 +2,8 @@ using System.Data.SqlClient;
 
 using System.Windows.Forms;
 
-using BIG.Static.GUI;
-using BIG.Static.Cls.NetDBApi;
 using BIG.Static.Enum;
-using BIG.Static.Classes;
 using BIG.Shared.Classes;
-using BIG.Shared.DB.SqlServer;
-using BIG.Shared.DB.SqlServer.Classes;
-using BIG.Database.SqlServer;
 
 namespace BIG.Database.Classes
 {

@@ -1,14 +1,9 @@
 using System;
 using System.Data.SqlClient;
-using BIG.Static.Cls.NetDBApi;
 
-using BITC_COMMON;
 
 
 using BIG.Static.Enum;
-using BIG.Static.Classes;
-using BIG.Shared.DB.SqlServer.Classes;
-using BIG.Static.Cls.NetDBApi.BITC;
 using BIG.Shared.Classes;
 
 namespace BIG.Database.Classes

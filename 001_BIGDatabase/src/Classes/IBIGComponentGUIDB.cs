@@ -3,12 +3,7 @@ using System.Data.SqlClient;
 
 using System.Windows.Forms;
 
-using BIG.Static.Cls.NetDBApi;
 using BIG.Static.Enum;
-using BIG.Static.GUI;
-using BIG.Shared.DB;
-using BIG.Shared.DB.SqlServer;
-using BIG.Static.Classes;
 using System.Drawing.Imaging;
 using BIG.Shared.Classes;
 using BIG.Database.Classes.Web;

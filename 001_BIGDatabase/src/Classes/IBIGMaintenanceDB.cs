@@ -1,6 +1,5 @@
 using System;
 using BIG.Static.Enum;
-using BIG.Database.Abstract;
 using System.Runtime.InteropServices.ComTypes;
 
 namespace BIG.Database.Classes

@@ -1,5 +1,4 @@
 using BIG.Static.Enum;
-using BIG.Database.Abstract;
 using System.Runtime.InteropServices.ComTypes;
 
 namespace BIG.Database.Classes
@@ -19,7 +18,7 @@ namespace BIG.Database.Classes
 		int ID_Media { get; set; }
 		MediaObjectKind ObjectKind { get; set; }
 		/// <summary>
-		/// Only meaningful together with ObjectKind.
+		/// Only meaningful together with global::BIG.Static.Enum.NotificationObjectKind.
 		/// </summary>
 		int ObjectID { get; set; }
 	}

@@ -1,5 +1,4 @@
 using BIG.Static.Enum;
-using BIG.Database.Abstract;
 using System.Runtime.InteropServices.ComTypes;
 
 namespace BIG.Database.Classes

@@ -75,6 +75,8 @@ namespace BIG.Database.Classes
         /// </summary>
         bool ControlFromAlexa { get; set; }
 
+        string Username { get; set; }
+
         #endregion properties
     }
 }

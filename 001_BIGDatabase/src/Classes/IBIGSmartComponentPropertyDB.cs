@@ -73,6 +73,8 @@ namespace BIG.Database.Classes
         /// </summary>
         int IdStateAddress { get; set; }
 
+        string Username { get; set; }
+
         #endregion properties
     }
 }

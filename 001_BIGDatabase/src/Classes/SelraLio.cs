@@ -6,8 +6,9 @@ using System.Data;
 using BIG.Static;
 using BIG.Shared.Classes;
 using System.Runtime.InteropServices;
-using static BIG.Static.Enum;
+using BIG.Static.Enum;
 using BIGServer3;
+using BlackBox = BIG.Static.Enum.BlackBox;
 
 namespace BIG.Database.Classes
 {

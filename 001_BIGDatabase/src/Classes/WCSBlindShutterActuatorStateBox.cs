@@ -4,6 +4,7 @@ using System.Data.SqlClient;
 using BIG.Shared.Classes;
 using BIG.Static;
 using BIG.Static.Enum;
+using BlackBox = BIG.Static.Enum.BlackBox;
 
 namespace BIG.Database.Classes
 {

@@ -942,42 +942,42 @@ namespace BIG.Database.Classes
                     cmd.CommandText = "IF (SELECT COUNT(ID) FROM SETTINGS WHERE NAME='LicenceLoRa') > 0 SELECT VALUE FROM SETTINGS WHERE NAME='LicenceLoRa' ELSE SELECT '';";
                     tmpText = cmd.ExecuteScalar().ToString();
                     if (tmpText != "")
-                        Static.Conversion.GetBoolFromObjectValue(tmpText, ref this.loRa);
+                        Static.Conversion.GetBoolFromObjectValue(tmpText, out this.loRa);
 
                     cmd.CommandText = "IF (SELECT COUNT(ID) FROM SETTINGS WHERE NAME='LicenceADS') > 0 SELECT VALUE FROM SETTINGS WHERE NAME='LicenceADS' ELSE SELECT '';";
                     tmpText = cmd.ExecuteScalar().ToString();
                     if (tmpText != "")
-                        Static.Conversion.GetBoolFromObjectValue(tmpText, ref this.ads);
+                        Static.Conversion.GetBoolFromObjectValue(tmpText, out this.ads);
 
                     cmd.CommandText = "IF (SELECT COUNT(ID) FROM SETTINGS WHERE NAME='LicenceNetwork') > 0 SELECT VALUE FROM SETTINGS WHERE NAME='LicenceNetwork' ELSE SELECT '';";
                     tmpText = cmd.ExecuteScalar().ToString();
                     if (tmpText != "")
-                        Static.Conversion.GetBoolFromObjectValue(tmpText, ref this.network);                 
+                        Static.Conversion.GetBoolFromObjectValue(tmpText, out this.network);                 
 
                     cmd.CommandText = "IF (SELECT COUNT(ID) FROM SETTINGS WHERE NAME='LicenceSecurity') > 0 SELECT VALUE FROM SETTINGS WHERE NAME='LicenceSecurity' ELSE SELECT '';";
                     tmpText = cmd.ExecuteScalar().ToString();
                     if (tmpText != "")
-                        Static.Conversion.GetBoolFromObjectValue(tmpText, ref this.security);
+                        Static.Conversion.GetBoolFromObjectValue(tmpText, out this.security);
 
                     cmd.CommandText = "IF (SELECT COUNT(ID) FROM SETTINGS WHERE NAME='LicenceDAHUA') > 0 SELECT VALUE FROM SETTINGS WHERE NAME='LicenceDAHUA' ELSE SELECT '';";
                     tmpText = cmd.ExecuteScalar().ToString();
                     if (tmpText != "")
-                        Static.Conversion.GetBoolFromObjectValue(tmpText, ref this.dahua);
+                        Static.Conversion.GetBoolFromObjectValue(tmpText, out this.dahua);
 
                     cmd.CommandText = "IF (SELECT COUNT(ID) FROM SETTINGS WHERE NAME='LicenceKNX') > 0 SELECT VALUE FROM SETTINGS WHERE NAME='LicenceKNX' ELSE SELECT '';";
                     tmpText = cmd.ExecuteScalar().ToString();
                     if (tmpText != "")
-                        Static.Conversion.GetBoolFromObjectValue(tmpText, ref this.knx);
+                        Static.Conversion.GetBoolFromObjectValue(tmpText, out this.knx);
 
                     cmd.CommandText = "IF (SELECT COUNT(ID) FROM SETTINGS WHERE NAME='LicenceMODBUS') > 0 SELECT VALUE FROM SETTINGS WHERE NAME='LicenceMODBUS' ELSE SELECT '';";
                     tmpText = cmd.ExecuteScalar().ToString();
                     if (tmpText != "")
-                        Static.Conversion.GetBoolFromObjectValue(tmpText, ref this.modbus);
+                        Static.Conversion.GetBoolFromObjectValue(tmpText, out this.modbus);
 
                     cmd.CommandText = "IF (SELECT COUNT(ID) FROM SETTINGS WHERE NAME='LicenceMBUS') > 0 SELECT VALUE FROM SETTINGS WHERE NAME='LicenceMBUS' ELSE SELECT '';";
                     tmpText = cmd.ExecuteScalar().ToString();
                     if (tmpText != "")
-                        Static.Conversion.GetBoolFromObjectValue(tmpText, ref this.mbus);
+                        Static.Conversion.GetBoolFromObjectValue(tmpText, out this.mbus);
 
                     cmd.CommandText = "IF (SELECT COUNT(ID) FROM SETTINGS WHERE NAME='LicenceAllowedFinalGateways') > 0 SELECT VALUE FROM SETTINGS WHERE NAME='LicenceAllowedFinalGateways' ELSE SELECT '';";
                     tmpText = cmd.ExecuteScalar().ToString();

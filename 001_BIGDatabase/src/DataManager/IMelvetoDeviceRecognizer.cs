@@ -1,4 +1,3 @@
-using BIG.Static.Database;
 
 namespace BIG.Database.DataManager
 {

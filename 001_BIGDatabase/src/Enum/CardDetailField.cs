@@ -1,6 +1,6 @@
 using System.Runtime.InteropServices;
 
-namespace BIG.Database.Enum
+namespace BIG.Database
 {
     /// <summary>
     /// Exposed to COM, so members keep their implicit values 0 to 15 in the order listed.

@@ -145,6 +145,8 @@ namespace BIG.Static.Enum
     NOT_TEMPLATE_CARD = 417,
     INVALID_REQUEST = 418,
     INVALID_CARDNUMBER = 419,
-    Success = 420
+    Success = 420,
+    // Names used by the PMS interface (022).
+    OK = NoError
   }
 }

@@ -31,5 +31,8 @@ public enum CustomerStaffState
     HAVECARD = 18,
     NOSHOW = 19,
     ACCESSGRANTED = 20,
-    NonPresent = 21
+    NonPresent = 21,
+    // Names used by the PMS interface (022).
+    AlreadyInHotel = CheckIn,
+    NotActive_EstateHost = 22
 }

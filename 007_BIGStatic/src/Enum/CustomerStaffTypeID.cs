@@ -17,5 +17,7 @@ public enum CustomerStaffTypeID
     Staff,
     Group,
     // Names used by BIG.Database callers.
-    BigUser = 4
+    BigUser = 4,
+    // Names used by the PMS interface (022).
+    Estate = Customer
 }

@@ -136,6 +136,25 @@ namespace BIG.Static.Enum
         LightingControl = 118,
         DeviceFamily_Melveto = Melveto,
         // Names used by the core manager (026).
-        Interface = 119
+        Interface = 119,
+        // Name used by the WCS service (024).
+        AcceptorCommand = 120,
+        // Names the ETS import (002) uses for the card reader and card holder families.
+        ReaderDevice = CardReader,
+        HolderDevice = CardHolder,
+        ReaderHotel = CardReader,
+        HolderHotel = CardHolder,
+        InterfaceDevice = CardReader,
+        ActuatorDevice = CardHolder,
+        Automation = CardReader,
+        AccessControl = CardHolder,
+        // Names used by the PMS interface (022).
+        df_Lock = Lock,
+        df_Reader = CardReader,
+        df_BoardIO = 121,
+        LocalPowerButton = 122,
+        WindowDryContact = 123,
+        DryContact = 124,
+        AllwaysActiveHolder = 125
     }
 }

@@ -11,6 +11,9 @@ namespace BIG.Static.Enum
         Unknown = -1,
         TwoLevel = 2,
         ThreeLevel = 3,
-        Free = 255
+        Free = 255,
+        // Names used by the ETS import (002).
+        Undefined = Unknown,
+        FreeLevel = Free
     }
 }

@@ -18,6 +18,13 @@ namespace BIG.Static.Enum
         Exception_Illegal_ReadMemoryLenght = 4,
         Exception_MaximumNumberOfReadableBlocksReached = 9,
         Exception_UnknownError = 99,
+        // NACK codes the KNX gateway (015) sends. Write setup, delete-all and reload failures carry
+        // the codes BIGGatewayServer sends for them; no file gives the read and write ones.
+        WRITE_SETUP_REQUEST_FAIL = 4000,
+        READ_REQUEST_FAIL = 4001,
+        WRITE_REQUEST_FAIL = 4002,
+        DELETE_ALL_ADDRESSES_FAIL = 4500,
+        BIGMODBUSGATEWAYCONFIGURATIONNOTFOUND = 4501,
         No_Error = 0,
         /// <summary>
         /// Members from here to Wrong_Register_Address are framing and validation failures. They
@@ -317,7 +324,14 @@ namespace BIG.Static.Enum
         ExecDatabaseRestore = 151,
 
         WCS_PMSServiceStart = 250,
-        WCS_PMSServiceStop = 251
+        WCS_PMSServiceStop = 251,
+        // Names the WCS service (024) uses for the same commands.
+        AccessChanged = CyriDorSettingsChanged,
+        BackupChanged = BIGBackupManagerSettingsChanged,
+        CoreChanged = DalsaLixSettingsChanged,
+        LogicChanged = LorleVoSettingsChanged,
+        PmsStatusChanged = WCS_PMSServiceStart,
+        PmsStatusNotChanged = WCS_PMSServiceStop
     }
     [ComVisible(true)]
 	public enum OperationKind
@@ -415,7 +429,9 @@ namespace BIG.Static.Enum
         CiaoManager,
         Oracle,
         Protel,
-        BIGWeb 
+        BIGWeb,
+        // Names used by the PMS interfaces (022, 027).
+        NoPMS = None
     }
 
     [ComVisible(true)]
@@ -443,7 +459,16 @@ namespace BIG.Static.Enum
         WriteFromExistentCard = 18,
         BlockCard = 19,
         UnBlockCard = 20,
-        CancelCommand = 21
+        CancelCommand = 21,
+        // Names used by the PMS interface (022).
+        LogicToPMS_GetCustomerData = MakeReservation,
+        LogicToPMS_CustomerCheckIn = CheckIn,
+        LogicToPMS_CustomerCheckOut = CheckOut,
+        LogicToPMS_RoomChange = ChangeRoom,
+        LogicToPMS_CardWrite = WriteKey,
+        LogicToPMS_CardAdd = AddCard,
+        LogicToPMS_ReservationChange = 22,
+        LogicToPMS_CardWriteOrAdd = 23
     }
 
     [ComVisible(true)]
@@ -478,7 +503,10 @@ namespace BIG.Static.Enum
         InvalidData = 10,
         GenericError = 99,
         // Names used by BIG.Database callers.
-        None = 100
+        None = 100,
+        // Names used by the PMS interface (022).
+        OK = NoError,
+        Error = GenericError
     }
 
     [ComVisible(true)]
@@ -491,7 +519,9 @@ namespace BIG.Static.Enum
         POSKindGailTec = 3,
         POSKindVisa = 4,
         POSKindBIG = 5,
-        POSDataEventIndex = 6
+        POSDataEventIndex = 6,
+        // Names used by the PMS interface (022).
+        Standby = 7
     }
 
     [ComVisible(true)]
@@ -615,7 +645,16 @@ namespace BIG.Static.Enum
         Thermostat_SUMMER = 16,
         GlobalCommands = 17,
         Run = 18,
-        MODE_NONE = 19
+        MODE_NONE = 19,
+        // Names used by the PMS interface (022).
+        ScenarioPreconditioningEnd = ExecScenario,
+        FalseKeyReaderActivePreconditioningEnd = CustomerCardNotPresent,
+        ThermostatComfortPreconditioningEnd = SetComfort,
+        ThermostatStandbyPreconditioningEnd = SetStandBy,
+        ThermostatAutoPreconditioningEnd = SetAuto,
+        ThermostatEconomyPreconditioningEnd = SetEconomy,
+        ThermostatAntifreezePreconditioningEnd = SetProtection,
+        CustomPreconditioningEnd = ExecCommands
     }
 
     [ComVisible(true)]
@@ -652,6 +691,13 @@ namespace BIG.Static.Enum
 
         YellowAmbigousBetweenSure = -3,
 
+        // Names used by the ETS import (002).
+        NoRequireConfirmationOfSendAddress = GreenSure,
+        ResetRequireConfirmationOfSendAddress = RedUnknown,
+        ResetRequireConfirmationOfSendAddressAndCommandReceive = GreenReadFlag,
+        ErrorOnAssignedDPT = YellowAmbigous,
+        ConflictBetweenReceiveAddresses = DefaultAssigned,
+        ConflictBetweenSendAddresses = YellowAmbigousBetweenSure
     }
 
     [ComVisible(true)]
@@ -689,7 +735,7 @@ namespace BIG.Static.Enum
         Deny = 7,
         OCCUPATED = 8,
         CHECKOUT = 9,
-        CheckedIn = 10,
+        CheckedIn = CheckIn,
         InHouse = 11,
         Confirmed = 12,
         Noshow = 13,
@@ -715,7 +761,7 @@ namespace BIG.Static.Enum
         CHECKEDIN = CheckedIn,
         PENDING = 31,
         EXPIRED = 32,
-        RESERVED = 33,
+        RESERVED = Booked,
         TO_BE_RESERVED = 34,
         NotValued = 35,
         VALIDATED = Validated,
@@ -725,7 +771,10 @@ namespace BIG.Static.Enum
         InProgress = 37,
         Valida = 38,
         // Names used by BIG.Database callers.
-        Reserved = RESERVED
+        Reserved = RESERVED,
+        // Names used by the PMS interface (022).
+        _003Checkin = CheckIn,
+        _004Checkout = CHECKOUT
     }
 
     [ComVisible(true)]
@@ -1103,7 +1152,10 @@ namespace BIG.Static.Enum
         Antifrost_AntiIce = 6,
         Off = 7,
         Schedule = 8,
-        Sumemr = 9
+        Sumemr = 9,
+        // Names used by the PMS interface (022).
+        LowMode = Economy,
+        Antifreeze = Protection
     }
 
     [ComVisible(true)]

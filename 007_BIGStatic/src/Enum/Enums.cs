@@ -18,6 +18,8 @@ namespace BIG.Static.Enum
     public enum CardKind
     {
         RealCard,
+        // Name used by the PMS interface (022).
+        Physical = RealCard,
         PhoneNumber,
         Plate,
         GroupCard,
@@ -50,7 +52,14 @@ namespace BIG.Static.Enum
         CardNumberBase = 113,
         VC2 = 114,
         // Names used by the core manager (026).
-        ID = 115
+        ID = 115,
+        // Names used by the PMS interface (022).
+        Keycard = 116,
+        Mifare_Desfire = 117,
+        Key433MHz = 118,
+        Key433MHz_Windows = 119,
+        KeyCardCES_CED = 120,
+        ReceptionPreauthorization = 121
     }
     [ComVisible(true)]
     public enum CardState
@@ -89,7 +98,10 @@ namespace BIG.Static.Enum
         VALIDITY_DUE = 123,
         Reserved = 124,
         Checkout = 125,
-        NotValid = 126
+        NotValid = 126,
+        // Names used by the PMS interface (022).
+        OK = Valid,
+        NotWritten = 127
     }
     /// <summary>
     /// Aliases share values: Service, SaflokSystem6000_Guest and SaltoIS_Guest are all 1, so
@@ -242,7 +254,11 @@ namespace BIG.Static.Enum
         INVESTOR = 165,
         BY_BEDROOM = 166,
         GuestCardStandard = 167,
-        UNKNOWN = 168
+        UNKNOWN = 168,
+        // Names used by the PMS interface (022).
+        ctGuest = Guest,
+        ctUnknown = NoType,
+        Normal = Guest
     }
     [ComVisible(true)]
     public enum CardTypeRanges

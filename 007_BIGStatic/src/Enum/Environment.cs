@@ -140,6 +140,27 @@ namespace BIG.Static.Enum
         Area = 124,
         Gate = 125,
         Quadrupla = 126,
-        camera = 127
+        camera = 127,
+        // Names used by the ETS import (002): a guest room, a residential unit (Suite outside the
+        // hotel version), a distribution board, a common area.
+        Guest_room = Room,
+        TryOut = Room,
+        ET_Room = Room,
+        Flat = Suite,
+        Automation = Suite,
+        ET_GeneralSpace = Suite,
+        Condominial_distributor = TechnicalArea,
+        ET_DistributionBoard = TechnicalArea,
+        ServiceRoom = TechnicalArea,
+        NotLinkedToDevice = TechnicalArea,
+        Condominial_common = CommonArea,
+        NoType = Unknown,
+        NotDefined = Invisible,
+        Hotel = Hotelorsimilarstructures,
+        Side_by_side = 128,
+        // Names used by the PMS interface (022).
+        Enviroment_Room = Room,
+        Enviroment_Card = CommonArea,
+        Residential = Suite
     }
 }

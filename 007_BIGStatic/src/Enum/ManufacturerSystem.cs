@@ -210,6 +210,35 @@ namespace BIG.Static.Enum
         ManufacturerSystem_MikrotikHotspot = 1125,
         ManufacturerSystem_CalraVia3MC = 1126,
         ManufacturerSystem_CalraViaMyHome = 1127,
-        ManufacturerSystem_CalraViaMyHomeAlternative = 1128
+        ManufacturerSystem_CalraViaMyHomeAlternative = 1128,
+        // Name used by the WCS service (024).
+        AccessSystem = 1129,
+        // Names the ETS import (002) uses for KNX (the European Installation Bus).
+        European = KNX,
+        Bus = KNX,
+        // Names used by the PMS interface (022).
+        MelvetoPI2_PC = 1130,
+        MelvetoPI2_MC = 1131,
+        MelvetoPI2_IP_PC = 1132,
+        MelvetoPI2_IP_MC = 1133,
+        MelvetoSICEP_MC = 1134,
+        MelvetoSICEP_PC = 1135,
+        STiCardsPopularV1 = 1136,
+        BIGEasyWebComponent = 1137,
+        NeosIP = 1138,
+        NeosOMR = 1139,
+        Vingcard_Old = 1140,
+        VingCard = 1141,
+        VingCard_TRACK = 1142,
+        VingCard_NEW = 1143,
+        Elettroleupit = 1144,
+        GrayHotel = 1145,
+        WINGSOrion = 1146,
+        WINGS_S_TEC = 1147,
+        ISOHotel = 1148,
+        ISOMeeting = 1149,
+        Styly = 1150,
+        CES_V3 = 1151,
+        CEA = 1152
     }
 }

@@ -462,7 +462,7 @@ namespace BIG.Static.Gateways
   /// <summary>
   /// This file holds all abstract CalraViaMyHome values used in the CalraViaMyHome gateway
   /// </summary>
-  public static class CalraViaMyHome
+  public static partial class CalraViaMyHome
   {
     #region Constants
     /// <summary>

@@ -15,7 +15,7 @@ namespace BIG.Database.Classes.Web
         private int index;
         private string name = "";
         private string description = "";
-        private BIG.Static.Enum.MAC_TimeSlotsGroupsKind kind;
+        private global::BIG.Static.Enum.MAC_TimeSlotsGroupsKind kind;
         private bool defaultValue = false;
 
         public int ID
@@ -83,7 +83,7 @@ namespace BIG.Database.Classes.Web
             }
         }
 
-        public BIG.Static.Enum.MAC_TimeSlotsGroupsKind Kind
+        public global::BIG.Static.Enum.MAC_TimeSlotsGroupsKind Kind
         {
             get
             {
@@ -147,7 +147,7 @@ namespace BIG.Database.Classes.Web
 
             if (!DBNull.Value.Equals(Reader["KIND"]))
             {
-                kind = (BIG.Static.Enum.MAC_TimeSlotsGroupsKind)Convert.ToInt32(Reader["KIND"]);
+                kind = (global::BIG.Static.Enum.MAC_TimeSlotsGroupsKind)Convert.ToInt32(Reader["KIND"]);
             }
 
             if (!DBNull.Value.Equals(Reader["DEFAULT"]))

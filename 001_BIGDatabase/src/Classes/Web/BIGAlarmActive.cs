@@ -83,7 +83,7 @@ namespace BIG.Database.Classes.Web
 				}
 				else
 				{
-					return BIG.GetTimeStampWelbeRiaFormat(firstTimeStamp, false);
+					return Static.BIG.GetTimeStampWelbeRiaFormat(firstTimeStamp, false);
 				}
 			}
 		}
@@ -172,7 +172,7 @@ namespace BIG.Database.Classes.Web
 				}
 				else
 				{
-					return BIG.GetTimeStampWelbeRiaFormat(solveLaterTimeStamp, false);
+					return Static.BIG.GetTimeStampWelbeRiaFormat(solveLaterTimeStamp, false);
 				}
 			}
 		}
@@ -256,11 +256,11 @@ namespace BIG.Database.Classes.Web
 			{
 				// The IT culture is passed so that textual dates are parsed in that format; native
 				// datetime columns convert directly.
-				firstTimeStamp = Convert.ToDateTime(Reader["TIMESTAMP"], BIG.ITCultureInfo());
+				firstTimeStamp = Convert.ToDateTime(Reader["TIMESTAMP"], Static.BIG.ITCultureInfo());
 			}
 			if (!System.DBNull.Value.Equals(Reader["SolveLater_Timestamp"]))
 			{
-				solveLaterTimeStamp = Convert.ToDateTime(Reader["SolveLater_Timestamp"], BIG.ITCultureInfo());
+				solveLaterTimeStamp = Convert.ToDateTime(Reader["SolveLater_Timestamp"], Static.BIG.ITCultureInfo());
 			}
 			if (!System.DBNull.Value.Equals(Reader["SolveLater_Username"]))
 			{

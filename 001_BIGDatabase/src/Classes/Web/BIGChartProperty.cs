@@ -2,6 +2,7 @@ using BIG.Static;
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
+using Enum = BIG.Static.Enum;
 
 namespace BIG.Database.Classes.Web
 {

@@ -74,7 +74,7 @@ namespace BIG.Database.Classes.Web
 		public BIGChartSerieValue(ref SqlDataReader Reader)
 		{
 			if (!DBNull.Value.Equals(Reader["StartProcess"]))
-				this.timestamp = Convert.ToDateTime(Reader["StartProcess"], BIG.ITCultureInfo());
+				this.timestamp = Convert.ToDateTime(Reader["StartProcess"], Static.BIG.ITCultureInfo());
 
 			if (!DBNull.Value.Equals(Reader["Value"]))
 				this._value = Conversion.SQLToFloat(Reader["Value"].ToString());
@@ -87,7 +87,7 @@ namespace BIG.Database.Classes.Web
 			if (Reader.GetSchemaTable().Rows.OfType<DataRow>().Any(row => row["ColumnName"].ToString() == "EndProcess"))
 			{
 				if (!DBNull.Value.Equals(Reader["EndProcess"]))
-					this.timestampEndProcess = Convert.ToDateTime(Reader["EndProcess"], BIG.ITCultureInfo());
+					this.timestampEndProcess = Convert.ToDateTime(Reader["EndProcess"], Static.BIG.ITCultureInfo());
 			}
 			
 		}

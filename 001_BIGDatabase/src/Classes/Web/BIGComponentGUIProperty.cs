@@ -7,6 +7,7 @@ using System.Data.SqlClient;
 using System.Collections.Generic;
 using BIG.Static;
 using BIG.Database.Classes.Web.Interface;
+using Enum = BIG.Static.Enum;
 
 
 namespace BIG.Database.Classes.Web

@@ -6,6 +6,7 @@ using Microsoft.Win32;
 using BIG.Database;
 using BIG.Static;
 using BIG.Database.Classes.Web.Interface;
+using Enum = BIG.Static.Enum;
 
 namespace BIG.Database.Classes.Web
 {

@@ -7,6 +7,7 @@ using Microsoft.Win32;
 using BIG.Database;
 using BIG.Static;
 using BIG.Database.Classes.Web.Interface;
+using Enum = BIG.Static.Enum;
 
 namespace BIG.Database.Classes.Web
 {
@@ -232,7 +233,7 @@ namespace BIG.Database.Classes.Web
 		{
 			// Unlike Day and Time, this getter does not check for DateTime.MinValue and passes the
 			// value through as is.
-			get { return BIG.GetTimeStampWelbeRiaFormat(timestamp, false); }
+			get { return Static.BIG.GetTimeStampWelbeRiaFormat(timestamp, false); }
 		}
 
 		#endregion
@@ -253,7 +254,7 @@ namespace BIG.Database.Classes.Web
 
 			if (!System.DBNull.Value.Equals(Reader["TIMESTAMP"]))
 			{
-				timestamp = Convert.ToDateTime(Reader["TIMESTAMP"], BIG.ITCultureInfo());
+				timestamp = Convert.ToDateTime(Reader["TIMESTAMP"], Static.BIG.ITCultureInfo());
 			}
 			if (!System.DBNull.Value.Equals(Reader["ID_CREATOR_USER"]))
 			{

@@ -1,6 +1,4 @@
-using BIG.Database.Classes.DataExchange;
 using BIG.Database.Classes.Web.Interface;
-using BIG.Database.Interface.Web;
 using BIG.Static;
 using BIG.Static.Enum;
 using System;

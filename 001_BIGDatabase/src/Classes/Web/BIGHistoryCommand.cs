@@ -147,7 +147,7 @@ namespace BIG.Database.Classes.Web
 		{
 			// The command value is mapped through the states list when read, after the numeric
 			// normalization done in the constructor.
-			get { return BIG.GetStateNameByValue(states, commandValue, true); }
+			get { return Static.BIG.GetStateNameByValue(states, commandValue, true); }
 		}
 
 		/// <summary>
@@ -184,7 +184,7 @@ namespace BIG.Database.Classes.Web
 
 			if (!System.DBNull.Value.Equals(Reader["LOG_DATETIME"]))
 			{
-				timestamp = Convert.ToDateTime(Reader["LOG_DATETIME"], BIG.ITCultureInfo());
+				timestamp = Convert.ToDateTime(Reader["LOG_DATETIME"], Static.BIG.ITCultureInfo());
 			}
 			if (!System.DBNull.Value.Equals(Reader["USERNAME"]))
 			{

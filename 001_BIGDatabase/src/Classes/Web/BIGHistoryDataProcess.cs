@@ -62,7 +62,7 @@ namespace BIG.Database.Classes.Web
                 if (_startTimeStamp.CompareTo(this.startProcess) == 0)
                     return "";
                 else
-                    return BIG.GetTimeStampWelbeRiaFormat(this.startProcess, false);
+                    return Static.BIG.GetTimeStampWelbeRiaFormat(this.startProcess, false);
             }
         }
 
@@ -74,7 +74,7 @@ namespace BIG.Database.Classes.Web
                 if (_endTimeStamp.CompareTo(this.endProcess) == 0)
                     return "";
                 else
-                    return BIG.GetTimeStampWelbeRiaFormat(this.endProcess, false);
+                    return Static.BIG.GetTimeStampWelbeRiaFormat(this.endProcess, false);
             }
         }
 
@@ -142,10 +142,10 @@ namespace BIG.Database.Classes.Web
                 this.id = Convert.ToInt32(Reader["ID"]);
 
             if (!DBNull.Value.Equals(Reader["StartProcess"]))
-                this.startProcess = Convert.ToDateTime(Reader["StartProcess"], BIG.ITCultureInfo());
+                this.startProcess = Convert.ToDateTime(Reader["StartProcess"], Static.BIG.ITCultureInfo());
 
             if (!DBNull.Value.Equals(Reader["EndProcess"]))
-                this.endProcess = Convert.ToDateTime(Reader["EndProcess"], BIG.ITCultureInfo());
+                this.endProcess = Convert.ToDateTime(Reader["EndProcess"], Static.BIG.ITCultureInfo());
 
             if (!DBNull.Value.Equals(Reader["Name"]))
                 this.name = Convert.ToString(Reader["Name"]);

@@ -161,11 +161,11 @@ namespace BIG.Database.Classes.Web
 
 			if (!System.DBNull.Value.Equals(Reader["LOGIN"]))
 			{
-				login = Convert.ToDateTime(Reader["LOGIN"], BIG.ITCultureInfo());
+				login = Convert.ToDateTime(Reader["LOGIN"], Static.BIG.ITCultureInfo());
 			}
 			if (!System.DBNull.Value.Equals(Reader["LOGOUT"]))
 			{
-				logout = Convert.ToDateTime(Reader["LOGOUT"], BIG.ITCultureInfo());
+				logout = Convert.ToDateTime(Reader["LOGOUT"], Static.BIG.ITCultureInfo());
 			}
 			if (!System.DBNull.Value.Equals(Reader["USERNAME"]))
 			{

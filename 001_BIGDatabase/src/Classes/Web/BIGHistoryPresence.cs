@@ -1,13 +1,10 @@
-using BIG.Database.Classes.DataExchange;
 using BIG.Database.Classes.Web.Interface;
-using BIG.Database.Interface.Web;
 using BIG.Static;
 using BIG.Static.Enum;
 using PhoneNumbers;
 using System;
 using System.Data.SqlClient;
 using System.Runtime.InteropServices;
-using BIG.Database.Classes.CardLogic;
 
 namespace BIG.Database.Classes.Web
 {

@@ -149,7 +149,7 @@ namespace BIG.Database.Classes.Web
 		{
 			// The raw value is mapped through the states list on every read, so the setter stores
 			// the raw value and the getter returns the mapped name.
-			get { return BIG.GetStateNameByValue(states, _value, true); }
+			get { return Static.BIG.GetStateNameByValue(states, _value, true); }
 			set { _value = value;}
 		}
 
@@ -179,7 +179,7 @@ namespace BIG.Database.Classes.Web
 
 			if (!System.DBNull.Value.Equals(Reader["LOG_DATETIME"]))
 			{
-				timestamp = Convert.ToDateTime(Reader["LOG_DATETIME"], BIG.ITCultureInfo());
+				timestamp = Convert.ToDateTime(Reader["LOG_DATETIME"], Static.BIG.ITCultureInfo());
 			}
 			if (!System.DBNull.Value.Equals(Reader["ADDRESS"]))
 			{

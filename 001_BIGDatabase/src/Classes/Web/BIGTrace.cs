@@ -4,6 +4,7 @@ using System;
 using BIG.Static.Enum;
 using BIG.Static;
 using System.Data.SqlClient;
+using BlackBox = BIG.Static.Enum.BlackBox;
 
 #endregion
 

@@ -83,7 +83,7 @@ namespace BIG.Database.Classes.Web
         /// </summary>
         public string LastState
         {
-            get { return BIG.GetStateNameByValue(this.States, this.lastValue, false); }
+            get { return Static.BIG.GetStateNameByValue(this.States, this.lastValue, false); }
         }
 
         /// <summary>

@@ -1,6 +1,7 @@
 using BIG.Static;
 using System;
 using System.Data.SqlClient;
+using Enum = BIG.Static.Enum;
 
 namespace BIG.Database.Classes.Web
 {

@@ -1,5 +1,4 @@
 using BIG.Static.Enum;
-using MSDN;
 
 namespace BIG.Database.Classes.Web
 {

@@ -6,15 +6,15 @@ using System.Linq;
 using System.IO;
 using System.ServiceProcess;
 
-using JALVIREN.Static;
-using JALVIREN.Database.Classes;
-using JALVIREN.Shared.Classes;
+using BIG.Database.Classes;
 using System.Net.Sockets;
-using Enum = JALVIREN.Static.Enum;
+using Enum = BIG.Static.Enum;
+using BIG.Static;
+using BIG.Shared.Classes;
 
-namespace JALVIREN.Database
+namespace BIG.Database
 {
-    public partial class JALVIRENQuery
+    public partial class BIGQuery
     {
 
         #region "Variables Folder Functions"
@@ -24,10 +24,10 @@ namespace JALVIREN.Database
         /// matches the given parent and name. The node is created if no match exists. The result is
         /// 0 when creation fails to save, so callers must treat 0 as "no folder".
         /// </summary>
-        public int GetVariablesFolderTreeNodeID(string NodeName, string NodeFullName, int IDPParentNode, int NewHandle = -1, int OldHandle = -1)
+        public int GetVariablesFolderTreeNodeID(string NodeName, string NodeFullName, int IDPParentNode = 0, int NewHandle = -1, int OldHandle = -1)
         {
             int RetVal = 0;
-            List<JALVIRENTreeNodeDB> outList;
+            List<BIGTreeNodeDB> outList;
 
             // A parent ID of 0 or less means a root folder, so the match is on a null parent
             // rather than on parent 0.
@@ -68,46 +68,46 @@ namespace JALVIREN.Database
             else
             {
 
-                JALVIRENTreeNodeDB newJALVIRENTreeNodeDB = new JALVIRENTreeNodeDB(ref _jalvirenLogger, ConnectionString);
-                newJALVIRENTreeNodeDB.FromETS = false;
-                newJALVIRENTreeNodeDB.NodeName = NodeName;
-                newJALVIRENTreeNodeDB.FullName = NodeFullName;
-                newJALVIRENTreeNodeDB.IDParentTreeNode = IDPParentNode;
+                BIGTreeNodeDB newBIGTreeNodeDB = new BIGTreeNodeDB(ref _bigLogger, ConnectionString, traceActive);
+                newBIGTreeNodeDB.FromETS = false;
+                newBIGTreeNodeDB.NodeName = NodeName;
+                newBIGTreeNodeDB.FullName = NodeFullName;
+                newBIGTreeNodeDB.IDParentTreeNode = IDPParentNode;
                 // A folder carries no address of its own. Addresses hang off child nodes instead.
-                newJALVIRENTreeNodeDB.IDAddress = 0;
+                newBIGTreeNodeDB.IDAddress = 0;
 
-                newJALVIRENTreeNodeDB.InstanceGUID = "22222222-2222-2222-2222-222222222222";
+                newBIGTreeNodeDB.InstanceGUID = "22222222-2222-2222-2222-222222222222";
                 // These fixed folder names always get their constant handle, and NewHandle is
                 // ignored for them. Any other name takes NewHandle, which defaults to -1.
                 switch (NodeName)
                 {
                     case "Scenario":
-                        newJALVIRENTreeNodeDB.Handle = (int)Enum.CostantHandle.HandleScenario;
+                        newBIGTreeNodeDB.Handle = (int)Enum.CostantHandle.HandleScenario;
                         break;
                     case "Schedulation":
-                        newJALVIRENTreeNodeDB.Handle = (int)Enum.CostantHandle.HandleSchedulation;
+                        newBIGTreeNodeDB.Handle = (int)Enum.CostantHandle.HandleSchedulation;
                         break;
                     case "API":
-                        newJALVIRENTreeNodeDB.Handle = (int)Enum.CostantHandle.HandleAPI;
+                        newBIGTreeNodeDB.Handle = (int)Enum.CostantHandle.HandleAPI;
                         break;
                     case "PeriodEnergies":
-                        newJALVIRENTreeNodeDB.Handle = (int)Enum.CostantHandle.HandlePeriodEnergies;
+                        newBIGTreeNodeDB.Handle = (int)Enum.CostantHandle.HandlePeriodEnergies;
                         break;
                     case "PeriodEnergyGroup":
-                        newJALVIRENTreeNodeDB.Handle = (int)Enum.CostantHandle.HandlePeriodEnergyGroup;
+                        newBIGTreeNodeDB.Handle = (int)Enum.CostantHandle.HandlePeriodEnergyGroup;
                         break;
                     default:
-                        newJALVIRENTreeNodeDB.Handle = NewHandle;
+                        newBIGTreeNodeDB.Handle = NewHandle;
                         break;
                 }
 
                 //obbligatorio, nelle query da parte di Omnia, non restituisce i valori in base alla data layer
-                newJALVIRENTreeNodeDB.IsVariable = true;
+                newBIGTreeNodeDB.IsVariable = true;
 
                 // RetVal stays 0 if the save fails.
-                if (newJALVIRENTreeNodeDB.SaveChanges("JALVIRENOmnia"))
+                if (newBIGTreeNodeDB.SaveChanges("JALVIRENOmnia"))
                 {
-                    RetVal = newJALVIRENTreeNodeDB.ID;
+                    RetVal = newBIGTreeNodeDB.ID;
                 }
             }
 
@@ -134,50 +134,50 @@ namespace JALVIREN.Database
             )
         {
 
-            JALVIRENAddressDB newJALVIRENAddressDB = new JALVIRENAddressDB(ref _jalvirenLogger, ConnectionString);
-            newJALVIRENAddressDB.InstanceGUID = InstanceGUID;
+            BIGAddressDB newBIGAddressDB = new BIGAddressDB(ref _bigLogger, ConnectionString, traceActive);
+            newBIGAddressDB.InstanceGUID = InstanceGUID;
 
             if (Lower != "")
             {
-                newJALVIRENAddressDB.Address = String.Join("/", new string[] { Main, Middle, Lower });
+                newBIGAddressDB.Address = String.Join("/", new string[] { Main, Middle, Lower });
             }
             else
             {
-                newJALVIRENAddressDB.Address = String.Join("/", new string[] { Main, Middle });
+                newBIGAddressDB.Address = String.Join("/", new string[] { Main, Middle });
             }
 
-            newJALVIRENAddressDB.Priority = "Low";
-            newJALVIRENAddressDB.Name = Name;
-            newJALVIRENAddressDB.IDDeviceKind = IDDeviceKind;
-            newJALVIRENAddressDB.ReadOnly = ReadOnly;
-            newJALVIRENAddressDB.Active = true;
+            newBIGAddressDB.Priority = "Low";
+            newBIGAddressDB.Name = Name;
+            newBIGAddressDB.IDDeviceKind = IDDeviceKind;
+            newBIGAddressDB.ReadOnly = ReadOnly;
+            newBIGAddressDB.Active = true;
 
             //obbligatorio, nelle query da parte di Omnia, non restituisce i valori in base alla data layer
-            newJALVIRENAddressDB.IsVariable = true;
+            newBIGAddressDB.IsVariable = true;
 
             // The address is saved before the node is built because the node stores the address ID
             // that the save assigns.
-            newJALVIRENAddressDB.SaveChanges("", false);
+            newBIGAddressDB.SaveChanges("", false);
 
             if (WithNode)
             {
-                JALVIRENTreeNodeDB newJALVIRENTreeNodeDB = new JALVIRENTreeNodeDB(ref _jalvirenLogger, ConnectionString);
-                newJALVIRENTreeNodeDB.FromETS = false;
-                newJALVIRENTreeNodeDB.NodeName = Name;
-                newJALVIRENTreeNodeDB.IDParentTreeNode = IDParentTreeNode;
-                newJALVIRENTreeNodeDB.IDAddress = newJALVIRENAddressDB.ID;
-                newJALVIRENTreeNodeDB.InstanceGUID = "22222222-2222-2222-2222-222222222222";
-                newJALVIRENTreeNodeDB.Handle = -1;
+                BIGTreeNodeDB newBIGTreeNodeDB = new BIGTreeNodeDB(ref _bigLogger, ConnectionString, traceActive);
+                newBIGTreeNodeDB.FromETS = false;
+                newBIGTreeNodeDB.NodeName = Name;
+                newBIGTreeNodeDB.IDParentTreeNode = IDParentTreeNode;
+                newBIGTreeNodeDB.IDAddress = newBIGAddressDB.ID;
+                newBIGTreeNodeDB.InstanceGUID = "22222222-2222-2222-2222-222222222222";
+                newBIGTreeNodeDB.Handle = -1;
 
                 //obbligatorio, nelle query da parte di Omnia, non restituisce i valori in base alla data layer
-                newJALVIRENTreeNodeDB.IsVariable = true;
+                newBIGTreeNodeDB.IsVariable = true;
 
                 // FullName is the parent name plus a dot plus the node name. For example,
                 // "Variables" and "Temp" give "Variables.Temp". An empty parent name gives
                 // ".Temp".
-                newJALVIRENTreeNodeDB.FullName = ParentTreeNodeName + "." + Name;
+                newBIGTreeNodeDB.FullName = ParentTreeNodeName + "." + Name;
 
-                newJALVIRENTreeNodeDB.SaveChanges("JALVIRENOmnia");
+                newBIGTreeNodeDB.SaveChanges("JALVIRENOmnia");
 
             }
         }
@@ -191,11 +191,11 @@ namespace JALVIREN.Database
         /// group handle 7 they are "EMGROUP_0007/0/2001" through "EMGROUP_0007/0/2004". RetVal is
         /// false on every path.
         /// </summary>
-        private bool GenerateAddressesEmergencyLampGroup (JALVIRENTreeNodeDB ParentTreeNode,  int GroupHandle)
+        private bool GenerateAddressesEmergencyLampGroup (BIGTreeNodeDB ParentTreeNode,  int GroupHandle)
         {
             bool RetVal = false;
 
-            if (_jalvirenLogger != null) _jalvirenLogger.Log(1, "GenerateAddressesEmergencyLampGroup: parameters: " +
+            if (_bigLogger != null) _bigLogger.Log(1, "GenerateAddressesEmergencyLampGroup: parameters: " +
                 "ParentTreeNode id = " + ParentTreeNode.ID.ToString() + ", " +
                 "groupHandle = " + GroupHandle.ToString());
 
@@ -205,8 +205,8 @@ namespace JALVIREN.Database
                 string strFullAddress;
                 string strName;
                 int letIDDeviceKind;
-                List<JALVIRENDeviceKindDB> outDeviceKindList = null;
-                JALVIRENGatewayDB outGatewayDB = null;
+                List<BIGDeviceKindDB> outDeviceKindList = null;
+                BIGGatewayDB outGatewayDB = null;
 
                 // get id gateway 
                 GetGatewayByKind(Enum.GatewayKind.KNX, out outGatewayDB);
@@ -244,7 +244,7 @@ namespace JALVIREN.Database
 
             catch (Exception ex)
             {
-                if (_jalvirenLogger != null) _jalvirenLogger.Log(99, this.GetType().Name,
+                if (_bigLogger != null) _bigLogger.Log(99, this.GetType().Name,
                     "GenerateAddressesEmergencyLampGroup, exception: ", ex.Message);
 
                 RetVal = false;
@@ -257,10 +257,10 @@ namespace JALVIREN.Database
         /// Creates one address per known property of the device's databank entry, each under
         /// ParentTreeNode with the property ID as its handle.
         /// </summary>
-        private bool GenerateAddressesEmergencyLamps (Enum.DeviceFamily DeviceFamily, JALVIRENTreeNodeDB ParentTreeNode, JALVIRENDeviceDB Device, int Param1)
+        private bool GenerateAddressesEmergencyLamps (Enum.DeviceFamily DeviceFamily, BIGTreeNodeDB ParentTreeNode, BIGDeviceDB Device, int Param1)
         {
             bool RetVal = false;
-            if (_jalvirenLogger != null) _jalvirenLogger.Log(1, "GenerateAddressesEmergencyLamps: parameters: " +
+            if (_bigLogger != null) _bigLogger.Log(1, "GenerateAddressesEmergencyLamps: parameters: " +
                 "DeviceFamily = " + DeviceFamily.ToString() + ", " +
                 "ParentTreeNode = " + ParentTreeNode + ", " +
                 "CustomID = " + Device.CustomID.ToString());
@@ -270,7 +270,7 @@ namespace JALVIREN.Database
 
                 string strFullAddress;
                 string strName;
-                List<JALVIRENKnownDeviceProperty> KnownDevicePropertiesList;
+                List<BIGKnownDeviceProperty> KnownDevicePropertiesList;
 
                 // If the lookup leaves the list null, the Count below throws, and the exception is
                 // logged by the catch.
@@ -302,7 +302,7 @@ namespace JALVIREN.Database
 
             catch (Exception ex)
             {
-                if (_jalvirenLogger != null) _jalvirenLogger.Log(99, this.GetType().Name,
+                if (_bigLogger != null) _bigLogger.Log(99, this.GetType().Name,
                     "GenerateAddressesEmergencyLamps, exception: ", ex.Message);
 
                 RetVal = false;
@@ -325,8 +325,8 @@ namespace JALVIREN.Database
 
             try
             {
-                JALVIRENDeviceDB outDevice = null;
-                JALVIRENTreeNodeDB outTreeNode = null, dgnsLampsTreeNode = null, dgnsTreeNode = null, emergencyLampTreeNode = null, outEmergencyLampToDeleteTreeNode = null;
+                BIGDeviceDB outDevice = null;
+                BIGTreeNodeDB outTreeNode = null, dgnsLampsTreeNode = null, dgnsTreeNode = null, emergencyLampTreeNode = null, outEmergencyLampToDeleteTreeNode = null;
 
                 if (GetDeviceByID(DeviceID, out outDevice))
                 {
@@ -334,12 +334,12 @@ namespace JALVIREN.Database
                     // a parent constraint.
                     if (GetTreeNodeByHandleInstanceGUIParentTreeNodeID((int)Enum.CostantHandle.HandleVariables, outDevice.InstanceGUID, -1, out outTreeNode))
                     {
-                        if (_jalvirenLogger != null) _jalvirenLogger.Log(1, "GenerateAddressesEmergencyLamps : Variables node found (with ID "
+                        if (_bigLogger != null) _bigLogger.Log(1, "GenerateAddressesEmergencyLamps : Variables node found (with ID "
                             + outTreeNode.ID.ToString() + ")");
 
                         if (!GetTreeNodeByIDParentHandle(outTreeNode.ID, (int)Enum.CostantHandle.HandleEmergencyLamps, out dgnsLampsTreeNode))
                         {
-                            if (_jalvirenLogger != null) _jalvirenLogger.Log(1, "GenerateAddressesEmergencyLamps : creation of treenode EmergencyLamps under Variables node...");
+                            if (_bigLogger != null) _bigLogger.Log(1, "GenerateAddressesEmergencyLamps : creation of treenode EmergencyLamps under Variables node...");
                             // The folder is found again by its constant handle, not by this
                             // display name, so the name can change without breaking lookups.
                             CreateTreeNode(outTreeNode, -1, "Lampade di emergenza",(int)Enum.CostantHandle.HandleEmergencyLamps, true, out dgnsLampsTreeNode,"", "");
@@ -347,28 +347,28 @@ namespace JALVIREN.Database
 
                         if (dgnsLampsTreeNode != null)
                         {
-                            if (_jalvirenLogger != null) _jalvirenLogger.Log(1, "GenerateAddressesEmergencyLamps : EmergencyLamps node found (with ID "
+                            if (_bigLogger != null) _bigLogger.Log(1, "GenerateAddressesEmergencyLamps : EmergencyLamps node found (with ID "
                                 + dgnsLampsTreeNode.ID.ToString() + ")");
 
                             // The device node uses DeviceID as its handle, which keeps one node
                             // per device under the folder.
                             if (!GetTreeNodeByIDParentHandle(dgnsLampsTreeNode.ID, DeviceID, out dgnsTreeNode))
                             {
-                                if (_jalvirenLogger != null) _jalvirenLogger.Log(1, "GenerateAddressesEmergencyLamps : creation of treenode Device under EmergencyLamps node...");
+                                if (_bigLogger != null) _bigLogger.Log(1, "GenerateAddressesEmergencyLamps : creation of treenode Device under EmergencyLamps node...");
                                 CreateTreeNode(dgnsLampsTreeNode, -1, outDevice.Description, DeviceID, true, out dgnsTreeNode, "", "");
                             }
 
                             if (dgnsTreeNode != null)
                             {
 
-                                if (_jalvirenLogger != null) _jalvirenLogger.Log(1, "GenerateAddressesEmergencyLamps : Device node found (with ID "
+                                if (_bigLogger != null) _bigLogger.Log(1, "GenerateAddressesEmergencyLamps : Device node found (with ID "
                                     + dgnsTreeNode.ID.ToString() + ")");
 
                                 // Renaming with Param1 = -1 touches only the device node. No lamp
                                 // node is visited and no addresses are generated.
                                 if (UpdateName && EmergencyLampParam1 == -1)
                                 {
-                                    if (_jalvirenLogger != null) _jalvirenLogger.Log(1, "GenerateAddressesEmergencyLamps : Updating name of device...");
+                                    if (_bigLogger != null) _bigLogger.Log(1, "GenerateAddressesEmergencyLamps : Updating name of device...");
                                     if (!UpdateTreeNodeName(dgnsTreeNode, outDevice.Description))
                                     {
                                         RetVal = false;
@@ -386,14 +386,14 @@ namespace JALVIREN.Database
                                         // index has one node under the device.
                                         if (!GetTreeNodeByIDParentHandle(dgnsTreeNode.ID, EmergencyLampParam1, out emergencyLampTreeNode))
                                         {
-                                            if (_jalvirenLogger != null) _jalvirenLogger.Log(1, "GenerateAddressesEmergencyLamps : creation of treenode EmergencyLamp under DALI Device node...");
+                                            if (_bigLogger != null) _bigLogger.Log(1, "GenerateAddressesEmergencyLamps : creation of treenode EmergencyLamp under DALI Device node...");
                                             CreateTreeNode(dgnsTreeNode, -1, EmergencyLampName, EmergencyLampParam1, true, out emergencyLampTreeNode,"","");
                                         }
 
 
                                         if (emergencyLampTreeNode != null)
                                         {
-                                            if (_jalvirenLogger != null) _jalvirenLogger.Log(1, "GenerateAddressesEmergencyLamps : Emergency lamp node found (with ID "
+                                            if (_bigLogger != null) _bigLogger.Log(1, "GenerateAddressesEmergencyLamps : Emergency lamp node found (with ID "
                                                 + emergencyLampTreeNode.ID.ToString() + ")");
 
                                             // Updating deletes the lamp's addresses and then
@@ -401,7 +401,7 @@ namespace JALVIREN.Database
                                             // the same call.
                                             if (UpdateAddresses)
                                             {
-                                                if (_jalvirenLogger != null) _jalvirenLogger.Log(1, "GenerateAddressesEmergencyLamps : Updating addresses for emergency lamp under dgnsnode...");
+                                                if (_bigLogger != null) _bigLogger.Log(1, "GenerateAddressesEmergencyLamps : Updating addresses for emergency lamp under dgnsnode...");
                                                 DeleteAddressesUnderTreeNode(emergencyLampTreeNode.ID);
                                                 Create = true;
                                             }
@@ -412,7 +412,7 @@ namespace JALVIREN.Database
                                             // created.
                                             if (Delete)
                                             {
-                                                if (_jalvirenLogger != null) _jalvirenLogger.Log(1, "GenerateAddressesEmergencyLamps : Deleting emergency lamp under dgnsnode with ID " + EmergencyLampParam1ToDelete.ToString());
+                                                if (_bigLogger != null) _bigLogger.Log(1, "GenerateAddressesEmergencyLamps : Deleting emergency lamp under dgnsnode with ID " + EmergencyLampParam1ToDelete.ToString());
                                                 if (GetTreeNodeByIDParentHandle(dgnsTreeNode.ID, EmergencyLampParam1ToDelete, out outEmergencyLampToDeleteTreeNode))
                                                 {
                                                     DeleteAddressesUnderTreeNode(outEmergencyLampToDeleteTreeNode.ID);
@@ -428,13 +428,13 @@ namespace JALVIREN.Database
                                             // are not removed by the delete step.
                                             if (Create)
                                             {
-                                                if (_jalvirenLogger != null) _jalvirenLogger.Log(1, "GenerateAddressesEmergencyLamps : Creating addresses for emergency lamp under dgnsnode...");
+                                                if (_bigLogger != null) _bigLogger.Log(1, "GenerateAddressesEmergencyLamps : Creating addresses for emergency lamp under dgnsnode...");
                                                 GenerateAddressesEmergencyLamps(DeviceFamily, emergencyLampTreeNode, outDevice, EmergencyLampParam1);
                                             }
 
                                             if (UpdateName)
                                             {
-                                                if (_jalvirenLogger != null) _jalvirenLogger.Log(1, "GenerateAddressesEmergencyLamps : Updating name of emergency lamp under dgnsnode...");
+                                                if (_bigLogger != null) _bigLogger.Log(1, "GenerateAddressesEmergencyLamps : Updating name of emergency lamp under dgnsnode...");
                                                 if (!UpdateTreeNodeName(emergencyLampTreeNode, EmergencyLampName))
                                                 {
                                                     RetVal = false;
@@ -458,7 +458,7 @@ namespace JALVIREN.Database
                                     // branch, whatever the Create flag says.
                                     if (UpdateAddresses)
                                     {
-                                        if (_jalvirenLogger != null) _jalvirenLogger.Log(1, "GenerateAddressesEmergencyLamps : Updating addresses for emergency lamp under dgnsnode...");
+                                        if (_bigLogger != null) _bigLogger.Log(1, "GenerateAddressesEmergencyLamps : Updating addresses for emergency lamp under dgnsnode...");
                                         DeleteAddressesUnderTreeNode(dgnsTreeNode.ID);
                                     }
 
@@ -482,7 +482,7 @@ namespace JALVIREN.Database
 
             catch (Exception ex)
             {
-                if (_jalvirenLogger != null) _jalvirenLogger.Log(99, this.GetType().Name,
+                if (_bigLogger != null) _bigLogger.Log(99, this.GetType().Name,
                     "GenerateAddressesEmergencyLamps, exception: ", ex.Message);
 
                 RetVal = false;
@@ -501,8 +501,8 @@ namespace JALVIREN.Database
         {
             bool RetVal = true;
             Error = "";
-            JALVIRENTreeNodeDB outTreeNode = null, outDGNSTreeNode = null, TreeNodeEmergencyLampGroup = null;
-            JALVIRENGatewayDB letKNXGatewayDB = null;
+            BIGTreeNodeDB outTreeNode = null, outDGNSTreeNode = null, TreeNodeEmergencyLampGroup = null;
+            BIGGatewayDB letKNXGatewayDB = null;
 
             try {
                 GetGatewayByKind(Enum.GatewayKind.KNX, out letKNXGatewayDB);
@@ -510,7 +510,7 @@ namespace JALVIREN.Database
                 // is caught below.
                 if (!GetTreeNodeByHandleInstanceGUIParentTreeNodeID((int)Enum.CostantHandle.HandleEmergencyLampGroups, letKNXGatewayDB.InstanceGUID, -1, out TreeNodeEmergencyLampGroup))
                 {
-                    if (_jalvirenLogger != null) _jalvirenLogger.Log(1, "GenerateAddressesEmergencyLampGroups : creation of treenode TreeNodeEmergencyLampGroups under Variables node...");
+                    if (_bigLogger != null) _bigLogger.Log(1, "GenerateAddressesEmergencyLampGroups : creation of treenode TreeNodeEmergencyLampGroups under Variables node...");
                     // outTreeNode is still null here, so the groups root is created with a null
                     // parent.
                     CreateTreeNode(outTreeNode, -1, "Gruppi lampade di emergenza", (int)Enum.CostantHandle.HandleEmergencyLampGroups, true, out TreeNodeEmergencyLampGroup, "", "");
@@ -520,7 +520,7 @@ namespace JALVIREN.Database
                 {
                     if (!GetTreeNodeByIDParentHandle(TreeNodeEmergencyLampGroup.ID, GroupHandle, out outDGNSTreeNode))
                     {
-                        if (_jalvirenLogger != null) _jalvirenLogger.Log(1, "GenerateAddressesEmergencyLampGroups : creation of treenode TreeNodeGroup under TreeNodeEmergencyLampGroups...");
+                        if (_bigLogger != null) _bigLogger.Log(1, "GenerateAddressesEmergencyLampGroups : creation of treenode TreeNodeGroup under TreeNodeEmergencyLampGroups...");
                         CreateTreeNode(TreeNodeEmergencyLampGroup, -1, GroupName, GroupHandle, true, out outDGNSTreeNode,"","");
                     }
 
@@ -528,7 +528,7 @@ namespace JALVIREN.Database
                     {
                         if (UpdateName)
                         {
-                            if (_jalvirenLogger != null) _jalvirenLogger.Log(1, "GenerateAddressesEmergencyLampGroups : Updating name of group...");
+                            if (_bigLogger != null) _bigLogger.Log(1, "GenerateAddressesEmergencyLampGroups : Updating name of group...");
                             if (!UpdateTreeNodeName(outDGNSTreeNode, GroupName))
                             {
                                 RetVal = false;
@@ -540,7 +540,7 @@ namespace JALVIREN.Database
                         // pointing at a deleted node.
                         if (Delete)
                         {
-                            if (_jalvirenLogger != null) _jalvirenLogger.Log(1, "GenerateAddressesEmergencyLampGroups : Deleting nod of emergency lamp group with ID " + GroupHandle.ToString());
+                            if (_bigLogger != null) _bigLogger.Log(1, "GenerateAddressesEmergencyLampGroups : Deleting nod of emergency lamp group with ID " + GroupHandle.ToString());
                             DeleteAddressesUnderTreeNode(outDGNSTreeNode.ID);
                             if (!outDGNSTreeNode.Delete(currentUserID.ToString()))
                             {
@@ -553,7 +553,7 @@ namespace JALVIREN.Database
                         // delete, against the same node object.
                         if (Create)
                         {
-                            if (_jalvirenLogger != null) _jalvirenLogger.Log(1, "GenerateAddressesEmergencyLampGroups : Creating addresses for emergency lamp under dgnsnode...");
+                            if (_bigLogger != null) _bigLogger.Log(1, "GenerateAddressesEmergencyLampGroups : Creating addresses for emergency lamp under dgnsnode...");
                             GenerateAddressesEmergencyLampGroup(outDGNSTreeNode, GroupHandle);
                         }
                     }
@@ -562,7 +562,7 @@ namespace JALVIREN.Database
 
             catch (Exception ex)
             {
-                if (_jalvirenLogger != null) _jalvirenLogger.Log(99, this.GetType().Name,
+                if (_bigLogger != null) _bigLogger.Log(99, this.GetType().Name,
                     "GenerateAddressesEmergencyLampGroups, exception: ", ex.Message);
 
                 RetVal = false;
@@ -590,11 +590,11 @@ namespace JALVIREN.Database
         /// Creates the "Call" address for an intercom media entry under ParentTreeNode, with the
         /// media ID as handle. RetVal is false on every path.
         /// </summary>
-        public bool GenerateAddressesSIP(JALVIRENTreeNodeDB ParentTreeNode, JALVIRENMediaDB Media)
+        public bool GenerateAddressesSIP(BIGTreeNodeDB ParentTreeNode, BIGMediaDB Media)
         {
             bool RetVal = false;
 
-            if (_jalvirenLogger != null) _jalvirenLogger.Log(1, "GenerateAddressesSIP: parameters: " +
+            if (_bigLogger != null) _bigLogger.Log(1, "GenerateAddressesSIP: parameters: " +
                 "ParentTreeNode id = " + ParentTreeNode.ID.ToString() + ", " +
                 "media ID = " + Media.ID.ToString()); ;
 
@@ -604,12 +604,12 @@ namespace JALVIREN.Database
                 string strFullAddress;
                 string strName;
                 int letIDDeviceKind;
-                JALVIRENGatewayDB outGwDB = null;
+                BIGGatewayDB outGwDB = null;
                 // Property_5 of the media holds the gateway instance GUID and Property_1 holds the
                 // SIP number.
                 GetGatewayByInstanceGUID(Media.Property_5, out outGwDB);
 
-                List<JALVIRENDeviceKindDB> outDeviceKindList = null;
+                List<BIGDeviceKindDB> outDeviceKindList = null;
                 if (GetDeviceKindByWhereClause(" GATEWAY_KIND = " + ((int)Enum.GatewayKind.SIP).ToString() + " and name = 'Generico' and GATEWAYDATAFORMAT = 'Integer'", out outDeviceKindList))
                 {
                     letIDDeviceKind = outDeviceKindList[0].ID;
@@ -622,7 +622,7 @@ namespace JALVIREN.Database
 
                         // The address text comes from the shared helper, built from the number and
                         // the numeric value of the Calling state.
-                        strFullAddress = JALVIREN.Static.JALVIREN.GetSIPAddressFromSIPNumberName(sipNumber, Convert.ToString((int)Enum.VideoSwitchState.Calling));
+                        strFullAddress = BIG.Static.BIG.GetSIPAddressFromSIPNumberName(sipNumber, Convert.ToString((int)Enum.VideoSwitchState.Calling));
                         strName = "Call";
 
                         GenerateGenericAddress(outGwDB.InstanceGUID, strFullAddress, strName, letIDDeviceKind, false, -1, ParentTreeNode, Media.ID, true, false, "");
@@ -632,7 +632,7 @@ namespace JALVIREN.Database
 
             catch (Exception ex)
             {
-                if (_jalvirenLogger != null) _jalvirenLogger.Log(99, this.GetType().Name,
+                if (_bigLogger != null) _bigLogger.Log(99, this.GetType().Name,
                     "GenerateAddressesEmergencyLampGroup, exception: ", ex.Message);
 
                 RetVal = false;
@@ -699,7 +699,7 @@ namespace JALVIREN.Database
             }
             catch (Exception ex)
             {
-                if (_jalvirenLogger != null) _jalvirenLogger.Log(99, this.GetType().Name,
+                if (_bigLogger != null) _bigLogger.Log(99, this.GetType().Name,
                     "GetRoomNameFromAddress (InstanceGUID='" + InstanceGUID + "', Address='" + Address + "'), exception: ", ex.Message);
 
                 strRet = "";
@@ -736,15 +736,15 @@ namespace JALVIREN.Database
         /// </summary>
         public void UpdateSMTPParamFromDBtoReg ()
         {
-            string strServerName = JALVIREN.Static.DB.GetDatabaseParameter(ConnectionString, "SETTINGS", new string[] { }, new string[] { }, "NAME", "EMail_Server", "VALUE", "", true);
-            int intPort = JALVIREN.Static.DB.GetDatabaseParameterAsInt (ConnectionString, "SETTINGS", new string[] { }, new string[] { }, "NAME", "EMail_ServerPort", "VALUE", 0, true);
-            string strUserAuth = JALVIREN.Static.DB.GetDatabaseParameter(ConnectionString, "SETTINGS", new string[] { }, new string[] { }, "NAME", "EMail_SMTPUser", "VALUE", "", true);
-            string strPsw = JALVIREN.Static.DB.GetDatabaseParameter(ConnectionString, "SETTINGS", new string[] { }, new string[] { }, "NAME", "EMail_SMTPPassword", "VALUE", "", true);
-            string strSenderEmail = JALVIREN.Static.DB.GetDatabaseParameter(ConnectionString, "SETTINGS", new string[] { }, new string[] { }, "NAME", "EMail_SenderMail", "VALUE", "", true);
-            string strSenderName = JALVIREN.Static.DB.GetDatabaseParameter(ConnectionString, "SETTINGS", new string[] { }, new string[] { }, "NAME", "EMail_SenderName", "VALUE", "", true);
-            bool boolEnableSSL = JALVIREN.Static.DB.GetDatabaseParameterAsBool(ConnectionString, "SETTINGS", new string[] { }, new string[] { }, "NAME", "EMail_EnableSSL", "VALUE", false, true);
-            bool boolEnableTSL = JALVIREN.Static.DB.GetDatabaseParameterAsBool(ConnectionString, "SETTINGS", new string[] { }, new string[] { }, "NAME", "EMail_EnableTSL", "VALUE", false, true);
-            JALVIREN.Static.Registry.WriteKeyIntoReg("SOFTWARE\\JALVIREN\\WelbeRia2", "MailServerParameters",
+            string strServerName = BIG.Static.DB.GetDatabaseParameter(ConnectionString, "SETTINGS", new string[] { }, new string[] { }, "NAME", "EMail_Server", "VALUE", "", true);
+            int intPort = BIG.Static.DB.GetDatabaseParameterAsInt (ConnectionString, "SETTINGS", new string[] { }, new string[] { }, "NAME", "EMail_ServerPort", "VALUE", 0, true);
+            string strUserAuth = BIG.Static.DB.GetDatabaseParameter(ConnectionString, "SETTINGS", new string[] { }, new string[] { }, "NAME", "EMail_SMTPUser", "VALUE", "", true);
+            string strPsw = BIG.Static.DB.GetDatabaseParameter(ConnectionString, "SETTINGS", new string[] { }, new string[] { }, "NAME", "EMail_SMTPPassword", "VALUE", "", true);
+            string strSenderEmail = BIG.Static.DB.GetDatabaseParameter(ConnectionString, "SETTINGS", new string[] { }, new string[] { }, "NAME", "EMail_SenderMail", "VALUE", "", true);
+            string strSenderName = BIG.Static.DB.GetDatabaseParameter(ConnectionString, "SETTINGS", new string[] { }, new string[] { }, "NAME", "EMail_SenderName", "VALUE", "", true);
+            bool boolEnableSSL = BIG.Static.DB.GetDatabaseParameterAsBool(ConnectionString, "SETTINGS", new string[] { }, new string[] { }, "NAME", "EMail_EnableSSL", "VALUE", false, true);
+            bool boolEnableTSL = BIG.Static.DB.GetDatabaseParameterAsBool(ConnectionString, "SETTINGS", new string[] { }, new string[] { }, "NAME", "EMail_EnableTSL", "VALUE", false, true);
+            BIG.Static.Registry.WriteKeyIntoReg("SOFTWARE\\BIG\\WelbeRia2", "MailServerParameters",
                 strServerName + "|" + intPort.ToString() + "|" + strUserAuth + "|" + strPsw + "|" + strSenderEmail + "|" + strSenderName + "|" +
                 boolEnableSSL.ToString() + "|" + boolEnableTSL.ToString(), true, null);
         }
@@ -814,9 +814,9 @@ namespace JALVIREN.Database
                     }
                     catch (Exception ex)
                     {
-                        if (_jalvirenLogger != null)
+                        if (_bigLogger != null)
                         {
-                            _jalvirenLogger.Log(99, this.GetType().Name,
+                            _bigLogger.Log(99, this.GetType().Name,
                                 "ExportLogGateways from date ='" + lastDate.ToString() + "', exception: ", ex.Message);
                         }
                     }
@@ -890,7 +890,7 @@ namespace JALVIREN.Database
                     using (DocumentFormat.OpenXml.Packaging.SpreadsheetDocument myWorkbook = DocumentFormat.OpenXml.Packaging.SpreadsheetDocument.Open(stream, true))
                     {
 
-                        List<JALVIRENGatewayDB> outList;
+                        List<BIGGatewayDB> outList;
                         GetGateways(this._connectionString, out outList);
 
 

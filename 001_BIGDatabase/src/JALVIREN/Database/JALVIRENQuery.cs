@@ -3,18 +3,17 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Linq;
 using System.Security.Cryptography;
-using JALVIREN.Database.Classes;
-using JALVIREN.Static;
-using JALVIREN.Static.Classes;
-using JALVIREN.Static.Enum;
-using Microsoft.Web.Administration;
-using JALVIREN.Static.AccessControl;
+using BIG.Database.Classes;
+using BIG.Static;
+using BIG.Static.Enum;
+using static BIG.Static.AccessControl;
+using BIG.Shared.Classes;
 using System.Net.Sockets;
-using JALVIREN.Shared.Classes;
+using Gateways = BIG.Static.Gateways;
 
-namespace JALVIREN.Database
+namespace BIG.Database
 {
-      public partial class JALVIRENQuery
+      public partial class BIGQuery
     {
         /// <summary>
         /// Queues one card write for a single device. It picks the address, payload and operation
@@ -23,14 +22,14 @@ namespace JALVIREN.Database
         /// whatever Priority is passed. A device GUID is added to InstanceGUIDs at most once, and
         /// only after its operation was queued.
         /// </summary>
-        public void AccessControl_WriteCardToTransponder(string Username, int IDTimeSlot, ulong CardNumber, DateTime CardExpirationDate, JALVIRENDeviceDB Device, FailedBusOperation_Priority Priority, ref List<string> InstanceGUIDs, string RequestGUID = "", int IDCustomer = 0, string CardCode = "", int MaxConnections = 0, string CardUID = "00000000")
+        public void AccessControl_WriteCardToTransponder(string Username, int IDTimeSlot, ulong CardNumber, DateTime CardExpirationDate, BIGDeviceDB Device, FailedBusOperation_Priority Priority, ref List<string> InstanceGUIDs, string RequestGUID = "", int IDCustomer = 0, string CardCode = "", int MaxConnections = 0, string CardUID = "00000000")
         {
             Exception ex = null;
 
             // The log text names the environment-level method even though this handles a single
             // device. This keeps entries from both paths under one search string.
-            if (_jalvirenLogger != null)
-                _jalvirenLogger.Log((int) LoggerElement.LoggerElement_BusQuery, "AccessControl_WriteCardToEnvironmentTransponders card " + CardNumber.ToString() + " to device " + Device.Description + " (" + Device.PhysicalAddress + ") [" + Device.ManufacturerSystem.ToString() + "]");
+            if (_bigLogger != null)
+                _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_INFO, "AccessControl_WriteCardToEnvironmentTransponders card " + CardNumber.ToString() + " to device " + Device.Description + " (" + Device.PhysicalAddress + ") [" + Device.ManufacturerSystem.ToString() + "]");
 
             switch (Device.ManufacturerSystem)
             {
@@ -38,7 +37,7 @@ namespace JALVIREN.Database
                 case ManufacturerSystem.ManufacturerSystem_CalraViaMyHomeAlternative:
                     if (Device.GatewayKind == (int)Gateways.CalraViaMyHome.GatewayKind.Crono4)
                     {
-                        JALVIRENTransponderMAC tm = new JALVIRENTransponderMAC();
+                        BIGTransponderMAC tm = new BIGTransponderMAC();
                         tm.ClearKeyCodes();
                         tm.AddKeyCode(CardNumber);
                         tm.ACC1_Address = Device.AccessCode;
@@ -60,8 +59,8 @@ namespace JALVIREN.Database
                         }
                         else
                         {
-                            if (_jalvirenLogger != null)
-                                _jalvirenLogger.Log((int) LoggerElement.LoggerElement_BusQuery, "AccessControl_WriteCardToEnvironmentTransponders card " + CardNumber.ToString() + " to device " + Device.Description + " (" + Device.PhysicalAddress + ") [" + Device.ManufacturerSystem.ToString() + "] UNABLE TO ADD FAILED BUS OPERATION!");
+                            if (_bigLogger != null)
+                                _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_INFO, "AccessControl_WriteCardToEnvironmentTransponders card " + CardNumber.ToString() + " to device " + Device.Description + " (" + Device.PhysicalAddress + ") [" + Device.ManufacturerSystem.ToString() + "] UNABLE TO ADD FAILED BUS OPERATION!");
                         }
                     }
                     else if (Device.GatewayKind == (int)Gateways.CalraViaMyHome.GatewayKind.Building_Net && Device.AccessStrategy == AccessStrategy.AccessStrategy_DoorEntry)
@@ -92,8 +91,8 @@ namespace JALVIREN.Database
                         }
                         else
                         {
-                            if (_jalvirenLogger != null)
-                                _jalvirenLogger.Log((int)LoggerElement.LoggerElement_BusQuery, "AccessControl_WriteCardToEnvironmentTransponders card " + CardNumber.ToString() + " to device " + Device.Description + " (" + Device.PhysicalAddress + ") [" + Device.ManufacturerSystem.ToString() + "] UNABLE TO ADD FAILED BUS OPERATION!");
+                            if (_bigLogger != null)
+                                _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_INFO, "AccessControl_WriteCardToEnvironmentTransponders card " + CardNumber.ToString() + " to device " + Device.Description + " (" + Device.PhysicalAddress + ") [" + Device.ManufacturerSystem.ToString() + "] UNABLE TO ADD FAILED BUS OPERATION!");
                         }
                     }
                     break;
@@ -109,8 +108,8 @@ namespace JALVIREN.Database
                     }
                     else
                     {
-                        if (_jalvirenLogger != null)
-                            _jalvirenLogger.Log((int)LoggerElement.LoggerElement_BusQuery, "AccessControl_WriteCardToEnvironmentTransponders card " + CardNumber.ToString() + " to device " + Device.Description + " (" + Device.PhysicalAddress + ") [" + Device.ManufacturerSystem.ToString() + "] UNABLE TO ADD FAILED BUS OPERATION!");
+                        if (_bigLogger != null)
+                            _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_INFO, "AccessControl_WriteCardToEnvironmentTransponders card " + CardNumber.ToString() + " to device " + Device.Description + " (" + Device.PhysicalAddress + ") [" + Device.ManufacturerSystem.ToString() + "] UNABLE TO ADD FAILED BUS OPERATION!");
                     }
                     break;
 
@@ -118,7 +117,7 @@ namespace JALVIREN.Database
                 case ManufacturerSystem.ManufacturerSystem_GewissCalraVia:
                     if (Device.GatewayKind == (int) Gateways.CalraVia.GatewayKind.Crono4)
                     {
-                        JALVIRENTransponderMAC tm = new JALVIRENTransponderMAC();
+                        BIGTransponderMAC tm = new BIGTransponderMAC();
                         tm.ClearKeyCodes();
                         tm.AddKeyCode(CardNumber);
                         tm.ACC1_Address = Device.AccessCode;
@@ -134,8 +133,8 @@ namespace JALVIREN.Database
                         }
                         else
                         {
-                            if (_jalvirenLogger != null)
-                                _jalvirenLogger.Log((int)LoggerElement.LoggerElement_BusQuery, "AccessControl_WriteCardToEnvironmentTransponders card " + CardNumber.ToString() + " to device " + Device.Description + " (" + Device.PhysicalAddress + ") [" + Device.ManufacturerSystem.ToString() + "] UNABLE TO ADD FAILED BUS OPERATION!");
+                            if (_bigLogger != null)
+                                _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_INFO, "AccessControl_WriteCardToEnvironmentTransponders card " + CardNumber.ToString() + " to device " + Device.Description + " (" + Device.PhysicalAddress + ") [" + Device.ManufacturerSystem.ToString() + "] UNABLE TO ADD FAILED BUS OPERATION!");
                         }
                     }
                     break;
@@ -143,7 +142,7 @@ namespace JALVIREN.Database
                 case ManufacturerSystem.ManufacturerSystem_CalraViaMyHomeAzureWave:
                     if (Device.GatewayKind == (int)Gateways.CalraViaMyHomeAzureWave.GatewayKind.Crono4)
                     {
-                        JALVIRENTransponderMAC tm = new JALVIRENTransponderMAC();
+                        BIGTransponderMAC tm = new BIGTransponderMAC();
                         tm.ClearKeyCodes();
                         tm.AddKeyCode(CardNumber);
                         tm.ACC1_Address = Device.AccessCode;
@@ -159,8 +158,8 @@ namespace JALVIREN.Database
                         }
                         else
                         {
-                            if (_jalvirenLogger != null)
-                                _jalvirenLogger.Log((int)LoggerElement.LoggerElement_BusQuery, "AccessControl_WriteCardToEnvironmentTransponders card " + CardNumber.ToString() + " to device " + Device.Description + " (" + Device.PhysicalAddress + ") [" + Device.ManufacturerSystem.ToString() + "] UNABLE TO ADD FAILED BUS OPERATION!");
+                            if (_bigLogger != null)
+                                _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_INFO, "AccessControl_WriteCardToEnvironmentTransponders card " + CardNumber.ToString() + " to device " + Device.Description + " (" + Device.PhysicalAddress + ") [" + Device.ManufacturerSystem.ToString() + "] UNABLE TO ADD FAILED BUS OPERATION!");
                         }
                     }
                     break;
@@ -170,11 +169,11 @@ namespace JALVIREN.Database
                     {
                         // Class A uses the plain transponder type filled from time-slot data,
                         // unlike the MAC-based Crono4 branches above.
-                        JALVIRENTransponder tm = new JALVIRENTransponder();
+                        BIGTransponder tm = new BIGTransponder();
 
                         // An unknown IDTimeSlot (including zero, if no slot has that ID) means no
                         // write for this device. Only the "unknown" line is logged.
-                        if (GetTimeSlotByID(IDTimeSlot, out JALVIRENTimeSlotDB ts))
+                        if (GetTimeSlotByID(IDTimeSlot, out BIGTimeSlotDB ts))
                         {
                             tm.ManufacturerSystem = Device.ManufacturerSystem;
                             tm.DeviceFamily = Device.DeviceFamily;
@@ -184,8 +183,8 @@ namespace JALVIREN.Database
                             // nothing is queued and nothing is logged for this device.
                             if (AccessControl_FillTransponderWithTimeSlot24Data(ref tm, ts))
                             {
-                                if (_jalvirenLogger != null)
-                                    _jalvirenLogger.Log((int)LoggerElement.LoggerElement_BusQuery, "AccessControl_WriteCardToEnvironmentTransponders card " + CardNumber.ToString() + " to manufacturer " + Device.ManufacturerSystem.ToString() + " filltransponder ok...");
+                                if (_bigLogger != null)
+                                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_INFO, "AccessControl_WriteCardToEnvironmentTransponders card " + CardNumber.ToString() + " to manufacturer " + Device.ManufacturerSystem.ToString() + " filltransponder ok...");
 
                                 // A tag is queued only when the device is not the known device
                                 // with code 20468 from IDKnowDevice. It must also be either not a
@@ -194,8 +193,8 @@ namespace JALVIREN.Database
                                 if (Device.IDMelvetoDevice != IDKnowDevice("MELVETO", DeviceFamily.DeviceFamily_Melveto, ManufacturerSystem.ManufacturerSystem_Melveto, 20468) &&
                                     (Device.AccessStrategy != AccessStrategy.AccessStrategy_DoorEntry || Device.DeviceFamily == DeviceFamily.DeviceFamily_Melveto))
                                 {
-                                    if (_jalvirenLogger != null)
-                                        _jalvirenLogger.Log((int)LoggerElement.LoggerElement_BusQuery, "AccessControl_WriteCardToEnvironmentTransponders card " + CardNumber.ToString() + " to manufacturer " + Device.ManufacturerSystem.ToString() + " add failed bus operation...");
+                                    if (_bigLogger != null)
+                                        _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_INFO, "AccessControl_WriteCardToEnvironmentTransponders card " + CardNumber.ToString() + " to manufacturer " + Device.ManufacturerSystem.ToString() + " add failed bus operation...");
 
                                     // The tag string is built from the card number and expiry date
                                     // only. The time-slot data reaches it through tm.
@@ -208,16 +207,16 @@ namespace JALVIREN.Database
                                     }
                                     else
                                     {
-                                        if (_jalvirenLogger != null)
-                                            _jalvirenLogger.Log((int)LoggerElement.LoggerElement_BusQuery, "AccessControl_WriteCardToEnvironmentTransponders card " + CardNumber.ToString() + " to device " + Device.Description + " (" + Device.PhysicalAddress + ") [" + Device.ManufacturerSystem.ToString() + "] UNABLE TO ADD FAILED BUS OPERATION!");
+                                        if (_bigLogger != null)
+                                            _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_INFO, "AccessControl_WriteCardToEnvironmentTransponders card " + CardNumber.ToString() + " to device " + Device.Description + " (" + Device.PhysicalAddress + ") [" + Device.ManufacturerSystem.ToString() + "] UNABLE TO ADD FAILED BUS OPERATION!");
                                     }
                                 }
                             }
                         }
                         else
                         {
-                            if (_jalvirenLogger != null)
-                                _jalvirenLogger.Log((int)LoggerElement.LoggerElement_BusQuery, "AccessControl_WriteCardToEnvironmentTransponders card " + CardNumber.ToString() + " to manufacturer " + Device.ManufacturerSystem.ToString() + " timeslot " + IDTimeSlot.ToString() + " unknown!");
+                            if (_bigLogger != null)
+                                _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_INFO, "AccessControl_WriteCardToEnvironmentTransponders card " + CardNumber.ToString() + " to manufacturer " + Device.ManufacturerSystem.ToString() + " timeslot " + IDTimeSlot.ToString() + " unknown!");
                         }
                     }
                     else if (Device.GatewayKind == (int)Gateways.CalraVia.GatewayKind.Building_Net && Device.AccessStrategy == AccessStrategy.AccessStrategy_DoorEntry)
@@ -240,8 +239,8 @@ namespace JALVIREN.Database
                         }
                         else
                         {
-                            if (_jalvirenLogger != null)
-                                _jalvirenLogger.Log((int)LoggerElement.LoggerElement_BusQuery, "AccessControl_WriteCardToEnvironmentTransponders card " + CardNumber.ToString() + " to device " + Device.Description + " (" + Device.PhysicalAddress + ") [" + Device.ManufacturerSystem.ToString() + "] UNABLE TO ADD FAILED BUS OPERATION!");
+                            if (_bigLogger != null)
+                                _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_INFO, "AccessControl_WriteCardToEnvironmentTransponders card " + CardNumber.ToString() + " to device " + Device.Description + " (" + Device.PhysicalAddress + ") [" + Device.ManufacturerSystem.ToString() + "] UNABLE TO ADD FAILED BUS OPERATION!");
                         }                        
                     }
                     break;
@@ -252,7 +251,7 @@ namespace JALVIREN.Database
 
                     // If the customer staff record is not found, this device is skipped. The
                     // lookup's exception output is not used.
-                    if (GetCustomerStaffByID(IDCustomer, out JALVIRENCustomerStaffDB cs, out ex, false))
+                    if (GetCustomerStaffByID(IDCustomer, out BIGCustomerStaffDB cs, out ex, false))
                     {
                         // The card code is matched first against the personal email, then against
                         // the work email. Each address is paired with its own password field. If
@@ -280,8 +279,8 @@ namespace JALVIREN.Database
                             }
                             else
                             {
-                                if (_jalvirenLogger != null)
-                                    _jalvirenLogger.Log((int)LoggerElement.LoggerElement_BusQuery, "AccessControl_WriteCardToEnvironmentTransponders card " + CardNumber.ToString() + " to device " + Device.Description + " (" + Device.PhysicalAddress + ") [" + Device.ManufacturerSystem.ToString() + "] UNABLE TO ADD FAILED BUS OPERATION!");
+                                if (_bigLogger != null)
+                                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_INFO, "AccessControl_WriteCardToEnvironmentTransponders card " + CardNumber.ToString() + " to device " + Device.Description + " (" + Device.PhysicalAddress + ") [" + Device.ManufacturerSystem.ToString() + "] UNABLE TO ADD FAILED BUS OPERATION!");
                             }
                         }
                     }
@@ -310,8 +309,8 @@ namespace JALVIREN.Database
                         }
                         else
                         {
-                            if (_jalvirenLogger != null)
-                                _jalvirenLogger.Log((int)LoggerElement.LoggerElement_BusQuery, "AccessControl_WriteCardToEnvironmentTransponders card " + CardNumber.ToString() + " to device " + Device.Description + " (" + Device.PhysicalAddress + ") [" + Device.ManufacturerSystem.ToString() + "] UNABLE TO ADD FAILED BUS OPERATION!");
+                            if (_bigLogger != null)
+                                _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_INFO, "AccessControl_WriteCardToEnvironmentTransponders card " + CardNumber.ToString() + " to device " + Device.Description + " (" + Device.PhysicalAddress + ") [" + Device.ManufacturerSystem.ToString() + "] UNABLE TO ADD FAILED BUS OPERATION!");
                         }
                     }
                     break;
@@ -322,12 +321,12 @@ namespace JALVIREN.Database
         /// Looks up the card's link to the environment. It returns false when the link is missing,
         /// invalid or locked, and in those cases nothing is queued.
         /// </summary>
-        public bool AccessControl_WriteCardToEnvironmentTransponders(string Username, JALVIRENCardDB CurrentCard, int IDEnvironment,
+        public bool AccessControl_WriteCardToEnvironmentTransponders(string Username, BIGCardDB CurrentCard, int IDEnvironment,
             FailedBusOperation_Priority Priority, ref List<string> InstanceGUIDs)
         {
             bool Out = false;
 
-            if (GetCardEnvironmentByCardNumberAndEnvironmentID(CurrentCard.CardNumber, IDEnvironment, out JALVIRENCardEnvironmentDB CardEnv))
+            if (GetCardEnvironmentByCardNumberAndEnvironmentID(CurrentCard.CardNumber, IDEnvironment, out BIGCardEnvironmentDB CardEnv))
             {
                 // Out stays false for an invalid or locked link, just as for a missing one.
                 if (CardEnv.IsValid && !CardEnv.Locked)
@@ -346,20 +345,20 @@ namespace JALVIREN.Database
         /// card as written and valid and saves it, even if some devices queued nothing or failed to
         /// queue. It returns true when no devices are found, and false only on an exception.
         /// </summary>
-        public bool AccessControl_WriteCardToEnvironmentTransponders(string Username, JALVIRENCardDB CurrentCard, JALVIRENCardEnvironmentDB CardEnv,
+        public bool AccessControl_WriteCardToEnvironmentTransponders(string Username, BIGCardDB CurrentCard, BIGCardEnvironmentDB CardEnv,
             FailedBusOperation_Priority Priority, ref List<string> InstanceGUIDs)
         {
             bool Out = true;
 
             try
             {
-                if (_jalvirenLogger != null)
-                    _jalvirenLogger.Log((int)LoggerElement.LoggerElement_BusQuery, "AccessControl_WriteCardToEnvironmentTransponders card " + CurrentCard.CardNumber.ToString() + " on environment " + CardEnv.IDEnvironment.ToString());
+                if (_bigLogger != null)
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_INFO, "AccessControl_WriteCardToEnvironmentTransponders card " + CurrentCard.CardNumber.ToString() + " on environment " + CardEnv.IDEnvironment.ToString());
 
 
                 // When the device lookup fails, the card is neither queued nor saved, but the
                 // method still returns true.
-                if (GetAccessControlDevicesByIDEnvironment(CardEnv.IDEnvironment, out List<JALVIRENDeviceDB> devices))
+                if (GetAccessControlDevicesByIDEnvironment(CardEnv.IDEnvironment, out List<BIGDeviceDB> devices))
                 {
                     for (int i = 0; i < devices.Count; i++)
                     {
@@ -382,8 +381,8 @@ namespace JALVIREN.Database
             catch (Exception ex)
             {
                 // The logged text names the single-device method, not this one.
-                if (_jalvirenLogger != null)
-                    _jalvirenLogger.Log((int)LoggerElement.LoggerElement_Exception, GetType().Name, "AccessControl_WriteCardToTransponder, exception: ", ex.Message);
+                if (_bigLogger != null)
+                    _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "AccessControl_WriteCardToTransponder, exception: ", ex.Message);
                 Out = false;
             }
             return Out;

@@ -1,8 +1,5 @@
 using System;
 using BIG.Database.Classes;
-using BIG.Static.Database;
-using BIG.Static.Stringhe;
-using BIG.Database.WCS.DBProvider;
 
 namespace BIG.Database.WCS.DBClasses
 {

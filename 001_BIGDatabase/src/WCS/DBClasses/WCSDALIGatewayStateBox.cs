@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
-using BIG.Database.Base;
 using BIG.Database.Classes;
 using BIG.Static.Enum;
 using BIG.Shared.Classes;

@@ -203,7 +203,7 @@ namespace BIG.Database.WCS.DBClasses
             catch (Exception ex)
             {
                 if (bigLogger != null)
-                    bigLogger.Log((int)Log_level.ERR_LOG_LEVEL, this.GetType().Name, "SaveChanges", ex.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "SaveChanges", ex.Message);
 
                 ExceptionMessage = ex.Message;
                 result = false;
@@ -240,7 +240,7 @@ namespace BIG.Database.WCS.DBClasses
             catch (Exception ex)
             {
                 if (bigLogger != null)
-                    bigLogger.Log((int)Log_level.ERR_LOG_LEVEL, this.GetType().Name, "Delete", ex.Message);
+                    bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "Delete", ex.Message);
 
                 result = false;
             }

@@ -1,8 +1,5 @@
 using System;
 using BIG.Database.Classes;
-using BIG.Database.DataProvider;
-using BIG.Database.WCS.DBProvider;
-using BIG.Static.Database;
 
 namespace BIG.Database.WCS.DBClasses
 {

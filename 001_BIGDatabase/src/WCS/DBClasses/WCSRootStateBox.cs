@@ -1,11 +1,11 @@
 using System;
 using System.Data.SqlClient;
-using BIG.Database.Base;
 using BIG.Database.Classes;
 using BIG.Static.Enum;
 using BIG.Shared.Classes;
 using System.Reflection;
 using BIG.Static;
+using BlackBox = BIG.Static.Enum.BlackBox;
 
 namespace BIG.Database.WCS.DBClasses
 {

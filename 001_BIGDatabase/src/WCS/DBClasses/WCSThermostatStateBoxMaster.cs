@@ -2,7 +2,6 @@ using System;
 using System.Data.SqlClient;
 using BIG.Shared.Classes;
 using BIG.Database.Classes;
-using BIG.Database.DBClasses;
 using BIG.Static.Enum.BlackBox;
 
 namespace BIG.Database.WCS.DBClasses

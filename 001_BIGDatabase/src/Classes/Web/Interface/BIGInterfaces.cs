@@ -1,5 +1,4 @@
 using BIG.Database.Classes.Web;
-using BIG.Static.Database;
 
 namespace BIG.Database.Classes.Web.Interface
 {

@@ -3,10 +3,10 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Reflection;
 using System.Runtime.InteropServices;
-using JALVIREN.Shared.Classes;
-using JALVIREN.Static;
+using BIG.Shared.Classes;
+using BIG.Static;
 
-namespace JALVIREN.Database.Classes
+namespace BIG.Database.Classes
 {
     /// <summary>
     /// Exposed to COM with no class interface, so COM clients reach it only through
@@ -15,7 +15,7 @@ namespace JALVIREN.Database.Classes
     /// </summary>
     [ComVisible(true)]
     [ClassInterface(ClassInterfaceType.None)]
-    public class JALVIREN24TimeSlotDB : JALVIRENAbstractClassDB, IBIG24TimeSlotDB
+    public class BIG24TimeSlotDB : BIGAbstractClassDB, IBIG24TimeSlotDB
     {
         /// <summary>
         /// activeDay0 to activeDay6 run Monday to Sunday, as the ActiveOn properties show. They map
@@ -272,9 +272,9 @@ namespace JALVIREN.Database.Classes
             set { timeStrip23 = value; }
         }
 
-        public JALVIREN24TimeSlotDB() : base() { }
-        public JALVIREN24TimeSlotDB(string DBConnectionString, bool TraceActive) : base(DBConnectionString, TraceActive) { }
-        public JALVIREN24TimeSlotDB(ref Logger JALVIRENLogger, string DBConnectionString, bool TraceActive) : base(ref JALVIRENLogger, DBConnectionString, TraceActive) { }
+        public BIG24TimeSlotDB() : base() { }
+        public BIG24TimeSlotDB(string DBConnectionString, bool TraceActive) : base(DBConnectionString, TraceActive) { }
+        public BIG24TimeSlotDB(ref Logger BIGLogger, string DBConnectionString, bool TraceActive) : base(ref BIGLogger, DBConnectionString, TraceActive) { }
 
         /// <summary>
         /// Every field must be copied here. A field left out would keep differing from its snapshot
@@ -463,12 +463,12 @@ namespace JALVIREN.Database.Classes
             }
             catch (Exception e)
             {
-                // Logging happens only when jalvirenLogger is set; otherwise the exception is
+                // Logging happens only when bigLogger is set; otherwise the exception is
                 // dropped. On failure the notes gathered so far are returned, so the list can be
                 // partial.
-                if (jalvirenLogger != null)
+                if (bigLogger != null)
                 {
-                    jalvirenLogger.Log(99, GetType().Name, MethodInfo.GetCurrentMethod().Name, e.Message);
+                    bigLogger.Log(99, GetType().Name, MethodInfo.GetCurrentMethod().Name, e.Message);
                 }
             }
 
@@ -476,10 +476,10 @@ namespace JALVIREN.Database.Classes
         }
         protected override void SetTraceDetails()
         {
-            this.traceArea = JALVIREN.Static.Enum.BlackBox.Area.FLEET_MANAGE;
-            this.traceSection = JALVIREN.Static.Enum.BlackBox.Section.FLEET_COUNTRY;
-            this.traceCategory = JALVIREN.Static.Enum.BlackBox.Category.NONE;
-            this.traceSubCategory = JALVIREN.Static.Enum.BlackBox.SubCategory.NONE;
+            this.traceArea = BIG.Static.Enum.BlackBox.Area.FLEET_MANAGE;
+            this.traceSection = BIG.Static.Enum.BlackBox.Section.FLEET_COUNTRY;
+            this.traceCategory = BIG.Static.Enum.BlackBox.Category.NONE;
+            this.traceSubCategory = BIG.Static.Enum.BlackBox.SubCategory.NONE;
             this.fj = "24_TIME_SLOTS";
         }
 
@@ -562,7 +562,7 @@ namespace JALVIREN.Database.Classes
                     {
                         // Every value is listed because on insert the snapshot does not describe a
                         // stored row.
-                        SaveTrace(CurrentUsernameEdit, JALVIREN.Static.Enum.BlackBox.Action.INSERT, cmd.CommandText, "New record ID = " + this.fi + " " + GetSaveChangesTraceNotes(true));
+                        SaveTrace(CurrentUsernameEdit, BIG.Static.Enum.BlackBox.Action.INSERT, cmd.CommandText, "New record ID = " + this.fi + " " + GetSaveChangesTraceNotes(true));
                     }
 
                     bSaveSuccessful = true;
@@ -623,7 +623,7 @@ namespace JALVIREN.Database.Classes
 
                         if (this.traceActive)
                         {
-                            SaveTrace(CurrentUsernameEdit, JALVIREN.Static.Enum.BlackBox.Action.UPDATE, cmd.CommandText, notes);
+                            SaveTrace(CurrentUsernameEdit, BIG.Static.Enum.BlackBox.Action.UPDATE, cmd.CommandText, notes);
                         }
                     }
                     else
@@ -644,9 +644,9 @@ namespace JALVIREN.Database.Classes
             }
             catch (Exception ex)
             {
-                if (jalvirenLogger != null)
+                if (bigLogger != null)
                 {
-                    jalvirenLogger.Log(99, GetType().Name, MethodInfo.GetCurrentMethod().Name, ex.Message);
+                    bigLogger.Log(99, GetType().Name, MethodInfo.GetCurrentMethod().Name, ex.Message);
                 }
 
                 // Callers get only the message text and a false result. If the failure came after
@@ -691,7 +691,7 @@ namespace JALVIREN.Database.Classes
                 {
                     // Traced before fi is reset so the note carries the removed ID. Every value is
                     // listed as a record of what was deleted.
-                    SaveTrace(CurrentUsernameEdit, JALVIREN.Static.Enum.BlackBox.Action.REMOVE, cmd.CommandText, "Removed record ID = " + this.fi + " " + GetSaveChangesTraceNotes(true));
+                    SaveTrace(CurrentUsernameEdit, BIG.Static.Enum.BlackBox.Action.REMOVE, cmd.CommandText, "Removed record ID = " + this.fi + " " + GetSaveChangesTraceNotes(true));
                 }
                 // Back to -1, so a later SaveChanges inserts a new row. The property values and
                 // the snapshot are kept.
@@ -700,9 +700,9 @@ namespace JALVIREN.Database.Classes
             }
             catch (Exception ex)
             {
-                if (jalvirenLogger != null)
+                if (bigLogger != null)
                 {
-                    jalvirenLogger.Log(99, GetType().Name, MethodInfo.GetCurrentMethod().Name, ex.Message);
+                    bigLogger.Log(99, GetType().Name, MethodInfo.GetCurrentMethod().Name, ex.Message);
                 }
 
                 // Unlike SaveChanges, the error text is only logged and not returned to the
