@@ -1,3 +1,8 @@
+using Xunit;
+
+// The tests share one database, and a restore replaces it whole: they run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace BIG.Tests
 {
     // The SQL Server stand-in that build-and-test.sh starts, loaded with database/.

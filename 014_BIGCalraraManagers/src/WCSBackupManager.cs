@@ -159,7 +159,7 @@ namespace BIG.Calrara.Managers
             bigLogger.Log(99, "BIGBackupManager - DB ConnectionString original : " + dbAppConnectionString);
 
             string ErrorMsg = "";
-            int Toret = bigQuery.Backup(BackupFileName, ref ErrorMsg);
+            int Toret = bigQuery.Backup(BackupFileName, out ErrorMsg);
 
             if (ErrorMsg.Length == 0)
                 ErrorMsg = "NO ERROR";
@@ -204,7 +204,7 @@ namespace BIG.Calrara.Managers
 
                     // All the post-restore steps below run only when this returns 0. They read
                     // from the newly restored database, so they must stay after the restore.
-                    RestoreResult = (short)bigQuery.Restore(RestoreFileName.ToString(), ref ErrorMsg, FullRestore);
+                    RestoreResult = (short)bigQuery.Restore(RestoreFileName.ToString(), out ErrorMsg, FullRestore);
 
                     if (RestoreResult == 0)
                     {
@@ -297,7 +297,7 @@ namespace BIG.Calrara.Managers
                         // The encryption flag and key are mirrored under both WCS keys, or under
                         // the WelbeRia2 key. When encryption is off, the key is blanked rather
                         // than deleted.
-                        if (bigQuery.GetGatewayByKind(GatewayKind.Master, ref gw))
+                        if (bigQuery.GetGatewayByKind(GatewayKind.Master, out gw))
                         {
                            if (WCS)
                            {

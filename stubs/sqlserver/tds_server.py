@@ -232,7 +232,12 @@ def parse_dt(v, dmy=False):
 
 
 def fmt_dt(d):
-    return d.strftime('%Y-%m-%d %H:%M:%S.') + '%03d' % (d.microsecond // 1000)
+    # SQL Server keeps datetime in 1/300 s: stored that way, a value read back and sent again
+    # compares equal to the stored one.
+    ms = round(round(d.microsecond * 300 / 1e6) * 1000 / 300)
+    if ms == 1000:
+        d, ms = d.replace(microsecond=0) + dt.timedelta(seconds=1), 0
+    return d.strftime('%Y-%m-%d %H:%M:%S.') + '%03d' % ms
 
 
 def tstr(v):

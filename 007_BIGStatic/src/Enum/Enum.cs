@@ -279,7 +279,16 @@ namespace BIG.Static.Enum
         BIG_BASEOBJECTKIND_DEVICE_SCENARIO = 108,
         // Names used by the core manager (026).
         nokScenario = 109,
-        nokOpenTouchAlarm = 110
+        nokOpenTouchAlarm = 110,
+        // Names used by the logic manager (028).
+        Alarm_ComingOn = AlarmTrue,
+        Alarm_Off = AlarmFalse,
+        AlarmGroup_Or_LogicGroup_True = LogicTrue,
+        AlarmGroup_Or_LogicGroup_False = LogicFalse,
+        General_Debug = 111,
+        DateActivation_True = 112,
+        DateDeactivation_True = 113,
+        AutomaticSystem_True = 114
     }
 
     [ComVisible(true)]
@@ -431,7 +440,9 @@ namespace BIG.Static.Enum
         Protel,
         BIGWeb,
         // Names used by the PMS interfaces (022, 027).
-        NoPMS = None
+        NoPMS = None,
+        // Names used by the FIAS client and interface (027).
+        ORACLE_FIAS = FIAS
     }
 
     [ComVisible(true)]
@@ -468,7 +479,9 @@ namespace BIG.Static.Enum
         LogicToPMS_CardWrite = WriteKey,
         LogicToPMS_CardAdd = AddCard,
         LogicToPMS_ReservationChange = 22,
-        LogicToPMS_CardWriteOrAdd = 23
+        LogicToPMS_CardWriteOrAdd = 23,
+        // Names used by the FIAS interface (027).
+        UnlockByNominative = DeleteKey
     }
 
     [ComVisible(true)]
@@ -774,7 +787,9 @@ namespace BIG.Static.Enum
         Reserved = RESERVED,
         // Names used by the PMS interface (022).
         _003Checkin = CheckIn,
-        _004Checkout = CHECKOUT
+        _004Checkout = CHECKOUT,
+        // Names used by the logic manager (028).
+        None = 0
     }
 
     [ComVisible(true)]

@@ -59,7 +59,9 @@ namespace BIG.Static.Enum
         Key433MHz = 118,
         Key433MHz_Windows = 119,
         KeyCardCES_CED = 120,
-        ReceptionPreauthorization = 121
+        ReceptionPreauthorization = 121,
+        // Names used by the access manager (027).
+        CardGeneric = RealCard
     }
     [ComVisible(true)]
     public enum CardState
@@ -301,7 +303,16 @@ namespace BIG.Static.Enum
         cwErrorCardProgrammerNoCardDetected = 107,
         cwErrorMACWriteCommandFailed = 108,
         cwErrorReadCardValueFailed = 109,
-        cwErrorMoreThanOnePlantCodeFound = 110
+        cwErrorMoreThanOnePlantCodeFound = 110,
+        // Names used by the FIAS client (027).
+        DONE = Success,
+        DEVICE_NOT_CONNECTED = DeviceNotConnected,
+        NO_CARD = CardNotInserted,
+        AUTH_FAILED = AuthorizationFailed,
+        MORE_THAT_ONE_PLANT_CODE = MoreThanOnePlantCode,
+        MANUFACTURER_WRONG = ManufacturerSystemNotCompatible,
+        VIRGIN_CARD = CardIsVirgin,
+        EXCEPTION = Exception
     }
     [ComVisible(true)]
     public enum ChartAxisKind

@@ -161,6 +161,9 @@ namespace BIG.Static.Enum
         // Names used by the PMS interface (022).
         Enviroment_Room = Room,
         Enviroment_Card = CommonArea,
-        Residential = Suite
+        Residential = Suite,
+        // Names used by the FIAS client (027).
+        ROOM = Room,
+        PMS = 129
     }
 }

@@ -10,6 +10,9 @@ namespace BIG.Static.Enum
         Inserted = 0,
         Managed = 1,
         Elaborated = 2,
-        ErrorRequest = 3
+        ErrorRequest = 3,
+        // Names used by the FIAS client and interface (027).
+        NEW = Inserted,
+        PROCESSED = Elaborated
     }
 }

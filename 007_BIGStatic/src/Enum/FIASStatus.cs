@@ -14,6 +14,14 @@ namespace BIG.Static.Enum
         Waiting_LE = 4,
         Waiting_LA = 5,
         Synchronized = 6,
-        Waiting_IfcLA = 7
+        Waiting_IfcLA = 7,
+        // Names used by the FIAS client and interface (027).
+        NONE = NotConnected,
+        CONNECTED = Connected,
+        LINK_START = Waiting_LS,
+        LD_ACTIVE = Received_LS,
+        LA_REQUEST = Waiting_LA,
+        LA_ACTIVE = Synchronized,
+        CLOSING = 8
     }
 }

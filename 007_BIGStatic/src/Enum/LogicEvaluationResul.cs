@@ -13,6 +13,10 @@ namespace BIG.Static.Enum
         True = 1,
         Type_mismatch = 2,
         Incorrect_syntax = 3,
-        Other = 4
+        Other = 4,
+        // Names used by the logic manager (028).
+        TypeMismatch = Type_mismatch,
+        SyntaxError = Incorrect_syntax,
+        Unknown = Other
     }
 }

@@ -2,6 +2,7 @@ using BIG.Database;
 using BIG.Database.Classes;
 using BIG.Shared.Classes;
 using BIG.Static;
+using BIG.Static.Gateways;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -235,7 +236,7 @@ namespace BIG.ETS.Import
 
             if (returnBool)
             {
-                this.bigQuery.GetEnvironmentAreaRelations(this.currentFalconGatewayInstanceGuid, ref lEnvAreas);
+                this.bigQuery.GetEnvironmentAreaRelations(this.currentFalconGatewayInstanceGuid, out lEnvAreas);
 
                 #region CREAZIONE STRUTTRA IMPIANTO
                 try
@@ -278,7 +279,7 @@ namespace BIG.ETS.Import
                                 while (currentArea != null && !bFind)
                                 {
                                     lAreasFind.Clear();
-                                    this.bigQuery.GetChildAreasByIDArea(currentArea.ID, ref lAreasFind, false);
+                                    this.bigQuery.GetChildAreasByIDArea(currentArea.ID, out lAreasFind, false);
                                     if (lAreasFind.Count > 0)
                                     {
                                         for (int areasIndex = 0; areasIndex < lAreasFind.Count && !bFind; areasIndex++)
@@ -292,7 +293,7 @@ namespace BIG.ETS.Import
                                         if (!bFind)
                                         {
                                             if(currentArea.ParentArea!=0)
-                                                this.bigQuery.GetAreaByID(currentArea.ParentArea, ref currentArea, false);
+                                                this.bigQuery.GetAreaByID(currentArea.ParentArea, out currentArea, false);
                                             else                                            
                                                 currentArea = null;                                            
                                         }
@@ -300,7 +301,7 @@ namespace BIG.ETS.Import
                                     else
                                     {
                                         if(currentArea.ParentArea != 0)
-                                            this.bigQuery.GetAreaByID(currentArea.ParentArea, ref currentArea, false);
+                                            this.bigQuery.GetAreaByID(currentArea.ParentArea, out currentArea, false);
                                         else                                        
                                             currentArea = null;                                        
                                     }
@@ -314,7 +315,7 @@ namespace BIG.ETS.Import
                                     BIGAreaDB foundArea = null;
                                     // Descriptions are only unique per instance, so a match
                                     // belonging to another instance is treated as not found.
-                                    if (!this.bigQuery.GetAreaByDescription(sRecordDevice[this.struttura_ParentIndex], ref foundArea) || foundArea.InstanceGuid != this.currentFalconGatewayInstanceGuid) {
+                                    if (!this.bigQuery.GetAreaByDescription(sRecordDevice[this.struttura_ParentIndex], out foundArea) || foundArea.InstanceGuid != this.currentFalconGatewayInstanceGuid) {
                                         BIGAreaDB newArea = new BIGAreaDB(ref this.bigLogger, this.bigQuery.ConnectionString, this.bigQuery.TraceActive);
                                         newArea.AreaDescription = sRecordDevice[this.struttura_ParentIndex];
                                         newArea.CustomAreaDescription = newArea.AreaDescription;
@@ -329,7 +330,7 @@ namespace BIG.ETS.Import
                             else
                             {    
                                 BIGAreaDB foundArea = null;
-                                if (!this.bigQuery.GetAreaByDescription(sRecordDevice[this.struttura_ParentIndex], ref foundArea) || foundArea.InstanceGuid!=this.currentFalconGatewayInstanceGuid)
+                                if (!this.bigQuery.GetAreaByDescription(sRecordDevice[this.struttura_ParentIndex], out foundArea) || foundArea.InstanceGuid!=this.currentFalconGatewayInstanceGuid)
                                 {
                                     BIGAreaDB newArea = new BIGAreaDB(ref this.bigLogger, this.bigQuery.ConnectionString, this.bigQuery.TraceActive);
                                     newArea.AreaDescription = sRecordDevice[this.struttura_ParentIndex];
@@ -346,7 +347,7 @@ namespace BIG.ETS.Import
                         if (hashRooms.ContainsKey(sRecordDevice[this.struttura_NameIndex]))
                         {
                             BIGEnvironmentDB foundEnvironment = null;
-                            if (!this.bigQuery.GetEnvironmentByDescription(this.currentFalconGatewayInstanceGuid, sRecordDevice[this.struttura_NameIndex], ref foundEnvironment))
+                            if (!this.bigQuery.GetEnvironmentByDescription(this.currentFalconGatewayInstanceGuid, sRecordDevice[this.struttura_NameIndex], out foundEnvironment))
                             {
                                 BIGEnvironmentDB newBIGEnvironmentDB = new BIGEnvironmentDB(ref this.bigLogger, this.bigQuery.ConnectionString, this.bigQuery.TraceActive);
                                 newBIGEnvironmentDB.EnvironmentDescription = sRecordDevice[this.struttura_NameIndex];
@@ -404,7 +405,7 @@ namespace BIG.ETS.Import
                         else
                         {
                             BIGAreaDB foundArea = null;
-                            if (!this.bigQuery.GetAreaByDescription(sRecordDevice[this.struttura_NameIndex], ref foundArea) || foundArea.InstanceGuid != this.currentFalconGatewayInstanceGuid)
+                            if (!this.bigQuery.GetAreaByDescription(sRecordDevice[this.struttura_NameIndex], out foundArea) || foundArea.InstanceGuid != this.currentFalconGatewayInstanceGuid)
                             {
                                 BIGAreaDB newArea = new BIGAreaDB(ref this.bigLogger, this.bigQuery.ConnectionString, this.bigQuery.TraceActive);
                                 newArea.AreaDescription = sRecordDevice[this.struttura_NameIndex];
@@ -529,7 +530,7 @@ namespace BIG.ETS.Import
                         // The EIS type in the third column is mapped to a DPT. When no default
                         // kind exists for it, the "Unknown" kind is used and the row is still
                         // imported.
-                        if (!this.bigQuery.GetDeviceKindDefaultByDPT(KNX.GetGatewayDataFormatDPTFromEISType(splitESFRow[2]), ref dummyDevKind))
+                        if (!this.bigQuery.GetDeviceKindDefaultByDPT(KNX.GetGatewayDataFormatDPTFromEISType(splitESFRow[2]), out dummyDevKind))
                         {
                             if(createLog)
                                 this.bigLogger.Log(99, "LoadFromESFFile: Unable to find default device kind for EIS Type '" + splitESFRow[2] + "'. Assign 'Unknown' device kind.");
@@ -540,7 +541,7 @@ namespace BIG.ETS.Import
                             iDeviceKindFromDevice = dummyDevKind.ID;
                         }
 
-                        if(this.bigQuery.GetAddressByInstanceGUIDAndAddress(splitESFRowLevelGroupAddress[splitESFRowLevelGroupAddress.Length - 1], this.currentFalconGatewayInstanceGuid, ref addressDB))
+                        if(this.bigQuery.GetAddressByInstanceGUIDAndAddress(splitESFRowLevelGroupAddress[splitESFRowLevelGroupAddress.Length - 1], this.currentFalconGatewayInstanceGuid, out addressDB))
                         {
                             // User-locked addresses keep every stored field. The later save is
                             // skipped for them too, so related-address changes made on a locked
@@ -605,7 +606,7 @@ namespace BIG.ETS.Import
                             string[] sRelatedAddresses = splitESFRow[4].Split(splitSpace, StringSplitOptions.RemoveEmptyEntries);
                             for(int addRelIndex=0;addRelIndex< sRelatedAddresses.Length;addRelIndex++)
                             {
-                                if(this.bigQuery.GetAddressByInstanceGUIDAndAddress(sRelatedAddresses[addRelIndex], this.currentFalconGatewayInstanceGuid, ref relatedaddressDB))
+                                if(this.bigQuery.GetAddressByInstanceGUIDAndAddress(sRelatedAddresses[addRelIndex], this.currentFalconGatewayInstanceGuid, out relatedaddressDB))
                                 {
                                     if (addressDB.RelatedAddresses == null)
                                         addressDB.RelatedAddresses = sRelatedAddresses[addRelIndex].ToString();
@@ -653,8 +654,8 @@ namespace BIG.ETS.Import
                         // AddressToHandle also writes LevelNumber through ref. The value left by
                         // the last new tree node is what Import saves and passes to
                         // FillTreeNodesHandle.
-                        if (!this.bigQuery.GetTreeNodeByIDAddress(addressDB.ID, ref treeNode))
-                            treeNode = SharedFunctions.CreateNewTreeNode(addressDB.Name, KNX.AddressToHandle(addressDB.Address, ref LevelNumber), this.currentFalconGatewayInstanceGuid, groupAddressID, handleTreeNodeFullName, addressDB.ID, true, ref this.bigLogger, ref this.bigQuery);
+                        if (!this.bigQuery.GetTreeNodeByIDAddress(addressDB.ID, out treeNode))
+                            treeNode = SharedFunctions.CreateNewTreeNode(addressDB.Name, KNX.AddressToHandle(addressDB.Address, out LevelNumber), this.currentFalconGatewayInstanceGuid, groupAddressID, handleTreeNodeFullName, addressDB.ID, true, ref this.bigLogger, ref this.bigQuery);
                         else
                         {
                             // An existing node is renamed and re-parented only when its parent or
@@ -668,7 +669,7 @@ namespace BIG.ETS.Import
                                 else
                                     treeNode.FullName = treeNode.NodeName;
                                 treeNode.IDParentTreeNode = groupAddressID;
-                                treeNode.SaveChanges();
+                                treeNode.SaveChanges(this.currentUserLogged.Username);
                             }
                         }                                                
                     }
@@ -733,10 +734,10 @@ namespace BIG.ETS.Import
                     sRecordDevice = (string[])record[i];
                     currentRoom = currentFunction = null;
                     if (sRecordDevice[this.disp_RoomIndex].Length > 0)
-                        this.bigQuery.GetEnvironmentByDescription(this.currentFalconGatewayInstanceGuid, sRecordDevice[this.disp_RoomIndex], ref currentRoom);
+                        this.bigQuery.GetEnvironmentByDescription(this.currentFalconGatewayInstanceGuid, sRecordDevice[this.disp_RoomIndex], out currentRoom);
                     if (sRecordDevice[this.disp_FunctionIndex].Length > 0)
-                        this.bigQuery.GetEnvironmentByDescription(this.currentFalconGatewayInstanceGuid, sRecordDevice[this.disp_FunctionIndex], ref currentFunction);
-                    if (!this.bigQuery.GetDeviceByPhysicalAddress(this.currentFalconGatewayInstanceGuid, sRecordDevice[this.disp_AddressIndex], ref bigDevice))
+                        this.bigQuery.GetEnvironmentByDescription(this.currentFalconGatewayInstanceGuid, sRecordDevice[this.disp_FunctionIndex], out currentFunction);
+                    if (!this.bigQuery.GetDeviceByPhysicalAddress(this.currentFalconGatewayInstanceGuid, sRecordDevice[this.disp_AddressIndex], out bigDevice))
                     {
                         #region INSERT DEVICE
                         bigDevice = new BIGDeviceDB(ref this.bigLogger, this.bigQuery.ConnectionString, this.bigQuery.TraceActive);
@@ -898,7 +899,7 @@ namespace BIG.ETS.Import
                         // followed by a space. A cell without a space makes Substring throw, which
                         // ends the whole configuration step through the catch.
                         sParent = sRecordDevice[this.configDisp_ParentIndex].Substring(0, sRecordDevice[this.configDisp_ParentIndex].IndexOf(" "));
-                        if (this.bigQuery.GetDeviceByPhysicalAddress(this.currentFalconGatewayInstanceGuid, sParent, ref parentDevice) && this.bigQuery.GetEnvironmentsByIDDevice(parentDevice.ID, ref lEnvs))
+                        if (this.bigQuery.GetDeviceByPhysicalAddress(this.currentFalconGatewayInstanceGuid, sParent, out parentDevice) && this.bigQuery.GetEnvironmentsByIDDevice(parentDevice.ID, out lEnvs))
                             iParentDevice = lEnvs[0].ID;
                     }
 
@@ -927,7 +928,7 @@ namespace BIG.ETS.Import
                         string[] sretGroupAddress = sRecordDevice[this.configDisp_GroupAddressIndex].Split(',');
                         if (sretGroupAddress.Length > 0)
                         {
-                            if (this.bigQuery.GetAddressByInstanceGUIDAndAddress(sretGroupAddress[0], this.currentFalconGatewayInstanceGuid, ref addressDB))
+                            if (this.bigQuery.GetAddressByInstanceGUIDAndAddress(sretGroupAddress[0], this.currentFalconGatewayInstanceGuid, out addressDB))
                                 SharedFunctions.SetDBPropertyToSendAddress(iDevKindFromDevice, parentDevice, iConfigIndex, iParentDevice, bIsTransmitterAddress, ref addressDB, ref this.currentUserLogged, ref this.resetAddress, ref this.bigLogger, this.createLog, ref bigQuery, out ErrorMessage, false);
 
                             for (int j = 1; j < sretGroupAddress.Length; j++)
@@ -1138,7 +1139,7 @@ namespace BIG.ETS.Import
                                             {
                                                 if (this.createLog)
                                                     this.bigLogger.Log(99, "Start SetAddressesServiceRead...");
-                                                if (SharedFunctions.UpdateAddressesSetServiceRead(this.createLog, ref bigQuery, ref bigLogger, out ErrorMessage))
+                                                if (SharedFunctions.UpdateAddressesSetServiceRead(this.createLog, ref bigQuery, ref bigLogger, out ErrorMessage, null))
                                                 {
                                                     if (this.createLog)
                                                         this.bigLogger.Log(99, "Start FillTreeNodesHandle...");

@@ -8,8 +8,8 @@ using System.Xml.XPath;
 using BIG.Shared.Classes;
 using BIG.Database;
 using BIG.Static;
+using BIG.Static.Gateways;
 using System.Data.SqlClient;
-using static BIG.Static.FILES;
 
 namespace BIG.ETS.Import
 {

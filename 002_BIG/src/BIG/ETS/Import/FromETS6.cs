@@ -870,7 +870,7 @@ namespace BIG.ETS.Import
                     groupName = groupName.Replace("\r\n", " ");
                     groupName = groupName.Replace("\n", " ");
                     groupName = groupName.Replace("\r", " ");
-                    string[] mainAddr = BIG.Static.KNX.HandleToAddress(Convert.ToInt32(xpGrRangIter.Current.GetAttribute("RangeStart", "")), LevelNumber, BIG.Static.Enum.AddressKind.GroupAddress).Split('/');
+                    string[] mainAddr = BIG.Static.Gateways.KNX.HandleToAddress(Convert.ToInt32(xpGrRangIter.Current.GetAttribute("RangeStart", "")), LevelNumber, BIG.Static.Enum.AddressKind.GroupAddress).Split('/');
                     // A nested range uses the second '/'-separated part as its handle; top-level
                     // ranges use the first.
                     BIGTreeNodeDB currentGroup2 = SharedFunctions.CreateNewTreeNode(groupName, Convert.ToInt32(mainAddr[1]), currentFalconGatewayInstanceGuid, ParentNodeID, fullName, -1, this.useDB, ref bigLogger, ref bigQuery);
@@ -899,7 +899,7 @@ namespace BIG.ETS.Import
                     // Two- and three-level styles store the slash form; free style keeps the raw
                     // integer text as the address.
                     if (LevelNumber == 2 || LevelNumber == 3)
-                        sGroupAddress = BIG.Static.KNX.HandleToAddress(i_Address, LevelNumber, BIG.Static.Enum.AddressKind.GroupAddress);
+                        sGroupAddress = BIG.Static.Gateways.KNX.HandleToAddress(i_Address, LevelNumber, BIG.Static.Enum.AddressKind.GroupAddress);
 
                     string strCurrentGroupAddress = MainName + "." + MiddleName + "." + xpGrRangIter.Current.GetAttribute("Name", "").ToString();
                     string priority = "Low";
@@ -927,7 +927,7 @@ namespace BIG.ETS.Import
                         BIGDeviceKindDB myDevKind = null;
                         // A data format without a default device kind falls back to the kind for
                         // "Unknown".
-                        if (!bigQuery.GetDeviceKindDefaultByDPT(gatewayDataFormat, ref myDevKind))
+                        if (!bigQuery.GetDeviceKindDefaultByDPT(gatewayDataFormat, out myDevKind))
                         {
                             if (createLog)
                                 bigLogger.Log((int)BIG.Static.Information.Kind.Error, "LoadFromESFFile: Unable to find default device kind for DPT '" + gatewayDataFormat + "'. Assign 'Unknown' device kind.");
@@ -940,7 +940,7 @@ namespace BIG.ETS.Import
                     }
 
                     BIG.Database.Classes.BIGAddressDB currentGroupAddress = null;
-                    if (useDB && bigQuery.GetAddressByInstanceGUIDAndAddress(sGroupAddress, currentFalconGatewayInstanceGuid, ref currentGroupAddress))
+                    if (useDB && bigQuery.GetAddressByInstanceGUIDAndAddress(sGroupAddress, currentFalconGatewayInstanceGuid, out currentGroupAddress))
                     {
                         // A user-locked address keeps all its values, but it is still registered
                         // below so devices can link to it.
@@ -1027,7 +1027,7 @@ namespace BIG.ETS.Import
                         BIGTreeNodeDB currentAddressNode = null;
                         // An existing node is rewritten only when parent, handle or name changed;
                         // either way it is flagged as present in this project.
-                        if (bigQuery.GetTreeNodeByIDAddress(currentGroupAddress.ID, ParentNodeID, ref currentAddressNode))
+                        if (bigQuery.GetTreeNodeByIDAddress(currentGroupAddress.ID, ParentNodeID, out currentAddressNode))
                         {
                             if (currentAddressNode.IDParentTreeNode != ParentNodeID || currentAddressNode.Handle != i_Address || currentAddressNode.NodeName != currentGroupAddress.Name)
                             {
@@ -1810,7 +1810,7 @@ namespace BIG.ETS.Import
                                                 string groupName = xpGrRangIter.Current.GetAttribute("Name", "").ToString();
                                                 if (LevelNumber == 255)
                                                     groupName = "[" + xpGrRangIter.Current.GetAttribute("RangeStart", "").ToString() + " - " + xpGrRangIter.Current.GetAttribute("RangeEnd", "").ToString() + "] " + groupName;
-                                                string[] mainAddr = BIG.Static.KNX.HandleToAddress(Convert.ToInt32(xpGrRangIter.Current.GetAttribute("RangeStart", "")), LevelNumber, BIG.Static.Enum.AddressKind.GroupAddress).Split('/');
+                                                string[] mainAddr = BIG.Static.Gateways.KNX.HandleToAddress(Convert.ToInt32(xpGrRangIter.Current.GetAttribute("RangeStart", "")), LevelNumber, BIG.Static.Enum.AddressKind.GroupAddress).Split('/');
                                                 // Top-level ranges have no parent (-1) and an empty
                                                 // full name; the handle is the first '/'-separated
                                                 // part.
@@ -1829,7 +1829,7 @@ namespace BIG.ETS.Import
                                             if (LevelNumber == 255)
                                                 groupName = "[" + GroupRangeIter.Current.GetAttribute("RangeStart", "").ToString() + " - " + GroupRangeIter.Current.GetAttribute("RangeEnd", "").ToString() + "] " + groupName;
 
-                                            string ga = BIG.Static.KNX.HandleToAddress(Convert.ToInt32(GroupRangeIter.Current.GetAttribute("RangeStart", "")), LevelNumber, BIG.Static.Enum.AddressKind.GroupAddress);
+                                            string ga = BIG.Static.Gateways.KNX.HandleToAddress(Convert.ToInt32(GroupRangeIter.Current.GetAttribute("RangeStart", "")), LevelNumber, BIG.Static.Enum.AddressKind.GroupAddress);
                                             string[] mainAddr = ga.Split('/');
                                             if (createLog) bigLogger.Log((int)BIG.Static.Information.Kind.Debug, "ImportETS4Project: address: " + groupName + " - " + ga);
                                             BIGTreeNodeDB currentGroup2 = SharedFunctions.CreateNewTreeNode(groupName, Convert.ToInt32(mainAddr[0]), currentFalconGatewayInstanceGuid, -1, "", -1, this.useDB, ref bigLogger, ref bigQuery);

@@ -16,7 +16,11 @@ namespace BIG.ETS.Import
         KnxMasterNotFound = 7,
         UnknownGroupAddressStyle = 8,
         WrongPassword = 9,
-        ABBSomethingError = 10
+        ABBSomethingError = 10,
+        // Names the console's ETSImport form (037) tests for a wrong project password and for an
+        // archive that cannot be opened.
+        ETSHashPasswordMismatch = WrongPassword,
+        FileOpenException = InvalidFormat
     }
 
     public interface ImportETS

@@ -924,7 +924,7 @@ namespace BIG.ETS.Import
                     // The range start is expanded to a group address, and the token for this tree
                     // depth becomes the node handle. At depth 1, a start that expands to "2/1/0"
                     // gives handle 1.
-                    int handle = Convert.ToInt32(Gateways.KNX.HandleToAddress(Convert.ToInt32(RangeStart), (int)_groupAddressStyle, AddressKind.Group).Split('/')[AddressLevel]);
+                    int handle = Convert.ToInt32(BIG.Static.Gateways.KNX.HandleToAddress(Convert.ToInt32(RangeStart), (int)_groupAddressStyle, AddressKind.Group).Split('/')[AddressLevel]);
                     // -1 as the address id marks this as a group node, not an address leaf.
                     BIGTreeNodeDB newNode = CreateNewTreeNode(Description, handle, ParentNodeID, ParentFullName, -1);
 
@@ -981,7 +981,7 @@ namespace BIG.ETS.Import
                     newGroupAddress.Handle = Convert.ToInt32(newGroupAddress.Address);
                     if (_groupAddressStyle == ETSGroupAddressStyle.TwoLevel || _groupAddressStyle == ETSGroupAddressStyle.ThreeLevel)
                     {
-                        newGroupAddress.Address = Gateways.KNX.HandleToAddress(newGroupAddress.Handle, (int)_groupAddressStyle, AddressKind.Group);
+                        newGroupAddress.Address = BIG.Static.Gateways.KNX.HandleToAddress(newGroupAddress.Handle, (int)_groupAddressStyle, AddressKind.Group);
                     }
                     newGroupAddress.DatapointType = IteratorGroupAddress.Current.GetAttribute("DatapointType", "");
                     // If the data point type has no default device kind, the "Unknown" kind is
@@ -2205,7 +2205,7 @@ namespace BIG.ETS.Import
                         {
                             // The stored handle is expanded back to a group address, and one token
                             // of it becomes the node's new handle.
-                            string[] tokens = Gateways.KNX.HandleToAddress(Convert.ToInt32(objData["HANDLE"]), (int)_groupAddressStyle, AddressKind.Group).Split('/');
+                            string[] tokens = BIG.Static.Gateways.KNX.HandleToAddress(Convert.ToInt32(objData["HANDLE"]), (int)_groupAddressStyle, AddressKind.Group).Split('/');
                             //there are no parent
                             if (DBNull.Value.Equals(objData["ID_PARENT_TREENODE"]))
                             {

@@ -5,6 +5,7 @@ using System.Data;
 using System.Data.SqlClient;
 using BIG.Shared.Classes;
 using BIG.Static;
+using BIG.Static.Gateways;
 using BIG.Static.Enum;
 using BIG.Database;
 using BIG.Database.Classes;
@@ -66,7 +67,7 @@ namespace BIG.ETS.Import
                         strWhereClause += NewEnvironmentIDs[i].ToString();
                     }
                     strWhereClause += ")";
-                    if (BigQuery.GetEnvironmentsByWhereClause(strWhereClause, ref EnvList))
+                    if (BigQuery.GetEnvironmentsByWhereClause(strWhereClause, out EnvList))
                     {
                         for (int i = 0; i < EnvList.Count; i++)
                         {
@@ -78,7 +79,7 @@ namespace BIG.ETS.Import
                                 // When the device query returns false, the environment becomes
                                 // NotLinkedToDevice. When it returns true with an empty list, all
                                 // flags stay false and the environment becomes Automation.
-                                if (BigQuery.GetDevicesByIDEnvironment(EnvList[i].ID, ref CurrentEnvironmentDevices))
+                                if (BigQuery.GetDevicesByIDEnvironment(EnvList[i].ID, out CurrentEnvironmentDevices))
                                 {
                                     bool Thermostat = false;
                                     bool Holder = false;
@@ -674,7 +675,7 @@ namespace BIG.ETS.Import
             List<BIGAddressDB> AddressList = null;
             try
             {
-                if (BigQuery.GetAddressesByWhereClause("REQUIRE_CONFIRMATION=2", ref AddressList))
+                if (BigQuery.GetAddressesByWhereClause("REQUIRE_CONFIRMATION=2", out AddressList))
                 {
                     if (AddressList != null)
                     {
@@ -742,11 +743,11 @@ namespace BIG.ETS.Import
                 // it sits in the tree. Without an address, the parent must match as well.
                 if (AddressID > 0)
                 {
-                    DBFound = BigQuery.GetTreeNodeByHandle(InstaneGUID, Handle, false, ref NewTreeNode);
+                    DBFound = BigQuery.GetTreeNodeByHandle(InstaneGUID, Handle, false, out NewTreeNode);
                 }
                 else
                 {
-                    DBFound = BigQuery.GetTreeNodeByHandleInstanceGUIParentTreeNodeID(Handle, InstaneGUID, ParentNodeID, ref NewTreeNode);
+                    DBFound = BigQuery.GetTreeNodeByHandleInstanceGUIParentTreeNodeID(Handle, InstaneGUID, ParentNodeID, out NewTreeNode);
                 }
             }
 
@@ -783,7 +784,7 @@ namespace BIG.ETS.Import
                 TempNewTreeNode.IDParentTreeNode = ParentNodeID;
                 if (UseDB)
                 {
-                    TempNewTreeNode.SaveChanges();
+                    TempNewTreeNode.SaveChanges("");
                 }
                 NewTreeNode = TempNewTreeNode;
             }
@@ -807,7 +808,7 @@ namespace BIG.ETS.Import
                 NewTreeNode.FromETS = true;
                 NewTreeNode.InLastETSProject = true;
                 NewTreeNode.IDParentTreeNode = ParentNodeID;
-                NewTreeNode.SaveChanges();
+                NewTreeNode.SaveChanges("");
             }
 
             return NewTreeNode;
@@ -831,7 +832,7 @@ namespace BIG.ETS.Import
                 if (IDDevKindFromDevice <= 0)
                 {
                     BIGDeviceKindDB DKD = null;
-                    if (BigQuery.GetDeviceKindDefaultByIDDeviceKind(Address.IDDeviceKind, ref DKD))
+                    if (BigQuery.GetDeviceKindDefaultByIDDeviceKind(Address.IDDeviceKind, out DKD))
                     {
                         IDDeviceKind = DKD.ID;
                         if (Address.IDDeviceKind < 0)
@@ -1064,7 +1065,7 @@ namespace BIG.ETS.Import
 
                     // Without a known device kind the address is not saved and no relations are
                     // written; only a log line.
-                    if (BigQuery.GetDeviceKindByID(SendAddress.IDDeviceKind, ref DeviceKind))
+                    if (BigQuery.GetDeviceKindByID(SendAddress.IDDeviceKind, out DeviceKind))
                     {
                         if (Log)
                         {
@@ -1141,7 +1142,7 @@ namespace BIG.ETS.Import
             ErrorMessage = "";
 
             BIGAddressDB ReceiveAddress = null;
-            BigQuery.GetAddressByInstanceGUIDAndAddress(Address, InstanceGuid, ref ReceiveAddress);
+            BigQuery.GetAddressByInstanceGUIDAndAddress(Address, InstanceGuid, out ReceiveAddress);
             // When the address is not found in the instance nothing happens and ErrorMessage stays
             // empty.
             if (ReceiveAddress != null)

@@ -1,4 +1,4 @@
-namespace JALVIREN.ETS.Import
+namespace BIG.ETS.Import
 {
     /// <summary>
     /// Тип интерфейса для чтения файла проекта ETS
