@@ -85,6 +85,14 @@ namespace BIG.Database
         }
 
         /// <summary>
+        /// The valid card with this bus number, whatever its manufacturer system.
+        /// </summary>
+        public bool GetCardByCardNumber(UInt64 CardNumber, out BIGCardDB Card)
+        {
+            return GetFirstCard("CARDS.CARD_NUMBER=@CARD_NUMBER AND CARDS.VALID=1", out Card, new SqlParameter("@CARD_NUMBER", (decimal)CardNumber));
+        }
+
+        /// <summary>
         /// The valid card with this bus number in this manufacturer system.
         /// </summary>
         public bool GetCardByCardNumberAndManufacturerSystem(UInt64 CardNumber, Enum.ManufacturerSystem ManufacturerSystem, out BIGCardDB Card)

@@ -3,7 +3,6 @@ using BIG.Static;
 using System.Xml;
 using System.Xml.Linq;
 using System.Xml.XPath;
-using BIG.Logger;
 using System.Data.SqlClient;
 
 namespace BIG.Gateways.Classes
@@ -25,13 +24,13 @@ namespace BIG.Gateways.Classes
             : base(InstanceGUID, ReadSettingsFromDB, Settings) 
         {
             // Kind is assigned after the base constructor has finished.
-            this.Kind = Convert.ToInt32(BIG.Static.Enum.GatewayKind.ASSAABLOYVINGCARD); 
+            this.Kind = Convert.ToInt32(BIG.Static.Enum.GatewayKind.AssaAbloy); 
         }
 
         public AssaAbloyVingCardGatewaySettings(XElement GatewaySettings)
             : base(GatewaySettings)
         {
-            this.Kind = Convert.ToInt32(BIG.Static.Enum.GatewayKind.ASSAABLOYVINGCARD);
+            this.Kind = Convert.ToInt32(BIG.Static.Enum.GatewayKind.AssaAbloy);
         }
 
         protected override void LoadAdvancedSettings(XElement GatewaySettings)

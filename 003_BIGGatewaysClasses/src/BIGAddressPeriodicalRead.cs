@@ -65,7 +65,7 @@ namespace BIG.Gateways.Classes
         /// <summary>
         /// The priority
         /// </summary>
-        private BIG.Static.Enum.Priority priority = Priority.Normal;
+        private BIG.Static.Enum.Priority priority = Priority.PriorityHigh;
 
         /// <summary>
         /// The client instance GUIDs
@@ -174,6 +174,11 @@ namespace BIG.Gateways.Classes
                 priority = value;
             }
         }
+
+        /// <summary>
+        /// Modbus range the address belongs to (-1: none); one entry then reads the whole range.
+        /// </summary>
+        public int ModbusRangeID { get; set; } = -1;
 
         /// <summary>
         /// Adds a client instance, or lowers its read timing if it is already registered with a greater one.

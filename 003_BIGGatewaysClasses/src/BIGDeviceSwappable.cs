@@ -1,4 +1,5 @@
 using BIG.Static;
+using Enum = BIG.Static.Enum;
 
 namespace BIG.Gateways.Classes
 {
@@ -30,7 +31,7 @@ namespace BIG.Gateways.Classes
         public int WaitTimeTryingToReconnectToPrimary = 60000;
 
         //Strategy to be applied to return to connect to primary device
-        public Enum.DeviceSwapReturnStrategy SwapReturnStrategy = Enum.DeviceSwapReturnStrategy.primaryDevice;
+        public Enum.DeviceSwapReturnStrategy SwapReturnStrategy = Enum.DeviceSwapReturnStrategy.SecondaryToPrimary;
 
 
         /// <summary>
@@ -123,13 +124,13 @@ namespace BIG.Gateways.Classes
 
                             switch (SwapReturnStrategy)
                             {
-                                case Enum.DeviceSwapReturnStrategy.always:
+                                case Enum.DeviceSwapReturnStrategy.TwoPrimary:
 
                                     break;
-                                case Enum.DeviceSwapReturnStrategy.manual:
+                                case Enum.DeviceSwapReturnStrategy.Manual:
 
                                     break;
-                                case Enum.DeviceSwapReturnStrategy.primaryDevice:
+                                case Enum.DeviceSwapReturnStrategy.SecondaryToPrimary:
                                     
                                     //Start task to try to return to the primary device
                                     if (timerReconnectToPrimaryDevice == null)
@@ -157,13 +158,13 @@ namespace BIG.Gateways.Classes
                             // address instead of wrapping to the primary.
                             switch (SwapReturnStrategy)
                             {
-                                case Enum.DeviceSwapReturnStrategy.always:
+                                case Enum.DeviceSwapReturnStrategy.TwoPrimary:
                                     _indexCurrentPhysicalAddress = _newConnectionIndex;
                                     break;
-                                case Enum.DeviceSwapReturnStrategy.manual:
+                                case Enum.DeviceSwapReturnStrategy.Manual:
 
                                     break;
-                                case Enum.DeviceSwapReturnStrategy.primaryDevice:
+                                case Enum.DeviceSwapReturnStrategy.SecondaryToPrimary:
 
                                     break;
                             }

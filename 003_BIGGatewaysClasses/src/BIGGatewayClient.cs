@@ -854,7 +854,7 @@ namespace BIG.Gateways.Classes
 
             BIG.Static.Enum.InfoLevel ReceivedInfoLevel=BIG.Static.Enum.InfoLevel.Info;
             BIG.Static.Enum.Priority ReceivedPriority= BIG.Static.Enum.Priority.Low;
-            BIG.Static.Enum.UpdateCase ReceivedUpdateCase=BIG.Static.Enum.UpdateCase.Timing;
+            BIG.Static.Enum.UpdateCase ReceivedUpdateCase=BIG.Static.Enum.UpdateCase.UpdateCase_Read;
 
             int ReceivedGatewayErrorCode = 0;
             DateTime ReceivedDateTime = new DateTime();
@@ -956,7 +956,7 @@ namespace BIG.Gateways.Classes
                                                 else {
                                                     tempWaitingInstanceGUID = ReceivedInstanceGUID;
                                                 }
-                                                if (_waitingAddress == ReceivedAddress && _waitingInstanceGUID == tempWaitingInstanceGUID && ReceivedUpdateCase == BIG.Static.Enum.UpdateCase.AfterReadOperation && _functionWaitEvent == _READ_WAITING)
+                                                if (_waitingAddress == ReceivedAddress && _waitingInstanceGUID == tempWaitingInstanceGUID && ReceivedUpdateCase == BIG.Static.Enum.UpdateCase.UpdateCase_Response && _functionWaitEvent == _READ_WAITING)
                                                 {
                                                     _globalResultEvent.Result = true;
                                                     _globalResultEvent.Address = ReceivedAddress;
@@ -1115,8 +1115,8 @@ namespace BIG.Gateways.Classes
                 RequiredOperation RO= new RequiredOperation();
                 RO.Message = message;
                 RO.MessageID = MessageID;
-                RO.OperationResult = Static.Enum.OperationResult.WaitingSend;
-                RO.OperationKind = Static.Enum.OperationKind.AddressLog;
+                RO.OperationResult = Static.Enum.OperationResult.OperationResult_Enqueued;
+                RO.OperationKind = Static.Enum.OperationKind.OperationKind_AddressLog;
                 RO.InstanceGUID = InstanceGUID;
                 RO.Address = Address;
                 RO.Value = Value;
@@ -1139,7 +1139,7 @@ namespace BIG.Gateways.Classes
 
                     // The item is marked as waiting for confirmation before it is even sent. The
                     // send thread changes it to Sending or GatewayError and then removes it.
-                    RO.OperationResult = BIG.Static.Enum.OperationResult.WaitingConfirmation;
+                    RO.OperationResult = BIG.Static.Enum.OperationResult.OperationResult_WaitingResponse;
                     _requiredOperationsToSend.Add(RO);
                     // The list is kept sorted, which is relied on because the send thread looks
                     // only at index 0. The ordering comes from RequiredOperation's own comparison.
@@ -1178,8 +1178,8 @@ namespace BIG.Gateways.Classes
                 RequiredOperation RO = new RequiredOperation();
                 RO.Message = message;
                 RO.MessageID = MessageID;
-                RO.OperationResult = BIG.Static.Enum.OperationResult.WaitingSend;
-                RO.OperationKind = Static.Enum.OperationKind.ResetAddressLog;
+                RO.OperationResult = BIG.Static.Enum.OperationResult.OperationResult_Enqueued;
+                RO.OperationKind = Static.Enum.OperationKind.OperationKind_ResetAddressLog;
                 RO.InstanceGUID = InstanceGUID;
                 RO.Address = Address;
 
@@ -1197,7 +1197,7 @@ namespace BIG.Gateways.Classes
                     }
 
 
-                    RO.OperationResult = BIG.Static.Enum.OperationResult.WaitingConfirmation;
+                    RO.OperationResult = BIG.Static.Enum.OperationResult.OperationResult_WaitingResponse;
                     _requiredOperationsToSend.Add(RO);
                     _requiredOperationsToSend.Sort();
                 }
@@ -1231,8 +1231,8 @@ namespace BIG.Gateways.Classes
                 RequiredOperation RO = new RequiredOperation();
                 RO.Message = message;
                 RO.MessageID = MessageID;
-                RO.OperationResult = BIG.Static.Enum.OperationResult.WaitingSend;
-                RO.OperationKind = Static.Enum.OperationKind.SetAddressReadInterval;
+                RO.OperationResult = BIG.Static.Enum.OperationResult.OperationResult_Enqueued;
+                RO.OperationKind = Static.Enum.OperationKind.OperationKind_SetAddressReadInterval;
                 RO.InstanceGUID = InstanceGUID;
                 RO.Address = Address;
                 RO.Value = Value;
@@ -1251,7 +1251,7 @@ namespace BIG.Gateways.Classes
                     }
 
 
-                    RO.OperationResult = BIG.Static.Enum.OperationResult.WaitingConfirmation;
+                    RO.OperationResult = BIG.Static.Enum.OperationResult.OperationResult_WaitingResponse;
                     _requiredOperationsToSend.Add(RO);
                     _requiredOperationsToSend.Sort();
                 }
@@ -1284,8 +1284,8 @@ namespace BIG.Gateways.Classes
                 RequiredOperation RO = new RequiredOperation();
                 RO.Message = message;
                 RO.MessageID = MessageID;
-                RO.OperationResult = BIG.Static.Enum.OperationResult.WaitingSend;
-                RO.OperationKind = Static.Enum.OperationKind.ResetAddressReadInterval;
+                RO.OperationResult = BIG.Static.Enum.OperationResult.OperationResult_Enqueued;
+                RO.OperationKind = Static.Enum.OperationKind.OperationKind_ResetAddressReadInterval;
                 RO.InstanceGUID = InstanceGUID;
                 RO.Address = Address;
 
@@ -1303,7 +1303,7 @@ namespace BIG.Gateways.Classes
                     }
 
 
-                    RO.OperationResult = BIG.Static.Enum.OperationResult.WaitingConfirmation;
+                    RO.OperationResult = BIG.Static.Enum.OperationResult.OperationResult_WaitingResponse;
                     _requiredOperationsToSend.Add(RO);
                     _requiredOperationsToSend.Sort();
                 }
@@ -1335,7 +1335,7 @@ namespace BIG.Gateways.Classes
                 RequiredOperation RO = new RequiredOperation();
                 RO.Message = message;
                 RO.MessageID = MessageID;
-                RO.OperationResult = BIG.Static.Enum.OperationResult.WaitingSend;
+                RO.OperationResult = BIG.Static.Enum.OperationResult.OperationResult_Enqueued;
                 RO.OperationKind = Static.Enum.OperationKind.Write;
                 RO.InstanceGUID = InstanceGUID;
                 RO.Address = Address;
@@ -1358,7 +1358,7 @@ namespace BIG.Gateways.Classes
                     }
 
 
-                    RO.OperationResult = BIG.Static.Enum.OperationResult.WaitingConfirmation;
+                    RO.OperationResult = BIG.Static.Enum.OperationResult.OperationResult_WaitingResponse;
                     _requiredOperationsToSend.Add(RO);
                     _requiredOperationsToSend.Sort();
                 }
@@ -1450,10 +1450,10 @@ namespace BIG.Gateways.Classes
                 RequiredOperation RO = new RequiredOperation();
                 RO.Message = message;
                 RO.MessageID = MessageID;
-                RO.OperationResult = BIG.Static.Enum.OperationResult.WaitingSend;
+                RO.OperationResult = BIG.Static.Enum.OperationResult.OperationResult_Enqueued;
                 // Both StartPeriodicalRead and EndPeriodicalRead are queued as Read operations
                 // with no single address. The address list travels only inside the message.
-                RO.OperationKind = Static.Enum.OperationKind.Read;
+                RO.OperationKind = Static.Enum.OperationKind.OperationKind_Read;
                 RO.InstanceGUID = InstanceGUID;
                 RO.Address = "";
                 RO.Value = "";
@@ -1475,7 +1475,7 @@ namespace BIG.Gateways.Classes
                     }
 
 
-                    RO.OperationResult = BIG.Static.Enum.OperationResult.WaitingConfirmation;
+                    RO.OperationResult = BIG.Static.Enum.OperationResult.OperationResult_WaitingResponse;
                     _requiredOperationsToSend.Add(RO);
                     _requiredOperationsToSend.Sort();
                 }
@@ -1510,8 +1510,8 @@ namespace BIG.Gateways.Classes
                 RequiredOperation RO = new RequiredOperation();
                 RO.Message = message;
                 RO.MessageID = MessageID;
-                RO.OperationResult = BIG.Static.Enum.OperationResult.WaitingSend;
-                RO.OperationKind = Static.Enum.OperationKind.Read;
+                RO.OperationResult = BIG.Static.Enum.OperationResult.OperationResult_Enqueued;
+                RO.OperationKind = Static.Enum.OperationKind.OperationKind_Read;
                 RO.InstanceGUID = InstanceGUID;
                 RO.Address = "";
                 RO.Value = "";
@@ -1530,7 +1530,7 @@ namespace BIG.Gateways.Classes
                     }
 
 
-                    RO.OperationResult = BIG.Static.Enum.OperationResult.WaitingConfirmation;
+                    RO.OperationResult = BIG.Static.Enum.OperationResult.OperationResult_WaitingResponse;
                     _requiredOperationsToSend.Add(RO);
                     _requiredOperationsToSend.Sort();
                 }
@@ -1563,8 +1563,8 @@ namespace BIG.Gateways.Classes
                 RequiredOperation RO = new RequiredOperation();
                 RO.Message = message;
                 RO.MessageID = MessageID;
-                RO.OperationResult = BIG.Static.Enum.OperationResult.WaitingSend;
-                RO.OperationKind = Static.Enum.OperationKind.Read;
+                RO.OperationResult = BIG.Static.Enum.OperationResult.OperationResult_Enqueued;
+                RO.OperationKind = Static.Enum.OperationKind.OperationKind_Read;
                 RO.InstanceGUID = InstanceGUID;
                 RO.Address = Address;
                 RO.Value = "";
@@ -1583,7 +1583,7 @@ namespace BIG.Gateways.Classes
                     }
 
 
-                    RO.OperationResult = BIG.Static.Enum.OperationResult.WaitingConfirmation;
+                    RO.OperationResult = BIG.Static.Enum.OperationResult.OperationResult_WaitingResponse;
                     _requiredOperationsToSend.Add(RO);
                     _requiredOperationsToSend.Sort();
                 }
@@ -1617,8 +1617,8 @@ namespace BIG.Gateways.Classes
                 RequiredOperation RO = new RequiredOperation();
                 RO.Message = message;
                 RO.MessageID = MessageID;
-                RO.OperationResult = BIG.Static.Enum.OperationResult.WaitingSend;
-                RO.OperationKind = Static.Enum.OperationKind.Login;
+                RO.OperationResult = BIG.Static.Enum.OperationResult.OperationResult_Enqueued;
+                RO.OperationKind = Static.Enum.OperationKind.OperationKind_Login;
                 RO.InstanceGUID = InstanceGUID;
                 RO.Address = "";
                 RO.Value = "";
@@ -1637,7 +1637,7 @@ namespace BIG.Gateways.Classes
                     }
 
 
-                    RO.OperationResult = BIG.Static.Enum.OperationResult.WaitingConfirmation;
+                    RO.OperationResult = BIG.Static.Enum.OperationResult.OperationResult_WaitingResponse;
                     _requiredOperationsToSend.Add(RO);
                     _requiredOperationsToSend.Sort();
                 }
@@ -1672,8 +1672,8 @@ namespace BIG.Gateways.Classes
                 RequiredOperation RO = new RequiredOperation();
                 RO.Message = message;
                 RO.MessageID = MessageID;
-                RO.OperationResult = BIG.Static.Enum.OperationResult.WaitingSend;
-                RO.OperationKind = Static.Enum.OperationKind.Logout;
+                RO.OperationResult = BIG.Static.Enum.OperationResult.OperationResult_Enqueued;
+                RO.OperationKind = Static.Enum.OperationKind.OperationKind_Logout;
                 RO.InstanceGUID = InstanceGUID;
                 RO.Address = "";
                 RO.Value = "";
@@ -1692,7 +1692,7 @@ namespace BIG.Gateways.Classes
                     }
 
                     
-                    RO.OperationResult = BIG.Static.Enum.OperationResult.WaitingConfirmation;
+                    RO.OperationResult = BIG.Static.Enum.OperationResult.OperationResult_WaitingResponse;
                     _requiredOperationsToSend.Add(RO);
                     _requiredOperationsToSend.Sort();
                 }
@@ -1733,8 +1733,8 @@ namespace BIG.Gateways.Classes
                 RequiredOperation RO = new RequiredOperation();
                 RO.Message = Message;
                 RO.MessageID = MessageID;
-                RO.OperationResult = BIG.Static.Enum.OperationResult.WaitingSend;
-                RO.OperationKind = Static.Enum.OperationKind.GetInfo;
+                RO.OperationResult = BIG.Static.Enum.OperationResult.OperationResult_Enqueued;
+                RO.OperationKind = Static.Enum.OperationKind.OperationKind_GetGatewayInfo;
                 RO.InstanceGUID = InstanceGUID;
                 RO.Address = "";
                 RO.Value = "";
@@ -1753,7 +1753,7 @@ namespace BIG.Gateways.Classes
                     }
 
 
-                    RO.OperationResult = BIG.Static.Enum.OperationResult.WaitingConfirmation;
+                    RO.OperationResult = BIG.Static.Enum.OperationResult.OperationResult_WaitingResponse;
                     _requiredOperationsToSend.Add(RO);
                     _requiredOperationsToSend.Sort();
                 }
@@ -1791,8 +1791,8 @@ namespace BIG.Gateways.Classes
                 RequiredOperation RO = new RequiredOperation();
                 RO.Message = message;
                 RO.MessageID = MessageID;
-                RO.OperationResult = BIG.Static.Enum.OperationResult.WaitingSend;
-                RO.OperationKind = Static.Enum.OperationKind.WriteSetup;
+                RO.OperationResult = BIG.Static.Enum.OperationResult.OperationResult_Enqueued;
+                RO.OperationKind = Static.Enum.OperationKind.OperationKind_WriteSetup;
                 RO.InstanceGUID = InstanceGUID;
                 RO.Address = "";
                 RO.Value = "";
@@ -1811,7 +1811,7 @@ namespace BIG.Gateways.Classes
                     }
 
 
-                    RO.OperationResult = BIG.Static.Enum.OperationResult.WaitingConfirmation;
+                    RO.OperationResult = BIG.Static.Enum.OperationResult.OperationResult_WaitingResponse;
                     _requiredOperationsToSend.Add(RO);
                     _requiredOperationsToSend.Sort();
                 }
@@ -1850,8 +1850,8 @@ namespace BIG.Gateways.Classes
                 RequiredOperation RO = new RequiredOperation();
                 RO.Message = message;
                 RO.MessageID = MessageID;
-                RO.OperationResult = BIG.Static.Enum.OperationResult.WaitingSend;
-                RO.OperationKind = Static.Enum.OperationKind.ReloadSettings;
+                RO.OperationResult = BIG.Static.Enum.OperationResult.OperationResult_Enqueued;
+                RO.OperationKind = Static.Enum.OperationKind.OperationKind_ReloadSettings;
                 RO.InstanceGUID = InstanceGUID;
                 RO.Address = "";
                 RO.Value = "";
@@ -1870,7 +1870,7 @@ namespace BIG.Gateways.Classes
                     }
 
                     
-                    RO.OperationResult = BIG.Static.Enum.OperationResult.WaitingConfirmation;
+                    RO.OperationResult = BIG.Static.Enum.OperationResult.OperationResult_WaitingResponse;
                     _requiredOperationsToSend.Add(RO);
                     _requiredOperationsToSend.Sort();
                 }
@@ -1908,8 +1908,8 @@ namespace BIG.Gateways.Classes
                 RequiredOperation RO = new RequiredOperation();
                 RO.Message = message;
                 RO.MessageID = MessageID;
-                RO.OperationResult = BIG.Static.Enum.OperationResult.WaitingSend;
-                RO.OperationKind = Static.Enum.OperationKind.ReloadConfig;
+                RO.OperationResult = BIG.Static.Enum.OperationResult.OperationResult_Enqueued;
+                RO.OperationKind = Static.Enum.OperationKind.OperationKind_ReloadConfig;
                 RO.InstanceGUID = InstanceGUID;
                 RO.Address = "";
                 RO.Value = "";
@@ -1928,7 +1928,7 @@ namespace BIG.Gateways.Classes
                     }
 
                     
-                    RO.OperationResult = BIG.Static.Enum.OperationResult.WaitingConfirmation;
+                    RO.OperationResult = BIG.Static.Enum.OperationResult.OperationResult_WaitingResponse;
                     _requiredOperationsToSend.Add(RO);
                     _requiredOperationsToSend.Sort();
                 }
@@ -1966,8 +1966,8 @@ namespace BIG.Gateways.Classes
                 RequiredOperation RO = new RequiredOperation();
                 RO.Message = message;
                 RO.MessageID = MessageID;
-                RO.OperationResult = BIG.Static.Enum.OperationResult.WaitingSend;
-                RO.OperationKind = Static.Enum.OperationKind.PingDevice;
+                RO.OperationResult = BIG.Static.Enum.OperationResult.OperationResult_Enqueued;
+                RO.OperationKind = Static.Enum.OperationKind.OperationKind_PingDevices;
                 RO.InstanceGUID = InstanceGUID;
                 RO.Address = "";
                 RO.Value = DevicesToPing;
@@ -1985,7 +1985,7 @@ namespace BIG.Gateways.Classes
                         tmpInd = _requiredOperationsToSend.FindIndex(tmpRO => tmpRO.TimeToSend == RO.TimeToSend);
                     }
                     
-                    RO.OperationResult = BIG.Static.Enum.OperationResult.WaitingConfirmation;
+                    RO.OperationResult = BIG.Static.Enum.OperationResult.OperationResult_WaitingResponse;
                     _requiredOperationsToSend.Add(RO);
                     _requiredOperationsToSend.Sort();
                 }
@@ -2023,8 +2023,8 @@ namespace BIG.Gateways.Classes
                 RequiredOperation RO = new RequiredOperation();
                 RO.Message = message;
                 RO.MessageID = MessageID;
-                RO.OperationResult = BIG.Static.Enum.OperationResult.WaitingSend;
-                RO.OperationKind = Static.Enum.OperationKind.RefreshAddressesReadLog;
+                RO.OperationResult = BIG.Static.Enum.OperationResult.OperationResult_Enqueued;
+                RO.OperationKind = Static.Enum.OperationKind.OperationKind_RefreshAddressesReadLog;
                 RO.InstanceGUID = InstanceGUID;
                 RO.Address = "";
                 RO.Value = "";
@@ -2043,7 +2043,7 @@ namespace BIG.Gateways.Classes
                     }
 
 
-                    RO.OperationResult = BIG.Static.Enum.OperationResult.WaitingConfirmation;
+                    RO.OperationResult = BIG.Static.Enum.OperationResult.OperationResult_WaitingResponse;
                     _requiredOperationsToSend.Add(RO);
                     _requiredOperationsToSend.Sort();
                 }
@@ -2081,8 +2081,8 @@ namespace BIG.Gateways.Classes
                 RequiredOperation RO = new RequiredOperation();
                 RO.Message = message;
                 RO.MessageID = MessageID;
-                RO.OperationResult = BIG.Static.Enum.OperationResult.WaitingSend;
-                RO.OperationKind = Static.Enum.OperationKind.RefreshReadLogSettings;
+                RO.OperationResult = BIG.Static.Enum.OperationResult.OperationResult_Enqueued;
+                RO.OperationKind = Static.Enum.OperationKind.OperationKind_RefreshReadLogSettings;
                 RO.InstanceGUID = InstanceGUID;
                 RO.Address = "";
                 RO.Value = "";
@@ -2101,7 +2101,7 @@ namespace BIG.Gateways.Classes
                     }
 
 
-                    RO.OperationResult = BIG.Static.Enum.OperationResult.WaitingConfirmation;
+                    RO.OperationResult = BIG.Static.Enum.OperationResult.OperationResult_WaitingResponse;
                     _requiredOperationsToSend.Add(RO);
                     _requiredOperationsToSend.Sort();
                 }
@@ -2139,8 +2139,8 @@ namespace BIG.Gateways.Classes
                 RequiredOperation RO = new RequiredOperation();
                 RO.Message = message;
                 RO.MessageID = MessageID;
-                RO.OperationResult = BIG.Static.Enum.OperationResult.WaitingSend;
-                RO.OperationKind = Static.Enum.OperationKind.DeleteAll;
+                RO.OperationResult = BIG.Static.Enum.OperationResult.OperationResult_Enqueued;
+                RO.OperationKind = Static.Enum.OperationKind.OperationKind_DeleteAllAddresses;
                 RO.InstanceGUID = InstanceGUID;
                 RO.Address = "";
                 RO.Value = "";
@@ -2159,7 +2159,7 @@ namespace BIG.Gateways.Classes
                     }
 
 
-                    RO.OperationResult = BIG.Static.Enum.OperationResult.WaitingConfirmation;
+                    RO.OperationResult = BIG.Static.Enum.OperationResult.OperationResult_WaitingResponse;
                     _requiredOperationsToSend.Add(RO);
                     _requiredOperationsToSend.Sort();
                 }
@@ -2212,7 +2212,7 @@ namespace BIG.Gateways.Classes
                                                         byte[] myWriteBuffer = new byte[2048];
                                                         myWriteBuffer = System.Text.Encoding.UTF8.GetBytes(_requiredOperationsToSend[0].Message);
                                                         _tcpClient.GetStream().Write(myWriteBuffer, 0, myWriteBuffer.Length);
-                                                        _requiredOperationsToSend[0].OperationResult = BIG.Static.Enum.OperationResult.Sending;
+                                                        _requiredOperationsToSend[0].OperationResult = BIG.Static.Enum.OperationResult.OperationResult_WaitingResponse;
                                                     }
                                                     catch (Exception ex)
                                                     {
@@ -2221,13 +2221,13 @@ namespace BIG.Gateways.Classes
                                                                                                     "NACK",
                                                                                                     READWRITE_WAITING_ERROR_CODE_EXCEPTION,
                                                                                                     ex.Message,"" );
-                                                        _requiredOperationsToSend[0].OperationResult = BIG.Static.Enum.OperationResult.GatewayError;
+                                                        _requiredOperationsToSend[0].OperationResult = BIG.Static.Enum.OperationResult.OperationResult_NACK;
                                                     }
                                                 }
                                                 else
                                                 {
                                                     SendEventOnGatewayClientConfirmationMessage(_requiredOperationsToSend[0].MessageID, _requiredOperationsToSend[0].InstanceGUID, "NACK", READWRITE_WAITING_ERROR_CODE_CONNECTION_CLOSED, READWRITE_WAITING_ERROR_CODE_CONNECTION_CLOSED_DESC,"");
-                                                    _requiredOperationsToSend[0].OperationResult = BIG.Static.Enum.OperationResult.GatewayError;
+                                                    _requiredOperationsToSend[0].OperationResult = BIG.Static.Enum.OperationResult.OperationResult_NACK;
                                                 }
 
                                             }

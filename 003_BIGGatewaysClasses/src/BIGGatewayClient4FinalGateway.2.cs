@@ -5,8 +5,6 @@ using BIG.Database;
 using BIG.Database.Classes;
 using BIG.Shared.Classes;
 using BIG.Static;
-using BIG.TCPClasses.Abstract;
-using BIG.TCPClasses.Time;
 using Enum = BIG.Static.Enum;
 
 namespace BIG.Gateways.Classes
@@ -521,7 +519,7 @@ namespace BIG.Gateways.Classes
             // DomusStandalone also drops per-device diagnostic variables. LIKE '%/Name' matches
             // that suffix under any device address, so "1.1.5/SerialNumber" is removed too. Each
             // pair again deletes tree nodes before addresses.
-            if (this.gatewayKind == Enum.GatewayKind.DomusStandalone)
+            if (this.gatewayKind == Enum.GatewayKind.KNX)
             {
                 SQLs.Add(
                     $"DELETE FROM TREENODES WHERE INSTANCEGUID='{this.instanceGUID}' AND ID_ADDRESS IN (SELECT ID FROM ADDRESSES WHERE INSTANCEGUID='{this.instanceGUID}' AND [ADDRESS] LIKE '%/MaskVersion');");
@@ -572,14 +570,14 @@ namespace BIG.Gateways.Classes
                 SQLs.Add(
                     $"DELETE FROM ADDRESSES WHERE INSTANCEGUID='{this.instanceGUID}' AND ADDRESS LIKE '%/RunState2';");
             }
-            else if (this.gatewayKind == Enum.GatewayKind.KNX_ROUTER)
+            else if (this.gatewayKind == Enum.GatewayKind.CISA)
             {
                 // For KNX_ROUTER, every tree node and address of this instance is removed, not
                 // only the listed ones.
                 SQLs.Add($"DELETE FROM TREENODES WHERE INSTANCEGUID='{this.instanceGUID}';");
                 SQLs.Add($"DELETE FROM ADDRESSES WHERE INSTANCEGUID='{this.instanceGUID}';");
             }
-            else if (this.gatewayKind == Enum.GatewayKind.WATCHDOG)
+            else if (this.gatewayKind == Enum.GatewayKind.DormaKabaSaflokSystem6000)
             {
                 // WATCHDOG likewise clears all tree nodes and addresses of the instance.
                 SQLs.Add($"DELETE FROM TREENODES WHERE INSTANCEGUID='{this.instanceGUID}';");
@@ -614,7 +612,7 @@ namespace BIG.Gateways.Classes
                     this.CreateVariableAddress(ref BIGQuery,
                         Devices[i].PhysicalAddress,
                         MiddleConnectedName,
-                        "", Devices[i].GetCustomDescription() + " - Reachable", DevicekindBoolean, this.instanceGUID,
+                        "", Devices[i].GetCustomDescription(0) + " - Reachable", DevicekindBoolean, this.instanceGUID,
                         true, IdParentConnected, "Variables.Reachable");
                 }
             }

@@ -37,7 +37,7 @@ namespace BIG.Gateways.Classes
             // when the version is 143 or lower. A failed read removes them whatever dbversion
             // holds, because the || checks the result of GetDBVersion first.
             int dbversion = 0;
-            if (!BIGQuery.GetDBVersion(ref dbversion) || dbversion <= 143)
+            if (!BIGQuery.GetDBVersion(out dbversion) || dbversion <= 143)
                 RemoveVariablesAddressesAndTreeNodes(ref BIGQuery);
 
             //Alarms
@@ -221,7 +221,7 @@ namespace BIG.Gateways.Classes
             // GTW540 gets three folders, Read, Data and Command, at parent 0 beside the Variables
             // folder rather than inside it. Their node, leaf and folder names are literal strings,
             // not the Main and Middle names used above.
-            if (gatewayKind == Static.Enum.GatewayKind.GTW540)
+            if (gatewayKind == Static.Enum.GatewayKind.CISA)
             {
                 int _defReadFolderTreeNodeID = this.GetVariablesFolderTreeNodeID(ref BIGQuery,
                                                                "Read", //TreeNodeName
@@ -340,7 +340,7 @@ namespace BIG.Gateways.Classes
                                       true, //EnabledBIGQueryBindingManagement
                                       _defCmdFolderTreeNodeID);
             }
-            else if (gatewayKind == Static.Enum.GatewayKind.GTW340)
+            else if (gatewayKind == Static.Enum.GatewayKind.DormaKabaSaflokSystem6000)
             {
                 // GTW340 has only the Command folder, again at parent 0. It uses the same folder
                 // and node name as GTW540, and only one of the two branches runs for a given
@@ -395,7 +395,7 @@ namespace BIG.Gateways.Classes
                                       true, //EnabledBIGQueryBindingManagement
                                       _defCmdFolderTreeNodeID);
             }
-            else if (gatewayKind == Static.Enum.GatewayKind.VA000 || gatewayKind == Static.Enum.GatewayKind.GTW400)
+            else if (gatewayKind == Static.Enum.GatewayKind.MifareCardPrg || gatewayKind == Static.Enum.GatewayKind.MelvetoWCPCardPrg)
             {
                 // VA000 and GTW400 variables have an empty leaf name and go straight into the
                 // Variables folder, so each one is addressed by its node name alone.
@@ -464,7 +464,7 @@ namespace BIG.Gateways.Classes
                                       true, //EnabledBIGQueryBindingManagement
                                       VariablesFolderTreeNodeID);
             }
-            else if (gatewayKind == Static.Enum.GatewayKind.GUI000)
+            else if (gatewayKind == Static.Enum.GatewayKind.CardPrg5577)
             {
                 // GUI000 shares AC_CARDDATA with VA000 and GTW400 and adds AC_CARDDATA_SERIAL, in
                 // the same flat layout.
@@ -487,7 +487,7 @@ namespace BIG.Gateways.Classes
                                       true, //EnabledBIGQueryBindingManagement
                                       VariablesFolderTreeNodeID);
             }
-            else if (gatewayKind == Static.Enum.GatewayKind.BAC000)
+            else if (gatewayKind == Static.Enum.GatewayKind.BACNET)
             {
                 // All four BACnet variables share node "BACNET" and leaf "0". Only DeviceAddress
                 // differs between them, so that field is what keeps them apart. WhoIs and
@@ -536,7 +536,7 @@ namespace BIG.Gateways.Classes
             // string. Doubling every single quote keeps the value inside the SQL string literal.
             // If the query reports failure, nothing below runs: no device-info folders and no
             // Reachable variables are made.
-            if (BIGQuery.GetDevicesByWhereClause("DEVICES.INSTANCEGUID='" + (instanceGUID + "").Replace("'", "''") + "'", ref _bgwdevices))
+            if (BIGQuery.GetDevicesByWhereClause("DEVICES.INSTANCEGUID='" + (instanceGUID + "").Replace("'", "''") + "'", out _bgwdevices))
             {
                 // The folder IDs start at 0. Outside KNXF7 only the Reachable one is assigned. The
                 // others are read only inside the KNXF7 branch of the loop, where they have been
@@ -556,7 +556,7 @@ namespace BIG.Gateways.Classes
                 int _defAssoVersionTreeNodeID = 0;
                 // KNXF7 gets a DeviceInfo folder under Variables, with one subfolder per device
                 // property. These folders are made even when the device list is empty.
-                if (gatewayKind == Static.Enum.GatewayKind.KNXF7)
+                if (gatewayKind == Static.Enum.GatewayKind.KNX)
                 {
                     // Each property folder is named by the same Middle name that becomes the leaf
                     // of the matching per-device variable in the loop below.
@@ -634,7 +634,7 @@ namespace BIG.Gateways.Classes
                 // PhysicalAddress when it answers Connected reads.
                 for (int b = 0; b < _bgwdevices.Count; b++)
                 {
-                    if (gatewayKind == Static.Enum.GatewayKind.KNXF7)
+                    if (gatewayKind == Static.Enum.GatewayKind.KNX)
                     {
                         // Each description is the device's custom description followed by the
                         // property name. For example, a custom description "Hall light" gives
@@ -643,7 +643,7 @@ namespace BIG.Gateways.Classes
                                               _bgwdevices[b].PhysicalAddress, //UserNodeName
                                               MiddleConnectedName, //UserLeafName
                                               "", //DeviceAddress
-                                              _bgwdevices[b].GetCustomDescription() + " - Reachable", //UserDescription
+                                              _bgwdevices[b].GetCustomDescription(0) + " - Reachable", //UserDescription
                                               DevicekindBoolean, //DeviceKind
                                               instanceGUID, //InstanceGUID
                                               true, //EnabledBIGQueryBindingManagement
@@ -653,7 +653,7 @@ namespace BIG.Gateways.Classes
                                               _bgwdevices[b].PhysicalAddress, //UserNodeName
                                               MiddleProgrammingModeName, //UserLeafName
                                               "", //DeviceAddress
-                                              _bgwdevices[b].GetCustomDescription() + " - ProgrammingMode", //UserDescription
+                                              _bgwdevices[b].GetCustomDescription(0) + " - ProgrammingMode", //UserDescription
                                               DevicekindBoolean, //DeviceKind
                                               instanceGUID, //InstanceGUID
                                               true, //EnabledBIGQueryBindingManagement
@@ -663,7 +663,7 @@ namespace BIG.Gateways.Classes
                                               _bgwdevices[b].PhysicalAddress, //UserNodeName
                                               MiddleMaskVersionName, //UserLeafName
                                               "", //DeviceAddress
-                                              _bgwdevices[b].GetCustomDescription() + " - MaskVersion", //UserDescription
+                                              _bgwdevices[b].GetCustomDescription(0) + " - MaskVersion", //UserDescription
                                               DevicekindString, //DeviceKind
                                               instanceGUID, //InstanceGUID
                                               true, //EnabledBIGQueryBindingManagement
@@ -673,7 +673,7 @@ namespace BIG.Gateways.Classes
                                               _bgwdevices[b].PhysicalAddress, //UserNodeName
                                               MiddleOrderNumberName, //UserLeafName
                                               "", //DeviceAddress
-                                              _bgwdevices[b].GetCustomDescription() + " - OrderNumber", //UserDescription
+                                              _bgwdevices[b].GetCustomDescription(0) + " - OrderNumber", //UserDescription
                                               DevicekindString, //DeviceKind
                                               instanceGUID, //InstanceGUID
                                               true, //EnabledBIGQueryBindingManagement
@@ -683,7 +683,7 @@ namespace BIG.Gateways.Classes
                                               _bgwdevices[b].PhysicalAddress, //UserNodeName
                                               MiddleSerialNumberName, //UserLeafName
                                               "", //DeviceAddress
-                                              _bgwdevices[b].GetCustomDescription() + " - SerialNumber", //UserDescription
+                                              _bgwdevices[b].GetCustomDescription(0) + " - SerialNumber", //UserDescription
                                               DevicekindString, //DeviceKind
                                               instanceGUID, //InstanceGUID
                                               true, //EnabledBIGQueryBindingManagement
@@ -696,7 +696,7 @@ namespace BIG.Gateways.Classes
                                               _bgwdevices[b].PhysicalAddress, //UserNodeName
                                               MiddleAddressTableLoadStateName, //UserLeafName
                                               "", //DeviceAddress
-                                              _bgwdevices[b].GetCustomDescription() + " - AddressTableLoadState", //UserDescription
+                                              _bgwdevices[b].GetCustomDescription(0) + " - AddressTableLoadState", //UserDescription
                                               DevicekindInt, //DeviceKind
                                               instanceGUID, //InstanceGUID
                                               true, //EnabledBIGQueryBindingManagement
@@ -706,7 +706,7 @@ namespace BIG.Gateways.Classes
                                               _bgwdevices[b].PhysicalAddress, //UserNodeName
                                               MiddleAssociationTableLoadStateName, //UserLeafName
                                               "", //DeviceAddress
-                                              _bgwdevices[b].GetCustomDescription() + " - AssociationTableLoadState", //UserDescription
+                                              _bgwdevices[b].GetCustomDescription(0) + " - AssociationTableLoadState", //UserDescription
                                               DevicekindInt, //DeviceKind
                                               instanceGUID, //InstanceGUID
                                               true, //EnabledBIGQueryBindingManagement
@@ -716,7 +716,7 @@ namespace BIG.Gateways.Classes
                                               _bgwdevices[b].PhysicalAddress, //UserNodeName
                                               MiddleApplicationProgram1Name, //UserLeafName
                                               "", //DeviceAddress
-                                              _bgwdevices[b].GetCustomDescription() + " - ApplicationProgram1", //UserDescription
+                                              _bgwdevices[b].GetCustomDescription(0) + " - ApplicationProgram1", //UserDescription
                                               DevicekindString, //DeviceKind
                                               instanceGUID, //InstanceGUID
                                               true, //EnabledBIGQueryBindingManagement
@@ -726,7 +726,7 @@ namespace BIG.Gateways.Classes
                                               _bgwdevices[b].PhysicalAddress, //UserNodeName
                                               MiddleLoadState1Name, //UserLeafName
                                               "", //DeviceAddress
-                                              _bgwdevices[b].GetCustomDescription() + " - LoadState1", //UserDescription
+                                              _bgwdevices[b].GetCustomDescription(0) + " - LoadState1", //UserDescription
                                               DevicekindInt, //DeviceKind
                                               instanceGUID, //InstanceGUID
                                               true, //EnabledBIGQueryBindingManagement
@@ -736,7 +736,7 @@ namespace BIG.Gateways.Classes
                                               _bgwdevices[b].PhysicalAddress, //UserNodeName
                                               MiddleRunState1Name, //UserLeafName
                                               "", //DeviceAddress
-                                              _bgwdevices[b].GetCustomDescription() + " - RunState1", //UserDescription
+                                              _bgwdevices[b].GetCustomDescription(0) + " - RunState1", //UserDescription
                                               DevicekindInt, //DeviceKind
                                               instanceGUID, //InstanceGUID
                                               true, //EnabledBIGQueryBindingManagement
@@ -746,7 +746,7 @@ namespace BIG.Gateways.Classes
                                               _bgwdevices[b].PhysicalAddress, //UserNodeName
                                               MiddleApplicationProgram2Name, //UserLeafName
                                               "", //DeviceAddress
-                                              _bgwdevices[b].GetCustomDescription() + " - ApplicationProgram2", //UserDescription
+                                              _bgwdevices[b].GetCustomDescription(0) + " - ApplicationProgram2", //UserDescription
                                               DevicekindString, //DeviceKind
                                               instanceGUID, //InstanceGUID
                                               true, //EnabledBIGQueryBindingManagement
@@ -756,7 +756,7 @@ namespace BIG.Gateways.Classes
                                               _bgwdevices[b].PhysicalAddress, //UserNodeName
                                               MiddleLoadState2Name, //UserLeafName
                                               "", //DeviceAddress
-                                              _bgwdevices[b].GetCustomDescription() + " - LoadState2", //UserDescription
+                                              _bgwdevices[b].GetCustomDescription(0) + " - LoadState2", //UserDescription
                                               DevicekindInt, //DeviceKind
                                               instanceGUID, //InstanceGUID
                                               true, //EnabledBIGQueryBindingManagement
@@ -766,7 +766,7 @@ namespace BIG.Gateways.Classes
                                               _bgwdevices[b].PhysicalAddress, //UserNodeName
                                               MiddleRunState2Name, //UserLeafName
                                               "", //DeviceAddress
-                                              _bgwdevices[b].GetCustomDescription() + " - RunState2", //UserDescription
+                                              _bgwdevices[b].GetCustomDescription(0) + " - RunState2", //UserDescription
                                               DevicekindInt, //DeviceKind
                                               instanceGUID, //InstanceGUID
                                               true, //EnabledBIGQueryBindingManagement
@@ -778,7 +778,7 @@ namespace BIG.Gateways.Classes
                 // For every kind except KNXF7, the Reachable variables come from
                 // CreateReachableVariablesAddressesAndTreeNodes and go into the Reachable folder
                 // made above. This call runs even when the device list is empty.
-                if (gatewayKind != Static.Enum.GatewayKind.KNXF7)
+                if (gatewayKind != Static.Enum.GatewayKind.KNX)
                     CreateReachableVariablesAddressesAndTreeNodes(ref BIGQuery,
                                                                   DevicekindBoolean,
                                                                   _defReachableFolderTreeNodeID);
@@ -800,8 +800,8 @@ namespace BIG.Gateways.Classes
                                 "BOOLEAN",
                                 BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now,
                                                                            false),
-                                Static.Enum.Priority.High,
-                                Static.Enum.UpdateCase.Declared,
+                                Static.Enum.Priority.PriorityHigh,
+                                Static.Enum.UpdateCase.UpdateCase_VariableUpdate,
                                 "");
             // Join on the current thread with a timeout can only return when the timeout expires,
             // so this is a plain 100 ms wait. It sets how long clients see the pulse at 1 before
@@ -814,8 +814,8 @@ namespace BIG.Gateways.Classes
                                 "BOOLEAN",
                                 BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now,
                                                                            false),
-                                Static.Enum.Priority.High,
-                                Static.Enum.UpdateCase.Declared,
+                                Static.Enum.Priority.PriorityHigh,
+                                Static.Enum.UpdateCase.UpdateCase_VariableUpdate,
                                 "");
         }
 
@@ -838,8 +838,8 @@ namespace BIG.Gateways.Classes
                                 "INTEGER",
                                 BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now,
                                                                            false),
-                                Static.Enum.Priority.High,
-                                Static.Enum.UpdateCase.Response, "");
+                                Static.Enum.Priority.PriorityHigh,
+                                Static.Enum.UpdateCase.UpdateCase_Response, "");
             SendMessage2Clients(GetNewMessageID(),
                                 "Error/Description",
                                 lastErrorDescription,
@@ -847,8 +847,8 @@ namespace BIG.Gateways.Classes
                                 "STRING",
                                 BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now,
                                                                            false),
-                                Static.Enum.Priority.High,
-                                Static.Enum.UpdateCase.Response, "");
+                                Static.Enum.Priority.PriorityHigh,
+                                Static.Enum.UpdateCase.UpdateCase_Response, "");
             String _TS = "";
             // The timestamp was just set to the current time, so here the formatted value is
             // always sent. The empty-string case matters only in the read handlers.
@@ -861,8 +861,8 @@ namespace BIG.Gateways.Classes
                                 "STRING",
                                 BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now,
                                                                            false),
-                                Static.Enum.Priority.High,
-                                Static.Enum.UpdateCase.Response, "");
+                                Static.Enum.Priority.PriorityHigh,
+                                Static.Enum.UpdateCase.UpdateCase_Response, "");
 
             //send last error pulse signal to clients
             Thread thread = new Thread(() => PulseError());
@@ -885,8 +885,8 @@ namespace BIG.Gateways.Classes
                                 "BOOLEAN",
                                 BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now,
                                                                            false),
-                                Static.Enum.Priority.High,
-                                Static.Enum.UpdateCase.Declared,
+                                Static.Enum.Priority.PriorityHigh,
+                                Static.Enum.UpdateCase.UpdateCase_VariableUpdate,
                                 "");
             System.Threading.Thread.CurrentThread.Join(100);
             SendMessage2Clients(GetNewMessageID(),
@@ -896,8 +896,8 @@ namespace BIG.Gateways.Classes
                                 "BOOLEAN",
                                 BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now,
                                                                            false),
-                                Static.Enum.Priority.High,
-                                Static.Enum.UpdateCase.Declared,
+                                Static.Enum.Priority.PriorityHigh,
+                                Static.Enum.UpdateCase.UpdateCase_VariableUpdate,
                                 "");
         }
 
@@ -919,8 +919,8 @@ namespace BIG.Gateways.Classes
                                 "INTEGER",
                                 BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now,
                                                                            false),
-                                Static.Enum.Priority.High,
-                                Static.Enum.UpdateCase.Response, "");
+                                Static.Enum.Priority.PriorityHigh,
+                                Static.Enum.UpdateCase.UpdateCase_Response, "");
             // The hex argument is built from the description's bytes in Encoding.Default, which is
             // the system ANSI code page on .NET Framework. For example, "OK" gives the bytes 0x4F
             // and 0x4B. Encoding.GetBytes throws ArgumentNullException for a null string, so
@@ -934,8 +934,8 @@ namespace BIG.Gateways.Classes
                                 "STRING",
                                 BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now,
                                                                            false),
-                                Static.Enum.Priority.High,
-                                Static.Enum.UpdateCase.Response, "");
+                                Static.Enum.Priority.PriorityHigh,
+                                Static.Enum.UpdateCase.UpdateCase_Response, "");
             String _TS = "";
             if (lastWarningTimestamp.CompareTo(DateTime.MinValue) != 0)
                 _TS = BIG.Static.BIG.GetTimeStampWelbeRiaFormat(lastWarningTimestamp);
@@ -949,8 +949,8 @@ namespace BIG.Gateways.Classes
                                 "STRING",
                                 BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now,
                                                                            false),
-                                Static.Enum.Priority.High,
-                                Static.Enum.UpdateCase.Response, "");
+                                Static.Enum.Priority.PriorityHigh,
+                                Static.Enum.UpdateCase.UpdateCase_Response, "");
 
             //send last warning pulse signal to clients
             Thread thread = new Thread(() => PulseWarning());
@@ -970,8 +970,8 @@ namespace BIG.Gateways.Classes
                                 "BOOLEAN",
                                 BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now,
                                                                            false),
-                                Static.Enum.Priority.High,
-                                Static.Enum.UpdateCase.Declared, "");
+                                Static.Enum.Priority.PriorityHigh,
+                                Static.Enum.UpdateCase.UpdateCase_VariableUpdate, "");
             System.Threading.Thread.CurrentThread.Join(100);
             SendMessage2Clients(GetNewMessageID(),
                                 "Info/Pulse",
@@ -980,8 +980,8 @@ namespace BIG.Gateways.Classes
                                 "BOOLEAN",
                                 BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now,
                                                                            false),
-                                Static.Enum.Priority.High,
-                                Static.Enum.UpdateCase.Declared, "");
+                                Static.Enum.Priority.PriorityHigh,
+                                Static.Enum.UpdateCase.UpdateCase_VariableUpdate, "");
         }
 
         /// <summary>
@@ -1034,8 +1034,8 @@ namespace BIG.Gateways.Classes
                                     "BOOLEAN",
                                     BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now,
                                                                                false),
-                                    Static.Enum.Priority.High,
-                                    Static.Enum.UpdateCase.Command, "");
+                                    Static.Enum.Priority.PriorityHigh,
+                                    Static.Enum.UpdateCase.UpdateCase_Write, "");
                 // There is a half-second pause between the echoed 1 and the command action, and a
                 // second one between the acknowledgement and the exit or stop below. The request
                 // thread is therefore held about one second before a restart or stop takes effect.
@@ -1054,7 +1054,7 @@ namespace BIG.Gateways.Classes
                             {
                                 case MiddleRestartServiceName:
                                     {
-                                        bigLogger.Log(BIGStatic.Enum.LogLevel.Info,
+                                        bigLogger.Log((int)Static.Enum.LogLevel.Info,
                                                       "                      Restart service...");
                                         // The acknowledgement puts the command variable back to 0
                                         // on the clients. It is sent before the pause and the
@@ -1070,8 +1070,8 @@ namespace BIG.Gateways.Classes
                                                                 "BOOLEAN",
                                                                 BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now,
                                                                                                            false),
-                                                                Static.Enum.Priority.High,
-                                                                Static.Enum.UpdateCase.Command, "");
+                                                                Static.Enum.Priority.PriorityHigh,
+                                                                Static.Enum.UpdateCase.UpdateCase_Write, "");
                                             Thread.Sleep(500);
                                             // Restart is done by ending the process with exit code
                                             // 1. Nothing in this method starts the process again.
@@ -1082,7 +1082,7 @@ namespace BIG.Gateways.Classes
                                         }
                                         catch (System.Security.SecurityException ex)
                                         {
-                                            bigLogger.Log(BIGStatic.Enum.LogLevel.Error,
+                                            bigLogger.Log((int)Static.Enum.LogLevel.Error,
                                                           Name,
                                                           "Stop service failed:",
                                                           ex.Message);
@@ -1091,7 +1091,7 @@ namespace BIG.Gateways.Classes
                                     break;
                                 case MiddleStopServiceName:
                                     {
-                                        bigLogger.Log(BIGStatic.Enum.LogLevel.Info,
+                                        bigLogger.Log((int)Static.Enum.LogLevel.Info,
                                                       "                      Stop service...");
                                         //send acknowledgement
                                         SendMessage2Clients(GetNewMessageID(),
@@ -1101,8 +1101,8 @@ namespace BIG.Gateways.Classes
                                                             "BOOLEAN",
                                                             BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now,
                                                                                                        false),
-                                                            Static.Enum.Priority.High,
-                                                            Static.Enum.UpdateCase.Command, "");
+                                                            Static.Enum.Priority.PriorityHigh,
+                                                            Static.Enum.UpdateCase.UpdateCase_Write, "");
                                         Thread.Sleep(500);
                                         // ServiceController.Stop asks the service control manager
                                         // to stop the named service and returns without waiting
@@ -1162,8 +1162,8 @@ namespace BIG.Gateways.Classes
                                                             "INTEGER",
                                                             BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now,
                                                                                                        false),
-                                                            Static.Enum.Priority.High,
-                                                            Static.Enum.UpdateCase.Response, "");
+                                                            Static.Enum.Priority.PriorityHigh,
+                                                            Static.Enum.UpdateCase.UpdateCase_Response, "");
                                         _response = true;
                                     }
                                     break;
@@ -1178,8 +1178,8 @@ namespace BIG.Gateways.Classes
                                                             "STRING",
                                                             BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now,
                                                                                                        false),
-                                                            Static.Enum.Priority.High,
-                                                            Static.Enum.UpdateCase.Response, "");
+                                                            Static.Enum.Priority.PriorityHigh,
+                                                            Static.Enum.UpdateCase.UpdateCase_Response, "");
                                         _response = true;
                                     }
                                     break;
@@ -1201,8 +1201,8 @@ namespace BIG.Gateways.Classes
                                                             "STRING",
                                                             BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now,
                                                                                                        false),
-                                                            Static.Enum.Priority.High,
-                                                            Static.Enum.UpdateCase.Response, "");
+                                                            Static.Enum.Priority.PriorityHigh,
+                                                            Static.Enum.UpdateCase.UpdateCase_Response, "");
                                         _response = true;
                                     }
                                     break;
@@ -1225,8 +1225,8 @@ namespace BIG.Gateways.Classes
                                                             "INTEGER",
                                                             BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now,
                                                                                                        false),
-                                                            Static.Enum.Priority.High,
-                                                            Static.Enum.UpdateCase.Response, "");
+                                                            Static.Enum.Priority.PriorityHigh,
+                                                            Static.Enum.UpdateCase.UpdateCase_Response, "");
                                         _response = true;
                                     }
                                     break;
@@ -1247,8 +1247,8 @@ namespace BIG.Gateways.Classes
                                                             "STRING",
                                                             BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now,
                                                                                                        false),
-                                                            Static.Enum.Priority.High,
-                                                            Static.Enum.UpdateCase.Response, "");
+                                                            Static.Enum.Priority.PriorityHigh,
+                                                            Static.Enum.UpdateCase.UpdateCase_Response, "");
                                         _response = true;
                                     }
                                     break;
@@ -1269,8 +1269,8 @@ namespace BIG.Gateways.Classes
                                                             "STRING",
                                                             BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now,
                                                                                                        false),
-                                                            Static.Enum.Priority.High,
-                                                            Static.Enum.UpdateCase.Response, "");
+                                                            Static.Enum.Priority.PriorityHigh,
+                                                            Static.Enum.UpdateCase.UpdateCase_Response, "");
                                         _response = true;
                                     }
                                     break;
@@ -1293,8 +1293,8 @@ namespace BIG.Gateways.Classes
                                                             "INTEGER",
                                                             BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now,
                                                                                                        false),
-                                                            Static.Enum.Priority.High,
-                                                            Static.Enum.UpdateCase.Response, "");
+                                                            Static.Enum.Priority.PriorityHigh,
+                                                            Static.Enum.UpdateCase.UpdateCase_Response, "");
                                         _response = true;
                                     }
                                     break;
@@ -1315,8 +1315,8 @@ namespace BIG.Gateways.Classes
                                                             "STRING",
                                                             BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now,
                                                                                                        false),
-                                                            Static.Enum.Priority.High,
-                                                            Static.Enum.UpdateCase.Response, "");
+                                                            Static.Enum.Priority.PriorityHigh,
+                                                            Static.Enum.UpdateCase.UpdateCase_Response, "");
                                         _response = true;
                                     }
                                     break;
@@ -1337,8 +1337,8 @@ namespace BIG.Gateways.Classes
                                                             "STRING",
                                                             BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now,
                                                                                                        false),
-                                                            Static.Enum.Priority.High,
-                                                            Static.Enum.UpdateCase.Response, "");
+                                                            Static.Enum.Priority.PriorityHigh,
+                                                            Static.Enum.UpdateCase.UpdateCase_Response, "");
                                         _response = true;
                                     }
                                     break;
@@ -1369,8 +1369,8 @@ namespace BIG.Gateways.Classes
                                                             "BOOLEAN",
                                                             BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now,
                                                                                                        false),
-                                                            Static.Enum.Priority.High,
-                                                            Static.Enum.UpdateCase.Response, "");
+                                                            Static.Enum.Priority.PriorityHigh,
+                                                            Static.Enum.UpdateCase.UpdateCase_Response, "");
                                         _response = true;
                                     }
                                     break;
@@ -1378,7 +1378,7 @@ namespace BIG.Gateways.Classes
                                     {
                                         switch (gatewayKind)
                                         {
-                                            case Static.Enum.GatewayKind.KNXF7:
+                                            case Static.Enum.GatewayKind.KNX:
                                                 break;
                                             default:
                                                 break;
@@ -1389,7 +1389,7 @@ namespace BIG.Gateways.Classes
                                     {
                                         switch (gatewayKind)
                                         {
-                                            case Static.Enum.GatewayKind.KNXF7:
+                                            case Static.Enum.GatewayKind.KNX:
                                                 break;
                                             default:
                                                 break;
@@ -1400,7 +1400,7 @@ namespace BIG.Gateways.Classes
                                     {
                                         switch (gatewayKind)
                                         {
-                                            case Static.Enum.GatewayKind.KNXF7:
+                                            case Static.Enum.GatewayKind.KNX:
                                                 break;
                                             default:
                                                 break;
@@ -1411,7 +1411,7 @@ namespace BIG.Gateways.Classes
                                     {
                                         switch (gatewayKind)
                                         {
-                                            case Static.Enum.GatewayKind.KNXF7:
+                                            case Static.Enum.GatewayKind.KNX:
                                                 break;
                                             default:
                                                 break;
@@ -1422,7 +1422,7 @@ namespace BIG.Gateways.Classes
                                     {
                                         switch (gatewayKind)
                                         {
-                                            case Static.Enum.GatewayKind.KNXF7:
+                                            case Static.Enum.GatewayKind.KNX:
                                                 break;
                                             default:
                                                 break;
@@ -1437,7 +1437,7 @@ namespace BIG.Gateways.Classes
             catch (Exception ex)
             {
                 // The error is logged with the method name, and the request ends as unanswered.
-                bigLogger.Log(BIGStatic.Enum.LogLevel.Fatal,
+                bigLogger.Log((int)Static.Enum.LogLevel.Error,
                               Name,
                               "ResponseToVariableReadRequest",
                               ex.Message);

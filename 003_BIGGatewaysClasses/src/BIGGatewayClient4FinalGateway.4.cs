@@ -99,7 +99,7 @@ namespace BIG.Gateways.Classes
                 elaborateThread.IsBackground = true;
                 elaborateThread.Start();
                 // The SaveAddressValue thread runs only for ModBusSerialMaster.
-                if (gatewayKind == GatewayKind.ModBusSerialMaster)
+                if (gatewayKind == GatewayKind.Modbus)
                 {
                     saveAddressValueThread = new Thread(new ThreadStart(SaveAddressValue));
                     saveAddressValueThread.Start();
@@ -162,7 +162,7 @@ namespace BIG.Gateways.Classes
                 // ModBusSerialMaster loads no read and log settings here. Master also loads them
                 // for the fixed instance GUIDs and for the MQTT gateway; if that lookup fails, the
                 // MQTT GUID is an empty string.
-                if (gatewayKind != GatewayKind.ModBusSerialMaster)
+                if (gatewayKind != GatewayKind.Modbus)
                 {
                     LoadReadAndLogSettings();
                     if (gatewayKind == GatewayKind.Master)
@@ -177,7 +177,7 @@ namespace BIG.Gateways.Classes
                 elaborateThread = new Thread(new ThreadStart(ElaborateNewMessage));
                 elaborateThread.IsBackground = true;
                 elaborateThread.Start();
-                if (gatewayKind == GatewayKind.ModBusSerialMaster)
+                if (gatewayKind == GatewayKind.Modbus)
                 {
                     saveAddressValueThread = new Thread(new ThreadStart(SaveAddressValue));
                     saveAddressValueThread.Start();
@@ -293,10 +293,10 @@ LEFT OUTER JOIN DEVICES ON DEVICES.ID=ADDRESSES_DEVICES.ID_DEVICE WHERE UPDATED=
                                 int rangeID = Convert.ToInt32(dr["MODBUS_RANGE_ID"]);
                                 // rangeIndex is the first timer whose rangeID equals this row's
                                 // range. It is only used on ModBusSerialMaster.
-                                int rangeIndex = addressToReadPeriodical.FindIndex(o => o.rangeID == rangeID);
+                                int rangeIndex = addressToReadPeriodical.FindIndex(o => o.ModbusRangeID == rangeID);
                                 // Apart from ModBusSerialMaster, each address has its own timer,
                                 // and an existing timer only gets its interval updated.
-                                if (gatewayKind != GatewayKind.ModBusSerialMaster)
+                                if (gatewayKind != GatewayKind.Modbus)
                                 {
                                     if (deviceIndex > -1)
                                     {

@@ -1,15 +1,9 @@
 using BIG.Database.Classes;
 using BIG.Shared.Classes;
-using BIG.Static.Classes;
-using BIG.TCP.Classes;
-using BIG.TCP.Classes.Protocol;
-using BIG.TCP.Classes.Protocol.Classes;
-using BIG.TCP.Classes.UploadDownload;
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Threading;
-using static BIG.Shared.Classes.BIGMultiService;
 
 namespace BIG.Gateways.Classes
 {
@@ -230,7 +224,7 @@ namespace BIG.Gateways.Classes
         /// Holds one value update. Identity, format, case and priority are fixed at construction,
         /// while TechValue, Value and TimeStamp can still be changed afterwards.
         /// </summary>
-        private class AddressValueUpdate
+        internal class AddressValueUpdate
         {
             private int updateCase;
             private int priority;

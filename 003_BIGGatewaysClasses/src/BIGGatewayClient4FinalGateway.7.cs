@@ -5,17 +5,17 @@ using System.Data.SqlClient;
 using System.Timers;
 using System.Xml;
 using System.Xml.XPath;
-using JALVIREN.Shared.Classes;
-using JALVIREN.Database;
-using JALVIREN.Static;
-using JALVIREN.Static.Enum;
+using BIG.Shared.Classes;
+using BIG.Database;
+using BIG.Static;
+using BIG.Static.Enum;
 
-namespace JALVIREN.Gateways.Classes
+namespace BIG.Gateways.Classes
 {
     /// <summary>
     /// Base class to implement a generic gateway client
     /// </summary>
-    public partial class JALVIRENGatewayClient4FinalGateway
+    public partial class BIGGatewayClient4FinalGateway
     {
         #region Protected Methods
 
@@ -50,10 +50,10 @@ namespace JALVIREN.Gateways.Classes
                     cmd.CommandType = CommandType.Text;
 
                     // The table depends on the catalog named in the connection string, compared
-                    // without regard to case: SETTINGS when the catalog is JALVIRENGateways,
+                    // without regard to case: SETTINGS when the catalog is BIGGateways,
                     // GATEWAYS_SETTINGS otherwise. The write and delete paths below use the same
                     // rule.
-                    if (ConnectionString.GetConnectionStringParameter("Initial Catalog", dbConnectionString).ToLower() == "JALVIRENGateways".ToLower())
+                    if (ConnectionString.GetConnectionStringParameter("Initial Catalog", dbConnectionString).ToLower() == "BIGGateways".ToLower())
                     {
                         cmd.CommandText = "SELECT [NAME],[VALUE] FROM SETTINGS WHERE ID_GATEWAY=" + mDBID + ";";
                     }
@@ -81,7 +81,7 @@ namespace JALVIREN.Gateways.Classes
                     // A database failure is only logged. The caller still gets a well-formed
                     // Settings list holding ReadSettingsFromDB, DBConnectionString, Host and any
                     // rows read before the failure.
-                    jalvirenLogger.Log((int)LogType.Exception, Name, "GetSettings (DB)", ex.Message);
+                    bigLogger.Log(Logger.LOG_ERROR, Name, "GetSettings (DB)", ex.Message);
                 }
                 finally
                 {
@@ -174,7 +174,7 @@ namespace JALVIREN.Gateways.Classes
                         case "AddUpdate":
                             if (readSettingsFromDB)
                             {
-                                if (ConnectionString.GetConnectionStringParameter("Initial Catalog", dbConnectionString).ToLower() == "JALVIRENGateways".ToLower())
+                                if (ConnectionString.GetConnectionStringParameter("Initial Catalog", dbConnectionString).ToLower() == "BIGGateways".ToLower())
                                 {
                                     bool res = DB.SetDatabaseParameter(dbConnectionString, "SETTINGS",
                                         new string[] { "ID_GATEWAY" }, new string[] { mDBID.ToString() },
@@ -216,7 +216,7 @@ namespace JALVIREN.Gateways.Classes
                         case "Delete":
                             if (readSettingsFromDB)
                             {
-                                if (ConnectionString.GetConnectionStringParameter("Initial Catalog", dbConnectionString).ToLower() == "JALVIRENGateways".ToLower())
+                                if (ConnectionString.GetConnectionStringParameter("Initial Catalog", dbConnectionString).ToLower() == "BIGGateways".ToLower())
                                 {
                                     bool res = DB.DeleteDatabaseParameter(dbConnectionString, "SETTINGS",
                                         new string[] { "ID_GATEWAY" }, new string[] { mDBID.ToString() },
@@ -268,7 +268,7 @@ namespace JALVIREN.Gateways.Classes
             {
                 // Any exception stops the loop. Settings handled before it stay applied, and the
                 // method reports false.
-                jalvirenLogger.Log((int)LogType.Exception, Name, "ElaborateSettingsWriteSetup", ex.Message);
+                bigLogger.Log(Logger.LOG_ERROR, Name, "ElaborateSettingsWriteSetup", ex.Message);
                 return false;
             }
         } 
@@ -354,7 +354,7 @@ namespace JALVIREN.Gateways.Classes
                             {
                                 bool addAddr = true;
                                 int rangeKey = Convert.ToInt32(dtr["MODBUS_RANGE_ID"]);
-                                if (gatewayKind == GatewayKind.TCPModbus_Gateway)
+                                if (gatewayKind == GatewayKind.Modbus)
                                 {
                                     // Se il registro Modbus è contenuto all'interno di un intervallo, 
                                     // leggo solo l'indirizzo del dispositivo Buildingautomation
@@ -373,7 +373,7 @@ namespace JALVIREN.Gateways.Classes
                                     // Each entry is the joined address, then "|" and the range
                                     // key; for range 7 it ends in "|7". A key of 0 means the
                                     // address has no range.
-                                    addressToReadOnStart.Add(dtr["ADDRESS"].ToString().AddressJoin(dtr["INSTANCEGUID"].ToString()) + "|" + rangeKey);
+                                    addressToReadOnStart.Add(BIG.Static.BIG.AddressJoin(dtr["ADDRESS"].ToString(), dtr["INSTANCEGUID"].ToString()) + "|" + rangeKey);
                                 }
                             }
                         }
@@ -402,13 +402,13 @@ namespace JALVIREN.Gateways.Classes
                     {
                         if (addressLogRequired == null)
                         {
-                            addressLogRequired = new List<JALVIRENAddressLogRequired>();
+                            addressLogRequired = new List<BIGAddressLogRequired>();
                         }
                         while (dtr.Read())
                         {
                             // The reader is passed by reference so the constructor reads the
                             // current row.
-                            addressLogRequired.Add(new JALVIRENAddressLogRequired(ref dtr));
+                            addressLogRequired.Add(new BIGAddressLogRequired(ref dtr));
                         }
                     }
                     dtr.Close();
@@ -426,7 +426,7 @@ namespace JALVIREN.Gateways.Classes
                     {
                         if (addressToReadPeriodical == null)
                         {
-                            addressToReadPeriodical = new List<JALVIRENAddressReadTimer>();
+                            addressToReadPeriodical = new List<BIGAddressReadTimer>();
                         }
                         while (dtr.Read())
                         {
@@ -438,9 +438,9 @@ namespace JALVIREN.Gateways.Classes
                             }
                             int rangeID = Convert.ToInt32(dtr["MODBUS_RANGE_ID"]);
                             // Other gateway kinds get one timer per address row, with no grouping.
-                            if (gatewayKind != GatewayKind.TCPModbus_Gateway)
+                            if (gatewayKind != GatewayKind.Modbus)
                             {
-                                JALVIRENAddressReadTimer addr = new JALVIRENAddressReadTimer(ref jalvirenLogger, dtr["INSTANCEGUID"].ToString(), dtr["ADDRESS"].ToString(), readIntervalAddress);
+                                BIGAddressReadTimer addr = new BIGAddressReadTimer(ref bigLogger, dtr["INSTANCEGUID"].ToString(), dtr["ADDRESS"].ToString(), readIntervalAddress);
                                 addr.ModbusRangeID = rangeID;
                                 addr.OnAddressReadRequest += OnAddressReadRequest;
                                 addressToReadPeriodical.Add(addr);
@@ -450,13 +450,13 @@ namespace JALVIREN.Gateways.Classes
                                 // Se il registro Modbus è contenuto all'interno di un intervallo, 
                                 // leggo solo l'indirizzo del dispositivo Buildingautomation
                                 int addrIndex = addressToReadPeriodical.FindIndex(
-                                    delegate (JALVIRENAddressReadTimer address)
+                                    delegate (BIGAddressReadTimer address)
                                     {
                                         return (address != null) && (address.ModbusRangeID == rangeID);
                                     });
                                 if (addrIndex < 0)
                                 {
-                                    JALVIRENAddressReadTimer addr = new JALVIRENAddressReadTimer(ref jalvirenLogger, dtr["INSTANCEGUID"].ToString(), dtr["ADDRESS"].ToString(), readIntervalAddress);
+                                    BIGAddressReadTimer addr = new BIGAddressReadTimer(ref bigLogger, dtr["INSTANCEGUID"].ToString(), dtr["ADDRESS"].ToString(), readIntervalAddress);
                                     addr.ModbusRangeID = rangeID;
                                     addr.OnAddressReadRequest += OnAddressReadRequest;
                                     addressToReadPeriodical.Add(addr);
@@ -484,10 +484,10 @@ namespace JALVIREN.Gateways.Classes
                     {
                         // One query helper is created per load and shared by reference among all
                         // the checks. It is only created when at least one address is watched.
-                        jalvirenQuery = new JALVIRENQuery(ref jalvirenLogger, dbConnectionString);
+                        bigQuery = new BIGQuery(ref bigLogger, dbConnectionString);
                         if (addressCheckReceived == null)
                         {
-                            addressCheckReceived = new List<JALVIRENAddressCheckReceived>();
+                            addressCheckReceived = new List<BIGAddressCheckReceived>();
                         }
                         while (dtr.Read())
                         {
@@ -499,14 +499,14 @@ namespace JALVIREN.Gateways.Classes
                             double timerinterval = Convert.ToDouble(dtr["MAX_NOT_RECEIVED_TIME"].ToString());
                             if (!DBNull.Value.Equals(dtr["LASTVALUE_TIMESTAMP"]))
                             {
-                                timerinterval = Math.Max((Convert.ToDateTime(dtr["LASTVALUE_TIMESTAMP"], JALVIREN.Static.JALVIREN.ITCultureInfo()).AddSeconds(Convert.ToInt32(dtr["MAX_NOT_RECEIVED_TIME"].ToString())) - DateTime.Now).TotalSeconds, 60);
+                                timerinterval = Math.Max((Convert.ToDateTime(dtr["LASTVALUE_TIMESTAMP"], BIG.Static.BIG.ITCultureInfo()).AddSeconds(Convert.ToInt32(dtr["MAX_NOT_RECEIVED_TIME"].ToString())) - DateTime.Now).TotalSeconds, 60);
                             }
-                            JALVIRENAddressCheckReceived addrCheck = new JALVIRENAddressCheckReceived(
-                                ref jalvirenQuery, ref jalvirenLogger,
+                            BIGAddressCheckReceived addrCheck = new BIGAddressCheckReceived(
+                                ref bigQuery, ref bigLogger,
                                 dtr["INSTANCEGUID"].ToString(),
                                 dtr["ADDRESS"].ToString(),
                                 dtr["FULL_NAME"].ToString(),
-                                !DBNull.Value.Equals(dtr["TIMESTAMP_LAST_VALUE_NOT_CHANGED"]) ? Convert.ToDateTime(dtr["TIMESTAMP_LAST_VALUE_NOT_CHANGED"], JALVIREN.Static.JALVIREN.ITCultureInfo()) : DateTime.Now,
+                                !DBNull.Value.Equals(dtr["TIMESTAMP_LAST_VALUE_NOT_CHANGED"]) ? Convert.ToDateTime(dtr["TIMESTAMP_LAST_VALUE_NOT_CHANGED"], BIG.Static.BIG.ITCultureInfo()) : DateTime.Now,
                                 dtr["LASTVALUE"].ToString(),
                                 timerinterval,
                                 Convert.ToDouble(dtr["MAX_NOT_RECEIVED_TIME"].ToString()),
@@ -530,14 +530,14 @@ namespace JALVIREN.Gateways.Classes
                     {
                         if (devicesToPing == null)
                         {
-                            devicesToPing = new List<JALVIRENDevicePing>();
+                            devicesToPing = new List<BIGDevicePing>();
                         }
                         while (dtr.Read())
                         {
                             // A NULL PING_DELAY cannot be converted and throws, which ends the
                             // load at this point.
                             int delay = Convert.ToInt32(dtr["PING_DELAY"]);
-                            JALVIRENDevicePing devPing = new JALVIRENDevicePing(ref jalvirenLogger, dtr["PHYSICAL_ADDRESS"].ToString(), delay);
+                            BIGDevicePing devPing = new BIGDevicePing(ref bigLogger, dtr["PHYSICAL_ADDRESS"].ToString(), delay);
                             devPing.OnDevicePingRequest += OnDevicePingRequest;
                             devicesToPing.Add(devPing);
                         }
@@ -556,7 +556,7 @@ namespace JALVIREN.Gateways.Classes
                 catch (Exception ex)
                 {
                     // On failure the lists keep whatever was added before the exception.
-                    jalvirenLogger.Log((int)LogType.Exception, Name, "LoadReadAndLogSettings", ex.Message);
+                    bigLogger.Log(Logger.LOG_ERROR, Name, "LoadReadAndLogSettings", ex.Message);
                 }
                 finally
                 {
@@ -597,14 +597,14 @@ namespace JALVIREN.Gateways.Classes
                     savePeriodicalReadRequestInCommandsHistory = DB.GetDatabaseParameterAsBool(dbConnectionString, "GATEWAYS_SETTINGS",
                         new string[] { "ID_GATEWAY" }, new string[] { mDBID.ToString() },
                         "NAME", "SavePeriodicalReadRequestInCommandsHistory", "VALUE", true);
-                    jalvirenLogger.Log((int)LogType.Exception,"GetReadAndLogSettings: logAllTelegrams=" + logAllTelegrams.ToString().ToUpper() +
+                    bigLogger.Log(Logger.LOG_ERROR,"GetReadAndLogSettings: logAllTelegrams=" + logAllTelegrams.ToString().ToUpper() +
                         " - makePeriodicalRead=" + makePeriodicalRead.ToString().ToUpper() +
                         " - savePeriodicalReadRequestInCommandsHistory=" + savePeriodicalReadRequestInCommandsHistory.ToString().ToUpper());
                 }
             }
             catch (Exception ex)
             {
-                jalvirenLogger.Log((int)LogType.Exception, Name, "GetReadAndLogSettings", ex.Message);
+                bigLogger.Log(Logger.LOG_ERROR, Name, "GetReadAndLogSettings", ex.Message);
             }
         }    
 

@@ -9,13 +9,13 @@ using System.Collections.Generic;
 using System.Timers;
 using System.ServiceProcess;
 using System.Globalization;
-using JALVIREN.Shared.Classes;
-using JALVIREN.Static;
-using JALVIREN.Database;
+using BIG.Shared.Classes;
+using BIG.Static;
+using BIG.Database;
 
-namespace JALVIREN.Gateways.Classes
+namespace BIG.Gateways.Classes
 {
-    public partial class JALVIRENGatewayClient4FinalGateway
+    public partial class BIGGatewayClient4FinalGateway
     {
         #region CLASS DATAMEMBERS
 
@@ -23,14 +23,14 @@ namespace JALVIREN.Gateways.Classes
 
         #endregion CLASS DATAMEMBERS
 
-        public JALVIRENGatewayClient4FinalGateway(Static.Enum.GatewayKind Kind, ref Logger JALVIRENLogger, ref XmlDocument Settings, Int32 TCPPort, String InstanceGUID, Boolean KeepAliveHelloMessageEnabled = false, Int32 KeepAliveHelloIntervalSeconds = 60)
+        public BIGGatewayClient4FinalGateway(Static.Enum.GatewayKind Kind, ref Logger BIGLogger, ref XmlDocument Settings, Int32 TCPPort, String InstanceGUID, Boolean KeepAliveHelloMessageEnabled = false, Int32 KeepAliveHelloIntervalSeconds = 60)
         {
                 // Any failure, including an unreachable master, is only logged. The object still
                 // exists without a TCP client or worker thread, which is why the send methods
                 // check _BIGtcpClient for null.
                 try
                 {
-                    this.jalvirenLogger = JALVIRENLogger;
+                    this.bigLogger = BIGLogger;
                     this.instanceGUID = InstanceGUID;
 
                     this.settings = Settings;
@@ -48,11 +48,11 @@ namespace JALVIREN.Gateways.Classes
                     welbeRiaCultureInfo.DateTimeFormat.DateSeparator = '-'.ToString();
                     // Master host and port come from the registry. The TCPPort argument is not
                     // used for this connection.
-                    String TCPHost = JALVIREN.Static.Registry.GetKeyFromReg("SOFTWARE\\JALVIREN\\WelbeRia2", "MasterGatewayHost", "", false, "HKEY_LOCAL_MACHINE");
-                    Int32 TCPPortMaster = JALVIREN.Static.Registry.GetKeyFromRegAsInt("SOFTWARE\\JALVIREN\\WelbeRia2", "MasterGatewayPort", 0, false, "HKEY_LOCAL_MACHINE");
+                    String TCPHost = BIG.Static.Registry.GetKeyFromReg("SOFTWARE\\BIG\\WelbeRia2", "MasterGatewayHost", "", false, "HKEY_LOCAL_MACHINE");
+                    Int32 TCPPortMaster = BIG.Static.Registry.GetKeyFromRegAsInt("SOFTWARE\\BIG\\WelbeRia2", "MasterGatewayPort", 0, false, "HKEY_LOCAL_MACHINE");
                     //TRY CONNECT TO MASTER SERVER
                     this.tcpClient = new System.Net.Sockets.TcpClient(TCPHost, TCPPortMaster);
-                    this._BIGtcpClient = new Shared.Classes.BIGTCPClient(ref jalvirenLogger, this.tcpClient);
+                    this._BIGtcpClient = new Shared.Classes.BIGTCPClient(ref bigLogger, this.tcpClient);
                     // Handlers are attached here, before BeginRead in Start, so no incoming line
                     // or disconnect is raised without a listener.
                     this._BIGtcpClient.ClientException += new ClientExceptionDelegate(TCPServer_ClientException);
@@ -65,7 +65,7 @@ namespace JALVIREN.Gateways.Classes
                 }
                 catch (Exception ex)
                 {
-                    this.jalvirenLogger.Log(99, this.Name, "FinalGatewayServer", ex.Message);
+                    this.bigLogger.Log(99, this.Name, "FinalGatewayServer", ex.Message);
                 }
         }
 
@@ -76,25 +76,25 @@ namespace JALVIREN.Gateways.Classes
             if (ReadSettingsFromDB)
             {
 
-                JALVIRENQuery jalvirenQueryDatabase = new JALVIRENQuery(ref this.jalvirenLogger, this.dbConnectionString,false);
+                BIGQuery bigQueryDatabase = new BIGQuery(ref this.bigLogger, this.dbConnectionString,false);
 
                 Int32 deviceKindID;
                 Int32 deviceKindSectionID;
                 Int32 deviceKindValueID;
-                CreateBasicDeviceKinds(ref jalvirenQueryDatabase, out deviceKindID, out deviceKindSectionID, out deviceKindValueID, Static.Enum.GatewayKind.UNDEFINED);
+                CreateBasicDeviceKinds(ref bigQueryDatabase, out deviceKindID, out deviceKindSectionID, out deviceKindValueID, Static.Enum.GatewayKind.Unknown);
 
                 String licenceVersion = DB.GetDatabaseParameter(this.dbConnectionString, "SETTINGS", new String[] { }, new String[] { }, "NAME", "LicenceVersion", "VALUE", "");
                 // Variables, addresses and tree nodes are created only when a LicenceVersion
                 // setting exists. Device kinds are created either way.
                 if (licenceVersion != "")
                 {
-                    CreateVariablesAddressesAndTreeNodes(ref jalvirenQueryDatabase, deviceKindID, deviceKindSectionID, deviceKindValueID);
+                    CreateVariablesAddressesAndTreeNodes(ref bigQueryDatabase, deviceKindID, deviceKindSectionID, deviceKindValueID);
                 }
 
                 // Reading from the master only begins when settings come from the database. With
                 // file settings, Start begins no reads.
                 this._BIGtcpClient.BeginRead();
-                jalvirenQueryDatabase = null;
+                bigQueryDatabase = null;
             }
             #endregion SET GATEWAYS DATABASE PARAMETERS
             return true;
@@ -109,7 +109,7 @@ namespace JALVIREN.Gateways.Classes
             }
             catch (Exception e)
             {
-                this.jalvirenLogger.Log(99, Name, "CheckLicence", e.Message);
+                this.bigLogger.Log(99, Name, "CheckLicence", e.Message);
             }
         }
 
@@ -229,7 +229,7 @@ namespace JALVIREN.Gateways.Classes
             }
             catch (Exception e)
             {
-                this.jalvirenLogger.Log(99, this.Name, MiddleStopServiceName, e.Message);
+                this.bigLogger.Log(99, this.Name, MiddleStopServiceName, e.Message);
             }
         }
 
@@ -244,11 +244,11 @@ namespace JALVIREN.Gateways.Classes
             }
         }
 
-        protected void SendMessage2Clients(Int64 MessageID, String InstanceGUID, String Address, String TechValue, String Value, String HiLevelDataFormat, String TimeStamp, JALVIREN.Static.Enum.Priority Priority, JALVIREN.Static.Enum.UpdateCase UpdateCase, String SourceClientInstanceGUID)
+        protected void SendMessage2Clients(Int64 MessageID, String InstanceGUID, String Address, String TechValue, String Value, String HiLevelDataFormat, String TimeStamp, BIG.Static.Enum.Priority Priority, BIG.Static.Enum.UpdateCase UpdateCase, String SourceClientInstanceGUID)
         {
             try
             {
-                String currentMessage = JALVIREN.Static.MakeMessage.MakeDataMessage(MessageID, "Data", InstanceGUID, Address, TechValue, Value, HiLevelDataFormat, Priority, UpdateCase, SourceClientInstanceGUID);
+                String currentMessage = BIG.Static.MakeMessage.MakeDataMessage(MessageID, "Data", InstanceGUID, Address, TechValue, Value, HiLevelDataFormat, Priority, UpdateCase, SourceClientInstanceGUID);
 
                 if (this._BIGtcpClient != null)
                 {
@@ -257,15 +257,15 @@ namespace JALVIREN.Gateways.Classes
             }
             catch (Exception e)
             {
-                this.jalvirenLogger.Log(99, this.Name, "SendMessage2Clients", e.Message);
+                this.bigLogger.Log(99, this.Name, "SendMessage2Clients", e.Message);
             }
         }
 
-        protected void SendMessage2Clients(Int64 MessageID, String Address, String TechValue, String Value, String HiLevelDataFormat, String TimeStamp, JALVIREN.Static.Enum.Priority Priority, JALVIREN.Static.Enum.UpdateCase UpdateCase, String SourceClientInstanceGUID)
+        protected void SendMessage2Clients(Int64 MessageID, String Address, String TechValue, String Value, String HiLevelDataFormat, String TimeStamp, BIG.Static.Enum.Priority Priority, BIG.Static.Enum.UpdateCase UpdateCase, String SourceClientInstanceGUID)
         {
             try
             {
-                String currentMessage = JALVIREN.Static.MakeMessage.MakeDataMessage(MessageID, "Data", this.instanceGUID, Address, TechValue, Value, HiLevelDataFormat, Priority, UpdateCase, SourceClientInstanceGUID);
+                String currentMessage = BIG.Static.MakeMessage.MakeDataMessage(MessageID, "Data", this.instanceGUID, Address, TechValue, Value, HiLevelDataFormat, Priority, UpdateCase, SourceClientInstanceGUID);
 
                 if (this._BIGtcpClient != null)
                 {
@@ -274,7 +274,7 @@ namespace JALVIREN.Gateways.Classes
             }
             catch (Exception e)
             {
-                this.jalvirenLogger.Log(99, this.Name, "SendMessage2Clients", e.Message);
+                this.bigLogger.Log(99, this.Name, "SendMessage2Clients", e.Message);
             }
         }
 
@@ -289,11 +289,11 @@ namespace JALVIREN.Gateways.Classes
             }
             catch (Exception e)
             {
-                this.jalvirenLogger.Log(99, this.Name, "SendMessage2Clients(string Message, Int32 Delay = 0)", e.Message);
+                this.bigLogger.Log(99, this.Name, "SendMessage2Clients(string Message, Int32 Delay = 0)", e.Message);
             }
         }
 
-        protected void SendACK(Int32 MessageID, JALVIREN.Shared.Classes.BIGTCPClient TCPClient, String XMLOtherParameters)
+        protected void SendACK(Int32 MessageID, BIG.Shared.Classes.BIGTCPClient TCPClient, String XMLOtherParameters = "")
         {
             try
             {
@@ -305,16 +305,16 @@ namespace JALVIREN.Gateways.Classes
                     XMLOtherParameters = "<ParametersRoot>" + XMLOtherParameters + "</ParametersRoot>";
                 }
 
-                String currentMessage = JALVIREN.Static.MakeMessage.MakeAcknowledgeMessage(Convert.ToInt64(MessageID), "ACK", "", "", XMLOtherParameters);
+                String currentMessage = BIG.Static.MakeMessage.MakeAcknowledgeMessage(Convert.ToInt64(MessageID), "ACK", "", "", XMLOtherParameters);
                 TCPClient.SendData(currentMessage);
             }
             catch (Exception e)
             {
-                this.jalvirenLogger.Log(99, this.Name, "SendACK", e.Message);
+                this.bigLogger.Log(99, this.Name, "SendACK", e.Message);
             }
         }
 
-        protected void SendNACK(Int32 MessageID, String ErrorCode, String ErrorDescription, JALVIREN.Shared.Classes.BIGTCPClient TCPClient, String XMLOtherParameters)
+        protected void SendNACK(Int32 MessageID, String ErrorCode, String ErrorDescription, BIG.Shared.Classes.BIGTCPClient TCPClient, String XMLOtherParameters = "")
         {
             try
             {
@@ -322,12 +322,12 @@ namespace JALVIREN.Gateways.Classes
                 {
                     XMLOtherParameters = "<ParametersRoot>" + XMLOtherParameters + "</ParametersRoot>";
                 }
-                String currentMessage = JALVIREN.Static.MakeMessage.MakeAcknowledgeMessage(Convert.ToInt64(MessageID), "NACK", ErrorCode, ErrorDescription, XMLOtherParameters);
+                String currentMessage = BIG.Static.MakeMessage.MakeAcknowledgeMessage(Convert.ToInt64(MessageID), "NACK", ErrorCode, ErrorDescription, XMLOtherParameters);
                 TCPClient.SendData(currentMessage);
             }
             catch (Exception e)
             {
-                this.jalvirenLogger.Log(99, this.Name, "SendACK", e.Message);
+                this.bigLogger.Log(99, this.Name, "SendACK", e.Message);
             }
         }
 
@@ -335,7 +335,7 @@ namespace JALVIREN.Gateways.Classes
         {
             try
             {
-                String currentMessage = JALVIREN.Static.MakeMessage.MakeInfoMessage(MessageID, SpontaneousEmission, this.instanceGUID, InfoLevel, InfoCode, InfoDescription, InfoParametersXML);
+                String currentMessage = BIG.Static.MakeMessage.MakeInfoMessage(MessageID, SpontaneousEmission, this.instanceGUID, InfoLevel, InfoCode, InfoDescription, InfoParametersXML);
 
                 if (this._BIGtcpClient != null)
                 {
@@ -344,7 +344,7 @@ namespace JALVIREN.Gateways.Classes
             }
             catch (Exception e)
             {
-                this.jalvirenLogger.Log(99, this.Name, "SendInfoMessage", e.Message);
+                this.bigLogger.Log(99, this.Name, "SendInfoMessage", e.Message);
             }
         }
 
@@ -365,7 +365,7 @@ namespace JALVIREN.Gateways.Classes
             }
             catch (Exception e)
             {
-                this.jalvirenLogger.Log(99, this.Name, "GetOldestMessage", e.Message);
+                this.bigLogger.Log(99, this.Name, "GetOldestMessage", e.Message);
             }
             return newMessage;
         }
@@ -425,7 +425,7 @@ namespace JALVIREN.Gateways.Classes
                                 {
                                     try
                                     {
-                                        deltaNumber = JALVIREN.Static.Conversion.SQLToFloat(SendOnValueMinChange.Replace("%", "").Trim());
+                                        deltaNumber = BIG.Static.Conversion.SQLToFloat(SendOnValueMinChange.Replace("%", "").Trim());
                                     }
                                     catch (Exception) { deltaNumber = 0; }
 
@@ -445,7 +445,7 @@ namespace JALVIREN.Gateways.Classes
                                     {
                                         // Absolute threshold. Example: last 20 with "0.5" sends at
                                         // 20.5 or more, or 19.5 or less.
-                                        checkIfValueMatchCondition = JALVIREN.Static.Conversion.SQLToFloat(SendOnValueMinChange);
+                                        checkIfValueMatchCondition = BIG.Static.Conversion.SQLToFloat(SendOnValueMinChange);
                                     }
                                     catch (Exception) { checkIfValueMatchCondition = 0; }
                                 }
@@ -453,7 +453,7 @@ namespace JALVIREN.Gateways.Classes
                                 Double CurrentValueDouble = 0;
                                 try
                                 {
-                                    CurrentValueDouble = JALVIREN.Static.Conversion.SQLToFloat(CurrentValue);
+                                    CurrentValueDouble = BIG.Static.Conversion.SQLToFloat(CurrentValue);
                                     // Bounds are rounded to 6 decimals so float noise at the exact
                                     // boundary still counts as reaching it.
                                     check = (CurrentValueDouble >= Math.Round(lastValueNumber + checkIfValueMatchCondition, 6) || CurrentValueDouble <= Math.Round(lastValueNumber - checkIfValueMatchCondition, 6));
@@ -516,41 +516,41 @@ namespace JALVIREN.Gateways.Classes
                 BasicGatewaySettings Gateway;
                 switch (kind)
                 {
-                    case Static.Enum.GatewayKind.KNX:
+                    case Static.Enum.GatewayKind.CalraViaMyHome:
                         // The new gateway gets an upper-case GUID. Kinds not listed fall to
                         // BasicGatewaySettings.
                         Gateway = new CalraViaMyHomeGatewaySettings(System.Guid.NewGuid().ToString().ToUpper(), ReadSettingsFromDB, dbIndex);
                         break;
-                    case Static.Enum.GatewayKind.MELVETO_CARD_PROGRAMMER:
-                    case Static.Enum.GatewayKind.JALVIREN_RFID_PROGRAMMER:
-                    case Static.Enum.GatewayKind.skidata:
+                    case Static.Enum.GatewayKind.RfidCardProgrammerPCSC:
+                    case Static.Enum.GatewayKind.CPUSerialRead:
+                    case Static.Enum.GatewayKind.CardPrg5577:
                         Gateway = new Rfid5577CardProgrammerGatewaySettings(System.Guid.NewGuid().ToString().ToUpper(), ReadSettingsFromDB, dbIndex);
                         break;
-                    case Static.Enum.GatewayKind.CRESTRON:
+                    case Static.Enum.GatewayKind.Crestron:
                         Gateway = new CrestronGatewaySettings(System.Guid.NewGuid().ToString().ToUpper(), ReadSettingsFromDB, dbIndex);
                         break;
-                    case Static.Enum.GatewayKind.MASTER:
+                    case Static.Enum.GatewayKind.Master:
                         Gateway = new MasterGatewaySettings(System.Guid.NewGuid().ToString().ToUpper(), ReadSettingsFromDB, dbIndex);
                         break;
-                    case Static.Enum.GatewayKind.MBUS:
+                    case Static.Enum.GatewayKind.MBus:
                         Gateway = new MBusGatewaySettings(System.Guid.NewGuid().ToString().ToUpper(), ReadSettingsFromDB, dbIndex);
                         break;
-                    case Static.Enum.GatewayKind.MODBUS:
+                    case Static.Enum.GatewayKind.Modbus:
                         Gateway = new ModbusGatewaySettings(System.Guid.NewGuid().ToString().ToUpper(), ReadSettingsFromDB, dbIndex);
                         break;
-                    case Static.Enum.GatewayKind.MELVETO_KEY_CARD_PROGRAMMER:
+                    case Static.Enum.GatewayKind.MelvetoWCPCardPrg:
                         Gateway = new SelviRelSettings(System.Guid.NewGuid().ToString().ToUpper(), ReadSettingsFromDB, dbIndex);
                         break;
-                    case Static.Enum.GatewayKind.JALVIREN_MIFARE_PROGRAMMER:
-                        Gateway = new JALVIRENMifareCardProgrammerGatewaySettings(System.Guid.NewGuid().ToString().ToUpper(), ReadSettingsFromDB, dbIndex);
+                    case Static.Enum.GatewayKind.MifareCardPrg:
+                        Gateway = new BIGMifareCardProgrammerGatewaySettings(System.Guid.NewGuid().ToString().ToUpper(), ReadSettingsFromDB, dbIndex);
                         break;
-                    case Static.Enum.GatewayKind.KABA_SAFLOK_6000_NETWORK:
+                    case Static.Enum.GatewayKind.DormaKabaSaflokSystem6000:
                         Gateway = new KabaSaflok6000GatewaySettings(System.Guid.NewGuid().ToString().ToUpper(), ReadSettingsFromDB, dbIndex);
                         break;
-                    case Static.Enum.GatewayKind.FALCON:
+                    case Static.Enum.GatewayKind.KNX:
                         Gateway = new FalconGatewaySettings(System.Guid.NewGuid().ToString().ToUpper(), ReadSettingsFromDB, dbIndex);
                         break;
-                    case Static.Enum.GatewayKind.BLUEWAVE:
+                    case Static.Enum.GatewayKind.BlueWave:
                         Gateway = new BlueWaveGatewaySettings(System.Guid.NewGuid().ToString().ToUpper(), ReadSettingsFromDB, dbIndex);
                         break;
                     default:
@@ -563,7 +563,7 @@ namespace JALVIREN.Gateways.Classes
 
                 Gateway.Description = Description;
                 Gateway.PCName = "LOCALHOST";
-                Gateway.CurrentStatus = Status.New;
+                Gateway.CurrentStatus = Static.Enum.GatewayCurrentStatus.New;
 
                 Gateway.Port = IPPort;
 
@@ -574,13 +574,13 @@ namespace JALVIREN.Gateways.Classes
                 {
                     // The registry entry is written before the database insert. If the insert
                     // fails, the entry and the saved settings stay in place.
-                    JALVIREN.Static.Registry.WriteKeyIntoReg("SOFTWARE\\JALVIREN\\WelbeRia2", "GATEWAY" + "_" + Gateway.InstanceGUID, Gateway.InstanceGUID, true, "HKEY_LOCAL_MACHINE");
+                    BIG.Static.Registry.WriteKeyIntoReg("SOFTWARE\\BIG\\WelbeRia2", "GATEWAY" + "_" + Gateway.InstanceGUID, Gateway.InstanceGUID, true, "HKEY_LOCAL_MACHINE");
                     con = new SqlConnection(ConnectionString);
                     con.Open();
                     cmd = new SqlCommand();
                     cmd.Connection = con;
                     cmd.CommandType = CommandType.Text;
-                    cmd.CommandText = ("SELECT ID FROM GATEWAYS WHERE PC_NAME = 'LOCALHOST' AND Kind = " + Convert.ToInt32(Static.Enum.GatewayKind.MASTER));
+                    cmd.CommandText = ("SELECT ID FROM GATEWAYS WHERE PC_NAME = 'LOCALHOST' AND Kind = " + Convert.ToInt32(Static.Enum.GatewayKind.Master));
                     // ExecuteScalar gives null when no local master row exists, and
                     // Convert.ToInt32(null) is 0, so the relation would point at master ID 0.
                     Int32 MasterGatewayID = System.Convert.ToInt32(cmd.ExecuteScalar());
@@ -625,6 +625,13 @@ namespace JALVIREN.Gateways.Classes
         }
         protected void ExecuteWrite()
         {
+        }
+        // The periodical read timers (BIGAddressReadTimer) call back without the Modbus range: it is
+        // the range of the timer that reads the address.
+        private void OnAddressReadRequest(String InstanceGUIDToRead, String AddressToRead, Double MinDelayFromLastRead)
+        {
+            Int32 index = addressToReadPeriodical == null ? -1 : addressToReadPeriodical.FindIndex(a => a != null && a.InstanceGUID == InstanceGUIDToRead && a.Address == AddressToRead);
+            OnAddressReadRequest(InstanceGUIDToRead, AddressToRead, index > -1 ? addressToReadPeriodical[index].ModbusRangeID : -1, MinDelayFromLastRead);
         }
         protected virtual void OnAddressReadRequest(String InstanceGUIDToRead, String AddressToRead, Int32 ModbusRangeID, Double MinDelayFromLastRead)
         {
@@ -686,13 +693,13 @@ namespace JALVIREN.Gateways.Classes
                     // FOUND' only fills columns for a missing tree node.
                     this.sqlCommandText.Add("INSERT INTO [LOG_COMMANDS] " +
                                                 "([ADDRESS],[DESCRIPTION_ADDRESS],[DESCRIPTION_ADDRESS_FULL],[INSTANCEGUID],[DESCRIPTION_GATEWAY],[PCNAME],[USERNAME],[LOG_DATETIME],[OPERATION_RESULT],[ERROR_CODE],[COMMANDCASE],[ID_DEVICE_KIND]) " +
-                                                "SELECT '" + JALVIREN.Static.Conversion.StrToSQL(Address) +
+                                                "SELECT '" + BIG.Static.Conversion.StrToSQL(Address) +
                                                 "', ISNULL(ADDRESSES.NAME, 'NOT FOUND'), ISNULL(TREENODES.FULL_NAME, 'NOT FOUND'), '" +
-                                                JALVIREN.Static.Conversion.StrToSQL(InstanceGUID) +
-                                                "','" + JALVIREN.Static.Conversion.StrToSQL(this.name) +
-                                                "','" + JALVIREN.Static.Conversion.StrToSQL(Environment.MachineName) +
-                                                "', 'System', " + JALVIREN.Static.Conversion.DateTimeToSQL(DateTime.Now) + "," + Succeded_S + "," + ErrorCode.ToString() + "," + ((Int32)Static.Enum.CommandCase.Reading).ToString() + ",ISNULL(ADDRESSES.ID_DEVICE_KIND, 'NOT FOUND') FROM ADDRESSES LEFT OUTER JOIN TREENODES ON TREENODES.[ID_ADDRESS]=ADDRESSES.ID WHERE ADDRESSES.INSTANCEGUID='" +
-                                                JALVIREN.Static.Conversion.StrToSQL(InstanceGUID) + "' AND ADDRESSES.ADDRESS='" + JALVIREN.Static.Conversion.StrToSQL(Address) + "';");
+                                                BIG.Static.Conversion.StrToSQL(InstanceGUID) +
+                                                "','" + BIG.Static.Conversion.StrToSQL(this.name) +
+                                                "','" + BIG.Static.Conversion.StrToSQL(Environment.MachineName) +
+                                                "', 'System', " + BIG.Static.Conversion.DateTimeToSQL(DateTime.Now) + "," + Succeded_S + "," + ErrorCode.ToString() + "," + ((Int32)Static.Enum.WriteCase.Write).ToString() + ",ISNULL(ADDRESSES.ID_DEVICE_KIND, 'NOT FOUND') FROM ADDRESSES LEFT OUTER JOIN TREENODES ON TREENODES.[ID_ADDRESS]=ADDRESSES.ID WHERE ADDRESSES.INSTANCEGUID='" +
+                                                BIG.Static.Conversion.StrToSQL(InstanceGUID) + "' AND ADDRESSES.ADDRESS='" + BIG.Static.Conversion.StrToSQL(Address) + "';");
                 }
             }
         }
@@ -731,7 +738,7 @@ namespace JALVIREN.Gateways.Classes
             }
             catch (Exception e)
             {
-                this.jalvirenLogger.Log(99, this.GetType().Name, "StopPeriodicalReadTimers", e.Message);
+                this.bigLogger.Log(99, this.GetType().Name, "StopPeriodicalReadTimers", e.Message);
             }
         }
 
@@ -749,7 +756,7 @@ namespace JALVIREN.Gateways.Classes
             }
             catch (Exception e)
             {
-                this.jalvirenLogger.Log(99, this.GetType().Name, "StopDevicePingTimers", e.Message);
+                this.bigLogger.Log(99, this.GetType().Name, "StopDevicePingTimers", e.Message);
             }
         }
 
@@ -764,7 +771,7 @@ namespace JALVIREN.Gateways.Classes
             }
             catch (Exception e)
             {
-                this.jalvirenLogger.Log(99, this.GetType().Name, "StopServiceReadTimer", e.Message);
+                this.bigLogger.Log(99, this.GetType().Name, "StopServiceReadTimer", e.Message);
             }
         }
 
@@ -784,8 +791,8 @@ namespace JALVIREN.Gateways.Classes
             }
         }
 
-        protected Boolean HandleAddressReceived(String Address, String DecodedValue, Byte[] Value, Int32 Index, String HiLevelDataFormat, Int32 TelegramPriority, Boolean GroupValueIsRead, Boolean GroupValueIsResponse, Boolean GroupValueIsWrite, String IndividualAddress, ref JALVIRENGatewayAddress GatewayAddress, String LastAddressReaded,
-                  ref List<JALVIRENGatewayAddress> updateAddresses,
+        protected Boolean HandleAddressReceived(String Address, String DecodedValue, Byte[] Value, Int32 Index, String HiLevelDataFormat, Int32 TelegramPriority, Boolean GroupValueIsRead, Boolean GroupValueIsResponse, Boolean GroupValueIsWrite, String IndividualAddress, ref BIGGatewayAddress GatewayAddress, String LastAddressReaded,
+                  ref List<BIGGatewayAddress> updateAddresses,
                   Boolean FactorAndOffset = false)
         {
             Boolean check = true;
@@ -844,22 +851,22 @@ namespace JALVIREN.Gateways.Classes
                 if (AddressValueIsAllowed || AddressValueIsAllowedForHistory)
                 {
 
-                    String HexString = JALVIREN.Static.JALVIREN.GetHexStringFromByteArray(Value, false, false);
-                    JALVIREN.Static.Enum.UpdateCase UpdateCase = JALVIREN.Static.Enum.UpdateCase.Range;
+                    String HexString = BIG.Static.BIG.GetHexStringFromByteArray(Value, false, false);
+                    BIG.Static.Enum.UpdateCase UpdateCase = BIG.Static.Enum.UpdateCase.UpdateCase_Update;
 
                     // Read beats Response beats Write when several flags are set. With none set,
                     // the case stays Range.
                     if (GroupValueIsRead)
                     {
-                        UpdateCase = JALVIREN.Static.Enum.UpdateCase.Reading;
+                        UpdateCase = BIG.Static.Enum.UpdateCase.UpdateCase_Read;
                     }
                     else if (GroupValueIsResponse)
                     {
-                        UpdateCase = JALVIREN.Static.Enum.UpdateCase.Response;
+                        UpdateCase = BIG.Static.Enum.UpdateCase.UpdateCase_Response;
                     }
                     else if (GroupValueIsWrite)
                     {
-                        UpdateCase = JALVIREN.Static.Enum.UpdateCase.Spontaneous;
+                        UpdateCase = BIG.Static.Enum.UpdateCase.UpdateCase_Update;
                     }
 
                     this.AddAddressValueUpdate(this.instanceGUID, IndividualAddress, Address, HexString, DecodedValue, LogOffset, timeStamp, (Int32)UpdateCase, TelegramPriority, HiLevelDataFormat, -1, AddressValueIsAllowedForHistory);
@@ -893,7 +900,7 @@ namespace JALVIREN.Gateways.Classes
 
                             if ((Index > -1) || (this.notifyUndefinedGroups))
                             {
-                                SendMessage2Clients(GetNewMessageID(), Address, HexString, DecodedValue, HiLevelDataFormat, JALVIREN.Static.JALVIREN.GetTimeStampWelbeRiaFormat(timeStamp), (JALVIREN.Static.Enum.Priority)TelegramPriority, UpdateCase, "");
+                                SendMessage2Clients(GetNewMessageID(), Address, HexString, DecodedValue, HiLevelDataFormat, BIG.Static.BIG.GetTimeStampWelbeRiaFormat(timeStamp), (BIG.Static.Enum.Priority)TelegramPriority, UpdateCase, "");
                             }
                         }
 
@@ -918,7 +925,7 @@ namespace JALVIREN.Gateways.Classes
                                         updateAddresses[index5].LastSendDateTime = timeStamp;
                                         updateAddresses[index5].LastValueSended = DecodedValue;
 
-                                        SendMessage2Clients(GetNewMessageID(), updateAddresses[index5].Address, HexString, DecodedValue, HiLevelDataFormat, JALVIREN.Static.JALVIREN.GetTimeStampWelbeRiaFormat(timeStamp), (JALVIREN.Static.Enum.Priority)TelegramPriority, UpdateCase, "");
+                                        SendMessage2Clients(GetNewMessageID(), updateAddresses[index5].Address, HexString, DecodedValue, HiLevelDataFormat, BIG.Static.BIG.GetTimeStampWelbeRiaFormat(timeStamp), (BIG.Static.Enum.Priority)TelegramPriority, UpdateCase, "");
                                     }
                                 }
                             }
@@ -928,7 +935,7 @@ namespace JALVIREN.Gateways.Classes
             }
             catch (Exception e)
             {
-                this.jalvirenLogger.Log(99, this.GetType().Name, "HandleAddressReceived", e.Message);
+                this.bigLogger.Log(99, this.GetType().Name, "HandleAddressReceived", e.Message);
             }
             // The result is always true; errors are only logged.
             return check;

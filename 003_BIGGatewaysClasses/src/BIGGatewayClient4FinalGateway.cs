@@ -10,16 +10,11 @@ using System.Xml;
 using System.Xml.Serialization;
 using System.Linq;
 
-using BIG.Knx.Settings;
 using BIG.Shared.Classes;
 using BIG.Static;
-using BIG.Static.Const;
 using BIG.Database;
 using BIG.Database.Classes;
-using BIG.TCPClasses;
-using BIG.Security.Classes;
 
-using static BIG.Gateways.Classes.BIGArmonizzatore;
 
 namespace BIG.Gateways.Classes
 {
@@ -63,6 +58,7 @@ namespace BIG.Gateways.Classes
         protected static volatile System.Globalization.CultureInfo welbeRiaCultureInfo;
         protected Queue messages;
         protected BIG.Shared.Classes.Logger bigLogger;
+        protected BIG.Database.BIGQuery bigQuery;
         protected string dbConnectionString;
         protected XmlDocument xmlSettings;
         protected int mDBID;
@@ -327,9 +323,9 @@ namespace BIG.Gateways.Classes
         /// </summary>
         protected void UpdateAddressLogOffset(string Address, double LogOffset)
         {
-            this.bigLogger.Log((int)LoggerMessageID.D_DEVELOPER_MESSAGE, "_________ UpdateAddressLogOffset for address " + Address + " to value " + LogOffset.ToString());
+            this.bigLogger.Log(Logger.LOG_VERBOSE, "_________ UpdateAddressLogOffset for address " + Address + " to value " + LogOffset.ToString());
             string sqlCommand = "UPDATE ADDRESSES SET LOG_OFFSET=" + BIG.Static.Conversion.FloatToSQL(LogOffset) + " WHERE [ADDRESS]='" + BIG.Static.Conversion.StrToSQL(Address) + "' AND [INSTANCEGUID]='" + this.instanceGUID + "';";
-            string sqlLog = "INSERT INTO [dbo].[BLACK_BOX] ([USERNAME],[TIMESTAMP],[AREA],[SECTION],[CATEGORY],[SUBCATEGORY],[ACTION],[TABLE_NAME],[QUERY_EXECUTED],[NOTES],[KEYWORDS]) VALUES ('" + BIG.Static.Conversion.StrToSQL(this.name) + "', GETDATE(), " + ((int)(BlackBoxLogAreas.DATA_PROCESSING)).ToString() + ", " + ((int)(BlackBoxLogSectionsWhenAutomatic.AUTOMATIC_BUS_ACTUATOR)).ToString() + ", " + ((int)(BlackBoxLogCategories.EXECUTE_COMMAND)).ToString() + ", " + ((int)(BlackBoxLogSubCategories.EXECUTE_COMMAND_NO_SUB)).ToString() + ", " + ((int)(BlackBoxLogActions.UPDATE)).ToString() + ", 'ADDRESSES', '" + BIG.Static.Conversion.StrToSQL(sqlCommand) + "', '" + BIG.Static.Conversion.StrToSQL("LOG_OFFSET=" + BIG.Static.Conversion.FloatToSQL(LogOffset)) + "','" + BIG.Static.Conversion.StrToSQL(Address) + "');";
+            string sqlLog = "INSERT INTO [dbo].[BLACK_BOX] ([USERNAME],[TIMESTAMP],[AREA],[SECTION],[CATEGORY],[SUBCATEGORY],[ACTION],[TABLE_NAME],[QUERY_EXECUTED],[NOTES],[KEYWORDS]) VALUES ('" + BIG.Static.Conversion.StrToSQL(this.name) + "', GETDATE(), " + ((int)(BIG.Static.Enum.BlackBox.Area.DB)).ToString() + ", " + ((int)(BIG.Static.Enum.BlackBox.Section.None)).ToString() + ", " + ((int)(BIG.Static.Enum.BlackBox.Category.None)).ToString() + ", " + ((int)(BIG.Static.Enum.BlackBox.SubCategory.None)).ToString() + ", " + ((int)(BIG.Static.Enum.BlackBox.Action.UPDATE)).ToString() + ", 'ADDRESSES', '" + BIG.Static.Conversion.StrToSQL(sqlCommand) + "', '" + BIG.Static.Conversion.StrToSQL("LOG_OFFSET=" + BIG.Static.Conversion.FloatToSQL(LogOffset)) + "','" + BIG.Static.Conversion.StrToSQL(Address) + "');";
 
             // Both statements are added under one lock, so they stay next to each other in
             // sqlCommandText and the audit row directly follows its update.
@@ -457,7 +453,7 @@ namespace BIG.Gateways.Classes
         {
             // The kind is always filed under BIG_GATEWAY_TCPCLIENT, whatever this gateway's own
             // kind is, so all callers share the same row.
-            BIG.Static.Enum.GatewayKind GatewayKindValue = BIG.Static.Enum.GatewayKind.BIG_GATEWAY_TCPCLIENT;
+            BIG.Static.Enum.GatewayKind GatewayKindValue = BIG.Static.Enum.GatewayKind.Unknown;
             List<BIGDeviceKindDB> DevicekindDB;
             // The LIKE pattern also matches "Disconnected". Any INTEGER kind of this gateway kind
             // whose states mention connected counts as a match, and only the first one is used.

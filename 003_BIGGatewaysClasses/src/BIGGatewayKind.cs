@@ -116,16 +116,16 @@ namespace BIG.Gateways.Classes
                 string retval = "";
                 switch (gatewayKind)
                 {
-                    case BIG.Static.Enum.GatewayKind.HomeAutomationCalraVia:
+                    case BIG.Static.Enum.GatewayKind.CalraViaMyHome:
                         retval = "srvBIGcalraViaGateway2";
                         break;
-                    case BIG.Static.Enum.GatewayKind.CardProgrammerRFID5577:
+                    case BIG.Static.Enum.GatewayKind.CardPrg5577:
                         retval = "srvBIG5577CardProgrammerGateway";
                         break;
-                    case BIG.Static.Enum.GatewayKind.HomeAutomationKONNEXFalcon:
+                    case BIG.Static.Enum.GatewayKind.KNX:
                         retval = "srvKonnexFalconGateway";
                         break;
-                    case BIG.Static.Enum.GatewayKind.BIGGSMGateway:
+                    case BIG.Static.Enum.GatewayKind.GSM:
                         retval = "srvBIGGSMGateway";
                         break;
                     case BIG.Static.Enum.GatewayKind.Master:
@@ -134,16 +134,16 @@ namespace BIG.Gateways.Classes
                     case BIG.Static.Enum.GatewayKind.CalraViaTeleLoopGateway:
                         retval = "";
                         break;
-                    case BIG.Static.Enum.GatewayKind.CardProgrammerMelveto1Easy:
+                    case BIG.Static.Enum.GatewayKind.MelvetoWCPCardPrg:
                         retval = "srvBIGWCSCardProgrammerGateway";
                         break;
-                    case BIG.Static.Enum.GatewayKind.ModbusGateway:
+                    case BIG.Static.Enum.GatewayKind.Modbus:
                         retval = "srvBIGModbusGateway";
                         break;
-                    case BIG.Static.Enum.GatewayKind.CrestronGateway:
+                    case BIG.Static.Enum.GatewayKind.Crestron:
                         retval = "srvBIGCrestronGateway";
                         break;
-                    case BIG.Static.Enum.GatewayKind.BlueWaveGateway:
+                    case BIG.Static.Enum.GatewayKind.BlueWave:
                         retval = "srvBIGBlueWaveGateway";
                         break;
 
@@ -331,25 +331,25 @@ namespace BIG.Gateways.Classes
                                 case BIG.Static.Enum.GatewayKind.Master:
                                     this.ArrayAttachedGateways.Add(new MasterGatewaySettings(Gateway));
                                     break;
-                                case BIG.Static.Enum.GatewayKind.HomeAutomationKONNEXFalcon:
+                                case BIG.Static.Enum.GatewayKind.KNX:
                                     this.ArrayAttachedGateways.Add(new FalconGatewaySettings(Gateway));
                                     break;
-                                case BIG.Static.Enum.GatewayKind.HomeAutomationCalraVia:
+                                case BIG.Static.Enum.GatewayKind.CalraViaMyHome:
                                     this.ArrayAttachedGateways.Add(new CalraViaMyHomeGatewaySettings(Gateway));
                                     break;
-                                case BIG.Static.Enum.GatewayKind.CardProgrammerMelveto1Easy:
+                                case BIG.Static.Enum.GatewayKind.MelvetoWCPCardPrg:
                                     this.ArrayAttachedGateways.Add(new SelviRelSettings(Gateway));
                                     break;
-                                case BIG.Static.Enum.GatewayKind.CardProgrammerRFID5577:
+                                case BIG.Static.Enum.GatewayKind.CardPrg5577:
                                     this.ArrayAttachedGateways.Add(new Rfid5577CardProgrammerGatewaySettings(Gateway));
                                     break;
-                                case BIG.Static.Enum.GatewayKind.CrestronGateway:
+                                case BIG.Static.Enum.GatewayKind.Crestron:
                                     this.ArrayAttachedGateways.Add(new CrestronGatewaySettings(Gateway));
                                     break;
-                                case BIG.Static.Enum.GatewayKind.BlueWaveGateway:
+                                case BIG.Static.Enum.GatewayKind.BlueWave:
                                     this.ArrayAttachedGateways.Add(new BlueWaveGatewaySettings(Gateway));
                                     break;
-                                case BIG.Static.Enum.GatewayKind.ModbusGateway:
+                                case BIG.Static.Enum.GatewayKind.Modbus:
                                     this.ArrayAttachedGateways.Add(new ModbusGatewaySettings(Gateway));
                                     break;
                                 default:
@@ -467,20 +467,20 @@ namespace BIG.Gateways.Classes
                 // the kind, any other value leaves it as it was.
                 switch (Convert.ToInt32(GatewayKind.Attribute("Kind").Value))
                 {
-                    case (int)(BIG.Static.Enum.GatewayKind.HomeAutomationCalraVia):
-                        this.gatewayKind = BIG.Static.Enum.GatewayKind.HomeAutomationCalraVia;
+                    case (int)(BIG.Static.Enum.GatewayKind.CalraViaMyHome):
+                        this.gatewayKind = BIG.Static.Enum.GatewayKind.CalraViaMyHome;
                         break;
-                    case (int)(BIG.Static.Enum.GatewayKind.HomeAutomationKONNEXFalcon):
-                        this.gatewayKind = BIG.Static.Enum.GatewayKind.HomeAutomationKONNEXFalcon;
+                    case (int)(BIG.Static.Enum.GatewayKind.KNX):
+                        this.gatewayKind = BIG.Static.Enum.GatewayKind.KNX;
                         break;
                     case (int)(BIG.Static.Enum.GatewayKind.Master):
                         this.gatewayKind = BIG.Static.Enum.GatewayKind.Master;
                         break;
-                    case (int)(BIG.Static.Enum.GatewayKind.CardProgrammerMelveto1Easy):
-                        this.gatewayKind = BIG.Static.Enum.GatewayKind.CardProgrammerMelveto1Easy;
+                    case (int)(BIG.Static.Enum.GatewayKind.MelvetoWCPCardPrg):
+                        this.gatewayKind = BIG.Static.Enum.GatewayKind.MelvetoWCPCardPrg;
                         break;
-                    case (int)(BIG.Static.Enum.GatewayKind.CardProgrammerRFID5577):
-                        this.gatewayKind = BIG.Static.Enum.GatewayKind.CardProgrammerRFID5577;
+                    case (int)(BIG.Static.Enum.GatewayKind.CardPrg5577):
+                        this.gatewayKind = BIG.Static.Enum.GatewayKind.CardPrg5577;
                         break;
 
                 }
@@ -545,25 +545,25 @@ namespace BIG.Gateways.Classes
                         case BIG.Static.Enum.GatewayKind.Master:
                             this.ArrayAttachedGateways.Add(new MasterGatewaySettings(Gateway));
                             break;
-                        case BIG.Static.Enum.GatewayKind.HomeAutomationKONNEXFalcon:
+                        case BIG.Static.Enum.GatewayKind.KNX:
                             this.ArrayAttachedGateways.Add(new FalconGatewaySettings(Gateway));
                             break;
-                        case BIG.Static.Enum.GatewayKind.HomeAutomationCalraVia:
+                        case BIG.Static.Enum.GatewayKind.CalraViaMyHome:
                             this.ArrayAttachedGateways.Add(new CalraViaMyHomeGatewaySettings(Gateway));
                             break;
-                        case BIG.Static.Enum.GatewayKind.CardProgrammerMelveto1Easy:
+                        case BIG.Static.Enum.GatewayKind.MelvetoWCPCardPrg:
                             this.ArrayAttachedGateways.Add(new SelviRelSettings(Gateway));
                             break;
-                        case BIG.Static.Enum.GatewayKind.CardProgrammerRFID5577:
+                        case BIG.Static.Enum.GatewayKind.CardPrg5577:
                             this.ArrayAttachedGateways.Add(new Rfid5577CardProgrammerGatewaySettings(Gateway));
                             break;
-                        case BIG.Static.Enum.GatewayKind.CrestronGateway:
+                        case BIG.Static.Enum.GatewayKind.Crestron:
                             this.ArrayAttachedGateways.Add(new CrestronGatewaySettings(Gateway));
                             break;
-                        case BIG.Static.Enum.GatewayKind.BlueWaveGateway:
+                        case BIG.Static.Enum.GatewayKind.BlueWave:
                             this.ArrayAttachedGateways.Add(new BlueWaveGatewaySettings(Gateway));
                             break;
-                        case BIG.Static.Enum.GatewayKind.ModbusGateway:
+                        case BIG.Static.Enum.GatewayKind.Modbus:
                             this.ArrayAttachedGateways.Add(new ModbusGatewaySettings(Gateway));
                             break;
 
@@ -618,32 +618,32 @@ namespace BIG.Gateways.Classes
                                         // settings folder instead.
                                         this.ArrayAttachedGateways.Add(new MasterGatewaySettings(MyReader["INSTANCEGUID"].ToString(), this.SettingsFromDB, this.ConnectionString));
                                         break;
-                                    case BIG.Static.Enum.GatewayKind.HomeAutomationKONNEXFalcon:
+                                    case BIG.Static.Enum.GatewayKind.KNX:
                                         this.ArrayAttachedGateways.Add(new FalconGatewaySettings(MyReader["INSTANCEGUID"].ToString(), this.SettingsFromDB, this.ConnectionString));
                                         break;
-                                    case BIG.Static.Enum.GatewayKind.HomeAutomationCalraVia:
+                                    case BIG.Static.Enum.GatewayKind.CalraViaMyHome:
                                         this.ArrayAttachedGateways.Add(new CalraViaMyHomeGatewaySettings(MyReader["INSTANCEGUID"].ToString(), this.SettingsFromDB, this.ConnectionString));
                                         break;
-                                    case BIG.Static.Enum.GatewayKind.CardProgrammerMelveto1Easy:
+                                    case BIG.Static.Enum.GatewayKind.MelvetoWCPCardPrg:
                                         this.ArrayAttachedGateways.Add(new SelviRelSettings(MyReader["INSTANCEGUID"].ToString(), this.SettingsFromDB, this.ConnectionString));
                                         break;
-                                    case BIG.Static.Enum.GatewayKind.CardProgrammerRFID5577:
+                                    case BIG.Static.Enum.GatewayKind.CardPrg5577:
                                         this.ArrayAttachedGateways.Add(new Rfid5577CardProgrammerGatewaySettings(MyReader["INSTANCEGUID"].ToString(), this.SettingsFromDB, this.ConnectionString));
                                         break;
-                                    case BIG.Static.Enum.GatewayKind.CrestronGateway:
+                                    case BIG.Static.Enum.GatewayKind.Crestron:
                                         this.ArrayAttachedGateways.Add(new CrestronGatewaySettings(MyReader["INSTANCEGUID"].ToString(), this.SettingsFromDB, this.ConnectionString));
                                         break;
-                                    case BIG.Static.Enum.GatewayKind.BlueWaveGateway:
+                                    case BIG.Static.Enum.GatewayKind.BlueWave:
                                         this.ArrayAttachedGateways.Add(new BlueWaveGatewaySettings(MyReader["INSTANCEGUID"].ToString(), this.SettingsFromDB, this.ConnectionString));
                                         break;
-                                    case BIG.Static.Enum.GatewayKind.ModbusGateway:
+                                    case BIG.Static.Enum.GatewayKind.Modbus:
                                         this.ArrayAttachedGateways.Add(new ModbusGatewaySettings(MyReader["INSTANCEGUID"].ToString(), this.SettingsFromDB, this.ConnectionString));
                                         break;
 
                                 }
                                 // Freshly loaded gateways are marked Original so later edits can
                                 // be told apart from what is stored.
-                                ArrayAttachedGateways[ArrayAttachedGateways.Count - 1].CurrentStatus = Status.Original;
+                                ArrayAttachedGateways[ArrayAttachedGateways.Count - 1].CurrentStatus = GatewayCurrentStatus.Original;
                             }
                         }
                     }
@@ -683,25 +683,25 @@ namespace BIG.Gateways.Classes
                         FileName = "BIGBlueWaveGateway_settings.xml";
 
                         break;
-                    case BIG.Static.Enum.GatewayKind.HomeAutomationKONNEXFalcon:
+                    case BIG.Static.Enum.GatewayKind.KNX:
                         FileName = "KNXFalconGateway_settings.xml";
                         break;
-                    case BIG.Static.Enum.GatewayKind.HomeAutomationCalraVia:
+                    case BIG.Static.Enum.GatewayKind.CalraViaMyHome:
                         FileName = "calraViaMyHomeGateway_Settings.xml";
                         break;
-                    case BIG.Static.Enum.GatewayKind.CardProgrammerMelveto1Easy:
+                    case BIG.Static.Enum.GatewayKind.MelvetoWCPCardPrg:
                         FileName = "SelviRel_settings.xml";
                         break;
-                    case BIG.Static.Enum.GatewayKind.CardProgrammerRFID5577:
+                    case BIG.Static.Enum.GatewayKind.CardPrg5577:
                         FileName = "BIG5577CardProgrammerGateway_settings.xml";
                         break;
-                    case BIG.Static.Enum.GatewayKind.CrestronGateway:
+                    case BIG.Static.Enum.GatewayKind.Crestron:
                         FileName = "BIGCrestronGateway_settings.xml";
                         break;
-                    case BIG.Static.Enum.GatewayKind.BlueWaveGateway:
+                    case BIG.Static.Enum.GatewayKind.BlueWave:
                         FileName = "BIGBlueWaveGateway_settings.xml";
                         break;
-                    case BIG.Static.Enum.GatewayKind.ModbusGateway:
+                    case BIG.Static.Enum.GatewayKind.Modbus:
                         FileName = "BIGModbusGateway_settings.xml";
                         break;
                 }
@@ -728,31 +728,31 @@ namespace BIG.Gateways.Classes
                                     case BIG.Static.Enum.GatewayKind.Master:
                                         this.ArrayAttachedGateways.Add(new BlueWaveGatewaySettings(el.Attribute("InstanceGUID").Value, this.SettingsFromDB, this.settingsFolder));
                                         break;
-                                    case BIG.Static.Enum.GatewayKind.HomeAutomationKONNEXFalcon:
+                                    case BIG.Static.Enum.GatewayKind.KNX:
                                         this.ArrayAttachedGateways.Add(new FalconGatewaySettings(el.Attribute("InstanceGUID").Value, this.SettingsFromDB, this.settingsFolder));
                                         break;
-                                    case BIG.Static.Enum.GatewayKind.HomeAutomationCalraVia:
+                                    case BIG.Static.Enum.GatewayKind.CalraViaMyHome:
                                         this.ArrayAttachedGateways.Add(new CalraViaMyHomeGatewaySettings(el.Attribute("InstanceGUID").Value, this.SettingsFromDB, this.settingsFolder));
                                         break;
-                                    case BIG.Static.Enum.GatewayKind.CardProgrammerMelveto1Easy:
+                                    case BIG.Static.Enum.GatewayKind.MelvetoWCPCardPrg:
                                         this.ArrayAttachedGateways.Add(new SelviRelSettings(el.Attribute("InstanceGUID").Value, this.SettingsFromDB, this.settingsFolder));
                                         break;
-                                    case BIG.Static.Enum.GatewayKind.CardProgrammerRFID5577:
+                                    case BIG.Static.Enum.GatewayKind.CardPrg5577:
                                         this.ArrayAttachedGateways.Add(new Rfid5577CardProgrammerGatewaySettings(el.Attribute("InstanceGUID").Value, this.SettingsFromDB, this.settingsFolder));
                                         break;
-                                    case BIG.Static.Enum.GatewayKind.CrestronGateway:
+                                    case BIG.Static.Enum.GatewayKind.Crestron:
                                         this.ArrayAttachedGateways.Add(new CrestronGatewaySettings(el.Attribute("InstanceGUID").Value, this.SettingsFromDB, this.settingsFolder));
                                         break;
-                                    case BIG.Static.Enum.GatewayKind.BlueWaveGateway:
+                                    case BIG.Static.Enum.GatewayKind.BlueWave:
                                         this.ArrayAttachedGateways.Add(new BlueWaveGatewaySettings(el.Attribute("InstanceGUID").Value, this.SettingsFromDB, this.settingsFolder));
                                         break;
-                                    case BIG.Static.Enum.GatewayKind.ModbusGateway:
+                                    case BIG.Static.Enum.GatewayKind.Modbus:
                                         this.ArrayAttachedGateways.Add(new ModbusGatewaySettings(el.Attribute("InstanceGUID").Value, this.SettingsFromDB, this.settingsFolder));
                                         break;
                                 }
                                 // Marks the gateway just added as Original, matching the database
                                 // branch.
-                                ArrayAttachedGateways[ArrayAttachedGateways.Count - 1].CurrentStatus = Status.Original;
+                                ArrayAttachedGateways[ArrayAttachedGateways.Count - 1].CurrentStatus = GatewayCurrentStatus.Original;
                             }
                         }
                     }

@@ -22,6 +22,12 @@ using System.Linq;
 using System.Text;
 using System.Timers;
 using BIG.Shared.Classes;
+using BlackBoxArea = BIG.Static.Enum.BlackBox.Area;
+using BlackBoxSection = BIG.Static.Enum.BlackBox.Section;
+using BlackBoxCategory = BIG.Static.Enum.BlackBox.Category;
+using BlackBoxSubCategory = BIG.Static.Enum.BlackBox.SubCategory;
+using BlackBoxAction = BIG.Static.Enum.BlackBox.Action;
+using static BIG.Gateways.Classes.BIGGatewayClient4FinalGateway;
 
 namespace BIG.Gateways.Classes
 {
@@ -87,6 +93,7 @@ namespace BIG.Gateways.Classes
 
         protected Queue messages;
         protected Logger bigLogger;
+        protected BIGQuery bigQuery;
         protected string dbConnectionString;
         protected int mDBID;
         protected int mMessageID;
@@ -302,7 +309,7 @@ namespace BIG.Gateways.Classes
             }
 
             BIGAddressDB AddressDB = null;
-            if (BIGQuery == null || !BIGQuery.GetAddressByInstanceGUIDAndAddress(Address, InstanceGUID, ref AddressDB))
+            if (BIGQuery == null || !BIGQuery.GetAddressByInstanceGUIDAndAddress(Address, InstanceGUID, out AddressDB))
             {
                 AddressDB = new BIGAddressDB(ref bigLogger, dbConnectionString, false);
                 AddressDB.InstanceGUID = InstanceGUID;
@@ -333,9 +340,9 @@ namespace BIG.Gateways.Classes
 
         protected void CreateConnectionDeviceKinds(ref BIGQuery BIGQuery, out int DevicekindInt)
         {
-            GatewayKind Kind = GatewayKind.None;
+            GatewayKind Kind = GatewayKind.Unknown;
             List<BIGDeviceKindDB> DeviceKinds = null;
-            BIGQuery.GetDeviceKindByWhereClause("[GATEWAY_KIND]=" + ((int)Kind).ToString() + " AND [HILEVELDATAFORMAT] = 'INTEGER' AND [STATES] like '%connected%'", ref DeviceKinds);
+            BIGQuery.GetDeviceKindByWhereClause("[GATEWAY_KIND]=" + ((int)Kind).ToString() + " AND [HILEVELDATAFORMAT] = 'INTEGER' AND [STATES] like '%connected%'", out DeviceKinds);
 
             if (DeviceKinds.Count == 0)
             {
@@ -370,10 +377,10 @@ namespace BIG.Gateways.Classes
             }
         }
 
-        protected void CreateBasicDeviceKinds(ref BIGQuery BIGQuery, out int DevicekindInt, out int DevicekindString, out int DevicekindBoolean, GatewayKind NewGatewayKind = GatewayKind.Undefined)
+        protected void CreateBasicDeviceKinds(ref BIGQuery BIGQuery, out int DevicekindInt, out int DevicekindString, out int DevicekindBoolean, GatewayKind NewGatewayKind = GatewayKind.Unknown)
         {
             GatewayKind CurrentGatewayKind = gatewayKind;
-            if (NewGatewayKind != GatewayKind.Undefined)
+            if (NewGatewayKind != GatewayKind.Unknown)
             {
                 gatewayKind = NewGatewayKind;
             }
@@ -381,7 +388,7 @@ namespace BIG.Gateways.Classes
             DevicekindInt = 0;
             DevicekindString = 0;
             DevicekindBoolean = 0;
-            BIGQuery.CreateBasicDeviceKinds(gatewayKind, ref DevicekindInt, ref DevicekindString, ref DevicekindBoolean, name);
+            BIGQuery.CreateBasicDeviceKinds(gatewayKind, out DevicekindInt, out DevicekindString, out DevicekindBoolean, name);
 
             gatewayKind = CurrentGatewayKind;
         }
@@ -399,7 +406,7 @@ namespace BIG.Gateways.Classes
                     ParentClause = "ID_PARENT_TREENODE=" + IDPParentNode.ToString();
                 }
 
-                if (BIGQuery.GetTreeNodesByWhereClause(" TREENODES.INSTANCEGUID='" + Conversion.StrToSQL(instanceGUID) + "' AND ID_ADDRESS IS NULL AND " + ParentClause + " AND NODE_NAME='" + Conversion.StrToSQL(NodeName) + "'", ref TreeNodes))
+                if (BIGQuery.GetTreeNodesByWhereClause(" TREENODES.INSTANCEGUID='" + Conversion.StrToSQL(instanceGUID) + "' AND ID_ADDRESS IS NULL AND " + ParentClause + " AND NODE_NAME='" + Conversion.StrToSQL(NodeName) + "'", out TreeNodes))
                 {
                     TreeNodes[0].IsVariable = true;
                     ((BIGAbstractClassDB)TreeNodes[0]).SaveChanges(name);
@@ -465,7 +472,7 @@ namespace BIG.Gateways.Classes
             SqlTexts.Add("DELETE FROM TREENODES WHERE INSTANCEGUID='" + instanceGUID + "' AND ID_ADDRESS IN (SELECT ID FROM ADDRESSES WHERE INSTANCEGUID='" + instanceGUID + "' AND ([ADDRESS] = 'Error/Code' OR [ADDRESS] = 'Error/Description' OR [ADDRESS] = 'Error/TimeStamp' OR [ADDRESS] = 'Error/Pulse' OR [ADDRESS] = 'Warning/Code' OR [ADDRESS] = 'Warning/Description' OR [ADDRESS] = 'Warning/TimeStamp' OR [ADDRESS] = 'Warning/Pulse' OR [ADDRESS] = 'Info/Code' OR [ADDRESS] = 'Info/Description' OR [ADDRESS] = 'Info/TimeStamp' OR [ADDRESS] = 'Info/Pulse' OR [ADDRESS] = 'System/Restart' OR [ADDRESS] = 'System/Stop'));");
             SqlTexts.Add("DELETE FROM ADDRESSES WHERE INSTANCEGUID='" + instanceGUID + "' AND ([ADDRESS] = 'Error/Code' OR [ADDRESS] = 'Error/Description' OR [ADDRESS] = 'Error/TimeStamp' OR [ADDRESS] = 'Error/Pulse' OR [ADDRESS] = 'Warning/Code' OR [ADDRESS] = 'Warning/Description' OR [ADDRESS] = 'Warning/TimeStamp' OR [ADDRESS] = 'Warning/Pulse' OR [ADDRESS] = 'Info/Code' OR [ADDRESS] = 'Info/Description' OR [ADDRESS] = 'Info/TimeStamp' OR [ADDRESS] = 'Info/Pulse' OR[ADDRESS] = 'System/Restart' OR [ADDRESS] = 'System/Stop');");
 
-            if (gatewayKind == GatewayKind.KONNEX)
+            if (gatewayKind == GatewayKind.KNX)
             {
                 string[] DeviceInfoNames = new string[] { MiddleMaskVersionName, MiddleOrderNumberName, MiddleSerialNumberName, MiddleProgrammingModeName, MiddleAddressTableLoadStateName, MiddleAssociationTableLoadStateName, MiddleApplicationProgram1Name, MiddleLoadState1Name, MiddleRunState1Name, MiddleApplicationProgram2Name, MiddleLoadState2Name, MiddleRunState2Name };
                 foreach (string DeviceInfoName in DeviceInfoNames)
@@ -474,12 +481,12 @@ namespace BIG.Gateways.Classes
                     SqlTexts.Add("DELETE FROM ADDRESSES WHERE INSTANCEGUID='" + instanceGUID + "' AND ADDRESS LIKE '%/" + DeviceInfoName + "';");
                 }
             }
-            else if (gatewayKind == GatewayKind.MagneticCardEncoder)
+            else if (gatewayKind == GatewayKind.CISA)
             {
                 SqlTexts.Add("DELETE FROM TREENODES WHERE INSTANCEGUID='" + instanceGUID + "';");
                 SqlTexts.Add("DELETE FROM ADDRESSES WHERE INSTANCEGUID='" + instanceGUID + "';");
             }
-            else if (gatewayKind == GatewayKind.KabaSaflok6000)
+            else if (gatewayKind == GatewayKind.DormaKabaSaflokSystem6000)
             {
                 SqlTexts.Add("DELETE FROM TREENODES WHERE INSTANCEGUID='" + instanceGUID + "';");
                 SqlTexts.Add("DELETE FROM ADDRESSES WHERE INSTANCEGUID='" + instanceGUID + "';");
@@ -493,7 +500,7 @@ namespace BIG.Gateways.Classes
             RemoveReachableVariables(ref BIGQuery);
 
             List<BIGDeviceDB> Devices = null;
-            if (BIGQuery.GetDevicesByWhereClause("DEVICES.INSTANCEGUID='" + instanceGUID + "'", ref Devices))
+            if (BIGQuery.GetDevicesByWhereClause("DEVICES.INSTANCEGUID='" + instanceGUID + "'", out Devices))
             {
                 for (int i = 0; i < Devices.Count; i++)
                 {
@@ -505,7 +512,7 @@ namespace BIG.Gateways.Classes
         private void CreateVariablesAddressesAndTreeNodes(ref BIGQuery BIGQuery, int DevicekindInt, int DevicekindString, int DevicekindBoolean)
         {
             int DBVersion = 0;
-            if (!BIGQuery.GetDBVersion(ref DBVersion) || DBVersion <= 143)
+            if (!BIGQuery.GetDBVersion(out DBVersion) || DBVersion <= 143)
             {
                 RemoveVariablesAddressesAndTreeNodes(ref BIGQuery);
             }
@@ -536,7 +543,7 @@ namespace BIG.Gateways.Classes
 
             List<BIGDeviceDB> Devices = null;
 
-            if (gatewayKind == GatewayKind.MagneticCardEncoder)
+            if (gatewayKind == GatewayKind.CISA)
             {
                 int IdReadNode = GetVariablesFolderTreeNodeID(ref BIGQuery, "Read", "Read", 0);
                 int IdDataNode = GetVariablesFolderTreeNodeID(ref BIGQuery, "Data", "Data", 0);
@@ -553,7 +560,7 @@ namespace BIG.Gateways.Classes
                 CreateVariableAddress(ref BIGQuery, "Command", "Duplicate", "", "Duplicate card", DevicekindString, instanceGUID, true, IdCommandNode, "", true);
                 CreateVariableAddress(ref BIGQuery, "Command", "CheckOut", "", "Check-Out", DevicekindString, instanceGUID, true, IdCommandNode, "", true);
             }
-            else if (gatewayKind == GatewayKind.KabaSaflok6000)
+            else if (gatewayKind == GatewayKind.DormaKabaSaflokSystem6000)
             {
                 int IdCommandNode = GetVariablesFolderTreeNodeID(ref BIGQuery, "Command", "Command", 0);
                 CreateVariableAddress(ref BIGQuery, "Command", "New", "", "Create new card", DevicekindString, instanceGUID, true, IdCommandNode, "", true);
@@ -562,7 +569,7 @@ namespace BIG.Gateways.Classes
                 CreateVariableAddress(ref BIGQuery, "Command", "CheckOut", "", "Check-Out", DevicekindString, instanceGUID, true, IdCommandNode, "", true);
                 CreateVariableAddress(ref BIGQuery, "Command", "CheckIn", "", "Check-In", DevicekindString, instanceGUID, true, IdCommandNode, "", true);
             }
-            else if (gatewayKind == GatewayKind.MifareCardProgrammer || gatewayKind == GatewayKind.RfidCardProgrammer)
+            else if (gatewayKind == GatewayKind.MifareCardPrg || gatewayKind == GatewayKind.MelvetoWCPCardPrg)
             {
                 CreateVariableAddress(ref BIGQuery, "AC_CARDUID", "", "", "AC_CARDUID", DevicekindString, instanceGUID, true, IdVariablesNode, "", true);
                 CreateVariableAddress(ref BIGQuery, "AC_KEYA", "", "", "AC_KEYA", DevicekindString, instanceGUID, true, IdVariablesNode, "", true);
@@ -572,12 +579,12 @@ namespace BIG.Gateways.Classes
                 CreateVariableAddress(ref BIGQuery, "AC_CARDDATA_ABB", "", "", "AC_CARDDATA_ABB", DevicekindString, instanceGUID, true, IdVariablesNode, "", true);
                 CreateVariableAddress(ref BIGQuery, "AC_CARD_VIRGIN", "", "", "AC_CARD_VIRGIN", DevicekindString, instanceGUID, true, IdVariablesNode, "", true);
             }
-            else if (gatewayKind == GatewayKind.Rfid5577CardProgrammer)
+            else if (gatewayKind == GatewayKind.CardPrg5577)
             {
                 CreateVariableAddress(ref BIGQuery, "AC_CARDDATA", "", "", "AC_CARDDATA", DevicekindString, instanceGUID, true, IdVariablesNode, "", true);
                 CreateVariableAddress(ref BIGQuery, "AC_CARDDATA_SERIAL", "", "", "AC_CARDDATA_SERIAL", DevicekindString, instanceGUID, true, IdVariablesNode, "", true);
             }
-            else if (gatewayKind == GatewayKind.BACnet)
+            else if (gatewayKind == GatewayKind.BACNET)
             {
                 CreateVariableAddress(ref BIGQuery, "BACNET", "0", "WhoIs", "WhoIs", DevicekindInt, instanceGUID, true, IdVariablesNode, "", true);
                 CreateVariableAddress(ref BIGQuery, "BACNET", "0", "WhoIsResponse", "WhoIsResponse", DevicekindString, instanceGUID, true, IdVariablesNode, "", true);
@@ -585,7 +592,7 @@ namespace BIG.Gateways.Classes
                 CreateVariableAddress(ref BIGQuery, "BACNET", "0", "ImportDevicesResponse", "ImportDevicesResponse", DevicekindInt, instanceGUID, true, IdVariablesNode, "", true);
             }
 
-            if (BIGQuery.GetDevicesByWhereClause("DEVICES.INSTANCEGUID='" + instanceGUID + "'", ref Devices))
+            if (BIGQuery.GetDevicesByWhereClause("DEVICES.INSTANCEGUID='" + instanceGUID + "'", out Devices))
             {
                 int IdReachableNode = 0;
                 int IdMaskVersionNode = 0;
@@ -601,7 +608,7 @@ namespace BIG.Gateways.Classes
                 int IdAddressTableLoadStateNode = 0;
                 int IdAssociationTableLoadStateNode = 0;
 
-                if (gatewayKind == GatewayKind.KONNEX)
+                if (gatewayKind == GatewayKind.KNX)
                 {
                     int IdDeviceInfoNode = GetVariablesFolderTreeNodeID(ref BIGQuery, MainDeviceInfoName, "Variables.DeviceInfo", IdVariablesNode);
                     IdReachableNode = GetVariablesFolderTreeNodeID(ref BIGQuery, MiddleConnectedName, "Variables.DeviceInfo.Reachable", IdDeviceInfoNode);
@@ -625,7 +632,7 @@ namespace BIG.Gateways.Classes
 
                 for (int i = 0; i < Devices.Count; i++)
                 {
-                    if (gatewayKind == GatewayKind.KONNEX)
+                    if (gatewayKind == GatewayKind.KNX)
                     {
                         string DeviceDescription = Devices[i].GetCustomDescription(0, "");
                         string PhysicalAddress = Devices[i].PhysicalAddress;
@@ -646,7 +653,7 @@ namespace BIG.Gateways.Classes
                     }
                 }
 
-                if (gatewayKind != GatewayKind.KONNEX)
+                if (gatewayKind != GatewayKind.KNX)
                 {
                     CreateReachableVariablesAddressesAndTreeNodes(ref BIGQuery, DevicekindBoolean, IdReachableNode);
                 }
@@ -655,9 +662,9 @@ namespace BIG.Gateways.Classes
 
         private void PulseError()
         {
-            SendMessage2Clients(GetNewMessageID(), "Error/Pulse", "1", "01", "BOOLEAN", BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now, false), Priority.Low, UpdateCase.Pulse, "");
+            SendMessage2Clients(GetNewMessageID(), "Error/Pulse", "1", "01", "BOOLEAN", BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now, false), Priority.Low, UpdateCase.UpdateCase_VariableUpdate, "");
             Thread.CurrentThread.Join(100);
-            SendMessage2Clients(GetNewMessageID(), "Error/Pulse", "0", "00", "BOOLEAN", BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now, false), Priority.Low, UpdateCase.Pulse, "");
+            SendMessage2Clients(GetNewMessageID(), "Error/Pulse", "0", "00", "BOOLEAN", BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now, false), Priority.Low, UpdateCase.UpdateCase_VariableUpdate, "");
         }
 
         protected void SetLastErrorData(int Code, string Description)
@@ -666,15 +673,15 @@ namespace BIG.Gateways.Classes
             lastErrorDescription = Description;
             lastErrorTimestamp = DateTime.Now;
 
-            SendMessage2Clients(GetNewMessageID(), "Error/Code", lastErrorCode.ToString(), string.Format("{0:X}", lastErrorCode), "INTEGER", BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now, false), Priority.Low, UpdateCase.GroupResponseFromBus, "");
-            SendMessage2Clients(GetNewMessageID(), "Error/Description", lastErrorDescription, lastErrorDescription, "STRING", BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now, false), Priority.Low, UpdateCase.GroupResponseFromBus, "");
+            SendMessage2Clients(GetNewMessageID(), "Error/Code", lastErrorCode.ToString(), string.Format("{0:X}", lastErrorCode), "INTEGER", BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now, false), Priority.Low, UpdateCase.UpdateCase_Response, "");
+            SendMessage2Clients(GetNewMessageID(), "Error/Description", lastErrorDescription, lastErrorDescription, "STRING", BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now, false), Priority.Low, UpdateCase.UpdateCase_Response, "");
 
             string TimeStamp = "";
             if (lastErrorTimestamp.CompareTo(DateTime.MinValue) != 0)
             {
                 TimeStamp = BIG.Static.BIG.GetTimeStampWelbeRiaFormat(lastErrorTimestamp, false);
             }
-            SendMessage2Clients(GetNewMessageID(), "Error/TimeStamp", TimeStamp, TimeStamp, "STRING", BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now, false), Priority.Low, UpdateCase.GroupResponseFromBus, "");
+            SendMessage2Clients(GetNewMessageID(), "Error/TimeStamp", TimeStamp, TimeStamp, "STRING", BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now, false), Priority.Low, UpdateCase.UpdateCase_Response, "");
 
             Thread PulseThread = new Thread(new System.Threading.ThreadStart(() => PulseError()));
             PulseThread.Start();
@@ -682,9 +689,9 @@ namespace BIG.Gateways.Classes
 
         private void PulseWarning()
         {
-            SendMessage2Clients(GetNewMessageID(), "Warning/Pulse", "1", "01", "BOOLEAN", BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now, false), Priority.Low, UpdateCase.Pulse, "");
+            SendMessage2Clients(GetNewMessageID(), "Warning/Pulse", "1", "01", "BOOLEAN", BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now, false), Priority.Low, UpdateCase.UpdateCase_VariableUpdate, "");
             Thread.CurrentThread.Join(100);
-            SendMessage2Clients(GetNewMessageID(), "Warning/Pulse", "0", "00", "BOOLEAN", BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now, false), Priority.Low, UpdateCase.Pulse, "");
+            SendMessage2Clients(GetNewMessageID(), "Warning/Pulse", "0", "00", "BOOLEAN", BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now, false), Priority.Low, UpdateCase.UpdateCase_VariableUpdate, "");
         }
 
         protected void SetLastWarningData(int Code, string Description)
@@ -693,15 +700,15 @@ namespace BIG.Gateways.Classes
             lastWarningDescription = Description;
             lastWarningTimestamp = DateTime.Now;
 
-            SendMessage2Clients(GetNewMessageID(), "Warning/Code", lastWarningCode.ToString(), string.Format("{0:X}", lastWarningCode), "INTEGER", BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now, false), Priority.Low, UpdateCase.GroupResponseFromBus, "");
-            SendMessage2Clients(GetNewMessageID(), "Warning/Description", lastWarningDescription, BIG.Static.BIG.GetHexStringFromByteArray(Encoding.Default.GetBytes(lastWarningDescription), false, false), "STRING", BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now, false), Priority.Low, UpdateCase.GroupResponseFromBus, "");
+            SendMessage2Clients(GetNewMessageID(), "Warning/Code", lastWarningCode.ToString(), string.Format("{0:X}", lastWarningCode), "INTEGER", BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now, false), Priority.Low, UpdateCase.UpdateCase_Response, "");
+            SendMessage2Clients(GetNewMessageID(), "Warning/Description", lastWarningDescription, BIG.Static.BIG.GetHexStringFromByteArray(Encoding.Default.GetBytes(lastWarningDescription), false, false), "STRING", BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now, false), Priority.Low, UpdateCase.UpdateCase_Response, "");
 
             string TimeStamp = "";
             if (lastWarningTimestamp.CompareTo(DateTime.MinValue) != 0)
             {
                 TimeStamp = BIG.Static.BIG.GetTimeStampWelbeRiaFormat(lastWarningTimestamp, false);
             }
-            SendMessage2Clients(GetNewMessageID(), "Warning/TimeStamp", TimeStamp, BIG.Static.BIG.GetHexStringFromByteArray(Encoding.Default.GetBytes(TimeStamp), false, false), "STRING", BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now, false), Priority.Low, UpdateCase.GroupResponseFromBus, "");
+            SendMessage2Clients(GetNewMessageID(), "Warning/TimeStamp", TimeStamp, BIG.Static.BIG.GetHexStringFromByteArray(Encoding.Default.GetBytes(TimeStamp), false, false), "STRING", BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now, false), Priority.Low, UpdateCase.UpdateCase_Response, "");
 
             Thread PulseThread = new Thread(new System.Threading.ThreadStart(() => PulseWarning()));
             PulseThread.Start();
@@ -709,9 +716,9 @@ namespace BIG.Gateways.Classes
 
         private void PulseInfo()
         {
-            SendMessage2Clients(GetNewMessageID(), "Info/Pulse", "1", "01", "BOOLEAN", BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now, false), Priority.Low, UpdateCase.Pulse, "");
+            SendMessage2Clients(GetNewMessageID(), "Info/Pulse", "1", "01", "BOOLEAN", BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now, false), Priority.Low, UpdateCase.UpdateCase_VariableUpdate, "");
             Thread.CurrentThread.Join(100);
-            SendMessage2Clients(GetNewMessageID(), "Info/Pulse", "0", "00", "BOOLEAN", BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now, false), Priority.Low, UpdateCase.Pulse, "");
+            SendMessage2Clients(GetNewMessageID(), "Info/Pulse", "0", "00", "BOOLEAN", BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now, false), Priority.Low, UpdateCase.UpdateCase_VariableUpdate, "");
         }
 
         protected void SetLastInfoData(int Code, string Description)
@@ -728,8 +735,8 @@ namespace BIG.Gateways.Classes
         {
             if (Value.Contains("1"))
             {
-                AddAddressValueUpdate(instanceGUID, Address, "01", "1", 0d, DateTime.Now, (int)UpdateCase.GroupWriteFromBus, (int)Priority.Low, "BOOLEAN", true);
-                SendMessage2Clients(GetNewMessageID(), Address, "01", "1", "BOOLEAN", BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now, false), Priority.Low, UpdateCase.GroupWriteFromBus, "");
+                AddAddressValueUpdate(instanceGUID, Address, "01", "1", 0d, DateTime.Now, (int)UpdateCase.UpdateCase_Write, (int)Priority.Low, "BOOLEAN", true);
+                SendMessage2Clients(GetNewMessageID(), Address, "01", "1", "BOOLEAN", BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now, false), Priority.Low, UpdateCase.UpdateCase_Write, "");
 
                 Thread.Sleep(500);
 
@@ -743,7 +750,7 @@ namespace BIG.Gateways.Classes
                                 bigLogger?.LogWarning("                      Restart service...", GetType().Name, MethodBase.GetCurrentMethod().Name);
                                 try
                                 {
-                                    SendMessage2Clients(GetNewMessageID(), Address, "0", "0", "BOOLEAN", BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now, false), Priority.Low, UpdateCase.GroupWriteFromBus, "");
+                                    SendMessage2Clients(GetNewMessageID(), Address, "0", "0", "BOOLEAN", BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now, false), Priority.Low, UpdateCase.UpdateCase_Write, "");
                                     Thread.Sleep(500);
                                     Environment.Exit(1);
                                 }
@@ -756,7 +763,7 @@ namespace BIG.Gateways.Classes
                         case MiddleStopServiceName:
                             {
                                 bigLogger?.LogWarning("                      Stop service...", GetType().Name, MethodBase.GetCurrentMethod().Name);
-                                SendMessage2Clients(GetNewMessageID(), Address, "0", "0", "BOOLEAN", BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now, false), Priority.Low, UpdateCase.GroupWriteFromBus, "");
+                                SendMessage2Clients(GetNewMessageID(), Address, "0", "0", "BOOLEAN", BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now, false), Priority.Low, UpdateCase.UpdateCase_Write, "");
                                 Thread.Sleep(500);
 
                                 ServiceController ServiceToStop = new ServiceController(ServiceName);
@@ -784,12 +791,12 @@ namespace BIG.Gateways.Classes
                         {
                             case MiddleCodeName:
                                 SendACK(MessageID, TCPClient);
-                                SendMessage2Clients(GetNewMessageID(), Address, lastErrorCode.ToString(), string.Format("{0:X}", lastErrorCode), "INTEGER", BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now, false), Priority.Low, UpdateCase.GroupResponseFromBus, "");
+                                SendMessage2Clients(GetNewMessageID(), Address, lastErrorCode.ToString(), string.Format("{0:X}", lastErrorCode), "INTEGER", BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now, false), Priority.Low, UpdateCase.UpdateCase_Response, "");
                                 Result = true;
                                 break;
                             case MiddleDescriptionName:
                                 SendACK(MessageID, TCPClient);
-                                SendMessage2Clients(GetNewMessageID(), Address, lastErrorDescription, lastErrorDescription, "STRING", BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now, false), Priority.Low, UpdateCase.GroupResponseFromBus, "");
+                                SendMessage2Clients(GetNewMessageID(), Address, lastErrorDescription, lastErrorDescription, "STRING", BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now, false), Priority.Low, UpdateCase.UpdateCase_Response, "");
                                 Result = true;
                                 break;
                             case MiddleTimeStampName:
@@ -799,7 +806,7 @@ namespace BIG.Gateways.Classes
                                 {
                                     TimeStamp = BIG.Static.BIG.GetTimeStampWelbeRiaFormat(lastErrorTimestamp, false);
                                 }
-                                SendMessage2Clients(GetNewMessageID(), Address, TimeStamp, TimeStamp, "STRING", BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now, false), Priority.Low, UpdateCase.GroupResponseFromBus, "");
+                                SendMessage2Clients(GetNewMessageID(), Address, TimeStamp, TimeStamp, "STRING", BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now, false), Priority.Low, UpdateCase.UpdateCase_Response, "");
                                 Result = true;
                                 break;
                         }
@@ -809,12 +816,12 @@ namespace BIG.Gateways.Classes
                         {
                             case MiddleCodeName:
                                 SendACK(MessageID, TCPClient);
-                                SendMessage2Clients(GetNewMessageID(), Address, lastWarningCode.ToString(), string.Format("{0:X}", lastWarningCode), "INTEGER", BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now, false), Priority.Low, UpdateCase.GroupResponseFromBus, "");
+                                SendMessage2Clients(GetNewMessageID(), Address, lastWarningCode.ToString(), string.Format("{0:X}", lastWarningCode), "INTEGER", BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now, false), Priority.Low, UpdateCase.UpdateCase_Response, "");
                                 Result = true;
                                 break;
                             case MiddleDescriptionName:
                                 SendACK(MessageID, TCPClient);
-                                SendMessage2Clients(GetNewMessageID(), Address, lastWarningDescription, BIG.Static.BIG.GetHexStringFromByteArray(Encoding.Default.GetBytes(lastWarningDescription), false, false), "STRING", BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now, false), Priority.Low, UpdateCase.GroupResponseFromBus, "");
+                                SendMessage2Clients(GetNewMessageID(), Address, lastWarningDescription, BIG.Static.BIG.GetHexStringFromByteArray(Encoding.Default.GetBytes(lastWarningDescription), false, false), "STRING", BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now, false), Priority.Low, UpdateCase.UpdateCase_Response, "");
                                 Result = true;
                                 break;
                             case MiddleTimeStampName:
@@ -824,7 +831,7 @@ namespace BIG.Gateways.Classes
                                 {
                                     TimeStamp = BIG.Static.BIG.GetTimeStampWelbeRiaFormat(lastWarningTimestamp, false);
                                 }
-                                SendMessage2Clients(GetNewMessageID(), Address, TimeStamp, BIG.Static.BIG.GetHexStringFromByteArray(Encoding.Default.GetBytes(TimeStamp), false, false), "STRING", BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now, false), Priority.Low, UpdateCase.GroupResponseFromBus, "");
+                                SendMessage2Clients(GetNewMessageID(), Address, TimeStamp, BIG.Static.BIG.GetHexStringFromByteArray(Encoding.Default.GetBytes(TimeStamp), false, false), "STRING", BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now, false), Priority.Low, UpdateCase.UpdateCase_Response, "");
                                 Result = true;
                                 break;
                         }
@@ -834,12 +841,12 @@ namespace BIG.Gateways.Classes
                         {
                             case MiddleCodeName:
                                 SendACK(MessageID, TCPClient);
-                                SendMessage2Clients(GetNewMessageID(), Address, lastInfoCode.ToString(), string.Format("{0:X}", lastInfoCode), "INTEGER", BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now, false), Priority.Low, UpdateCase.GroupResponseFromBus, "");
+                                SendMessage2Clients(GetNewMessageID(), Address, lastInfoCode.ToString(), string.Format("{0:X}", lastInfoCode), "INTEGER", BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now, false), Priority.Low, UpdateCase.UpdateCase_Response, "");
                                 Result = true;
                                 break;
                             case MiddleDescriptionName:
                                 SendACK(MessageID, TCPClient);
-                                SendMessage2Clients(GetNewMessageID(), Address, lastInfoDescription, BIG.Static.BIG.GetHexStringFromByteArray(Encoding.Default.GetBytes(lastInfoDescription), false, false), "STRING", BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now, false), Priority.Low, UpdateCase.GroupResponseFromBus, "");
+                                SendMessage2Clients(GetNewMessageID(), Address, lastInfoDescription, BIG.Static.BIG.GetHexStringFromByteArray(Encoding.Default.GetBytes(lastInfoDescription), false, false), "STRING", BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now, false), Priority.Low, UpdateCase.UpdateCase_Response, "");
                                 Result = true;
                                 break;
                             case MiddleTimeStampName:
@@ -849,7 +856,7 @@ namespace BIG.Gateways.Classes
                                 {
                                     TimeStamp = BIG.Static.BIG.GetTimeStampWelbeRiaFormat(lastInfoTimestamp, false);
                                 }
-                                SendMessage2Clients(GetNewMessageID(), Address, TimeStamp, BIG.Static.BIG.GetHexStringFromByteArray(Encoding.Default.GetBytes(TimeStamp), false, false), "STRING", BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now, false), Priority.Low, UpdateCase.GroupResponseFromBus, "");
+                                SendMessage2Clients(GetNewMessageID(), Address, TimeStamp, BIG.Static.BIG.GetHexStringFromByteArray(Encoding.Default.GetBytes(TimeStamp), false, false), "STRING", BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now, false), Priority.Low, UpdateCase.UpdateCase_Response, "");
                                 Result = true;
                                 break;
                         }
@@ -860,7 +867,7 @@ namespace BIG.Gateways.Classes
                             case MiddleConnectedName:
                                 SendACK(MessageID, TCPClient);
                                 string Connected = Conversion.GetBitFromBoolean(IsDeviceConnected(AddressParts[0])).ToString();
-                                SendMessage2Clients(GetNewMessageID(), Address, Connected, "0" + Connected, "BOOLEAN", BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now, false), Priority.Low, UpdateCase.GroupResponseFromBus, "");
+                                SendMessage2Clients(GetNewMessageID(), Address, Connected, "0" + Connected, "BOOLEAN", BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now, false), Priority.Low, UpdateCase.UpdateCase_Response, "");
                                 Result = true;
                                 break;
                         }
@@ -1032,7 +1039,7 @@ namespace BIG.Gateways.Classes
             bigLogger?.LogWarning($"Not implemented in {gatewayKind} ({instanceGUID})", GetType().Name, MethodBase.GetCurrentMethod().Name);
         }
 
-        public bool Start(bool ReadSettingsFromDB)
+        public virtual bool Start(bool ReadSettingsFromDB)
         {
             bool Result = false;
             try
@@ -1268,7 +1275,7 @@ namespace BIG.Gateways.Classes
 
                 TCPClient.SendData(Message, 0);
 
-                if (gatewayKind == GatewayKind.RfidCardProgrammer)
+                if (gatewayKind == GatewayKind.MelvetoWCPCardPrg)
                 {
                     bigLogger.Log(1, "SendACK with message " + Message);
                 }
@@ -1293,7 +1300,7 @@ namespace BIG.Gateways.Classes
 
                 TCPClient.SendData(Message, 0);
 
-                if (gatewayKind == GatewayKind.RfidCardProgrammer)
+                if (gatewayKind == GatewayKind.MelvetoWCPCardPrg)
                 {
                     bigLogger.Log(1, "SendNACK with message " + Message);
                 }
@@ -1483,12 +1490,12 @@ namespace BIG.Gateways.Classes
 
                 switch (kind)
                 {
-                    case GatewayKind.MyHome:
+                    case GatewayKind.CalraViaMyHome:
                         s = new CalraViaMyHomeGatewaySettings(System.Guid.NewGuid().ToString().ToUpper(), ReadSettingsFromDB, WhereToWrite);
                         break;
                     case GatewayKind.RfidCardProgrammerPCSC:
                     case GatewayKind.CPUSerialRead:
-                    case GatewayKind.Rfid5577CardProgrammer:
+                    case GatewayKind.CardPrg5577:
                         s = new Rfid5577CardProgrammerGatewaySettings(System.Guid.NewGuid().ToString().ToUpper(), ReadSettingsFromDB, WhereToWrite);
                         break;
                     case GatewayKind.Crestron:
@@ -1500,28 +1507,28 @@ namespace BIG.Gateways.Classes
                     case GatewayKind.MBus:
                         s = new MBusGatewaySettings(System.Guid.NewGuid().ToString().ToUpper(), ReadSettingsFromDB, WhereToWrite);
                         break;
-                    case GatewayKind.MODBUS:
+                    case GatewayKind.Modbus:
                         s = new ModbusGatewaySettings(System.Guid.NewGuid().ToString().ToUpper(), ReadSettingsFromDB, WhereToWrite);
                         break;
-                    case GatewayKind.RfidCardProgrammer:
+                    case GatewayKind.MelvetoWCPCardPrg:
                         s = new SelviRelSettings(System.Guid.NewGuid().ToString().ToUpper(), ReadSettingsFromDB, WhereToWrite);
                         break;
-                    case GatewayKind.MifareCardProgrammer:
+                    case GatewayKind.MifareCardPrg:
                         s = new BIGMifareCardProgrammerGatewaySettings(System.Guid.NewGuid().ToString().ToUpper(), ReadSettingsFromDB, WhereToWrite);
                         break;
-                    case GatewayKind.KabaSaflok6000:
+                    case GatewayKind.DormaKabaSaflokSystem6000:
                         s = new KabaSaflok6000GatewaySettings(System.Guid.NewGuid().ToString().ToUpper(), ReadSettingsFromDB, WhereToWrite);
                         break;
-                    case GatewayKind.KONNEX:
+                    case GatewayKind.KNX:
                         s = new FalconGatewaySettings(System.Guid.NewGuid().ToString().ToUpper(), ReadSettingsFromDB, WhereToWrite);
                         break;
-                    case GatewayKind.Blueware:
+                    case GatewayKind.BlueWave:
                         s = new BlueWaveGatewaySettings(System.Guid.NewGuid().ToString().ToUpper(), ReadSettingsFromDB, WhereToWrite);
                         break;
-                    case GatewayKind.AssaAbloyVing:
+                    case GatewayKind.AssaAbloy:
                         s = new AssaAbloyVingCardGatewaySettings(System.Guid.NewGuid().ToString().ToUpper(), ReadSettingsFromDB, WhereToWrite);
                         break;
-                    case GatewayKind.SaltoSALTO:
+                    case GatewayKind.Salto:
                         s = new SaltoGatewaySettings(System.Guid.NewGuid().ToString().ToUpper(), ReadSettingsFromDB, WhereToWrite);
                         break;
                     default:
@@ -1533,7 +1540,7 @@ namespace BIG.Gateways.Classes
                 s.Active = true;
                 s.Description = Description;
                 s.PCName = "LOCALHOST";
-                s.CurrentStatus = Status.New;
+                s.CurrentStatus = GatewayCurrentStatus.New;
                 s.Port = IPPort;
 
                 s.SaveSettings(false);
@@ -1574,7 +1581,7 @@ namespace BIG.Gateways.Classes
             return Result;
         }
 
-        private void ElaborateNewMessage()
+        protected virtual void ElaborateNewMessage()
         {
             string MethodName = "ElaborateNewMessage";
             while (elaborateThread.IsAlive)
@@ -1648,7 +1655,7 @@ namespace BIG.Gateways.Classes
                                                 priority = (Priority)Convert.ToInt32(xmlNodeListPriority[0].InnerXml);
                                             }
 
-                                            WriteCase writeCase = WriteCase.Unknown;
+                                            WriteCase writeCase = WriteCase.Write;
                                             try
                                             {
                                                 writeCase = (WriteCase)Convert.ToInt32(xmlMsgReceived.GetElementsByTagName("WriteCase")[0].InnerXml);
@@ -1698,19 +1705,19 @@ namespace BIG.Gateways.Classes
                                                 case 5002:
                                                     {
                                                         // Richiesta il nome del PC
-                                                        element.TCPClient.SendData(MakeMessage.MakeInfoMessage(GetNewMessageID(), false, DestinationInstanceGUID, InfoLevel.Operational, InfoID, Environment.MachineName));
+                                                        element.TCPClient.SendData(MakeMessage.MakeInfoMessage(GetNewMessageID(), false, DestinationInstanceGUID, InfoLevel.Info, InfoID, Environment.MachineName));
                                                     }
                                                     break;
                                                 case 5003:
                                                     {
                                                         // Richiesta gateway ID
-                                                        element.TCPClient.SendData(MakeMessage.MakeInfoMessage(GetNewMessageID(), false, DestinationInstanceGUID, InfoLevel.Operational, InfoID, mDBID.ToString()));
+                                                        element.TCPClient.SendData(MakeMessage.MakeInfoMessage(GetNewMessageID(), false, DestinationInstanceGUID, InfoLevel.Info, InfoID, mDBID.ToString()));
                                                     }
                                                     break;
                                                 case 5006:
                                                     {
                                                         // Get gateway configuration
-                                                        element.TCPClient.SendData(MakeMessage.MakeInfoMessage(GetNewMessageID(), false, DestinationInstanceGUID, InfoLevel.Operational, InfoID, "Gateway configuration", FinalGatewayGetInfo_GetGatewayConfiguration()));
+                                                        element.TCPClient.SendData(MakeMessage.MakeInfoMessage(GetNewMessageID(), false, DestinationInstanceGUID, InfoLevel.Info, InfoID, "Gateway configuration", FinalGatewayGetInfo_GetGatewayConfiguration()));
                                                     }
                                                     break;
                                                 case 5008:
@@ -1721,7 +1728,7 @@ namespace BIG.Gateways.Classes
                                                 case 5004:
                                                     {
                                                         // Messag Hello! (test if exists a communication with the client!
-                                                        element.TCPClient.SendData(MakeMessage.MakeInfoMessage(GetNewMessageID(), false, DestinationInstanceGUID, InfoLevel.Operational, InfoID, "Hello!"));
+                                                        element.TCPClient.SendData(MakeMessage.MakeInfoMessage(GetNewMessageID(), false, DestinationInstanceGUID, InfoLevel.Info, InfoID, "Hello!"));
                                                     }
                                                     break;
                                                 case 5001:
@@ -1731,7 +1738,7 @@ namespace BIG.Gateways.Classes
                                                     break;
                                                 case 5009:
                                                     {
-                                                        element.TCPClient.SendData(MakeMessage.MakeInfoMessage(GetNewMessageID(), false, DestinationInstanceGUID, InfoLevel.Operational, 5009, "Gateway Settings", GetSettings()));
+                                                        element.TCPClient.SendData(MakeMessage.MakeInfoMessage(GetNewMessageID(), false, DestinationInstanceGUID, InfoLevel.Info, 5009, "Gateway Settings", GetSettings()));
                                                     }
                                                     break;
                                                 default:
@@ -1898,7 +1905,7 @@ namespace BIG.Gateways.Classes
             }
         }
 
-        private void PingDevices(string DevicesToPing)
+        protected void PingDevices(string DevicesToPing)
         {
             try
             {
@@ -1936,7 +1943,7 @@ namespace BIG.Gateways.Classes
                     this.sqlCommandText.Add("INSERT INTO [LOG_COMMANDS] " +
                     "([ADDRESS],[DESCRIPTION_ADDRESS],[DESCRIPTION_ADDRESS_FULL],[INSTANCEGUID],[DESCRIPTION_GATEWAY],[PCNAME],[USERNAME],[LOG_DATETIME],[OPERATION_RESULT],[ERROR_CODE],[COMMANDCASE],[ID_DEVICE_KIND]) " +
                     "SELECT '" + Conversion.StrToSQL(Address) + "', ISNULL(ADDRESSES.NAME, 'NOT FOUND'), ISNULL(TREENODES.FULL_NAME, 'NOT FOUND'), '" + Conversion.StrToSQL(InstanceGUID) + "'," +
-                    "'" + Conversion.StrToSQL(name) + "','" + Conversion.StrToSQL(System.Environment.MachineName) + "', 'System', " + Conversion.DateTimeToSQL(DateTime.Now) + "," + succ + "," + ErrorCode.ToString() + "," + ((int)BIG.Static.Enum.WriteCase.GroupWriteFromBus).ToString() + ",ISNULL(ADDRESSES.ID_DEVICE_KIND, 'NOT FOUND') " +
+                    "'" + Conversion.StrToSQL(name) + "','" + Conversion.StrToSQL(System.Environment.MachineName) + "', 'System', " + Conversion.DateTimeToSQL(DateTime.Now) + "," + succ + "," + ErrorCode.ToString() + "," + ((int)BIG.Static.Enum.WriteCase.Write).ToString() + ",ISNULL(ADDRESSES.ID_DEVICE_KIND, 'NOT FOUND') " +
                     "FROM ADDRESSES LEFT OUTER JOIN TREENODES ON TREENODES.[ID_ADDRESS]=ADDRESSES.ID WHERE ADDRESSES.INSTANCEGUID='" + Conversion.StrToSQL(InstanceGUID) + "' AND ADDRESSES.ADDRESS='" + Conversion.StrToSQL(Address) + "';");
                 }
             }
@@ -2062,23 +2069,23 @@ namespace BIG.Gateways.Classes
                     UpdateCase updateCase;
                     if (GroupValueIsRead == true)
                     {
-                        updateCase = UpdateCase.ReadingRequest;
+                        updateCase = UpdateCase.UpdateCase_Read;
                     }
                     else
                     {
                         if (GroupValueIsResponse == true)
                         {
-                            updateCase = UpdateCase.GroupResponseFromBus;
+                            updateCase = UpdateCase.UpdateCase_Response;
                         }
                         else
                         {
                             if (GroupValueIsWrite == true)
                             {
-                                updateCase = UpdateCase.GroupWriteFromBus;
+                                updateCase = UpdateCase.UpdateCase_Write;
                             }
                             else
                             {
-                                updateCase = UpdateCase.ReadFromBus;
+                                updateCase = UpdateCase.UpdateCase_Response;
                             }
                         }
                     }
@@ -2281,11 +2288,11 @@ namespace BIG.Gateways.Classes
                     valuesUpdated = new List<AddressValueUpdate>();
                 }
 
-                if (UpdateCase != (int)BIG.Static.Enum.UpdateCase.ReadingRequest || InstanceGUID == "11111111-1111-1111-1111-111111111111")
+                if (UpdateCase != (int)BIG.Static.Enum.UpdateCase.UpdateCase_Read || InstanceGUID == "11111111-1111-1111-1111-111111111111")
                 {
                     string dateTime = Conversion.DateTimeToSQL(TimeStamp);
 
-                    if (this.gatewayKind == GatewayKind.MODBUS)
+                    if (this.gatewayKind == GatewayKind.Modbus)
                     {
                         lock (valuesUpdated)
                         {
@@ -2394,7 +2401,7 @@ namespace BIG.Gateways.Classes
 
                                         string SqlText = "";
 
-                                        if (this.gatewayKind != GatewayKind.MODBUS)
+                                        if (this.gatewayKind != GatewayKind.Modbus)
                                         {
                                             SqlText = "IF (SELECT COUNT(ID) FROM LOG_TELEGRAMS WHERE ADDRESS='" + Conversion.StrToSQL(Address)
                                                 + "' AND INSTANCEGUID='" + Conversion.StrToSQL(InstanceGUID)
@@ -2515,7 +2522,7 @@ namespace BIG.Gateways.Classes
                         }
 
                         int sleepTime = 2;
-                        if (gatewayKind == GatewayKind.MODBUS) sleepTime = 40;
+                        if (gatewayKind == GatewayKind.Modbus) sleepTime = 40;
                         for (int i = 0; saveLogValueAndCommandThread.IsAlive && i < sleepTime; i++)
                         {
                             Thread.Sleep(500);
@@ -2637,7 +2644,7 @@ namespace BIG.Gateways.Classes
                         }
 
                         int sleepTime = 2;
-                        if (gatewayKind == GatewayKind.MODBUS) sleepTime = 30;
+                        if (gatewayKind == GatewayKind.Modbus) sleepTime = 30;
                         for (int i = 0; saveAddressValueThread.IsAlive && i < sleepTime; i++)
                         {
                             Thread.Sleep(500);
@@ -3471,7 +3478,7 @@ namespace BIG.Gateways.Classes
                                 bool Do = true;
                                 int ModbusRangeID = Convert.ToInt32(reader["MODBUS_RANGE_ID"]);
 
-                                if (this.gatewayKind == GatewayKind.MODBUS)
+                                if (this.gatewayKind == GatewayKind.Modbus)
                                 {
                                     if (AddressesModbusRead.Count > 0 && AddressesModbusRead.Contains(ModbusRangeID))
                                     {

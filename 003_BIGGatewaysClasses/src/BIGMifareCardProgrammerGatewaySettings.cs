@@ -4,7 +4,6 @@ using System.Xml.Linq;
 
 using BIG.Static;
 using BIG.Static.Enum;
-using BIG.GatewaySettings.Classes;
 
 namespace BIG.Gateways.Classes
 {
@@ -25,13 +24,13 @@ namespace BIG.Gateways.Classes
         {
             // Assigned after the base constructor returns, so that constructor's work cannot rely
             // on this Kind.
-            Kind = Convert.ToInt32(GatewayKind.BIG_1);
+            Kind = Convert.ToInt32(GatewayKind.MifareCardPrg);
         }
 
         public BIGMifareCardProgrammerGatewaySettings(XElement GatewaySettings)
             : base(GatewaySettings)
         {
-            Kind = Convert.ToInt32(GatewayKind.BIG_1);
+            Kind = Convert.ToInt32(GatewayKind.MifareCardPrg);
         }
 
         protected override string SettingsFileName

@@ -118,13 +118,13 @@ namespace BIG.Gateways.Classes
                 { 
                     case BIG.Static.Enum.RS232_Handshake.None:
                         { handshake = Handshake.None; break;}
-                    case BIG.Static.Enum.RS232_Handshake.RequestToSend:
+                    case BIG.Static.Enum.RS232_Handshake.RtsCts:
                         { handshake = Handshake.RequestToSend; break;}
-                    case BIG.Static.Enum.RS232_Handshake.RequestToSendXOnXOff:
+                    case BIG.Static.Enum.RS232_Handshake.RtsCtsXonXoff:
                         { handshake = Handshake.RequestToSendXOnXOff; break;}
-                    case BIG.Static.Enum.RS232_Handshake.XOnXOff:
+                    case BIG.Static.Enum.RS232_Handshake.XonXoff:
                         { handshake = Handshake.XOnXOff; break;}
-                    case BIG.Static.Enum.RS232_Handshake.NO_VALUE:
+                    case BIG.Static.Enum.RS232_Handshake.Unknown:
                         { break;}
                     default:
                         { log.Log(Logger.LogLevels.l1_info, "Open: SerialDevice.Handshake value " + SerialDevice.Handshake + " NOT VALID!"); break;}

@@ -3,7 +3,6 @@ using System.Xml;
 using System.Xml.XPath;
 using System.Xml.Linq;
 using System.Data.SqlClient;
-using BIG.Logger;
 using BIG.Static;
 
 namespace BIG.Gateways.Classes
@@ -18,13 +17,13 @@ namespace BIG.Gateways.Classes
         {
             // Kind is assigned after the base constructor runs, in the same way in both
             // constructors.
-            this.Kind = Convert.ToInt32(BIG.Static.Enum.GatewayKind.BLUEWAVE);
+            this.Kind = Convert.ToInt32(BIG.Static.Enum.GatewayKind.BlueWave);
         }
 
         public CrestronGatewaySettings(XElement GatewaySettings)
             : base(GatewaySettings)
         {
-            this.Kind = Convert.ToInt32(BIG.Static.Enum.GatewayKind.BLUEWAVE);
+            this.Kind = Convert.ToInt32(BIG.Static.Enum.GatewayKind.BlueWave);
         }
 
         protected override void LoadAdvancedSettings(XElement GatewaySettings)

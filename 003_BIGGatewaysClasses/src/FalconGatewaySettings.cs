@@ -4,7 +4,6 @@ using System.Xml.XPath;
 using System.Xml.Linq;
 using System.Data;
 using System.Data.SqlClient;
-using BIG.Logger;
 using BIG.Static;
 
 namespace BIG.Gateways.Classes
@@ -18,13 +17,13 @@ namespace BIG.Gateways.Classes
         public FalconGatewaySettings(string InstanceGUID, bool ReadSettingsFromDB, string Settings)
             : base(InstanceGUID, ReadSettingsFromDB, Settings)
         {
-            this.Kind = Convert.ToInt32(BIG.Static.Enum.GatewayKind.FALCON);
+            this.Kind = Convert.ToInt32(BIG.Static.Enum.GatewayKind.KNX);
         }
 
         public FalconGatewaySettings(XElement GatewaySettings)
             : base(GatewaySettings)
         {
-            this.Kind = Convert.ToInt32(BIG.Static.Enum.GatewayKind.FALCON);
+            this.Kind = Convert.ToInt32(BIG.Static.Enum.GatewayKind.KNX);
         }
 
 

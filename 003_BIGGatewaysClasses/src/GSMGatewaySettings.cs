@@ -4,7 +4,6 @@ using System.Xml.Linq;
 
 using BIG.Static;
 using BIG.Static.Enum;
-using BIG.GatewaySettings.Classes;
 
 
 namespace BIG.Gateways.Classes
@@ -25,13 +24,13 @@ namespace BIG.Gateways.Classes
             : base(InstanceGUID, ReadSettingsFromDB, Settings)
         {
             // The base constructor has already finished here, so it works without this Kind.
-            Kind = Convert.ToInt32(GatewayKind.Miniot);
+            Kind = Convert.ToInt32(GatewayKind.GSM);
         }
 
         public GSMGatewaySettings(XElement GatewaySettings)
             : base(GatewaySettings)
         {
-            Kind = Convert.ToInt32(GatewayKind.Miniot);
+            Kind = Convert.ToInt32(GatewayKind.GSM);
         }
 
         /// <summary>

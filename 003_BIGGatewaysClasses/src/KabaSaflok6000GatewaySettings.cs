@@ -15,12 +15,12 @@ namespace BIG.Gateways.Classes
         {
             // Kind is assigned after the base constructor runs, in the same way in both
             // constructors.
-            Kind = Convert.ToInt32(BIG.Static.Enum.GatewayKind.KABASAFLOK6000);
+            Kind = Convert.ToInt32(BIG.Static.Enum.GatewayKind.DormaKabaSaflokSystem6000);
         }
 
         public KabaSaflok6000GatewaySettings(XElement GatewaySettings) : base(GatewaySettings)
         {
-            Kind = Convert.ToInt32(BIG.Static.Enum.GatewayKind.KABASAFLOK6000);
+            Kind = Convert.ToInt32(BIG.Static.Enum.GatewayKind.DormaKabaSaflokSystem6000);
         }
 
         protected override void LoadAdvancedSettings(XElement GatewaySettings)

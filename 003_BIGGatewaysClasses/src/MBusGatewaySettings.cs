@@ -3,7 +3,6 @@ using BIG.Static;
 using System.Xml;
 using System.Xml.Linq;
 using System.Xml.XPath;
-using BIG.Logger;
 using System.Data.SqlClient;
 
 namespace BIG.Gateways.Classes
@@ -17,7 +16,7 @@ namespace BIG.Gateways.Classes
             : base(InstanceGUID, ReadSettingsFromDB, Settings) 
         {
             // Kind is assigned only after the base constructor returns.
-            this.Kind = Convert.ToInt32(BIG.Static.Enum.GatewayKind.MBUS);
+            this.Kind = Convert.ToInt32(BIG.Static.Enum.GatewayKind.MBus);
 
         }
 
@@ -25,7 +24,7 @@ namespace BIG.Gateways.Classes
             : base(GatewaySettings)
         {
             // Matches the other constructor, so both creation paths give the same Kind.
-            this.Kind = Convert.ToInt32(BIG.Static.Enum.GatewayKind.MBUS);
+            this.Kind = Convert.ToInt32(BIG.Static.Enum.GatewayKind.MBus);
         }
 
         protected override void LoadAdvancedSettings(XElement GatewaySettings)
@@ -92,7 +91,7 @@ namespace BIG.Gateways.Classes
             : base(InstanceGUID, ReadSettingsFromDB, Settings) 
         {
             // Kind is assigned after the base constructor has finished.
-            this.Kind = Convert.ToInt32(BIG.Static.Enum.GatewayKind.BLUEWAVE);
+            this.Kind = Convert.ToInt32(BIG.Static.Enum.GatewayKind.BlueWave);
 
         }
 
@@ -100,7 +99,7 @@ namespace BIG.Gateways.Classes
             : base(GatewaySettings)
 	    {
             // Matches the other constructor, so both creation paths give the same Kind.
-            this.Kind = Convert.ToInt32(BIG.Static.Enum.GatewayKind.BLUEWAVE);
+            this.Kind = Convert.ToInt32(BIG.Static.Enum.GatewayKind.BlueWave);
 	    }
 
         protected override void LoadAdvancedSettings(XElement GatewaySettings)

@@ -4,7 +4,6 @@ using System.Xml.Linq;
 
 using BIG.Static;
 using BIG.Static.Enum;
-using BIG.GatewaySettings.Classes;
 
 namespace BIG.Gateways.Classes
 {
@@ -25,13 +24,13 @@ namespace BIG.Gateways.Classes
         {
             // Set after the base constructor has run, so any load it performs happens before Kind
             // holds this value.
-            Kind = Convert.ToInt32(GatewayKind.Miniservizio);
+            Kind = Convert.ToInt32(GatewayKind.Master);
         }
 
         public MasterGatewaySettings(XElement GatewaySettings)
             : base(GatewaySettings)
         {
-            Kind = Convert.ToInt32(GatewayKind.Miniservizio);
+            Kind = Convert.ToInt32(GatewayKind.Master);
         }
 
         /// <summary>

@@ -3,7 +3,6 @@ using System.Xml;
 using System.Xml.XPath;
 using System.Xml.Linq;
 using BIG.Static;
-using BIG.Logger;
 
 namespace BIG.Gateways.Classes
 {
@@ -18,7 +17,7 @@ namespace BIG.Gateways.Classes
         {
             // Kind is set after the base constructor has run, so any work the base constructor
             // does cannot see this value.
-            this.Kind = Convert.ToInt32(BIG.Static.Enum.GatewayKind.MODBUS); 
+            this.Kind = Convert.ToInt32(BIG.Static.Enum.GatewayKind.Modbus); 
         }
 
         public ModbusGatewaySettings(XElement GatewaySettings)
@@ -26,7 +25,7 @@ namespace BIG.Gateways.Classes
         {
             // Set the same way as in the other constructor, so both creation paths give the same
             // Kind.
-            this.Kind = Convert.ToInt32(BIG.Static.Enum.GatewayKind.MODBUS);
+            this.Kind = Convert.ToInt32(BIG.Static.Enum.GatewayKind.Modbus);
         }
 
         protected override void LoadAdvancedSettings(XElement GatewaySettings)

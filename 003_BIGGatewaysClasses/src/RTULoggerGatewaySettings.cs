@@ -4,7 +4,6 @@ using System.Xml.Linq;
 
 using BIG.Static;
 using BIG.Static.Enum;
-using BIG.GatewaySettings.Classes;
 using BIG.Gateways.Classes;
 
 namespace BIG.Gateways.Classes
@@ -26,13 +25,13 @@ namespace BIG.Gateways.Classes
         {
             // Assigned after the base constructor has finished, so loading done inside that
             // constructor sees Kind's earlier value.
-            Kind = Convert.ToInt32(GatewayKind.LANBAKATTBox);
+            Kind = Convert.ToInt32(GatewayKind.RTULogger);
         }
 
         public RTULoggerGatewaySettings(XElement GatewaySettings)
             : base(GatewaySettings)
         {
-            Kind = Convert.ToInt32(GatewayKind.LANBAKATTBox);
+            Kind = Convert.ToInt32(GatewayKind.RTULogger);
         }
 
         /// <summary>

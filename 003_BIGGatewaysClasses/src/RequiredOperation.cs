@@ -11,11 +11,11 @@ namespace BIG.Gateways.Classes
         public string Message=null;
         public DateTime TimeToSend=DateTime.MinValue;
         public long MessageID=-1;
-        public BIG.Static.Enum.OperationKind OperationKind = Static.Enum.OperationKind.Unknown;
+        public BIG.Static.Enum.OperationKind OperationKind = Static.Enum.OperationKind.OperationKind_Undefined;
         public string InstanceGUID = null;
         public string Address = null;
         public string Value = null;
-        public BIG.Static.Enum.OperationResult OperationResult = Static.Enum.OperationResult.Unknown;
+        public BIG.Static.Enum.OperationResult OperationResult = Static.Enum.OperationResult.OperationResult_Unknown;
         public int ErrorCode = -1;
         public string ErrorDescription = null;
         public string Parameters = null;
@@ -48,11 +48,11 @@ namespace BIG.Gateways.Classes
                 Message = "";
                 TimeToSend = DateTime.MinValue;
                 MessageID = -1;
-                OperationKind = Static.Enum.OperationKind.Unknown;
+                OperationKind = Static.Enum.OperationKind.OperationKind_Undefined;
                 InstanceGUID = "";
                 Address = "";
                 Value = "";
-                OperationResult = Static.Enum.OperationResult.Unknown;
+                OperationResult = Static.Enum.OperationResult.OperationResult_Unknown;
                 ErrorCode = -1;
                 ErrorDescription = "";
                 Parameters = "";

@@ -2,7 +2,6 @@ using System;
 
 using BIG.Static;
 using BIG.Static.Enum;
-using BIG.GatewaySettings.Classes;
 using BIG.Gateways.Classes;
 
 using System.Xml;
@@ -26,13 +25,13 @@ namespace BIG.Gateways.Classes
             : base(InstanceGUID, ReadSettingsFromDB, Settings)
         {
             // Runs after the base constructor, so that constructor cannot depend on this Kind.
-            Kind = Convert.ToInt32(GatewayKind.LANBAKATTBox);
+            Kind = Convert.ToInt32(GatewayKind.CardPrg5577);
         }
 
         public Rfid5577CardProgrammerGatewaySettings(XElement GatewaySettings)
             : base(GatewaySettings)
         {
-            Kind = Convert.ToInt32(GatewayKind.LANBAKATTBox);
+            Kind = Convert.ToInt32(GatewayKind.CardPrg5577);
         }
 
         /// <summary>

@@ -2,7 +2,6 @@ using System;
 
 using BIG.Static;
 using BIG.Static.Enum;
-using BIG.GatewaySettings.Classes;
 using BIG.Gateways.Classes;
 
 using System.Xml;
@@ -29,13 +28,13 @@ namespace BIG.Gateways.Classes
         {
             // Kind is set only after the base constructor has returned, so nothing that
             // constructor runs can see this value.
-            Kind = Convert.ToInt32(GatewayKind.eConnectGateway);
+            Kind = Convert.ToInt32(GatewayKind.Salto);
         }
 
         public SaltoGatewaySettings(XElement GatewaySettings)
             : base(GatewaySettings)
         {
-            Kind = Convert.ToInt32(GatewayKind.eConnectGateway);
+            Kind = Convert.ToInt32(GatewayKind.Salto);
         }
 
         /// <summary>

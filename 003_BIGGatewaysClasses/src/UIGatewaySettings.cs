@@ -3,7 +3,6 @@ using System.Xml;
 using System.Xml.XPath;
 using System.Xml.Linq;
 using System.Data.SqlClient;
-using BIG.Logger;
 using BIG.Static;
 
 namespace BIG.Gateways.Classes

@@ -4,7 +4,6 @@ using System.Xml.Linq;
 using System.Xml.XPath;
 using System.Data.SqlClient;
 using BIG.Static;
-using BIG.Logger;
 
 namespace BIG.Gateways.Classes
 {
@@ -18,13 +17,13 @@ namespace BIG.Gateways.Classes
         {
             // Kind is assigned after the base constructor returns, in the same way in both
             // constructors.
-            this.Kind = Convert.ToInt32(BIG.Static.Enum.GatewayKind.LANRATEC);
+            this.Kind = Convert.ToInt32(BIG.Static.Enum.GatewayKind.CalraViaMyHome);
         }
 
         public CalraViaMyHomeGatewaySettings(XElement GatewaySettings)
             : base(GatewaySettings)
         {
-            this.Kind = Convert.ToInt32(BIG.Static.Enum.GatewayKind.LANRATEC);
+            this.Kind = Convert.ToInt32(BIG.Static.Enum.GatewayKind.CalraViaMyHome);
         }
 
         /// <summary>

@@ -1,5 +1,3 @@
-using BIG.Shared;
-using BIG.Shared.BIGTCPClasses;
 using BIG.Static;
 using System;
 using System.Collections.Generic;
@@ -17,7 +15,7 @@ namespace BIG.Gateways
         /// Runs the master gateway under the shared base service as kind MasterGateway, with
         /// display name "Master Gateway".
         /// </summary>
-        public BIGMasterGatewayService() : base("Master Gateway", Static.Enum.GatewayKind.MasterGateway)
+        public BIGMasterGatewayService() : base("Master Gateway", Static.Enum.GatewayKind.Master)
         {
             InitializeComponent();
         }
@@ -333,7 +331,7 @@ namespace BIG.Gateways
                 String checkMessage = "";
                 // A false result logs checkMessage as an error; otherwise it is logged as
                 // information.
-                if (!Static.OperatingSystem.CheckAndRestartStoppedServices(servicesInstalled, ref checkMessage, ref restartedServices))
+                if (!Static.OperatingSystem.CheckAndRestartStoppedServices(servicesInstalled, out checkMessage, out restartedServices))
                 {
                     bigLogger.Log(Shared.Classes.Logger.LogType.Error, "CheckAndRestartStoppedServices error -> " + checkMessage);
                 }

@@ -217,12 +217,12 @@ namespace BIG.Gateways
                     }
                     else
                     {
-                        return Static.Enum.GatewayStatus.Disconnected;
+                        return Static.Enum.GatewayStatus.NotConnected;
                     }
                 }
                 else
                 {
-                    return Static.Enum.GatewayStatus.TCPOffline;
+                    return Static.Enum.GatewayStatus.NotRespondigToHello;
                 }
             }
         }
@@ -336,7 +336,7 @@ namespace BIG.Gateways
                 sendedMessageOnClientDisconnected = true;
                 // For the LocalMelveto, Salto and AssaAbloy kinds the flag is set but nothing is
                 // mailed or logged.
-                if (Kind != Static.Enum.GatewayKind.LocalMelveto && Kind != Static.Enum.GatewayKind.Salto && Kind != Static.Enum.GatewayKind.AssaAbloy)
+                if (Kind != Static.Enum.GatewayKind.MelvetoWCPCardPrg && Kind != Static.Enum.GatewayKind.Salto && Kind != Static.Enum.GatewayKind.AssaAbloy)
                 {
                     //Leggo i parametri di configurazione del server SMTP e del mittente per l'invio delle email
                     String Email;

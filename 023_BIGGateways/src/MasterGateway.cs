@@ -11,11 +11,10 @@ using BIG.Static;
 using BIG.Static.Enum;
 using BIG.Shared.Classes;
 using BIG.Database.Classes;
-using BIG.Gateways.Exceptions;
 
 namespace BIG.Gateways
 {
-    public class MasterGateway : BIGGatewayServer
+    public partial class MasterGateway : BIGGatewayServer
     {
         #region PROTECTED METHODS
         //======================================================================================================================================
@@ -32,7 +31,7 @@ namespace BIG.Gateways
             try
             {
                 ReloadGateways();
-                bigQuery.InsertIntoLogGateways(Defines.GUID_EMPTY, "Master Gateway", LogGatewaySuccessFailed.Success, default(LogGatewayEventKind), GatewayStatus.WorkingOK);
+                bigQuery.InsertIntoLogGateways(Defines.GUID_EMPTY, "Master Gateway", LogGatewaySuccessFailed.success, default(LogGatewayEventKind), GatewayStatus.Connected);
                 LoadBIGAddressesFromDB();
                 Result = true;
             }
@@ -153,12 +152,12 @@ namespace BIG.Gateways
                         {
                             if (_listFinalGatewayConnectionStatus[selectedFinalGateway].HelloAttempt > 1)
                             {
-                                GatewayStatus statusToSet = GatewayStatus.WorkingOK;
+                                GatewayStatus statusToSet = GatewayStatus.Connected;
 
                                 if (!_listFinalGatewayConnectionStatus[selectedFinalGateway].DeviceConnected)
-                                    statusToSet = GatewayStatus.InternalError;
+                                    statusToSet = GatewayStatus.NotConnected;
 
-                                bigQuery.InsertIntoLogGateways(_listFinalGatewayConnectionStatus[selectedFinalGateway].InstanceGUID, _listFinalGatewayConnectionStatus[selectedFinalGateway].gatewayName, LogGatewaySuccessFailed.Success, LogGatewayEventKind.GatewayStartOrStop, statusToSet);
+                                bigQuery.InsertIntoLogGateways(_listFinalGatewayConnectionStatus[selectedFinalGateway].InstanceGUID, _listFinalGatewayConnectionStatus[selectedFinalGateway].gatewayName, LogGatewaySuccessFailed.success, LogGatewayEventKind.ServiceRespondToHello, statusToSet);
                             }
 
                             _listFinalGatewayConnectionStatus[selectedFinalGateway].LastHelloReceived = DateTime.Now;
@@ -368,7 +367,7 @@ namespace BIG.Gateways
 
                 while (Completed == false)
                 {
-                    bigQuery.GetGatewaysByMasterID(mDBID, ref listGateways);
+                    bigQuery.GetGatewaysByMasterID(mDBID, out listGateways);
 
                     Completed = ((_listFinalGatewayClients != null && _listFinalGatewayClients.Count > 0) || (listGateways != null && listGateways.Count > 0));
 
@@ -379,7 +378,7 @@ namespace BIG.Gateways
                 if (Completed == true)
                 {
                     int DeviceKindConnection = -1;
-                    CreateConnectionDeviceKinds(ref bigQuery, ref DeviceKindConnection);
+                    CreateConnectionDeviceKinds(ref bigQuery, out DeviceKindConnection);
 
                     CreateVariableAddress(ref bigQuery, "BIGOmnia", "Connection", "TCP", "BIG Omnia TCP connection", DeviceKindConnection, Defines.MASTERGATEWAY_INSTANCEGUID, false, 0, "", true);
                     CreateVariableAddress(ref bigQuery, "Master", "Connection", "TCP", "Master Gateway TCP connection", DeviceKindConnection, Defines.MASTERGATEWAY_INSTANCEGUID, false, 0, "", true);
@@ -397,7 +396,7 @@ namespace BIG.Gateways
                         //Populate list with new objects
                         foreach (BIGGatewayDB gateway in listGateways)
                         {
-                            if (gateway.Active == true && gateway.Kind != GatewayKind.T06_BIGOmnia && gateway.Kind != GatewayKind.T07_WebCenterService)
+                            if (gateway.Active == true && gateway.Kind != GatewayKind.Omnia && gateway.Kind != GatewayKind.WCS)
                             {
 
                                 AddFinalGatewayConnectionStatus(gateway, DeviceKindConnection);
@@ -407,7 +406,7 @@ namespace BIG.Gateways
                         //CreateConnections
                         foreach (BIGGatewayDB gateway in listGateways)
                         {
-                            if (gateway.Active == true && gateway.Kind != GatewayKind.T06_BIGOmnia && gateway.Kind != GatewayKind.T07_WebCenterService)
+                            if (gateway.Active == true && gateway.Kind != GatewayKind.Omnia && gateway.Kind != GatewayKind.WCS)
                             {
                                 bigLogger.LogAlways(string.Format("Defined active Final Gateway: {0}", gateway), GetType().Name, MethodBase.GetCurrentMethod().Name);
                                 AddFinalGatewayClient(gateway);
@@ -456,14 +455,14 @@ namespace BIG.Gateways
                 BIGGatewayDB Gateway;
                 if (bigQuery.GetGatewayByInstanceGUID(InstanceGUID, out Gateway))
                 {
-                    GatewayStatus newStatus = GatewayStatus.NoInformation;
+                    GatewayStatus newStatus = GatewayStatus.Unknown;
 
                     if (TCPConnected)
                     {
                         if (DeviceConnected)
-                            newStatus = GatewayStatus.WorkingOK;
+                            newStatus = GatewayStatus.Connected;
                         else
-                            newStatus = GatewayStatus.InternalError;
+                            newStatus = GatewayStatus.NotConnected;
                     }
                     if (Gateway.Status != newStatus)
                     {
@@ -504,9 +503,9 @@ namespace BIG.Gateways
             SendMessage2Clients(MakeMessage.MakeInfoMessage(GetNewMessageID(), true, instanceGUID, InfoLevel.Info, 5005, "Connected clients list", ClientsInfoList));
             foreach (var item in _listFinalGatewayConnectionStatus)
             {
-                RequestTCPClient.SendData(MakeMessage.MakeDataMessage(GetNewMessageID(), "Data", Defines.MASTERGATEWAY_INSTANCEGUID, string.Join("/", item.InstanceGUID, "Connection", "Device"), item.DeviceConnected_TechValue, item.DeviceConnected_Value, "BOOLEAN", Priority.Low, UpdateCase.Unsolicited, ""));
-                RequestTCPClient.SendData(MakeMessage.MakeDataMessage(GetNewMessageID(), "Data", Defines.MASTERGATEWAY_INSTANCEGUID, string.Join("/", item.InstanceGUID, "Connection", "TCP"), item.TCPConnected_TechValue, item.TCPConnected_Value, "BOOLEAN", Priority.Low, UpdateCase.Unsolicited, ""));
-                RequestTCPClient.SendData(MakeMessage.MakeDataMessage(GetNewMessageID(), "Data", Defines.MASTERGATEWAY_INSTANCEGUID, string.Join("/", item.InstanceGUID, "Connection", "Summary"), item.ConnectionSummary_TechValue, item.ConnectionSummary_Value, "INTEGER", Priority.Low, UpdateCase.Unsolicited, ""));
+                RequestTCPClient.SendData(MakeMessage.MakeDataMessage(GetNewMessageID(), "Data", Defines.MASTERGATEWAY_INSTANCEGUID, string.Join("/", item.InstanceGUID, "Connection", "Device"), item.DeviceConnected_TechValue, item.DeviceConnected_Value, "BOOLEAN", Priority.Low, UpdateCase.UpdateCase_Update, ""));
+                RequestTCPClient.SendData(MakeMessage.MakeDataMessage(GetNewMessageID(), "Data", Defines.MASTERGATEWAY_INSTANCEGUID, string.Join("/", item.InstanceGUID, "Connection", "TCP"), item.TCPConnected_TechValue, item.TCPConnected_Value, "BOOLEAN", Priority.Low, UpdateCase.UpdateCase_Update, ""));
+                RequestTCPClient.SendData(MakeMessage.MakeDataMessage(GetNewMessageID(), "Data", Defines.MASTERGATEWAY_INSTANCEGUID, string.Join("/", item.InstanceGUID, "Connection", "Summary"), item.ConnectionSummary_TechValue, item.ConnectionSummary_Value, "INTEGER", Priority.Low, UpdateCase.UpdateCase_Update, ""));
             }
         }
         //======================================================================================================================================
@@ -566,7 +565,7 @@ namespace BIG.Gateways
                 }
 
                 // prepare data to be stored in tbl_LastAddressValues and tbl_AddressesFilter
-                AddAddressValueUpdate(instanceGUID, Address, Value, Value, 0.0, Timestamp, (int)UpdateCase.Unsolicited, (int)Priority, GatewayDataFormat);
+                AddAddressValueUpdate(instanceGUID, Address, Value, Value, 0.0, Timestamp, (int)UpdateCase.UpdateCase_Update, (int)Priority, GatewayDataFormat);
                 // store data in tbl_LastAddressValues
                 bigQuery.UpdateLastAddressValue(instanceGUID, Address, Value, Value, Timestamp.ToString(), "it");
             }
@@ -583,7 +582,7 @@ namespace BIG.Gateways
                 {
                     if (_listGatewayClientsDetails[f].Tag == "srvWCSService" || !Address.StartsWith("RESERVED_") ||
                         (Address.StartsWith("RESERVED_") && _listGatewayClientsDetails[f].InstanceGUID != SourceClientGUID))
-                        _listGatewayClientsDetails[f].ClientManager.SendData(MakeMessage.MakeDataMessage(GetNewMessageID(), "Data", InstanceGUID, Address, Value, Value, GatewayDataFormat, Priority, UpdateCase.Unsolicited, SourceClientGUID));
+                        _listGatewayClientsDetails[f].ClientManager.SendData(MakeMessage.MakeDataMessage(GetNewMessageID(), "Data", InstanceGUID, Address, Value, Value, GatewayDataFormat, Priority, UpdateCase.UpdateCase_Update, SourceClientGUID));
                 }
 
                 switch (Address)
@@ -599,7 +598,7 @@ namespace BIG.Gateways
                             {
                                 if (_wcsServiceHelloAttempt > 1)
                                 {
-                                    bigQuery.InsertIntoLogGateways(Defines.WCSSERVICE_INSTANCEGUID, "srvBIGOmnia", LogGatewaySuccessFailed.Success, LogGatewayEventKind.GatewayStartOrStop, GatewayStatus.WorkingOK);
+                                    bigQuery.InsertIntoLogGateways(Defines.WCSSERVICE_INSTANCEGUID, "srvBIGOmnia", LogGatewaySuccessFailed.success, LogGatewayEventKind.ServiceRespondToHello, GatewayStatus.Connected);
                                 }
                                 _wcsServiceHelloAttempt = 0;
                                 bigLogger.LogAlways("CheckAliveBIGServices received hello from BIGOmnia", null, null);
@@ -612,7 +611,7 @@ namespace BIG.Gateways
             {
                 //we have to send the message only to the targeted GW
                 if (destinationGW > -1)
-                    _listGatewayClientsDetails[destinationGW].ClientManager.SendData(MakeMessage.MakeDataMessage(GetNewMessageID(), "Data", InstanceGUID, Address, Value, Value, GatewayDataFormat, Priority, UpdateCase.Unsolicited, SourceClientGUID));
+                    _listGatewayClientsDetails[destinationGW].ClientManager.SendData(MakeMessage.MakeDataMessage(GetNewMessageID(), "Data", InstanceGUID, Address, Value, Value, GatewayDataFormat, Priority, UpdateCase.UpdateCase_Update, SourceClientGUID));
             }
             SendACK(MessageID, RequestTCPClient);
         }
@@ -789,9 +788,9 @@ namespace BIG.Gateways
                         string SourceClientGUID = elemSourceClientGUID[0].InnerXml;
 
                         // prepare data to be stored in tbl_LastAddressValues and tbl_AddressesFilter
-                        AddAddressValueUpdate(Defines.WCSSERVICE_INSTANCEGUID, address, value, value, 0.0, DateTime.Now, (int)UpdateCase.Unsolicited, (int)Priority.Low, "BOOLEAN");
+                        AddAddressValueUpdate(Defines.WCSSERVICE_INSTANCEGUID, address, value, value, 0.0, DateTime.Now, (int)UpdateCase.UpdateCase_Update, (int)Priority.Low, "BOOLEAN");
                         // message sent to all the clients
-                        SendMessage2Clients(MakeMessage.MakeDataMessage(GetNewMessageID(), "Data", Defines.WCSSERVICE_INSTANCEGUID, address, value, value, "BOOLEAN", Priority.Low, UpdateCase.Unsolicited, SourceClientGUID));
+                        SendMessage2Clients(MakeMessage.MakeDataMessage(GetNewMessageID(), "Data", Defines.WCSSERVICE_INSTANCEGUID, address, value, value, "BOOLEAN", Priority.Low, UpdateCase.UpdateCase_Update, SourceClientGUID));
                     }
                 }
                 else if (DestinationInstanceGUID == Defines.MASTERGATEWAY_INSTANCEGUID)
@@ -815,15 +814,15 @@ namespace BIG.Gateways
                                         {
                                             if (addressPart[2].ToUpper() == "Device".ToUpper())
                                             {
-                                                RequestTCPClient.SendData(MakeMessage.MakeDataMessage(MessageID, "Data", DestinationInstanceGUID, address, _listFinalGatewayConnectionStatus[selectedStatus].DeviceConnected_TechValue, _listFinalGatewayConnectionStatus[selectedStatus].DeviceConnected_Value, "BOOLEAN", Priority.Low, UpdateCase.AddressfilterDataChange));
+                                                RequestTCPClient.SendData(MakeMessage.MakeDataMessage(MessageID, "Data", DestinationInstanceGUID, address, _listFinalGatewayConnectionStatus[selectedStatus].DeviceConnected_TechValue, _listFinalGatewayConnectionStatus[selectedStatus].DeviceConnected_Value, "BOOLEAN", Priority.Low, UpdateCase.UpdateCase_Response, ""));
                                             }
                                             else if (addressPart[2].ToUpper() == "TCP".ToUpper())
                                             {
-                                                RequestTCPClient.SendData(MakeMessage.MakeDataMessage(MessageID, "Data", DestinationInstanceGUID, address, _listFinalGatewayConnectionStatus[selectedStatus].TCPConnected_TechValue, _listFinalGatewayConnectionStatus[selectedStatus].TCPConnected_Value, "BOOLEAN", Priority.Low, UpdateCase.AddressfilterDataChange));
+                                                RequestTCPClient.SendData(MakeMessage.MakeDataMessage(MessageID, "Data", DestinationInstanceGUID, address, _listFinalGatewayConnectionStatus[selectedStatus].TCPConnected_TechValue, _listFinalGatewayConnectionStatus[selectedStatus].TCPConnected_Value, "BOOLEAN", Priority.Low, UpdateCase.UpdateCase_Response, ""));
                                             }
                                             else if (addressPart[2].ToUpper() == "Summary".ToUpper())
                                             {
-                                                RequestTCPClient.SendData(MakeMessage.MakeDataMessage(MessageID, "Data", DestinationInstanceGUID, address, _listFinalGatewayConnectionStatus[selectedStatus].ConnectionSummary_TechValue, _listFinalGatewayConnectionStatus[selectedStatus].ConnectionSummary_Value, "INTEGER", Priority.Low, UpdateCase.AddressfilterDataChange));
+                                                RequestTCPClient.SendData(MakeMessage.MakeDataMessage(MessageID, "Data", DestinationInstanceGUID, address, _listFinalGatewayConnectionStatus[selectedStatus].ConnectionSummary_TechValue, _listFinalGatewayConnectionStatus[selectedStatus].ConnectionSummary_Value, "INTEGER", Priority.Low, UpdateCase.UpdateCase_Response, ""));
                                             }
                                         }
                                     }
@@ -834,14 +833,14 @@ namespace BIG.Gateways
                                             if (addressPart[1].ToUpper() == "Connection".ToUpper() && addressPart[2].ToUpper() == "TCP".ToUpper())
                                             {
                                                 string Value = BIG.Static.Conversion.GetBitFromBoolean((_listGatewayClientsDetails.FindIndex(client => client.Tag == "srvBIGOmnia" || client.Tag == "srvWCSService") < 0)).ToString();
-                                                RequestTCPClient.SendData(MakeMessage.MakeDataMessage(MessageID, "Data", DestinationInstanceGUID, address, "0" + Value, Value, "BOOLEAN", Priority.Low, UpdateCase.AddressfilterDataChange));
+                                                RequestTCPClient.SendData(MakeMessage.MakeDataMessage(MessageID, "Data", DestinationInstanceGUID, address, "0" + Value, Value, "BOOLEAN", Priority.Low, UpdateCase.UpdateCase_Response, ""));
                                             }
                                         }
                                         else if (addressPart[0] == "Master")
                                         {
                                             if (addressPart[1].ToUpper() == "Connection".ToUpper() && addressPart[2].ToUpper() == "TCP".ToUpper())
                                             {
-                                                RequestTCPClient.SendData(MakeMessage.MakeDataMessage(MessageID, "Data", DestinationInstanceGUID, address, "00", "0", "BOOLEAN", Priority.Low, UpdateCase.AddressfilterDataChange));
+                                                RequestTCPClient.SendData(MakeMessage.MakeDataMessage(MessageID, "Data", DestinationInstanceGUID, address, "00", "0", "BOOLEAN", Priority.Low, UpdateCase.UpdateCase_Response, ""));
                                             }
                                         }
                                     }
@@ -1058,7 +1057,7 @@ namespace BIG.Gateways
                                             XmlNodeList elemSourceClientGUID = XMLMessageReceived.GetElementsByTagName("SourceClientGUID");
                                             string SourceClientGUID = elemSourceClientGUID[0].InnerXml;
 
-                                            result = selectedFinalGateway.Write(ref FinalMessageIDToUse, DestinationInstanceGUID, address, value, priority, writeCase, 0, SourceClientGUID);
+                                            result = selectedFinalGateway.Write(out FinalMessageIDToUse, DestinationInstanceGUID, address, value, priority, writeCase, 0, SourceClientGUID);
                                         }
                                         else
                                             SendNACK(MessageID, ((int)InternalGatewayError.FinalGatewayDisconnected).ToString(), "Final gateway disconnected.", RequestTCPClient);
@@ -1087,29 +1086,29 @@ namespace BIG.Gateways
 
                                                 bool force = BIG.Static.Conversion.GetBoolFromObjectValue(XMLMessageReceived.GetElementsByTagName("Force")[0].InnerXml);
                                                 bool save = BIG.Static.Conversion.GetBoolFromObjectValue(XMLMessageReceived.GetElementsByTagName("Save")[0].InnerXml);
-                                                result = selectedFinalGateway.WriteSetup(ref FinalMessageIDToUse, DestinationInstanceGUID, value, force, save);
+                                                result = selectedFinalGateway.WriteSetup(out FinalMessageIDToUse, DestinationInstanceGUID, value, force, save);
                                                 break;
                                             case ("DeleteAllAddresses"):
-                                                result = selectedFinalGateway.DeleteAllAddresses(ref FinalMessageIDToUse, DestinationInstanceGUID);
+                                                result = selectedFinalGateway.DeleteAllAddresses(out FinalMessageIDToUse, DestinationInstanceGUID);
                                                 break;
                                             case ("ReloadSettings"):
-                                                result = selectedFinalGateway.ReloadSettings(ref FinalMessageIDToUse, DestinationInstanceGUID);
+                                                result = selectedFinalGateway.ReloadSettings(out FinalMessageIDToUse, DestinationInstanceGUID);
                                                 break;
                                             case ("ReloadConfig"):
-                                                result = selectedFinalGateway.ReloadConfig(ref FinalMessageIDToUse, DestinationInstanceGUID);
+                                                result = selectedFinalGateway.ReloadConfig(out FinalMessageIDToUse, DestinationInstanceGUID);
                                                 break;
                                             case ("ReadLogSettingsRefresh"):
-                                                result = selectedFinalGateway.RefreshReadLogSettings(ref FinalMessageIDToUse, DestinationInstanceGUID);
+                                                result = selectedFinalGateway.RefreshReadLogSettings(out FinalMessageIDToUse, DestinationInstanceGUID);
                                                 break;
                                             case ("AddressesReadLogRefresh"):
-                                                result = selectedFinalGateway.RefreshAddressesReadLog(ref FinalMessageIDToUse, DestinationInstanceGUID);
+                                                result = selectedFinalGateway.RefreshAddressesReadLog(out FinalMessageIDToUse, DestinationInstanceGUID);
                                                 break;
                                             case ("Read"):
                                                 XmlNodeList elemPriority = XMLMessageReceived.GetElementsByTagName("Priority");
                                                 Priority priority = (Priority)Convert.ToInt32(elemPriority[0].InnerXml);
                                                 XmlNodeList elemAddress = XMLMessageReceived.GetElementsByTagName("Address");
                                                 string address = elemAddress[0].InnerXml;
-                                                result = selectedFinalGateway.Read(ref FinalMessageIDToUse, DestinationInstanceGUID, address, 0, priority, 0);
+                                                result = selectedFinalGateway.Read(out FinalMessageIDToUse, DestinationInstanceGUID, address, 0, priority, 0);
                                                 break;
                                             default:
                                                 bigLogger.LogWarning(string.Format("{0} Required operation {1} to be forwarded to {2} not supported...", DestinationInstanceGUID, Operation, selectedFinalGateway), null, null);
@@ -1178,7 +1177,7 @@ namespace BIG.Gateways
                         {
                             if (startMode == (int)ServiceStartMode.Disabled)
                             {
-                                if (!BIG.Static.OperatingSystem.SetServiceStartMode(serviceName, ServiceStartMode.Automatic, ref Message))
+                                if (!BIG.Static.OperatingSystem.SetServiceStartMode(serviceName, ServiceStartMode.Automatic, out Message))
                                 {
                                     bigLogger?.LogError(string.Format("SetServiceStartMode {0} for service '{1}' return false: {2}", ServiceStartMode.Automatic, serviceName, Message));
                                 }
@@ -1199,7 +1198,7 @@ namespace BIG.Gateways
                         }
 
                         //StartService
-                        if (!BIG.Static.OperatingSystem.StartService(serviceName, ref Message))
+                        if (!BIG.Static.OperatingSystem.StartService(serviceName, out Message))
                         {
                             bigLogger?.LogError("StartService '" + serviceName + "' return false: " + Message);
                         }
@@ -1213,7 +1212,7 @@ namespace BIG.Gateways
                             bigLogger?.LogError("StopService '" + serviceName + "' return false: " + Message, GetType().Name, MethodBase.GetCurrentMethod().Name);
                         }
                         // SetServiceStartMode      disabilito
-                        if (!BIG.Static.OperatingSystem.SetServiceStartMode(serviceName, ServiceStartMode.Disabled, ref Message))
+                        if (!BIG.Static.OperatingSystem.SetServiceStartMode(serviceName, ServiceStartMode.Disabled, out Message))
                         {
                             bigLogger?.LogError(string.Format("SetServiceStartMode {0} for service '{1}' return false: {2}", ServiceStartMode.Disabled, serviceName, Message), GetType().Name, MethodBase.GetCurrentMethod().Name);
                         }
@@ -1232,7 +1231,7 @@ namespace BIG.Gateways
                         {
                             if (startMode == (int)ServiceStartMode.Disabled)
                             {
-                                if (!BIG.Static.OperatingSystem.SetServiceStartMode(serviceName, ServiceStartMode.Automatic, ref Message))
+                                if (!BIG.Static.OperatingSystem.SetServiceStartMode(serviceName, ServiceStartMode.Automatic, out Message))
                                 {
                                     bigLogger?.LogError(string.Format("SetServiceStartMode {0} for service '{1}' return false: {2}", ServiceStartMode.Automatic, serviceName, Message));
                                 }
@@ -1253,7 +1252,7 @@ namespace BIG.Gateways
                         }
 
                         //StartService
-                        if (!BIG.Static.OperatingSystem.StartService(serviceName, ref Message))
+                        if (!BIG.Static.OperatingSystem.StartService(serviceName, out Message))
                         {
                             bigLogger?.LogError("StartService '" + serviceName + "' return false: " + Message);
                         }
@@ -1267,7 +1266,7 @@ namespace BIG.Gateways
                             bigLogger?.LogError("StopService '" + serviceName + "' return false: " + Message, GetType().Name, MethodBase.GetCurrentMethod().Name);
                         }
                         // SetServiceStartMode      disabilito
-                        if (!BIG.Static.OperatingSystem.SetServiceStartMode(serviceName, ServiceStartMode.Disabled, ref Message))
+                        if (!BIG.Static.OperatingSystem.SetServiceStartMode(serviceName, ServiceStartMode.Disabled, out Message))
                         {
                             bigLogger?.LogError(string.Format("SetServiceStartMode {0} for service '{1}' return false: {2}", ServiceStartMode.Disabled, serviceName, Message), GetType().Name, MethodBase.GetCurrentMethod().Name);
                         }
@@ -1312,7 +1311,7 @@ namespace BIG.Gateways
             // load gateways configuration
             List<BIGGatewayDB> gatewayList = new List<BIGGatewayDB>();
 
-            bigQuery.GetGatewaysByMasterID(mDBID, ref gatewayList);
+            bigQuery.GetGatewaysByMasterID(mDBID, out gatewayList);
             if (gatewayList != null && gatewayList.Count > 0)
             {
                 for (int fg = 0; fg < gatewayList.Count; fg++)
@@ -1322,7 +1321,7 @@ namespace BIG.Gateways
             }
             // load gateways settings
             List<BIGGatewaySettingDB> gatewaySettingsList = new List<BIGGatewaySettingDB>();
-            bigQuery.GetGatewaySettingsByGatewayID(mDBID, ref gatewaySettingsList);
+            bigQuery.GetGatewaySettingsByGatewayID(mDBID, out gatewaySettingsList);
             if (gatewaySettingsList != null && gatewaySettingsList.Count > 0)
             {
                 Message += "<Settings>";
@@ -1355,7 +1354,7 @@ namespace BIG.Gateways
 
                     List<BIGGatewayDB> gatewayList = new List<BIGGatewayDB>();
 
-                    bigQuery.GetGatewaysByMasterID(mDBID, ref gatewayList);
+                    bigQuery.GetGatewaysByMasterID(mDBID, out gatewayList);
                     if (gatewayList.Count > 0)
                     {
                         // MARKIng ALL TO DELETE
@@ -1378,7 +1377,7 @@ namespace BIG.Gateways
                                 if (item.Active)
                                 {
                                     Reload = true;
-                                    CreateConnectionDeviceKinds(ref bigQuery, ref DeviceKindConnection);
+                                    CreateConnectionDeviceKinds(ref bigQuery, out DeviceKindConnection);
                                     AddFinalGatewayConnectionStatus(item, DeviceKindConnection);
                                     AddFinalGatewayClient(item);
                                 }
@@ -1572,7 +1571,7 @@ namespace BIG.Gateways
                     {
                         if (client.ConnectionStatus)
                         {
-                            client.EndPeriodicalRead(ref FinalMessageIDToUse, client.InstanceGUID, "", ClientInstanceGUID, "");
+                            client.EndPeriodicalRead(out FinalMessageIDToUse, client.InstanceGUID, "", ClientInstanceGUID, "");
                         }
                     }
                 }

@@ -840,5 +840,37 @@ namespace BIG.Database.Classes
             }
         }
         #endregion
+        /// <summary>
+        /// True when a card that opens this environment carries CISA data: a CISA environment, an
+        /// environment related to another one, or one with a CISA device.
+        /// </summary>
+        public bool HasCISAInformation()
+        {
+            if (typeEnvironment == Enum.EnvironmentType.CISA || typeEnvironment == Enum.EnvironmentType.CISAArea
+                || typeEnvironment == Enum.EnvironmentType.CISAZone || typeEnvironment == Enum.EnvironmentType.CISACategory
+                || idRelatedEnvironment > 0)
+                return true;
+            SqlConnection cn = new SqlConnection();
+            try
+            {
+                cn.ConnectionString = connectionString;
+                SqlCommand cmd = new SqlCommand("SELECT COUNT(*) FROM ENVIRONMENT_DEVICES"
+                    + " INNER JOIN DEVICES ON ENVIRONMENT_DEVICES.ID_DEVICE = DEVICES.ID"
+                    + " INNER JOIN KNOWN_DEVICES ON DEVICES.ID_MELVETO_DEVICE = KNOWN_DEVICES.ID"
+                    + " WHERE ENVIRONMENT_DEVICES.ID_ENVIRONMENT = @ID_ENVIRONMENT AND KNOWN_DEVICES.MANUFACTURER = 'CISA'", cn);
+                cmd.Parameters.AddWithValue("@ID_ENVIRONMENT", id);
+                cn.Open();
+                return Convert.ToInt32(cmd.ExecuteScalar()) > 0;
+            }
+            catch (Exception e)
+            {
+                if (bigLogger != null) bigLogger.Log(99, this.GetType().Name, "HasCISAInformation", e.Message);
+                return false;
+            }
+            finally
+            {
+                if (cn.State != ConnectionState.Closed) cn.Close();
+            }
+        }
     }
 }

@@ -34,5 +34,9 @@ public enum CustomerStaffState
     NonPresent = 21,
     // Names used by the PMS interface (022).
     AlreadyInHotel = CheckIn,
-    NotActive_EstateHost = 22
+    NotActive_EstateHost = 22,
+    // Names used by the PMS interface (016): a new customer, a customer in hotel, a booked customer.
+    created = Active,
+    enabled = CheckIn,
+    waitingcheckin = Booked
 }

@@ -155,6 +155,10 @@ namespace BIG.Static.Enum
         LocalPowerButton = 122,
         WindowDryContact = 123,
         DryContact = 124,
-        AllwaysActiveHolder = 125
+        AllwaysActiveHolder = 125,
+        // Names used by the PMS interface (016) for its thermostats, card readers and card holders.
+        MELVETO_CLIMATE = Thermostat,
+        MELVETO_CARD = CardReader,
+        MELVETO_CARD_HOLDER = CardHolder
     }
 }

@@ -628,7 +628,9 @@ namespace BIG.Static.Enum
         CheckIn = 3,
         AtCheckoutMinutes = 4,
         Scenario = 5,
-        Step_Positive = 6
+        Step_Positive = 6,
+        // Name used by the PMS interface (016).
+        Reservation = OnReservationEnd
     }
 
     [ComVisible(true)]
@@ -683,7 +685,13 @@ namespace BIG.Static.Enum
         PriorityGatewayDefined = 254,
         PriorityDefault = 255,
         // Names used by BIG.Database callers.
-        Low = PriorityLow
+        Low = PriorityLow,
+        // Name used by the card programmer gateway (036).
+        Normal = PriorityLow,
+        // Names used by the PMS interface (016) towards the card programmer gateways.
+        prForced = PrioritySystem,
+        prLow = PriorityLow,
+        prLowest = PriorityLow
     }
 
     [ComVisible(true)]
@@ -789,7 +797,15 @@ namespace BIG.Static.Enum
         _003Checkin = CheckIn,
         _004Checkout = CHECKOUT,
         // Names used by the logic manager (028).
-        None = 0
+        None = 0,
+        // Names used by the PMS interface (016): in hotel, booked, archived, still in hotel after departure.
+        inhotel = CheckIn,
+        reserved = Booked,
+        archived = Archived,
+        hotelexpired = EXPIRED,
+        // Name used by the PMS interface service (025) for a reservation read from the WCS before
+        // its state is known: ended ("fine").
+        Fine = Finished
     }
 
     [ComVisible(true)]
@@ -1266,7 +1282,12 @@ namespace BIG.Static.Enum
         UpdateCase_Read = 2,
         UpdateCase_Response = 3,
         UpdateCase_Update = 4,
-        UpdateCase_VariableUpdate = 10
+        UpdateCase_VariableUpdate = 10,
+        // Name used by the card programmer gateway (036) for the values it sends as they are read.
+        RealTime = UpdateCase_Update,
+        // Name used by the PMS interface (016) for a status snapshot, which it does not forward; no
+        // server sends it.
+        UC_STATUSSNAPSHOT = 11
     }
 
     [ComVisible(true)]
@@ -1461,7 +1482,9 @@ namespace BIG.Static.Enum
 	public enum WriteCase
     {
         Write = 0,
-        ReadResponse = 1
+        ReadResponse = 1,
+        // Name used by the PMS interface (016).
+        wcWrite = Write
     }
 
     public enum UnthorizedAccessType

@@ -103,7 +103,13 @@ namespace BIG.Static.Enum
         NotValid = 126,
         // Names used by the PMS interface (022).
         OK = Valid,
-        NotWritten = 127
+        NotWritten = 127,
+        // Names used by the PMS interface (016): a card just created, a card written by the card
+        // programmer, a card read back, a card with no valid state.
+        created = Created,
+        programmed = 128,
+        bidirectional = 129,
+        Invalid = NotValid
     }
     /// <summary>
     /// Aliases share values: Service, SaflokSystem6000_Guest and SaltoIS_Guest are all 1, so
@@ -260,7 +266,9 @@ namespace BIG.Static.Enum
         // Names used by the PMS interface (022).
         ctGuest = Guest,
         ctUnknown = NoType,
-        Normal = Guest
+        Normal = Guest,
+        // Name used by the PMS interface (016).
+        guest = Guest
     }
     [ComVisible(true)]
     public enum CardTypeRanges

@@ -164,6 +164,16 @@ namespace BIG.Static.Enum
         Residential = Suite,
         // Names used by the FIAS client (027).
         ROOM = Room,
-        PMS = 129
+        PMS = 129,
+        // Names used by the PMS interface (016): the CISA building and area locks, a room, a common
+        // area, a suite.
+        CISA_BuildingLock = CISA,
+        CISA_AreaLock = CISAArea,
+        environmentRoom = Room,
+        environmentCommon = CommonArea,
+        environmentSuite = Suite,
+        // Names used by the PMS interface service (025): no type, a room category sent by the PMS.
+        Unknow = Unknown,
+        PMS_CATEGORY = CATEGORY
     }
 }

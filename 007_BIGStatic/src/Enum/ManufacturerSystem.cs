@@ -239,6 +239,8 @@ namespace BIG.Static.Enum
         ISOMeeting = 1149,
         Styly = 1150,
         CES_V3 = 1151,
-        CEA = 1152
+        CEA = 1152,
+        // Name used by the PMS interface (016).
+        KONNEX = KNX
     }
 }

@@ -12,16 +12,18 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Xml;
 using System.Xml.XPath;
-using JALVIREN.Static;
-using JALVIREN.Shared.Classes;
-using JALVIREN.Gateways.Classes;
+using BIG.Static;
+using BIG.Shared.Classes;
+using BIG.Gateways.Classes;
+using BIG.Static.Gateways;
+using BIG.Static.Models.EmergencyLamps;
 using Knx.Bus.Common;
 using Knx.Bus.Common.Configuration;
 using Knx.Bus.Common.GroupValues;
 using Knx.Falcon.Sdk;
-using Enum = JALVIREN.Static.Enum;
+using Enum = BIG.Static.Enum;
 
-namespace JALVIREN.Gateways
+namespace BIG.Gateways
 {
     /// <summary>
     /// Links the supervision server's TCP clients with a KNX bus reached through the Falcon SDK
@@ -29,7 +31,7 @@ namespace JALVIREN.Gateways
     /// decoded group telegrams to clients and keeps emergency-lamp child addresses up to date. It
     /// recreates the bus connection when the connection breaks or no state event arrives.
     /// </summary>
-    public class FalconNETGateway : JALVIRENGatewayServer
+    public partial class FalconNETGateway : BIGGatewayServer
     {
         #region Fields
 
@@ -67,18 +69,18 @@ namespace JALVIREN.Gateways
             {
                 Thread.Sleep(1000);
                 readSettingsFromDB = ReadSettingsFromDB;
-                jalvirenLogger.Log(99, InstanceGUID + " Starting...");
+                bigLogger.Log(99, InstanceGUID + " Starting...");
                 result = base.Start(ReadSettingsFromDB);
-                jalvirenLogger.Log(99, InstanceGUID + " base.Start ended...");
+                bigLogger.Log(99, InstanceGUID + " base.Start ended...");
                 ReadBusConnectionSettings(ReadSettingsFromDB, out busParameter, out ediGUID, out confirmedGroupData);
-                jalvirenLogger.Log(99, InstanceGUID + " ReadBusConnectionSettings ended...");
+                bigLogger.Log(99, InstanceGUID + " ReadBusConnectionSettings ended...");
                 ReadOtherSettings(ReadSettingsFromDB, out notifyUndefinedGroups, out sendUpdate, out esfFile, out sendWriteNACK, out pingDeviceAfterWriteNack, out resetAfterWriteRequestFailedCount);
 
-                jalvirenLogger.Log(99, InstanceGUID + " Konnex bus connection parameters:");
-                jalvirenLogger.Log(99, "\tBus connection parameter: " + busParameter);
-                jalvirenLogger.Log(99, "\tConnection kind: " + EdiGUIDToString(ediGUID));
-                jalvirenLogger.Log(99, "\tConfirmed telegrams: " + confirmedGroupData.ToString());
-                jalvirenLogger.Log(99, "\tNotify bus telegram for undefined groups: " + notifyUndefinedGroups.ToString());
+                bigLogger.Log(99, InstanceGUID + " Konnex bus connection parameters:");
+                bigLogger.Log(99, "\tBus connection parameter: " + busParameter);
+                bigLogger.Log(99, "\tConnection kind: " + EdiGUIDToString(ediGUID));
+                bigLogger.Log(99, "\tConfirmed telegrams: " + confirmedGroupData.ToString());
+                bigLogger.Log(99, "\tNotify bus telegram for undefined groups: " + notifyUndefinedGroups.ToString());
 
                 if (readSettingsFromDB)
                 {
@@ -100,7 +102,7 @@ namespace JALVIREN.Gateways
             }
             catch (Exception ee)
             {
-                jalvirenLogger.Log(99, this.GetType().Name, "Start", ee.Message);
+                bigLogger.Log(99, this.GetType().Name, "Start", ee.Message);
             }
 
             return result;
@@ -128,7 +130,7 @@ namespace JALVIREN.Gateways
                 }
                 catch (Exception ee)
                 {
-                    jalvirenLogger.Log(99, this.GetType().Name, "Refresh", ee.Message);
+                    bigLogger.Log(99, this.GetType().Name, "Refresh", ee.Message);
                 }
             }
         }
@@ -154,16 +156,16 @@ namespace JALVIREN.Gateways
 
                 if ((this.timerWaitingConnectionEventFired != null) && this.timerWaitingConnectionEventFired.Enabled)
                 {
-                    jalvirenLogger.Log(1, this.GetType().Name, "Stop: is timer enabled?", this.timerWaitingConnectionEventFired.Enabled.ToString());
+                    bigLogger.Log(1, this.GetType().Name, "Stop: is timer enabled?", this.timerWaitingConnectionEventFired.Enabled.ToString());
                     this.timerWaitingConnectionEventFired.Stop();
                     this.timerWaitingConnectionEventFired.Dispose();
                 }
-                jalvirenLogger.Log(1, this.GetType().Name, "Stop loaded is: ", this.loaded.ToString());
+                bigLogger.Log(1, this.GetType().Name, "Stop loaded is: ", this.loaded.ToString());
                 base.Stop();
             }
             catch (Exception ee)
             {
-                jalvirenLogger.Log(99, this.GetType().Name, "Stop", ee.Message);
+                bigLogger.Log(99, this.GetType().Name, "Stop", ee.Message);
             }
         }
 
@@ -202,7 +204,7 @@ namespace JALVIREN.Gateways
 
                         if (nodeOperation.Count == 0)
                         {
-                            jalvirenLogger.Log(99, "ElaborateNewMessage - messageFromMaster.GetElementsByTagName(Constants.OPERATION_ELEMENT): return 0 elements!!!");
+                            bigLogger.Log(99, "ElaborateNewMessage - messageFromMaster.GetElementsByTagName(Constants.OPERATION_ELEMENT): return 0 elements!!!");
                             continue;
                         }
 
@@ -220,7 +222,7 @@ namespace JALVIREN.Gateways
 
                                     bool log = (value.Trim() == "1");
                                     SetAddressLog(address, log);
-                                    SendNACK(messageID, Convert.ToInt32(Enum.Modbus_Errors.ILLEGAL_FUNCTION).ToString(), Enum.Modbus_Errors.ILLEGAL_FUNCTION.ToString(), oldestMessage.TCPClient, "");
+                                    SendNACK(messageID, Convert.ToInt32(Enum.Modbus_Errors.Exception_Illegal_Function).ToString(), Enum.Modbus_Errors.Exception_Illegal_Function.ToString(), oldestMessage.TCPClient, "");
                                 }
                                 break;
 
@@ -230,7 +232,7 @@ namespace JALVIREN.Gateways
                                     address = nodeAddress[0].InnerXml;
 
                                     ResetAddressLog(address);
-                                    SendNACK(messageID, Convert.ToInt32(Enum.Modbus_Errors.ILLEGAL_FUNCTION).ToString(), Enum.Modbus_Errors.ILLEGAL_FUNCTION.ToString(), oldestMessage.TCPClient, "");
+                                    SendNACK(messageID, Convert.ToInt32(Enum.Modbus_Errors.Exception_Illegal_Function).ToString(), Enum.Modbus_Errors.Exception_Illegal_Function.ToString(), oldestMessage.TCPClient, "");
                                 }
                                 break;
 
@@ -242,8 +244,8 @@ namespace JALVIREN.Gateways
                                     XmlNodeList nodeValue = messageFromMaster.GetElementsByTagName("Value");
                                     value = nodeValue[0].InnerText;
 
-                                    SetAddressReadInterval(address, Convert.ToInt32(value), -1);
-                                    SendNACK(messageID, Convert.ToInt32(Enum.Modbus_Errors.ILLEGAL_FUNCTION).ToString(), Enum.Modbus_Errors.ILLEGAL_FUNCTION.ToString(), oldestMessage.TCPClient, "");
+                                    SetAddressReadInterval(address, Convert.ToInt32(value));
+                                    SendNACK(messageID, Convert.ToInt32(Enum.Modbus_Errors.Exception_Illegal_Function).ToString(), Enum.Modbus_Errors.Exception_Illegal_Function.ToString(), oldestMessage.TCPClient, "");
                                 }
                                 break;
 
@@ -253,7 +255,7 @@ namespace JALVIREN.Gateways
                                     address = nodeAddress[0].InnerXml;
 
                                     ResetAddressReadInterval(address);
-                                    SendNACK(messageID, Convert.ToInt32(Enum.Modbus_Errors.ILLEGAL_FUNCTION).ToString(), Enum.Modbus_Errors.ILLEGAL_FUNCTION.ToString(), oldestMessage.TCPClient, "");
+                                    SendNACK(messageID, Convert.ToInt32(Enum.Modbus_Errors.Exception_Illegal_Function).ToString(), Enum.Modbus_Errors.Exception_Illegal_Function.ToString(), oldestMessage.TCPClient, "");
                                 }
                                 break;
 
@@ -277,12 +279,12 @@ namespace JALVIREN.Gateways
                                 {
                                     XmlNodeList nodeAddress = messageFromMaster.GetElementsByTagName("Address");
                                     address = nodeAddress[0].InnerXml;
-                                    int index = listAddresses.FindIndex(delegate (JALVIRENGatewayAddress addressKNX) { return addressKNX.Address == address; });
+                                    int index = listAddresses.FindIndex(delegate (BIGGatewayAddress addressKNX) { return addressKNX.Address == address; });
 
                                     XmlNodeList nodeValue = messageFromMaster.GetElementsByTagName("Value");
                                     value = nodeValue[0].InnerText;
 
-                                    Enum.FalconOperationLayer falconOperationLayer = Enum.FalconOperationLayer.None;
+                                    Enum.FalconOperationLayer falconOperationLayer = Enum.FalconOperationLayer.Undefined;
                                     // Group addresses, PR./FPR./MEM./NET. prefixes or bare
                                     // integers. An address of none of these shapes gives None,
                                     // which gets no reply.
@@ -290,10 +292,10 @@ namespace JALVIREN.Gateways
 
                                     switch (falconOperationLayer)
                                     {
-                                        case Enum.FalconOperationLayer.None:
+                                        case Enum.FalconOperationLayer.Undefined:
                                             break;
 
-                                        case Enum.FalconOperationLayer.GroupAddressWorldWide:
+                                        case Enum.FalconOperationLayer.GroupData:
                                             string[] addressSplitWrite;
 
                                             addressSplitWrite = address.Split('/');
@@ -307,7 +309,7 @@ namespace JALVIREN.Gateways
                                             // are read-only and refused.
                                             if (addressSplitWrite[0] == "Error" || addressSplitWrite[0] == "Warning" || addressSplitWrite[0] == "Info" || reg.IsMatch(addressSplitWrite[0]))
                                             {
-                                                SendNACK(messageID, Convert.ToInt32(Enum.Modbus_Errors.ILLEGAL_FUNCTION).ToString(), Enum.Modbus_Errors.ILLEGAL_FUNCTION.ToString(), oldestMessage.TCPClient, "");
+                                                SendNACK(messageID, Convert.ToInt32(Enum.Modbus_Errors.Exception_Illegal_Function).ToString(), Enum.Modbus_Errors.Exception_Illegal_Function.ToString(), oldestMessage.TCPClient, "");
                                                 break;
                                             }
                                             else if (result > -1 || addressSplitWrite[0].Split('_')[0] == "EMGROUP")
@@ -317,7 +319,7 @@ namespace JALVIREN.Gateways
                                                 // the bus. The value is echoed to all clients as a
                                                 // 1-bit manual read, and the sender gets neither ACK
                                                 // nor NACK.
-                                                SendMessage2Clients(GetNewMessageID(), address, value, value, EnumToString.HiLevelDataFormatAsString(Enum.HiLevelDataFormat.BIT_1), JALVIREN.Static.JALVIREN.GetTimeStampWelbeRiaFormat(DateTime.Now), Enum.Priority.PRIORITY_DEFAULT, Enum.UpdateCase.ManualRead, "");
+                                                SendMessage2Clients(GetNewMessageID(), address, value, value, EnumToString.HiLevelDataFormatAsString(Enum.HiLevelDataFormat.Boolean), BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now), Enum.Priority.PriorityDefault, Enum.UpdateCase.UpdateCase_Read, "");
                                                 break;
                                             }
                                             else if (addressSplitWrite[0] == "System")
@@ -344,7 +346,7 @@ namespace JALVIREN.Gateways
                                                 int parsedPriority = Convert.ToInt32(messageFromMaster.GetElementsByTagName("Priority")[0].InnerXml);
                                                 if ((parsedPriority == 254 || parsedPriority == 255) && index > -1)
                                                 {
-                                                    priority = listAddresses[index].Priority;
+                                                    priority = (Priority)listAddresses[index].Priority;
                                                 }
                                                 else
                                                 {
@@ -382,7 +384,7 @@ namespace JALVIREN.Gateways
                                                 {
                                                     GroupAddress destinationAddress = new GroupAddress(address);
                                                     knxBus.WriteValue(destinationAddress, EncodeValue(value, gatewayDataFormat, factor, offset), priority);
-                                                    jalvirenLogger.Log(1, "ElaborateNewMessage -Write address pre send ack encode: " + (string)destinationAddress);
+                                                    bigLogger.Log(1, "ElaborateNewMessage -Write address pre send ack encode: " + (string)destinationAddress);
                                                     SendACK(messageID, oldestMessage.TCPClient, "");
                                                     // A successful write resets the failure counter.
                                                     // Group writes and property writes share this
@@ -392,7 +394,7 @@ namespace JALVIREN.Gateways
                                                 catch (Exception ee)
                                                 {
                                                     failedWriteOperationCount++;
-                                                    jalvirenLogger.Log(99, "ElaborateNewMessage - Error writing address '" + address + "', value='" + value + "', priority='" + priority.ToString() + "' - exception: " + ee.Message + ", stack: " + ee.StackTrace);
+                                                    bigLogger.Log(99, "ElaborateNewMessage - Error writing address '" + address + "', value='" + value + "', priority='" + priority.ToString() + "' - exception: " + ee.Message + ", stack: " + ee.StackTrace);
 
                                                     // Equality, not >=. The reconnect happens exactly at
                                                     // the Nth consecutive failure (the 10th with the
@@ -402,7 +404,7 @@ namespace JALVIREN.Gateways
                                                     // it.
                                                     if (failedWriteOperationCount == resetAfterWriteRequestFailedCount)
                                                     {
-                                                        jalvirenLogger.Log(99, "           Write request failed count: " + failedWriteOperationCount + "... Reset connnection!");
+                                                        bigLogger.Log(99, "           Write request failed count: " + failedWriteOperationCount + "... Reset connnection!");
                                                         // CreateBusConnection runs on the message thread, so
                                                         // no other master message is handled until the
                                                         // reconnect sequence ends.
@@ -424,16 +426,16 @@ namespace JALVIREN.Gateways
                                             }
                                             else
                                             {
-                                                int errorCode = Convert.ToInt32(Enum.Modbus_Errors.IRRECOVERABLE_WARNING);
+                                                int errorCode = Convert.ToInt32(Enum.Modbus_Errors.ModbusMaster_Not_Connected);
                                                 SendNACK(messageID, errorCode.ToString(), "Device connection broken", oldestMessage.TCPClient, "");
                                             }
 
                                             break;
-                                        case Enum.FalconOperationLayer.Property:
+                                        case Enum.FalconOperationLayer.PropertyAccess:
 
                                             if (knxBus != null && knxBus.State == BusConnectionStatus.Connected && knxBus.IsConnected)
                                             {
-                                                jalvirenLogger.Log(1, "Write property using address : " + address + " with value " + value);
+                                                bigLogger.Log(1, "Write property using address : " + address + " with value " + value);
 
                                                 byte OiD;
                                                 byte PiD;
@@ -460,7 +462,7 @@ namespace JALVIREN.Gateways
                                                         Knx.Falcon.Sdk.Device mDevice = knxBus.OpenDevice(new IndividualAddress(mTargetAddress), ConnectionModes.Acknowledge);
 
                                                         // The value to write is given as a hex string.
-                                                        byte[] aa = JALVIREN.Static.JALVIREN.GetByteArrayFromHexString(value, 100);
+                                                        byte[] aa = BIG.Static.BIG.GetByteArrayFromHexString(value, 100);
                                                         try
                                                         {
                                                             // mFormatValue comes from the last part of a 9-part
@@ -469,17 +471,17 @@ namespace JALVIREN.Gateways
                                                             // After a successful write, the written bytes are
                                                             // also pushed to clients as a BYTE_ARRAY update of
                                                             // the PR. address.
-                                                            SendMessage2Clients(GetNewMessageID(), InstanceGUID, address, value, value, "BYTE_ARRAY", JALVIREN.Static.JALVIREN.GetTimeStampWelbeRiaFormat(DateTime.Now), Enum.Priority.PRIORITY_LOW, Enum.UpdateCase.ProgrammedRead, "");
+                                                            SendMessage2Clients(GetNewMessageID(), InstanceGUID, address, value, value, "BYTE_ARRAY", BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now), Enum.Priority.PriorityLow, Enum.UpdateCase.UpdateCase_Read, "");
                                                             SendACK(messageID, oldestMessage.TCPClient, "");
                                                         }
                                                         catch (Exception ee)
                                                         {
                                                             failedWriteOperationCount++;
-                                                            jalvirenLogger.Log(99, "ElaborateNewMessage - Error writing address '" + address + "', value='" + value + "' - exception: " + ee.Message);
+                                                            bigLogger.Log(99, "ElaborateNewMessage - Error writing address '" + address + "', value='" + value + "' - exception: " + ee.Message);
 
                                                             if (failedWriteOperationCount == resetAfterWriteRequestFailedCount)
                                                             {
-                                                                jalvirenLogger.Log(99, "           Write property request failed count: " + failedWriteOperationCount + "... Reset connnection!");
+                                                                bigLogger.Log(99, "           Write property request failed count: " + failedWriteOperationCount + "... Reset connnection!");
                                                                 CreateBusConnection();
                                                             }
                                                             else
@@ -500,37 +502,37 @@ namespace JALVIREN.Gateways
                                             }
                                             else
                                             {
-                                                int errorCode = Convert.ToInt32(Enum.Modbus_Errors.IRRECOVERABLE_WARNING);
+                                                int errorCode = Convert.ToInt32(Enum.Modbus_Errors.ModbusMaster_Not_Connected);
                                                 SendNACK(messageID, errorCode.ToString(), "Device connection broken", oldestMessage.TCPClient, "");
                                             }
 
                                             break;
                                         case Enum.FalconOperationLayer.FunctionProperty:
-                                            jalvirenLogger.Log(99, "           Write FunctionProperty (address = " + address + ") not implemented yet!");
+                                            bigLogger.Log(99, "           Write FunctionProperty (address = " + address + ") not implemented yet!");
                                             {
-                                                int errorCode = Convert.ToInt32(Enum.Modbus_Errors.UNKNOWN);
-                                                SendNACK(messageID, errorCode.ToString(), Enum.Modbus_Errors.UNKNOWN.ToString(), oldestMessage.TCPClient, "");
+                                                int errorCode = Convert.ToInt32(Enum.Modbus_Errors.Exception_UnknownError);
+                                                SendNACK(messageID, errorCode.ToString(), Enum.Modbus_Errors.Exception_UnknownError.ToString(), oldestMessage.TCPClient, "");
                                             }
                                             break;
                                         case Enum.FalconOperationLayer.MemoryAccess:
-                                            jalvirenLogger.Log(99, "           Write MemoryAccess (address = " + address + ") not implemented yet!");
+                                            bigLogger.Log(99, "           Write MemoryAccess (address = " + address + ") not implemented yet!");
                                             {
-                                                int errorCode = Convert.ToInt32(Enum.Modbus_Errors.UNKNOWN);
-                                                SendNACK(messageID, errorCode.ToString(), Enum.Modbus_Errors.UNKNOWN.ToString(), oldestMessage.TCPClient, "");
+                                                int errorCode = Convert.ToInt32(Enum.Modbus_Errors.Exception_UnknownError);
+                                                SendNACK(messageID, errorCode.ToString(), Enum.Modbus_Errors.Exception_UnknownError.ToString(), oldestMessage.TCPClient, "");
                                             }
                                             break;
                                         case Enum.FalconOperationLayer.NetworkManagement:
-                                            jalvirenLogger.Log(99, "           Write NetworkManagement (address = " + address + ") not implemented yet!");
+                                            bigLogger.Log(99, "           Write NetworkManagement (address = " + address + ") not implemented yet!");
                                             {
-                                                int errorCode = Convert.ToInt32(Enum.Modbus_Errors.UNKNOWN);
-                                                SendNACK(messageID, errorCode.ToString(), Enum.Modbus_Errors.UNKNOWN.ToString(), oldestMessage.TCPClient, "");
+                                                int errorCode = Convert.ToInt32(Enum.Modbus_Errors.Exception_UnknownError);
+                                                SendNACK(messageID, errorCode.ToString(), Enum.Modbus_Errors.Exception_UnknownError.ToString(), oldestMessage.TCPClient, "");
                                             }
                                             break;
                                         default:
-                                            jalvirenLogger.Log(99, "           Write unkown (address = " + address + ") not implemented yet!");
+                                            bigLogger.Log(99, "           Write unkown (address = " + address + ") not implemented yet!");
                                             {
-                                                int errorCode = Convert.ToInt32(Enum.Modbus_Errors.UNKNOWN);
-                                                SendNACK(messageID, errorCode.ToString(), Enum.Modbus_Errors.UNKNOWN.ToString(), oldestMessage.TCPClient, "");
+                                                int errorCode = Convert.ToInt32(Enum.Modbus_Errors.Exception_UnknownError);
+                                                SendNACK(messageID, errorCode.ToString(), Enum.Modbus_Errors.Exception_UnknownError.ToString(), oldestMessage.TCPClient, "");
                                             }
                                             break;
                                     }
@@ -542,17 +544,17 @@ namespace JALVIREN.Gateways
                                     XmlNodeList nodeAddress = messageFromMaster.GetElementsByTagName("Address");
                                     address = nodeAddress[0].InnerXml;
 
-                                    Enum.FalconOperationLayer falconOperationLayer = Enum.FalconOperationLayer.None;
+                                    Enum.FalconOperationLayer falconOperationLayer = Enum.FalconOperationLayer.Undefined;
                                     falconOperationLayer = RetrieveFalconOperationLayer(address);
 
                                     switch (falconOperationLayer)
                                     {
-                                        case Enum.FalconOperationLayer.None:
+                                        case Enum.FalconOperationLayer.Undefined:
                                             break;
 
-                                        case Enum.FalconOperationLayer.GroupAddressWorldWide:
+                                        case Enum.FalconOperationLayer.GroupData:
                                             {
-                                                int index = listAddresses.FindIndex(delegate (JALVIRENGatewayAddress addressKNX) { return addressKNX.Address == address; });
+                                                int index = listAddresses.FindIndex(delegate (BIGGatewayAddress addressKNX) { return addressKNX.Address == address; });
 
                                                 string[] addressSplitRead;
                                                 addressSplitRead = address.Split('/');
@@ -593,7 +595,7 @@ namespace JALVIREN.Gateways
                                                                     }
                                                                     else
                                                                     {
-                                                                        SendNACK(messageID, Convert.ToInt32(Enum.Modbus_Errors.UNKNOWN).ToString(), Enum.Modbus_Errors.UNKNOWN.ToString(), oldestMessage.TCPClient, "");
+                                                                        SendNACK(messageID, Convert.ToInt32(Enum.Modbus_Errors.Exception_UnknownError).ToString(), Enum.Modbus_Errors.Exception_UnknownError.ToString(), oldestMessage.TCPClient, "");
                                                                     }
                                                                     break;
 
@@ -617,17 +619,17 @@ namespace JALVIREN.Gateways
                                                                         DateTime valueDateTime = DateTime.Now;
 
                                                                         AddAddressValueUpdate(InstanceGUID, physicalAddress, address, maskVersionName, maskVersionName, 0, valueDateTime, 10, 3, "STRING", -1, true);
-                                                                        SendMessage2Clients(GetNewMessageID(), address, maskVersionName, maskVersionName, "STRING", JALVIREN.Static.JALVIREN.GetTimeStampWelbeRiaFormat(valueDateTime), Enum.Priority.PRIORITY_LOW, Enum.UpdateCase.ManualRead, "");
+                                                                        SendMessage2Clients(GetNewMessageID(), address, maskVersionName, maskVersionName, "STRING", BIG.Static.BIG.GetTimeStampWelbeRiaFormat(valueDateTime), Enum.Priority.PriorityLow, Enum.UpdateCase.UpdateCase_Read, "");
                                                                     }
                                                                     else
                                                                     {
-                                                                        SendNACK(messageID, Convert.ToInt32(Enum.Modbus_Errors.UNKNOWN).ToString(), Enum.Modbus_Errors.UNKNOWN.ToString(), oldestMessage.TCPClient, "");
+                                                                        SendNACK(messageID, Convert.ToInt32(Enum.Modbus_Errors.Exception_UnknownError).ToString(), Enum.Modbus_Errors.Exception_UnknownError.ToString(), oldestMessage.TCPClient, "");
                                                                     }
                                                                     SendACK(messageID, oldestMessage.TCPClient, "");
                                                                     break;
 
                                                                 default:
-                                                                    SendNACK(messageID, Convert.ToInt32(Enum.Modbus_Errors.ILLEGAL_FUNCTION).ToString(), Enum.Modbus_Errors.ILLEGAL_FUNCTION.ToString(), oldestMessage.TCPClient, "");
+                                                                    SendNACK(messageID, Convert.ToInt32(Enum.Modbus_Errors.Exception_Illegal_Function).ToString(), Enum.Modbus_Errors.Exception_Illegal_Function.ToString(), oldestMessage.TCPClient, "");
                                                                     break;
                                                             }
                                                         }
@@ -647,7 +649,7 @@ namespace JALVIREN.Gateways
                                                     // chance to answer Error, Warning and Info
                                                     // pseudo-addresses; whatever it doesn't handle is
                                                     // refused.
-                                                    SendNACK(messageID, Convert.ToInt32(Enum.Modbus_Errors.ILLEGAL_FUNCTION).ToString(), Enum.Modbus_Errors.ILLEGAL_FUNCTION.ToString(), oldestMessage.TCPClient, "");
+                                                    SendNACK(messageID, Convert.ToInt32(Enum.Modbus_Errors.Exception_Illegal_Function).ToString(), Enum.Modbus_Errors.Exception_Illegal_Function.ToString(), oldestMessage.TCPClient, "");
                                                     break;
                                                 }
 
@@ -657,7 +659,7 @@ namespace JALVIREN.Gateways
                                                     int parsedPriority = Convert.ToInt32(messageFromMaster.GetElementsByTagName("Priority")[0].InnerXml);
                                                     if ((parsedPriority == 254 || parsedPriority == 255) && index > -1)
                                                     {
-                                                        priority = listAddresses[index].Priority;
+                                                        priority = (Priority)listAddresses[index].Priority;
                                                     }
                                                     else
                                                     {
@@ -679,7 +681,7 @@ namespace JALVIREN.Gateways
                                                         // handler, while this thread only sends ACK or NACK.
                                                         lastAddressReaded = address;
                                                         Knx.Bus.Common.GroupValues.GroupValue res = knxBus.ReadValue(destinationAddress, priority, 500);
-                                                        jalvirenLogger.Log(99, "ElaborateNewMessage -group value received after read " + address + ":  " + (string)res.Value.ToString());
+                                                        bigLogger.Log(99, "ElaborateNewMessage -group value received after read " + address + ":  " + (string)res.Value.ToString());
                                                         if (res != null)
                                                         {
                                                             SendACK(messageID, oldestMessage.TCPClient, "");
@@ -701,14 +703,14 @@ namespace JALVIREN.Gateways
                                                 }
                                                 else
                                                 {
-                                                    int errorCode = Convert.ToInt32(Enum.Modbus_Errors.IRRECOVERABLE_WARNING);
+                                                    int errorCode = Convert.ToInt32(Enum.Modbus_Errors.ModbusMaster_Not_Connected);
                                                     SendNACK(messageID, errorCode.ToString(), "Device connection broken", oldestMessage.TCPClient, "");
                                                 }
                                             }
                                             break;
-                                        case Enum.FalconOperationLayer.Property:
+                                        case Enum.FalconOperationLayer.PropertyAccess:
 
-                                            jalvirenLogger.Log(1, " Read property using address : " + address);
+                                            bigLogger.Log(1, " Read property using address : " + address);
 
                                             byte OiD;
                                             byte PiD;
@@ -753,7 +755,7 @@ namespace JALVIREN.Gateways
 
                                                         default:
 
-                                                            jalvirenLogger.Log(1, " Read property using address : " + address);
+                                                            bigLogger.Log(1, " Read property using address : " + address);
                                                             valid = false;
                                                             break;
                                                     }
@@ -772,34 +774,34 @@ namespace JALVIREN.Gateways
                                                                     byte[] res = mDevice.ReadProperty(OiD, PiD, PropertyDataType, IdX, NN);
                                                                     if (res != null && res.Length != 0)
                                                                     {
-                                                                        jalvirenLogger.Log(1, "FalconAdapter - Read property using address : " + address + " value lenght readed:" + res.Length);
+                                                                        bigLogger.Log(1, "FalconAdapter - Read property using address : " + address + " value lenght readed:" + res.Length);
 
                                                                         if (res.Length != 0)
                                                                         {
                                                                             // The bytes are forwarded as a hex string in
                                                                             // BYTE_ARRAY format under the PR. address.
-                                                                            string current_vals = JALVIREN.Static.JALVIREN.GetHexStringFromByteArray(res, false);
+                                                                            string current_vals = BIG.Static.BIG.GetHexStringFromByteArray(res, false, false);
 
-                                                                            SendMessage2Clients(GetNewMessageID(), InstanceGUID, address, current_vals, current_vals, "BYTE_ARRAY", JALVIREN.Static.JALVIREN.GetTimeStampWelbeRiaFormat(DateTime.Now), Enum.Priority.PRIORITY_LOW, Enum.UpdateCase.ProgrammedRead, "");
+                                                                            SendMessage2Clients(GetNewMessageID(), InstanceGUID, address, current_vals, current_vals, "BYTE_ARRAY", BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.Now), Enum.Priority.PriorityLow, Enum.UpdateCase.UpdateCase_Read, "");
                                                                             SendACK(messageID, oldestMessage.TCPClient, "");
                                                                         }
                                                                     }
                                                                     else
                                                                     {
-                                                                        jalvirenLogger.Log(1, "FalconAdapter - Read property using address : " + address + " no response received!");
+                                                                        bigLogger.Log(1, "FalconAdapter - Read property using address : " + address + " no response received!");
                                                                         SendNACK(messageID, Convert.ToInt32(Enum.Modbus_Errors.READ_REQUEST_FAIL).ToString(), "Error reading, no response received from " + address + "!", oldestMessage.TCPClient, "");
 
                                                                     }
                                                                 }
                                                                 else
                                                                 {
-                                                                    jalvirenLogger.Log(1, "FalconAdapter - Read property using address : " + address + " unable to open device!");
+                                                                    bigLogger.Log(1, "FalconAdapter - Read property using address : " + address + " unable to open device!");
                                                                 }
                                                             }
                                                             catch (Exception e)
                                                             {
-                                                                jalvirenLogger.Log(1, "FalconAdapter - Read property using address : " + address + " no response received exception: " + e.Message + "!");
-                                                                SendNACK(messageID, Convert.ToInt32(Enum.Modbus_Errors.UNKNOWN).ToString(), Enum.Modbus_Errors.UNKNOWN.ToString(), oldestMessage.TCPClient, "");
+                                                                bigLogger.Log(1, "FalconAdapter - Read property using address : " + address + " no response received exception: " + e.Message + "!");
+                                                                SendNACK(messageID, Convert.ToInt32(Enum.Modbus_Errors.Exception_UnknownError).ToString(), Enum.Modbus_Errors.Exception_UnknownError.ToString(), oldestMessage.TCPClient, "");
                                                             }
 
 
@@ -808,43 +810,43 @@ namespace JALVIREN.Gateways
                                                     }
                                                     else
                                                     {
-                                                        jalvirenLogger.Log(1, "FalconAdapter - Read property using address : " + address + " no response received!");
+                                                        bigLogger.Log(1, "FalconAdapter - Read property using address : " + address + " no response received!");
                                                         SendNACK(messageID, Convert.ToInt32(Enum.Modbus_Errors.READ_REQUEST_FAIL).ToString(), "Error reading, no response received from " + address + "!", oldestMessage.TCPClient, "");
                                                     }
                                                 }
                                                 catch (Exception e)
                                                 {
-                                                    jalvirenLogger.Log(1, "FalconAdapter - Read property using address : " + address + " no response received exception: " + e.Message + "!");
-                                                    SendNACK(messageID, Convert.ToInt32(Enum.Modbus_Errors.UNKNOWN).ToString(), Enum.Modbus_Errors.UNKNOWN.ToString(), oldestMessage.TCPClient, "");
+                                                    bigLogger.Log(1, "FalconAdapter - Read property using address : " + address + " no response received exception: " + e.Message + "!");
+                                                    SendNACK(messageID, Convert.ToInt32(Enum.Modbus_Errors.Exception_UnknownError).ToString(), Enum.Modbus_Errors.Exception_UnknownError.ToString(), oldestMessage.TCPClient, "");
                                                 }
                                             }
                                             break;
                                         case Enum.FalconOperationLayer.FunctionProperty:
-                                            jalvirenLogger.Log(99, "           Write FunctionProperty (address = " + address + ") not implemented yet!");
+                                            bigLogger.Log(99, "           Write FunctionProperty (address = " + address + ") not implemented yet!");
                                             {
-                                                int errorCode = Convert.ToInt32(Enum.Modbus_Errors.UNKNOWN);
-                                                SendNACK(messageID, errorCode.ToString(), Enum.Modbus_Errors.UNKNOWN.ToString(), oldestMessage.TCPClient, "");
+                                                int errorCode = Convert.ToInt32(Enum.Modbus_Errors.Exception_UnknownError);
+                                                SendNACK(messageID, errorCode.ToString(), Enum.Modbus_Errors.Exception_UnknownError.ToString(), oldestMessage.TCPClient, "");
                                             }
                                             break;
                                         case Enum.FalconOperationLayer.MemoryAccess:
-                                            jalvirenLogger.Log(99, "           Write MemoryAccess (address = " + address + ") not implemented yet!");
+                                            bigLogger.Log(99, "           Write MemoryAccess (address = " + address + ") not implemented yet!");
                                             {
-                                                int errorCode = Convert.ToInt32(Enum.Modbus_Errors.UNKNOWN);
-                                                SendNACK(messageID, errorCode.ToString(), Enum.Modbus_Errors.UNKNOWN.ToString(), oldestMessage.TCPClient, "");
+                                                int errorCode = Convert.ToInt32(Enum.Modbus_Errors.Exception_UnknownError);
+                                                SendNACK(messageID, errorCode.ToString(), Enum.Modbus_Errors.Exception_UnknownError.ToString(), oldestMessage.TCPClient, "");
                                             }
                                             break;
                                         case Enum.FalconOperationLayer.NetworkManagement:
-                                            jalvirenLogger.Log(99, "           Write NetworkManagement (address = " + address + ") not implemented yet!");
+                                            bigLogger.Log(99, "           Write NetworkManagement (address = " + address + ") not implemented yet!");
                                             {
-                                                int errorCode = Convert.ToInt32(Enum.Modbus_Errors.UNKNOWN);
-                                                SendNACK(messageID, errorCode.ToString(), Enum.Modbus_Errors.UNKNOWN.ToString(), oldestMessage.TCPClient, "");
+                                                int errorCode = Convert.ToInt32(Enum.Modbus_Errors.Exception_UnknownError);
+                                                SendNACK(messageID, errorCode.ToString(), Enum.Modbus_Errors.Exception_UnknownError.ToString(), oldestMessage.TCPClient, "");
                                             }
                                             break;
                                         default:
-                                            jalvirenLogger.Log(99, "           Write unkown (address = " + address + ") not implemented yet!");
+                                            bigLogger.Log(99, "           Write unkown (address = " + address + ") not implemented yet!");
                                             {
-                                                int errorCode = Convert.ToInt32(Enum.Modbus_Errors.UNKNOWN);
-                                                SendNACK(messageID, errorCode.ToString(), Enum.Modbus_Errors.UNKNOWN.ToString(), oldestMessage.TCPClient, "");
+                                                int errorCode = Convert.ToInt32(Enum.Modbus_Errors.Exception_UnknownError);
+                                                SendNACK(messageID, errorCode.ToString(), Enum.Modbus_Errors.Exception_UnknownError.ToString(), oldestMessage.TCPClient, "");
                                             }
                                             break;
                                     }
@@ -864,29 +866,29 @@ namespace JALVIREN.Gateways
                                     switch (code)
                                     {
                                         case 5004: // Hello
-                                            SendInfoMessage(messageID, false, Enum.InfoLevel.INF_INFORMATION, 5004, "Hello!", "");
-                                            jalvirenLogger.Log(99, "infocode response hello to  master");
+                                            SendInfoMessage(messageID, false, Enum.InfoLevel.Info, 5004, "Hello!", "");
+                                            bigLogger.Log(99, "infocode response hello to  master");
                                             break;
 
                                         case 5001: // Check openStatus when connection was lost (connection recovery)
                                             if (knxBus != null && knxBus.State == BusConnectionStatus.Connected && knxBus.IsConnected)
                                             {
-                                                SendInfoMessage(messageID, false, Enum.InfoLevel.INF_INFORMATION, 3001, "Device connection ok", "");
+                                                SendInfoMessage(messageID, false, Enum.InfoLevel.Info, 3001, "Device connection ok", "");
                                             }
                                             else
                                             {
-                                                SendInfoMessage(messageID, false, Enum.InfoLevel.INF_INFORMATION, 3000, "Device connection broken", "");
+                                                SendInfoMessage(messageID, false, Enum.InfoLevel.Info, 3000, "Device connection broken", "");
                                             }
                                             break;
 
                                         case 5009: //GetInfoSettings
                                             string settings = GetSettings();
-                                            SendInfoMessage(messageID, false, Enum.InfoLevel.INF_INFORMATION, 5009, "Gateway Settings", settings);
+                                            SendInfoMessage(messageID, false, Enum.InfoLevel.Info, 5009, "Gateway Settings", settings);
                                             break;
 
                                         default:
-                                            jalvirenLogger.Log(5, InstanceGUID + " Required operation " + operation + ", InfoCode " + value.ToString() + " not supported...");
-                                            SendInfoMessage(messageID, false, Enum.InfoLevel.INF_WARNING, 1001, "Required InfoCode not supported!", "");
+                                            bigLogger.Log(5, InstanceGUID + " Required operation " + operation + ", InfoCode " + value.ToString() + " not supported...");
+                                            SendInfoMessage(messageID, false, Enum.InfoLevel.Warning, 1001, "Required InfoCode not supported!", "");
                                             break;
                                     }
                                 }
@@ -999,15 +1001,15 @@ namespace JALVIREN.Gateways
                                 break;
 
                             default:
-                                jalvirenLogger.Log(5, InstanceGUID + " Required operation " + operation + " not supported...");
-                                SendInfoMessage(messageID, false, Enum.InfoLevel.INF_WARNING, 1001, "Required InfoCode not supported!", "");
+                                bigLogger.Log(5, InstanceGUID + " Required operation " + operation + " not supported...");
+                                SendInfoMessage(messageID, false, Enum.InfoLevel.Warning, 1001, "Required InfoCode not supported!", "");
                                 break;
                         }
                     }
                 }
                 catch (Exception ee)
                 {
-                    jalvirenLogger.Log(10, this.GetType().Name, "ElaborateMessages", ee.Message);
+                    bigLogger.Log(10, this.GetType().Name, "ElaborateMessages", ee.Message);
                 }
                 finally
                 {
@@ -1022,7 +1024,7 @@ namespace JALVIREN.Gateways
         /// Read request from base-class timers. The outcome is recorded in the command history:
         /// success with 0, or failure with 1 for no response, an exception or a missing bus.
         /// </summary>
-        protected override void OnAddressReadRequest(string InstanceGUIDToRead, string AddressToRead, int ModbusRangeID, double MinDelayFromLastRead)
+        protected override void FinalGatewayOnAddressReadRequest(string InstanceGUIDToRead, string AddressToRead, double MinDelayFromLastRead)
         {
             try
             {
@@ -1083,11 +1085,11 @@ namespace JALVIREN.Gateways
                 int rootNumber = -1;
                 if ((Address.Split('/').Length == 2 || Address.Split('/').Length == 3))
                 {
-                    return Enum.FalconOperationLayer.GroupAddressWorldWide;
+                    return Enum.FalconOperationLayer.GroupData;
                 }
                 else if (Address.StartsWith("PR."))
                 {
-                    return Enum.FalconOperationLayer.Property;
+                    return Enum.FalconOperationLayer.PropertyAccess;
                 }
                 else if (Address.StartsWith("FPR."))
                 {
@@ -1103,16 +1105,16 @@ namespace JALVIREN.Gateways
                 }
                 else if ((!(Address.Contains("/"))) && (int.TryParse(Address, out rootNumber)))
                 {
-                    return Enum.FalconOperationLayer.GroupAddressWorldWide;
+                    return Enum.FalconOperationLayer.GroupData;
                 }
                 else
                 {
-                    return Enum.FalconOperationLayer.None;
+                    return Enum.FalconOperationLayer.Undefined;
                 }
             }
             catch
             {
-                return Enum.FalconOperationLayer.None;
+                return Enum.FalconOperationLayer.Undefined;
             }
         }
 
@@ -1215,7 +1217,7 @@ namespace JALVIREN.Gateways
 
             if (eneblePeriodicWrite == true)
             {
-                TimerBlumotixPeriodicWrite = new JALVIRENAddressWriteTimer(ref this.jalvirenLogger);
+                TimerBlumotixPeriodicWrite = new BIGAddressWriteTimer(ref this.bigLogger);
                 TimerBlumotixPeriodicWrite.TimerInterval = frequencyPeriodicWrite;
                 TimerBlumotixPeriodicWrite.InstanceGUID = addressPeriodicWrite.Split('_')[0];
                 TimerBlumotixPeriodicWrite.Address = addressPeriodicWrite.Split('_')[1];
@@ -1224,7 +1226,7 @@ namespace JALVIREN.Gateways
             }
         }
 
-        protected override void OnDevicePingRequest(string Address)
+        protected override void FinalGatewayOnDevicePingRequest(string Address)
         {
             PingDevice(Address);
         }
@@ -1236,7 +1238,7 @@ namespace JALVIREN.Gateways
         /// returns false, and addresses processed earlier stay processed because no transaction is
         /// used. HiLevelDataFormat returns the format of the last address handled.
         /// </summary>
-        protected override bool ElaborateWriteSetupRequest(string Setup, bool Force, bool Save, out int ErrorCode, out string HiLevelDataFormat)
+        protected bool ElaborateWriteSetupRequest(string Setup, bool Force, bool Save, out int ErrorCode, out string HiLevelDataFormat)
         {
             bool res = true;
             ErrorCode = -1;
@@ -1278,8 +1280,8 @@ namespace JALVIREN.Gateways
                         if (Save)
                         {
                             // Saving happens only with database settings and an Initial Catalog of
-                            // JALVIRENGateways, in any case; otherwise it is just logged.
-                            if (readSettingsFromDB && ConnectionString.GetConnectionStringParameter("Initial Catalog", dbConnectionString).ToLower() == "JALVIRENGateways".ToLower())
+                            // BIGGateways, in any case; otherwise it is just logged.
+                            if (readSettingsFromDB && ConnectionString.GetConnectionStringParameter("Initial Catalog", dbConnectionString).ToLower() == "BIGGateways".ToLower())
                             {
                                 // Values are stored through StrToSQL and read back by
                                 // LoadAddressesFromDB through SQLToStr, so both sides must use the
@@ -1357,12 +1359,12 @@ namespace JALVIREN.Gateways
                             }
                             else
                             {
-                                jalvirenLogger.Log(99, "ElaborateWriteSetupRequest, save data into ESF file not implemented!!!");
+                                bigLogger.Log(99, "ElaborateWriteSetupRequest, save data into ESF file not implemented!!!");
                             }
                         }
                         #region Update memory data if stored in memory or data are just stored in database
 
-                        int foundIndex = listAddresses.FindIndex(delegate (JALVIRENGatewayAddress addressKNX) { return addressKNX.Address == address; });
+                        int foundIndex = listAddresses.FindIndex(delegate (BIGGatewayAddress addressKNX) { return addressKNX.Address == address; });
                         // Only the main address is mirrored in memory; related addresses appear in
                         // listAddresses after the next reload.
                         if (foundIndex > -1 && Force)
@@ -1378,7 +1380,7 @@ namespace JALVIREN.Gateways
                         }
                         else
                         {
-                            this.listAddresses.Add(new JALVIRENGatewayAddress(address, name, gatewayDataFormat, HiLevelDataFormat, priority, relatedAddresses));
+                            this.listAddresses.Add(new BIGGatewayAddress(address, name, gatewayDataFormat, HiLevelDataFormat, priority, relatedAddresses));
                             this.listAddresses[this.listAddresses.Count - 1].SendOnSecondsElapsed = sendOnSecondsElapsed;
                             this.listAddresses[this.listAddresses.Count - 1].SendOnValueMinChange = sendOnValueMinChange;
                         }
@@ -1395,7 +1397,7 @@ namespace JALVIREN.Gateways
                     // The base class stores the settings, then LoadSettings applies them and
                     // reconnects if the bus parameter changed.
                     this.ElaborateSettingsWriteSetup(mySetup);
-                    jalvirenLogger.Log(99, InstanceGUID + " ElaborateWriteSetupRequest [SETTINGS] made: call LoadSettings()...");
+                    bigLogger.Log(99, InstanceGUID + " ElaborateWriteSetupRequest [SETTINGS] made: call LoadSettings()...");
                     LoadSettings();
                     ignoreRefreshTimer = false;
                 }
@@ -1406,7 +1408,7 @@ namespace JALVIREN.Gateways
             }
             catch (Exception ee)
             {
-                jalvirenLogger.Log(99, this.GetType().Name, "ElaborateWriteSetupRequest", ee.Message);
+                bigLogger.Log(99, this.GetType().Name, "ElaborateWriteSetupRequest", ee.Message);
                 res = false;
             }
             finally
@@ -1486,7 +1488,7 @@ namespace JALVIREN.Gateways
             }
             catch (Exception ee)
             {
-                jalvirenLogger.Log(99, this.GetType().Name, "ElaborateDeleteAllAddressesRequest", ee.Message);
+                bigLogger.Log(99, this.GetType().Name, "ElaborateDeleteAllAddressesRequest", ee.Message);
                 res = false;
             }
             finally
@@ -1518,7 +1520,7 @@ namespace JALVIREN.Gateways
                 }
                 catch (Exception ee)
                 {
-                    jalvirenLogger.Log(99, this.GetType().Name, "CreateBusConnection - Disposing knxBus object", ee.Message);
+                    bigLogger.Log(99, this.GetType().Name, "CreateBusConnection - Disposing knxBus object", ee.Message);
                 }
                 finally
                 {
@@ -1565,9 +1567,9 @@ namespace JALVIREN.Gateways
             }
             catch (Exception ee)
             {
-                if (jalvirenLogger != null)
+                if (bigLogger != null)
                 {
-                    jalvirenLogger.Log(99, this.GetType().Name, "SaveFileToPath  exception: ", ee.Message);
+                    bigLogger.Log(99, this.GetType().Name, "SaveFileToPath  exception: ", ee.Message);
                 }
                 result = false;
             }
@@ -1718,7 +1720,7 @@ namespace JALVIREN.Gateways
                                         // install path read from the registry. An empty or
                                         // non-numeric IDMediaKeyRing throws here; the catch below
                                         // logs it and knxBus stays null.
-                                        string startUpPath = Registry.GetKeyFromReg(@"SOFTWARE\JALVIREN\WelbeRia2", "InstallPath", "", false, "HKEY_LOCAL_MACHINE");
+                                        string startUpPath = Registry.GetKeyFromReg(@"SOFTWARE\BIG\WelbeRia2", "InstallPath", "", false, "HKEY_LOCAL_MACHINE");
                                         startUpPath += "\\TempFiles\\";
                                         string mFileName = "";
                                         // If SaveFileToPath reports failure, no bus is created and
@@ -1733,7 +1735,7 @@ namespace JALVIREN.Gateways
                                             // the counter never advances, so the first entry is
                                             // always used.
                                             kNXSecureconnParams.IndividualAddress = (IndividualAddress)PhyAddrList[(currentConnectionAttemptCount - 1) % PhyAddrList.Length];  // Select individual physical address to use
-                                            jalvirenLogger.Log(99, "CreateBusConnection - Creating KnxNet knxBus object by IP address '" + ipAddr + "', port '" + port + "', physical address " + (kNXSecureconnParams.IndividualAddress.HasValue ? (string)kNXSecureconnParams.IndividualAddress.GetValueOrDefault() : null));
+                                            bigLogger.Log(99, "CreateBusConnection - Creating KnxNet knxBus object by IP address '" + ipAddr + "', port '" + port + "', physical address " + (kNXSecureconnParams.IndividualAddress.HasValue ? (string)kNXSecureconnParams.IndividualAddress.GetValueOrDefault() : null));
 
                                             // The keyring password is passed to the SDK as a
                                             // SecureString, filled one character at a time.
@@ -1754,7 +1756,7 @@ namespace JALVIREN.Gateways
                                 }
                                 catch (Exception ee)
                                 {
-                                    jalvirenLogger.Log(99, this.GetType().Name, "CreateBusConnection - Creating KnxNet knxBus object by IP address '" + ipAddr + "', port '" + port + "'", ee.Message);
+                                    bigLogger.Log(99, this.GetType().Name, "CreateBusConnection - Creating KnxNet knxBus object by IP address '" + ipAddr + "', port '" + port + "'", ee.Message);
                                 }
                             }
                             break;
@@ -1804,7 +1806,7 @@ namespace JALVIREN.Gateways
                                 }
                                 catch (Exception ee)
                                 {
-                                    jalvirenLogger.Log(99, this.GetType().Name, "CreateBusConnection - Creating Routing knxBus object by ipAddrRouting '" + ipAddrRouting + "', knxAddr '" + knxAddr + "'", ee.Message);
+                                    bigLogger.Log(99, this.GetType().Name, "CreateBusConnection - Creating Routing knxBus object by ipAddrRouting '" + ipAddrRouting + "', knxAddr '" + knxAddr + "'", ee.Message);
                                 }
                             }
                             break;
@@ -1847,7 +1849,7 @@ namespace JALVIREN.Gateways
                                 }
                                 catch (Exception ee)
                                 {
-                                    jalvirenLogger.Log(99, this.GetType().Name, "CreateBusConnection - Creating USB knxBus object by index " + usbDevice, ee.Message);
+                                    bigLogger.Log(99, this.GetType().Name, "CreateBusConnection - Creating USB knxBus object by index " + usbDevice, ee.Message);
                                 }
                             }
 
@@ -1859,7 +1861,7 @@ namespace JALVIREN.Gateways
                                 }
                                 catch (Exception ee)
                                 {
-                                    jalvirenLogger.Log(99, this.GetType().Name, "CreateBusConnection - Creating USB knxBus object by path '" + usbPath + "'", ee.Message);
+                                    bigLogger.Log(99, this.GetType().Name, "CreateBusConnection - Creating USB knxBus object by path '" + usbPath + "'", ee.Message);
                                 }
                             }
 
@@ -1871,7 +1873,7 @@ namespace JALVIREN.Gateways
                                 }
                                 catch (Exception ee)
                                 {
-                                    jalvirenLogger.Log(99, this.GetType().Name, "CreateBusConnection - Creating USB knxBus object using first USB device", ee.Message);
+                                    bigLogger.Log(99, this.GetType().Name, "CreateBusConnection - Creating USB knxBus object using first USB device", ee.Message);
                                 }
                             }
                             break;
@@ -1927,7 +1929,7 @@ namespace JALVIREN.Gateways
                                         }
                                         catch (Exception ee)
                                         {
-                                            jalvirenLogger.Log(99, this.GetType().Name, "CreateBusConnection - Creating KnxNet knxBus object by IP address '" + IPAddressTunneling + "', port '" + IPPortTunneling + "'", ee.Message);
+                                            bigLogger.Log(99, this.GetType().Name, "CreateBusConnection - Creating KnxNet knxBus object by IP address '" + IPAddressTunneling + "', port '" + IPPortTunneling + "'", ee.Message);
                                         }
                                     }
                                     break;
@@ -1968,7 +1970,7 @@ namespace JALVIREN.Gateways
                                         }
                                         catch (Exception ee)
                                         {
-                                            jalvirenLogger.Log(99, this.GetType().Name, "CreateBusConnection - Creating Routing knxBus object by ipAddrRouting '" + MulticastAddress + "', knxAddr '" + KnxAddress + "'", ee.Message);
+                                            bigLogger.Log(99, this.GetType().Name, "CreateBusConnection - Creating Routing knxBus object by ipAddrRouting '" + MulticastAddress + "', knxAddr '" + KnxAddress + "'", ee.Message);
                                         }
                                     }
                                     break;
@@ -2006,7 +2008,7 @@ namespace JALVIREN.Gateways
                                         }
                                         catch (Exception ee)
                                         {
-                                            jalvirenLogger.Log(99, this.GetType().Name, "CreateBusConnection - Creating USB knxBus object by index " + usbIndex, ee.Message);
+                                            bigLogger.Log(99, this.GetType().Name, "CreateBusConnection - Creating USB knxBus object by index " + usbIndex, ee.Message);
                                         }
                                     }
 
@@ -2018,7 +2020,7 @@ namespace JALVIREN.Gateways
                                         }
                                         catch (Exception ee)
                                         {
-                                            jalvirenLogger.Log(99, this.GetType().Name, "CreateBusConnection - Creating USB knxBus object using first USB device", ee.Message);
+                                            bigLogger.Log(99, this.GetType().Name, "CreateBusConnection - Creating USB knxBus object using first USB device", ee.Message);
                                         }
                                     }
                                     break;
@@ -2028,7 +2030,7 @@ namespace JALVIREN.Gateways
                         #endregion Net Falcon SDK Compatibility
 
                         default:
-                            jalvirenLogger.Log(5, InstanceGUID + " Unknown/Unmanaged setting EDIGUID '" + ediGUID + "'!");
+                            bigLogger.Log(5, InstanceGUID + " Unknown/Unmanaged setting EDIGUID '" + ediGUID + "'!");
                             break;
                     }
 
@@ -2043,7 +2045,7 @@ namespace JALVIREN.Gateways
                             this.knxBus.GroupValueReceived += new Action<GroupValueEventArgs>(KnxBus_GroupValueReceived);
                             this.knxBus.StateChanged += new Action<BusConnectionStatus>(KnxBus_StateChanged);
 
-                            jalvirenLogger.Log(99, InstanceGUID + " CreateBusConnection: connecting to bus...");
+                            bigLogger.Log(99, InstanceGUID + " CreateBusConnection: connecting to bus...");
 
                             // Connection watchdog, created once and reused. If no StateChanged
                             // event arrives within 30 seconds,
@@ -2065,12 +2067,12 @@ namespace JALVIREN.Gateways
                         }
                         catch (Exception ee)
                         {
-                            jalvirenLogger.Log(99, this.GetType().Name, InstanceGUID + " CreateBusConnection - knxBus.Connect()", ee.Message);
+                            bigLogger.Log(99, this.GetType().Name, InstanceGUID + " CreateBusConnection - knxBus.Connect()", ee.Message);
                         }
                     }
                     else
                     {
-                        jalvirenLogger.Log(99, InstanceGUID + " CreateBusConnection: Unable to create Bus Conection from connection parameter '" + busParameter + "'.");
+                        bigLogger.Log(99, InstanceGUID + " CreateBusConnection: Unable to create Bus Conection from connection parameter '" + busParameter + "'.");
                     }
 
                     if ((connectionCreated == false))
@@ -2081,7 +2083,7 @@ namespace JALVIREN.Gateways
                         // counter is decremented right back, so retries continue without limit.
                         if (currentConnectionAttemptCount < 3)
                         {
-                            jalvirenLogger.Log(99, InstanceGUID + " CreateBusConnection attempts " + currentConnectionAttemptCount.ToString() + "... Wait 10 seconds then retry.");
+                            bigLogger.Log(99, InstanceGUID + " CreateBusConnection attempts " + currentConnectionAttemptCount.ToString() + "... Wait 10 seconds then retry.");
                             Thread.Sleep(10000);
                             ReadBusConnectionSettings(readSettingsFromDB, out busParameter, out ediGUID, out confirmedGroupData);
                             ReadOtherSettings(readSettingsFromDB, out notifyUndefinedGroups, out sendUpdate, out esfFile, out sendWriteNACK, out pingDeviceAfterWriteNack, out resetAfterWriteRequestFailedCount);
@@ -2098,7 +2100,7 @@ namespace JALVIREN.Gateways
                             // In a stand-alone gateway the third failure asks the host to exit
                             // through OnExitServiceRequest. The loop keeps running while loaded is
                             // true, so every further failure raises the request again.
-                            jalvirenLogger.Log(99, InstanceGUID + " CreateBusConnection attempts " + currentConnectionAttemptCount.ToString() + "... Exit with error (cause restart of gateway).");
+                            bigLogger.Log(99, InstanceGUID + " CreateBusConnection attempts " + currentConnectionAttemptCount.ToString() + "... Exit with error (cause restart of gateway).");
                             if (OnExitServiceRequest != null)
                             {
                                 OnExitServiceRequest(this.instanceGUID);
@@ -2121,13 +2123,13 @@ namespace JALVIREN.Gateways
             try
             {
                 this.timerWaitingConnectionEventFired.Stop();
-                jalvirenLogger.Log(99, "    - no KNX connection event fired... restart connection!");
-                SendInfoMessage(GetNewMessageID(), true, Enum.InfoLevel.INF_ERROR, 10007, "Device connection closed - " + instanceGUID + "Connection state: CLOSED");
+                bigLogger.Log(99, "    - no KNX connection event fired... restart connection!");
+                SendInfoMessage(GetNewMessageID(), true, Enum.InfoLevel.Error, 10007, "Device connection closed - " + instanceGUID + "Connection state: CLOSED");
                 this.CreateBusConnection();
             }
             catch (Exception ee)
             {
-                jalvirenLogger.Log(99, this.GetType().Name, "timerWaitingConnectionEventFired_Elapsed", ee.Message + " " + ee.StackTrace);
+                bigLogger.Log(99, this.GetType().Name, "timerWaitingConnectionEventFired_Elapsed", ee.Message + " " + ee.StackTrace);
             }
         }
 
@@ -2138,7 +2140,7 @@ namespace JALVIREN.Gateways
         /// </summary>
         private void KnxBus_StateChanged(BusConnectionStatus BusConnectionStatus)
         {
-            jalvirenLogger.Log(99, instanceGUID + " - connection state changed: " + BusConnectionStatus.ToString().ToUpper());
+            bigLogger.Log(99, instanceGUID + " - connection state changed: " + BusConnectionStatus.ToString().ToUpper());
 
             if (this.timerWaitingConnectionEventFired != null)
             {
@@ -2153,7 +2155,7 @@ namespace JALVIREN.Gateways
                         StopServiceReadTimer();
                         StopDevicePingTimers();
                         StopPeriodicalReadTimers();
-                        SendInfoMessage(GetNewMessageID(), true, Enum.InfoLevel.INF_ERROR, 3000, "Device connection broken - " + instanceGUID + "Connection state: BROKEN");
+                        SendInfoMessage(GetNewMessageID(), true, Enum.InfoLevel.Error, 3000, "Device connection broken - " + instanceGUID + "Connection state: BROKEN");
                         CreateBusConnection();
                     }
                     break;
@@ -2164,7 +2166,7 @@ namespace JALVIREN.Gateways
                         StopServiceReadTimer();
                         StopPeriodicalReadTimers();
                         StopDevicePingTimers();
-                        SendInfoMessage(GetNewMessageID(), true, Enum.InfoLevel.INF_ERROR, 10007, "Device connection closed - " + instanceGUID + "Connection state: CLOSED");
+                        SendInfoMessage(GetNewMessageID(), true, Enum.InfoLevel.Error, 10007, "Device connection closed - " + instanceGUID + "Connection state: CLOSED");
                         CreateBusConnection();
                     }
                     break;
@@ -2179,7 +2181,7 @@ namespace JALVIREN.Gateways
                     StartServiceReadTimer();
 
                     StartDevicePingTimers();
-                    SendInfoMessage(GetNewMessageID(), true, Enum.InfoLevel.INF_INFORMATION, 3001, "Device connection ok - " + instanceGUID + "Connection state: CONNECTED");
+                    SendInfoMessage(GetNewMessageID(), true, Enum.InfoLevel.Info, 3001, "Device connection ok - " + instanceGUID + "Connection state: CONNECTED");
                     break;
             }
         }
@@ -2192,9 +2194,9 @@ namespace JALVIREN.Gateways
         /// </summary>
         private void KnxBus_GroupValueReceivedSend2Client(String Address, String DecodedValue, Byte[] Value, int Index, string HiLevelDataFormat, int TelegramPriority, Boolean GroupValueIsRead, Boolean GroupValueIsResponse, Boolean GroupValueIsWrite, string IndividualAddress)
         {
-            List<JALVIRENGatewayAddress> RelatedAddresses = listAddresses.FindAll(addressKNX => addressKNX.RelatedToAddress(Address));
+            List<BIGGatewayAddress> RelatedAddresses = listAddresses.FindAll(addressKNX => addressKNX.RelatedToAddress(Address));
             /* In the base class method check the default logging of the value */
-            JALVIRENGatewayAddress KNXAddress = Index > -1 ? listAddresses[Index] : null;
+            BIGGatewayAddress KNXAddress = Index > -1 ? listAddresses[Index] : null;
             HandleAddressReceived(Address, DecodedValue, Value, Index, HiLevelDataFormat, TelegramPriority, GroupValueIsRead, GroupValueIsResponse, GroupValueIsWrite, IndividualAddress, ref KNXAddress, lastAddressReaded, ref RelatedAddresses, false);
             lastAddressReaded = "";
         }
@@ -2211,9 +2213,9 @@ namespace JALVIREN.Gateways
             if (result > -1)
             {
                 /* Check the manufacturer of the emergency lamp */
-                if (listEmergencyLamps[result].DeviceFamily == Enum.DeviceFamily.GEWISS)
+                if (listEmergencyLamps[result].DeviceFamily == Enum.DeviceFamily.EmergencyLighting)
                 {
-                    JALVIRENEmergencyLamps lampGewiss = new JALVIRENEmergencyLamps();
+                    BIGEmergencyLamps lampGewiss = new BIGEmergencyLamps();
 
                     if (GroupValue.Value != null)
                     {
@@ -2257,7 +2259,7 @@ namespace JALVIREN.Gateways
                 }
                 else if (listEmergencyLamps[result].DeviceFamily == Enum.DeviceFamily.DALIGateway)
                 {
-                    JALVIRENEmergencyLampsDaliGateway lampDali = new JALVIRENEmergencyLampsDaliGateway();
+                    BIGEmergencyLampsDaliGateway lampDali = new BIGEmergencyLampsDaliGateway();
 
                     if (GroupValue.Value != null)
                     {
@@ -2432,34 +2434,34 @@ namespace JALVIREN.Gateways
 
                 if (eDIGuid != ediGUID || connParameter != busParameter || confirmed != confirmedGroupData || notifyUndefGroup != notifyUndefinedGroups)
                 {
-                    jalvirenLogger.Log(99, InstanceGUID + " settings changed:");
+                    bigLogger.Log(99, InstanceGUID + " settings changed:");
                 }
 
                 if (eDIGuid != ediGUID)
                 {// Conections Kind changed
-                    jalvirenLogger.Log(99, "\tConnection kind: " + EdiGUIDToString(eDIGuid));
+                    bigLogger.Log(99, "\tConnection kind: " + EdiGUIDToString(eDIGuid));
                     ediGUID = eDIGuid;
                 }
 
                 if (connParameter != busParameter)
                 {// connectionParameter
-                    jalvirenLogger.Log(99, "\t\"Bus connection parameter\": " + connParameter);
+                    bigLogger.Log(99, "\t\"Bus connection parameter\": " + connParameter);
                     busParameter = connParameter;
                     // Clients are told the connection closed before the reconnect, which blocks
                     // the calling thread.
-                    SendInfoMessage(GetNewMessageID(), true, Enum.InfoLevel.INF_ERROR, 10007, "Device connection closed - " + instanceGUID + "Connection state: CLOSED");
+                    SendInfoMessage(GetNewMessageID(), true, Enum.InfoLevel.Error, 10007, "Device connection closed - " + instanceGUID + "Connection state: CLOSED");
                     CreateBusConnection();
                 }
 
                 if (confirmed != confirmedGroupData)
                 {// READ Link confirmed
-                    jalvirenLogger.Log(99, "\tConfirmed telegrams: " + confirmed.ToString());
+                    bigLogger.Log(99, "\tConfirmed telegrams: " + confirmed.ToString());
                     confirmedGroupData = confirmed;
                 }
 
                 if (notifyUndefGroup != notifyUndefinedGroups)
                 {// write undefined addresses to log
-                    jalvirenLogger.Log(99, "\tNotify bus telegram for undefined groups: " + notifyUndefGroup.ToString());
+                    bigLogger.Log(99, "\tNotify bus telegram for undefined groups: " + notifyUndefGroup.ToString());
                     notifyUndefinedGroups = notifyUndefGroup;
                 }
 
@@ -2482,7 +2484,7 @@ namespace JALVIREN.Gateways
             }
             catch (Exception ee)
             {
-                jalvirenLogger.Log(99, this.GetType().Name, "LoadSettings", ee.Message);
+                bigLogger.Log(99, this.GetType().Name, "LoadSettings", ee.Message);
             }
         }
 
@@ -2519,7 +2521,7 @@ namespace JALVIREN.Gateways
                 if (ReadSettingsFromDB)
                 {
                     string settingsTableName = "SETTINGS";
-                    if (ConnectionString.GetConnectionStringParameter("Initial Catalog", dbConnectionString).ToLower() != "JALVIRENGateways".ToLower())
+                    if (ConnectionString.GetConnectionStringParameter("Initial Catalog", dbConnectionString).ToLower() != "BIGGateways".ToLower())
                     {
                         settingsTableName = "GATEWAYS_SETTINGS";
                     }
@@ -2548,7 +2550,7 @@ namespace JALVIREN.Gateways
             }
             catch (Exception ee)
             {
-                jalvirenLogger.Log(99, this.GetType().Name, "ReadBusConnectionSettings", ee.Message);
+                bigLogger.Log(99, this.GetType().Name, "ReadBusConnectionSettings", ee.Message);
             }
         }
 
@@ -2572,7 +2574,7 @@ namespace JALVIREN.Gateways
                 if (ReadSettingsFromDB)
                 {
                     string settingsTableName = "SETTINGS";
-                    if (ConnectionString.GetConnectionStringParameter("Initial Catalog", dbConnectionString).ToLower() != "JALVIRENGateways".ToLower())
+                    if (ConnectionString.GetConnectionStringParameter("Initial Catalog", dbConnectionString).ToLower() != "BIGGateways".ToLower())
                     {
                         settingsTableName = "GATEWAYS_SETTINGS";
                     }
@@ -2613,7 +2615,7 @@ namespace JALVIREN.Gateways
             }
             catch (Exception ee)
             {
-                jalvirenLogger.Log(99, this.GetType().Name, "ReadOtherSettings", ee.Message);
+                bigLogger.Log(99, this.GetType().Name, "ReadOtherSettings", ee.Message);
             }
         }
 
@@ -2815,7 +2817,7 @@ namespace JALVIREN.Gateways
                 }
                 else
                 {
-                    this.listAddresses = new List<JALVIRENGatewayAddress>();
+                    this.listAddresses = new List<BIGGatewayAddress>();
                 }
 
                 cn.ConnectionString = dbConnectionString;
@@ -2838,12 +2840,12 @@ namespace JALVIREN.Gateways
                         int foundIndex = -1;
                         if (Refresh)
                         {
-                            foundIndex = listAddresses.FindIndex(delegate (JALVIRENGatewayAddress address) { return address.Address == Conversion.SQLToStr(reader["ADDRESS"].ToString()); });
+                            foundIndex = listAddresses.FindIndex(delegate (BIGGatewayAddress address) { return address.Address == Conversion.SQLToStr(reader["ADDRESS"].ToString()); });
                         }
 
                         if (foundIndex < 0)
                         {
-                            this.listAddresses.Add(new JALVIRENGatewayAddress(ref reader));
+                            this.listAddresses.Add(new BIGGatewayAddress(ref reader));
                         }
                         else
                         {
@@ -2929,27 +2931,27 @@ namespace JALVIREN.Gateways
                 // gatewayAlone becomes false when another gateway of kind IKBIGLibrary is
                 // registered, and this method never sets it back to true. It decides whether
                 // CreateBusConnection retries without limit.
-                cmd.CommandText = "SELECT count(*) FROM GATEWAYS WHERE KIND = " + (int)Enum.InstanceKind.IKBIGLibrary + " and INSTANCEGUID <> '" + Conversion.StrToSQL(this.instanceGUID) + "'";
+                cmd.CommandText = "SELECT count(*) FROM GATEWAYS WHERE KIND = " + (int)Enum.GatewayKind.KNX + " and INSTANCEGUID <> '" + Conversion.StrToSQL(this.instanceGUID) + "'";
 
                 if (Convert.ToInt32(cmd.ExecuteScalar()) > 0)
                 {
                     gatewayAlone = false;
                 }
-                if (jalvirenLogger != null)
+                if (bigLogger != null)
                 {
-                    jalvirenLogger.Log(99, "gatewat alone = " + this.gatewayAlone.ToString());
+                    bigLogger.Log(99, "gatewat alone = " + this.gatewayAlone.ToString());
                 }
                 cn.Close();
-                if (jalvirenLogger != null)
+                if (bigLogger != null)
                 {
-                    jalvirenLogger.Log(99, "LoadAddressesFromDB ended!");
+                    bigLogger.Log(99, "LoadAddressesFromDB ended!");
                 }
             }
             catch (Exception ee)
             {
-                if (jalvirenLogger != null)
+                if (bigLogger != null)
                 {
-                    jalvirenLogger.Log(99, this.GetType().Name, "LoadAddressesFromDB, exception: ", ee.Message);
+                    bigLogger.Log(99, this.GetType().Name, "LoadAddressesFromDB, exception: ", ee.Message);
                 }
             }
             finally
@@ -2983,7 +2985,7 @@ namespace JALVIREN.Gateways
 
                 if (listEmergencyLamps == null)
                 {
-                    listEmergencyLamps = new List<JALVIRENEmergencyLamp>();
+                    listEmergencyLamps = new List<BIGEmergencyLamp>();
                 }
                 else if (!refresh)
                 {
@@ -3015,11 +3017,11 @@ namespace JALVIREN.Gateways
                 {
                     while (reader.Read())
                     {
-                        listEmergencyLamps.Add(new JALVIRENEmergencyLamp(ref reader));
+                        listEmergencyLamps.Add(new BIGEmergencyLamp(ref reader));
                     }
                 }
 
-                jalvirenLogger.Log(99, "numero lampade gewiss caricate -> " + listEmergencyLamps.Count.ToString());
+                bigLogger.Log(99, "numero lampade gewiss caricate -> " + listEmergencyLamps.Count.ToString());
                 reader.Close();
                 #endregion
                 #region Load Emergency Lamps of DALI Gateway
@@ -3048,12 +3050,12 @@ namespace JALVIREN.Gateways
                         int foundIndex = -1;
                         if (refresh)
                         {
-                            foundIndex = listEmergencyLamps.FindIndex(delegate (JALVIRENEmergencyLamp emergencyLamp) { return emergencyLamp.Id == Convert.ToInt32(reader["ID"]) && (int)emergencyLamp.DeviceFamily == Convert.ToInt32(reader["DEVICE_FAMILY"]); });
+                            foundIndex = listEmergencyLamps.FindIndex(delegate (BIGEmergencyLamp emergencyLamp) { return emergencyLamp.Id == Convert.ToInt32(reader["ID"]) && (int)emergencyLamp.DeviceFamily == Convert.ToInt32(reader["DEVICE_FAMILY"]); });
                         }
 
                         if (foundIndex < 0)
                         {
-                            this.listEmergencyLamps.Add(new JALVIRENEmergencyLamp(ref reader));
+                            this.listEmergencyLamps.Add(new BIGEmergencyLamp(ref reader));
                         }
                         else
                         {
@@ -3072,7 +3074,7 @@ namespace JALVIREN.Gateways
                         }
                     }
                 }
-                jalvirenLogger.Log(99, "numero lampade caricate -> " + listEmergencyLamps.Count.ToString());
+                bigLogger.Log(99, "numero lampade caricate -> " + listEmergencyLamps.Count.ToString());
                 if (refresh)
                 {
                     if (reader != null && !reader.IsClosed)
@@ -3092,9 +3094,9 @@ namespace JALVIREN.Gateways
             }
             catch (Exception ee)
             {
-                if (jalvirenLogger != null)
+                if (bigLogger != null)
                 {
-                    jalvirenLogger.Log(99, this.GetType().Name, "LoadEmergencyLamps, exception: ", ee.Message);
+                    bigLogger.Log(99, this.GetType().Name, "LoadEmergencyLamps, exception: ", ee.Message);
                 }
                 result = false;
             }
@@ -3137,7 +3139,7 @@ namespace JALVIREN.Gateways
                     }
                     else
                     {
-                        this.listAddresses = new List<JALVIRENGatewayAddress>();
+                        this.listAddresses = new List<BIGGatewayAddress>();
                     }
                     reader = new StreamReader(esfFile);
                     while (!reader.EndOfStream)
@@ -3161,12 +3163,12 @@ namespace JALVIREN.Gateways
                             int foundIndex = -1;
                             if (Refresh)
                             {
-                                foundIndex = listAddresses.FindIndex(delegate (JALVIRENGatewayAddress address) { return address.Address == currentAddress; });
+                                foundIndex = listAddresses.FindIndex(delegate (BIGGatewayAddress address) { return address.Address == currentAddress; });
                             }
 
                             if (foundIndex < 0)
                             {
-                                this.listAddresses.Add(new JALVIRENGatewayAddress(currentAddress, splitAddr[1], gatewayDataFormat, HiLevelDataFormat, priority, relatedAddresses));
+                                this.listAddresses.Add(new BIGGatewayAddress(currentAddress, splitAddr[1], gatewayDataFormat, HiLevelDataFormat, priority, relatedAddresses));
                             }
                             else
                             {
@@ -3182,9 +3184,9 @@ namespace JALVIREN.Gateways
                 }
                 catch (Exception ee)
                 {
-                    if (jalvirenLogger != null)
+                    if (bigLogger != null)
                     {
-                        jalvirenLogger.Log(99, this.GetType().Name, "LoadAddressesFromESF, exception: ", ee.Message);
+                        bigLogger.Log(99, this.GetType().Name, "LoadAddressesFromESF, exception: ", ee.Message);
                     }
                 }
                 finally
@@ -3254,7 +3256,7 @@ namespace JALVIREN.Gateways
                                 }
                                 else
                                 {
-                                    byteValue = JALVIREN.Static.JALVIREN.GetByteArrayFromHexString(Value, 1);
+                                    byteValue = BIG.Static.BIG.GetByteArrayFromHexString(Value, 1);
                                     if ((byteValue[0] & 0x01) > 0)
                                     {
                                         boolValue = true;
@@ -3270,7 +3272,7 @@ namespace JALVIREN.Gateways
                         }
                         catch (Exception ee)
                         {
-                            jalvirenLogger.Log(99, "Format Falcon value 1-bit DPT 1.* " + ee.Message);
+                            bigLogger.Log(99, "Format Falcon value 1-bit DPT 1.* " + ee.Message);
                         }
 
                         break;
@@ -3303,7 +3305,7 @@ namespace JALVIREN.Gateways
                             }
                             else
                             {
-                                byteValue = JALVIREN.Static.JALVIREN.GetByteArrayFromHexString(Value, 1);
+                                byteValue = BIG.Static.BIG.GetByteArrayFromHexString(Value, 1);
                                 valLong = byteValue[0] & 0x03;
                             }
 
@@ -3311,7 +3313,7 @@ namespace JALVIREN.Gateways
                         }
                         catch (Exception ee)
                         {
-                            jalvirenLogger.Log(99, "Format Falcon value 1-bit controlled DPT 2.* " + ee.Message);
+                            bigLogger.Log(99, "Format Falcon value 1-bit controlled DPT 2.* " + ee.Message);
                         }
 
                         break;
@@ -3342,7 +3344,7 @@ namespace JALVIREN.Gateways
                             }
                             else
                             {
-                                byteValue = JALVIREN.Static.JALVIREN.GetByteArrayFromHexString(Value, 1);
+                                byteValue = BIG.Static.BIG.GetByteArrayFromHexString(Value, 1);
                                 valLong = byteValue[0] & 0x0F;
                             }
 
@@ -3352,7 +3354,7 @@ namespace JALVIREN.Gateways
                         }
                         catch (Exception ee)
                         {
-                            jalvirenLogger.Log(99, "Format Falcon value 3-bit controlled DPT 3.* " + ee.Message);
+                            bigLogger.Log(99, "Format Falcon value 3-bit controlled DPT 3.* " + ee.Message);
                         }
                         break;
 
@@ -3394,7 +3396,7 @@ namespace JALVIREN.Gateways
                         }
                         catch (Exception ee)
                         {
-                            jalvirenLogger.Log(99, "Format Falcon value DPT 4.* " + ee.Message);
+                            bigLogger.Log(99, "Format Falcon value DPT 4.* " + ee.Message);
                         }
 
                         break;
@@ -3456,13 +3458,13 @@ namespace JALVIREN.Gateways
                                     }
                                     else
                                     {
-                                        byteValue = JALVIREN.Static.JALVIREN.GetByteArrayFromHexString(Value, 1);
+                                        byteValue = BIG.Static.BIG.GetByteArrayFromHexString(Value, 1);
                                     }
                                 }
                                 catch (Exception ee)
                                 {
                                     error = true;
-                                    jalvirenLogger.Log(99, "Format Falcon value 8-bit unsigned DPT 5.001 " + ee.Message);
+                                    bigLogger.Log(99, "Format Falcon value 8-bit unsigned DPT 5.001 " + ee.Message);
                                 }
 
                                 break;
@@ -3522,13 +3524,13 @@ namespace JALVIREN.Gateways
                                     }
                                     else
                                     {
-                                        byteValue = JALVIREN.Static.JALVIREN.GetByteArrayFromHexString(Value, 1);
+                                        byteValue = BIG.Static.BIG.GetByteArrayFromHexString(Value, 1);
                                     }
                                 }
                                 catch (Exception ee)
                                 {
                                     error = true;
-                                    jalvirenLogger.Log(99, "Format Falcon value 8-bit unsigned DPT 5.003 " + ee.Message);
+                                    bigLogger.Log(99, "Format Falcon value 8-bit unsigned DPT 5.003 " + ee.Message);
                                 }
 
                                 break;
@@ -3598,13 +3600,13 @@ namespace JALVIREN.Gateways
                                     }
                                     else
                                     {
-                                        byteValue = JALVIREN.Static.JALVIREN.GetByteArrayFromHexString(Value, 1);
+                                        byteValue = BIG.Static.BIG.GetByteArrayFromHexString(Value, 1);
                                     }
                                 }
                                 catch (Exception ee)
                                 {
                                     error = true;
-                                    jalvirenLogger.Log(99, "Format Falcon value percentage (0..100%) melveto convimar DPT 5.998 " + ee.Message);
+                                    bigLogger.Log(99, "Format Falcon value percentage (0..100%) melveto convimar DPT 5.998 " + ee.Message);
                                 }
 
                                 break;
@@ -3672,13 +3674,13 @@ namespace JALVIREN.Gateways
                                     }
                                     else
                                     {
-                                        byteValue = JALVIREN.Static.JALVIREN.GetByteArrayFromHexString(Value, 1);
+                                        byteValue = BIG.Static.BIG.GetByteArrayFromHexString(Value, 1);
                                     }
                                 }
                                 catch (Exception ee)
                                 {
                                     error = true;
-                                    jalvirenLogger.Log(99, "Format Falcon value 8-bit unsigned DPT 5.003 " + ee.Message);
+                                    bigLogger.Log(99, "Format Falcon value 8-bit unsigned DPT 5.003 " + ee.Message);
                                 }
 
                                 break;
@@ -3728,13 +3730,13 @@ namespace JALVIREN.Gateways
                                     }
                                     else
                                     {
-                                        byteValue = JALVIREN.Static.JALVIREN.GetByteArrayFromHexString(Value, 1);
+                                        byteValue = BIG.Static.BIG.GetByteArrayFromHexString(Value, 1);
                                     }
                                 }
                                 catch (Exception ee)
                                 {
                                     error = true;
-                                    jalvirenLogger.Log(99, "Format Falcon value 8-bit unsigned DPT 5.* " + ee.Message);
+                                    bigLogger.Log(99, "Format Falcon value 8-bit unsigned DPT 5.* " + ee.Message);
                                 }
 
                                 break;
@@ -3822,13 +3824,13 @@ namespace JALVIREN.Gateways
                                 }
                                 else
                                 {
-                                    byteValue = JALVIREN.Static.JALVIREN.GetByteArrayFromHexString(Value, 1);
+                                    byteValue = BIG.Static.BIG.GetByteArrayFromHexString(Value, 1);
                                 }
                             }
                             catch (Exception ee)
                             {
                                 error = true;
-                                jalvirenLogger.Log(99, "Format Falcon value 8-bit signed DPT 6.* " + ee.Message);
+                                bigLogger.Log(99, "Format Falcon value 8-bit signed DPT 6.* " + ee.Message);
                             }
                         }
 
@@ -3903,13 +3905,13 @@ namespace JALVIREN.Gateways
                                 }
                                 else
                                 {
-                                    byteValue = JALVIREN.Static.JALVIREN.GetByteArrayFromHexString(Value, 2);
+                                    byteValue = BIG.Static.BIG.GetByteArrayFromHexString(Value, 2);
                                 }
                             }
                             catch (Exception ee)
                             {
                                 error = true;
-                                jalvirenLogger.Log(99, "Format Falcon value 2-byte unsigned DPT 7.* " + ee.Message);
+                                bigLogger.Log(99, "Format Falcon value 2-byte unsigned DPT 7.* " + ee.Message);
                             }
                         }
 
@@ -3994,13 +3996,13 @@ namespace JALVIREN.Gateways
                                 }
                                 else
                                 {
-                                    byteValue = JALVIREN.Static.JALVIREN.GetByteArrayFromHexString(Value, 2);
+                                    byteValue = BIG.Static.BIG.GetByteArrayFromHexString(Value, 2);
                                 }
                             }
                             catch (Exception ee)
                             {
                                 error = true;
-                                jalvirenLogger.Log(99, "Format Falcon value 2-byte signed DPT 8.* " + ee.Message);
+                                bigLogger.Log(99, "Format Falcon value 2-byte signed DPT 8.* " + ee.Message);
                             }
                         }
 
@@ -4069,9 +4071,9 @@ namespace JALVIREN.Gateways
                                     mantissa = (~mantissa & 0x7FF) + 1 & 0x7FF;
                                 }
 
-                                if (exponent > 0xF) //Too jalviren to be encoded
+                                if (exponent > 0xF) //Too big to be encoded
                                 {
-                                    jalvirenLogger.Log(99, "Format Falcon value 2-byte float DPT 9.* Exponent grater than 15");
+                                    bigLogger.Log(99, "Format Falcon value 2-byte float DPT 9.* Exponent grater than 15");
                                 }
                                 else
                                 {
@@ -4094,13 +4096,13 @@ namespace JALVIREN.Gateways
                             }
                             else
                             {
-                                byteValue = JALVIREN.Static.JALVIREN.GetByteArrayFromHexString(Value, 2);
+                                byteValue = BIG.Static.BIG.GetByteArrayFromHexString(Value, 2);
                             }
                         }
                         catch (Exception ee)
                         {
                             error = true;
-                            jalvirenLogger.Log(99, "Format Falcon value 2-byte float DPT 9.* " + ee.Message);
+                            bigLogger.Log(99, "Format Falcon value 2-byte float DPT 9.* " + ee.Message);
                         }
 
                         if (!error)
@@ -4175,13 +4177,13 @@ namespace JALVIREN.Gateways
                                     else
                                     {
                                         error = true;
-                                        jalvirenLogger.Log(99, "Format Falcon value DPT 10.001 Time " + Value + " not valid format!");
+                                        bigLogger.Log(99, "Format Falcon value DPT 10.001 Time " + Value + " not valid format!");
                                     }
                                 }
                                 catch (Exception ee)
                                 {
                                     error = true;
-                                    jalvirenLogger.Log(99, "Format Falcon value DPT 10.001 " + ee.Message);
+                                    bigLogger.Log(99, "Format Falcon value DPT 10.001 " + ee.Message);
                                 }
 
                                 break;
@@ -4233,26 +4235,26 @@ namespace JALVIREN.Gateways
                                             else
                                             {
                                                 error = true;
-                                                jalvirenLogger.Log(99, "Format Falcon value DPT 11.001 Date " + Value + " older than 01-01-1990!");
+                                                bigLogger.Log(99, "Format Falcon value DPT 11.001 Date " + Value + " older than 01-01-1990!");
                                             }
                                         }
                                         catch (Exception ee)
                                         {
                                             error = true;
-                                            jalvirenLogger.Log(99, "Format Falcon value DPT 11.001 " + ee.Message);
-                                            jalvirenLogger.Log(99, "Format Falcon value DPT 11.001 Date " + Value + " not valid format!");
+                                            bigLogger.Log(99, "Format Falcon value DPT 11.001 " + ee.Message);
+                                            bigLogger.Log(99, "Format Falcon value DPT 11.001 Date " + Value + " not valid format!");
                                         }
                                     }
                                     else
                                     {
                                         error = true;
-                                        jalvirenLogger.Log(99, "Format Falcon value DPT 11.001 Date " + Value + " not valid format!");
+                                        bigLogger.Log(99, "Format Falcon value DPT 11.001 Date " + Value + " not valid format!");
                                     }
                                 }
                                 catch (Exception ee)
                                 {
                                     error = true;
-                                    jalvirenLogger.Log(99, "Format Falcon value DPT 11.001 " + ee.Message);
+                                    bigLogger.Log(99, "Format Falcon value DPT 11.001 " + ee.Message);
                                 }
 
                                 break;
@@ -4335,13 +4337,13 @@ namespace JALVIREN.Gateways
                                 }
                                 else
                                 {
-                                    byteValue = JALVIREN.Static.JALVIREN.GetByteArrayFromHexString(Value, 4);
+                                    byteValue = BIG.Static.BIG.GetByteArrayFromHexString(Value, 4);
                                 }
                             }
                             catch (Exception ee)
                             {
                                 error = true;
-                                jalvirenLogger.Log(99, "Format Falcon value 4-byte unsigned DPT 12.* " + ee.Message);
+                                bigLogger.Log(99, "Format Falcon value 4-byte unsigned DPT 12.* " + ee.Message);
                             }
                         }
 
@@ -4428,13 +4430,13 @@ namespace JALVIREN.Gateways
                                 }
                                 else
                                 {
-                                    byteValue = JALVIREN.Static.JALVIREN.GetByteArrayFromHexString(Value, 4);
+                                    byteValue = BIG.Static.BIG.GetByteArrayFromHexString(Value, 4);
                                 }
                             }
                             catch (Exception ee)
                             {
                                 error = true;
-                                jalvirenLogger.Log(99, "Format Falcon value 4-byte signed DPT 13.* " + ee.Message);
+                                bigLogger.Log(99, "Format Falcon value 4-byte signed DPT 13.* " + ee.Message);
                             }
                         }
 
@@ -4462,7 +4464,7 @@ namespace JALVIREN.Gateways
                         try
                         {
                             // Convert.ToSingle parses with the current thread culture. The value
-                            // is then scaled and sent as a jalviren-endian IEEE single.
+                            // is then scaled and sent as a big-endian IEEE single.
                             valDouble = Convert.ToSingle(Value);
                             valDouble = Math.Round((valDouble - Offset) / Factor, 5);
 
@@ -4475,7 +4477,7 @@ namespace JALVIREN.Gateways
                         catch (Exception ee)
                         {
                             error = true;
-                            jalvirenLogger.Log(99, "Format Falcon value 4-byte float DPT 14.* " + ee.Message);
+                            bigLogger.Log(99, "Format Falcon value 4-byte float DPT 14.* " + ee.Message);
                         }
 
                         if (!error)
@@ -4501,12 +4503,12 @@ namespace JALVIREN.Gateways
                             case "000":
                                 try
                                 {
-                                    byteValue = JALVIREN.Static.JALVIREN.GetByteArrayFromHexString(Value, 4);
+                                    byteValue = BIG.Static.BIG.GetByteArrayFromHexString(Value, 4);
                                 }
                                 catch (Exception ee)
                                 {
                                     error = true;
-                                    jalvirenLogger.Log(99, "Format Falcon value DPT 15.000 " + ee.Message);
+                                    bigLogger.Log(99, "Format Falcon value DPT 15.000 " + ee.Message);
                                 }
 
                                 break;
@@ -4591,7 +4593,7 @@ namespace JALVIREN.Gateways
                         catch (Exception ee)
                         {
                             error = true;
-                            jalvirenLogger.Log(99, "Format Falcon value DPT 16.* " + ee.Message);
+                            bigLogger.Log(99, "Format Falcon value DPT 16.* " + ee.Message);
                         }
                         if (!error)
                         {
@@ -4693,13 +4695,13 @@ namespace JALVIREN.Gateways
                                             else
                                             {
                                                 error = true;
-                                                jalvirenLogger.Log(99, "Format Falcon value DPT 19.001 Date " + dateDayStatus[0].ToString() + " older than 01-01-1900!");
+                                                bigLogger.Log(99, "Format Falcon value DPT 19.001 Date " + dateDayStatus[0].ToString() + " older than 01-01-1900!");
                                             }
                                         }
                                         else
                                         {
                                             error = true;
-                                            jalvirenLogger.Log(99, "Format Falcon value DPT 19.001 Date " + dateDayStatus[0].ToString() + " not valid format!");
+                                            bigLogger.Log(99, "Format Falcon value DPT 19.001 Date " + dateDayStatus[0].ToString() + " not valid format!");
                                         }
 
                                         #endregion Date encoding
@@ -4758,7 +4760,7 @@ namespace JALVIREN.Gateways
                                             else
                                             {
                                                 error = true;
-                                                jalvirenLogger.Log(99, "Format Falcon value DPT 19.001 Time " + Value + " not valid format!");
+                                                bigLogger.Log(99, "Format Falcon value DPT 19.001 Time " + Value + " not valid format!");
                                             }
                                         }
 
@@ -4793,7 +4795,7 @@ namespace JALVIREN.Gateways
                                 catch (Exception ee)
                                 {
                                     error = true;
-                                    jalvirenLogger.Log(99, "Format Falcon value DPT 19.001 " + ee.Message);
+                                    bigLogger.Log(99, "Format Falcon value DPT 19.001 " + ee.Message);
                                 }
 
                                 break;
@@ -4900,13 +4902,13 @@ namespace JALVIREN.Gateways
                                 }
                                 else
                                 {
-                                    byteValue = JALVIREN.Static.JALVIREN.GetByteArrayFromHexString(Value, 8);
+                                    byteValue = BIG.Static.BIG.GetByteArrayFromHexString(Value, 8);
                                 }
                             }
                             catch (Exception ee)
                             {
                                 error = true;
-                                jalvirenLogger.Log(99, "Format Falcon value 8-byte signed DPT 29.* " + ee.Message);
+                                bigLogger.Log(99, "Format Falcon value 8-byte signed DPT 29.* " + ee.Message);
                             }
                         }
 
@@ -4932,12 +4934,12 @@ namespace JALVIREN.Gateways
                             }
                             // Unknown main types are sent as raw bytes from a hex string of up to
                             // MAX_TELEGRAM_BYTES.
-                            byteValue = JALVIREN.Static.JALVIREN.GetByteArrayFromHexString(Value, MAX_TELEGRAM_BYTES);
+                            byteValue = BIG.Static.BIG.GetByteArrayFromHexString(Value, MAX_TELEGRAM_BYTES);
                             result = new GroupValue(byteValue);
                         }
                         catch (Exception ee)
                         {
-                            jalvirenLogger.Log(99, "Format Falcon value Unknown " + ee.Message);
+                            bigLogger.Log(99, "Format Falcon value Unknown " + ee.Message);
                         }
                         break;
                         #endregion Unknown DPT
@@ -4952,12 +4954,12 @@ namespace JALVIREN.Gateways
                     {
                         byteValue[i] = 0;
                     }
-                    byteValue = JALVIREN.Static.JALVIREN.GetByteArrayFromHexString(Value, MAX_TELEGRAM_BYTES);
+                    byteValue = BIG.Static.BIG.GetByteArrayFromHexString(Value, MAX_TELEGRAM_BYTES);
                     result = new GroupValue(byteValue);
                 }
                 catch (Exception ee)
                 {
-                    jalvirenLogger.Log(99, "Format Falcon value Unknown " + ee.Message);
+                    bigLogger.Log(99, "Format Falcon value Unknown " + ee.Message);
                 }
             }
 
@@ -4976,7 +4978,7 @@ namespace JALVIREN.Gateways
             // Offset, rounded to five decimals and formatted with welbeRiaCultureInfo.
             // Unknown types and formats without a dot give the hex string. Value must hold as many
             // bytes as the type uses, or the indexing throws out of this method.
-            string result = JALVIREN.Static.JALVIREN.GetHexStringFromByteArray(Value);
+            string result = BIG.Static.BIG.GetHexStringFromByteArray(Value, false, false);
             if (DPT.IndexOf('.') > -1)
             {
                 string DTPmain = DPT.Substring(0, DPT.IndexOf('.'));
@@ -5219,7 +5221,7 @@ namespace JALVIREN.Gateways
                         switch (TDPT15)
                         {
                             case "000":
-                                result = JALVIREN.Static.JALVIREN.GetHexStringFromByteArray(Value);
+                                result = BIG.Static.BIG.GetHexStringFromByteArray(Value, false, false);
                                 break;
 
                             default:
@@ -5309,14 +5311,14 @@ namespace JALVIREN.Gateways
                     #region Unknown DPT
 
                     default:
-                        result = JALVIREN.Static.JALVIREN.GetHexStringFromByteArray(Value);
+                        result = BIG.Static.BIG.GetHexStringFromByteArray(Value, false, false);
                         break;
                         #endregion Unknown DPT
                 }
             }
             else
             {
-                result = JALVIREN.Static.JALVIREN.GetHexStringFromByteArray(Value);
+                result = BIG.Static.BIG.GetHexStringFromByteArray(Value, false, false);
             }
 
             return result;
@@ -5336,7 +5338,7 @@ namespace JALVIREN.Gateways
                 DateTime valueDateTime = DateTime.Now;
 
                 AddAddressValueUpdate(InstanceGUID, PhysicalAddress, address, "0" + result.ToString(), result.ToString(), 0, valueDateTime, 10, 3, "BOOLEAN", -1, true);
-                SendMessage2Clients(GetNewMessageID(), address, result.ToString(), "0" + result.ToString(), "BOOLEAN", JALVIREN.Static.JALVIREN.GetTimeStampWelbeRiaFormat(valueDateTime), Enum.Priority.PRIORITY_LOW, Enum.UpdateCase.ManualRead, "");
+                SendMessage2Clients(GetNewMessageID(), address, result.ToString(), "0" + result.ToString(), "BOOLEAN", BIG.Static.BIG.GetTimeStampWelbeRiaFormat(valueDateTime), Enum.Priority.PriorityLow, Enum.UpdateCase.UpdateCase_Read, "");
             }
         }
 
@@ -5356,7 +5358,7 @@ namespace JALVIREN.Gateways
             }
             catch (Exception ee)
             {
-                jalvirenLogger.Log(99, this.GetType().Name, "ReadMaskVersion", ee.Message);
+                bigLogger.Log(99, this.GetType().Name, "ReadMaskVersion", ee.Message);
                 result = false;
             }
 

@@ -21,7 +21,7 @@ namespace BIG.Gateways
     {
         private System.ComponentModel.IContainer components;
 
-        public FalconNETGatewayService() : base("Konnex Falcon.NET Gateway", Enum.GatewayKind.FalconNET)
+        public FalconNETGatewayService() : base("Konnex Falcon.NET Gateway", Enum.GatewayKind.KNX)
         {
            InitializeComponent();
         }

@@ -109,7 +109,7 @@ namespace BIG.Gateways.Classes
 
 			// The group prefix depends on the family, so DEVICE_FAMILY must be read before this; a
 			// NULL family falls to the GWEM_ branch unless DaliELD is the zero value.
-			if (this.deviceFamily == Enum.DeviceFamily.DaliELD)
+			if (this.deviceFamily == Enum.DeviceFamily.DALIGateway)
 			{
 				// CUSTOM_ID 7 gives "DGNS_0007"; a NULL CUSTOM_ID leaves mainGroup null.
 				if (Reader["CUSTOM_ID"] != System.DBNull.Value)

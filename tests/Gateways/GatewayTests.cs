@@ -1,0 +1,125 @@
+using System;
+using System.Data.SqlClient;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using BIG.Gateways;
+using BIG.Gateways.Classes;
+using BIG.Shared.Classes;
+using Knx.Bus.Common;
+using Knx.Bus.Common.Configuration;
+using Knx.Bus.Common.GroupValues;
+using Knx.Falcon.Sdk;
+using Xunit;
+
+namespace BIG.Tests
+{
+    public class GatewayTests
+    {
+        static int FreePort()
+        {
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return port;
+        }
+
+        static object Scalar(string sql)
+        {
+            using (SqlConnection cn = new SqlConnection(TestDatabase.ConnectionString))
+            using (SqlCommand cmd = new SqlCommand(sql, cn))
+            {
+                cn.Open();
+                return cmd.ExecuteScalar();
+            }
+        }
+
+        [Fact]
+        public void TCPServerAndClientExchangeLines()
+        {
+            Logger logger = new Logger(Path.GetTempPath(), "GatewayTests", 0);
+            int port = FreePort();
+            BIGTCPServer server = new BIGTCPServer(port, ref logger);
+            string atServer = null, atClient = null;
+            ManualResetEvent serverGot = new ManualResetEvent(false), clientGot = new ManualResetEvent(false);
+            server.LineReceived += (sender, data) => { atServer = data; serverGot.Set(); };
+
+            TcpClient tcp = null;
+            for (int i = 0; i < 50 && tcp == null; i++)
+            {
+                try { tcp = new TcpClient("127.0.0.1", port); }
+                catch (SocketException) { Thread.Sleep(100); }
+            }
+            Assert.NotNull(tcp);
+            BIGTCPClient client = new BIGTCPClient(ref logger, tcp);
+            client.LineReceived += (sender, data) => { atClient = data; clientGot.Set(); };
+            client.BeginRead();
+
+            client.SendData("hello");
+            Assert.True(serverGot.WaitOne(10000));
+            Assert.Contains("hello", atServer);
+            Assert.True(server.SendData("world"));
+            Assert.True(clientGot.WaitOne(10000));
+            Assert.Contains("world", atClient);
+        }
+
+        // A client of the master gateway writes a group address: the master routes it to the
+        // Falcon KNX gateway, which puts it on the bus (the Falcon stand-in's in-memory bus, where
+        // the test plays a device); the device's answer comes back to the client as an update.
+        [Fact]
+        public void AWriteRoutedByTheMasterReachesTheBusAndABusChangeComesBack()
+        {
+            string cs = TestDatabase.ConnectionString;
+            string falconGuid = Guid.NewGuid().ToString().ToUpper(), masterGuid = Guid.NewGuid().ToString().ToUpper();
+            int falconPort = FreePort(), masterPort = FreePort();
+            int falconId = Convert.ToInt32(Scalar("INSERT INTO GATEWAYS (ACTIVE, INSTANCEGUID, KIND, PC_NAME, PORT, DESCRIPTION) VALUES (1, '" + falconGuid + "', 10, 'LOCALHOST', " + falconPort + ", 'Falcon'); SELECT SCOPE_IDENTITY()"));
+            int masterId = Convert.ToInt32(Scalar("INSERT INTO GATEWAYS (ACTIVE, INSTANCEGUID, KIND, PC_NAME, PORT, DESCRIPTION) VALUES (1, '" + masterGuid + "', 1, 'LOCALHOST', " + masterPort + ", 'Master'); SELECT SCOPE_IDENTITY()"));
+            Scalar("INSERT INTO GATEWAYS_RELATIONS (ID_MASTERGATEWAY, ID_FINALGATEWAY, FG_HOST, FG_PORT) VALUES (" + masterId + ", " + falconId + ", '127.0.0.1', " + falconPort + ")");
+            Scalar("INSERT INTO GATEWAYS_SETTINGS (ID_GATEWAY, NAME, VALUE) VALUES (" + falconId + ", 'BusConnectionEDIGuid', '.NET')");
+            Scalar("INSERT INTO GATEWAYS_SETTINGS (ID_GATEWAY, NAME, VALUE) VALUES (" + falconId + ", 'BusConnectionParameter', 'Tunneling,IPAddress=127.0.0.1,IPPort=3671,UseNat=False')");
+            int kind = Convert.ToInt32(Scalar("INSERT INTO DEVICE_KINDS (NAME, GATEWAYDATAFORMAT, HILEVELDATAFORMAT, GATEWAY_KIND) VALUES ('Switch', 'DPT1.001', 'BOOLEAN', 10); SELECT SCOPE_IDENTITY()"));
+            foreach (string address in new[] { "1/1/1", "1/1/2" })
+                Scalar("INSERT INTO ADDRESSES (INSTANCEGUID, ADDRESS, NAME, ID_DEVICE_KIND, ACTIVE) VALUES ('" + falconGuid + "', '" + address + "', 'Light " + address + "', " + kind + ", 1)");
+
+            Logger logger = new Logger(Path.GetTempPath(), "GatewayTests", 0);
+            FalconNETGateway falcon = new FalconNETGateway(ref logger, cs, falconPort, falconId, falconGuid);
+            MasterGateway master = new MasterGateway(ref logger, cs, masterPort, masterId, masterGuid);
+            Bus device = new Bus(new KnxIpRoutingConnectorParameters("224.0.23.12", new IndividualAddress("1.1.5")));
+            BIGGatewayClient client = new BIGGatewayClient(logger, "tests");
+            try
+            {
+                Assert.True(falcon.Start(true));
+                Assert.True(master.Start(true));
+                ManualResetEvent deviceGot = new ManualResetEvent(false), clientGot = new ManualResetEvent(false);
+                string clientValue = null;
+                device.GroupValueReceived += e => { if (e.Address.ToString() == "1/1/1" && e.IsWrite) deviceGot.Set(); };
+                device.Connect();
+                client.Host = "127.0.0.1";
+                client.Port = masterPort;
+                client.OnGatewayClientDataMessage += (s, id, guid, address, tech, value, format, priority, updateCase, timeStamp, source) =>
+                {
+                    if (address == "1/1/2") { clientValue = value; clientGot.Set(); }
+                };
+                Assert.True(client.Connect());
+                Thread.Sleep(3000);
+
+                long messageID;
+                Assert.True(client.Write(out messageID, falconGuid, "1/1/1", "1", BIG.Static.Enum.Priority.PriorityLow, BIG.Static.Enum.WriteCase.Write, 0, ""));
+                Assert.True(deviceGot.WaitOne(15000), "the write did not reach the bus");
+
+                device.WriteValue(new GroupAddress("1/1/2"), new GroupValue(true), Priority.Low);
+                Assert.True(clientGot.WaitOne(15000), "the bus change did not come back");
+                Assert.Equal("01", clientValue);
+            }
+            finally
+            {
+                client.Disconnect();
+                device.Disconnect();
+                master.Stop();
+                falcon.Stop();
+            }
+        }
+    }
+}
