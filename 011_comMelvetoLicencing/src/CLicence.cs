@@ -138,7 +138,24 @@ namespace com.Melveto.Licencing
             AfterActivationPeriod = Grace,
             AfterActivationGracePeriod = Expired,
             AfterDemoPeriod = DemoExpired,
-            AfterRegistrationPeriod = RegistrationExpired
+            AfterRegistrationPeriod = RegistrationExpired,
+            // Names the WCS hardware-key check (Melveto.Classes.SentinelHardwarekey) gives to the
+            // states; no licence here reports UNKNOWN or INVALID.
+            UNKNOWN,
+            INVALID,
+            UNLICENSED = KeyNotPresent,
+            ACTIVATED = Active,
+            RESERVED = Registered,
+            EXPIRED = Expired,
+            // Names the PMS interface (com.Melveto.qualara.WCStoPMSInterface) gives to the states;
+            // only FullEnabled is a working licence, and no licence here reports the last five.
+            FullEnabled = Active,
+            Evalutation = Demo,
+            Partial = INVALID + 1,
+            OverflowFullEnablements,
+            Error,
+            Beta,
+            ErrorReadingLicenceConfiguration
         }
 
         public enum ExecutionMode

@@ -474,7 +474,7 @@ namespace Melveto.TalteTia.Gateways
                 if (indexAddress > -1)
                 {
                     HandleAddressReceived(Address, Value, System.Text.Encoding.ASCII.GetBytes(Value),
-                          indexAddress, gAddress.HiLevelDataFormat, Priority.Normal, false, false,
+                          indexAddress, gAddress.HiLevelDataFormat, (int)Priority.PriorityLow, false, false,
                           true, "", ref gAddress, "", ref gateways, false);
                     bigLogger?.LogWarning($"{InstanceGUID} Updated address {gAddress.Address} = {gAddress.LastValue}", GetType().Name, MethodBase.GetCurrentMethod().Name);
                 }
@@ -506,12 +506,12 @@ namespace Melveto.TalteTia.Gateways
                     bigLogger?.LogWarning("Device connection OK!", GetType().Name, MethodBase.GetCurrentMethod().Name);
                     // Code 3001 reports the device as connected and code 3000 reports it as
                     // broken. Both use the info level.
-                    SendInfoMessage(MessageID, new_method, InfoLevel.info, 3001, "Device connection ok", "");
+                    SendInfoMessage(MessageID, new_method, InfoLevel.Info, 3001, "Device connection ok", "");
                 }
                 else
                 {
                     bigLogger?.LogWarning("Device connection BROKEN!", GetType().Name, MethodBase.GetCurrentMethod().Name);
-                    SendInfoMessage(MessageID, new_method, InfoLevel.info, 3000, "Device connection broken", "");
+                    SendInfoMessage(MessageID, new_method, InfoLevel.Info, 3000, "Device connection broken", "");
                 }
             }
             catch (Exception ex)

@@ -22,7 +22,7 @@ namespace Melveto.TalteTia.Gateways
         /// <summary>
         /// Inizializza una nuova istanza del servizio
         /// </summary>
-        public AssaAbloyVingCardGatewayService() : base("Melveto WCP AssaAbloy VingCard Gateway", GatewayKind.AssaAbloyVingCardGateway)
+        public AssaAbloyVingCardGatewayService() : base("Melveto WCP AssaAbloy VingCard Gateway", GatewayKind.AssaAbloy)
         {
             // Initialize Component Designer
             InitializeComponent();

@@ -4,7 +4,6 @@ using BIG.Shared.Classes;
 using BIG.Static;
 using BIG.Static.Enum;
 using static BIG.Static.Gateways.Salto;
-using BIGQueries.ClassicListener;
 using BIGTCPClasses.Static;
 using Newtonsoft.Json;
 using System;
@@ -467,7 +466,7 @@ namespace Melveto.TalteTia.Gateways
                     }
 
                     //verifica se la gateway é da sola o su topologia
-                    command.CommandText = "SELECT count(*) FROM GATEWAYS WHERE KIND = " + (int)BIGKind.SaltoWS + " and INSTANCEGUID <> '" + instanceGUID + "'";
+                    command.CommandText = "SELECT count(*) FROM GATEWAYS WHERE KIND = " + (int)GatewayKind.Salto + " and INSTANCEGUID <> '" + instanceGUID + "'";
                     if (Convert.ToInt32(command.ExecuteScalar()) > 0)
                     {
                         bigLogger?.LogInfo("gateway not alone", GetType().Name, MethodBase.GetCurrentMethod().Name);
@@ -739,7 +738,7 @@ namespace Melveto.TalteTia.Gateways
         {
             try
             {
-                bigLogger.Log((int)BIGLogMessageType.Error, instanceGUID + " Client with IP " + Sender.TCPClientIP + " port " + Sender.TCPClientPort.ToString() + " exception on socket.");
+                bigLogger.Log(Logger.LOG_ERROR, instanceGUID + " Client with IP " + Sender.TCPClientIP + " port " + Sender.TCPClientPort.ToString() + " exception on socket.");
                 if (_saltoTCPClientConnected.Contains(Sender.TCPClientIP + ":" + Sender.TCPClientPort))
                 {
                     _saltoTCPClientConnected.Remove(Sender.TCPClientIP + ":" + Sender.TCPClientPort);

@@ -2,7 +2,6 @@ using System.ComponentModel;
 using System.ServiceProcess;
 
 using BIG.Gateways.Classes;
-using BIG.Server;
 using BIG.Static;
 using BIG.Static.Enum;
 
@@ -21,7 +20,7 @@ namespace Melveto.TalteTia.Gateways
         /// The display name here matches the installer's DisplayName and Description, so the name
         /// shown in logs and in the service list stay in step.
         /// </summary>
-        public SaltoGatewayService() : base("Melveto WCP Salto Gateway", GatewayKind.ZenmeLio)
+        public SaltoGatewayService() : base("Melveto WCP Salto Gateway", GatewayKind.Salto)
         {
             // Chiamata obbligatoria per il designer.
             InitializeComponent();

@@ -11,6 +11,8 @@ namespace Melveto.Classes.SentinelHardwarekey {
     Unknown = 0,
     Hotel,
     Office,
+    // Name used by the WCS service (024): the demo licence, on which it turns every environment of type 3 into type 2.
+    ASCENSORE_DEMO,
   }
 
   public enum Licence_HotelVersion

@@ -7,6 +7,9 @@ namespace Melveto.TalteTiaPlus
         /// </summary>
         Undefined= 0,
         AccessControl = 1,
-        ElectronicPurse =2
+        ElectronicPurse =2,
+        // The names CardProgrammerGateway (036) uses for the two applications.
+        MelvetoAccessControl = AccessControl,
+        MelvetoElectronicPurse = ElectronicPurse
     }
 }

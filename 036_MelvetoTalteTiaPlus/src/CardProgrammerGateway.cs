@@ -216,8 +216,8 @@ namespace Melveto.TalteTiaPlus
             bigLogger.Log(99, this.InstanceGUID + " Checking hardware key presence...");
 
             bool isClient = false;
-            Licence_TypeVersion vLicenceTypeVersion = Licence_TypeVersion.NotDefine;
-            Licence_HotelVersion vLicenceHotelVersion = Licence_HotelVersion.NotDefine;
+            Licence_TypeVersion vLicenceTypeVersion = Licence_TypeVersion.Unknown;
+            Licence_HotelVersion vLicenceHotelVersion = Licence_HotelVersion.Unknown;
             #region "WHILE Thread"
 
             while (this.checkingHardwareKeyPresence.ThreadState == ThreadState.Running)
@@ -700,7 +700,7 @@ namespace Melveto.TalteTiaPlus
 
                     this.SendMessage2Clients((long)this.GetNewMessageID(), StrCommand, StrValue, StrValue, "STRING"
                     , BIG.Static.BIG.GetTimeStampWelbeRiaFormat(System.DateTime.Now, false),
-                     BIG.Static.Enum.Priority.Normal, BIG.Static.Enum.UpdateCase.RealTime);
+                     BIG.Static.Enum.Priority.Normal, BIG.Static.Enum.UpdateCase.RealTime, "");
                 }
                 else
                 {
@@ -1564,7 +1564,7 @@ namespace Melveto.TalteTiaPlus
                             this.SendMessage2Clients((long)this.GetNewMessageID(), Address, CodPlant.ToString() + "|" + Password.ToString() + "|" + CardType.ToString() + "|" + BIG.Static.BIG.GetDateWelbeRiaFormat(Expiration)
                                 , CodPlant.ToString() + "|" + Password.ToString() + "|" + CardType.ToString() + "|" + BIG.Static.BIG.GetDateWelbeRiaFormat(Expiration), "STRING"
                                 , BIG.Static.BIG.GetTimeStampWelbeRiaFormat(System.DateTime.Now, false),
-                                 BIG.Static.Enum.Priority.Normal, BIG.Static.Enum.UpdateCase.RealTime);
+                                 BIG.Static.Enum.Priority.Normal, BIG.Static.Enum.UpdateCase.RealTime, "");
                         }
                         else
                         {
@@ -1598,7 +1598,7 @@ namespace Melveto.TalteTiaPlus
                             this.SendACK(MessageID, RequestTCPClient);
                             this.SendMessage2Clients((long)this.GetNewMessageID(), Address, EPvalue.ToString(), EPvalue.ToString(), "INTEGER"
                                 , BIG.Static.BIG.GetTimeStampWelbeRiaFormat(System.DateTime.Now, false),
-                                 BIG.Static.Enum.Priority.Normal, BIG.Static.Enum.UpdateCase.RealTime);
+                                 BIG.Static.Enum.Priority.Normal, BIG.Static.Enum.UpdateCase.RealTime, "");
                         }
                         else
                         {
@@ -1628,7 +1628,7 @@ namespace Melveto.TalteTiaPlus
                         this.SendMessage2Clients((long)this.GetNewMessageID(), Address, BIG.Static.BIG.GetHexStringFromByteArray(this.VWCCPD.AccessControlKeyA, true, false)
                             , BIG.Static.BIG.GetHexStringFromByteArray(this.VWCCPD.AccessControlKeyA, true, false), "BYTE_ARRAY"
                             , BIG.Static.BIG.GetTimeStampWelbeRiaFormat(System.DateTime.Now, false),
-                             BIG.Static.Enum.Priority.Normal, BIG.Static.Enum.UpdateCase.RealTime);
+                             BIG.Static.Enum.Priority.Normal, BIG.Static.Enum.UpdateCase.RealTime, "");
                        
                     }
                     catch (Exception ex)
@@ -1648,7 +1648,7 @@ namespace Melveto.TalteTiaPlus
                         this.SendMessage2Clients((long)this.GetNewMessageID(), Address, BIG.Static.BIG.GetHexStringFromByteArray(this.VWCCPD.AccessControlKeyB,true, false)
                            , BIG.Static.BIG.GetHexStringFromByteArray(this.VWCCPD.AccessControlKeyB, true, false), "BYTE_ARRAY"
                            , BIG.Static.BIG.GetTimeStampWelbeRiaFormat(System.DateTime.Now, false),
-                            BIG.Static.Enum.Priority.Normal, BIG.Static.Enum.UpdateCase.RealTime);
+                            BIG.Static.Enum.Priority.Normal, BIG.Static.Enum.UpdateCase.RealTime, "");
                        
                     }
                     catch (Exception ex)
@@ -1668,7 +1668,7 @@ namespace Melveto.TalteTiaPlus
                         this.SendMessage2Clients((long)this.GetNewMessageID(), Address, BIG.Static.BIG.GetHexStringFromByteArray(this.VWCCPD.ElectronicPurseKeyA, true, false)
                            , BIG.Static.BIG.GetHexStringFromByteArray(this.VWCCPD.ElectronicPurseKeyA, true, false), "BYTE_ARRAY"
                            , BIG.Static.BIG.GetTimeStampWelbeRiaFormat(System.DateTime.Now, false),
-                            BIG.Static.Enum.Priority.Normal, BIG.Static.Enum.UpdateCase.RealTime);
+                            BIG.Static.Enum.Priority.Normal, BIG.Static.Enum.UpdateCase.RealTime, "");
                        
                     }
                     catch (Exception ex)
@@ -1688,7 +1688,7 @@ namespace Melveto.TalteTiaPlus
                         this.SendMessage2Clients((long)this.GetNewMessageID(), Address, BIG.Static.BIG.GetHexStringFromByteArray(this.VWCCPD.ElectronicPurseKeyB, true, false)
                            , BIG.Static.BIG.GetHexStringFromByteArray(this.VWCCPD.ElectronicPurseKeyB, true, false), "BYTE_ARRAY"
                            , BIG.Static.BIG.GetTimeStampWelbeRiaFormat(System.DateTime.Now, false),
-                            BIG.Static.Enum.Priority.Normal, BIG.Static.Enum.UpdateCase.RealTime);
+                            BIG.Static.Enum.Priority.Normal, BIG.Static.Enum.UpdateCase.RealTime, "");
                         
                     }
                     catch (Exception ex)
@@ -1708,7 +1708,7 @@ namespace Melveto.TalteTiaPlus
                         this.SendMessage2Clients((long)this.GetNewMessageID(), Address, BIG.Static.BIG.GetHexStringFromByteArray(this.VWCCPD.AESFlashKey, true, false)
                            , BIG.Static.BIG.GetHexStringFromByteArray(this.VWCCPD.AESFlashKey, true, false), "BYTE_ARRAY"
                            , BIG.Static.BIG.GetTimeStampWelbeRiaFormat(System.DateTime.Now, false),
-                            BIG.Static.Enum.Priority.Normal, BIG.Static.Enum.UpdateCase.RealTime);
+                            BIG.Static.Enum.Priority.Normal, BIG.Static.Enum.UpdateCase.RealTime, "");
                        
                     }
                     catch (Exception ex)
@@ -1746,14 +1746,14 @@ namespace Melveto.TalteTiaPlus
                                 this.SendMessage2Clients((long)this.GetNewMessageID(), Address, "1"
                                     , "1", "BOOLEAN"
                                     , BIG.Static.BIG.GetTimeStampWelbeRiaFormat(System.DateTime.Now, false),
-                                     BIG.Static.Enum.Priority.Normal, BIG.Static.Enum.UpdateCase.RealTime);
+                                     BIG.Static.Enum.Priority.Normal, BIG.Static.Enum.UpdateCase.RealTime, "");
                             }
                             else
                             {
                                 this.SendMessage2Clients((long)this.GetNewMessageID(), Address, "0"
                                     , "0", "BOOLEAN"
                                     , BIG.Static.BIG.GetTimeStampWelbeRiaFormat(System.DateTime.Now, false),
-                                     BIG.Static.Enum.Priority.Normal, BIG.Static.Enum.UpdateCase.RealTime);
+                                     BIG.Static.Enum.Priority.Normal, BIG.Static.Enum.UpdateCase.RealTime, "");
                             }
                         }
                         
@@ -1778,7 +1778,7 @@ namespace Melveto.TalteTiaPlus
                         this.SendMessage2Clients((long)this.GetNewMessageID(), Address, this.VWCCPD.CurrentUIDCard
                             , this.VWCCPD.CurrentUIDCard, "STRING"
                             , BIG.Static.BIG.GetTimeStampWelbeRiaFormat(System.DateTime.Now, false),
-                             BIG.Static.Enum.Priority.Normal, BIG.Static.Enum.UpdateCase.RealTime);
+                             BIG.Static.Enum.Priority.Normal, BIG.Static.Enum.UpdateCase.RealTime, "");
                     }
                     else
                     {
@@ -1804,7 +1804,7 @@ namespace Melveto.TalteTiaPlus
                                 this.SendACK(MessageID, RequestTCPClient);
                                 this.SendMessage2Clients((long)this.GetNewMessageID(), Address, CardData, CardData
                                     , "STRING", BIG.Static.BIG.GetTimeStampWelbeRiaFormat(System.DateTime.Now, false)
-                                    , BIG.Static.Enum.Priority.Normal, BIG.Static.Enum.UpdateCase.RealTime);
+                                    , BIG.Static.Enum.Priority.Normal, BIG.Static.Enum.UpdateCase.RealTime, "");
                             }
                             else
                             {

@@ -160,10 +160,10 @@ namespace BIG.Database.Classes
                     + "EXCEPTION_MESSAGE) VALUES ("
                     + ((int)pmsKind).ToString() + ","
                     + "@Username, GETDATE(), '"
-                    + Conversion.StrToSQL(request) + "', 0, NULL, '');";
+                    + Conversion.StrToSQL(request) + "', 0, NULL, '');"
+                    + " SELECT SCOPE_IDENTITY() AS ANAID;";
 
-                // No identity is read back, so fi is left unchanged after the insert.
-                SQLCommand.ExecuteScalar();
+                fi = Convert.ToInt32(SQLCommand.ExecuteScalar());
                 UpdatePreviousValues();
                 ret = true;
             }

@@ -30,6 +30,6 @@ namespace BIG.Static.Enum
         OnSetAssignedValue = 3,
         OnValueChange = 4,
         // Name used by the macros (005).
-        ON_CHANGE = OnChange
+        ON_CHANGE = OnValueChange
     }
 }
