@@ -78,12 +78,20 @@ namespace com.Melveto.qualara.WCStoPMSInterface
             EventLog.Log = ServiceName;
             EventLog.Source = ServiceName;
             
+            // Only the Windows event log has size and overflow policies; the event logs of Mono
+            // (null, local files) refuse them with NotSupportedException and keep their own.
+            try
+            {
             //increase the maximum log file size to 8 MB
             EventLog.MaximumKilobytes = 8192;
             //overwrite events as needed when the event log is full
             EventLog.ModifyOverflowPolicy(OverflowAction.OverwriteAsNeeded,0);
             //log to the event log the new overflow policy
             EventLog.WriteEntry("EventLog overflow action: " + EventLog.OverflowAction.ToString(), EventLogEntryType.Information, 10, 10);
+            }
+            catch (NotSupportedException)
+            {
+            }
             // The logger must be initialised before any other logging call, otherwise its event
             // log is null and writes are silently dropped.
             CEventLogger.Instance.Initialize(EventLog, ServiceName);

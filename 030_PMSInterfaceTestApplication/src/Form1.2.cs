@@ -161,7 +161,7 @@ namespace PMSInterfaceTestApplication
 			ErrorMemo.Clear();
 			PMS.ResetLastError();
 
-			int tagCode;
+			string tagCode;
 			string cardCode;
 			DateTime expirationDate;
 			long countDown;
@@ -260,7 +260,7 @@ namespace PMSInterfaceTestApplication
 
 			if(PMS.AddAccessToKey(EditCardCode_AddAccessToKey.Text, EditTagCode_AddAccessToKey.Text,
 				EditRoomNumber_AddAccessToKey.Text, CheckBoxWriteWaiting_AddAccessToKey.Checked,
-				out requiredOperations) == true)
+				out requiredOperations, out bool cisaRewriteCard) == true)
 			{
 				AddErrorMemoLine("AddAccessToKey OK!");
 			}
@@ -286,7 +286,7 @@ namespace PMSInterfaceTestApplication
 				EditTagCode_RemoveAccessToKey.Text,
 				EditRoomNumber_RemoveAccessToKey.Text,
 				CheckBoxWriteWaiting_RemoveAccessToKey.Checked,
-				out requiredOperations) == true)
+				out requiredOperations, out bool cisaRewriteCard) == true)
 			{
 				AddErrorMemoLine("RemoveAccessToKey OK!");
 			}

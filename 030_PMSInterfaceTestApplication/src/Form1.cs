@@ -686,6 +686,7 @@ namespace PMSInterfaceTestApplication
                 , DateTime.MinValue
                 , EditCardProgrammerCode_CreateKeyForReservation.Text
                 , this.chkCommonAccessReservation.Checked
+                , new System.Collections.Generic.List<string>()
                 , out TagCode))
             {
                 // TagCode is logged on both branches, so a value returned with a failure is still

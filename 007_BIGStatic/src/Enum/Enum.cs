@@ -442,7 +442,16 @@ namespace BIG.Static.Enum
         // Names used by the PMS interfaces (022, 027).
         NoPMS = None,
         // Names used by the FIAS client and interface (027).
-        ORACLE_FIAS = FIAS
+        ORACLE_FIAS = FIAS,
+        // Names used by the access manager and its PMS interfaces (027).
+        Velmetra = Velmetra_Hotel3,
+        Velmetra5 = Velmetra_Hotel5,
+        VelmeTra5 = Velmetra_Hotel5,
+        SolutionG = SolutionG_Holydays,
+        SYSDAT = SysDat,
+        OXI = Oracle,
+        OlyGlob = Oracle,
+        HOTELRUNNER = CiaoManager
     }
 
     [ComVisible(true)]
@@ -489,7 +498,18 @@ namespace BIG.Static.Enum
     {
         Unknown,
         ITC_Override,
-        ITC_Append
+        ITC_Append,
+        // Names used by the access manager and its PMS interfaces (027).
+        // The PMS writes a new ITC file each time (watched, moved away once read) or appends to one (polled, lines marked).
+        FileSystem = ITC_Override,
+        Polling = ITC_Append,
+        File = FileSystem,
+        Files = FileSystem,
+        File_System = FileSystem,
+        TableUpdate = Polling,
+        Shared = Polling,
+        File_Polling = Polling,
+        Tcp = Polling
     }
 
     /// <summary>
@@ -1093,7 +1113,11 @@ namespace BIG.Static.Enum
         GroupConfirmed = 6,
         GroupInOption = 7,
         CheckIn = 8,
-        Cancelled = 9
+        Cancelled = 9,
+        // Names used by the access manager and its PMS interfaces (027).
+        CHECK_IN = CheckIn,
+        VALID_BOOKING = Confirmed,
+        INFORMATION_ONLY = Cancelled
     }
 
     [ComVisible(true)]

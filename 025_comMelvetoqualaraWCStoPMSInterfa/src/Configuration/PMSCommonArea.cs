@@ -1,4 +1,5 @@
 using BIG.Static;
+using Enum = BIG.Static.Enum;
 
 
 namespace com.Melveto.qualara.WCStoPMSInterface.Configuration

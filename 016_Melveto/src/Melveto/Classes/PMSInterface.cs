@@ -32,6 +32,7 @@ namespace Melveto.Classes
         private string bigServerConnectionString;
         private BIG.Static.AccessControl.BIGTransponder bigTransponder;
         BIG.Shared.Classes.Logger bigLogger;
+        BIG.Database.BIGQuery bigQuery;
 
         public delegate void FalconGatewayEventGatewayInfo(long MessageID, bool SpontaneousEmission, string GatewayGUID, int InfoLevel, int InfoCode, string InfoDescription, string InfoParametersXML);
         public delegate void FalconGatewayEventMasterGatewayConnection(bool SpontaneousEmission);
@@ -600,7 +601,7 @@ namespace Melveto.Classes
                     bigSrv3.PopulateGatewaysInfo();                   
                     if (!bigSrv3.IsUserLogged)
                     {
-                        if (bigSrv3.Login("System", BIG.Static.Registry.GetDecryptedKeyFromReg("Software\\Melveto\\WCS", "SystemPassword", ""), "1040", "PMSInterface"))
+                        if (bigSrv3.Login("System", BIG.Static.Registry.GetDecryptedKeyFromReg("Software\\Melveto\\WCS", "SystemPassword", "", true, null), "1040", "PMSInterface"))
                         {
                             bigSrv3.PopulateTree(false, false);
                             bigSrv3.PopulateScenarios();
@@ -1158,7 +1159,7 @@ namespace Melveto.Classes
                         // Only a successful (re)initialize lets the AC data be written.
                         if (result1.Value == ((short)BIG.Static.Enum.CardVirginInformation.ciPresentUnwritenSmartCard).ToString())
                         {
-                            result1 = cardProgrammerGateways[indexWriterGateway].WriteWaiting(ref messageID, "", "AC_INITIALIZE", "", BIG.Static.Enum.Priority.prLowest, BIG.Static.Enum.WriteCase.wcWrite);
+                            result1 = cardProgrammerGateways[indexWriterGateway].WriteWaiting(out messageID, "", "AC_INITIALIZE", "", BIG.Static.Enum.Priority.prLowest, BIG.Static.Enum.WriteCase.wcWrite);
 
                             if (result1.Result)
                                 ok = true;
@@ -1167,7 +1168,7 @@ namespace Melveto.Classes
                         }
                         else
                         {
-                            result1 = cardProgrammerGateways[indexWriterGateway].WriteWaiting(ref messageID, "", "AC_REINITIALIZE", "", BIG.Static.Enum.Priority.prLowest, BIG.Static.Enum.WriteCase.wcWrite);
+                            result1 = cardProgrammerGateways[indexWriterGateway].WriteWaiting(out messageID, "", "AC_REINITIALIZE", "", BIG.Static.Enum.Priority.prLowest, BIG.Static.Enum.WriteCase.wcWrite);
 
                             if (result1.Result)
                                 ok = true;
@@ -1191,7 +1192,7 @@ namespace Melveto.Classes
                         // library expiry, not the card's own expiry. The real expiry is enforced
                         // on the bus through the tag write in UpdateCardOnBus.
                         string cardData = BIG.Static.AccessControl.MakeCardDataWCP(this.plantCode, Card.CardNumber, Card.CardType, BIG.Static.AccessControl.CARDEXPIRATIONDATE);
-                        result1 = cardProgrammerGateways[indexWriterGateway].WriteWaiting(ref messageID, "", "AC_CARDDATA", cardData, BIG.Static.Enum.Priority.prForced, BIG.Static.Enum.WriteCase.wcWrite);
+                        result1 = cardProgrammerGateways[indexWriterGateway].WriteWaiting(out messageID, "", "AC_CARDDATA", cardData, BIG.Static.Enum.Priority.prForced, BIG.Static.Enum.WriteCase.wcWrite);
                         if (bigLogger != null) bigLogger.Log((int)BIG.Static.Enum.InfoLevel.ilMajor, "WriteKey: write card result " +result1.Result + " (saveOnDatabase:" + SaveOnDatabase + ")");
                         
                         if (result1.Result)
@@ -1311,8 +1312,8 @@ namespace Melveto.Classes
                                             DateTime tempDate = Card.ValidFromDate.AddDays(365);
                                             Card.ExpirationDateWrittenCISA = new DateTime(tempDate.Year,tempDate.Month,tempDate.Day,Card.ExpirationDate.Hour, Card.ExpirationDate.Minute, Card.ExpirationDate.Second);
                                         }
-                                        string cardDataCISA = BIG.Static.AccessControl.MakeCardDataCISAWCP(Card.CardType != BIG.Static.Enum.CardType.guest, Card.ValidFromDate, Card.ExpirationDateWrittenCISA, areas, cisaBuildingNameDescription, nameSurname + " " + firstName, privacy, office, history, Card.CISANCopy, cisaTimeScheduler);
-                                        result1 = cardProgrammerGateways[indexWriterGateway].WriteWaiting(ref messageID, "", "AC_CISA_CARDDATA", cardDataCISA, BIG.Static.Enum.Priority.prLow, BIG.Static.Enum.WriteCase.wcWrite);
+                                        string cardDataCISA = BIG.Static.AccessControl.MakeCardDataCISAWCP((BIG.Static.Enum.CardType)Convert.ToInt32(Card.CardType != BIG.Static.Enum.CardType.guest), Card.ValidFromDate, Card.ExpirationDateWrittenCISA, areas, cisaBuildingNameDescription, nameSurname + " " + firstName, privacy, office, history, Card.CISANCopy, cisaTimeScheduler);
+                                        result1 = cardProgrammerGateways[indexWriterGateway].WriteWaiting(out messageID, "", "AC_CISA_CARDDATA", cardDataCISA, BIG.Static.Enum.Priority.prLow, BIG.Static.Enum.WriteCase.wcWrite);
                                         if (!result1.Result)
                                         {
                                             // MinValue marks the CISA expiry as not written, so
@@ -1462,7 +1463,7 @@ namespace Melveto.Classes
                 Card.IDCustomer = Customer.ID;
                 Card.CardCode = CardCode.Trim();
                 Card.CardType = BIG.Static.Enum.CardType.guest;
-                Card.CardIdentification = bigQuery.GetNewCardIDByIDCustomer(Customer.ID);
+                Card.CardIdentification = bigQuery.GetNewCardIDByIDCustomer(Customer.ID, Card.CardKind);
                 Card.CardNumber = bigQuery.GetNewCardNumberByCardType(BIG.Static.Enum.CardType.guest);
                 Card.ExpirationDate = ExpirationDate;
                 Card.State = BIG.Static.Enum.CardState.created;
@@ -2710,7 +2711,7 @@ namespace Melveto.Classes
                             cardsAfromB[i].CISAOptions = CurrentCard.CISAOptions;
                             cardsAfromB[i].NeedToRewrite = true;
                             cardsAfromB[i].SaveChanges(PMSInterface.pmsUserName);
-                            this.bigQuery.CloneAccessBetweenCard(CurrentCard, cardsAfromB[i], PMSInterface.pmsUserName, ref this.bigSrv3, out secondaryCardRewriteTag,true);
+                            this.bigQuery.CloneAccessBetweenCard(CurrentCard, cardsAfromB[i], PMSInterface.pmsUserName, ref this.bigSrv3, ref secondaryCardRewriteTag,true);
                         }
                     }
                 }
@@ -4464,7 +4465,7 @@ namespace Melveto.Classes
                         newTempCard.IDCustomer = Card.IDCustomer;
                         newTempCard.CardCode = Card.CardCode;
                         newTempCard.CardType = Card.CardType;
-                        newTempCard.CardIdentification = bigQuery.GetNewCardIDByIDCustomer(customer.ID);
+                        newTempCard.CardIdentification = bigQuery.GetNewCardIDByIDCustomer(customer.ID, newTempCard.CardKind);
                         // The number is always drawn from the guest series, whatever the type of
                         // the original card.
                         newTempCard.CardNumber = bigQuery.GetNewCardNumberByCardType(BIG.Static.Enum.CardType.guest);
@@ -4495,7 +4496,7 @@ namespace Melveto.Classes
                         List<string> secondaryCardRewriteTag = new List<string>();
                         // The copy is left in the created state and not written. Its accesses are
                         // cloned from the source card.
-                        result = this.bigQuery.CloneAccessBetweenCard(Card, newTempCard, PMSInterface.pmsUserName, ref this.bigSrv3, out secondaryCardRewriteTag, true);
+                        result = this.bigQuery.CloneAccessBetweenCard(Card, newTempCard, PMSInterface.pmsUserName, ref this.bigSrv3, ref secondaryCardRewriteTag, true);
                     }
                     else
                     {

@@ -9,7 +9,6 @@ using com.Melveto.qualara.WCStoPMSInterface.Communication.Commands.WCS;
 using com.Melveto.qualara.WCStoPMSInterface.Communication.FieldTypes.WCS;
 using com.Melveto.qualara.WCStoPMSInterface.Exceptions;
 using com.Melveto.qualara.WCStoPMSInterface.Utilities;
-using com.Melveto.qualara.WCStoPMSInterface.Communication.Adapters.WCS;
 using com.Melveto.qualara.WCStoPMSInterface.Configuration;
 
 

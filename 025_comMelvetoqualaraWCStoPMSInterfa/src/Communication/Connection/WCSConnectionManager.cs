@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using com.Melveto.qualara.WCStoPMSInterface.Enums;
 using com.Melveto.qualara.WCStoPMSInterface.Exceptions;
 using com.Melveto.qualara.WCStoPMSInterface.Configuration;
 using com.Melveto.qualara.WCStoPMSInterface.Configuration.Library;
@@ -91,7 +90,7 @@ namespace com.Melveto.qualara.WCStoPMSInterface.Communication.Connection
 
             // A fresh receiver is created on every call, so HasCardProgrammers and IsConnected
             // below describe this new instance and not any earlier one.
-            receiver = new PMSInterface(ref dbConnectionErrorCode, ref dbConnectionErrorMessage);
+            receiver = new PMSInterface(out dbConnectionErrorCode, out dbConnectionErrorMessage);
             bool ret = false;
 
             if (dbConnectionErrorCode == 0)

@@ -11,6 +11,15 @@ namespace com.Melveto.qualara.WCStoPMSInterface.Communication.Messages
     {
         protected Byte[] zBBodyData;
 
+        /// <summary>
+        /// Bytes that frame a telegram and answer it
+        /// </summary>
+        protected const byte TELEGRAM_BEGIN = CASCIIHelper.STX_ASCII_byte;
+        protected const byte TELEGRAM_END = CASCIIHelper.ETX_ASCII_byte;
+        protected const byte TELEGRAM_ENQUIRY = CASCIIHelper.ENQ_ASCII_byte;
+        protected const byte TELEGRAM_ANSWER_YES = CASCIIHelper.ACK_ASCII_byte;
+        protected const byte TELEGRAM_ANSWER_NO = CASCIIHelper.NAK_ASCII_byte;
+
         internal abstract byte[] getMessageByteArray();
 
         /// <summary>
@@ -65,6 +74,14 @@ namespace com.Melveto.qualara.WCStoPMSInterface.Communication.Messages
             // A message built through the parameterless constructor has no body, so this call
             // throws.
             return Encoding.UTF8.GetString(zBBodyData);
+        }
+
+        /// <summary>
+        /// Returns the body data as text (IFSMMessage)
+        /// </summary>
+        public string getMessageString()
+        {
+            return getBodyDataString();
         }
 
         #endregion

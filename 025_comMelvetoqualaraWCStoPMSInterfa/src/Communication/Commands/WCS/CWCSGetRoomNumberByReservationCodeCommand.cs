@@ -43,9 +43,9 @@ namespace com.Melveto.qualara.WCStoPMSInterface.Communication.Commands.WCS
         }
         override protected Boolean DoProcessExecute(PMSInterface receiver)
         {
-            // The receiver fills zRoomNumbers through the ref argument, so it may replace the
+            // The receiver fills zRoomNumbers through the out argument, so it may replace the
             // list.
-            Boolean executeResult = receiver.GetRoomNumbersByReservationCode(zReservationNumber, ref zRoomNumbers);
+            Boolean executeResult = receiver.GetRoomNumbersByReservationCode(zReservationNumber, out zRoomNumbers);
             if (executeResult)
             {
                 CEventLogger.Instance.Info("Get Room Number By Reservation Code Command done without errors");

@@ -2,9 +2,6 @@ using System;
 using Melveto.Classes;
 using com.Melveto.qualara.WCStoPMSInterface.Configuration;
 using com.Melveto.qualara.WCStoPMSInterface.Communication.Connection;
-using com.Melveto.qualara.WCStoPMSInterface.Core.Elements;
-using com.Melveto.qualara.WCStoPMSInterface.Core.Info;
-using com.Melveto.qualara.WCStoPMSInterface.Events;
 using com.Melveto.qualara.WCStoPMSInterface.Utilities;
 
 namespace com.Melveto.qualara.WCStoPMSInterface.Communication.Commands.WCS

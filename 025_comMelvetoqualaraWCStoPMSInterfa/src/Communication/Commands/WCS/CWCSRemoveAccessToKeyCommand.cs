@@ -59,7 +59,7 @@ namespace com.Melveto.qualara.WCStoPMSInterface.Communication.Commands.WCS
         protected override bool DoProcessExecute(PMSInterface receiver)
         {
             //Bool per verifica ref
-            bool iSResultValueOk = receiver.RemoveAccessToKey(zCardCode, zTagCode, zRoomNumber, isWriteWaiting, ref zPMSRequiredOperations, ref zCISARewriteCard);
+            bool iSResultValueOk = receiver.RemoveAccessToKey(zCardCode, zTagCode, zRoomNumber, isWriteWaiting, out zPMSRequiredOperations, out zCISARewriteCard);
 
             // On failure the receiver's LastErrorCode and LastErrorDescription are logged; both
             // branches return the same result flag, so the caller sees only true or false.

@@ -31,6 +31,14 @@ namespace com.Melveto.qualara.WCStoPMSInterface.Communication.FieldTypes.Micros
         }
 
         /// <summary>
+        /// Costruisce un campo vuoto in base alle proprietà passate
+        /// </summary>
+        /// <param name="fieldProperties">Proprietà del campo</param>
+        internal CFidelioBaseField(CFieldDescriptionARCElement fieldProperties) : this(fieldProperties, string.Empty)
+        {
+        }
+
+        /// <summary>
         /// Costruisce un campo in base al messaggio proveniente dal PMS
         /// </summary>
         /// <param name="data">Il messaggio contenente id e valore (per esempio C2456JOHN/BROWN)</param>

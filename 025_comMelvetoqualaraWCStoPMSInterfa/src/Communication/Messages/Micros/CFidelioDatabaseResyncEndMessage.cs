@@ -38,7 +38,7 @@ namespace com.Melveto.qualara.WCStoPMSInterface.Communication.Messages.Micros
             Char separatorChar = char.Parse(CFidelioConfiguration.Instance.CommandFieldsSeparator);
             // RemoveEmptyEntries drops the empty part after the trailing separator, which makes
             // the empty check below redundant.
-            string[] parts = message.Split(separatorChar,StringSplitOptions.RemoveEmptyEntries);
+            string[] parts = message.Split(new char[] { separatorChar },StringSplitOptions.RemoveEmptyEntries);
             if (CFidelioBaseMessage.isMessageOfSelectedType(message, commandID))
             {
                 foreach (string part in parts)

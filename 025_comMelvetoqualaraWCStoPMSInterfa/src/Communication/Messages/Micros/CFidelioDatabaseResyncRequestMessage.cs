@@ -37,7 +37,7 @@ namespace com.Melveto.qualara.WCStoPMSInterface.Communication.Messages.Micros
         {
             Char separatorChar = char.Parse(CFidelioConfiguration.Instance.CommandFieldsSeparator);
             // RemoveEmptyEntries already removes the empty part left by the trailing separator.
-            string[] parts = message.Split(separatorChar,StringSplitOptions.RemoveEmptyEntries);
+            string[] parts = message.Split(new char[] { separatorChar },StringSplitOptions.RemoveEmptyEntries);
             if (CFidelioBaseMessage.isMessageOfSelectedType(message, commandID))
             {
                 foreach (string part in parts)

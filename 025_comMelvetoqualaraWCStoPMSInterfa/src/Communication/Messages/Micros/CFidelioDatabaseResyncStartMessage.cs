@@ -38,7 +38,7 @@ namespace com.Melveto.qualara.WCStoPMSInterface.Communication.Messages.Micros
             Char separatorChar = char.Parse(CFidelioConfiguration.Instance.CommandFieldsSeparator);
             // The trailing separator's empty part is removed here, before the loop's own empty
             // check.
-            string[] parts = message.Split(separatorChar,StringSplitOptions.RemoveEmptyEntries);
+            string[] parts = message.Split(new char[] { separatorChar },StringSplitOptions.RemoveEmptyEntries);
             if (CFidelioBaseMessage.isMessageOfSelectedType(message, commandID))
             {
                 foreach (string part in parts)

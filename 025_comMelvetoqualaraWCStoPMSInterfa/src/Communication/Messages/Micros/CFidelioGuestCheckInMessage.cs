@@ -208,5 +208,12 @@ namespace com.Melveto.qualara.WCStoPMSInterface.Communication.Messages.Micros
     {
       get { return swapFlag; }
     }
+    /// <summary>
+    /// Inbound-only: parsed from text and never built here.
+    /// </summary>
+    protected override void DoGetMessageString(StringBuilder sb)
+    {
+      throw new NotSupportedException();
+    }
   }
 }

@@ -270,5 +270,12 @@ namespace com.Melveto.qualara.WCStoPMSInterface.Communication.Messages.Micros
     {
       return !oldRoomNumber.isEmpty() && !oldRoomNumber.Equals(destinationRoomNumber);
     }
+    /// <summary>
+    /// Inbound-only: parsed from text and never built here.
+    /// </summary>
+    protected override void DoGetMessageString(StringBuilder sb)
+    {
+      throw new NotSupportedException();
+    }
   }
 }

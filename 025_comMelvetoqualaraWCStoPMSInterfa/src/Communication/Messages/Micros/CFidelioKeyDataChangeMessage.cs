@@ -266,5 +266,12 @@ namespace com.Melveto.qualara.WCStoPMSInterface.Communication.Messages.Micros
         }
 
         #endregion
+        /// <summary>
+        /// Inbound-only: parsed from text and never built here.
+        /// </summary>
+        protected override void DoGetMessageString(StringBuilder sb)
+        {
+            throw new NotSupportedException();
+        }
     }
 }

@@ -164,5 +164,12 @@ namespace com.Melveto.qualara.WCStoPMSInterface.Communication.Messages.Micros
             }
         }
         #endregion Properties
+         /// <summary>
+         /// Inbound-only: parsed from text and never built here.
+         /// </summary>
+         protected override void DoGetMessageString(StringBuilder sb)
+         {
+             throw new NotSupportedException();
+         }
      }
 }

@@ -43,7 +43,7 @@ namespace com.Melveto.qualara.WCStoPMSInterface.Communication.Messages.Micros
         {
             // RemoveEmptyEntries drops empty fields produced by doubled or trailing separators;
             // char.Parse needs the configured separator to be exactly one character.
-            string[] fields = message.Split(char.Parse(CFidelioConfiguration.Instance.CommandFieldsSeparator), StringSplitOptions.RemoveEmptyEntries);
+            string[] fields = message.Split(new char[] { char.Parse(CFidelioConfiguration.Instance.CommandFieldsSeparator) }, StringSplitOptions.RemoveEmptyEntries);
 
             if (isMessageOfSelectedType(message, CommandID))
             {

@@ -38,7 +38,7 @@ namespace com.Melveto.qualara.WCStoPMSInterface.Communication.Messages.Micros
         /// </summary>
         internal CFidelioLinkStartMessage(string message)
         {
-            string[] fields = message.Split(char.Parse(CFidelioConfiguration.Instance.CommandFieldsSeparator), StringSplitOptions.RemoveEmptyEntries);
+            string[] fields = message.Split(new char[] { char.Parse(CFidelioConfiguration.Instance.CommandFieldsSeparator) }, StringSplitOptions.RemoveEmptyEntries);
 
             if (isMessageOfSelectedType(message, CommandID))
             {

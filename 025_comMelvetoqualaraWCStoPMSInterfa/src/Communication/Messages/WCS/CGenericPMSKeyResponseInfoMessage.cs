@@ -165,6 +165,19 @@ namespace com.Melveto.qualara.WCStoPMSInterface.Communication.Messages.WCS
                 && zTerminalID.Value.Equals(String.Empty);
         }
 
+        /// <summary>
+        /// A response is valid as soon as one of its fields is filled.
+        /// </summary>
+        public override CValidityResponse CheckValidity()
+        {
+            CValidityResponse result = new CValidityResponse();
+            if (IsEmpty())
+                result.Message += EMPTY_STR;
+            else
+                result.Status = true;
+            return result;
+        }
+
         const string EMPTY_STR = "Empty";
     }
 }

@@ -1,5 +1,4 @@
 using com.Melveto.qualara.WCStoPMSInterface.Configuration.Library;
-using com.Melveto.qualara.WCStoPMSInterface.Configuration.Library.Configurations;
 using System;
 using System.Configuration;
 using System.Xml.Serialization;

@@ -9,7 +9,6 @@ using com.Melveto.qualara.WCStoPMSInterface.Configuration.Library;
 using com.Melveto.qualara.WCStoPMSInterface.Configuration;
 using System.Net.Sockets;
 using com.Melveto.qualara.WCStoPMSInterface.Communication.Messages;
-using com.Melveto.qualara.WCStoPMSInterface.Communication.Connection.Socket.Utilities;
 using com.Melveto.qualara.WCStoPMSInterface.Communication.Connection.Socket;
 using com.Melveto.qualara.WCStoPMSInterface.Utilities;
 namespace com.Melveto.qualara.WCStoPMSInterface.Communication.Connection.Socket.GestioneAlbergo
