@@ -15,7 +15,7 @@ namespace BIG.Calrara.Libraries.Macro
         /// <summary>
         /// The database object containing all relevant informations about the macro functionality.
         /// </summary>
-        protected MellaRexDB macro;
+        protected BIGMacroDB macro;
 
         /// <summary>
         /// Reference to the class IMacroController
@@ -30,7 +30,7 @@ namespace BIG.Calrara.Libraries.Macro
         /// <summary>
         /// Gets the database object containing all relevant informations about the macro functionality.
         /// </summary>
-        public MellaRexDB Macro
+        public BIGMacroDB Macro
         {
             get
             {
@@ -60,7 +60,7 @@ namespace BIG.Calrara.Libraries.Macro
         /// </summary>
         public MasterMacro()
         {
-            macro = new MellaRexDB();
+            macro = new BIGMacroDB();
         }
 
         /// <summary>
@@ -171,7 +171,7 @@ namespace BIG.Calrara.Libraries.Macro
                                     macro.InputSignals[i].InstanceGUID_Address = details[k].Value;
 
                                     //Try to read the value
-                                    BIG.Static.BIG.AddressSplit(macro.InputSignals[i].InstanceGUID_Address, ref guid, ref addr);
+                                    BIG.Static.BIG.AddressSplit(macro.InputSignals[i].InstanceGUID_Address, out guid, out addr);
 
                                     if (macroController.GetDeviceValue(addr, guid, out value))
                                     {
@@ -220,7 +220,7 @@ namespace BIG.Calrara.Libraries.Macro
                                     if (BIG.Static.BIG.IsValidGuidAddress(findList[k2].Value))
                                     {
                                         //Try to read the value
-                                        BIG.Static.BIG.AddressSplit(findList[k2].Value, ref guid, ref addr);
+                                        BIG.Static.BIG.AddressSplit(findList[k2].Value, out guid, out addr);
 
                                         if (macroController.GetDeviceValue(addr, guid, out value))
                                         {

@@ -7,7 +7,10 @@ namespace BIG.Static.Enum
     public enum Communications_InOut
     {
         In,
-        Out
+        Out,
+        // Names used by the access manager and its PMS interfaces (027).
+        Print = Out,
+        Send = Out
     }
 
     /// <summary>
@@ -30,7 +33,12 @@ namespace BIG.Static.Enum
         Push,
         Unknown = 99,
         // Names used by BIG.Database callers.
-        NotSet = 100
+        NotSet = 100,
+        // Names used by the access manager and its PMS interfaces (027).
+        XeroxColorPrint = PrintColor,
+        XeroxBlackAndWhitePrint = PrintBlackWhite,
+        XeroxScanDocument = Scan,
+        XeroxeMailSend = Mail
     }
 
     [ComVisible(true)]
@@ -47,6 +55,8 @@ namespace BIG.Static.Enum
         ReceivedLater,
         Unsupported,
         // Names used by BIG.Database callers.
-        NOT_EXECUTED = 10
+        NOT_EXECUTED = 10,
+        // Names used by the access manager and its PMS interfaces (027).
+        Success = Sended
     }
 }

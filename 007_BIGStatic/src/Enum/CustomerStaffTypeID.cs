@@ -19,5 +19,7 @@ public enum CustomerStaffTypeID
     // Names used by BIG.Database callers.
     BigUser = 4,
     // Names used by the PMS interface (022).
-    Estate = Customer
+    Estate = Customer,
+    // Names used by the access manager and its PMS interfaces (027).
+    Guest = Customer
 }

@@ -13,6 +13,12 @@ namespace BIG.Static.Enum
         Entrance = 1,
         Exit = 2,
         // Names used by BIG.Database callers.
-        Nothing = 3
+        Nothing = 3,
+        // Names used by the access manager and its PMS interfaces (027).
+        Ingresso = Entrance,
+        Uscita = Exit,
+        None = Undefined,
+        ParentDevice = Entrance,
+        ChildDevice = Exit
     }
 }

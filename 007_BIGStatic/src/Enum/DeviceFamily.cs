@@ -159,6 +159,14 @@ namespace BIG.Static.Enum
         // Names used by the PMS interface (016) for its thermostats, card readers and card holders.
         MELVETO_CLIMATE = Thermostat,
         MELVETO_CARD = CardReader,
-        MELVETO_CARD_HOLDER = CardHolder
+        MELVETO_CARD_HOLDER = CardHolder,
+        // Names used by the access manager and its PMS interfaces (027).
+        Accessi = CardHolder,
+        Door = Lock,
+        dfDPR = Lock,
+        dfRM = 2701,
+        ToiletteExit = 2702,
+        daHalfBuildingBlock = 2703,
+        daUnknown = Unknown
     }
 }

@@ -131,7 +131,12 @@ namespace BIG.Static.Enum
         nkMail = Mail,
         nkSMS = SMS,
         nkTelegram = Telegram,
-        nkTwitter = 13
+        nkTwitter = 13,
+        // Names used by the access manager and its PMS interfaces (027).
+        SmokeAlarm = Mail,
+        SmokeAlarm_RoomCleaned = SocialTelegram,
+        UnauthorizedUser = SMS,
+        UnauthorizedUser_UserCall = SocialTextToSpeech
     }
 
     public enum MyToOperatingMode
@@ -288,7 +293,22 @@ namespace BIG.Static.Enum
         General_Debug = 111,
         DateActivation_True = 112,
         DateDeactivation_True = 113,
-        AutomaticSystem_True = 114
+        AutomaticSystem_True = 114,
+        // Names used by the access manager and its PMS interfaces (027).
+        AccessToEnvironmentOnSlot = AccessControlAccessGrantedGuest,
+        AccessDeniedToEnvironmentOnSlot = AccessControlAccessDeniedGuest,
+        StaffAccessToEnvironmentOnSlot = AccessControlAccessGrantedOther,
+        StaffAccessDeniedToEnvironmentOnSlot = AccessControlAccessDeniedOther,
+        CardInAccessToEnvironmentOnSlot = AccessControlCardInsertedAccessGrantedGuest,
+        CardInAccessDeniedToEnvironmentOnSlot = AccessControlCardInsertedAccessDeniedGuest,
+        CardOutOfEnvironmentOnSlot = AccessControlCardRemovedAccessGrantedGuest,
+        StaffCardInAccessToEnvironmentOnSlot = AccessControlCardInsertedAccessGrantedOther,
+        StaffCardInAccessDeniedToEnvironmentOnSlot = AccessControlCardInsertedAccessDeniedOther,
+        StaffCardOutOfEnvironmentOnSlot = AccessControlCardRemovedAccessGrantedOther,
+        Cards = AccessControlExpiringCards,
+        DoorDevice = 2701,
+        SlotEvent = 2702,
+        UserManual = 2703
     }
 
     [ComVisible(true)]
@@ -399,7 +419,9 @@ namespace BIG.Static.Enum
     {
         DeviceDebit = 0,
         AppDebit = 1,
-        Recharge = 2
+        Recharge = 2,
+        // Names used by the access manager and its PMS interfaces (027).
+        opOther = 2701
     }
 
     [ComVisible(true)]
@@ -490,7 +512,10 @@ namespace BIG.Static.Enum
         LogicToPMS_ReservationChange = 22,
         LogicToPMS_CardWriteOrAdd = 23,
         // Names used by the FIAS interface (027).
-        UnlockByNominative = DeleteKey
+        UnlockByNominative = DeleteKey,
+        // Names used by the access manager and its PMS interfaces (027).
+        Checkin = CheckIn,
+        Checkout = CheckOut
     }
 
     [ComVisible(true)]
@@ -539,7 +564,9 @@ namespace BIG.Static.Enum
         None = 100,
         // Names used by the PMS interface (022).
         OK = NoError,
-        Error = GenericError
+        Error = GenericError,
+        // Names used by the access manager and its PMS interfaces (027).
+        EX_CheckInFailure = InvalidData
     }
 
     [ComVisible(true)]
@@ -554,7 +581,9 @@ namespace BIG.Static.Enum
         POSKindBIG = 5,
         POSDataEventIndex = 6,
         // Names used by the PMS interface (022).
-        Standby = 7
+        Standby = 7,
+        // Names used by the access manager and its PMS interfaces (027).
+        posNotCheckOut = 2701
     }
 
     [ComVisible(true)]
@@ -825,7 +854,12 @@ namespace BIG.Static.Enum
         hotelexpired = EXPIRED,
         // Name used by the PMS interface service (025) for a reservation read from the WCS before
         // its state is known: ended ("fine").
-        Fine = Finished
+        Fine = Finished,
+        // Names used by the access manager and its PMS interfaces (027).
+        rsBooked = Booked,
+        rsCheckIn = CheckIn,
+        rsInCheckIn = CheckingIn,
+        ReservationStateOnAir = CheckIn
     }
 
     [ComVisible(true)]
@@ -1295,7 +1329,9 @@ namespace BIG.Static.Enum
         // Names used by BIG.Database callers.
         tssUnknown = 3,
         tssNotFilled = 4,
-        tssFilled = 5
+        tssFilled = 5,
+        // Names used by the access manager and its PMS interfaces (027).
+        Valid = Granted
     }
 
     [ComVisible(true)]
@@ -1388,6 +1424,18 @@ namespace BIG.Static.Enum
         ACKGuestDataReceived_eElectron = 41,
         NoDirection = 998,
         Undefined = 999,
+        // Names used by the access manager and its PMS interfaces (027).
+        undefined = Undefined,
+        Permit = AccessAllowed,
+        Deny = AccessDenied,
+        CheckOutNoCardNoRxRemote60 = CardIn,
+        UnlockByCardRemote40 = AccessAllowed,
+        Success = AccessAllowed,
+        SuccessToiletteExit = CardIn,
+        DateNotValid = AccessDenied_ExpiredCard,
+        CardNotInitialized = AccessDenied_NotValidCard,
+        CardAlreadyDeleted = AccessDenied_LockedCard,
+        CardNotEmit = AccessDenied
     }
 
     [ComVisible(true)]

@@ -61,7 +61,18 @@ namespace BIG.Static.Enum
         KeyCardCES_CED = 120,
         ReceptionPreauthorization = 121,
         // Names used by the access manager (027).
-        CardGeneric = RealCard
+        CardGeneric = RealCard,
+        // Names used by the access manager and its PMS interfaces (027).
+        ApplicationUser = User,
+        // Names used by the access manager and its PMS interfaces (027).
+        CarPlate = Plate,
+        CardMultiAccess = PhoneNumber,
+        CardPhone = Plate,
+        NotDefined = Unknown,
+        Username = User,
+        user = User,
+        VirtualDevice = Device,
+        card = RealCard
     }
     [ComVisible(true)]
     public enum CardState
@@ -109,7 +120,10 @@ namespace BIG.Static.Enum
         created = Created,
         programmed = 128,
         bidirectional = 129,
-        Invalid = NotValid
+        Invalid = NotValid,
+        // Names used by the access manager and its PMS interfaces (027).
+        AllowedToWrite = Registered,
+        PendindDeletion = BlockedNotRegistered
     }
     /// <summary>
     /// Aliases share values: Service, SaflokSystem6000_Guest and SaltoIS_Guest are all 1, so
@@ -268,7 +282,20 @@ namespace BIG.Static.Enum
         ctUnknown = NoType,
         Normal = Guest,
         // Name used by the PMS interface (016).
-        guest = Guest
+        guest = Guest,
+        // Names used by the access manager and its PMS interfaces (027).
+        EnvironmentCard = Guest,
+        BIGCard = Guest,
+        BIGHotelKeyCard = Guest,
+        Customer = Guest,
+        Staff = Service,
+        ctAll = ctHotelMaster,
+        MELVETOCardStandAloneHolder1 = 2701,
+        MELVETOCardStandAloneHolder2 = 2702,
+        MELVETOCardStandAloneHolder3 = 2703,
+        MELVETOCardStandAloneHolder4 = 2704,
+        MELVETOCardStandAloneHolder5 = 2705,
+        MELVETOStandAloneHolderVirtualKey = 2706
     }
     [ComVisible(true)]
     public enum CardTypeRanges
@@ -320,7 +347,12 @@ namespace BIG.Static.Enum
         MORE_THAT_ONE_PLANT_CODE = MoreThanOnePlantCode,
         MANUFACTURER_WRONG = ManufacturerSystemNotCompatible,
         VIRGIN_CARD = CardIsVirgin,
-        EXCEPTION = Exception
+        EXCEPTION = Exception,
+        // Names used by the access manager and its PMS interfaces (027).
+        NoCard = CardNotInserted,
+        AuthFailed = AuthorizationFailed,
+        WrongManufacturer = ManufacturerSystemNotCompatible,
+        TimeOut = Timeout
     }
     [ComVisible(true)]
     public enum ChartAxisKind

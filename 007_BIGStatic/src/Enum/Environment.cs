@@ -174,6 +174,10 @@ namespace BIG.Static.Enum
         environmentSuite = Suite,
         // Names used by the PMS interface service (025): no type, a room category sent by the PMS.
         Unknow = Unknown,
-        PMS_CATEGORY = CATEGORY
+        PMS_CATEGORY = CATEGORY,
+        // Names used by the access manager and its PMS interfaces (027).
+        TheCustomOne = Customized,
+        Intern = Room,
+        Entrance = CommonArea
     }
 }

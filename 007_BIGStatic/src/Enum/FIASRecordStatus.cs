@@ -13,6 +13,10 @@ namespace BIG.Static.Enum
         ErrorRequest = 3,
         // Names used by the FIAS client and interface (027).
         NEW = Inserted,
-        PROCESSED = Elaborated
+        PROCESSED = Elaborated,
+        // Names used by the access manager and its PMS interfaces (027).
+        Pending = Managed,
+        Claimed = Elaborated,
+        Error = ErrorRequest
     }
 }

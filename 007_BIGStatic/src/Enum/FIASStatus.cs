@@ -22,6 +22,14 @@ namespace BIG.Static.Enum
         LD_ACTIVE = Received_LS,
         LA_REQUEST = Waiting_LA,
         LA_ACTIVE = Synchronized,
-        CLOSING = 8
+        CLOSING = 8,
+        // Names used by the access manager and its PMS interfaces (027).
+        Closed = NotConnected,
+        LinkConnecting = Connected,
+        InitializingLink = Received_LS,
+        LinkContinue = Synchronized,
+        LinkAccepting = Waiting_LA,
+        LinkRequesting = Waiting_LS,
+        LinkEnding = CLOSING
     }
 }

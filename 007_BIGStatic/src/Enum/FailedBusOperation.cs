@@ -54,6 +54,8 @@ namespace BIG.Static.Enum
         notPriority = 265,
         checkinPriority = 266,
         checkoutPriority = 267,
-        FailedBusOperation_Priority_Min = 268
+        FailedBusOperation_Priority_Min = 268,
+        // Names used by the access manager and its PMS interfaces (027).
+        Urgent = Max
     }
 }

@@ -120,6 +120,11 @@ namespace BIG.Static.Enum
         SkVariables = 1049,
         Undefined = 1050,
         UnDef = 1051,
-        SIP = 1052
+        SIP = 1052,
+        // Names used by the access manager and its PMS interfaces (027).
+        gkGSMGateway = GSM,
+        gkGSMGateway_v2 = Telegram,
+        gkAccessControlServer = 2701,
+        gkAccessControlServerMAC = 2702
     }
 }

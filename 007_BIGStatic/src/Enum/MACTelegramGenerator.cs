@@ -201,7 +201,12 @@ namespace BIG.Static.Enum
         ReadCardResponse = 6,
         ReadTransitResponse = 7,
         ReadPBIStatusResponse = 8,
-        ReadErrorFaultReg = 9
+        ReadErrorFaultReg = 9,
+        // Names used by the access manager and its PMS interfaces (027).
+        mrREADING_CONTROLLER_INFORMATION = ReadTransitResponse,
+        mrREADING_CONTROLLER_STATUS = ReadDeviceStatusResponse,
+        mrREADING_PBI_STATUS = ReadPBIStatusResponse,
+        mac_RD_Acc_Data_Sent = ReadTransitResponse
     }
 
     public enum MAC_Response_Kind

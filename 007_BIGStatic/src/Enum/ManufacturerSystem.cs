@@ -241,6 +241,36 @@ namespace BIG.Static.Enum
         CES_V3 = 1151,
         CEA = 1152,
         // Name used by the PMS interface (016).
-        KONNEX = KNX
+        KONNEX = KNX,
+        // Names used by the access manager and its PMS interfaces (027).
+        WCS = MELVETO,
+        wcsLyra = 2701,
+        BIGOmniaMikrotik = Mikrotik,
+        BIGPMSInterface = 2702,
+        BIGPMSInterface_Habby = 2703,
+        Kimatec = 2704,
+        MS = 2705,
+        msUnknown = Unknown,
+        msGeneric = MAC2,
+        msMillenium = ABB_Millenium,
+        mmSTC = STC,
+        mmHikConnect = 2706,
+        mmDahua = Dahua,
+        mmMelveto3Industry = 2707,
+        mmMelveto4Home = MelvetoHome,
+        mmComelit = 2708,
+        mmCalravia = CalraVia,
+        mmMelvetoFacility = 2709,
+        mmFilodoro = 2710,
+        mmVialenEsse = 2711,
+        mmLegrandInidvisual = 2712,
+        mmVialenEsse2 = 2713,
+        mmCalraviaOpenWeb3 = 2714,
+        mmCalraviaMyHomeUP = ManufacturerSystem_CalraViaMyHome,
+        mmOmniaLineBiodigital = 2715,
+        mmFantoniLine = 2716,
+        mmDahuaSIP = 2717,
+        mmDahuaTR1 = 2718,
+        mmShelly = 2719
     }
 }

@@ -33,6 +33,12 @@ namespace BIG.Static.Enum
         mkTelegram = Telegram,
         Call = PhoneNumber,
         IM = 14,
-        mkTwitter = 15
+        mkTwitter = 15,
+        // Names used by the access manager and its PMS interfaces (027).
+        SmokeAlarmSMS = Regular_Mail,
+        SmokeAlarmEmail = Smart_Telegram,
+        UnauthorizedUserSMS = Regular_SMS,
+        UnauthorizedUserEmail = Smart_TextToSpeech,
+        NotDefined = Smart_EncryptPusher
     }
 }

@@ -54,7 +54,7 @@ namespace BIG.Calrara.Managers
             try
             {
                 if (bigQuery.GetAddressByInstanceGUIDAndAddress(currentControl.StateAddress, currentControl.InstanceGUIDStateAddress,
-                    ref currentAddress))
+                    out currentAddress))
                     OnStateAddressReceived(currentAddress.LastValue);
             }
             catch (Exception ex)

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Timers;
 using System.Globalization;
 using BIG.Database.Classes;
-using BIG.Calrara.Classes;
 using BIG.Static.Enum;
 
 namespace BIG.Calrara.Managers

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using BIG.Database.Classes;
 using BIG.Static.Enum;
-using BIG.Calrara.Classes;
 using System.Timers;
 using System.Globalization;
 

@@ -4,7 +4,6 @@ using BIG.Database.Classes;
 using BIG.Static.Enum;
 using System.Globalization;
 
-using BIG.Calrara.Classes;
 
 namespace BIG.Calrara.Managers
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Concurrent;
 using System.Net.Mail;
 using System.Net.Mime;
-using BIG.Calrara.Classes;
 using BIG.Static;
 
 namespace BIG.Calrara.Managers

@@ -232,7 +232,7 @@ namespace BIG.Calrara.Managers
 							if (!bigQuery.GetEnvironmentsToOpenOnIncomingCallByCardCode(Value, BIG.Static.Enum.CardKind.ID, InstanceGUID, Address, out listEnvironments))
 							{
 								string errorMessage = "";
-								bigQuery.SendSMS(InstanceGUID, arrIncomingValue[0], messageToSend + GetStringOnNumber(arrIncomingValue[0], Messages.ScenarioNotFound), "", ref bigSrv3, ref errorMessage);
+								bigQuery.SendSMS(InstanceGUID, arrIncomingValue[0], messageToSend + GetStringOnNumber(arrIncomingValue[0], Messages.ScenarioNotFound), "", ref bigSrv3, out errorMessage);
 							}
 						}
 					}

@@ -292,7 +292,7 @@ namespace BIG.Calrara.Managers
                 // addresses of that folder.
                 energyPeriodFolderAddresses.Add(folder.ID, new List<string>());
                 List<BIGAddressDB> listAddress = null;
-                if (bigQuery.GetAddressesByWhereClause("ADDRESSES.ID IN (SELECT [ID_ADDRESS_COUNTER] FROM [DATA_PROCESS_FOLDER_DATA_PROCESS] WHERE [ID_DATAPROCESS_FOLDER] = " + folder.ID + ")", ref listAddress))
+                if (bigQuery.GetAddressesByWhereClause("ADDRESSES.ID IN (SELECT [ID_ADDRESS_COUNTER] FROM [DATA_PROCESS_FOLDER_DATA_PROCESS] WHERE [ID_DATAPROCESS_FOLDER] = " + folder.ID + ")", out listAddress))
                 {
                     foreach (var addr in listAddress)
                     {
@@ -561,7 +561,7 @@ namespace BIG.Calrara.Managers
                             {
                                 // DayOfWeek.Sunday is 0, so val equals the weekday index and is
                                 // never negative. A Wednesday goes back 3 days to Sunday.
-                                int val = (int)lastDateProcessed.DayOfWeek - (int)DayOfWeek.Sunday;
+                                int val = (int)lastDateProcessed.DayOfWeek - (int)System.DayOfWeek.Sunday;
                                 if (val < 0)
                                     val += 7;
                                 lastDateProcessed = lastDateProcessed.AddDays(-1 * val);
@@ -659,11 +659,11 @@ namespace BIG.Calrara.Managers
             long SrvError;
 
             // Publishes the data as "ID|timestamp|value" in a STRING variable.
-            bigSrv3.Refresh("11111111-1111-1111-1111-111111111111", "RESERVED_DATA_PROCESSED", DataProcessID.ToString() + "|" + BIG.Static.BIG.GetTimeStampWelbeRiaFormat(LastProcessedTimeStamp, false) + "|" + Value, 0, "STRING", out SrvError, Priority.prLow, "");
+            bigSrv3.Refresh("11111111-1111-1111-1111-111111111111", "RESERVED_DATA_PROCESSED", DataProcessID.ToString() + "|" + BIG.Static.BIG.GetTimeStampWelbeRiaFormat(LastProcessedTimeStamp, false) + "|" + Value, 0, "STRING", out SrvError, BIGServer3.Priority.prLow, "");
             // The value is also written as FLOAT to the output variable, but only when one is
             // configured.
             if (OutputVariable != "")
-                bigSrv3.Refresh("11111111-1111-1111-1111-111111111111", OutputVariable, Value, 0, "FLOAT", out SrvError, Priority.prLow, "");
+                bigSrv3.Refresh("11111111-1111-1111-1111-111111111111", OutputVariable, Value, 0, "FLOAT", out SrvError, BIGServer3.Priority.prLow, "");
         }
 
         #endregion

@@ -28,7 +28,7 @@ namespace BIG.Calrara.Managers
 
 				try
 				{
-					if (bigQuery.GetEnvironmentByID(IDEnvironment, ref environment))
+					if (bigQuery.GetEnvironmentByID(IDEnvironment, out environment))
 					{
                         // In AlwaysClean01, AlwaysDirty0 and Both, every path that sets a value
                         // sets it to clean, so in those modes only the daily reset can make a room
@@ -72,7 +72,7 @@ namespace BIG.Calrara.Managers
 						if (environment.OptionCleaning == Enum.CleanOption.OnlyIfRoomIsNotOccupied)
 						{
 							List<BIGAddressDB> listOfDBAddresses = null;
-							if (bigQuery.GetAddressByIDEnvironmentAndPropertyAndDeviceFamily(IDEnvironment, "HolderPID_AccessType2", Enum.DeviceFamily.Interface, ref listOfDBAddresses, true))
+							if (bigQuery.GetAddressByIDEnvironmentAndPropertyAndDeviceFamily(IDEnvironment, "HolderPID_AccessType2", Enum.DeviceFamily.Interface, out listOfDBAddresses, true))
 							{
 								
 								for (int i = 0; i < listOfDBAddresses.Count; i++)
@@ -121,7 +121,7 @@ namespace BIG.Calrara.Managers
 
 				try
 				{
-                    if (bigQuery.GetEnvironmentByID(IDEnvironment, ref environment))
+                    if (bigQuery.GetEnvironmentByID(IDEnvironment, out environment))
 					{
 						// Mirrors RefreshCleaning: only the two alarm modes can set not OK, and
 						// Both accepts any value as OK.
@@ -163,7 +163,7 @@ namespace BIG.Calrara.Managers
 						{
 							List<BIGAddressDB> listOfDBAddresses = null;
 
-                            if (bigQuery.GetAddressByIDEnvironmentAndPropertyAndDeviceFamily(IDEnvironment, "HolderPID_AccessType2", Enum.DeviceFamily.Interface, ref listOfDBAddresses, true))
+                            if (bigQuery.GetAddressByIDEnvironmentAndPropertyAndDeviceFamily(IDEnvironment, "HolderPID_AccessType2", Enum.DeviceFamily.Interface, out listOfDBAddresses, true))
 							{
 								for (int i = 0; i < listOfDBAddresses.Count; i++)
 								{
@@ -217,7 +217,7 @@ namespace BIG.Calrara.Managers
 						string gatewayGUID = "";
 						string addressWithoutGUID = "";
 						bigLogger.Log(99, "DalsaLix - Writing time on gateway " + instanceGUID + ": " + time);
-						if (BIG.Static.BIG.AddressSplit(addressToParse, ref gatewayGUID, ref addressWithoutGUID))
+						if (BIG.Static.BIG.AddressSplit(addressToParse, out gatewayGUID, out addressWithoutGUID))
 						{
 							long idMasterFunction;
 							if (!bigSrv3.Write(addressWithoutGUID, gatewayGUID, time, Delay, out idMasterFunction, "", "", "", false, Priority.prLow, WriteCase.wcWrite))
@@ -256,7 +256,7 @@ namespace BIG.Calrara.Managers
 							string addressToParse = path;
 							string gatewayGUID = "";
 							string addressWithoutGUID = "";
-							if (BIG.Static.BIG.AddressSplit(addressToParse, ref gatewayGUID, ref addressWithoutGUID))
+							if (BIG.Static.BIG.AddressSplit(addressToParse, out gatewayGUID, out addressWithoutGUID))
 							{
 								Address address = bigSrv3.UserLoggedTree.Address2Address(gatewayGUID, addressWithoutGUID);
 
@@ -314,7 +314,7 @@ namespace BIG.Calrara.Managers
 						string addressToParse = address;
 						string gatewayGUID = "";
 						string addressWithoutGUID = "";
-						if (BIG.Static.BIG.AddressSplit(addressToParse, ref gatewayGUID, ref addressWithoutGUID))
+						if (BIG.Static.BIG.AddressSplit(addressToParse, out gatewayGUID, out addressWithoutGUID))
 						{
 							long idMasterFunction;
 							if (!bigSrv3.Write(addressWithoutGUID, gatewayGUID, date, Delay, out idMasterFunction, "", "", "", false, Priority.prLow, WriteCase.wcWrite))
@@ -354,7 +354,7 @@ namespace BIG.Calrara.Managers
 						string addressToParse = address;
 						string gatewayGUID = "";
 						string addressWithoutGUID = "";
-						if (BIG.Static.BIG.AddressSplit(addressToParse, ref gatewayGUID, ref addressWithoutGUID))
+						if (BIG.Static.BIG.AddressSplit(addressToParse, out gatewayGUID, out addressWithoutGUID))
 						{
 							long idMasterFunction;
 							if (!bigSrv3.Write(addressWithoutGUID, gatewayGUID, clock, Delay, out idMasterFunction, "", "", "", false, Priority.prLow, WriteCase.wcWrite))
@@ -545,7 +545,7 @@ namespace BIG.Calrara.Managers
 									// reset.
 									if (activation == Enum.CleanFrigobarKind.Daily)
 									{
-										gettedListOfClean = bigQuery.GetEnvironmentsByWhereClause("INSTANCEGUID='" + EscapeSqlValue(instanceGUID) + "' AND (TYPE_ENVIRONMENT=" + ((int)Enum.EnvironmentType.Room).ToString() + " OR TYPE_ENVIRONMENT=" + ((int)Enum.EnvironmentType.Area).ToString() + ")", ref listOfClean);
+										gettedListOfClean = bigQuery.GetEnvironmentsByWhereClause("INSTANCEGUID='" + EscapeSqlValue(instanceGUID) + "' AND (TYPE_ENVIRONMENT=" + ((int)Enum.EnvironmentType.Room).ToString() + " OR TYPE_ENVIRONMENT=" + ((int)Enum.EnvironmentType.Area).ToString() + ")", out listOfClean);
 									}
 									else if (activation == Enum.CleanFrigobarKind.DailyCustomerActive)
 									{
@@ -556,7 +556,7 @@ namespace BIG.Calrara.Managers
 										// number: "7" becomes "0007" and sorts before "12"
 										// ("0012").
 										string query = "SELECT * FROM (SELECT ENVIRONMENT.* FROM ENVIRONMENT_CUSTOMERS INNER JOIN ENVIRONMENT ON ENVIRONMENT_CUSTOMERS.ID_ENVIRONMENT = ENVIRONMENT.ID WHERE (ENVIRONMENT.INSTANCEGUID='" + EscapeSqlValue(instanceGUID) + "' AND ENVIRONMENT.TYPE_ENVIRONMENT=" + ((int)Enum.EnvironmentType.Room).ToString() + ") AND (ENVIRONMENT_CUSTOMERS.STATE='" + Static.EnumToString.ReservationStateAsString(Enum.ReservationState.CheckedIn) + "') UNION SELECT * FROM Environment WHERE INSTANCEGUID='" + EscapeSqlValue(instanceGUID) + "' AND TYPE_ENVIRONMENT=" + ((int)Enum.EnvironmentType.Area).ToString() + ") AS T1 ORDER BY LEFT('0000', 4-LEN(N_ROOM))+N_ROOM;";
-										gettedListOfClean = bigQuery.GetEnvironmentsByQuery(query, ref listOfClean);
+										gettedListOfClean = bigQuery.GetEnvironmentsByQuery(query, out listOfClean);
 									}
 
 									if ( gettedListOfClean)
@@ -619,7 +619,7 @@ namespace BIG.Calrara.Managers
 									bool gettedListOfFrigoSet = false;
 									if (activation == Enum.CleanFrigobarKind.Daily)
 									{
-										gettedListOfFrigoSet = bigQuery.GetEnvironmentsByWhereClause("INSTANCEGUID='" + EscapeSqlValue(instanceGUID) + "' AND (TYPE_ENVIRONMENT=" + ((int)Enum.EnvironmentType.Room).ToString() + " OR TYPE_ENVIRONMENT=" + ((int)Enum.EnvironmentType.Area).ToString() + ")", ref listOfFrigoSet);
+										gettedListOfFrigoSet = bigQuery.GetEnvironmentsByWhereClause("INSTANCEGUID='" + EscapeSqlValue(instanceGUID) + "' AND (TYPE_ENVIRONMENT=" + ((int)Enum.EnvironmentType.Room).ToString() + " OR TYPE_ENVIRONMENT=" + ((int)Enum.EnvironmentType.Area).ToString() + ")", out listOfFrigoSet);
 									}
 									else if (activation == Enum.CleanFrigobarKind.DailyCustomerActive)
 									{
@@ -627,7 +627,7 @@ namespace BIG.Calrara.Managers
 										// all areas, without duplicates, sorted by zero-padded
 										// room number.
 										string query = "SELECT * FROM (SELECT ENVIRONMENT.* FROM ENVIRONMENT_CUSTOMERS INNER JOIN ENVIRONMENT ON ENVIRONMENT_CUSTOMERS.ID_ENVIRONMENT = ENVIRONMENT.ID WHERE (ENVIRONMENT.INSTANCEGUID='" + EscapeSqlValue(instanceGUID) + "' AND ENVIRONMENT.TYPE_ENVIRONMENT=" + ((int)Enum.EnvironmentType.Room).ToString() + ") AND (ENVIRONMENT_CUSTOMERS.STATE='" + Static.EnumToString.ReservationStateAsString(Enum.ReservationState.CheckedIn) + "') UNION SELECT * FROM Environment WHERE INSTANCEGUID='" + EscapeSqlValue(instanceGUID) + "' AND TYPE_ENVIRONMENT=" + ((int)Enum.EnvironmentType.Area).ToString() + ") AS T1 ORDER BY LEFT('0000', 4-LEN(N_ROOM))+N_ROOM;";
-										gettedListOfFrigoSet = bigQuery.GetEnvironmentsByQuery(query, ref listOfFrigoSet);
+										gettedListOfFrigoSet = bigQuery.GetEnvironmentsByQuery(query, out listOfFrigoSet);
 									}
 
 									if (gettedListOfFrigoSet)
@@ -726,7 +726,7 @@ namespace BIG.Calrara.Managers
 
 					cleaningFrigobarAddresses = new List<CleanFrigobarAddress>();
 
-					if (bigQuery.GetEnvironmentsByWhereClause("INSTANCEGUID='" + EscapeSqlValue(instanceGUID) + "' AND (TYPE_ENVIRONMENT=" + ((int)Enum.EnvironmentType.Room).ToString() + " OR TYPE_ENVIRONMENT=" + ((int)Enum.EnvironmentType.Area).ToString() + ")", ref listOfEnvironments))
+					if (bigQuery.GetEnvironmentsByWhereClause("INSTANCEGUID='" + EscapeSqlValue(instanceGUID) + "' AND (TYPE_ENVIRONMENT=" + ((int)Enum.EnvironmentType.Room).ToString() + " OR TYPE_ENVIRONMENT=" + ((int)Enum.EnvironmentType.Area).ToString() + ")", out listOfEnvironments))
 					{
 						for (int i = 0; i < listOfEnvironments.Count; i++)
 						{

@@ -1,21 +1,14 @@
 using BIG.Database.Classes;
 using BIG.Calrara.Libraries.Classes;
-using BIG.Secondary.Libraries;
 using BIG.Static;
 using BIG.Static.Enum;
-using BIG.Static.Generic;
-using BIG.Static.StringResULt;
-using BIGDatabase;
-using BIGLogger;
-using BIGStatic;
-using BIGStatic.Enum;
-using OmniaRuntimeAgent_0_1;
 using System;
 using System.Data;
 using System.Data.SqlClient;
 using System.Linq;
 using System.Threading;
 using DbType = System.Data.DbType;
+using R_UM = BIG.Static.Enum.Time_UM;
 
 namespace BIG.Calrara.Managers {
     public delegate void OnNeedToWriteDelegate(string InstanceGUID, string Address, string Value);
@@ -121,7 +114,7 @@ namespace BIG.Calrara.Libraries.Classes {
     /// One configured aggregation. Its timer closes windows one by one, and OnAddressChanged keeps
     /// a provisional value for the open one.
     /// </summary>
-    public class BIGDataProcess : BIGDataProcessDB {
+    public partial class BIGDataProcess : BIGDataProcessDB {
 
         public event DataProcessInitialElaborationEndedEventHandler DataProcessInitialElaborationEnded;
         public event EndedCalculatingOldDataProcessEventHandler EndedCalculatingOldDataProcess;

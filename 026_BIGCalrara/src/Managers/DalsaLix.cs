@@ -119,7 +119,7 @@ namespace BIG.Calrara.Managers
                 // has not been loaded yet.
                 if (!runningAsBIG && listReaderHolderDateTimeAlarmAddress == null)
                 {
-                    bigQuery.GetMelvetoWCSReaderHolderDateTimeAlarmAddress(ref listReaderHolderDateTimeAlarmAddress);
+                    bigQuery.GetMelvetoWCSReaderHolderDateTimeAlarmAddress(out listReaderHolderDateTimeAlarmAddress);
                 }
             }
         }
@@ -457,10 +457,10 @@ namespace BIG.Calrara.Managers
                                                 string safeSender = (incomingMessageToHandle.messageSender ?? "").Replace("'", "''");
 
                                                 //Recupero Smartphone del sender del messaggio
-                                                if (bigQuery.GetUsersMediaByWhereClause(" ID_MEDIA IN (SELECT ID FROM MEDIA WHERE PROPERTY_1='" + safeSender + "')", ref usersMediaList))
+                                                if (bigQuery.GetUsersMediaByWhereClause(" ID_MEDIA IN (SELECT ID FROM MEDIA WHERE PROPERTY_1='" + safeSender + "')", out usersMediaList))
                                                 {
                                                     Database.Classes.BIGUserDB tempUserDB = null;
-                                                    if (bigQuery.GetUserByID(usersMediaList[0].IDUser, ref tempUserDB))
+                                                    if (bigQuery.GetUserByID(usersMediaList[0].IDUser, out tempUserDB))
                                                         evt += "|" + tempUserDB.Username + "|Telegram: ChatID:" + incomingMessageToHandle.messageSender + "|Telegram";
                                                 }
                                                 else

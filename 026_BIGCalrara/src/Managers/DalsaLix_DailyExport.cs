@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using BIG.Log;
 using BIG.Database.Classes;
 using BIG.Database.Classes.Web;
 using BIG.Static;
@@ -78,7 +77,7 @@ namespace BIG.Calrara.Managers
                 {
                     // When this query returns false no file is written. The FTP and e-mail steps
                     // below key on the dailyHistory_Access flag, not on whether this file exists.
-                    if (bigQuery.WWW_GetHistoryAccesses("", "", "", sFilter, sFilter, 0, out myAccesses))
+                    if (bigQuery.WWW_GetHistoryAccesses("", "", "", sFilter, sFilter, 0, -1, out myAccesses))
                     {
                         // File.CreateText writes UTF-8 and replaces a file of the same name.
                         using (StreamWriter w = File.CreateText(sFileAccess))

@@ -39,6 +39,10 @@ namespace BIG.Calrara.BIGPMSInterface
         /// </summary>
         protected BIGServer3.BIGServer bigSrv3;
         /// <summary>
+        /// The database access for this instance (set by the constructors).
+        /// </summary>
+        protected BIG.Database.BIGQuery bigQuery;
+        /// <summary>
         /// The default arrival time (from SETTINGS table on DB with key DefaultArrivalTime).
         /// </summary>
         protected string defaultArrivalTime;
@@ -344,17 +348,17 @@ namespace BIG.Calrara.BIGPMSInterface
                     List<SelraLio> listReservation = null;
                     // Existing reservations are matched by code only. An empty code returns
                     // whatever the query gives for "", and then a new reservation is created.
-                    bigQuery.GetReservationByReservationCode(ReservationCode, ref listReservation);
+                    bigQuery.GetReservationByReservationCode(ReservationCode, out listReservation);
 
                     BIGCustomerStaffDB currentCustomer = null;
                     if (CustomerCode.Length > 0)
-                        bigQuery.GetCustomerStaffByCustomerCode(CustomerCode, ref currentCustomer);
+                        bigQuery.GetCustomerStaffByCustomerCode(CustomerCode, out currentCustomer);
                     else if (CustomerName.Trim() != "" && CustomerSurname.Trim() != "")
                     {
                         List<BIGCustomerStaffDB> listCustomerStaff = null;
                         // A name match is used only when both parts are present, and only the
                         // first match is taken when names collide.
-                        if (bigQuery.GetCustomerStaffBySurnameNameAndType(CustomerSurname, CustomerName, BIG.Static.Enum.CustomerStaffTypeID.Estate, ref listCustomerStaff))
+                        if (bigQuery.GetCustomerStaffBySurnameNameAndType(CustomerSurname, CustomerName, BIG.Static.Enum.CustomerStaffTypeID.Estate, out listCustomerStaff))
                             currentCustomer = listCustomerStaff[0];
                     }
 
@@ -390,7 +394,7 @@ namespace BIG.Calrara.BIGPMSInterface
                     string whereClause = "PMS_N_ROOM ='" + Conversion.StrToSQL(RoomNumber) + "'";
                     if (pmsInstanceGUIDs.Length > 0)
                         whereClause += " AND INSTANCEGUID IN ('" + pmsInstanceGUIDs + "')";
-                    if (bigQuery.GetEnvironmentsByWhereClause(whereClause, ref listEnvironment))
+                    if (bigQuery.GetEnvironmentsByWhereClause(whereClause, out listEnvironment))
                     {
                         List<string> IPValveInstanceGUIDs = null;
                         if (listReservation != null && listReservation.Count > 0)
@@ -480,9 +484,9 @@ namespace BIG.Calrara.BIGPMSInterface
                                             {
                                                 bigSrv3.Refresh("11111111-1111-1111-1111-111111111111", "RESERVED_DB_BIGLOGICS_REFRESH", "True", 0, "STRING", out messageID, BIGServer3.Priority.prLow, "22222222-2222-2222-2222-222222222222");
                                                 if (preconditioningReset)
-                                                    bigQuery.CheckForPreconditioningExecutionOnReservationEdit(ref bigSrv3, listReservation[r].ID, DEFAULT_REFRESH_DELAY);
+                                                    bigQuery.CheckForPreconditioningExecution(ref bigSrv3, listReservation[r].ID, DEFAULT_REFRESH_DELAY);
                                                 if (setAccessControlReset)
-                                                    bigQuery.CheckForPreconditioningEndExecutionOnReservationEdit(ref bigSrv3, listReservation[r].ID, DEFAULT_REFRESH_DELAY);
+                                                    bigQuery.CheckForPreconditioningEndExecution(ref bigSrv3, listReservation[r].ID, DEFAULT_REFRESH_DELAY);
                                             }
                                             else
                                             {
@@ -544,7 +548,7 @@ namespace BIG.Calrara.BIGPMSInterface
                                 if (bigSrv3 != null)
                                 {
                                     bigSrv3.Refresh("11111111-1111-1111-1111-111111111111", "RESERVED_DB_BIGLOGICS_REFRESH", "True", 0, "STRING", out messageID, BIGServer3.Priority.prLow, "22222222-2222-2222-2222-222222222222");
-                                    bigQuery.CheckForPreconditioningExecutionOnReservationEdit(ref bigSrv3, reservation.ID, DEFAULT_REFRESH_DELAY);
+                                    bigQuery.CheckForPreconditioningExecution(ref bigSrv3, reservation.ID, DEFAULT_REFRESH_DELAY);
 
                                     // update customer data
                                     bigSrv3.Refresh("11111111-1111-1111-1111-111111111111", "RESERVED_DB_ACCESSCONTROL_DATAUPDATED", BIG.Static.MakeMessage.MakeUpdateCustomerDataMessage(username, bigSrv3.MachineName, false, 0, true, reservation.ID, false, 0, 0), 0, "XML", out messageID, BIGServer3.Priority.prLow);
@@ -573,7 +577,7 @@ namespace BIG.Calrara.BIGPMSInterface
                             List<string> instanceGUIDsNeedToRefresh = new List<string>();
                             // Reservations are reloaded so that ones created above have IDs. Cards
                             // are auto-created only for reservations that have none yet.
-                            bigQuery.GetReservationByReservationCode(ReservationCode, ref listReservation);
+                            bigQuery.GetReservationByReservationCode(ReservationCode, out listReservation);
                             if (listReservation != null && listReservation.Count > 0)
                             {
                                 foreach (SelraLio reservation in listReservation)
@@ -581,14 +585,14 @@ namespace BIG.Calrara.BIGPMSInterface
                                     List<BIGCardDB> cards = null;
                                     if (autoCreateFirstCard == BIG.Static.Enum.PMSAction.LogicToPMS_GetCustomerData)
                                     {
-                                        if (!bigQuery.GetCardsByIDReservation(reservation.ID, ref cards))
+                                        if (!bigQuery.GetCardsByIDReservation(reservation.ID, out cards))
                                             AddCardToReservation(IDRawRequest, WorkStation, ReservationCode, ref instanceGUIDsNeedToRefresh, out BIGCardDB card, reservation.ArrivalDate, reservation.DepartureDate, 1, 1, "", RoomNumber, CustomerMail: currentCustomer.EmailWork);
                                     }
                                     if (sendNotifyToCustomer == BIG.Static.Enum.PMSAction.LogicToPMS_GetCustomerData)
                                     {
                                         // The notification goes only with the first card of each
                                         // reservation.
-                                        if (bigQuery.GetCardsByIDReservation(reservation.ID, ref cards))
+                                        if (bigQuery.GetCardsByIDReservation(reservation.ID, out cards))
                                             bigQuery.SendNotificationToCustomer(ref bigSrv3, currentCustomer, cards[0]);
                                     }
                                 }
@@ -722,7 +726,7 @@ namespace BIG.Calrara.BIGPMSInterface
                 List<SelraLio> reservations = null;
                 if (ReservationCode != "")
                 {
-                    if (bigQuery.GetReservationByReservationCode(ReservationCode, ref reservations))
+                    if (bigQuery.GetReservationByReservationCode(ReservationCode, out reservations))
                     {
                         bool reserverdDBBIGLogicRequestAdded = false;
                         for (int reservationIndex = 0; reservationIndex < reservations.Count; reservationIndex++)
@@ -775,20 +779,20 @@ namespace BIG.Calrara.BIGPMSInterface
                 {
                     // The lookup is by customer code first, then by name and city when the code
                     // matches no one.
-                    bigQuery.GetCustomerStaffByCustomerCode(CustomerCode, ref currentCustomer);
+                    bigQuery.GetCustomerStaffByCustomerCode(CustomerCode, out currentCustomer);
                     if (currentCustomer == null)
-                        bigQuery.GetCustomerStaffByNameAndCity(CustomerSurname, CustomerName, CustomerCity, ref currentCustomer);
+                        bigQuery.GetCustomerStaffByNameAndCity(CustomerSurname, CustomerName, CustomerCity, out currentCustomer);
                     if (currentCustomer != null)
                     {
                         List<BIGEnvironmentDB> environments = null;
                         string whereClause = "N_ROOM ='" + Conversion.StrToSQL(RoomNumber) + "'";
                         if (pmsInstanceGUIDs.Length > 0)
                             whereClause += " AND INSTANCEGUID IN ('" + pmsInstanceGUIDs + "')";
-                        if (bigQuery.GetEnvironmentsByWhereClause(whereClause, ref environments))
+                        if (bigQuery.GetEnvironmentsByWhereClause(whereClause, out environments))
                         {
                             for (int environmentIndex = 0; environmentIndex < environments.Count; environmentIndex++)
                             {
-                                if (bigQuery.GetReservationByCustomerIDAndEnvironmentID(currentCustomer.ID, environments[environmentIndex].ID, ref reservations))
+                                if (bigQuery.GetReservationByCustomerIDAndEnvironmentID(currentCustomer.ID, environments[environmentIndex].ID, out reservations))
                                 {
                                     bool reserverdDBBIGLogicRequestAdded = false;
                                     for (int reservationIndex = 0; reservationIndex < reservations.Count; reservationIndex++)
@@ -959,9 +963,9 @@ namespace BIG.Calrara.BIGPMSInterface
 
                 List<SelraLio> reservationFrom = null;
                 if (ReservationCode.Length > 0)
-                    bigQuery.GetReservationByReservationCode(ReservationCode, ref reservationFrom);
+                    bigQuery.GetReservationByReservationCode(ReservationCode, out reservationFrom);
                 else
-                    bigQuery.GetReservationByRoomNumberAndDate(RoomNumberFrom, ArrivalDate, DepartureDate, ignorePMSTime, ref reservationFrom);
+                    bigQuery.GetReservationByRoomNumberAndDate(RoomNumberFrom, ArrivalDate, DepartureDate, ignorePMSTime, out reservationFrom);
                 if (reservationFrom != null && reservationFrom.Count > 0)
                 {
                     // A missing date (MinValue) is filled from the first matching reservation.
@@ -972,7 +976,7 @@ namespace BIG.Calrara.BIGPMSInterface
                     if (CustomerStaffSurname != "" || CustomerStaffName != "" || CustomerStaffEmailPersonal != "")
                     {
                         BIGCustomerStaffDB customerStaff = null;
-                        if (bigQuery.GetCustomerStaffByID(reservationFrom[0].IDCustomer, ref customerStaff, false))
+                        if (bigQuery.GetCustomerStaffByID(reservationFrom[0].IDCustomer, out customerStaff, false))
                         {
                             customerStaff.Surname = CustomerStaffSurname != "" ? CustomerStaffSurname : customerStaff.Surname;
                             customerStaff.Name = CustomerStaffName != "" ? CustomerStaffName : customerStaff.Name;
@@ -999,7 +1003,7 @@ namespace BIG.Calrara.BIGPMSInterface
                     if (pmsInstanceGUIDs.Length > 0)
                         whereClause += " AND INSTANCEGUID IN ('" + pmsInstanceGUIDs + "')";
                     List<BIGEnvironmentDB> environmentTo = null;
-                    if (bigQuery.GetEnvironmentsByWhereClause(whereClause, ref environmentTo))
+                    if (bigQuery.GetEnvironmentsByWhereClause(whereClause, out environmentTo))
                     {
                         for (int i = 0; i < environmentTo.Count; i++)
                         {
@@ -1086,7 +1090,7 @@ namespace BIG.Calrara.BIGPMSInterface
             try
             {
                 List<BIGCardDB> cards = null;
-                if (bigQuery.GetCardsByIDCustomerStaff(CustomerID, true, ref cards))
+                if (bigQuery.GetCardsByIDCustomerStaff(CustomerID, true, out cards))
                 {
                     for (int i = 0; i < cards.Count; i++)
                     {
@@ -1120,7 +1124,7 @@ namespace BIG.Calrara.BIGPMSInterface
                             else
                             {
                                 BIGCardEnvironmentDB cardEnvironment = null;
-                                if (bigQuery.GetCardEnvironmentByCardIDAndEnvironmentID(cards[i].ID, EnvironmentID, ref cardEnvironment))
+                                if (bigQuery.GetCardEnvironmentByCardIDAndEnvironmentID(cards[i].ID, EnvironmentID, out cardEnvironment))
                                 {
                                     // Remove environment from card
                                     bigQuery.AccessControl_RemoveAccess(Username, WorkStation, false, cardEnvironment, ref InstanceGUIDs, true, false);
@@ -1180,7 +1184,7 @@ namespace BIG.Calrara.BIGPMSInterface
             for (int c = 0; c < IDCustomers.Count; c++)
             {
                 BIGCustomerStaffDB currentCustomer = null;
-                if (bigQuery.GetCustomerStaffByID(IDCustomers[c], ref currentCustomer, false))
+                if (bigQuery.GetCustomerStaffByID(IDCustomers[c], out currentCustomer, false))
                 {
                     UpdateCardOnCheckOut(currentCustomer.ID, IDEnvironment, WorkStation, Username, ref countOfIPValveInstanceGUID, ref IPValveInstanceGUIDs, ref ReservedDBAccessControlDataUpdated);
                     for (int iPValveInstanceGUIDs = 0; iPValveInstanceGUIDs < IPValveInstanceGUIDs.Count(); iPValveInstanceGUIDs++)
@@ -1262,7 +1266,7 @@ namespace BIG.Calrara.BIGPMSInterface
 
                 List<SelraLio> reservations = null;
                 if (ReservationCode.Length > 0)
-                    bigQuery.GetReservationByReservationCode(ReservationCode, ref reservations);
+                    bigQuery.GetReservationByReservationCode(ReservationCode, out reservations);
                 // With no room number the room is taken from the first reservation of the code.
                 // This needs ReservationCode to have matched at least one reservation, because
                 // reservations is still null when no code was given or nothing was found.
@@ -1272,7 +1276,7 @@ namespace BIG.Calrara.BIGPMSInterface
                 if (pmsInstanceGUIDs.Length > 0)
                     whereClause += " AND INSTANCEGUID IN ('" + pmsInstanceGUIDs + "')";
                 List<BIGEnvironmentDB> environments = null;
-                if (bigQuery.GetEnvironmentsByWhereClause(whereClause, ref environments))
+                if (bigQuery.GetEnvironmentsByWhereClause(whereClause, out environments))
                 {
                     // Without a code, the room's first environment holding a CheckIn reservation
                     // supplies the reservations to check out.
@@ -1281,7 +1285,7 @@ namespace BIG.Calrara.BIGPMSInterface
                         // Check out customer
                         for (int i = 0; i < environments.Count; i++)
                         {
-                            if (bigQuery.GetReservationByIDEnvironmentAndState(environments[i].ID, BIG.Static.Enum.ReservationState.CheckIn, ref reservations))
+                            if (bigQuery.GetReservationByIDEnvironmentAndState(environments[i].ID, BIG.Static.Enum.ReservationState.CheckIn, out reservations))
                                 break;
                         }
                     }
@@ -1301,10 +1305,10 @@ namespace BIG.Calrara.BIGPMSInterface
                                     // If the next reservation's preconditioning has already
                                     // started, it is re-evaluated instead of running the
                                     // lock-access end logic for the leaving guest.
-                                    if (bigQuery.GetFirstReservationAfter(reservations[i], ref reservationToActivePrecondition) && bigQuery.PreconditioningStartedForReservation(ref reservationToActivePrecondition))
+                                    if (bigQuery.GetFirstReservationAfter(reservations[i], out reservationToActivePrecondition) && bigQuery.PreconditioningStartedForReservation(reservationToActivePrecondition))
                                     {
                                         if (bigSrv3 != null)
-                                            bigQuery.CheckForPreconditioningExecutionOnReservationEdit(ref bigSrv3, reservationToActivePrecondition, environments[j], 0);
+                                            bigQuery.CheckForPreconditioningExecution(ref bigSrv3, reservationToActivePrecondition, environments[j], 0);
                                         else
                                             bigQuery.CheckForPreconditioningExecutionOnReservationEditWithoutBIGSrv3(reservationToActivePrecondition, environments[j], ref ReserverdRequestExecLogic, 0);
                                     }
@@ -1347,7 +1351,7 @@ namespace BIG.Calrara.BIGPMSInterface
                                     if (!IDCustomers.Contains(reservations[i].IDCustomer))
                                         IDCustomers.Add(reservations[i].IDCustomer);
                                     BIGCustomerStaffDB currentCustomer = null;
-                                    if (bigQuery.GetCustomerStaffByID(reservations[i].IDCustomer, ref currentCustomer, false))
+                                    if (bigQuery.GetCustomerStaffByID(reservations[i].IDCustomer, out currentCustomer, false))
                                     {
                                         if (bigQuery.GetCurrentCustomerStaffState(ref currentCustomer, true))
                                             currentCustomer.SaveChanges(username);
@@ -1381,7 +1385,7 @@ namespace BIG.Calrara.BIGPMSInterface
 
                         for (int i = 0; i < environments.Count; i++)
                         {
-                            bigQuery.UpdateCleanFrigobarStateOnCheckout(environments[i].ID, username);
+                            bigQuery.UpdateCleanFrigobarStateOnCheckout(ref bigSrv3, environments[i].ID, username);
 
                             if (UpdateCards)
                                 CheckOut_UpdateCards(IDCustomers, environments[i].ID, WorkStation, username, ref ReservedDBAccessControlDataUpdated, ref ReservedAccessControlFailedOperationInserted);
@@ -1401,10 +1405,10 @@ namespace BIG.Calrara.BIGPMSInterface
                         for (int i = 0; i < environments.Count; i++)
                         {
                             SelraLio reservationToActivePrecondition = null;
-                            if (bigQuery.GetFirstReservationByIDEnvironmentAndState(environments[i].ID, DateTime.Now, BIG.Static.Enum.ReservationState.Booked, ref reservationToActivePrecondition) && bigQuery.PreconditioningStartedForReservation(ref reservationToActivePrecondition))
+                            if (bigQuery.GetFirstReservationByIDEnvironmentAndState(environments[i].ID, DateTime.Now, BIG.Static.Enum.ReservationState.Booked, out reservationToActivePrecondition) && bigQuery.PreconditioningStartedForReservation(reservationToActivePrecondition))
                             {
                                 if (bigSrv3 != null)
-                                    bigQuery.CheckForPreconditioningExecutionOnReservationEdit(ref bigSrv3, reservationToActivePrecondition, environments[i], 0);
+                                    bigQuery.CheckForPreconditioningExecution(ref bigSrv3, reservationToActivePrecondition, environments[i], 0);
                                 else
                                     bigQuery.CheckForPreconditioningExecutionOnReservationEditWithoutBIGSrv3(reservationToActivePrecondition, environments[i], ref ReserverdRequestExecLogic, 0);
                             }
@@ -1432,7 +1436,7 @@ namespace BIG.Calrara.BIGPMSInterface
                                         case BIG.Static.Enum.PreConditioningMode.FalseKeyReaderActivePreconditioningEnd: // No [valid] card present on Holder (can be an invalid card or no card at all).
                                             exceptionMessage += "Simulate customer card not present in holder!";
                                             List<BIGAddressDB> addresses = null;
-                                            if (bigQuery.GetAddressByIDEnvironmentAndPropertyAndDeviceFamily(environments[i].ID, "HolderPID_CardInserted", BIG.Static.Enum.DeviceFamily.AllwaysActiveHolder, ref addresses, true))
+                                            if (bigQuery.GetAddressByIDEnvironmentAndPropertyAndDeviceFamily(environments[i].ID, "HolderPID_CardInserted", BIG.Static.Enum.DeviceFamily.AllwaysActiveHolder, out addresses, true))
                                             {
                                                 // Each command is written as "address value delay",
                                                 // with a delay of a times 10 ms. For example, "addr
@@ -1483,7 +1487,7 @@ namespace BIG.Calrara.BIGPMSInterface
                                             // milliseconds.
                                             string[] commandToRunTemp = commandToRun.Split(' ');
                                             string node = null, address = null;
-                                            BIG.Static.BIG.AddressSplit(commandToRunTemp[0], ref address, ref node);
+                                            BIG.Static.BIG.AddressSplit(commandToRunTemp[0], out address, out node);
                                             Int64 messageID;
                                             int messageDelay = Convert.ToInt32(commandToRunTemp[2]);
                                             if (!bigSrv3.Write(node, address, commandToRunTemp[1], messageDelay, out messageID, "", "", "", false, BIGServer3.Priority.prLow, BIGServer3.WriteCase.wcWrite))
@@ -1647,7 +1651,7 @@ namespace BIG.Calrara.BIGPMSInterface
                     bool exceptionNoReservationFound = false;
                     List<SelraLio> reservations = null;
                     if (ReservationCode.Length > 0)
-                        exceptionNoReservationFound = bigQuery.GetReservationByReservationCode(ReservationCode, ref reservations);
+                        exceptionNoReservationFound = bigQuery.GetReservationByReservationCode(ReservationCode, out reservations);
                     // Despite its name, this flag is true when the code did match reservations.
                     // Only then are the room number, dates and customer fields taken from the
                     // first match.
@@ -1663,7 +1667,7 @@ namespace BIG.Calrara.BIGPMSInterface
                         if (CustomerSurname != "" || CustomerName != "" || CustomerMailPersonal != "")
                         {
                             BIGCustomerStaffDB customerStaff = null;
-                            if (bigQuery.GetCustomerStaffByID(reservations[0].IDCustomer, ref customerStaff, false))
+                            if (bigQuery.GetCustomerStaffByID(reservations[0].IDCustomer, out customerStaff, false))
                             {
                                 customerStaff.Surname = CustomerSurname != "" ? CustomerSurname : customerStaff.Surname;
                                 customerStaff.Name = CustomerName != "" ? CustomerName : customerStaff.Name;
@@ -1679,15 +1683,15 @@ namespace BIG.Calrara.BIGPMSInterface
                     if (pmsInstanceGUIDs.Length > 0)
                         whereClause += " AND INSTANCEGUID IN ('" + pmsInstanceGUIDs + "')";
                     List<BIGEnvironmentDB> environments = null;
-                    if (bigQuery.GetEnvironmentsByWhereClause(whereClause, ref environments))
+                    if (bigQuery.GetEnvironmentsByWhereClause(whereClause, out environments))
                     {
                         BIGCustomerStaffDB currentCustomer = null;
                         if (CustomerCode.Length > 0)
-                            bigQuery.GetCustomerStaffByCustomerCode(CustomerCode, ref currentCustomer);
+                            bigQuery.GetCustomerStaffByCustomerCode(CustomerCode, out currentCustomer);
                         if (currentCustomer == null)
-                            bigQuery.GetCustomerStaffByNameAndCity(CustomerSurname, CustomerName, CustomerCity, ref currentCustomer);
+                            bigQuery.GetCustomerStaffByNameAndCity(CustomerSurname, CustomerName, CustomerCity, out currentCustomer);
                         if (currentCustomer == null && CustomerSurname == "" && CustomerName == "" && reservations != null && reservations.Count > 0)
-                            bigQuery.GetCustomerStaffByID(reservations[0].IDCustomer, ref currentCustomer, false);
+                            bigQuery.GetCustomerStaffByID(reservations[0].IDCustomer, out currentCustomer, false);
                         if (currentCustomer == null)
                         {
                             bigLogger.Log(99, "PMSInterface - CheckIn: customer '" + CustomerSurname + " " + CustomerName + "' (customer code " + CustomerCode + ") not found: create new customer!");
@@ -1744,7 +1748,7 @@ namespace BIG.Calrara.BIGPMSInterface
                             // Check on reservations array because in this method are eventually created as needed.
                             if (reservations == null || reservations.Count() == 0)
                             {
-                                if (!bigQuery.GetReservationByRoomNumberAndDate(RoomNumber, ArrivalDate, DepartureDate, ignorePMSTime, ref reservations))
+                                if (!bigQuery.GetReservationByRoomNumberAndDate(RoomNumber, ArrivalDate, DepartureDate, ignorePMSTime, out reservations))
                                 {
                                     // If the case that room is take over bigserver: one reservation for past day (so not in listed by GetReservationByRoomNumberAndDate with ignorePMSTime=true).
                                     string whereClauseReservation = "";
@@ -1759,7 +1763,7 @@ namespace BIG.Calrara.BIGPMSInterface
                                     // This fallback accepts only reservations already in CheckIn
                                     // state for this room, so that a stay that started on an
                                     // earlier day can still be found and reused.
-                                    bigQuery.GetReservationByWhereClause("ENVIRONMENT.N_ROOM='" + BIG.Static.Conversion.StrToSQL(RoomNumber) + "' AND STATE='" + BIG.Static.EnumToString.ReservationStateAsString(BIG.Static.Enum.ReservationState.CheckIn) + "'" + whereClauseReservation, ref reservations);
+                                    bigQuery.GetReservationByWhereClause("ENVIRONMENT.N_ROOM='" + BIG.Static.Conversion.StrToSQL(RoomNumber) + "' AND STATE='" + BIG.Static.EnumToString.ReservationStateAsString(BIG.Static.Enum.ReservationState.CheckIn) + "'" + whereClauseReservation, out reservations);
                                 }
                             }
                             if (reservations == null || reservations.Count == 0)
@@ -1780,7 +1784,7 @@ namespace BIG.Calrara.BIGPMSInterface
                                     bigQuery.UpdatePreConditioningLogics(username, environments[environmentIndex], reservation.ID);
                                     bigQuery.UpdatePreConditioningEndLogics(username, environments[environmentIndex], reservation.ID);
                                     bigSrv3.Refresh("11111111-1111-1111-1111-111111111111", "RESERVED_DB_BIGLOGICS_REFRESH", "True", 0, "STRING", out messageID, BIGServer3.Priority.prLow, "22222222-2222-2222-2222-222222222222");
-                                    bigQuery.CheckForPreconditioningExecutionOnReservationEdit(ref bigSrv3, reservation.ID, DEFAULT_REFRESH_DELAY);
+                                    bigQuery.CheckForPreconditioningExecution(ref bigSrv3, reservation.ID, DEFAULT_REFRESH_DELAY);
                                     bigSrv3.Refresh("11111111-1111-1111-1111-111111111111", "RESERVED_DB_ACCESSCONTROL_DATAUPDATED", BIG.Static.MakeMessage.MakeUpdateCustomerDataMessage(username, bigSrv3.MachineName, false, 0, true, reservation.ID, false, 0, 0), 0, "XML", out messageID, BIGServer3.Priority.prLow);
                                 }
                                 else
@@ -1827,7 +1831,7 @@ namespace BIG.Calrara.BIGPMSInterface
                                     if (bigSrv3 != null)
                                     {
                                         bigSrv3.Refresh("11111111-1111-1111-1111-111111111111", "RESERVED_DB_BIGLOGICS_REFRESH", "True", 0, "STRING", out messageID, BIGServer3.Priority.prLow, "22222222-2222-2222-2222-222222222222");
-                                        bigQuery.CheckForPreconditioningExecutionOnReservationEdit(ref bigSrv3, reservation.ID, DEFAULT_REFRESH_DELAY);
+                                        bigQuery.CheckForPreconditioningExecution(ref bigSrv3, reservation.ID, DEFAULT_REFRESH_DELAY);
                                         bigSrv3.Refresh("11111111-1111-1111-1111-111111111111", "RESERVED_DB_ACCESSCONTROL_DATAUPDATED", BIG.Static.MakeMessage.MakeUpdateCustomerDataMessage(username, bigSrv3.MachineName, false, 0, true, reservation.ID, false, 0, 0), 0, "XML", out messageID, BIGServer3.Priority.prLow);
                                     }
                                     else
@@ -1874,7 +1878,7 @@ namespace BIG.Calrara.BIGPMSInterface
 
                                         // Update card link
                                         List<BIGCardDB> cards = new List<BIGCardDB>();
-                                        if (bigQuery.GetCardsByIDReservation(reservations[reservationIndex].ID, ref cards))
+                                        if (bigQuery.GetCardsByIDReservation(reservations[reservationIndex].ID, out cards))
                                         {
                                             for (int cardIndex = 0; cardIndex < cards.Count; cardIndex++)
                                             {
@@ -1887,7 +1891,7 @@ namespace BIG.Calrara.BIGPMSInterface
                                                     cards[cardIndex].MaxConnection = newMaxConnectionAvailable;
                                                     cards[cardIndex].SaveChanges(username);
                                                     List<BIGCardEnvironmentDB> cardEnvironments = null;
-                                                    if (bigQuery.GetCardEnvironmentByIDCard(cards[cardIndex].ID, ref cardEnvironments))
+                                                    if (bigQuery.GetCardEnvironmentByIDCard(cards[cardIndex].ID, out cardEnvironments))
                                                     {
                                                         for (int i = 0; i < cardEnvironments.Count; i++)
                                                         {
@@ -1930,7 +1934,7 @@ namespace BIG.Calrara.BIGPMSInterface
                                                         else
                                                         {
                                                             List<BIGCardEnvironmentDB> cardEnvironments = null;
-                                                            if (bigQuery.GetCardEnvironmentByIDCard(cards[cardIndex].ID, ref cardEnvironments))
+                                                            if (bigQuery.GetCardEnvironmentByIDCard(cards[cardIndex].ID, out cardEnvironments))
                                                             {
                                                                 for (int i = 0; i < cardEnvironments.Count; i++)
                                                                 {
@@ -1989,10 +1993,10 @@ namespace BIG.Calrara.BIGPMSInterface
                                     if (sendNotifyToCustomer == BIG.Static.Enum.PMSAction.LogicToPMS_CustomerCheckIn)
                                     {
                                         BIGCustomerStaffDB customerStaff = null;
-                                        if (bigQuery.GetCustomerStaffByID(reservations[reservationIndex].IDCustomer, ref customerStaff, false))
+                                        if (bigQuery.GetCustomerStaffByID(reservations[reservationIndex].IDCustomer, out customerStaff, false))
                                         {
                                             List<BIGCardDB> cards = null;
-                                            if (bigQuery.GetCardsByIDReservation(reservations[reservationIndex].ID, ref cards) && cards.Count > 0)
+                                            if (bigQuery.GetCardsByIDReservation(reservations[reservationIndex].ID, out cards) && cards.Count > 0)
                                                 bigQuery.SendNotificationToCustomer(ref bigSrv3, customerStaff, cards[0]);
                                         }
                                         else
@@ -2080,12 +2084,12 @@ namespace BIG.Calrara.BIGPMSInterface
                 List<SelraLio> reservations = null;
                 BIGCardDB card = null;
                 BIG.Static.Enum.AccessControlException createCardException = BIG.Static.Enum.AccessControlException.None;
-                if (bigQuery.GetReservationByReservationCode(ReservationCode, ref reservations))
+                if (bigQuery.GetReservationByReservationCode(ReservationCode, out reservations))
                 {
                     foreach (var reservation in reservations)
                     {
                         // No card created before
-                        if (bigQuery.AccessControl_CreateNewCard("Oracle", Workstation, reservation.IDCustomer, reservation.ID, ref card, ref createCardException, BIG.Static.Enum.CardKind.Plate))
+                        if (bigQuery.AccessControl_CreateNewCard("Oracle", Workstation, reservation.IDCustomer, reservation.ID, out card, out createCardException, BIG.Static.Enum.CardKind.Plate))
                         {
                             card.CardCode = PlateNumber;
                             card.State = BIG.Static.Enum.CardState.NotWritten;
@@ -2109,7 +2113,7 @@ namespace BIG.Calrara.BIGPMSInterface
                                             bool cardToUpdateAddedCommonAccessesAllowed = false;
 
                                             List<BIGEnvironmentDB> environments = null;
-                                            if (bigQuery.GetEnvironmentsByWhereClause("ORACLE_ACCESS_COMMON_ID = " + i.ToString(), ref environments))
+                                            if (bigQuery.GetEnvironmentsByWhereClause("ORACLE_ACCESS_COMMON_ID = " + i.ToString(), out environments))
                                             {
                                                 var accessControlManufacturerSystem = bigQuery.GetAccessManufacturerSystemByEnvironmentID(environments[0].ID);
                                                 if (accessControlManufacturerSystem != BIG.Static.Enum.ManufacturerSystem.None)
@@ -2136,7 +2140,7 @@ namespace BIG.Calrara.BIGPMSInterface
                                                 {
                                                     var accessControlException = BIG.Static.Enum.AccessControlException.None;
                                                     List<string> ReservedDBAccessControlDataUpdated = new List<string>();
-                                                    bigQuery.AccessControl_AddAccess(Username, Workstation, false, environments[0], card, ref accessControlException, ref ReservedDBAccessControlDataUpdated, false, false, true, false);
+                                                    bigQuery.AccessControl_AddAccess(Username, Workstation, false, environments[0], card, out accessControlException, ref ReservedDBAccessControlDataUpdated, false, false, true, false);
                                                 }
                                             }
                                         }
@@ -2234,7 +2238,7 @@ namespace BIG.Calrara.BIGPMSInterface
                                     // Suite rooms from FIAS are ';' separated, for example
                                     // "101;102". Only rooms that exist and are not yet linked are
                                     // added.
-                                    if (suiteID > 0 && !bigQuery.GetCardEnvironmentByCardIDAndEnvironmentID(CreatedCard.ID, suiteID, ref existingCardEnvironment))
+                                    if (suiteID > 0 && !bigQuery.GetCardEnvironmentByCardIDAndEnvironmentID(CreatedCard.ID, suiteID, out existingCardEnvironment))
                                     {
                                         existingCardEnvironment = new BIGCardEnvironmentDB(ref bigLogger, bigQuery.ConnectionString, bigQuery.TraceActive) { IDEnvironment = suiteID, IDCard = CreatedCard.ID, IDTimeSlot = IDTimeSlot, Locked = false, IsValid = true };
                                         existingCardEnvironment.SaveChanges(username);
@@ -2251,10 +2255,10 @@ namespace BIG.Calrara.BIGPMSInterface
                 else
                 {
                     List<SelraLio> currentReservation = null;
-                    bool reservationFound = bigQuery.GetReservationByReservationCode(ReservationCode, ref currentReservation);
+                    bool reservationFound = bigQuery.GetReservationByReservationCode(ReservationCode, out currentReservation);
                     // The room and date fallback always matches on date only.
                     if (!reservationFound)
-                        reservationFound = bigQuery.GetReservationByRoomNumberAndDate(RoomNumber, ArrivalDate, DepartureDate, true, ref currentReservation);
+                        reservationFound = bigQuery.GetReservationByRoomNumberAndDate(RoomNumber, ArrivalDate, DepartureDate, true, out currentReservation);
 
                     bigLogger.Log(1, "AddCardToReservation GetReservationByReservationCode " + reservationFound.ToString());
                     if (reservationFound)
@@ -2352,7 +2356,7 @@ namespace BIG.Calrara.BIGPMSInterface
                     case BIG.Static.Enum.ManufacturerSystem.ISOHotel:
                     case BIG.Static.Enum.ManufacturerSystem.ISOMeeting:
                         List<BIGDeviceDB> devices1 = null;
-						if (bigQuery.GetDevicesByIDEnvironment(IDEnvironment, ref devices1))
+						if (bigQuery.GetDevicesByIDEnvironment(IDEnvironment, out devices1))
 						{
 							if (devices1.FindIndex(d => d.DeviceFamily == BIG.Static.Enum.DeviceFamily.LocalPowerButton) >= 0)
 								CreatedCard.CardKind = BIG.Static.Enum.CardKind.Key433MHz;
@@ -2362,7 +2366,7 @@ namespace BIG.Calrara.BIGPMSInterface
 						break;
                     case BIG.Static.Enum.ManufacturerSystem.Styly:
                         List<BIGDeviceDB> devices2 = null;
-						if (bigQuery.GetDevicesByIDEnvironment(IDEnvironment, ref devices2))
+						if (bigQuery.GetDevicesByIDEnvironment(IDEnvironment, out devices2))
 						{
 							if (devices2.FindIndex(d => d.DeviceFamily == BIG.Static.Enum.DeviceFamily.WindowDryContact) >= 0)
 								CreatedCard.CardKind = BIG.Static.Enum.CardKind.Key433MHz_Windows;
@@ -2408,7 +2412,7 @@ namespace BIG.Calrara.BIGPMSInterface
                 }
                 string BIGwayCommand = null;
                 // The card is saved first so it gets an ID before environment rows refer to it.
-                CreatedCard.SaveChanges(Username, ref BIGwayCommand, bigSrv3);
+                CreatedCard.SaveChanges(Username, out BIGwayCommand, bigSrv3);
                 new BIGCardEnvironmentDB(ref bigLogger, bigQuery.ConnectionString, bigQuery.TraceActive) { IDCard = CreatedCard.ID, IDEnvironment = IDEnvironment, IDTimeSlot = IDTimeSlot, Locked = false, IsValid = true }.SaveChanges(Username);
 
                 if (FIAS_SuiteInfo != "")
@@ -2424,7 +2428,7 @@ namespace BIG.Calrara.BIGPMSInterface
                     }
                 }
 
-                List<BIGEnvironmentDB> commonAccessEnvironments = null;
+                List<BIGCardEnvironmentDB> commonAccessEnvironments = null;
                 bigLogger.Log(1, "AddCardToReservation AddDefaultCommonAccess " + addCommonAccessToNewCard.ToString());
                 // Update access common if requested
                 if (addCommonAccessToNewCard)
@@ -2439,7 +2443,7 @@ namespace BIG.Calrara.BIGPMSInterface
                         bool needToAddCommonAccesses = false;
 
                         List<BIGEnvironmentDB> environments = null;
-                        if (bigQuery.GetEnvironmentsByWhereClause("TYPE_ENVIRONMENT = " + ((int)(BIG.Static.Enum.EnvironmentType.Common)).ToString(), ref environments))
+                        if (bigQuery.GetEnvironmentsByWhereClause("TYPE_ENVIRONMENT = " + ((int)(BIG.Static.Enum.EnvironmentType.Common)).ToString(), out environments))
                         {
                             for (int i = 0; i < environments.Count; i++)
                             {
@@ -2469,7 +2473,7 @@ namespace BIG.Calrara.BIGPMSInterface
                                 var accessControlException = BIG.Static.Enum.AccessControlException.None;
                                 for (int i = 0; i < environments.Count; i++)
                                 {
-                                    bigQuery.AccessControl_AddAccess(Username, WorkStation, false, environments[i], CreatedCard, ref accessControlException, ref InstanceGUIDs, false, false, true, false);
+                                    bigQuery.AccessControl_AddAccess(Username, WorkStation, false, environments[i], CreatedCard, out accessControlException, ref InstanceGUIDs, false, false, true, false);
                                 }
 
                             }
@@ -2489,7 +2493,7 @@ namespace BIG.Calrara.BIGPMSInterface
                             bool needToAddCommonAccesses = false;
 
                             List<BIGEnvironmentDB> environments = null;
-                            if (bigQuery.GetEnvironmentsByWhereClause("ORACLE_ACCESS_COMMON_ID = " + i.ToString(), ref environments))
+                            if (bigQuery.GetEnvironmentsByWhereClause("ORACLE_ACCESS_COMMON_ID = " + i.ToString(), out environments))
                             {
                                 var accessControlManufacturerSystem = bigQuery.GetAccessManufacturerSystemByEnvironmentID(environments[0].ID);
                                 if (accessControlManufacturerSystem != BIG.Static.Enum.ManufacturerSystem.None)
@@ -2515,7 +2519,7 @@ namespace BIG.Calrara.BIGPMSInterface
                                 if (needToAddCommonAccesses)
                                 {
                                     var accessControlException = BIG.Static.Enum.AccessControlException.None;
-                                    bigQuery.AccessControl_AddAccess(Username, WorkStation, false, environments[0], CreatedCard, ref accessControlException, ref InstanceGUIDs, false, false, true, false);
+                                    bigQuery.AccessControl_AddAccess(Username, WorkStation, false, environments[0], CreatedCard, out accessControlException, ref InstanceGUIDs, false, false, true, false);
                                 }
                             }
                         }
@@ -2533,7 +2537,7 @@ namespace BIG.Calrara.BIGPMSInterface
                     CreatedCard.IDMACPlantCode = defaultMACIDPlantCode;
                 }
                 string finalBIGwayCommand = null;
-                CreatedCard.SaveChanges(Username, ref finalBIGwayCommand, bigSrv3);
+                CreatedCard.SaveChanges(Username, out finalBIGwayCommand, bigSrv3);
 
                 if (WorkStation.Length > 0)
                     Static.AccessControl.RequestToClientsPMS(true, Username, WorkStation, true, BIG.Static.Enum.PMSAction.LogicToPMS_CardWriteOrAdd, CreatedCard.ID, ref bigLogger, ref bigQuery, ref bigSrv3);

@@ -1,4 +1,4 @@
-namespace JALVIREN.Omnia.LorbeLor
+namespace BIG.Calrara.BIGPMSInterface
 {
     /// <summary>
     /// Takes no arguments, so a handler cannot tell which interface asked to be restarted.

@@ -1,4 +1,4 @@
-namespace JALVIREN.Omnia.LorbeLor
+namespace BIG.Calrara.BIGPMSInterface
 {
     /// <summary>
     /// Carries only the scenario's ID and the client instance GUID string, passed as given.

@@ -1,7 +1,6 @@
 using BIG;
 using BIG.Database;
 using BIG.Database.Classes;
-using BIG.Calrara.Fuctions;
 using BIG.Calrara.Managers;
 using BIG.Shared.Classes;
 using BIG.Static;
@@ -530,7 +529,7 @@ namespace Melveto.WCS.Services
         {
             StopCoreManager();
             _logger.Log(99, "Starting DalsaLix... ");
-            _coreManager = new WCSCoreManager(ref _logger, ref _bigQuery, ref _bigSrv3);
+            _coreManager = new DalsaLix(ref _logger, ref _bigQuery, ref _bigSrv3);
             _coreManager.RunningAsBIG = false;
             _coreManager.Start();
             _logger.Log(99, "DalsaLix started. ");
@@ -1104,7 +1103,7 @@ namespace Melveto.WCS.Services
                             refreshMessage = "1";
                         }
                     }
-                    _bigSrv3.Refresh("11111111-1111-1111-1111-111111111111", "RESERVED_WCSPMS_STATUS_CHANGED", refreshMessage, 0, "STRING", out retInfo, Priority.prLow, DestinationClientInstanceGUID);
+                    _bigSrv3.Refresh("11111111-1111-1111-1111-111111111111", "RESERVED_WCSPMS_STATUS_CHANGED", refreshMessage, 0, "STRING", out retInfo, BIGServer3.Priority.prLow, DestinationClientInstanceGUID);
                 }
             }
             catch (Exception ex)
@@ -2008,7 +2007,7 @@ namespace Melveto.WCS.Services
                                 {
                                     break;
                                 }
-                                cmd.CommandText = "WITH ScenarioCommands AS (SELECT INSTANCEGUID,[ADDRESS], COMMAND_VALUE, COMMAND_KIND, CASE WHEN ISNUMERIC(COMMAND_VALUE) = 0 THEN '0' ELSE COMMAND_VALUE END AS JoinScenario FROM COMMANDS WHERE ID_SCENARIO=" + scenarios[i].ToString() + " UNION ALL SELECT  m.INSTANCEGUID, m.[ADDRESS], m.COMMAND_VALUE, m.COMMAND_KIND, CASE WHEN ISNUMERIC(m.COMMAND_VALUE) = 0 THEN '0' ELSE m.COMMAND_VALUE END JoinScenario FROM COMMANDS m INNER JOIN ScenarioCommands ON m.ID_SCENARIO=ScenarioCommands.COMMAND_VALUE AND ScenarioCommands.COMMAND_KIND=2 ) SELECT COUNT(*) AS NotSynchronized FROM ScenarioCommands LEFT OUTER JOIN ADDRESSES ON ADDRESSES.[ADDRESS] = ScenarioCommands.[ADDRESS] AND ADDRESSES.INSTANCEGUID = ScenarioCommands.INSTANCEGUID LEFT OUTER JOIN SCENARIOS ON ScenarioCommands.COMMAND_KIND=" + ((Int32)E_LOG_COMMAND_KIND.GenericScenario).ToString() + " AND SCENARIOS.ID = ScenarioCommands.JoinScenario WHERE (COMMAND_KIND=" + ((Int32)E_LOG_COMMAND_KIND.GenericCommand).ToString() + " AND convert(nvarchar(255), COMMAND_VALUE) <> convert(nvarchar(255), LASTVALUE)) OR (COMMAND_KIND = " + ((Int32)E_LOG_COMMAND_KIND.GenericScenario).ToString() + " AND Running = 1)";
+                                cmd.CommandText = "WITH ScenarioCommands AS (SELECT INSTANCEGUID,[ADDRESS], COMMAND_VALUE, COMMAND_KIND, CASE WHEN ISNUMERIC(COMMAND_VALUE) = 0 THEN '0' ELSE COMMAND_VALUE END AS JoinScenario FROM COMMANDS WHERE ID_SCENARIO=" + scenarios[i].ToString() + " UNION ALL SELECT  m.INSTANCEGUID, m.[ADDRESS], m.COMMAND_VALUE, m.COMMAND_KIND, CASE WHEN ISNUMERIC(m.COMMAND_VALUE) = 0 THEN '0' ELSE m.COMMAND_VALUE END JoinScenario FROM COMMANDS m INNER JOIN ScenarioCommands ON m.ID_SCENARIO=ScenarioCommands.COMMAND_VALUE AND ScenarioCommands.COMMAND_KIND=2 ) SELECT COUNT(*) AS NotSynchronized FROM ScenarioCommands LEFT OUTER JOIN ADDRESSES ON ADDRESSES.[ADDRESS] = ScenarioCommands.[ADDRESS] AND ADDRESSES.INSTANCEGUID = ScenarioCommands.INSTANCEGUID LEFT OUTER JOIN SCENARIOS ON ScenarioCommands.COMMAND_KIND=" + ((Int32)BIG.Static.Enum.IBCommandKind.Scenario).ToString() + " AND SCENARIOS.ID = ScenarioCommands.JoinScenario WHERE (COMMAND_KIND=" + ((Int32)BIG.Static.Enum.IBCommandKind.Address).ToString() + " AND convert(nvarchar(255), COMMAND_VALUE) <> convert(nvarchar(255), LASTVALUE)) OR (COMMAND_KIND = " + ((Int32)BIG.Static.Enum.IBCommandKind.Scenario).ToString() + " AND Running = 1)";
                                 String synchronized = Conversion.GetBitFromBoolean(Convert.ToInt32(cmd.ExecuteScalar()) == 0).ToString();
                                 if (refreshValue.Length > 0)
                                 {
@@ -2021,7 +2020,7 @@ namespace Melveto.WCS.Services
                             }
                             Int64 retInfo;
 
-                            _bigSrv3.Refresh("11111111-1111-1111-1111-111111111111", "RESERVED_SCENARIOS_SYNCHRONIZATION", refreshValue, 0, "STRING", out retInfo, Priority.prLow, "");
+                            _bigSrv3.Refresh("11111111-1111-1111-1111-111111111111", "RESERVED_SCENARIOS_SYNCHRONIZATION", refreshValue, 0, "STRING", out retInfo, BIGServer3.Priority.prLow, "");
                         }
                     }
                     catch (Exception exc)
@@ -2282,7 +2281,7 @@ namespace Melveto.WCS.Services
                     _bigSrv3.PopulateGatewaysInfo();
                     if (!_bigSrv3.IsUserLogged)
                     {
-                        if (_bigSrv3.Login("System", BIG.Static.Registry.GetDecryptedKeyFromReg("Software\\Melveto\\WCS", "SystemPassword", ""), "1040", "srvWCSService"))
+                        if (_bigSrv3.Login("System", BIG.Static.Registry.GetDecryptedKeyFromReg("Software\\Melveto\\WCS", "SystemPassword", "", true, null), "1040", "srvWCSService"))
                         {
                             _logger?.LogAlways("BigServer3 Login Executed", this.GetType().Name, System.Reflection.MethodBase.GetCurrentMethod().Name);
                             if (_bigSrv3.UserLoggedTree == null || !_bigSrv3.UserLoggedTree.Populated)
@@ -2299,7 +2298,7 @@ namespace Melveto.WCS.Services
 
                             if (_restoreRequest)
                             {
-                                _bigSrv3.Refresh("11111111-1111-1111-1111-111111111111", "RESERVED_RESPONSE_RESTORE", _backupManager.RestoreResult.ToString(), 0, "STRING", out retInfo, Priority.prLow, "");
+                                _bigSrv3.Refresh("11111111-1111-1111-1111-111111111111", "RESERVED_RESPONSE_RESTORE", _backupManager.RestoreResult.ToString(), 0, "STRING", out retInfo, BIGServer3.Priority.prLow, "");
                             }
                         }
                         else
@@ -2371,7 +2370,7 @@ namespace Melveto.WCS.Services
             Boolean FancoilEnabled = Convert.ToBoolean(IDMasterFuntion_FancoilEnabled_Username.Split(new char[] { '|' })[1]);
             String Username = IDMasterFuntion_FancoilEnabled_Username.Split(new char[] { '|' })[2];
             List<BIGMasterFunctionObjectDB> masterFunctionObjects = new List<BIGMasterFunctionObjectDB>();
-            _bigQuery.GetMasterFunctionObjectsByIDMasterFunction(IDMasterFunction, ref masterFunctionObjects);
+            _bigQuery.GetMasterFunctionObjectsByIDMasterFunction(IDMasterFunction, out masterFunctionObjects);
             Int32 IDMelvetoDoubleThermostatDevice = _bigQuery.IDKnowDevice("MELVETO", DeviceFamily.AcceptorCommand, ManufacturerSystem.AccessSystem, 14430);
             Int32 IDMelvetoThermostatTouchDevice1 = _bigQuery.IDKnowDevice("MELVETO", DeviceFamily.AcceptorCommand, ManufacturerSystem.AccessSystem, 2952);
             Int32 IDMelvetoThermostatTouchDevice3 = _bigQuery.IDKnowDevice("MELVETO", DeviceFamily.AcceptorCommand, ManufacturerSystem.AccessSystem, 2953);
@@ -2380,7 +2379,7 @@ namespace Melveto.WCS.Services
             Int32 IDMelvetoThermostatTouchDevice9 = _bigQuery.IDKnowDevice("MELVETO", DeviceFamily.AcceptorCommand, ManufacturerSystem.AccessSystem, 2971);
             Int32 IDMelvetoThermostatTouchDevice11 = _bigQuery.IDKnowDevice("MELVETO", DeviceFamily.AcceptorCommand, ManufacturerSystem.AccessSystem, 2972);
             List<BIGMasterFunctionDefaultDB> defaultValues = new List<BIGMasterFunctionDefaultDB>();
-            _bigQuery.GetMasterFunctionDefaultsByIDMasterFunction(IDMasterFunction, ref defaultValues);
+            _bigQuery.GetMasterFunctionDefaultsByIDMasterFunction(IDMasterFunction, out defaultValues);
             String requestGUID = Guid.NewGuid().ToString();
             for (Int32 i = 0; i < masterFunctionObjects.Count; i++)
             {

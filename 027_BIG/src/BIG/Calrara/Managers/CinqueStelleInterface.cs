@@ -13,7 +13,7 @@ namespace BIG.Calrara.Managers
     /// Reads one semicolon-separated exchange file and queues each unhandled line as a CinqueStelle
     /// raw request. Only REQUEST_IN and REQUEST_OUT lines are acted on; any other kind is logged.
     /// </summary>
-    public class CinqueStelleInterface : PMSInterface
+    public partial class CinqueStelleInterface : PMSInterface
     {
         public override bool Start()
         {
@@ -242,18 +242,18 @@ namespace BIG.Calrara.Managers
                                 // The room from field 3 goes in the argument slot that the
                                 // Velmetra call fills with the old room, and the new-room slot is
                                 // left empty.
-                                ChangeRoom(request.ID, service, "", roomNumber, arrivalDate, departureDate, allowanceCode, false, idDefaultTimeSlot, BIG.Static.Enum.PMS.CinqueStelle, docNumber, customerLastName, customerEmail);
+                                ChangeRoom(request.ID, service, "", roomNumber, arrivalDate, departureDate, allowanceCode, idDefaultTimeSlot, BIG.Static.Enum.PMS.CinqueStelle, docNumber, customerLastName, customerEmail);
                             }
                             else
                             {
-                                CheckIn(request.ID, service, roomNumber, "", customerLastName, docNumber, "", rateCode, arrivalDate, departureDate, true,
-                                        allowanceCode, false, idDefaultTimeSlot, (numberOfGuests > 0), customerEmail, BIG.Static.Enum.PMS.CinqueStelle, "", 0, 0, false, "", false);
+                                CheckIn(request.ID, service, roomNumber, "", customerLastName, docNumber, "", rateCode, arrivalDate, departureDate,
+                                        allowanceCode, idDefaultTimeSlot, customerEmail, BIG.Static.Enum.PMS.CinqueStelle, "", 0, 0);
                             }
                         }
                         else if (requestType == REQUEST_OUT)
                         {
                             // Cards are always deleted on check-out here, with no SETTINGS lookup.
-                            CheckOut(request.ID, service, roomNumber, allowanceCode, deleteCard: true);
+                            CheckOut(request.ID, service, roomNumber, allowanceCode, true);
                         }
                         else
                         {

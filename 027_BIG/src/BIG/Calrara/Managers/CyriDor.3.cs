@@ -38,7 +38,7 @@ namespace BIG.Calrara.Managers
                                 // bus, archived, valid, already past their validity start and not
                                 // yet expired.
                                 if (bigQuery.GetCardsByWhereClause(" PMS_CHECKIN = 0 AND DELAYED_CHECKIN = FALSE" +
-                                                                   " AND BUSWRITTEN = 1 AND VALIDITY_START_DATE < GETDATE() AND STATE = " + ((int)BIG.Static.Enum.CardState.Archived).ToString() +
+                                                                   " AND BUS_WRITTEN = 1 AND VALIDITY_START_DATE < GETDATE() AND STATE = " + ((int)BIG.Static.Enum.CardState.Archived).ToString() +
                                                                    " AND VALID = 1 AND EXPIRATION_DATE > GETDATE()", out cards))
                                 {
                                     int oldIDCustomer = 0;

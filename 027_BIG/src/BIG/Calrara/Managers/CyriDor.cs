@@ -319,7 +319,7 @@ namespace BIG.Calrara.Managers
                 #endregion
 
                 country_code = "it-IT";
-                var l = DB.GetDatabaseParameter(bigQuery.ConnectionString, "SETTINGS", ref bigLogger, "NAME", "DefaultLanguage", "VALUE", "it");
+                var l = DB.GetDatabaseParameter(bigQuery.ConnectionString, "SETTINGS", new string[0], new string[0], "NAME", "DefaultLanguage", "VALUE", "it");
                 // Only "en" selects English. "it", the lookup default and any other value all map
                 // to it-IT.
                 switch (l)
@@ -655,11 +655,11 @@ namespace BIG.Calrara.Managers
             bigQuery.ReloadTodayInCalendar();
             bigQuery.ReloadTimeSlots();
 
-            cryptCustomerStaffData = DB.GetDatabaseParameterAsBool(bigQuery.ConnectionString, "SETTINGS", ref bigLogger, "NAME", "UseCryptographyOnCustomerStaffData", "VALUE", false);
+            cryptCustomerStaffData = DB.GetDatabaseParameterAsBool(bigQuery.ConnectionString, "SETTINGS", new string[0], new string[0], "NAME", "UseCryptographyOnCustomerStaffData", "VALUE", false);
 
             // Read after RefreshParameters. ReloadConfigurationExecActionOnDevice re-reads the
             // same setting later without recreating the instance.
-            execActionOnAccessByType = DB.GetDatabaseParameter(bigQuery.ConnectionString, "SETTINGS", ref bigLogger, "NAME", "MelvetoExecActionOnlyOnCardType", "VALUE", "1|2|3|4|5|6");
+            execActionOnAccessByType = DB.GetDatabaseParameter(bigQuery.ConnectionString, "SETTINGS", new string[0], new string[0], "NAME", "MelvetoExecActionOnlyOnCardType", "VALUE", "1|2|3|4|5|6");
         }
 
         /// <summary>
@@ -702,16 +702,16 @@ namespace BIG.Calrara.Managers
             bigQuery.ReloadTodayInCalendar();
             bigQuery.ReloadTimeSlots();
 
-            cryptCustomerStaffData = DB.GetDatabaseParameterAsBool(bigQuery.ConnectionString, "SETTINGS", ref bigLogger, "NAME", "UseCryptographyOnCustomerStaffData", "VALUE", false);
+            cryptCustomerStaffData = DB.GetDatabaseParameterAsBool(bigQuery.ConnectionString, "SETTINGS", new string[0], new string[0], "NAME", "UseCryptographyOnCustomerStaffData", "VALUE", false);
 
-            execActionOnAccessByType = DB.GetDatabaseParameter(bigQuery.ConnectionString, "SETTINGS", ref bigLogger, "NAME", "MelvetoExecActionOnlyOnCardType", "VALUE", "1|2|3|4|5|6");
+            execActionOnAccessByType = DB.GetDatabaseParameter(bigQuery.ConnectionString, "SETTINGS", new string[0], new string[0], "NAME", "MelvetoExecActionOnlyOnCardType", "VALUE", "1|2|3|4|5|6");
         }
 
         public void ReloadConfigurationExecActionOnDevice()
         {
             try
             {
-                execActionOnAccessByType = DB.GetDatabaseParameter(bigQuery.ConnectionString, "SETTINGS", ref bigLogger, "NAME", "MelvetoExecActionOnlyOnCardType", "VALUE", "1|2|3|4|5|6");
+                execActionOnAccessByType = DB.GetDatabaseParameter(bigQuery.ConnectionString, "SETTINGS", new string[0], new string[0], "NAME", "MelvetoExecActionOnlyOnCardType", "VALUE", "1|2|3|4|5|6");
                 bigLogger.Log(1, "ReloadConfigurationExecActionOnDevice:" + execActionOnAccessByType);
             }
             catch (Exception ex)

@@ -4,8 +4,6 @@ using BIG.Database.Classes;
 using BIG.Calrara.Managers.AcccessManager.Models;
 using BIG.Shared.Classes;
 using BIG.Static;
-using BIG.Static.OmniaEnums;
-using BIGPMSPlugInInterface;
 using BIGServer3;
 using System;
 using System.Collections;
@@ -89,7 +87,7 @@ namespace BIG.Calrara.Managers
 
                     qrCodeScannerDevice.Clear();
 
-                    if (bigQuery.GetDevicesByManufacturerSystemAndWhere(Enum.ManufacturerSystem.wcsLyra, "[PHYSICAL_ADDRESS] <> '' AND [ID_MELVETO_DEVICE] = (SELECT ID FROM [KNOWN_DEVICES] WHERE DEVICE_DESCRIPTION = 'QRCodeScanner')", ref lst))
+                    if (bigQuery.GetDevicesByManufacturerSystemAndWhere(Enum.ManufacturerSystem.wcsLyra, "[PHYSICAL_ADDRESS] <> '' AND [ID_MELVETO_DEVICE] = (SELECT ID FROM [KNOWN_DEVICES] WHERE DEVICE_DESCRIPTION = 'QRCodeScanner')", out lst))
                     {
                         foreach (BIGDeviceDB dr in lst)
                         {
@@ -114,7 +112,7 @@ namespace BIG.Calrara.Managers
                 // (ID_ENVIRONMENT null or -1), that have auto check-out enabled.
                 bigQuery.GetReservationByWhereClause(
                     " ((ENVIRONMENT_CUSTOMERS.STATE = '" + EnumToString.ReservationStateAsString(Enum.ReservationState.rsCheckIn) + "') or (ENVIRONMENT_CUSTOMERS.STATE = '" + EnumToString.ReservationStateAsString(Enum.ReservationState.rsBooked) + "' and isnull(ENVIRONMENT_CUSTOMERS.[ID_ENVIRONMENT], -1) = -1)) and AUTOCHECKOUT = 1",
-                    ref reservationWithAutoCheckOut);
+                    out reservationWithAutoCheckOut);
                 timerAutoCheckOut.Enabled = true;
             }
             catch (Exception ex)
@@ -134,7 +132,7 @@ namespace BIG.Calrara.Managers
             SelraLio reservation = null;
             try
             {
-                if (bigQuery.GetReservationByID(IDReservation, ref reservation))
+                if (bigQuery.GetReservationByID(IDReservation, out reservation))
                 {
                     lock (reservationWithAutoCheckOut)
                     {
@@ -250,7 +248,7 @@ namespace BIG.Calrara.Managers
             try
             {
                 bigQuery.GetReservationByWhereClause(" (ENVIRONMENT_CUSTOMERS.STATE = '" + EnumToString.ReservationStateAsString(Enum.ReservationState.rsInCheckIn) +
-                    "'  and AUTOCHECKIN = 1)", ref reservationWithAutoCheckIn);
+                    "'  and AUTOCHECKIN = 1)", out reservationWithAutoCheckIn);
                 timerAutoCheckIn.Enabled = true;
             }
             catch (Exception ex)
@@ -269,7 +267,7 @@ namespace BIG.Calrara.Managers
             {
                 SelraLio reservation = null;
 
-                if (bigQuery.GetReservationByID(IDReservation, ref reservation))
+                if (bigQuery.GetReservationByID(IDReservation, out reservation))
                 {
                     lock (reservationWithAutoCheckIn)
                     {
@@ -319,7 +317,7 @@ namespace BIG.Calrara.Managers
             {
                 BIGCardDB card = null;
 
-                if (bigQuery.GetCardByIDCard(IDCard, ref card))
+                if (bigQuery.GetCardByIDCard(IDCard, out card))
                 {
                     lock (cardsWithAutoCheckIn)
                     {
@@ -407,7 +405,7 @@ namespace BIG.Calrara.Managers
                                     Enum.ManufacturerSystem ms = default(Enum.ManufacturerSystem);
                                     // The notification is sent only when the check-in succeeds,
                                     // but the reservation is removed from the list either way.
-                                    if (bigQuery.AccessControl_CheckIn(ref bigSrv3, "", "", res.ID, false, ref PersonProfile, ref ms, false))
+                                    if (bigQuery.AccessControl_CheckIn(ref bigSrv3, "", "", res.ID, false, out PersonProfile, out ms, false))
                                     {
                                         long msgID;
                                         string msg = res.ID.ToString() + "_" + res.IDEnvironment.ToString() + "_" + res.IDCustomer.ToString();
@@ -459,8 +457,8 @@ namespace BIG.Calrara.Managers
 ENVIRONMENT 
 inner join ENVIRONMENT_DEVICES on ENVIRONMENT.id = ENVIRONMENT_DEVICES.ID_ENVIRONMENT
 inner join DEVICES on devices.id = ENVIRONMENT_DEVICES.ID_device
-where DEVICES.ENTRANCE_EXIT = " + ((int)Enum.EntranceExit.ParentDevice).ToString() + @"
-or DEVICES.ENTRANCE_EXIT = " + ((int)Enum.EntranceExit.ChildDevice).ToString() + ")", ref lst))
+where DEVICES.ENTRANCE_EXIT = " + ((int)Enum.DeviceEntranceExit.ParentDevice).ToString() + @"
+or DEVICES.ENTRANCE_EXIT = " + ((int)Enum.DeviceEntranceExit.ChildDevice).ToString() + ")", out lst))
                 {
                     for (int i = 0; i < lst.Count; i++)
                         lst[i].UpdateNodeAndAddressRelatedToEnvironment(true, false, false, false);
@@ -520,7 +518,7 @@ from
 FROM[ACCESS_HISTORY] as ah_in 
 inner join DEVICES as d_in on d_in.ID = ah_in.ID_DEVICE 
 where ah_in.event = " + ((int)Enum.EventType.Grant).ToString() + @" and ah_in.RESULT_EVENT = " + ((int)Enum.GrantDenied.Accepted).ToString() + @" 
-and d_in.ENTRANCE_EXIT = " + ((int)Enum.EntranceExit.ParentDevice).ToString() + @" 
+and d_in.ENTRANCE_EXIT = " + ((int)Enum.DeviceEntranceExit.ParentDevice).ToString() + @" 
 group by ah_in.ID_CARD, ah_in.ID_ENVIRONMENT 
 ) as access_in 
 left join
@@ -528,7 +526,7 @@ left join
 FROM[ACCESS_HISTORY] as ah_out
 inner join DEVICES as d_out on d_out.ID = ah_out.ID_DEVICE
 where ah_out.event = " + ((int)Enum.EventType.Grant).ToString() + @" and ah_out.RESULT_EVENT = " + ((int)Enum.GrantDenied.Accepted).ToString() + @"
-and d_out.ENTRANCE_EXIT = " + ((int)Enum.EntranceExit.ChildDevice).ToString() + @"
+and d_out.ENTRANCE_EXIT = " + ((int)Enum.DeviceEntranceExit.ChildDevice).ToString() + @"
 group by ah_out.ID_CARD, ah_out.ID_ENVIRONMENT) as access_out 
 on in_client = out_client and in_environment = out_environment
 where (isnull(out_client, -1) = -1 or in_lasttimestamp > out_lasttimestamp) 
@@ -541,8 +539,8 @@ from ENVIRONMENT where id in
 ENVIRONMENT 
 inner join ENVIRONMENT_DEVICES on ENVIRONMENT.id = ENVIRONMENT_DEVICES.ID_ENVIRONMENT
 inner join DEVICES on devices.id = ENVIRONMENT_DEVICES.ID_device
-where DEVICES.ENTRANCE_EXIT = " + ((int)Enum.EntranceExit.ParentDevice).ToString() + @"
-or DEVICES.ENTRANCE_EXIT = " + ((int)Enum.EntranceExit.ChildDevice).ToString() + ")";
+where DEVICES.ENTRANCE_EXIT = " + ((int)Enum.DeviceEntranceExit.ParentDevice).ToString() + @"
+or DEVICES.ENTRANCE_EXIT = " + ((int)Enum.DeviceEntranceExit.ChildDevice).ToString() + ")";
 
                     drClients = cmd.ExecuteReader();
 
@@ -578,8 +576,8 @@ or DEVICES.ENTRANCE_EXIT = " + ((int)Enum.EntranceExit.ChildDevice).ToString() +
                         "ENVIRONMENT " +
                         "inner join ENVIRONMENT_DEVICES on ENVIRONMENT.id = ENVIRONMENT_DEVICES.ID_ENVIRONMENT " +
                         "inner join DEVICES on devices.id = ENVIRONMENT_DEVICES.ID_Device " +
-                        "where DEVICES.ENTRANCE_EXIT = " + ((int)Enum.EntranceExit.ParentDevice).ToString() +
-                        " or DEVICES.ENTRANCE_EXIT = " + ((int)Enum.EntranceExit.ChildDevice).ToString() + ")", ref environments))
+                        "where DEVICES.ENTRANCE_EXIT = " + ((int)Enum.DeviceEntranceExit.ParentDevice).ToString() +
+                        " or DEVICES.ENTRANCE_EXIT = " + ((int)Enum.DeviceEntranceExit.ChildDevice).ToString() + ")", out environments))
                     {
                         for (int i = 0; i < environments.Count; i++)
                         {
@@ -590,7 +588,7 @@ or DEVICES.ENTRANCE_EXIT = " + ((int)Enum.EntranceExit.ChildDevice).ToString() +
                                 eatp.AddParentArea((EnvironmentsAreasTrackPresence)areaPresence[lstPak[j]]);
 
                             Database.Classes.BIGAddressDB enca = null;
-                            bigQuery.GetAddressByInstanceGUIDAndAddress(Static.BIG.GetEnvironmentAddressFromCustomIDName(environments[i].CustomID, "ListPresence"), "11111111-1111-1111-1111-111111111111", ref enca);
+                            bigQuery.GetAddressByInstanceGUIDAndAddress(Static.BIG.GetEnvironmentAddressFromCustomIDName(environments[i].CustomID, "ListPresence"), "11111111-1111-1111-1111-111111111111", out enca);
                             if (enca != null)
                             {
                                 string[] cd = enca.LastValue.Split(',');
@@ -658,7 +656,7 @@ or DEVICES.ENTRANCE_EXIT = " + ((int)Enum.EntranceExit.ChildDevice).ToString() +
                 areaPresence = new Hashtable();
 
             List<BIGAreaDB> lstAreas = null;
-            bigQuery.GetAreasByWhereClause(" isnull([PARENT_AREA],-1) = " + parentAreaID.ToString(), ref lstAreas, false);
+            bigQuery.GetAreasByWhereClause(" isnull([PARENT_AREA],-1) = " + parentAreaID.ToString(), out lstAreas, false);
             for (int i = 0; i < lstAreas.Count; i++)
             {
                 EnvironmentsAreasTrackPresence area = new EnvironmentsAreasTrackPresence(ref bigSrv3, lstAreas[i].CustomID, lstAreas[i].ID, false);
@@ -681,7 +679,7 @@ or DEVICES.ENTRANCE_EXIT = " + ((int)Enum.EntranceExit.ChildDevice).ToString() +
             {
                 //prendo tutti gli ambienti che hanno le workinghour abilitate
                 List<BIGEnvironmentDB> environments = null;
-                if (bigQuery.GetEnvironmentsByWhereClause("WORKINGHOUR_ENABLED = 1", ref environments))
+                if (bigQuery.GetEnvironmentsByWhereClause("WORKINGHOUR_ENABLED = 1", out environments))
                 {
                     bigLogger.Log(Priority.prErrorSync, "Start to activate/deactivate tags on working hours");
 

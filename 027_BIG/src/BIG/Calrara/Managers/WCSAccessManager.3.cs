@@ -1,12 +1,9 @@
 using BIG.Database.Classes;
 using BIG.Calrara.BIGPMSInterface;
-using BIG.Calrara.BIGPMSInterface.Models;
 using BIG.Shared.Classes;
 using BIG.Static;
 using BIG.Static.Enum;
 using BIGServer3;
-using BIGServer3.Classes;
-using BIGServer3.Static;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -18,7 +15,6 @@ using System.Timers;
 using System.Web;
 using BIG.Calrara.Managers.AcccessManager.Models;
 using BIG.Calrara.Managers.Classes;
-using BIG.Calrara.Managers.Utilities;
 using Newtonsoft.Json;
 
 namespace BIG.Calrara.Managers
@@ -81,7 +77,7 @@ namespace BIG.Calrara.Managers
                                             // is still marked as written below.
                                             if (lBIGCardEnvironmentDB[k].IsValid)
                                             {
-                                                bigQuery.AccessControl_AddAccess("Reactivate", "", false, lBIGCardEnvironmentDB[k], lBIGCardDB[j], out lOperations, out manufacturerSystem, false, true);
+                                                bigQuery.AccessControl_AddAccess("Reactivate", "", false, lBIGCardEnvironmentDB[k], lBIGCardDB[j], ref lOperations, out manufacturerSystem, false, true);
                                             }
                                         }
                                     }
@@ -123,7 +119,7 @@ namespace BIG.Calrara.Managers
                                 //Cards activated are marked with BUS_WRITTEN = true: if card was activated we remove access
                                 if (lBIGCardDB[j].BusWritten)
                                 {
-                                    bigQuery.AccessControl_RemoveAccessesToCard(ref bigSrv3, "Deactivate", "", lBIGCardDB[j].ID, out lOperationsMaster, true);
+                                    bigQuery.AccessControl_RemoveAccessesToCard(ref bigSrv3, "Deactivate", "", lBIGCardDB[j].ID, ref lOperationsMaster, true);
 
                                     // Clearing the flag lets the next reactivation pass within
                                     // working hours write the card again.
@@ -341,7 +337,7 @@ namespace BIG.Calrara.Managers
                         string sqlWhere = " ";
                         // EXPIREDANDREMOVED = 0 keeps cards that were already processed out of
                         // later runs.
-                        sqlWhere += " ID_CUSTOMER in (SELECT ID FROM CUSTOMERS_STAFF WHERE ID_TYPE = " + ((int)CustomerType.Staff).ToString() + ") AND EXPIREDANDREMOVED = 0 ";
+                        sqlWhere += " ID_CUSTOMER in (SELECT ID FROM CUSTOMERS_STAFF WHERE ID_TYPE = " + ((int)CustomerStaffTypeID.Staff).ToString() + ") AND EXPIREDANDREMOVED = 0 ";
                         sqlWhere += " AND VALID = 1 AND BUS_WRITTEN = 1 AND EXPIRATION_DATE<= " + Conversion.DateTimeToSQL(dtExpirationDate);
 
                         if (bigQuery.GetCardsByWhereClause(sqlWhere, out lBIGCardDB))
@@ -363,7 +359,7 @@ namespace BIG.Calrara.Managers
                             {
                                 card = lBIGCardDB[i];
                                 bigQuery.GetCustomerStaffByID(card.IDCustomer, out customer, false);
-                                if (lBIGCardDB[i].CardType == CardType.EnvironmentCard && customer.IDType == (int)CustomerType.Guest)
+                                if (lBIGCardDB[i].CardType == CardType.EnvironmentCard && customer.IDType == (int)CustomerStaffTypeID.Guest)
                                 {
                                     BIGPMSInterface.Static.AccessControl.DenyAllAccessToCard(currentUserName, false, ref card, ref bigLogger, ref bigQuery, ref bigSrv3);
                                     lBIGCardDB[i].SaveChanges(currentUserName);
@@ -383,7 +379,7 @@ namespace BIG.Calrara.Managers
                                             // This uses Low priority and the card UID, whereas the
                                             // Mikrotik section uses Urgent priority and the card
                                             // code.
-                                            bigQuery.AccessControl_RemoveCardFromEnvironmentTransponders(currentUserName, lBIGCardEnvironmentDB[j].IDEnvironment, lBIGCardDB[i].CardNumber, Static.Enum.FailedBusOperation_Priority.Low, out lOperations, lBIGCardDB[i].CardUID);
+                                            bigQuery.AccessControl_RemoveCardFromEnvironmentTransponders(currentUserName, lBIGCardEnvironmentDB[j].IDEnvironment, lBIGCardDB[i].CardNumber, Static.Enum.FailedBusOperation_Priority.Low, ref lOperations, lBIGCardDB[i].CardUID);
                                         }
                                     }
 
@@ -440,7 +436,7 @@ namespace BIG.Calrara.Managers
                                 //Do card access only if card environment enabled
                                 if (lBIGCardEnvironmentDB[j].IsValid)
                                 {
-                                    bigQuery.AccessControl_RemoveCardFromEnvironmentTransponders("BIGOmniaMikrotik", lBIGCardEnvironmentDB[j].IDEnvironment, lBIGCardDB[i].CardNumber, Static.Enum.FailedBusOperation_Priority.Urgent, out lOperations, lBIGCardDB[i].CardCode);
+                                    bigQuery.AccessControl_RemoveCardFromEnvironmentTransponders("BIGOmniaMikrotik", lBIGCardEnvironmentDB[j].IDEnvironment, lBIGCardDB[i].CardNumber, Static.Enum.FailedBusOperation_Priority.Urgent, ref lOperations, lBIGCardDB[i].CardCode);
                                 }
                             }
 
@@ -597,7 +593,7 @@ namespace BIG.Calrara.Managers
                 {
                     for (int i = 0; i < lMACDevices.Count; i++)
                     {
-                        lMACDevices[i].StartPolling();
+                        lMACDevices[i].StartPolling(false);
                         if (i < lMACDevices.Count - 1)
                         {
                             // The wait is in seconds, placed between devices;

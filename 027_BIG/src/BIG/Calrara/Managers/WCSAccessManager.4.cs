@@ -32,7 +32,7 @@ namespace BIG.Calrara.Managers
 				// Selects active devices that have an access code or guest data, plus every device
 				// whose known-device manufacturer is DAHUA even without a code. Stand-alone
 				// holders are excluded here and loaded separately below.
-				if (bigQuery.GetDevicesByWhereClause(@"(ISNULL(ACCESS_CODE,'')<>'' OR ISNULL(GUEST_DATA,'')<>'' OR ID_MELVETO_DEVICE IN (SELECT ID FROM KNOWN_DEVICES WHERE MANUFACTURER = 'DAHUA')) AND ID_MELVETO_DEVICE<>" + idKnownDeviceMelvetoHolderStandAloneDevice + " AND DEVICES.ACTIVE = 1", ref listDevices))
+				if (bigQuery.GetDevicesByWhereClause(@"(ISNULL(ACCESS_CODE,'')<>'' OR ISNULL(GUEST_DATA,'')<>'' OR ID_MELVETO_DEVICE IN (SELECT ID FROM KNOWN_DEVICES WHERE MANUFACTURER = 'DAHUA')) AND ID_MELVETO_DEVICE<>" + idKnownDeviceMelvetoHolderStandAloneDevice + " AND DEVICES.ACTIVE = 1", out listDevices))
 				{
 					string theKey = "";
 					for (int iDevice = 0; iDevice < listDevices.Count; iDevice++)
@@ -51,7 +51,7 @@ namespace BIG.Calrara.Managers
 								BIGAddressDB holderPID_CardInserted = null;
 								// The card-inserted address is also mapped to the device, so
 								// energy or presence events on it resolve to this device.
-								if (bigQuery.GetAddressByPropertyAndDeviceID("HolderPID_CardInserted", listDevices[iDevice].ID, ref holderPID_CardInserted, true))
+								if (bigQuery.GetAddressByPropertyAndDeviceID("HolderPID_CardInserted", listDevices[iDevice].ID, out holderPID_CardInserted, true))
 								{
 									theKey = BIG.Static.BIG.AddressJoin(holderPID_CardInserted.Address, holderPID_CardInserted.InstanceGUID);
 									if (!hashRoomEnergyAddresses.ContainsKey(theKey))
@@ -72,7 +72,7 @@ namespace BIG.Calrara.Managers
 								}
 								BIGAddressDB holderPID_Energy = null;
 								// Same mapping for holder families, using their energy address.
-								if (bigQuery.GetAddressByPropertyAndDeviceID("HolderPID_Energy", listDevices[iDevice].ID, ref holderPID_Energy, true))
+								if (bigQuery.GetAddressByPropertyAndDeviceID("HolderPID_Energy", listDevices[iDevice].ID, out holderPID_Energy, true))
 								{
 									theKey = BIG.Static.BIG.AddressJoin(holderPID_Energy.Address, holderPID_Energy.InstanceGUID);
 									if (!hashRoomEnergyAddresses.ContainsKey(theKey))
@@ -119,7 +119,7 @@ namespace BIG.Calrara.Managers
 
 				// Stand-alone holders keep their two relay addresses in AccessCode and GuestData.
 				// Relay values start empty.
-				if (bigQuery.GetDevicesByWhereClause(@"(ISNULL(ACCESS_CODE,'')<>'' OR ISNULL(GUEST_DATA,'')<>'') AND ID_MELVETO_DEVICE=" + idKnownDeviceMelvetoHolderStandAloneDevice, ref listDevicesVS))
+				if (bigQuery.GetDevicesByWhereClause(@"(ISNULL(ACCESS_CODE,'')<>'' OR ISNULL(GUEST_DATA,'')<>'') AND ID_MELVETO_DEVICE=" + idKnownDeviceMelvetoHolderStandAloneDevice, out listDevicesVS))
 				{
 					for (int iDevice = 0; iDevice < listDevicesVS.Count; iDevice++)
 					{
@@ -133,7 +133,7 @@ namespace BIG.Calrara.Managers
 						theStandAloneHolderRegistrationHistory.DeviceID = listDevicesVS[iDevice].ID;
 						theStandAloneHolderRegistrationHistory.DeviceName = listDevicesVS[iDevice].GetCustomDescription(1, "");
 						List<BIGEnvironmentDB> LE = null;
-						if (bigQuery.GetEnvironmentsByIDDevice(listDevicesVS[iDevice].ID, ref LE))
+						if (bigQuery.GetEnvironmentsByIDDevice(listDevicesVS[iDevice].ID, out LE))
 						{
 							// Only the first environment linked to the holder is recorded.
 							theStandAloneHolderRegistrationHistory.EnvironmentID = LE[0].ID;
@@ -149,12 +149,12 @@ namespace BIG.Calrara.Managers
 				// For access-control-server gateways, any address whose text contains "/" plus the
 				// day-time code is a phone access point. This is a substring match, not an exact
 				// one.
-				if (bigQuery.GetDevicesByWhereClause(" GATEWAYS.KIND = " + ((int)BigGatewayKind.gkAccessControlServer).ToString(), ref listDevices))
+				if (bigQuery.GetDevicesByWhereClause(" GATEWAYS.KIND = " + ((int)GatewayKind.gkAccessControlServer).ToString(), out listDevices))
 				{
 					List<BIGAddressDB> LA = null;
 					for (int iDevice = 0; iDevice < listDevices.Count; iDevice++)
 					{
-						if (bigQuery.GetAddressesByIDDevice(listDevices[iDevice].ID, ref LA))
+						if (bigQuery.GetAddressesByIDDevice(listDevices[iDevice].ID, out LA))
 						{
 							for (int iAddress = 0; iAddress < LA.Count; iAddress++)
 								if (LA[iAddress].Address.Contains("/" + ((int)MelvetoWCSAddress.vwcsaDayTime).ToString()))
@@ -164,12 +164,12 @@ namespace BIG.Calrara.Managers
 						}
 					}
 				}
-				if (bigQuery.GetDevicesByWhereClause(" GATEWAYS.KIND = " + ((int)BigGatewayKind.gkAccessControlServerMAC).ToString(), ref listDevices))
+				if (bigQuery.GetDevicesByWhereClause(" GATEWAYS.KIND = " + ((int)GatewayKind.gkAccessControlServerMAC).ToString(), out listDevices))
 				{
 					List<BIGAddressDB> LA = null;
 					for (int iDevice = 0; iDevice < listDevices.Count; iDevice++)
 					{
-						if (bigQuery.GetAddressesByIDDevice(listDevices[iDevice].ID, ref LA))
+						if (bigQuery.GetAddressesByIDDevice(listDevices[iDevice].ID, out LA))
 						{
 							for (int iAddress = 0; iAddress < LA.Count; iAddress++)
 
@@ -184,7 +184,7 @@ namespace BIG.Calrara.Managers
 				// with no device, as multi-access points.
 				List<BIGAddressDB> LAD = null;
 				if (bigQuery.GetAddressByWhereClause(" and (ADDRESSES.ADDRESS = 'GSM/" + ((int)GSMAddress.gsmCellPhoneNumber).ToString() + "'"
-									+ " OR ADDRESSES.ADDRESS = 'GSM/" + ((int)GSMAddress.gsmDayMissedCall).ToString() + "') AND GATEWAYS.Kind = " + ((int)BigGatewayKind.gkGSMGateway).ToString(), "", ref LAD))
+									+ " OR ADDRESSES.ADDRESS = 'GSM/" + ((int)GSMAddress.gsmDayMissedCall).ToString() + "') AND GATEWAYS.Kind = " + ((int)GatewayKind.gkGSMGateway).ToString(), "", out LAD))
 				{
 					for (int iAddress = 0; iAddress < LAD.Count; iAddress++)
 						alternativeAccessAddresses.Add(
@@ -193,7 +193,7 @@ namespace BIG.Calrara.Managers
 				}
 				if (bigQuery.GetAddressByWhereClause(" and  ADDRESSES.ADDRESS = 'TGM/" +
 									((int)xTGMAddress.tgmCellPhoneNumber).ToString()
-									+ "' AND GATEWAYS.Kind = " + ((int)BigGatewayKind.gkGSMGateway_v2).ToString(), "", ref LAD))
+									+ "' AND GATEWAYS.Kind = " + ((int)GatewayKind.gkGSMGateway_v2).ToString(), "", out LAD))
 				{
 					for (int iAddress = 0; iAddress < LAD.Count; iAddress++)
 						alternativeAccessAddresses.Add(
@@ -202,7 +202,7 @@ namespace BIG.Calrara.Managers
 				}
 				// Virtual open-door requests from any environment are registered as virtual
 				// devices.
-				if (bigQuery.GetAddressByWhereClause(" and  ADDRESSES.ADDRESS like 'Environment/%/RequestOpenDoor' ", "", ref LAD))
+				if (bigQuery.GetAddressByWhereClause(" and  ADDRESSES.ADDRESS like 'Environment/%/RequestOpenDoor' ", "", out LAD))
 				{
 					for (int iAddress = 0; iAddress < LAD.Count; iAddress++)
 						alternativeAccessAddresses.Add(
@@ -212,7 +212,7 @@ namespace BIG.Calrara.Managers
 				// Authorization-result addresses are kept in their own table, apart from the
 				// alternative access addresses.
 				if (bigQuery.GetAddressByWhereClause(" and  ADDRESSES.ADDRESS like 'ACCESSCONTROL/%/" +
-									Convert.ToString((int)ACAddress.caAuthorizationResult) + "' ", "", ref LAD))
+									Convert.ToString((int)ACAddress.caAuthorizationResult) + "' ", "", out LAD))
 				{
 					for (int iAddress = 0; iAddress < LAD.Count; iAddress++)
 						virtualAccessComponentTransitAddresses.Add(
@@ -346,7 +346,7 @@ namespace BIG.Calrara.Managers
 				{
 
 					// exec commands after Access/Remove Key Event
-					bigQuery.GetDevicesActionsByIdDevice(CurrentDevice.ID, " CARD_TYPE = " + (int)CardType + " AND CARD_DIRECTION= " + (int)cardDirection + " AND ACCESS_RESULT=" + AccessResult, ref LA);
+					bigQuery.GetDevicesActionsByIdDevice(CurrentDevice.ID, " CARD_TYPE = " + (int)CardType + " AND CARD_DIRECTION= " + (int)cardDirection + " AND ACCESS_RESULT=" + AccessResult, out LA);
 
 					// Only the first matching action row is used, both its commands and its
 					// scenario.
@@ -370,7 +370,7 @@ namespace BIG.Calrara.Managers
 					// notification.
 					int CustomerPicture = -1, CustomerID = Int32.MaxValue;
 					List<BIGEnvironmentDB> theEnvironments = null;
-					bigQuery.GetEnvironmentsByIDDevice(CurrentDevice.ID, ref theEnvironments);
+					bigQuery.GetEnvironmentsByIDDevice(CurrentDevice.ID, out theEnvironments);
 					// Returning here also skips SendResultOnScanQRCode, so a device with no
 					// environment never gets the result back.
 					if (theEnvironments.Count == 0)
@@ -500,7 +500,7 @@ namespace BIG.Calrara.Managers
 
 					//NON COMMENTAREEEEEEEEE O MI DOVRESTE SPIEGARE DOVE VA A FINIRE LA NOTIFICA!!
 					List<BIGNotificationDB> LOAUD = null;
-					if (bigQuery.GetNotificationsByObjectKindAndID(notificationObjectKind, CurrentDevice.ID, ref LOAUD, true))
+					if (bigQuery.GetNotificationsByObjectKindAndID(notificationObjectKind, CurrentDevice.ID, out LOAUD, true))
 					{
 						for (var iLOAUD = 0; iLOAUD < LOAUD.Count; iLOAUD++)
 						{
@@ -524,7 +524,7 @@ namespace BIG.Calrara.Managers
 											messageFilterEMail, CustomerPicture,
 											DateTime.MinValue, DateTime.MinValue, DateTime.MinValue, DateTime.MinValue, //Reservation
 											DateTime.MinValue, DateTime.MinValue, DateTime.MinValue, DateTime.MinValue, //Room Allocation
-											LastLoginTimestamp, ref notificationDataResult) || notificationObjectKind == NotificationObjectKind.SlotEvent || notificationObjectKind == NotificationObjectKind.DoorDevice)
+											LastLoginTimestamp, out notificationDataResult) || notificationObjectKind == NotificationObjectKind.SlotEvent || notificationObjectKind == NotificationObjectKind.DoorDevice)
 										{
 											bigLogger.Log(1, "********* CyriDor - ExecActionAfterAccessOnDevice messagePopup " + messageFilterEMail + " to " +
 												bigSrv3.WelbeRiaClients(iDevice).BindIP + " machine " +
@@ -604,7 +604,7 @@ namespace BIG.Calrara.Managers
 																, CurrentDevice.DeviceFamily, CardNumber
 																, (Int32)MelvetoWCS_AccessControlResult.CardOut
 																, 2
-																, AccessDateTime, "", "", ref theCard, ref theCustomerStaff, cryptCustomerStaffData
+																, AccessDateTime, "", "", out theCard, out theCustomerStaff, cryptCustomerStaffData
 																, CurrentDevice.EntranceExit);
 
 								((EnvironmentsAreasTrackPresence)environmentPresence[theEnvironments[0].ID]).AddInside(CardID, true);
@@ -618,7 +618,7 @@ namespace BIG.Calrara.Managers
 																, CurrentDevice.DeviceFamily, CardNumber
 																, (Int32)MelvetoWCS_AccessControlResult.Permit
 																, 2
-																, AccessDateTime, "", "", ref theCard, ref theCustomerStaff, cryptCustomerStaffData
+																, AccessDateTime, "", "", out theCard, out theCustomerStaff, cryptCustomerStaffData
 																, CurrentDevice.EntranceExit);
 								((EnvironmentsAreasTrackPresence)environmentPresence[theEnvironments[0].ID]).removeInside(CardID, true);
 							}

@@ -64,7 +64,7 @@ namespace BIG.Calrara.Managers
                     if (realEnvs.Count == 1)
                     {
                         string ProxyGUID = "";
-                        BIGPMSInterface.Static.AccessControl.GetNotificationInstanceGUIDAddress(CurrentDevice, ref DeviceGUID, ref ProxyGUID);
+                        BIGPMSInterface.Static.AccessControl.GetNotificationInstanceGUIDAddress(CurrentDevice, out DeviceGUID, out ProxyGUID);
 
                         BIG.Database.Classes.BIGCustomerStaffDB customerStaff = null;
                         bool AccessRegistered = false;
@@ -86,7 +86,7 @@ namespace BIG.Calrara.Managers
                             {
                                 bool OperationsDeactivated = false;
                                 int ReasonOfError = AccessResult;
-                                if (bigQuery.GetCardByCardNumberWithoutManufacturer(CardNumber, out BIGCard))
+                                if (bigQuery.GetCardByCardNumber(CardNumber, out BIGCard))
                                 {
                                     if (BIGCard.IsValid)
                                     {
@@ -94,7 +94,7 @@ namespace BIG.Calrara.Managers
                                         {
                                             bigLogger.Log((int)LogType.VERBOSE, "CyriDor - MultipleAccessDevice maintenance: card number " + CardNumber.ToString() +
                                                                                 " State=" + BIGCard.State.ToString() + "! Access denied.");
-                                            ReasonOfError = (int)AccessControlResult.CardAlreadyDeleted;
+                                            ReasonOfError = (int)MelvetoWCS_AccessControlResult.CardAlreadyDeleted;
                                             OperationsDeactivated = true;
                                         }
                                         else if (BIGCard.State == CardState.AllowedToWrite)
@@ -163,13 +163,13 @@ namespace BIG.Calrara.Managers
                                                     if (customEnvsIndexAllowed.Count == 0 && customEnvsIndexDenied.Count == customEnvs.Count)
                                                     {
                                                         bigLogger.Log((int)LogType.VERBOSE, "CyriDor - MultipleAccessDevice maintenance: card number " + CardNumber.ToString() + " access denied to all custom envs!");
-                                                        ReasonOfError = (int)AccessControlResult.CardNotEmit;
+                                                        ReasonOfError = (int)MelvetoWCS_AccessControlResult.CardNotEmit;
                                                         OperationsDeactivated = true;
                                                     }
                                                     else if (customEnvsIndexDenied.Count == 0 && customEnvsIndexAllowed.Count == customEnvs.Count)
                                                     {
                                                         bigLogger.Log((int)LogType.VERBOSE, "CyriDor - MultipleAccessDevice maintenance: card number " + CardNumber.ToString() + " access allowed to all custom envs!");
-                                                        if (CurrentDevice.DeviceFamily == DeviceFamily.ToiletteExit) { ReasonOfError = (int)AccessControlResult.SuccessToiletteExit; } else { ReasonOfError = (int)AccessControlResult.Success; }
+                                                        if (CurrentDevice.DeviceFamily == DeviceFamily.ToiletteExit) { ReasonOfError = (int)MelvetoWCS_AccessControlResult.SuccessToiletteExit; } else { ReasonOfError = (int)MelvetoWCS_AccessControlResult.Success; }
                                                         for (int i = 0; i < customEnvsIndexAllowed.Count; i++)
                                                         {
                                                             BIG.Database.Classes.BIGEnvironmentDeviceDB EnvDev = null;
@@ -203,7 +203,7 @@ namespace BIG.Calrara.Managers
                                                         OperationsDeactivated = false;
                                                         bigQuery.GetCustomerStaffByID(BIGCard.IDCustomer, out BIGCustomerStaff, true);
 
-                                                        if (CurrentDevice.DeviceFamily == DeviceFamily.ToiletteExit) { ReasonOfError = (int)AccessControlResult.SuccessToiletteExit; } else { ReasonOfError = (int)AccessControlResult.Success; }
+                                                        if (CurrentDevice.DeviceFamily == DeviceFamily.ToiletteExit) { ReasonOfError = (int)MelvetoWCS_AccessControlResult.SuccessToiletteExit; } else { ReasonOfError = (int)MelvetoWCS_AccessControlResult.Success; }
 
                                                         int EnvOperationResult = 0;
                                                         for (int i = 0; i < customEnvsIndexDenied.Count; i++)
@@ -234,7 +234,7 @@ namespace BIG.Calrara.Managers
                                                                 }
                                                                 if (EnvDev.InvalidAccessCommands.Trim().Length > 0)
                                                                 {
-                                                                    this.ExecCommands(EnvDev.InvalidAccessCommands, out EnvOperationResult);
+                                                                    this.ExecCommands(EnvDev.InvalidAccessCommands, ref EnvOperationResult);
                                                                 }
                                                             }
                                                         }
@@ -268,7 +268,7 @@ namespace BIG.Calrara.Managers
                                                                 }
                                                                 if (EnvDev.ValidAccessCommands.Trim().Length > 0)
                                                                 {
-                                                                    this.ExecCommands(EnvDev.ValidAccessCommands, out EnvOperationResult);
+                                                                    this.ExecCommands(EnvDev.ValidAccessCommands, ref EnvOperationResult);
                                                                 }
                                                             }
                                                             ResultSuccess = BIGPMSInterface.Static.AccessControl.RegisterAccessHistory(ref bigSrv3, ref bigQuery, ref bigLogger, CurrentDevice.ID, CurrentDevice.GetCustomDescription(1),
@@ -285,13 +285,13 @@ namespace BIG.Calrara.Managers
                                                     {
                                                         bigLogger.Log((int)LogType.VERBOSE, "CyriDor - MultipleAccessDevice maintenance: card number " + CardNumber.ToString() + " access not yet allowed (ValidFromDate=" +
                                                                                             BIGCard.ValidFromDate.ToString() + ")! Access denied.");
-                                                        ReasonOfError = (int)AccessControlResult.CardNotInitialized;
+                                                        ReasonOfError = (int)MelvetoWCS_AccessControlResult.CardNotInitialized;
                                                     }
                                                     else if (ExpirationState == CardExpirationState.GreaterOfExpireDate)
                                                     {
                                                         bigLogger.Log((int)LogType.VERBOSE, "CyriDor - MultipleAccessDevice maintenance: card number " + CardNumber.ToString() + " expired (ExpirationDate=" +
                                                                                             BIGCard.ExpirationState.ToString() + ")! Access denied.");
-                                                        ReasonOfError = (int)AccessControlResult.DateNotValid;
+                                                        ReasonOfError = (int)MelvetoWCS_AccessControlResult.DateNotValid;
                                                     }
                                                     OperationsDeactivated = true;
                                                 }
@@ -299,7 +299,7 @@ namespace BIG.Calrara.Managers
                                             else
                                             {
                                                 bigLogger.Log((int)LogType.VERBOSE, "CyriDor - MultipleAccessDevice maintenance: card number " + CardNumber.ToString() + " BusWritten=FALSE! Access denied.");
-                                                ReasonOfError = (int)AccessControlResult.CardNotInitialized;
+                                                ReasonOfError = (int)MelvetoWCS_AccessControlResult.CardNotInitialized;
                                                 OperationsDeactivated = true;
                                             }
                                         }
@@ -307,27 +307,27 @@ namespace BIG.Calrara.Managers
                                         {
                                             bigLogger.Log((int)LogType.VERBOSE, "CyriDor - MultipleAccessDevice maintenance: card number " + CardNumber.ToString() +
                                                                                 " State=" + BIGCard.State.ToString() + "! Access denied.");
-                                            ReasonOfError = (int)AccessControlResult.CardNotInitialized;
+                                            ReasonOfError = (int)MelvetoWCS_AccessControlResult.CardNotInitialized;
                                             OperationsDeactivated = true;
                                         }
                                     }
                                     else
                                     {
                                         bigLogger.Log((int)LogType.VERBOSE, "CyriDor - MultipleAccessDevice maintenance: card number " + CardNumber.ToString() + " IsValid=FALSE! Access denied.");
-                                        ReasonOfError = (int)AccessControlResult.CardNotInitialized;
+                                        ReasonOfError = (int)MelvetoWCS_AccessControlResult.CardNotInitialized;
                                         OperationsDeactivated = true;
                                     }
                                 }
                                 else
                                 {
                                     bigLogger.Log((int)LogType.VERBOSE, "CyriDor - MultipleAccessDevice maintenance: card number " + CardNumber.ToString() + " not exist!");
-                                    ReasonOfError = (int)AccessControlResult.CardNotEmit;
+                                    ReasonOfError = (int)MelvetoWCS_AccessControlResult.CardNotEmit;
                                     OperationsDeactivated = true;
                                 }
                                 if (OperationsDeactivated)
                                 {
                                     int OperationResult = 0;
-                                    if (ReasonOfError == (int)AccessControlResult.CardNotEmit || ReasonOfError >= (int)AccessControlResult.DateNotValid)
+                                    if (ReasonOfError == (int)MelvetoWCS_AccessControlResult.CardNotEmit || ReasonOfError >= (int)MelvetoWCS_AccessControlResult.DateNotValid)
                                     {
                                         if (CurrentDevice.InvalidAccessIDScenario > 0 && ScenarioExecutionRequest != null)
                                         {
@@ -335,7 +335,7 @@ namespace BIG.Calrara.Managers
                                         }
                                         if (CurrentDevice.InvalidAccessCommands.Trim().Length > 0)
                                         {
-                                            this.ExecCommands(CurrentDevice.InvalidAccessCommands, out OperationResult);
+                                            this.ExecCommands(CurrentDevice.InvalidAccessCommands, ref OperationResult);
                                         }
                                     }
                                     else
@@ -346,7 +346,7 @@ namespace BIG.Calrara.Managers
                                         }
                                         if (CurrentDevice.ValidAccessCommands.Trim().Length > 0)
                                         {
-                                            this.ExecCommands(CurrentDevice.ValidAccessCommands, out OperationResult);
+                                            this.ExecCommands(CurrentDevice.ValidAccessCommands, ref OperationResult);
                                         }
                                     }
                                 }

@@ -54,7 +54,7 @@ namespace BIG.Calrara.Managers
 
                     BIG.Static.AccessControl.DecodeData(
                         Static.BIG.GetByteArrayFromHexString(Value, 14),
-                        ref cardNumber, ref result_event, ref hexNewACCREG14, ref recordType, currentDevice.GatewayKind);
+                        out cardNumber, out result_event, out hexNewACCREG14, out recordType, (BIG.Static.Enum.GatewayKind)currentDevice.GatewayKind);
 
                     // Result event 41 is returned straight away, before the suite-synch and ignore
                     // checks, so no history is written, no ignore entry is consumed and no server
@@ -102,7 +102,7 @@ namespace BIG.Calrara.Managers
                                 {
                                     BIG.Static.AccessControl.DecodeData(
                                         Static.BIG.GetByteArrayFromHexString(Value, 14),
-                                        ref cardNumber, ref result_event, ref hexNewACCREG14, ref recordType, currentDevice.GatewayKind);
+                                        out cardNumber, out result_event, out hexNewACCREG14, out recordType, (BIG.Static.Enum.GatewayKind)currentDevice.GatewayKind);
                                 }
 
                                 if (cardNumber > 0)
@@ -132,7 +132,7 @@ namespace BIG.Calrara.Managers
                                 // Kimatec short-circuits the OR, so DecodeData runs only for other
                                 // systems. A false decode result leads to the log in the else
                                 // branch, and no history is written for that read.
-                                if (currentDevice.ManufacturerSystem == ManufacturerSystem.Kimatec || BIG.Static.AccessControl.DecodeData(Static.BIG.GetByteArrayFromHexString(Value, 14), ref cardNumber, ref result_event, ref hexNewACCREG14, ref recordType, currentDevice.GatewayKind))
+                                if (currentDevice.ManufacturerSystem == ManufacturerSystem.Kimatec || BIG.Static.AccessControl.DecodeData(Static.BIG.GetByteArrayFromHexString(Value, 14), out cardNumber, out result_event, out hexNewACCREG14, out recordType, (BIG.Static.Enum.GatewayKind)currentDevice.GatewayKind))
                                 {
                                     // converti ACCREG14 per Kimatec Eco
                                     if (currentDevice.ManufacturerSystem == ManufacturerSystem.Kimatec)
@@ -156,7 +156,7 @@ namespace BIG.Calrara.Managers
                                             // is not a HalfBuildingBlock (i == 1), the result
                                             // computed on the device is replaced by the one from
                                             // the database query before it is logged.
-                                            bigQuery.GetAccessResultOnDeviceCentralized(currentDevice, -1, cardNumber, "", ref result_event);
+                                            bigQuery.GetAccessResultOnDeviceCentralized(currentDevice, -1, cardNumber, "", out result_event);
                                         }
 
                                         #region write access log
@@ -166,7 +166,7 @@ namespace BIG.Calrara.Managers
                                         string addrHistoryAddress = "";
 
                                         BIG.Calrara.BIGPMSInterface.Static.AccessControl.GetNotificationInstanceGUIDAddress(
-                                            currentDevice, ref addrHistoryInstanceGUID, ref addrHistoryAddress);
+                                            currentDevice, out addrHistoryInstanceGUID, out addrHistoryAddress);
 
                                         BIGCardDB currentCard = null;
 
@@ -178,7 +178,7 @@ namespace BIG.Calrara.Managers
                                             ref bigSrv3, ref bigQuery, ref bigLogger,
                                             currentDevice.ID, currentDevice.GetCustomDescription((int)BIG.Calrara.CustomDescriptionType.WelbeRia3),
                                             currentDevice.ManufacturerSystem, currentDevice.DeviceFamily, cardNumber, result_event, i,
-                                            AccessTimeStamp, addrHistoryInstanceGUID, addrHistoryAddress, ref currentCard, ref currentCustomer,
+                                            AccessTimeStamp, addrHistoryInstanceGUID, addrHistoryAddress, out currentCard, out currentCustomer,
                                             cryptCustomerStaffData, currentDevice.EntranceExit);
 
                                         // For registered MS cards, actions run only for ctAll or
@@ -326,14 +326,14 @@ namespace BIG.Calrara.Managers
                                 string addrHistoryAddress = "";
 
                                 BIG.Calrara.BIGPMSInterface.Static.AccessControl.GetNotificationInstanceGUIDAddress(
-                                        currentDevice, ref addrHistoryInstanceGUID, ref addrHistoryAddress);
+                                        currentDevice, out addrHistoryInstanceGUID, out addrHistoryAddress);
 
                                 // registro evento di switch a WaitForExit e esecuzione comandi associati                            
                                 BIG.Calrara.BIGPMSInterface.Static.AccessControl.RegisterAccessHistory(
                                     ref bigSrv3, ref bigQuery, ref bigLogger,
                                     currentDevice.ID, currentDevice.GetCustomDescription((int)BIG.Calrara.CustomDescriptionType.WelbeRia3),
                                     currentDevice.ManufacturerSystem, currentDevice.DeviceFamily, cardNumber, result_event, skippedBits,
-                                    AccessTimeStamp, addrHistoryInstanceGUID, addrHistoryAddress, ref currentCard, ref customerRoomStatus,
+                                    AccessTimeStamp, addrHistoryInstanceGUID, addrHistoryAddress, out currentCard, out customerRoomStatus,
                                     cryptCustomerStaffData, currentDevice.EntranceExit);
 
                                 // execute action on access
@@ -436,7 +436,7 @@ namespace BIG.Calrara.Managers
                             // entries whose lookup fails are skipped.
                             tempMACDevice[i].ACC14_Updated(Value, ref cardNumber, ref resultEvent, ref skipBit, ref eventTimeStamp);
 
-                            if (bigQuery.GetDeviceByID(tempMACDevice[i].IDDevice, ref currentDevice))
+                            if (bigQuery.GetDeviceByID(tempMACDevice[i].IDDevice, out currentDevice))
                             {
                                 // Unlike the call above, this passes resultEvent before skipBit.
                                 // The values come from ACC14_Updated.
@@ -510,7 +510,7 @@ namespace BIG.Calrara.Managers
 
                                         List<BIGScenarioDB> scenariosToExec = null;
 
-                                        okToRead = !bigQuery.GetScenariosByWhereClause("NAME = '" + normalizedMessage + "' OR TXT = '" + normalizedMessage + "'", ref scenariosToExec, ref exc);
+                                        okToRead = !bigQuery.GetScenariosByWhereClause("NAME = '" + normalizedMessage + "' OR TXT = '" + normalizedMessage + "'", out scenariosToExec, out exc);
 
                                         #endregion
                                     }
@@ -523,7 +523,7 @@ namespace BIG.Calrara.Managers
                                     // PROPERTY_2 cancels the access flow in the same way.
                                     okToRead = !bigQuery.GetMediaByWhereClause(
                                         "PROPERTY_1 = '" + (Value ?? "").Replace("'", "''") + "' AND KIND = "
-                                        + 2.ToString() + " AND ISNULL(PROPERTY_2, '') <> '' AND PROPERTY_2 <> '-1'", ref videoToStart);
+                                        + 2.ToString() + " AND ISNULL(PROPERTY_2, '') <> '' AND PROPERTY_2 <> '-1'", out videoToStart);
                                 }
 
                                 #endregion
@@ -558,11 +558,11 @@ namespace BIG.Calrara.Managers
                             {
                                 // For app users, Value must be a numeric user id. Convert.ToInt32
                                 // throws on anything else.
-                                getEnvironmentOk = bigQuery.GetEnvironmentsToOpenOnUserRequest(Value, InstanceGUID, Address, ref environmentsToOpen);
+                                getEnvironmentOk = bigQuery.GetEnvironmentsToOpenOnUserRequest(Value, InstanceGUID, Address, out environmentsToOpen);
 
                                 BIGUserDB user = null;
                                 // get username
-                                if (bigQuery.GetUserByID(Convert.ToInt32(Value), ref user))
+                                if (bigQuery.GetUserByID(Convert.ToInt32(Value), out user))
                                 {
                                     userName = user.Username;
                                 }
@@ -571,7 +571,7 @@ namespace BIG.Calrara.Managers
                             }
                             else
                             {
-                                getEnvironmentOk = bigQuery.GetEnvironmentsToOpenOnIncomingCallByCardCode(Value, cardKind, InstanceGUID, Address, ref environmentsToOpen);
+                                getEnvironmentOk = bigQuery.GetEnvironmentsToOpenOnIncomingCallByCardCode(Value, cardKind, InstanceGUID, Address, out environmentsToOpen);
                             }
 
                             BIGCardDB currentCard;
@@ -605,8 +605,8 @@ namespace BIG.Calrara.Managers
                                             BIG.Calrara.BIGPMSInterface.Static.AccessControl.RegisterAccessHistory(
                                                 ref bigSrv3, ref bigQuery, ref bigLogger,
                                                 -1, "", ManufacturerSystem.msUnknown, DeviceFamily.daUnknown, 0,
-                                                result_event, skipBit, AccessTimeStamp, "", "", ref currentCard,
-                                                ref currentCustomer, cryptCustomerStaffData,
+                                                result_event, skipBit, AccessTimeStamp, "", "", out currentCard,
+                                                out currentCustomer, cryptCustomerStaffData,
                                                 DeviceEntranceExit.None, false, Value.Split('_')[0], CardKind.PhoneNumber, environmentsToOpen[i].ID);
                                             break;
 
@@ -618,7 +618,7 @@ namespace BIG.Calrara.Managers
                                             BIG.Calrara.BIGPMSInterface.Static.AccessControl.RegisterAccessHistory(
                                                 ref bigSrv3, ref bigQuery, ref bigLogger,
                                                 -1, "WelbeRia3 App", ManufacturerSystem.msUnknown, DeviceFamily.daUnknown, 0,
-                                                result_event, skipBit, AccessTimeStamp, "", "", ref currentCard, ref currentCustomer, cryptCustomerStaffData,
+                                                result_event, skipBit, AccessTimeStamp, "", "", out currentCard, out currentCustomer, cryptCustomerStaffData,
                                                 DeviceEntranceExit.None, false, userName, CardKind.user, environmentsToOpen[i].ID);
 
                                             break;
@@ -667,7 +667,7 @@ namespace BIG.Calrara.Managers
                                             // Riposta al cliente
                                             string errorDescriptionSms = null;
 
-                                            if (!bigQuery.SendSMS(InstanceGUID, text, text2, "", ref bigSrv3, ref errorDescriptionSms))
+                                            if (!bigQuery.SendSMS(InstanceGUID, text, text2, "", ref bigSrv3, out errorDescriptionSms))
                                             {
                                                 bigLogger.Log(99, "OnEventAddressUpdated: request access from phoneNumber " + text + ": unable to send message of response");
                                             }
@@ -678,13 +678,13 @@ namespace BIG.Calrara.Managers
                                             List<BIGTelegramUsersDB> telegramUsers = null;
                                             // The Telegram reply goes only to the first user whose
                                             // PHONE_NUMBER matches the sender.
-                                            if (bigQuery.GetTelegramUsersByWhereClause(" PHONE_NUMBER = '" + text.Replace("'", "''") + "'", ref telegramUsers))
+                                            if (bigQuery.GetTelegramUsersByWhereClause(" PHONE_NUMBER = '" + text.Replace("'", "''") + "'", out telegramUsers))
                                             {
                                                 //chiamo SendTelgram
                                                 string errorDescription2 = null;
 
                                                 if (!bigQuery.SendTelegram(InstanceGUID, telegramUsers[0].Chatid.ToString(),
-                                                    text2, NotificationObjectKind.UserManual, 0, "", ref bigSrv3, ref errorDescription2))
+                                                    text2, NotificationObjectKind.UserManual, 0, "", ref bigSrv3, out errorDescription2))
                                                 {
                                                     bigLogger.Log(99, "OnEventAddressUpdated: request access from phoneNumber " + text
                                                         + ": unable to send message of response");
@@ -700,14 +700,14 @@ namespace BIG.Calrara.Managers
                                         // centralized check then replaces result_event before the
                                         // refusal is registered.
                                         clientId = Convert.ToInt32(Address.Split('/')[1]);
-                                        bigQuery.GetAccessResultOnDeviceCentralized(null, clientId, 0, userName, ref result_event);
+                                        bigQuery.GetAccessResultOnDeviceCentralized(null, clientId, 0, userName, out result_event);
 
                                         currentCard = null;
                                         BIG.Calrara.BIGPMSInterface.Static.AccessControl.RegisterAccessHistory(
                                             ref bigSrv3, ref bigQuery, ref bigLogger,
                                             -1, "", ManufacturerSystem.msUnknown, DeviceFamily.daUnknown, 0,
-                                            result_event, skipBit, AccessTimeStamp, "", "", ref currentCard,
-                                            ref currentCustomer, cryptCustomerStaffData,
+                                            result_event, skipBit, AccessTimeStamp, "", "", out currentCard,
+                                            out currentCustomer, cryptCustomerStaffData,
                                             DeviceEntranceExit.None, false, userName, CardKind.user, clientId);
                                         break;
                                 }                               
@@ -723,7 +723,7 @@ namespace BIG.Calrara.Managers
                             if (currentDevice != null)
                             {
                                 BIG.Calrara.BIGPMSInterface.Static.AccessControl.GetNotificationInstanceGUIDAddress(
-                                       currentDevice, ref errorDescription, ref addressNotifyCom);
+                                       currentDevice, out errorDescription, out addressNotifyCom);
 
 
                                 //Access History
@@ -731,14 +731,14 @@ namespace BIG.Calrara.Managers
                                     ref bigSrv3, ref bigQuery, ref bigLogger,
                                     currentDevice.ID, currentDevice.GetCustomDescription((int)BIG.Calrara.CustomDescriptionType.WelbeRia3),
                                     currentDevice.ManufacturerSystem, currentDevice.DeviceFamily, 0, result_event, skipBit,
-                                    AccessTimeStamp, errorDescription, addressNotifyCom, ref currentCard, ref currentCustomer,
+                                    AccessTimeStamp, errorDescription, addressNotifyCom, out currentCard, out currentCustomer,
                                     cryptCustomerStaffData, currentDevice.EntranceExit, false, Value, cardKind);
 
                                 List<BIGCardDB> cardsOfThisCardCode = null;
                                 // The card code and kind decide which action runs. The first
                                 // matching card's id and type are used, and with no match, ctAll
                                 // with card id 0 is used.
-                                bigQuery.GetCardsByCardCodesAndCardKind(Value, cardKind, ref cardsOfThisCardCode);
+                                bigQuery.GetCardsByCardCodesAndCardKind(Value, cardKind, out cardsOfThisCardCode);
 
                                 // execute custom script on card access
                                 if (cardsOfThisCardCode.Count > 0)
@@ -771,7 +771,7 @@ namespace BIG.Calrara.Managers
                         int idDevice = Convert.ToInt32(Address.Split('/')[1]);
                         BIGCardDB currentCard = null;
                         BIGDeviceDB currentDevice = null;
-                        if (bigQuery.GetDeviceByID(idDevice, ref currentDevice))
+                        if (bigQuery.GetDeviceByID(idDevice, out currentDevice))
                         {
                             // returns skipBits
                             int skippedBits = 1;
@@ -826,7 +826,7 @@ namespace BIG.Calrara.Managers
                             BIG.Calrara.BIGPMSInterface.Static.AccessControl.RegisterAccessHistory(
                                         ref bigSrv3, ref bigQuery, ref bigLogger,
                                         idDevice, currentDevice.Description, currentDevice.ManufacturerSystem, currentDevice.DeviceFamily, cardNumber, result_event, skippedBits,
-                                        eventCorrectDatetime, "", "", ref currentCard, ref currentCustomer, cryptCustomerStaffData,
+                                        eventCorrectDatetime, "", "", out currentCard, out currentCustomer, cryptCustomerStaffData,
                                         DeviceEntranceExit.None, false, "", CardKind.card, -1, CardGUID);
 
                             long handle;

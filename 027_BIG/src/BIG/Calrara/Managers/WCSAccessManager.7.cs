@@ -1,14 +1,9 @@
 using BIG.Database.Classes;
 using BIG.Calrara.Managers.AcccessManager.Models;
 using BIG.Calrara.Managers.Classes;
-using BIG.Shared.BigConstants;
 using BIG.Shared.Classes;
 using BIG.Static;
 using BIG.Static.Enum;
-using BIG.Static.MessageTranslator;
-using BIGAssistant;
-using BIGHTTPServer;
-using BIGServer2;
 using BIGServer3;
 using System;
 using System.Collections.Generic;

@@ -12,9 +12,6 @@ using System.Drawing.Imaging;
 using BIG.Calrara.Managers.Classes;
 using BIG.Static;
 using BIG.Shared.Classes;
-using BIG.Calrara.Managers.MainManager.Classes;
-using BIG.MELVETOInterface;
-using BIG.Calrara.BIGPMSInterface.Errors;
 
 namespace BIG.Calrara.Managers
 {

@@ -17,7 +17,6 @@ using BIG.Database.Classes;
 using BIG.Calrara.Managers.LogicManager.Models;
 using BIG.Shared.Classes;
 using BIG.Static;
-using BIG.Static.Converters;
 using BIG.Static.Enum;
 using BIG.Static.Models;
 using BIGServer3;
@@ -560,7 +559,7 @@ namespace BIG.Calrara.Managers
             {
                 idBigLogicLog = Convert.ToInt32(bigLogicLogIDs[i]);
                 idBigLogic = Convert.ToInt32(bigLogicIDs[i]);
-                if (bigQuery.GetBIGLogicByID(idBigLogic, ref bigLogic, ref e))
+                if (bigQuery.GetBIGLogicByID(idBigLogic, out bigLogic, out e))
                 {
                     if (bigLogic.ResetCommands.Length > 0)
                     {
@@ -635,13 +634,13 @@ namespace BIG.Calrara.Managers
 
                 var rpnEval = new BIGRPNEvaluate(null, ref _logger, ref bigSrv3, ref bigQuery, ref welbeRiaCultureInfo, ref lstCalendarsTest);
 
-                if (bigQuery.GetBIGLogicConditionsByIDs(string.Join(",", IDsConditionsToEvaluate), ref conditions))
+                if (bigQuery.GetBIGLogicConditionsByIDs(string.Join(",", IDsConditionsToEvaluate), out conditions))
                 {
                     for (int i = 0; i < conditions.Count; i++)
                     {
-                        // Only conditions whose operator lies outside the EQUAL..LESSTHENOREQUAL
+                        // Only conditions whose operator lies outside the InClone..NotInClone
                         // range are evaluated and reported.
-                        if ((int)conditions[i].Operator < (int)BIGLogicConditionOperator.EQUAL || (int)conditions[i].Operator > (int)BIGLogicConditionOperator.LESSTHENOREQUAL)
+                        if ((int)conditions[i].Operator < (int)BIGLogicOperator.InClone || (int)conditions[i].Operator > (int)BIGLogicOperator.NotInClone)
                         {
                             string tmpSymbolic = conditions[i].Operand1;
                             if (conditions[i].Operand2Kind != BIGLogicOperandKind.Leave)
@@ -928,7 +927,7 @@ namespace BIG.Calrara.Managers
         {
             Exception e = default(Exception);
             BIGLogicDB bigLogic = default(BIGLogicDB);
-            if (bigQuery.GetBIGLogicByID(IDBIGLogic, ref bigLogic, ref e))
+            if (bigQuery.GetBIGLogicByID(IDBIGLogic, out bigLogic, out e))
             {
                 if (IDBigLogicLog < 1)
                 {
@@ -1144,7 +1143,7 @@ namespace BIG.Calrara.Managers
                                 BIGLogicDB bigLogic = default(BIGLogicDB);
                                 Exception e = default(Exception);
 
-                                if (bigQuery.GetBIGLogicByID(currentLogicRequest.IDBIGLogicDB, ref bigLogic, ref e))
+                                if (bigQuery.GetBIGLogicByID(currentLogicRequest.IDBIGLogicDB, out bigLogic, out e))
                                 {
                                     BIGLogic NewLogic = new BIGLogic(ref _logger, ref bigQuery, ref bigSrv3, ref welbeRiaCultureInfo, ref listBIGCalendars);
                                     CopyLogicData(NewLogic, bigLogic);
@@ -1249,26 +1248,26 @@ namespace BIG.Calrara.Managers
         {
             BIGCustomsXLSXDB report = default(BIGCustomsXLSXDB);
             var rows = new List<BIGReportRow>();
-            if (bigQuery.GetCustomXLSXByID(IDReport, ref report))
+            if (bigQuery.GetCustomXLSXByID(IDReport, out report))
             {
                 bool mustSend = false;
                 // Granularity above 80 selects the configured-period report. Lower values are a
                 // Time_UM step for data-logger aggregation.
                 if (Granularity > 80)
                 {//periodi
-                    mustSend = bigQuery.GenerateXLSReport(IDReport, DateFrom, DateTo, ref rows);
+                    mustSend = bigQuery.GenerateXLSReport(IDReport, DateFrom, DateTo, out rows);
                 }
                 else
                 {
                     var periodUm = "";
                     List<BIGCustomXLSXCellDB> CustomXLSXCells = default(List<BIGCustomXLSXCellDB>);
-                    if (bigQuery.GetCustomXLSXCellByCustomXLSXID(IDReport, ref CustomXLSXCells))
+                    if (bigQuery.GetCustomXLSXCellByCustomXLSXID(IDReport, out CustomXLSXCells))
                     {
                         string[] addreses = new string[CustomXLSXCells.Count];
                         for (int i = 0; i < CustomXLSXCells.Count; i++)
                         {
                             BIGAddressDB address = null;
-                            if (bigQuery.GetAddressByID(CustomXLSXCells[i].IDAddress, ref address))
+                            if (bigQuery.GetAddressByID(CustomXLSXCells[i].IDAddress, out address))
                             {
                                 // Cells whose address is not found leave a null entry in the
                                 // array, which keeps array positions matched to the cell columns.
@@ -1276,7 +1275,7 @@ namespace BIG.Calrara.Managers
                             }
                         }
 
-                        mustSend = bigQuery.ElaboratePeriodEnergy(addreses, DateFrom, DateTo, (Time_UM)Granularity, ref periodUm, ref rows);
+                        mustSend = bigQuery.ElaboratePeriodEnergy(addreses, DateFrom, DateTo, (Time_UM)Granularity, out periodUm, out rows);
                     }
                 }
 
@@ -1300,7 +1299,7 @@ namespace BIG.Calrara.Managers
                             if (worksheetPart != null)
                             {
                                 List<BIGCustomXLSXCellDB> CustomXLSXCells = null;
-                                if (bigQuery.GetCustomXLSXCellByCustomXLSXID(IDReport, ref CustomXLSXCells))
+                                if (bigQuery.GetCustomXLSXCellByCustomXLSXID(IDReport, out CustomXLSXCells))
                                 {
                                     for (int i = 0; i < rows.Count; i++)
                                     {
@@ -1367,19 +1366,19 @@ namespace BIG.Calrara.Managers
         public void GenerateReportInRange(string MailObject, string MailBody, string MailReceivers, int IDReport, DateTime DateFrom, DateTime DateTo, int Granularity)
         {
             BIGReportDB report = default(BIGReportDB);
-            if (bigQuery.GetBIGReportByID(IDReport, ref report))
+            if (bigQuery.GetBIGReportByID(IDReport, out report))
             {
                 var rows = new List<string>();
                 bool mustSend = false;
                 if (Granularity > 80)
                 {//periodi
-                    mustSend = bigQuery.GenerateReport(IDReport, DateFrom, DateTo, ref rows);
+                    mustSend = bigQuery.GenerateReport(IDReport, DateFrom, DateTo, out rows);
                 }
                 else//datalogger
                 {
                     var periodUm = "";
                     List<BIGReportColumnDB> bigReportColumns = default(List<BIGReportColumnDB>);
-                    if (bigQuery.GetBIGReportColumnsByWhereClause("ID_REPORT=" + IDReport.ToString(), ref bigReportColumns))
+                    if (bigQuery.GetBIGReportColumnsByWhereClause("ID_REPORT=" + IDReport.ToString(), out bigReportColumns))
                     {
                         string[] addreses = new string[bigReportColumns.Count];
                         for (int i = 0; i < bigReportColumns.Count; i++)
@@ -1388,7 +1387,7 @@ namespace BIG.Calrara.Managers
                         }
 
                         List<BIGReportRow> dataLoggerRows = default(List<BIGReportRow>);
-                        mustSend = bigQuery.ElaboratePeriodEnergy(addreses, DateFrom, DateTo, (Time_UM)Granularity, ref periodUm, ref dataLoggerRows);
+                        mustSend = bigQuery.ElaboratePeriodEnergy(addreses, DateFrom, DateTo, (Time_UM)Granularity, out periodUm, out dataLoggerRows);
 
                         for (int r = 0; r < dataLoggerRows.Count; r++)
                         {
@@ -1595,7 +1594,7 @@ namespace BIG.Calrara.Managers
         public void GenerateReport(string MailObject, string MailBody, string MailReceivers, int IDReport)
         {
             BIGReportDB report = default(BIGReportDB);
-            if (bigQuery.GetBIGReportByID(IDReport, ref report))
+            if (bigQuery.GetBIGReportByID(IDReport, out report))
             {
                 DateTime DateFrom = DateTime.MinValue;
                 DateTime DateTo = DateTime.MinValue;
@@ -1645,7 +1644,7 @@ namespace BIG.Calrara.Managers
                     case Time_UM.Weeks:
                         {
                             //backone di P settimane
-                            if (dtNow.DayOfWeek == DayOfWeek.Sunday)
+                            if (dtNow.DayOfWeek == System.DayOfWeek.Sunday)
                                 dtNow = dtNow.AddDays(-7);
                             else
                             {
@@ -1932,7 +1931,7 @@ namespace BIG.Calrara.Managers
 
             // The list is cleared and refilled in place rather than replaced, and then handed to
             // each logic again.
-            bigQuery.GetCalendarsByQuery("SELECT * FROM CALENDARS;", ref this.listBIGCalendars);
+            bigQuery.GetCalendarsByQuery("SELECT * FROM CALENDARS;", out this.listBIGCalendars);
 
             if (listBIGLogics != null && listBIGLogics.Count > 0)
             {
@@ -2005,11 +2004,11 @@ namespace BIG.Calrara.Managers
                     // those flags after the loop.
                     if (listBIGLogics.Count == 0)//Primo giro di caricamento
                     {
-                        bigQuery.GetActiveBIGLogics(ref bigLogics);
+                        bigQuery.GetActiveBIGLogics(out bigLogics);
                     }
                     else
                     {
-                        bigQuery.GetUpdatedBIGLogics(ref bigLogics);
+                        bigQuery.GetUpdatedBIGLogics(out bigLogics);
                     }
 
                     for (int i = 0; i < bigLogics.Count; i++)
@@ -2686,7 +2685,7 @@ namespace BIG.Calrara.Managers
                                     string msg = bigQuery.GetMailMessageForAlarmNotification(objectKind, this.listBIGLogics[IndexLogic].ID, this.listBIGLogics[IndexLogic].IDTypeAlarm, this.listBIGLogics[IndexLogic].IDEnvironment, SolutionNotes);
                                     if (!BIG.Static.Mail.SendMail(emailServer, emailServerPort, emailSMTPUser, emailSMTPPassword,
                                                                     emailSenderName, emailSenderMail,
-                                                                    notifyReceiversMail, LogicDescription, msg, MailPriority.High, ref msgError, emailEnableSSL, emailEnableTSL))
+                                                                    notifyReceiversMail, LogicDescription, msg, MailPriority.High, out msgError, emailEnableSSL, emailEnableTSL))
                                     {
                                         _logger.Log((int)BIGLoggingKind.Error, "BigLogic_OnNotificationRequest: unable to send email notification for logic id " + LogicID.ToString() + " '" + LogicDescription + "':" + msgError);
                                     }
@@ -2715,7 +2714,7 @@ namespace BIG.Calrara.Managers
                             List<BIGNotificationDB> notifications = default(List<BIGNotificationDB>);
                             // Per-user mode: each notification row configured for this kind and
                             // logic decides its own channels.
-                            if (bigQuery.GetNotificationsByObjectKindAndID(objectKind, LogicID, ref notifications, false))
+                            if (bigQuery.GetNotificationsByObjectKindAndID(objectKind, LogicID, out notifications, false))
                             {
                                 bool mustSendEmptyNotification = true;
                                 string XMLMessage = "";
@@ -2737,7 +2736,7 @@ namespace BIG.Calrara.Managers
                                                                             listBIGLogics[IndexLogic].LastNotificationWithBalloon_Timestamp_True, listBIGLogics[IndexLogic].LastNotificationWithBalloon_Timestamp_False,
                                                                             listBIGLogics[IndexLogic].LastNotificationWithAudio_Timestamp_True, listBIGLogics[IndexLogic].LastNotificationWithAudio_Timestamp_False,
                                                                             listBIGLogics[IndexLogic].LastNotificationWithPageJump_Timestamp_True, listBIGLogics[IndexLogic].LastNotificationWithPageJump_Timestamp_False,
-                                                                            WelbeRiaClientsLoginTimestamp, ref XMLMessage)
+                                                                            WelbeRiaClientsLoginTimestamp, out XMLMessage)
                                                     || objectKind == NotificationObjectKind.Alarm_Off || objectKind == NotificationObjectKind.Alarm_ComingOn)
                                                 {
                                                     bigSrv3.Refresh("11111111-1111-1111-1111-111111111111", "RESERVED_NOTIFICATION_REQUEST", XMLMessage, 0, "XML", out idReservation, BIGServer3.Priority.prLow, bigSrv3.WelbeRiaClients(c).GUID);
@@ -2948,7 +2947,7 @@ namespace BIG.Calrara.Managers
                                             if (Convert.ToInt32(notifications[n].SIPReceivers) > 0)
                                             {
                                                 BIGMediaDB receiverMedia = null;
-                                                if (bigQuery.GetMediaByID(Convert.ToInt32(notifications[n].SIPReceivers), ref receiverMedia))
+                                                if (bigQuery.GetMediaByID(Convert.ToInt32(notifications[n].SIPReceivers), out receiverMedia))
                                                 {
                                                     receiverNumber = Convert.ToInt32(receiverMedia.Property_1);
                                                 }
@@ -2956,7 +2955,7 @@ namespace BIG.Calrara.Managers
                                             if (notifications[n].SIPSenderID > 0)
                                             {
                                                 BIGMediaDB senderMedia = null;
-                                                if (bigQuery.GetMediaByID(notifications[n].SIPSenderID, ref senderMedia))
+                                                if (bigQuery.GetMediaByID(notifications[n].SIPSenderID, out senderMedia))
                                                 {
                                                     senderNumber = Convert.ToInt32(senderMedia.Property_1);
                                                 }

@@ -7,7 +7,6 @@ using BIGServer3;
 using BIG.Static;
 using BIG.Shared.Classes;
 using BIG.Static.Enum;
-using BIGServer3.Classes;
 using System.Xml;
 using System.Xml.XPath;
 

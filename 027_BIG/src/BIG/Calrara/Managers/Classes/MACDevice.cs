@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Data.OleDb;
-using BIG.Static.AccessControl;
+using static BIG.Static.AccessControl;
 using BIG.Static.Enum;
 using BIG.Database;
 using BIG.Database.Classes;
@@ -21,7 +21,7 @@ namespace BIG.Calrara.Managers.Classes
     /// records in batches. Each access is recorded in history and can trigger POS charges,
     /// follow-up actions and room status updates.
     /// </summary>
-    public class MACDevice : BIGTransponderMAC
+    public partial class MACDevice : BIGTransponderMAC
     {
         #region Private Variables
         private DeviceFamily deviceFamily;
@@ -258,7 +258,7 @@ namespace BIG.Calrara.Managers.Classes
             manufacturerSystem = DeviceDB.ManufacturerSystem;
             // Fills notificationInstanceGUID and notificationAddress by ref. Every access history
             // registration passes them on.
-            BIGPMSInterface.Static.AccessControl.GetNotificationInstanceGUIDAddress(DeviceDB, ref notificationInstanceGUID, ref notificationAddress);
+            BIGPMSInterface.Static.AccessControl.GetNotificationInstanceGUIDAddress(DeviceDB, out notificationInstanceGUID, out notificationAddress);
             handshakeEnabled = DeviceDB.HandshakeEnabled;
             posEnabled = DeviceDB.MAC2_UseAsPOS;
             isProgrammer = DeviceDB.MAC2_UseAsProgrammer;
@@ -284,19 +284,19 @@ namespace BIG.Calrara.Managers.Classes
             // property has no address, the field stays empty.
             if (IsTacteo)
             {
-                if (bigQuery.GetAddressByPropertyAndDeviceID("HolderPID_RoomClean", DeviceDB.ID, ref addrDB, true))
+                if (bigQuery.GetAddressByPropertyAndDeviceID("HolderPID_RoomClean", DeviceDB.ID, out addrDB, true))
                 {
                     roomCleanAddressTacteo = addrDB.Address;
                 }
-                if (bigQuery.GetAddressByPropertyAndDeviceID("HolderPID_RoomUsable", DeviceDB.ID, ref addrDB, true))
+                if (bigQuery.GetAddressByPropertyAndDeviceID("HolderPID_RoomUsable", DeviceDB.ID, out addrDB, true))
                 {
                     roomUsableAddressTacteo = addrDB.Address;
                 }
-                if (bigQuery.GetAddressByPropertyAndDeviceID("HolderPID_MinibarFull", DeviceDB.ID, ref addrDB, true))
+                if (bigQuery.GetAddressByPropertyAndDeviceID("HolderPID_MinibarFull", DeviceDB.ID, out addrDB, true))
                 {
                     minibarFullAddressTacteo = addrDB.Address;
                 }
-                if (bigQuery.GetAddressByPropertyAndDeviceID("HolderPID_RoomInMaintenance", DeviceDB.ID, ref addrDB, true))
+                if (bigQuery.GetAddressByPropertyAndDeviceID("HolderPID_RoomInMaintenance", DeviceDB.ID, out addrDB, true))
                 {
                     roomInMaintenanceAddressTacteo = addrDB.Address;
                 }
@@ -304,7 +304,7 @@ namespace BIG.Calrara.Managers.Classes
             
             BIGLogger.Log(99, "MACDevice for '" + InstanceGUID + "_" + InstanceGUID + "_" + deviceDescription + "' created (crypthography = " + cryptCustomerStaffData.ToString() + ")");
             // set environments related to the device
-            BIGQuery.GetEnvironmentsByIDDevice(idDevice, ref environments);
+            BIGQuery.GetEnvironmentsByIDDevice(idDevice, out environments);
             BIGLogger.Log(99, "MACDevice '" + InstanceGUID + "_" + deviceDescription + "' related with " + environments.Count.ToString() + " environmets.");
 
             
@@ -473,14 +473,14 @@ namespace BIG.Calrara.Managers.Classes
                                 }
                                 AccessResult = tmpAccessResult;
                                 AccessTimeStamp = tmpStamp;
-                                bigQuery.GetDeviceByID(idDevice, ref currentDevice);
+                                bigQuery.GetDeviceByID(idDevice, out currentDevice);
                                 // The return value decides whether the handshake ACK is sent
                                 // below.
                                 addHistoryForStaff = BIGPMSInterface.Static.AccessControl.RegisterAccessHistory(ref bigSrv3, ref bigQuery, ref bigLogger,
                                     idDevice, deviceDescription, manufacturerSystem, deviceFamily,
                                     Transit1_CardNumber, tmpAccessResult, (int)ApplicationHistorySourceType.hstPROGRESS,
                                     tmpStamp, notificationInstanceGUID, notificationAddress,
-                                    ref currentCard, ref currentCustomer1,
+                                    out currentCard, out currentCustomer1,
                                     cryptCustomerStaffData, currentDevice.EntranceExit, askHistory);
 
                                 if (currentCustomer1 != null)
@@ -512,12 +512,12 @@ namespace BIG.Calrara.Managers.Classes
                                     tmpAccessResult = 40; //OperationResultPMS.prPIMS_RefusedByDeviceProgrammingProblem;
                                 }
                                 DateTime tmpStamp = new DateTime(Transit1_Year, Transit1_Month, Transit1_Day, Transit1_Hour, Transit1_Minute, Transit1_Second);
-                                bigQuery.GetDeviceByID(idDevice, ref currentDevice);
+                                bigQuery.GetDeviceByID(idDevice, out currentDevice);
                                 addHistoryForStaff = BIGPMSInterface.Static.AccessControl.RegisterAccessHistory(ref bigSrv3, ref bigQuery, ref bigLogger,
                                     idDevice, deviceDescription, manufacturerSystem, deviceFamily,
                                     Transit1_CardNumber, tmpAccessResult, (int)ApplicationHistorySourceType.hstCHECKOUT_OCT,
                                     tmpStamp, notificationInstanceGUID, notificationAddress,
-                                    ref currentCard, ref currentCustomer2,
+                                    out currentCard, out currentCustomer2,
                                     cryptCustomerStaffData, currentDevice.EntranceExit, askHistory);
                                 if (currentCustomer2 != null)
                                 {
@@ -644,12 +644,12 @@ namespace BIG.Calrara.Managers.Classes
                                     // goes to history, actions and POS.
                                     AccessResult = tmpAccessResult;
                                     AccessTimeStamp = tmpStamp;
-                                    bigQuery.GetDeviceByID(idDevice, ref currentDevice);
+                                    bigQuery.GetDeviceByID(idDevice, out currentDevice);
                                     addHistoryForStaff = BIGPMSInterface.Static.AccessControl.RegisterAccessHistory(ref bigSrv3, ref bigQuery, ref bigLogger,
                                                                             idDevice, deviceDescription, manufacturerSystem, deviceFamily,
                                                                             Transit1_CardNumber, tmpAccessResult, (int)ApplicationHistorySourceType.hstPROGRESS,
                                                                             tmpStamp, notificationInstanceGUID, notificationAddress,
-                                                                            ref currentCard, ref currentCustomer1,
+                                                                            out currentCard, out currentCustomer1,
                                                                             cryptCustomerStaffData, currentDevice.EntranceExit, askHistory);
 
                                     if (currentCustomer1 != null)
@@ -696,7 +696,7 @@ namespace BIG.Calrara.Managers.Classes
                                             tmpAccessResult = 0; //OperationResultPMS.prPMS_NoProblems;
                                         }
 
-                                        bigQuery.GetDeviceByID(idDevice, ref currentDevice);
+                                        bigQuery.GetDeviceByID(idDevice, out currentDevice);
                                         // addHistoryForStaff is overwritten here, so the ACK below
                                         // depends on the second transit's registration when one is
                                         // present.
@@ -704,7 +704,7 @@ namespace BIG.Calrara.Managers.Classes
                                                                 idDevice, deviceDescription, manufacturerSystem, deviceFamily,
                                                                 Transit2_CardNumber, tmpAccessResult, (int)ApplicationHistorySourceType.hstPROGRESS,
                                                                 tmpStamp, notificationInstanceGUID, notificationAddress,
-                                                                ref currentCard, ref currentCustomer2,
+                                                                out currentCard, out currentCustomer2,
                                                                 cryptCustomerStaffData, currentDevice.EntranceExit, askHistory);
 
                                         if (currentCustomer2 != null)
@@ -747,12 +747,12 @@ namespace BIG.Calrara.Managers.Classes
                                         tmpAccessResult = 40; //OperationResultPMS.prPIMS_RefusedByDeviceProgrammingProblem;
                                     }
                                     DateTime tmpStamp = new DateTime(Transit1_Year, Transit1_Month, Transit1_Day, Transit1_Hour, Transit1_Minute, Transit1_Second);
-                                    bigQuery.GetDeviceByID(idDevice, ref currentDevice);
+                                    bigQuery.GetDeviceByID(idDevice, out currentDevice);
                                     addHistoryForStaff = BIGPMSInterface.Static.AccessControl.RegisterAccessHistory(ref bigSrv3, ref bigQuery, ref bigLogger,
                                                                             idDevice, deviceDescription, manufacturerSystem, deviceFamily,
                                                                             Transit1_CardNumber, tmpAccessResult, (int)ApplicationHistorySourceType.hstCHECKOUT_OCT,
                                                                             tmpStamp, notificationInstanceGUID, notificationAddress,
-                                                                            ref currentCard, ref currentCustomer3,
+                                                                            out currentCard, out currentCustomer3,
                                                                             cryptCustomerStaffData, currentDevice.EntranceExit, askHistory);
 
                                     if (currentCustomer3 != null)
@@ -790,7 +790,7 @@ namespace BIG.Calrara.Managers.Classes
                                                                                 idDevice, deviceDescription, manufacturerSystem, deviceFamily,
                                                                                 Transit2_CardNumber, tmpAccessResult, (int)ApplicationHistorySourceType.hstCHECKOUT_OCT,
                                                                                 tmpStamp, notificationInstanceGUID, notificationAddress,
-                                                                                ref currentCard, ref currentCustomer4,
+                                                                                out currentCard, out currentCustomer4,
                                                                                 cryptCustomerStaffData, currentDevice.EntranceExit, askHistory);
                                         if (currentCustomer4 != null)
                                         {
@@ -875,12 +875,12 @@ namespace BIG.Calrara.Managers.Classes
                                     }
                                     AccessResult = EmbeddedAccessResult;
                                     AccessTimeStamp = tmpStamp;
-                                    bigQuery.GetDeviceByID(idDevice, ref currentDevice);
+                                    bigQuery.GetDeviceByID(idDevice, out currentDevice);
                                     // Both the caller's AccessResult and the recorded history use
                                     // the centralized result.
                                     if (currentDevice.AccessStrategy == AccessStrategy.asWHOLE_CENTRALIZED)
                                     {
-                                        bigQuery.GetAccessResultOnDeviceCentralized(currentDevice, -1, Transit1_CardNumber, "", ref EmbeddedAccessResult);
+                                        bigQuery.GetAccessResultOnDeviceCentralized(currentDevice, -1, Transit1_CardNumber, "", out EmbeddedAccessResult);
                                         AccessResult = EmbeddedAccessResult;
                                     }
 
@@ -888,7 +888,7 @@ namespace BIG.Calrara.Managers.Classes
                                                                             idDevice, deviceDescription, manufacturerSystem, deviceFamily,
                                                                             Transit1_CardNumber, EmbeddedAccessResult, (int)ApplicationHistorySourceType.hstPROGRESS,
                                                                             tmpStamp, notificationInstanceGUID, notificationAddress,
-                                                                            ref currentCard, ref currentCustomer5,
+                                                                            out currentCard, out currentCustomer5,
                                                                             cryptCustomerStaffData, currentDevice.EntranceExit, askHistory);
 
                                     if (currentCustomer5 != null)
@@ -960,12 +960,12 @@ namespace BIG.Calrara.Managers.Classes
                             int pbiAccessResult = (PBI_Result == 0 ? 40 : 60);
                             DateTime AccTimeStamp2 = new DateTime(PBI_Year, PBI_Month, PBI_Day, PBI_Hour, PBI_Minute, PBI_Second);
                             askHistory = (pollingCycle == false) && (DeviceNotificationMethod == AccessNotificationMethod.apiINTERNAL_TO_PMS);
-                            bigQuery.GetDeviceByID(idDevice, ref currentDevice);
+                            bigQuery.GetDeviceByID(idDevice, out currentDevice);
                             BIGPMSInterface.Static.AccessControl.RegisterAccessHistory(ref bigSrv3, ref bigQuery, ref bigLogger,
                                 idDevice, deviceDescription, manufacturerSystem, deviceFamily,
                                 PBI_CardNumber, pbiAccessResult, (int)ApplicationHistorySourceType.hstCHECKOUT_OCT,
                                 AccTimeStamp2, notificationInstanceGUID, notificationAddress,
-                                ref currentCard, ref currentCustomer6,
+                                out currentCard, out currentCustomer6,
                                 cryptCustomerStaffData, currentDevice.EntranceExit, askHistory);
                             if (currentCustomer6 != null)
                             {

@@ -90,7 +90,7 @@ namespace BIG.Calrara.Managers.AcccessManager.Models
                         BIG.Calrara.BIGPMSInterface.Static.AccessControl.CheckPreconditioningLogics(ref this.bigSrv3, ref this.bigQuery, CardType.Customer, DeviceFamily.Door, (int)accessData.ResultEvent, this.EnvironmentID.ToString());
                     }
 
-                    accessData.SaveChanges();
+                    accessData.SaveChanges("");
                 }
                 else if (this.Rele1Value == "1")
                 {
@@ -107,7 +107,7 @@ namespace BIG.Calrara.Managers.AcccessManager.Models
 
                         //se hai trovato un cliente della camera cui e' associata la carta
                         //registro l'evento come fatto per quel cliente accessData.Customer_name
-                        if (this.bigQuery.GetCustomerStaffByQuery(QGuest, ref StaffData, true))
+                        if (this.bigQuery.GetCustomerStaffByQuery(QGuest, out StaffData, true))
                         {
                             accessData.IDCustomer = StaffData[0].ID;
                             if (this.UseCryptoOnCustomerStaffData)
@@ -158,7 +158,7 @@ namespace BIG.Calrara.Managers.AcccessManager.Models
                         }
                     }
 
-                    accessData.SaveChanges();
+                    accessData.SaveChanges("");
                 }
 
                 //ripulisco dati residui: si riinizia!

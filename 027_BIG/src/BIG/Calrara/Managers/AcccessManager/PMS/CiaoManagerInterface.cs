@@ -1,6 +1,5 @@
-using BIG.Calrara.Managers.AcccessManager.PMS.Models;
 using BIG.Calrara.Managers.AccessManager.Models.CiaoManager;
-using BIG.Calrara.LorbeLor;
+using BIG.Calrara.BIGPMSInterface;
 using BIG.Static;
 using Newtonsoft.Json;
 using System;
@@ -12,7 +11,7 @@ using System.Threading;
 
 namespace BIG.Calrara.Managers.AcccessManager.PMS
 {
-    public class CiaoManagerInterface : PMSInterface
+    public partial class CiaoManagerInterface : PMSInterface
     {
 
         public override bool Start()
@@ -21,7 +20,7 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
 
             try
             {
-                miraTec.Log(99,
+                bigLogger.Log(99,
                     "CiaoManager Interface: starting");
                     // Every setting falls back to the given default when the SETTINGS row is
                     // absent.
@@ -60,7 +59,7 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
             {               
                 // Any failure while reading settings or building the client returns false, and the
                 // worker thread is not started.
-                miraTec.Log(99, this.GetType().Name, "Start", e.Message);
+                bigLogger.Log(99, this.GetType().Name, "Start", e.Message);
                 ret = false;
             }
 
@@ -73,7 +72,7 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
 
             try
             {
-                miraTec.Log(99, "CiaoManagerInterface: stop elaborate requests thread.");
+                bigLogger.Log(99, "CiaoManagerInterface: stop elaborate requests thread.");
                 if (elaborateRequestsThread != null)
                 {
 
@@ -83,7 +82,7 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
             catch (Exception e)
             {
                 ret = false;
-                miraTec.Log(99, this.GetType().Name, "Stop", e.Message);
+                bigLogger.Log(99, this.GetType().Name, "Stop", e.Message);
             }
             return ret;
         }
@@ -107,23 +106,23 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                     // logged.
                     if ((res.Guest_last_name != "") && (res.Room_id != ""))
                     {
-                        miraTec.Log((int)BIG.Static.BIG.Trace.INFORMATIONAL, "CiaoManager-> Received reservation with code " + res.Id.ToString() +
+                        bigLogger.Log((int)BIG.Static.BIG.Trace.INFORMATIONAL, "CiaoManager-> Received reservation with code " + res.Id.ToString() +
                                     " (" + res.Guest_last_name + " " + res.Guest_first_name + ") " + res.Room_name);
                         // An invalid reservation or one marked checkout only leads to a checkout
                         // if it already exists locally. Unknown ones are ignored, so nothing is
                         // created just to be removed.
                         if ((!res.Valid) || (res.Presence == "checkout"))
                         {
-                            if (bigQuery.GetReservationByReservationCode(res.Id.ToString(), ref bigRes))
+                            if (bigQuery.GetReservationByReservationCode(res.Id.ToString(), out bigRes))
                             {
                                 if (CheckOut(0, "CiaoManagerInterface", res.Room_name, res.Id.ToString(), true))
                                 {
-                                    miraTec.Log((int)BIG.Static.BIG.Trace.INFORMATIONAL, "CiaoManager-> Deleted reservation with code " + res.Id.ToString() +
+                                    bigLogger.Log((int)BIG.Static.BIG.Trace.INFORMATIONAL, "CiaoManager-> Deleted reservation with code " + res.Id.ToString() +
                                     " (" + res.Guest_last_name + " " + res.Guest_first_name + ")");
                                 }
                                 else
                                 {
-                                    miraTec.Log((int)BIG.Static.BIG.Trace.INFORMATIONAL,
+                                    bigLogger.Log((int)BIG.Static.BIG.Trace.INFORMATIONAL,
                                         "CiaoManager-> Unable to delete reservation with code " + res.Id.ToString() + " (" + res.Guest_last_name + " " + res.Guest_first_name + ")");
 
                                 }
@@ -144,9 +143,9 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                             string startDateString = start.Day.ToString().PadLeft(2, '0') + "-" + start.Month.ToString().PadLeft(2, '0') + "-" + start.Year.ToString().PadLeft(2, '0');
                             string endDateString = end.Day.ToString().PadLeft(2, '0') + "-" + end.Month.ToString().PadLeft(2, '0') + "-" + end.Year.ToString().PadLeft(2, '0');
 
-                            if (bigQuery.GetReservationByReservationCode(res.Id.ToString(), ref bigRes))
+                            if (bigQuery.GetReservationByReservationCode(res.Id.ToString(), out bigRes))
                             {
-                                miraTec.Log((int)BIG.Static.BIG.Trace.INFORMATIONAL, "CiaoManager-> Change reservation with code " + res.Id.ToString() +
+                                bigLogger.Log((int)BIG.Static.BIG.Trace.INFORMATIONAL, "CiaoManager-> Change reservation with code " + res.Id.ToString() +
                                                 " (" + res.Guest_last_name + " " + res.Guest_first_name + ") to room " + res.Room_name + " for period [" + start.ToString() + " | " + end.ToString() + "]");
 
                                 // For a known reservation with presence "presence", the guest is
@@ -185,7 +184,7 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
             }
             catch (Exception e)
             {
-                miraTec.Log(99, this.GetType().Name, "handleCiaoManagerRequest", e.Message);
+                bigLogger.Log(99, this.GetType().Name, "handleCiaoManagerRequest", e.Message);
             }
         }
 
@@ -194,7 +193,7 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
             try
             {
                 
-                miraTec.Log((int)BIG.Static.BIG.Trace.INFORMATIONAL, "CiaoManager-> ElaborateRequestsAsync: started....");
+                bigLogger.Log((int)BIG.Static.BIG.Trace.INFORMATIONAL, "CiaoManager-> ElaborateRequestsAsync: started....");
                 // The loop runs until the thread is stopped. Stop aborts it, which can interrupt a
                 // poll midway, including between handling a response and saving the stamp.
                 while (elaborateRequestsThread.IsAlive)
@@ -223,7 +222,7 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                                 var responseTask = httpClient.GetAsync(_url + myAPI);
                                 responseTask.Wait();
                                 var response = responseTask.Result;
-                                miraTec.Log((int)BIG.Static.BIG.Trace.INFORMATIONAL, "CiaoManager-> ElaborateRequestsAsync: synching with url " + _url + myAPI);
+                                bigLogger.Log((int)BIG.Static.BIG.Trace.INFORMATIONAL, "CiaoManager-> ElaborateRequestsAsync: synching with url " + _url + myAPI);
 
                                 if (response.IsSuccessStatusCode)
                                 {
@@ -242,7 +241,7 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                                 }
                                 else
                                 {
-                                    miraTec.Log((int)BIG.Static.BIG.Trace.INFORMATIONAL, "CiaoManager-> ElaborateRequestsAsync: synching with url " + myAPI + " result: " + response.StatusCode.ToString());
+                                    bigLogger.Log((int)BIG.Static.BIG.Trace.INFORMATIONAL, "CiaoManager-> ElaborateRequestsAsync: synching with url " + myAPI + " result: " + response.StatusCode.ToString());
                                     firstSync = false;
                                 }
 
@@ -260,7 +259,7 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                                 var responseTask = httpClient.GetAsync(_url + myAPI);
                                 responseTask.Wait();
                                 var response = responseTask.Result;
-                                miraTec.Log((int)BIG.Static.BIG.Trace.INFORMATIONAL, "CiaoManager-> ElaborateRequestsAsync: synching with url " + _url + myAPI);
+                                bigLogger.Log((int)BIG.Static.BIG.Trace.INFORMATIONAL, "CiaoManager-> ElaborateRequestsAsync: synching with url " + _url + myAPI);
 
                                 if (response.IsSuccessStatusCode)
                                 {
@@ -270,7 +269,7 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                                 }
                                 else
                                 {
-                                    miraTec.Log((int)BIG.Static.BIG.Trace.INFORMATIONAL, "CiaoManager-> ElaborateRequestsAsync: synching with url " + myAPI + " result: " + response.StatusCode.ToString());
+                                    bigLogger.Log((int)BIG.Static.BIG.Trace.INFORMATIONAL, "CiaoManager-> ElaborateRequestsAsync: synching with url " + myAPI + " result: " + response.StatusCode.ToString());
                                 }
                             }
                         }
@@ -289,7 +288,7 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                     }
                     catch (Exception e)
                     {
-                        miraTec.Log(99, this.GetType().Name, "ElaborateRequests", e.Message);
+                        bigLogger.Log(99, this.GetType().Name, "ElaborateRequests", e.Message);
                     }
                     finally
                     {
@@ -302,7 +301,7 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
             }
             catch (Exception e)
             {
-                miraTec.Log(99, this.GetType().Name, "ElaborateRequests out of while", e.Message);
+                bigLogger.Log(99, this.GetType().Name, "ElaborateRequests out of while", e.Message);
             }
         }
 

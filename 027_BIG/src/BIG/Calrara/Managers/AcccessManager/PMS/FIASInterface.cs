@@ -11,7 +11,7 @@ using System.Timers;
 
 namespace BIG.Calrara.Managers.AcccessManager.PMS
 {
-    public class FIASInterface : PMSInterface
+    public partial class FIASInterface : PMSInterface
     {
         /// <summary>
         /// Connects the client, reads the settings and starts polling. Returns false and logs if

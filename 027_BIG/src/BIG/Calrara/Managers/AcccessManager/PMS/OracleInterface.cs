@@ -9,7 +9,7 @@ using BIG.Static.Enum;
 
 namespace BIG.Calrara.Managers.AcccessManager.PMS
 {
-    public class OracleInterface : PMSInterface
+    public partial class OracleInterface : PMSInterface
     {
 
         #region "Public_Functions"
@@ -266,7 +266,7 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                                 string[] Rooms = KRs[i].SuiteInfo.Split(';');
                                 for (int j = 0; j <= Rooms.GetUpperBound(0); j++)
                                 {
-                                    int IDSuite = bigQuery.GetIDEnvironmentByRoomNumber(Rooms[j]);
+                                    int IDSuite = bigQuery.GetIDEnvironmentByRoomNumber(Rooms[j], Static.Enum.EnvironmentType.ROOM);
                                     if (IDSuite > 0)
                                         bigQuery.AccessControl_RemoveAccessToEnvironment(ref bigSrv3, "PMSInterface", KRs[i].Workstation,
                                             IDSuite, true);
@@ -570,7 +570,7 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                                 string[] Rooms = iL[i].SuiteInfo.Split(';');
                                 for (int j = 0; j <= Rooms.GetUpperBound(0); j++)
                                 {
-                                    int IDSuite = bigQuery.GetIDEnvironmentByRoomNumber(Rooms[j]);
+                                    int IDSuite = bigQuery.GetIDEnvironmentByRoomNumber(Rooms[j], Static.Enum.EnvironmentType.ROOM);
                                     if (IDSuite > 0)
                                         bigQuery.AccessControl_RemoveAccessToEnvironment(ref bigSrv3, "PMSInterface", iL[i].Workstation,
                                             IDSuite, true);

@@ -17,7 +17,7 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
     /// Polls the Slope reservation list on its own thread and turns each entry into a cancel,
     /// change, or create-and-check-in against local reservations.
     /// </summary>
-    public class SlopeInterface : BIGPMSInterface.PMSInterface
+    public partial class SlopeInterface : BIGPMSInterface.PMSInterface
     {
         /// <summary>
         /// Loads the settings, builds the HTTP client and starts the polling thread. If any step
@@ -263,9 +263,9 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                         // already known locally. Unknown cancelled codes are ignored.
                         if (r.IsCanceled)
                         {
-                            if (bigQuery.GetReservationByReservationCode(r.Id, ref reservations))
+                            if (bigQuery.GetReservationByReservationCode(r.Id, out reservations))
                             {
-                                if (CheckOut(0, nameof(SlopeInterface), r.Lodging.Name, r.Id, deleteFromRoomList: true) == true)
+                                if (CheckOut(0, nameof(SlopeInterface), r.Lodging.Name, r.Id, true) == true)
                                 {
                                     bigLogger.Log(1, "SLOPE-> Deleted reservation with code " + r.Id + " (" + r.Order.Customer.LastName + " " + r.Order.Customer.FirstName + ")");
                                 }
@@ -277,7 +277,7 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                         }
                         else
                         {
-                            if (bigQuery.GetReservationByReservationCode(r.Id, ref reservations))
+                            if (bigQuery.GetReservationByReservationCode(r.Id, out reservations))
                             {
                                 bool changeRoom = false;
                                 foreach (SelraLio rr in reservations)
@@ -291,7 +291,7 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                                         rr.NRoom != r.Lodging.Name;
                                     if (changeRoom == false)
                                     {
-                                        if (bigQuery.GetCustomerStaffByID(rr.IDCustomer, ref customerStaff))
+                                        if (bigQuery.GetCustomerStaffByID(rr.IDCustomer, out customerStaff))
                                         {
                                             // Customer details are compared only while no date or
                                             // room difference has been found.

@@ -12,7 +12,7 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
     /// Reads room states from the shared ITC.txt file, stores each new line as a raw request, and
     /// drives each room's check-in and sold lights from those requests.
     /// </summary>
-    public class SoftHotelInterface : BIGPMSInterface.PMSInterface
+    public partial class SoftHotelInterface : BIGPMSInterface.PMSInterface
     {
         public override bool Start()
         {
@@ -174,7 +174,7 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                                 {
                                     PMSKind = Static.Enum.PMS.SoftHotel,
                                     Request = contentFile[i]
-                                }.SaveChanges();
+                                }.SaveChanges("");
 
                                 bMod = true;
 
@@ -254,7 +254,7 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                                 long idAdd;
 
                                 // Light6: Check-In/Check-Out
-                                if (bigQuery.GetAddressesByEnvironmentNRoomAndFunctionProperty(roomNumber, "Light6", ref adds))
+                                if (bigQuery.GetAddressesByEnvironmentNRoomAndFunctionProperty(roomNumber, "Light6", out adds))
                                 {
                                     // Only the first address found for the room and function is
                                     // written.
@@ -266,7 +266,7 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                                 }
 
                                 // Light7: Change Color White/Red
-                                if (bigQuery.GetAddressesByEnvironmentNRoomAndFunctionProperty(roomNumber, "Light7", ref addsv))
+                                if (bigQuery.GetAddressesByEnvironmentNRoomAndFunctionProperty(roomNumber, "Light7", out addsv))
                                 {
                                     bigSrv3.Write(addsv[0].InstanceGUID, addsv[0].Address, ((int)soldNotSold).ToString(), 0, out idAdd);
                                 }

@@ -5,7 +5,7 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
     /// table first, and a separate thread later parses and carries them out. A crash between the
     /// two steps therefore loses no line that was already saved.
     /// </summary>
-    public class SolutionGInterface : global::BIG.Calrara.BIGPMSInterface.PMSInterface
+    public partial class SolutionGInterface : global::BIG.Calrara.BIGPMSInterface.PMSInterface
     {
         /// <summary>
         /// Starts the request thread before any file source is hooked up, so rows saved by the
@@ -180,7 +180,7 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                         {
                             if (!lines[i].StartsWith("BIGOmniaHandled_"))
                             {
-                                new global::BIG.Database.Classes.BIGPMSRawRequestDB(ref this.bigLogger, this.bigQuery.ConnectionString, this.bigQuery.TraceActive) { PMSKind = global::BIG.Static.Enum.PMS.SolutionG, Request = lines[i] }.SaveChanges();
+                                new global::BIG.Database.Classes.BIGPMSRawRequestDB(ref this.bigLogger, this.bigQuery.ConnectionString, this.bigQuery.TraceActive) { PMSKind = global::BIG.Static.Enum.PMS.SolutionG, Request = lines[i] }.SaveChanges("");
                                 updateFile = true;
 
                                 // The prefix is the handled marker checked above, followed by a

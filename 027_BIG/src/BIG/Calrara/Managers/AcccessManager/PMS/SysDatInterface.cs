@@ -12,7 +12,7 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
     /// <summary>
     /// This interface allows the communitation with the SysDat PMS software
     /// </summary>
-    public class SysDatInterface : BIGPMSInterface.PMSInterface
+    public partial class SysDatInterface : BIGPMSInterface.PMSInterface
     {
         #region PUBLIC METHODS
 
@@ -73,7 +73,7 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                     string roomNumber = d.Roomtypes[0].RoomNum;
                     // The PMS room number is replaced only when a mapping is found; otherwise the
                     // PMS value is kept as it is.
-                    if (bigQuery.GetNRoomEnvironmentFromPMSNRoom(d.Roomtypes[0].RoomNum, ref roomNumber))
+                    if (bigQuery.GetNRoomEnvironmentFromPMSNRoom(d.Roomtypes[0].RoomNum, out roomNumber))
                     {
                         d.Roomtypes[0].RoomNum = roomNumber;
                     }
@@ -120,7 +120,7 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                             // already exists here; a valid booking not yet known is created
                             // instead.
                             List<SelraLio> reservations = null;
-                            if (bigQuery.GetReservationByReservationCode(d.Number, ref reservations))
+                            if (bigQuery.GetReservationByReservationCode(d.Number, out reservations))
                             {
                                 /* change reservation */
                                 ChangeRoom(0, "SysDatInterface", "", d.Roomtypes[0].RoomNum, d.Arrival, d.Departure, d.Number, 1, BIG.Static.Enum.PMS.SYSDAT, d.Name.Trim(), "", d.Email);
@@ -167,12 +167,12 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                     {
                         /* Load the customer account by customer code */
                         BIGCustomerStaffDB customerStaff = null;
-                        if (bigQuery.GetCustomerStaffByCustomerCode(reservation.Number, ref customerStaff))
+                        if (bigQuery.GetCustomerStaffByCustomerCode(reservation.Number, out customerStaff))
                         {
                             /* Load the cards of the customer account */
                             List<BIGCardDB> cards = null;
                             // The notification always uses the first card of the customer account.
-                            if (bigQuery.GetCardsByIDCustomerStaff(customerStaff.ID, ref cards) && cards.Count > 0)
+                            if (bigQuery.GetCardsByIDCustomerStaff(customerStaff.ID, out cards) && cards.Count > 0)
                             {
                                 bigLogger.Log((int)BIG.Static.Enum.LogLevel.ERROR, String.Format("SysDat INTERFACE: Sended code for reservation {0} for customer staff {1} (IDCustomerStaff={2})", reservation.Number, customerStaff.Surname, customerStaff.ID));
                                 bigQuery.SendNotificationToCustomer(ref bigSrv3, customerStaff, cards[0], -1);

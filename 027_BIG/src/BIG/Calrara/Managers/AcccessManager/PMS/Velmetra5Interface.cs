@@ -6,7 +6,6 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
     using BIG.Static;
     using BIG.Static.Enum;
 
-    using BIG.Logger;
     using System.Text;
     using System.Threading;
     using System.Timers;
@@ -35,7 +34,7 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
     /// - RES -> nuova prenotazione. Se in lavorazione appare subito como nuova prenotazione nell’agenda di Omnia, altrimenti ci sarà una modifica alla prima occasione di abbinamento alla reale prenotazione ricevuta tramite 5AE
     /// - DELRES -> cancella prenotazione
     /// </summary>
-    public class Velmetra5Interface : PMSInterface
+    public partial class Velmetra5Interface : PMSInterface
     {
         /// <summary>
         /// Avvia l'interfacciamento al PMS

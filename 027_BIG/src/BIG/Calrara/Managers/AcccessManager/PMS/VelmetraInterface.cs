@@ -5,7 +5,7 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
     /// save-then-process split and the same fixed-width layouts as the SolutionG interface, minus
     /// the NC kind.
     /// </summary>
-    public class VelmetraInterface : global::BIG.Calrara.BIGPMSInterface.PMSInterface
+    public partial class VelmetraInterface : global::BIG.Calrara.BIGPMSInterface.PMSInterface
     {
         /// <summary>
         /// The request thread starts first, so rows saved by the first file pass are picked up.
@@ -173,7 +173,7 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                         {
                             if (!lines[i].StartsWith("BIGOmniaHandled_"))
                             {
-                                new global::BIG.Database.Classes.BIGPMSRawRequestDB(ref this.bigLogger, this.bigQuery.ConnectionString, this.bigQuery.TraceActive) { PMSKind = global::BIG.Static.Enum.PMS.Velmetra, Request = lines[i] }.SaveChanges();
+                                new global::BIG.Database.Classes.BIGPMSRawRequestDB(ref this.bigLogger, this.bigQuery.ConnectionString, this.bigQuery.TraceActive) { PMSKind = global::BIG.Static.Enum.PMS.Velmetra, Request = lines[i] }.SaveChanges("");
                                 updateFile = true;
 
                                 // The marker prefix is what keeps a line from being saved again on

@@ -1,7 +1,7 @@
-using JALVIREN.Database;
-using JALVIREN.Database.Classes;
-using JALVIREN.Omnia.BIGPMSInterface;
-using JALVIREN.Static;
+using BIG.Database;
+using BIG.Database.Classes;
+using BIG.Calrara.BIGPMSInterface;
+using BIG.Static;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -9,38 +9,38 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading;
 
-namespace JALVIREN.Omnia.Managers.AcccessManager.PMS
+namespace BIG.Calrara.Managers.AcccessManager.PMS
 {
     /// <summary>
     ///     JALVIREN Database interface to ISO service.
     /// </summary>
-    public class ISOInterface : PMSInterface
+    public partial class ISOInterface : PMSInterface
     {
         /// <summary>
         ///     Set email parameters.
         /// </summary>
         public void LoadEMailParameters()
         {
-            emailServerXerox = DB.GetDatabaseParameter(jalvirenQuery.ConnectionString, "SETTINGS", new string[0], new string[0], "NAME",
+            emailServerXerox = DB.GetDatabaseParameter(bigQuery.ConnectionString, "SETTINGS", new string[0], new string[0], "NAME",
                 XEROX_EMAIL_SERVER, "VALUE", "", true);
 
-            emailServerPortXerox = DB.GetDatabaseParameterAsInt(jalvirenQuery.ConnectionString, "SETTINGS", new string[0], new string[0], "NAME",
+            emailServerPortXerox = DB.GetDatabaseParameterAsInt(bigQuery.ConnectionString, "SETTINGS", new string[0], new string[0], "NAME",
                             XEROX_EMAIL_SERVER_PORT,
                             "VALUE", 0, true);
 
-            emailSMTPUserXerox = DB.GetDatabaseParameter(jalvirenQuery.ConnectionString, "SETTINGS", new string[0], new string[0], "NAME",
+            emailSMTPUserXerox = DB.GetDatabaseParameter(bigQuery.ConnectionString, "SETTINGS", new string[0], new string[0], "NAME",
                             XEROX_EMAIL_SERVER_USER, "VALUE",
                             "", true);
 
-            emailSMTPPasswordXerox = DB.GetDatabaseParameter(jalvirenQuery.ConnectionString, "SETTINGS", new string[0], new string[0], "NAME",
+            emailSMTPPasswordXerox = DB.GetDatabaseParameter(bigQuery.ConnectionString, "SETTINGS", new string[0], new string[0], "NAME",
                             XEROX_EMAIL_SERVER_PASSWORD,
                             "VALUE", "", true);
 
-            emailSenderMailXerox = DB.GetDatabaseParameter(jalvirenQuery.ConnectionString, "SETTINGS", new string[0], new string[0], "NAME",
+            emailSenderMailXerox = DB.GetDatabaseParameter(bigQuery.ConnectionString, "SETTINGS", new string[0], new string[0], "NAME",
                             XEROX_EMAIL_SERVER_SENDERMAIL,
                             "VALUE", "", true);
 
-            jalvirenLogger.Log(99, "Loaded mail parameters: emailServerXerox:" + emailServerXerox + ", emailServerPortXerox:" + emailServerPortXerox + ", emailSMTPUserXerox:" + emailSMTPUserXerox + ", emailSMTPPasswordXerox:" + (string.IsNullOrEmpty(emailSMTPPasswordXerox) ? "" : "***") + ",emailSenderMailXerox:" + emailSenderMailXerox);
+            bigLogger.Log(99, "Loaded mail parameters: emailServerXerox:" + emailServerXerox + ", emailServerPortXerox:" + emailServerPortXerox + ", emailSMTPUserXerox:" + emailSMTPUserXerox + ", emailSMTPPasswordXerox:" + (string.IsNullOrEmpty(emailSMTPPasswordXerox) ? "" : "***") + ",emailSenderMailXerox:" + emailSenderMailXerox);
 
         }
 
@@ -57,7 +57,7 @@ namespace JALVIREN.Omnia.Managers.AcccessManager.PMS
 
             try
             {
-                jalvirenLogger.Log(99, "ISOInterface: start elaborate requests thread.");
+                bigLogger.Log(99, "ISOInterface: start elaborate requests thread.");
 
                 // The request thread starts before any watcher or timer is attached, so requests
                 // already queued in the database are handled even if the exchange file never
@@ -66,17 +66,17 @@ namespace JALVIREN.Omnia.Managers.AcccessManager.PMS
                 elaborateRequestsThread.Start();
                 if (protocol == Static.Enum.PMSExchangeProtocol.FileSystem)
                 {
-                    jalvirenLogger.Log(99, "ISOInterface: FileSystemWatcher attach CREATED event...");
+                    bigLogger.Log(99, "ISOInterface: FileSystemWatcher attach CREATED event...");
 
                     if (pathWatcher != null)
                         pathWatcher.Created += OnFile_Created;
 
-                    jalvirenLogger.Log(99, "ISOInterface: FileSystemWatcher CREATED event attached.");
+                    bigLogger.Log(99, "ISOInterface: FileSystemWatcher CREATED event attached.");
                 }
 
                 else if (protocol == Static.Enum.PMSExchangeProtocol.Tcp)
                 {
-                    jalvirenLogger.Log(99, "ISOInterface: start timer for check file ITC...");
+                    bigLogger.Log(99, "ISOInterface: start timer for check file ITC...");
 
                     if (timerReloadFileITC != null)
                     {
@@ -87,7 +87,7 @@ namespace JALVIREN.Omnia.Managers.AcccessManager.PMS
                         timerReloadFileITC.Start();
                     }
 
-                    jalvirenLogger.Log(99, "ISOInterface: timer for check file ITC started.");
+                    bigLogger.Log(99, "ISOInterface: timer for check file ITC started.");
                 }
 
                 if (XeroxIntegration)
@@ -105,7 +105,7 @@ namespace JALVIREN.Omnia.Managers.AcccessManager.PMS
             }
             catch (Exception exc)
             {
-                jalvirenLogger.Log(99, GetType().Name, "Start", exc.Message);
+                bigLogger.Log(99, GetType().Name, "Start", exc.Message);
                 returnedValue = false;
             }
 
@@ -121,7 +121,7 @@ namespace JALVIREN.Omnia.Managers.AcccessManager.PMS
         {
             try
             {
-                jalvirenLogger.Log(1, $"PathXeroxFileWatcher_Created, created file {e.FullPath}");
+                bigLogger.Log(1, $"PathXeroxFileWatcher_Created, created file {e.FullPath}");
                 try
                 {
                     // The whole report is read at once; the first line must be a ';'-separated
@@ -248,7 +248,7 @@ namespace JALVIREN.Omnia.Managers.AcccessManager.PMS
                                 }
                                 else
                                 {
-                                    jalvirenLogger.Log(99, "PathXeroxFileWatcher_Created: row " + i + " already considered (" + allFile[i] + ")");
+                                    bigLogger.Log(99, "PathXeroxFileWatcher_Created: row " + i + " already considered (" + allFile[i] + ")");
                                 }
                             }
                         }
@@ -260,7 +260,7 @@ namespace JALVIREN.Omnia.Managers.AcccessManager.PMS
                         // Four communication records are written for each e-mail: colour print,
                         // black-and-white print, scan, and e-mail sent. The e-mail-sent record
                         // reuses the scan page count.
-                        new JALVIRENCommunicationsDB(ref jalvirenLogger, jalvirenQuery.ConnectionString)
+                        new BIGCommunicationsDB(ref bigLogger, bigQuery.ConnectionString, bigQuery.TraceActive)
                         {
                             Kind = Static.Enum.Communications_Kind.XeroxColorPrint,
                             InOut = Static.Enum.Communications_InOut.Print,
@@ -270,7 +270,7 @@ namespace JALVIREN.Omnia.Managers.AcccessManager.PMS
                             TimestampEndOperation = dictXeroxInfo[email].LastOperationDate,
                             Result = Static.Enum.Communications_Result.Success
                         }.SaveChanges("XeroxInterface");
-                        new JALVIRENCommunicationsDB(ref jalvirenLogger, jalvirenQuery.ConnectionString)
+                        new BIGCommunicationsDB(ref bigLogger, bigQuery.ConnectionString, bigQuery.TraceActive)
                         {
                             Kind = Static.Enum.Communications_Kind.XeroxBlackAndWhitePrint,
                             InOut = Static.Enum.Communications_InOut.Print,
@@ -281,7 +281,7 @@ namespace JALVIREN.Omnia.Managers.AcccessManager.PMS
                             Result = Static.Enum.Communications_Result.Success
                         }.SaveChanges("XeroxInterface");
                         //insert scan document
-                        new JALVIRENCommunicationsDB(ref jalvirenLogger, jalvirenQuery.ConnectionString)
+                        new BIGCommunicationsDB(ref bigLogger, bigQuery.ConnectionString, bigQuery.TraceActive)
                         {
                             Kind = Static.Enum.Communications_Kind.XeroxScanDocument,
                             InOut = Static.Enum.Communications_InOut.Send,
@@ -293,7 +293,7 @@ namespace JALVIREN.Omnia.Managers.AcccessManager.PMS
                         }.SaveChanges("XeroxInterface");
 
                         //insert e-mails send by report
-                        new JALVIRENCommunicationsDB(ref jalvirenLogger, jalvirenQuery.ConnectionString)
+                        new BIGCommunicationsDB(ref bigLogger, bigQuery.ConnectionString, bigQuery.TraceActive)
                         {
                             Kind = Static.Enum.Communications_Kind.XeroxeMailSend,
                             InOut = Static.Enum.Communications_InOut.Print,
@@ -312,7 +312,7 @@ namespace JALVIREN.Omnia.Managers.AcccessManager.PMS
                     }
                     // The stored format is yyyyMMddHHmm00, the same layout the completion-time
                     // parser reads.
-                    DB.SetDatabaseParameter(jalvirenQuery.ConnectionString, "SETTINGS", new string[0], new string[0], "NAME", "PMS_XeroxLastReportDate",
+                    DB.SetDatabaseParameter(bigQuery.ConnectionString, "SETTINGS", new string[0], new string[0], "NAME", "PMS_XeroxLastReportDate",
                                                             "VALUE", xeroxLastDateConsidered.Year.ToString("D4") + xeroxLastDateConsidered.Month.ToString("D2") + xeroxLastDateConsidered.Day.ToString("D2") + xeroxLastDateConsidered.Hour.ToString("D2") + xeroxLastDateConsidered.Minute.ToString("D2") + "00");
 
                     // The report is moved only after a successful pass. If reading or saving fails
@@ -322,12 +322,12 @@ namespace JALVIREN.Omnia.Managers.AcccessManager.PMS
                 }
                 catch (Exception exc)
                 {
-                    jalvirenLogger.Log(99, GetType().Name, "PathXeroxFileWatcher_Created: error reading file " + e.FullPath, exc.Message);
+                    bigLogger.Log(99, GetType().Name, "PathXeroxFileWatcher_Created: error reading file " + e.FullPath, exc.Message);
                 }
             }
             catch (Exception exc)
             {
-                jalvirenLogger.Log(99, GetType().Name, "PathXeroxFileWatcher_Created", exc.Message);
+                bigLogger.Log(99, GetType().Name, "PathXeroxFileWatcher_Created", exc.Message);
             }
         }
 
@@ -343,17 +343,17 @@ namespace JALVIREN.Omnia.Managers.AcccessManager.PMS
             {
                 if (protocol == Static.Enum.PMSExchangeProtocol.FileSystem)
                 {
-                    jalvirenLogger.Log(99, "ISOInterface: FileSystemWatcher detach CREATED event...");
+                    bigLogger.Log(99, "ISOInterface: FileSystemWatcher detach CREATED event...");
 
                     if (pathWatcher != null)
                         pathWatcher.Created -= OnFile_Created;
 
-                    jalvirenLogger.Log(99, "ISOInterface: FileSystemWatcher CREATED event detached.");
+                    bigLogger.Log(99, "ISOInterface: FileSystemWatcher CREATED event detached.");
                 }
 
                 else if (protocol == Static.Enum.PMSExchangeProtocol.Tcp)
                 {
-                    jalvirenLogger.Log(99, "ISOInterface: stop timer for check file ITC...");
+                    bigLogger.Log(99, "ISOInterface: stop timer for check file ITC...");
 
                     if (timerReloadFileITC != null)
                     {
@@ -361,10 +361,10 @@ namespace JALVIREN.Omnia.Managers.AcccessManager.PMS
                         timerReloadFileITC.Stop();
                     }
 
-                    jalvirenLogger.Log(99, "ISOInterface: timer for check file ITC stopped.");
+                    bigLogger.Log(99, "ISOInterface: timer for check file ITC stopped.");
                 }
 
-                jalvirenLogger.Log(99, "ISOInterface: stop elaborate requests thread.");
+                bigLogger.Log(99, "ISOInterface: stop elaborate requests thread.");
 
                 // Thread.Abort raises ThreadAbortException inside the worker loops. Their catch
                 // blocks log it, and the runtime rethrows it at the end of the catch, so the loop
@@ -377,7 +377,7 @@ namespace JALVIREN.Omnia.Managers.AcccessManager.PMS
             }
             catch (Exception exc)
             {
-                jalvirenLogger.Log(99, GetType().Name, "Stop", exc.Message);
+                bigLogger.Log(99, GetType().Name, "Stop", exc.Message);
                 returnedValue = false;
             }
 
@@ -425,7 +425,7 @@ namespace JALVIREN.Omnia.Managers.AcccessManager.PMS
                 }
                 catch (Exception ex)
                 {
-                    jalvirenLogger.Log(99, GetType().Name, "OnFile_Created, FileMantenance unhandled exception", ex.Message);
+                    bigLogger.Log(99, GetType().Name, "OnFile_Created, FileMantenance unhandled exception", ex.Message);
                 }
             }
         }
@@ -460,7 +460,7 @@ namespace JALVIREN.Omnia.Managers.AcccessManager.PMS
                                 continue;
 
                             // Save new Request on database.
-                            var req = new BIGPMSRawRequestDB(ref jalvirenLogger, jalvirenQuery.ConnectionString, jalvirenQuery.TraceActive)
+                            var req = new BIGPMSRawRequestDB(ref bigLogger, bigQuery.ConnectionString, bigQuery.TraceActive)
                             {
                                 PMSKind = Static.Enum.PMS.ISO,
                                 Request = lines[i]
@@ -493,7 +493,7 @@ namespace JALVIREN.Omnia.Managers.AcccessManager.PMS
                     }
                     catch (Exception exc)
                     {
-                        jalvirenLogger.Log(99, GetType().Name, "FileMaintenance - Unable to read file: ", exc.Message);
+                        bigLogger.Log(99, GetType().Name, "FileMaintenance - Unable to read file: ", exc.Message);
                     }
                     finally
                     {
@@ -517,17 +517,17 @@ namespace JALVIREN.Omnia.Managers.AcccessManager.PMS
                     // how often this check runs.
                     if ((DateTime.Now - lastTimeMailReaded).TotalMinutes >= 1)
                     {
-                        if (!JALVIREN.Static.Mail.DownloadAttachmentFromMailInFolder(emailServerXerox, emailSMTPUserXerox, emailSMTPPasswordXerox, pathXeroxReport, ref msg, emailSenderMailXerox,
+                        if (!BIG.Static.Mail.DownloadAttachmentFromMailInFolder(emailServerXerox, emailSMTPUserXerox, emailSMTPPasswordXerox, pathXeroxReport, out msg, emailSenderMailXerox,
                         true))
                         {
-                            jalvirenLogger.Log(99, GetType().Name, "DownloadXeroxMail - Unable to download email from server " + emailServerXerox, msg);
+                            bigLogger.Log(99, GetType().Name, "DownloadXeroxMail - Unable to download email from server " + emailServerXerox, msg);
                         }
                         lastTimeMailReaded = DateTime.Now;
                     }
                 }
                 catch (Exception exc)
                 {
-                    jalvirenLogger.Log(99, GetType().Name, "DownloadXeroxMail: ", exc.Message);
+                    bigLogger.Log(99, GetType().Name, "DownloadXeroxMail: ", exc.Message);
                 }
                 Thread.Sleep(10000);
             }
@@ -535,15 +535,15 @@ namespace JALVIREN.Omnia.Managers.AcccessManager.PMS
 
         private void ElaborateRequests()
         {
-            List<JALVIRENCardDB> cards = null;
-            List<JALVIRENCardDB> companyCards = null;
-            List<JALVIRENCardDB> customerCards = null;
-            List<JALVIRENCustomerStaffDB> customerList = null;
-            List<JALVIRENCustomerStaffDB> customerToDelete = null;
-            List<JALVIRENCustomerStaffDB> companyRows = null;
+            List<BIGCardDB> cards = null;
+            List<BIGCardDB> companyCards = null;
+            List<BIGCardDB> customerCards = null;
+            List<BIGCustomerStaffDB> customerList = null;
+            List<BIGCustomerStaffDB> customerToDelete = null;
+            List<BIGCustomerStaffDB> companyRows = null;
             List<SelraLio> reservationList = null;
-            JALVIRENCustomerStaffDB customerToRemove = null;
-            JALVIRENCustomerStaffDB companyCustomerToRemove = null;
+            BIGCustomerStaffDB customerToRemove = null;
+            BIGCustomerStaffDB companyCustomerToRemove = null;
             Static.Enum.AccessControlException removeCardException = default;
             Static.Enum.AccessControlException companyRemoveCardException = default;
 
@@ -555,7 +555,7 @@ namespace JALVIREN.Omnia.Managers.AcccessManager.PMS
 
                 try
                 {
-                    request = jalvirenQuery.GetFirstPMSRawRequestToHandle(Static.Enum.PMS.ISO);
+                    request = bigQuery.GetFirstPMSRawRequestToHandle(Static.Enum.PMS.ISO);
                     if (request != null)
                     {
                         var strBadgeNumber = "";
@@ -605,25 +605,25 @@ namespace JALVIREN.Omnia.Managers.AcccessManager.PMS
                                 // or non-numeric text and the request is only logged.
                                 base.CheckIn(request.ID, strOldRoom, strNewRoom, strResidentID, strLastName, strFirstName, strDate, strReservationCode, idDefaultTimeSlot,
                                     mail, Static.Enum.PMS.ISO, "", Convert.ToInt32(strBadgeNumber), Convert.ToInt32(strSeats));
-                                if (DB.GetDatabaseParameterAsBool(jalvirenQuery.ConnectionString, "SETTINGS", new string[0], new string[0], "NAME", "PMS_ISOSendNotifyOnCheckIn",
+                                if (DB.GetDatabaseParameterAsBool(bigQuery.ConnectionString, "SETTINGS", new string[0], new string[0], "NAME", "PMS_ISOSendNotifyOnCheckIn",
                                     "VALUE", true) == true)
                                 {
                                     // The notification goes to the guest whose work e-mail matches
                                     // the check-in mail, and only to that guest's first card.
-                                    if (jalvirenQuery.GetCustomerStaffBySurnameNameAndType(strResidentID, strLastName, Static.Enum.CustomerStaffTypeID.Guest, ref customerList))
+                                    if (bigQuery.GetCustomerStaffBySurnameNameAndType(strResidentID, strLastName, Static.Enum.CustomerStaffTypeID.Guest, out customerList))
                                     {
                                         var idCustomerInsterted = customerList.FindIndex(c => c.EmailWork == mail);
                                         if (idCustomerInsterted >= 0)
                                         {
-                                            if (jalvirenQuery.GetCardsByIDCustomerStaff(customerList[idCustomerInsterted].ID, ref customerCards))
+                                            if (bigQuery.GetCardsByIDCustomerStaff(customerList[idCustomerInsterted].ID, out customerCards))
                                             {
                                                 if (customerCards.Count > 0)
-                                                    jalvirenQuery.SendNotificationToCustomer(ref jalvirenSrv3, customerList[idCustomerInsterted], customerCards[0]);
+                                                    bigQuery.SendNotificationToCustomer(ref bigSrv3, customerList[idCustomerInsterted], customerCards[0]);
                                             }
 
                                         }
                                         else
-                                            jalvirenLogger.Log(99, $"ISO INTERFACE: Found no customers with data {strResidentID} {strLastName} {Static.Enum.CustomerStaffTypeID.Guest.ToString()} so the notify will not be sent");
+                                            bigLogger.Log(99, $"ISO INTERFACE: Found no customers with data {strResidentID} {strLastName} {Static.Enum.CustomerStaffTypeID.Guest.ToString()} so the notify will not be sent");
                                     }
 
 
@@ -635,8 +635,8 @@ namespace JALVIREN.Omnia.Managers.AcccessManager.PMS
                                 var res = "CheckIn: mail not assigned";
                                 // A check-in without a mail is marked handled with the reason, so
                                 // it is not fetched again, and a failed client action is recorded.
-                                jalvirenQuery.ExecuteNonQueryRequest("UPDATE PMS_RAW_REQUESTS SET HANDLED=1, HANDLED_TIMESTAMP=GETDATE(), EXCEPTION_MESSAGE=" + "'" + JALVIREN.Static.Conversion.StrToSQL(res) + "'" + " WHERE ID=" + request.ID + ";");
-                                var clientAction = new BIGPMSClientActionDB(ref jalvirenLogger, jalvirenQuery.ConnectionString, jalvirenQuery.TraceActive)
+                                bigQuery.ExecuteNonQueryRequest("UPDATE PMS_RAW_REQUESTS SET HANDLED=1, HANDLED_TIMESTAMP=GETDATE(), EXCEPTION_MESSAGE=" + "'" + BIG.Static.Conversion.StrToSQL(res) + "'" + " WHERE ID=" + request.ID + ";");
+                                var clientAction = new BIGPMSClientActionDB(ref bigLogger, bigQuery.ConnectionString, bigQuery.TraceActive)
                                 {
                                     ActionKind = Static.Enum.PMSAction.Checkin,
                                     IDWorkstation = workstation.ID,
@@ -656,7 +656,7 @@ namespace JALVIREN.Omnia.Managers.AcccessManager.PMS
                         // this method.
                         case ("CHKO"):
                             ////checkout
-                            jalvirenLogger.Log(99, "ISO INTERFACE: REQUEST CHECKOUT NOT HANDLED");
+                            bigLogger.Log(99, "ISO INTERFACE: REQUEST CHECKOUT NOT HANDLED");
                             break;
 
                         #endregion
@@ -667,7 +667,7 @@ namespace JALVIREN.Omnia.Managers.AcccessManager.PMS
                         //"0000000001      -1000908200009000108022011220120129"
                         case ("RES"):
                             ////reservation
-                            jalvirenLogger.Log(99, "ISO INTERFACE: REQUEST RESERVATION NOT HANDLED");
+                            bigLogger.Log(99, "ISO INTERFACE: REQUEST RESERVATION NOT HANDLED");
 
                             break;
                         #endregion
@@ -693,54 +693,54 @@ namespace JALVIREN.Omnia.Managers.AcccessManager.PMS
                             // is still marked handled.
                             if(iCompanyID > 0 && iReservationCode > 0)
                             {
-                                if (jalvirenQuery.GetReservationByReservationCode(strNewRoom, ref reservationList))
+                                if (bigQuery.GetReservationByReservationCode(strNewRoom, out reservationList))
                                 {
                                     for (int i = 0; i < reservationList.Count; i++)
                                     {
                                         // Only the first card of each reservation identifies the
                                         // customer; after that, all of that customer's cards are
                                         // removed.
-                                        if (!jalvirenQuery.GetCardsByIDReservation(reservationList[i].ID, ref cards)) continue;
+                                        if (!bigQuery.GetCardsByIDReservation(reservationList[i].ID, out cards)) continue;
 
                                         idCustomer = cards[0].IDCustomer;
                                         if (idCustomer <= 0) continue;
 
-                                        if (jalvirenQuery.GetCardsByIDCustomerStaff(idCustomer, ref cards))
+                                        if (bigQuery.GetCardsByIDCustomerStaff(idCustomer, out cards))
                                         {
                                             foreach (var t in cards)
                                             {
-                                                jalvirenQuery.AccessControl_RemoveCard(ref jalvirenSrv3, strOldRoom, strOldRoom, t.ID, ref checkOutResults, ref removeCardException);
+                                                bigQuery.AccessControl_RemoveCard(ref bigSrv3, strOldRoom, strOldRoom, t.ID, ref checkOutResults, out removeCardException);
                                             }
                                         }
 
-                                        if (jalvirenQuery.GetCustomerStaffByID(idCustomer, ref customerToRemove, false))
+                                        if (bigQuery.GetCustomerStaffByID(idCustomer, out customerToRemove, false))
                                             customerToRemove.Delete(strOldRoom);
                                     }
                                 }
                             }
                             else if (iCompanyID > 0)
                             {
-                                if (jalvirenQuery.GetCustomerStaffByWhereClauseWithoutGroup(
-                                    "IDCOMPANY = " + iCompanyID, ref customerToDelete, false))
+                                if (bigQuery.GetCustomerStaffByWhereClauseWithoutGroup(
+                                    "IDCOMPANY = " + iCompanyID, out customerToDelete, false))
                                 {
                                     for (int i = 0; i < customerToDelete.Count; i++)
                                     {
-                                        if (jalvirenQuery.GetCardsByIDCustomerStaff(customerToDelete[i].ID, ref cards))
+                                        if (bigQuery.GetCardsByIDCustomerStaff(customerToDelete[i].ID, out cards))
                                         {
                                             foreach (var t in cards)
                                             {
-                                                jalvirenQuery.AccessControl_RemoveCard(ref jalvirenSrv3, strOldRoom, strOldRoom, t.ID, ref checkOutResults, ref companyRemoveCardException);
+                                                bigQuery.AccessControl_RemoveCard(ref bigSrv3, strOldRoom, strOldRoom, t.ID, ref checkOutResults, out companyRemoveCardException);
                                             }
                                         }
 
-                                        if (jalvirenQuery.GetCustomerStaffByID(customerToDelete[i].ID, ref companyCustomerToRemove, false))
+                                        if (bigQuery.GetCustomerStaffByID(customerToDelete[i].ID, out companyCustomerToRemove, false))
                                             companyCustomerToRemove.Delete(strOldRoom);
                                     }
                                 }
                             }
                             // DELRES is marked handled with an empty message whatever the removal
                             // results, so a failed removal is not retried.
-                            jalvirenQuery.ExecuteNonQueryRequest("UPDATE PMS_RAW_REQUESTS SET HANDLED=1, HANDLED_TIMESTAMP=GETDATE(), EXCEPTION_MESSAGE='' WHERE ID=" + request.ID + ";");
+                            bigQuery.ExecuteNonQueryRequest("UPDATE PMS_RAW_REQUESTS SET HANDLED=1, HANDLED_TIMESTAMP=GETDATE(), EXCEPTION_MESSAGE='' WHERE ID=" + request.ID + ";");
                             break;
                         #endregion
                         #region Change room
@@ -771,13 +771,13 @@ namespace JALVIREN.Omnia.Managers.AcccessManager.PMS
                             }
                             else if (iCompanyID > 0)
                             {
-                                if (jalvirenQuery.GetCustomerStaffByWhereClauseWithoutGroup(
-                                    "IDCOMPANY = " + iCompanyID, ref companyRows, false)
+                                if (bigQuery.GetCustomerStaffByWhereClauseWithoutGroup(
+                                    "IDCOMPANY = " + iCompanyID, out companyRows, false)
                                 )
                                 {
                                     foreach (var customer in companyRows)
                                     {
-                                        if (jalvirenQuery.GetCardsByIDCustomerStaff(customer.ID, ref companyCards))
+                                        if (bigQuery.GetCardsByIDCustomerStaff(customer.ID, out companyCards))
                                         {
                                             foreach (var card in companyCards)
                                             {
@@ -791,7 +791,7 @@ namespace JALVIREN.Omnia.Managers.AcccessManager.PMS
                                 // The seat count is updated for the whole company only when the
                                 // seats field parses as an integer.
                                 if (int.TryParse(strSeats.Trim(), out int seatsNumber))
-                                    jalvirenQuery.ExecuteNonQueryRequest($"UPDATE [CUSTOMERS_STAFF] SET SEATSNUMBER = {seatsNumber} WHERE [IDCOMPANY] = {iCompanyID}");
+                                    bigQuery.ExecuteNonQueryRequest($"UPDATE [CUSTOMERS_STAFF] SET SEATSNUMBER = {seatsNumber} WHERE [IDCOMPANY] = {iCompanyID}");
                             }
 
 
@@ -799,7 +799,7 @@ namespace JALVIREN.Omnia.Managers.AcccessManager.PMS
                         #endregion
 
                         default:
-                            jalvirenLogger.Log(99, "ISOInterface elaborate requests; unknown request kind '" +
+                            bigLogger.Log(99, "ISOInterface elaborate requests; unknown request kind '" +
                                                         request.Request.Trim() + "'");
                             break;
                         }
@@ -807,7 +807,7 @@ namespace JALVIREN.Omnia.Managers.AcccessManager.PMS
                 }
                 catch (Exception exc)
                 {
-                    jalvirenLogger.Log(99, GetType().Name, "ElaborateRequests", exc.Message);
+                    bigLogger.Log(99, GetType().Name, "ElaborateRequests", exc.Message);
                 }
                 finally
                 {

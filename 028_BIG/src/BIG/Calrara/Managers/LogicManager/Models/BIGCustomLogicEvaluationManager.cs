@@ -4,7 +4,6 @@ using BIG.Calrara.Libraries.CustomLogicsInterfaces;
 using BIG.Shared.Classes;
 using BIG.Static;
 using BIG.Static.Models.BIG;
-using BIGMacro;
 using BIGServer3;
 using System;
 using System.Collections;
@@ -31,7 +30,7 @@ namespace BIG.Calrara.Managers.LogicManager.Models
 
         public bool AddressInCustomLogics(string InstanceGUID, string Address)
         {
-            string Key = Address.AddressJoin(InstanceGUID);
+            string Key = BIG.Static.BIG.AddressJoin(Address, InstanceGUID);
             return addressHandlesArrayCustomLogics.ContainsKey(Key);
         }
 
@@ -153,9 +152,9 @@ namespace BIG.Calrara.Managers.LogicManager.Models
                 // The first pass loads every active record. Later passes see only the records
                 // flagged as updated.
                 if (firstTime)
-                    bigQuery.GetActiveBIGCustomLogics(ref bigCustomLogics);
+                    bigQuery.GetActiveBIGCustomLogics(out bigCustomLogics);
                 else
-                    bigQuery.GetUpdatedBIGCustomLogics(ref bigCustomLogics);
+                    bigQuery.GetUpdatedBIGCustomLogics(out bigCustomLogics);
                 i = 0;
                 while (i < bigCustomLogics.Count)
                 {
@@ -343,7 +342,7 @@ namespace BIG.Calrara.Managers.LogicManager.Models
 
             try
             {
-                string Key = Address.AddressJoin(InstanceGUID);
+                string Key = BIG.Static.BIG.AddressJoin(Address, InstanceGUID);
                 if (addressHandlesArrayCustomLogics.ContainsKey(Key))
                 {
                     count = 0;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using BIG.Database;
 using BIG.Database.Classes;
-using BIG.Calrara.Libraries.Design;
 using BIG.Calrara.Libraries.Macro;
 using BIG.Shared.Classes;
 using BIG.Static;
@@ -132,7 +131,7 @@ namespace BIG.Calrara.Managers.LogicManager.Models
 
                     j = macroInstance.Macro.ID;
 
-                    if (bigQuery.GetCustomMacroIDsByIDMacro(j, ref customMacroIDs))
+                    if (bigQuery.GetCustomMacroIDsByIDMacro(j, out customMacroIDs))
                     {
                         for (k = 0; k < customMacroIDs.Count; k++)
                         {
@@ -199,13 +198,13 @@ namespace BIG.Calrara.Managers.LogicManager.Models
         /// </summary>
         private void OnMacroOutputValueChanged(string InstanceGUID_Address, string Value, HiLevelDataFormat HiLevelDataFormat)
         {
-            BIG.Static.BIG.AddressSplit(InstanceGUID_Address, out string instanceGUID, out string address);
-            BIGServer3.Address srvAddress = bigSrv3.UserLoggedTree.Address2Address(address, instanceGUID);
+            BIG.Static.BIG.AddressSplit(InstanceGUID_Address, out string address, out string instanceGUID);
+            BIGServer3.Address srvAddress = bigSrv3.UserLoggedTree.Address2Address(instanceGUID, address);
             if (srvAddress != null)
             {
                 srvAddress.Write(Value, 0, out long Cookie, false, "", "", "", false, srvAddress.Priority, BIGServer3.WriteCase.wcWrite);
             }
-            else { bigSrv3.Refresh(address, instanceGUID, Value, 0, EnumToString.HiLevelDataFormatAsString(HiLevelDataFormat), out long Cookie, BIGServer3.Priority.prLow, ""); }
+            else { bigSrv3.Refresh(instanceGUID, address, Value, 0, EnumToString.HiLevelDataFormatAsString(HiLevelDataFormat), out long Cookie, BIGServer3.Priority.prLow, ""); }
         }
 
         public void Dispose()

@@ -1282,7 +1282,7 @@ namespace BIG.Calrara.Managers.LogicManager.Models
                                 if (listBIGCalendars == null || listBIGCalendars.Count == 0)
                                 {
                                     bigLogger.Log(99, "BIGRPNEvaluate.Function_Calendar - ListBIGCalendars = null -> reload calendars!");
-                                    bigQuery.GetCalendarsByQuery("SELECT * FROM CALENDARS;", ref listBIGCalendars);
+                                    bigQuery.GetCalendarsByQuery("SELECT * FROM CALENDARS;", out listBIGCalendars);
                                     for (int i = 0; i < listBIGCalendars.Count; i++)
                                     {
                                         listBIGCalendars[i].LoadDaysByRange(DateTime.Today.AddDays(-10).Date, DateTime.Today.AddYears(1), true);
@@ -1296,7 +1296,7 @@ namespace BIG.Calrara.Managers.LogicManager.Models
                                     if (calendarIndex > -1)
                                     {
                                         int temp = -1;
-                                        stack.Push(Conversion.GetBitFromBoolean(listBIGCalendars[calendarIndex].IsDayInCalendar(date, ref temp)));
+                                        stack.Push(Conversion.GetBitFromBoolean(listBIGCalendars[calendarIndex].IsDayInCalendar(date, out temp)));
                                     }
                                     else
                                     {

@@ -4,24 +4,17 @@ using System.Globalization;
 using System.Threading;
 using System.Threading.Tasks;
 
-using JALVIREN.DateTimeUtility;
-using JALVIREN.Data.Automation;
-using JALVIREN.Data.Calendar;
-using JALVIREN.Data.Managers.LogicManager;
-using JALVIREN.Database;
-using JALVIREN.Database.Classes;
-using JALVIREN.External;
-using JALVIREN.Logger;
-using JALVIREN.Static;
-using JALVIREN.Static.Enum;
-using JALVIREN.Utilities;
-using static JALVIREN.Static.JALVIREN;
+using BIG.Database;
+using BIG.Database.Classes;
+using BIG.Static;
+using BIG.Static.Enum;
+using static BIG.Static.BIG;
 
-using JALVIRENServer3;
+using BIGServer3;
 
-namespace JALVIREN.Omnia.Managers.LogicManager.Models
+namespace BIG.Calrara.Managers.LogicManager.Models
 {
-    public partial class JALVIRENLogic : JALVIRENLogicDB, IDisposable
+    public partial class BIGLogic : BIGLogicDB, IDisposable
     {
         #region Events...
         public event NotificationRequestHandler         OnNotificationRequest;
@@ -90,7 +83,7 @@ namespace JALVIREN.Omnia.Managers.LogicManager.Models
                     // flags and addresses from the previous one.
                     for (int index = 0; index <= arrayRPNFields.GetUpperBound(0); index++)
                     {
-                        if (arrayRPNFields[index].IsValidGuidAddress())
+                        if (IsValidGuidAddress(arrayRPNFields[index]))
                         {
                             containAddresses = true;
                             if (listAddressesInLogic == null)
@@ -117,7 +110,7 @@ namespace JALVIREN.Omnia.Managers.LogicManager.Models
                 }
                 catch (Exception Error)
                 {
-                    jalvirenLogger?.LogException(Error);
+                    bigLogger?.LogException(Error);
                 }
             }
         }
@@ -235,9 +228,9 @@ namespace JALVIREN.Omnia.Managers.LogicManager.Models
             GC.SuppressFinalize(this);
         }
 
-        public void UpdateListJALVIRENCalendars(ref List<JALVIRENCalendarDB> JALVIRENCalendars)
+        public void UpdateListBIGCalendars(ref List<BIGCalendarDB> BIGCalendars)
         {
-            rpnEvaluate.UpdateListJALVIRENCalendars(ref JALVIRENCalendars);
+            rpnEvaluate.UpdateListBIGCalendars(ref BIGCalendars);
         }
 
         public void SetTimerEnable(bool Value)
@@ -258,12 +251,12 @@ namespace JALVIREN.Omnia.Managers.LogicManager.Models
                 _arrayIDScenarioTrue?.Clear();
                 _arrayIDScenarioFalse?.Clear();
 
-                _jalvirenQuery.GetLogicScenariosIDsListByLogic(ID, true, ref _arrayIDScenarioTrue);
-                _jalvirenQuery.GetLogicScenariosIDsListByLogic(ID, false, ref _arrayIDScenarioFalse);
+                _bigQuery.GetLogicScenariosIDsListByLogic(ID, true, out _arrayIDScenarioTrue);
+                _bigQuery.GetLogicScenariosIDsListByLogic(ID, false, out _arrayIDScenarioFalse);
             }
             catch (Exception Error)
             {
-                jalvirenLogger?.LogException(Error);
+                bigLogger?.LogException(Error);
             }
         }
 
@@ -322,30 +315,30 @@ namespace JALVIREN.Omnia.Managers.LogicManager.Models
                             // rule is stored as SyntaxError.
                             LogicEvaluationResul result = !correctSyntax ? LogicEvaluationResul.SyntaxError : LogicEvaluationResul.Unknown;
 
-                            _jalvirenQuery.ExecuteNonQueryRequest($@"
+                            _bigQuery.ExecuteNonQueryRequest($@"
                                 UPDATE [BIGLOGICS] 
                                 SET 
                                     [LAST_EVALUATION] = {(int)result}, 
                                     [LAST_EVALUATION_DATETIME] = GETDATE()
                                 WHERE [ID] = {ID}");
 
-                            jalvirenSrv3.Refresh("11111111-1111-1111-1111-111111111111", "RESERVED_LOGIC_EVALUATED", ID, 0, "STRING", out _, JALVIRENServer3.Priority.prLow);
+                            bigSrv3.Refresh("11111111-1111-1111-1111-111111111111", "RESERVED_LOGIC_EVALUATED", ID, 0, "STRING", out _, BIGServer3.Priority.prLow);
                         }
 
                         // Only schedulations that evaluated true get a last-execution timestamp
                         // written, as text in the current culture.
-                        if ((Kind == JALVIRENLogicKind.Schedulation) && ((CurrentEvaluationValue == "1") || (CurrentEvaluationValue.ToUpper() == "TRUE")))
-                            jalvirenSrv3.Write("22222222-2222-2222-2222-222222222222", $@"{"Schedulation"}/{ID}/{"LastExecution"}", DateTime.Now.ToString(), 0, out _, "", "", "");
+                        if ((Kind == BIGLogicKind.Schedulation) && ((CurrentEvaluationValue == "1") || (CurrentEvaluationValue.ToUpper() == "TRUE")))
+                            bigSrv3.Write("22222222-2222-2222-2222-222222222222", $@"{"Schedulation"}/{ID}/{"LastExecution"}", DateTime.Now.ToString(), 0, out _, "", "", "");
                     }
                     else
-                        jalvirenLogger?.LogAlways($"BIGLOGIC - Evaluate logic {ID} ({Description}) - Evaluating in progress! Lock timeout. Ignore current.");
+                        bigLogger?.LogAlways($"BIGLOGIC - Evaluate logic {ID} ({Description}) - Evaluating in progress! Lock timeout. Ignore current.");
                 }
                 else
-                    jalvirenLogger?.LogAlways($"BIGLOGIC - Evaluate logic {ID} ({Description}) - Unable to proceed with logic evaluation! Check logic function syntax!");
+                    bigLogger?.LogAlways($"BIGLOGIC - Evaluate logic {ID} ({Description}) - Unable to proceed with logic evaluation! Check logic function syntax!");
             }
             catch (Exception Error)
             {
-                jalvirenLogger?.LogException(Error);
+                bigLogger?.LogException(Error);
             }
         }
 
@@ -364,46 +357,46 @@ namespace JALVIREN.Omnia.Managers.LogicManager.Models
                 if (currentValue)
                 {
                     SelraLio Reservation = null;
-                    JALVIRENEnvironmentDB Environment = null;
+                    BIGEnvironmentDB Environment = null;
 
                     // Recupero record reservation
-                    if (Kind == JALVIRENLogicKind.PreConditioningStart)
+                    if (Kind == BIGLogicKind.PreConditioningStart)
                     {
                         if (IDReservation > 0)
-                            _jalvirenQuery.GetReservationByID(IDReservation, ref Reservation);
+                            _bigQuery.GetReservationByID(IDReservation, out Reservation);
                         else
-                            _jalvirenQuery.GetReservationByPreconditioningID(ID, ref Reservation);
+                            _bigQuery.GetReservationByPreconditioningID(ID, out Reservation);
 
                         if (IDEnvironment > 0)
-                            _jalvirenQuery.GetEnvironmentByID(IDEnvironment, ref Environment);
+                            _bigQuery.GetEnvironmentByID(IDEnvironment, out Environment);
                         else
                         if (Reservation != null)
-                            _jalvirenQuery.GetEnvironmentByID(Reservation.IDEnvironment, ref Environment);
+                            _bigQuery.GetEnvironmentByID(Reservation.IDEnvironment, out Environment);
                     }
                     else
-                    if (Kind == JALVIRENLogicKind.PreConditioningEnd)
+                    if (Kind == BIGLogicKind.PreConditioningEnd)
                     {
                         if (IDReservation > 0)
-                            _jalvirenQuery.GetReservationByID(IDReservation, ref Reservation);
+                            _bigQuery.GetReservationByID(IDReservation, out Reservation);
                         if (IDEnvironment > 0)
-                            _jalvirenQuery.GetEnvironmentByID(IDEnvironment, ref Environment);
+                            _bigQuery.GetEnvironmentByID(IDEnvironment, out Environment);
                         else
                         if (Reservation != null)
-                            _jalvirenQuery.GetEnvironmentByID(Reservation.IDEnvironment, ref Environment);
+                            _bigQuery.GetEnvironmentByID(Reservation.IDEnvironment, out Environment);
                     }
 
                     // Alarms never run their true commands here; every other kind does, unless a
                     // preconditioning check below vetoes it.
-                    bool ExecuteCommand = (Kind != JALVIRENLogicKind.Alarm);
+                    bool ExecuteCommand = (Kind != BIGLogicKind.Alarm);
 
-                    if (Kind == JALVIRENLogicKind.PreConditioningStart)
+                    if (Kind == BIGLogicKind.PreConditioningStart)
                         ExecuteCommand = CheckExecutionCommandOnPreconditioningStart(Reservation, Environment);
                     else
-                    if (Kind == JALVIRENLogicKind.PreConditioningEnd)
+                    if (Kind == BIGLogicKind.PreConditioningEnd)
                         ExecuteCommand = CheckExecutionCommandOnPreconditioningEnd(Reservation, Environment);
 
                     // Disattivo la logica se PRE_CONDITIONING_START o PRE_CONDITIONING_END
-                    if ((Kind == JALVIRENLogicKind.PreConditioningStart) || (Kind == JALVIRENLogicKind.PreConditioningEnd))
+                    if ((Kind == BIGLogicKind.PreConditioningStart) || (Kind == BIGLogicKind.PreConditioningEnd))
                     {
                         Active = false;
                         Updated = true;
@@ -417,7 +410,7 @@ namespace JALVIREN.Omnia.Managers.LogicManager.Models
                 else
                 {
                     // Esecuzione comandi e Scenari su FALSE (a parte per Kind == Alarm)
-                    if (Kind != JALVIRENLogicKind.Alarm)
+                    if (Kind != BIGLogicKind.Alarm)
                     {
                         // The masking time suppresses false commands if any scenario ran within
                         // EvaluationMaskingTime seconds; a value change resets the timestamp to
@@ -443,7 +436,7 @@ namespace JALVIREN.Omnia.Managers.LogicManager.Models
                 // A true Alarm-kind logic acts as the reset of the logic in resetOfLogicID: it
                 // closes that logic's open log rows and notifies only if that logic had an
                 // unresolved entry.
-                if ((Kind == JALVIRENLogicKind.Alarm) && currentValue)
+                if ((Kind == BIGLogicKind.Alarm) && currentValue)
                 {
                     ResetLastNotificationTimestamp();
                     SolutionNotes = "Alarm solved (reset address).";
@@ -451,53 +444,53 @@ namespace JALVIREN.Omnia.Managers.LogicManager.Models
                         SELECT COUNT(BIGLOGICS_LOG.[ID])
                         FROM [BIGLOGICS_LOG]
                         WHERE 
-                            [ID_JALVIRENLogic] = {resetOfLogicID} AND 
-                            [STATE] < {(int)JALVIRENLogicLogState.ALARM_FROM_OMNIA} AND 
+                            [ID_BIGLogic] = {resetOfLogicID} AND 
+                            [STATE] < {(int)BIGLogicLogState.ALARM_FROM_OMNIA} AND 
                             [BIGLOGICS_LOG].[TIMESTAMP] = (
                                 SELECT MIN([TIMESTAMP]) 
                                 FROM [BIGLOGICS_LOG] log2 
                                 WHERE 
-                                    [BIGLOGICS_LOG].[ID_JALVIRENLogic] = log2.[ID_JALVIRENLogic] AND 
-                                    log2.[STATE] < {(int)JALVIRENLogicLogState.ALARM_FROM_OMNIA})";
+                                    [BIGLOGICS_LOG].[ID_BIGLogic] = log2.[ID_BIGLogic] AND 
+                                    log2.[STATE] < {(int)BIGLogicLogState.ALARM_FROM_OMNIA})";
 
                     // The count must be read before LogLogic closes the open rows, or it would
                     // always be zero and the solved notification would never be sent.
-                    int currentLogicNotSolved = Convert.ToInt32(_jalvirenQuery.GetScalarRequestValue(whereClause));
+                    int currentLogicNotSolved = Convert.ToInt32(_bigQuery.GetScalarRequestValue(whereClause));
                     LogLogic(resetOfLogicID, SolutionNotes, DateTime.Now, out SolutionNotes);
 
-                    jalvirenSrv3.Refresh("11111111-1111-1111-1111-111111111111", "RESERVED_ALARM_TRIP", resetOfLogicID, 0, "STRING", out _, JALVIRENServer3.Priority.prLow);
+                    bigSrv3.Refresh("11111111-1111-1111-1111-111111111111", "RESERVED_ALARM_TRIP", resetOfLogicID, 0, "STRING", out _, BIGServer3.Priority.prLow);
 
                     // Segnalazione solo se allarme diverso e non secondaria
                     if (currentLogicNotSolved > 0)
                         OnNotificationRequest?.Invoke(resetOfLogicID, IDTypeAlarm, Kind, Description, SolutionNotes, DateTime.Now, currentValue);
                 }
                 else
-                if (Kind == JALVIRENLogicKind.SecondaryAlarm)
+                if (Kind == BIGLogicKind.SecondaryAlarm)
                 {
                     if (currentValue)
                     {
                         LogLogic(ID, "", DateTime.Now, out SolutionNotes);
 
-                        jalvirenSrv3.Refresh("11111111-1111-1111-1111-111111111111", "RESERVED_ALARM", ID, 0, "STRING", out _, JALVIRENServer3.Priority.prLow);
+                        bigSrv3.Refresh("11111111-1111-1111-1111-111111111111", "RESERVED_ALARM", ID, 0, "STRING", out _, BIGServer3.Priority.prLow);
 
                         // Scrittura su miniallarmi su Omnia LAN solo se non ci sono allarmi aperti non secondari
                         string whereClause = $@"
                             SELECT COUNT([BIGLOGICS_LOG].[ID])
                             FROM [BIGLOGICS_LOG]
                             WHERE 
-                                [ID_JALVIRENLogic] = {ID} AND 
-                                [STATE] = {(int)JALVIRENLogicLogState.ALARM_LATER} AND 
+                                [ID_BIGLogic] = {ID} AND 
+                                [STATE] = {(int)BIGLogicLogState.ALARM_LATER} AND 
                                 [BIGLOGICS_LOG].[TIMESTAMP] = (
                                     SELECT MIN([TIMESTAMP]) 
                                     FROM [BIGLOGICS_LOG] log2 
                                     WHERE 
-                                        [BIGLOGICS_LOG].[ID_JALVIRENLogic] = log2.[ID_JALVIRENLogic] AND 
-                                        log2.[STATE] = {(int)JALVIRENLogicLogState.ALARM_LATER}
+                                        [BIGLOGICS_LOG].[ID_BIGLogic] = log2.[ID_BIGLogic] AND 
+                                        log2.[STATE] = {(int)BIGLogicLogState.ALARM_LATER}
                                 )";
 
                         // A secondary alarm is announced only when no instance of it is already
                         // parked in ALARM_LATER state.
-                        if (Convert.ToInt32(_jalvirenQuery.GetScalarRequestValue(whereClause)) == 0)
+                        if (Convert.ToInt32(_bigQuery.GetScalarRequestValue(whereClause)) == 0)
                             OnNotificationRequest?.Invoke(ID, IDTypeAlarm, Kind, Description, SolutionNotes, DateTime.Now, currentValue);
                     }
                     else
@@ -515,13 +508,13 @@ namespace JALVIREN.Omnia.Managers.LogicManager.Models
                                 SELECT COUNT(BIGLOGICS_LOG.[ID])
                                 FROM [BIGLOGICS_LOG]
                                 WHERE 
-                                    [ID_JALVIRENLogic] = {ID} AND 
-                                    [STATE] < {(int)JALVIRENLogicLogState.ALARM_FROM_OMNIA} AND 
+                                    [ID_BIGLogic] = {ID} AND 
+                                    [STATE] < {(int)BIGLogicLogState.ALARM_FROM_OMNIA} AND 
                                     [BIGLOGICS_LOG].[TIMESTAMP] = (
                                         SELECT MIN([TIMESTAMP]) 
                                         FROM [BIGLOGICS_LOG] log2 
-                                        WHERE [BIGLOGICS_LOG].[ID_JALVIRENLogic] = log2.ID_JALVIRENLogic AND 
-                                        log2.[STATE] < {(int)JALVIRENLogicLogState.ALARM_FROM_OMNIA}
+                                        WHERE [BIGLOGICS_LOG].[ID_BIGLogic] = log2.ID_BIGLogic AND 
+                                        log2.[STATE] < {(int)BIGLogicLogState.ALARM_FROM_OMNIA}
                                     )";
 
                             SolutionNotes = "Alarm solved.";
@@ -530,11 +523,11 @@ namespace JALVIREN.Omnia.Managers.LogicManager.Models
 
                             LogLogic(ID, SolutionNotes, DateTime.Now, out SolutionNotes);
 
-                            jalvirenSrv3.Refresh("11111111-1111-1111-1111-111111111111", "RESERVED_ALARM_TRIP", ID, 0, "STRING", out _, JALVIRENServer3.Priority.prLow);
+                            bigSrv3.Refresh("11111111-1111-1111-1111-111111111111", "RESERVED_ALARM_TRIP", ID, 0, "STRING", out _, BIGServer3.Priority.prLow);
 
                             // This count runs after LogLogic has closed the open rows, so it only
                             // finds entries that were still open afterwards.
-                            if (Convert.ToInt32(_jalvirenQuery.GetScalarRequestValue(whereClause)) > 0)
+                            if (Convert.ToInt32(_bigQuery.GetScalarRequestValue(whereClause)) > 0)
                                 OnNotificationRequest?.Invoke(ID, IDTypeAlarm, Kind, Description, SolutionNotes, DateTime.Now, currentValue);
                         }
                     }
@@ -549,7 +542,7 @@ namespace JALVIREN.Omnia.Managers.LogicManager.Models
             }
             catch (Exception Error)
             {
-                jalvirenLogger?.LogException(Error);
+                bigLogger?.LogException(Error);
             }
         }
         #endregion Public methods...
@@ -575,7 +568,7 @@ namespace JALVIREN.Omnia.Managers.LogicManager.Models
         /// Returns how many commands were queued. Commands and scenarios run only outside the
         /// masking window, and the environment's preconditioning flag is saved before the commands.
         /// </summary>
-        private int ExecuteCommandsAndScenarios(SelraLio Reservation, JALVIRENEnvironmentDB Environment, ref int MaxTimeDelay, int StartDelay = 0, int CommandsInterval = 1)
+        private int ExecuteCommandsAndScenarios(SelraLio Reservation, BIGEnvironmentDB Environment, ref int MaxTimeDelay, int StartDelay = 0, int CommandsInterval = 1)
         {
             int AddedCommands = 0;
 
@@ -587,19 +580,19 @@ namespace JALVIREN.Omnia.Managers.LogicManager.Models
                     if (Environment != null)
                     {
                         // Imposto stato ambiente in fase di condizionamento
-                        if ((Kind == JALVIRENLogicKind.PreConditioningStart) || (Kind == JALVIRENLogicKind.PreConditioningEnd))
+                        if ((Kind == BIGLogicKind.PreConditioningStart) || (Kind == BIGLogicKind.PreConditioningEnd))
                         {
-                            if (Kind == JALVIRENLogicKind.PreConditioningStart)
+                            if (Kind == BIGLogicKind.PreConditioningStart)
                                 Environment.PreConditioningInProgress = true;
                             else
-                            if (Kind == JALVIRENLogicKind.PreConditioningEnd)
+                            if (Kind == BIGLogicKind.PreConditioningEnd)
                                 Environment.PreConditioningInProgress = false;
 
                             // 19/03/2018
                             Environment.SaveChanges(usernameEdit);
                         }
                     }
-                    if (Kind == JALVIRENLogicKind.PreConditioningEnd)
+                    if (Kind == BIGLogicKind.PreConditioningEnd)
                         AddedCommands += PreConditioningEndOperations(Reservation, Environment, ref MaxTimeDelay, StartDelay, CommandsInterval);
                     else
                     {
@@ -610,7 +603,7 @@ namespace JALVIREN.Omnia.Managers.LogicManager.Models
             }
             catch (Exception Error)
             {
-                jalvirenLogger?.LogException(Error);
+                bigLogger?.LogException(Error);
             }
 
             return AddedCommands;
@@ -627,7 +620,7 @@ namespace JALVIREN.Omnia.Managers.LogicManager.Models
             }
             catch (Exception Error)
             {
-                jalvirenLogger?.LogException(Error);
+                bigLogger?.LogException(Error);
             }
 
             return AddedCommands;
@@ -646,7 +639,7 @@ namespace JALVIREN.Omnia.Managers.LogicManager.Models
             }
             catch (Exception Error)
             {
-                jalvirenLogger?.LogException(Error);
+                bigLogger?.LogException(Error);
             }
 
             return AddedCommands;
@@ -663,7 +656,7 @@ namespace JALVIREN.Omnia.Managers.LogicManager.Models
             }
             catch (Exception Error)
             {
-                jalvirenLogger?.LogException(Error);
+                bigLogger?.LogException(Error);
             }
 
             return AddedCommands;
@@ -683,7 +676,7 @@ namespace JALVIREN.Omnia.Managers.LogicManager.Models
                 // Eseguo ritardato...
                 DelayedExecuteScenario(IDScenario, StartDelay);
 
-                Scenario scenario = jalvirenSrv3.GetScenarioByDBID(IDScenario, true);
+                Scenario scenario = bigSrv3.GetScenarioByDBID(IDScenario, true);
 
                 if (scenario != null)
                 {
@@ -699,7 +692,7 @@ namespace JALVIREN.Omnia.Managers.LogicManager.Models
             }
             catch (Exception Error)
             {
-                jalvirenLogger?.LogException(Error);
+                bigLogger?.LogException(Error);
             }
 
             return CommandsCount;
@@ -712,27 +705,27 @@ namespace JALVIREN.Omnia.Managers.LogicManager.Models
                 // StartDelay is in seconds here; 3 waits 3000 ms before the scenario runs.
                 await Task.Delay(StartDelay * 1000);
 
-                Scenario scenario = jalvirenSrv3.GetScenarioByDBID(IDScenario, true);
+                Scenario scenario = bigSrv3.GetScenarioByDBID(IDScenario, true);
 
                 if (scenario != null)
                 {
                     scenario.LoadCommands();
-                    scenario.Execute(jalvirenSrv3.GUID());
+                    scenario.Execute(bigSrv3.GUID());
                 }
             }
             catch (Exception Error)
             {
-                jalvirenLogger?.LogException(Error);
+                bigLogger?.LogException(Error);
             }
         }
 
-        public void ExecJALVIRENLogicResetCommands()
+        public void ExecBIGLogicResetCommands()
         {
             int maxTimeDelay = 0;
             ExecCommands(ResetCommands, ref maxTimeDelay);
         }
 
-        public void ExecJALVIRENLogicViewCommands()
+        public void ExecBIGLogicViewCommands()
         {
             int maxTimeDelay = 0;
             ExecCommands(ViewCommands, ref maxTimeDelay);
@@ -777,14 +770,14 @@ namespace JALVIREN.Omnia.Managers.LogicManager.Models
                         // writing.
                         if (CommandValue.Trim().ToUpper() == "#READ")
                         {
-                            if (!jalvirenSrv3.Read(Address, Instance, CommandDelay + StartDelay, ReadFrom.rfDevice, out long _, JALVIRENServer3.Priority.prLow))
-                                jalvirenLogger?.LogAlways("JALVIRENLogic - Error reading " + Address + "_" + Instance + "!");
+                            if (!bigSrv3.Read(Address, Instance, CommandDelay + StartDelay, BIGServer3.ReadFrom.rfDevice, out long _, BIGServer3.Priority.prLow))
+                                bigLogger?.LogAlways("BIGLogic - Error reading " + Address + "_" + Instance + "!");
                             else
                                 OKCommands++;
                         }
                         else
-                        if (!jalvirenSrv3.Write(Address, Instance, CommandValue, CommandDelay + StartDelay, out long _, "", "", ""))
-                            jalvirenLogger?.LogAlways("JALVIRENLogic - Error writing " + arrayCMND[1] + " on " + Address + "_" + Instance + "!");
+                        if (!bigSrv3.Write(Address, Instance, CommandValue, CommandDelay + StartDelay, out long _, "", "", ""))
+                            bigLogger?.LogAlways("BIGLogic - Error writing " + arrayCMND[1] + " on " + Address + "_" + Instance + "!");
                         else
                             OKCommands++;
                     }
@@ -792,7 +785,7 @@ namespace JALVIREN.Omnia.Managers.LogicManager.Models
             }
             catch (Exception Error)
             {
-                jalvirenLogger?.LogException(Error);
+                bigLogger?.LogException(Error);
             }
 
             return OKCommands;
@@ -828,7 +821,7 @@ namespace JALVIREN.Omnia.Managers.LogicManager.Models
             }
             catch (Exception Error)
             {
-                jalvirenLogger?.LogException(Error);
+                bigLogger?.LogException(Error);
             }
         }
 
@@ -847,7 +840,7 @@ namespace JALVIREN.Omnia.Managers.LogicManager.Models
             }
             catch (Exception Error)
             {
-                jalvirenLogger?.LogException(Error);
+                bigLogger?.LogException(Error);
             }
         }
         
@@ -870,7 +863,7 @@ namespace JALVIREN.Omnia.Managers.LogicManager.Models
             }
             catch (Exception Error)
             {
-                jalvirenLogger?.LogException(Error);
+                bigLogger?.LogException(Error);
             }
         }
 
@@ -885,7 +878,7 @@ namespace JALVIREN.Omnia.Managers.LogicManager.Models
             {
                 // Preconditioning rules are expected to carry a date at token 1 as day-month-year
                 // and a time at token 4 as h:m:s; other layouts throw and are only logged.
-                if ((Kind == JALVIRENLogicKind.PreConditioningStart) || (Kind == JALVIRENLogicKind.PreConditioningEnd))
+                if ((Kind == BIGLogicKind.PreConditioningStart) || (Kind == BIGLogicKind.PreConditioningEnd))
                 {
                     string[] DayMonthYear = arrayRPNFields[1].Split('-');
                     string[] HoursMinuteSeconds = arrayRPNFields[4].Split(':');
@@ -908,7 +901,7 @@ namespace JALVIREN.Omnia.Managers.LogicManager.Models
             }
             catch (Exception Error)
             {
-                jalvirenLogger?.LogException(Error);
+                bigLogger?.LogException(Error);
             }
         }
 
@@ -938,7 +931,7 @@ namespace JALVIREN.Omnia.Managers.LogicManager.Models
                         else
                         {
                             if (double.TryParse(CurrentEvaluationValue, NumberStyles.Float, welbeRiaCultureInfo, out double canConvertToDouble))
-                                currentValue = canConvertToDouble.GetBoolFromObjectValue();
+                                currentValue = Conversion.GetBoolFromObjectValue(canConvertToDouble);
                             else
                                 currentValue = false;
                         }
@@ -947,10 +940,10 @@ namespace JALVIREN.Omnia.Managers.LogicManager.Models
                     if (ID > -1)
                         OnEvaluationEnd?.Invoke(ID, currentValue);
 
-                    _jalvirenQuery.ExecuteNonQueryRequest($@"
+                    _bigQuery.ExecuteNonQueryRequest($@"
                         UPDATE BIGLOGICS 
                         SET 
-                            [LAST_EVALUATION] = {currentValue.GetBitFromBoolean()}, 
+                            [LAST_EVALUATION] = {Conversion.GetBitFromBoolean(currentValue)}, 
                             [LAST_EVALUATION_DATETIME] = GETDATE()
                         WHERE ID = {ID}");
 
@@ -970,13 +963,13 @@ namespace JALVIREN.Omnia.Managers.LogicManager.Models
                     {
                         FirstEvaluation = false;
 
-                        if (NotificationKind == JALVIRENLogicNotificationKind.OnValueChanged)
+                        if (NotificationKind == BIGLogicNotificationKind.OnValueChanged)
                         {
                             if (!currentValue)
                                 CheckActivationForPreconditioning();
                         }
                         else
-                            if (NotificationKind == JALVIRENLogicNotificationKind.OnEvery)
+                            if (NotificationKind == BIGLogicNotificationKind.OnEvery)
                             LaunchEvent = currentValue;
                     }
                     else
@@ -984,7 +977,7 @@ namespace JALVIREN.Omnia.Managers.LogicManager.Models
                         // Notifiche solo in caso di variazione valore
                         if (CurrentEvaluationValue != evaluationValueOld)
                         {
-                            jalvirenLogger?.LogAlways(Value + " - evaluation new value: " + CurrentEvaluationValue.Trim() + AppendToStatusDescription);
+                            bigLogger?.LogAlways(Value + " - evaluation new value: " + CurrentEvaluationValue.Trim() + AppendToStatusDescription);
                             LaunchEvent = true;
 
                             // Clearing the masking timestamp lets a real value change run commands
@@ -992,20 +985,20 @@ namespace JALVIREN.Omnia.Managers.LogicManager.Models
                             lastScenarioExecutionTimeStamp = DateTime.MinValue;
                         }
                         else
-                            LaunchEvent = NotificationKind == JALVIRENLogicNotificationKind.OnEvery;
+                            LaunchEvent = NotificationKind == BIGLogicNotificationKind.OnEvery;
                     }
 
 
                     // OnEvaluation-kind logics act on every evaluation, whether or not the value
                     // changed; OnlyEvaluate suppresses all actions.
-                    if ((!OnlyEvaluate) && (LaunchEvent || Kind == JALVIRENLogicKind.OnEvaluation))                    
+                    if ((!OnlyEvaluate) && (LaunchEvent || Kind == BIGLogicKind.OnEvaluation))                    
                         LogicEvaluationValueChange();                    
                 }
                 else
                 {
-                    jalvirenLogger?.LogAlways(Value + " - Result TYPE_MISMATCH");
+                    bigLogger?.LogAlways(Value + " - Result TYPE_MISMATCH");
 
-                    _jalvirenQuery.ExecuteNonQueryRequest($@"
+                    _bigQuery.ExecuteNonQueryRequest($@"
                         UPDATE [BIGLOGICS] 
                         SET 
                             [LAST_EVALUATION] = {(int)LogicEvaluationResul.TypeMismatch}, 
@@ -1019,22 +1012,22 @@ namespace JALVIREN.Omnia.Managers.LogicManager.Models
                             // Reads are spread one second apart, using the list index times 1000
                             // as the delay.
                             for (int j = 0; j < _arrayDeviceToRead.Count; j++)
-                                _arrayDeviceToRead[j].Read(j * 1000, ReadFrom.rfDevice, out LinkID, JALVIRENServer3.Priority.prLow);
+                                _arrayDeviceToRead[j].Read(j * 1000, BIGServer3.ReadFrom.rfDevice, out LinkID, BIGServer3.Priority.prLow);
                             _arrayDeviceToRead.Clear();
                         }
                     }
                     catch (Exception Error)
                     {
-                        jalvirenLogger?.Log(99, GetType().Name, "JALVIRENLogicEvaluateCycle - ArrayDeviceToRead loop - Logic ID " + ID, Error.Message);
+                        bigLogger?.Log(99, GetType().Name, "BIGLogicEvaluateCycle - ArrayDeviceToRead loop - Logic ID " + ID, Error.Message);
                     }
                 }
 
                 // Notifiche...
-                jalvirenSrv3.Refresh("11111111-1111-1111-1111-111111111111", "RESERVED_LOGIC_EVALUATED", ID, 0, "STRING", out LinkID, JALVIRENServer3.Priority.prLow);
+                bigSrv3.Refresh("11111111-1111-1111-1111-111111111111", "RESERVED_LOGIC_EVALUATED", ID, 0, "STRING", out LinkID, BIGServer3.Priority.prLow);
             }
             catch (Exception Error)
             {
-                jalvirenLogger?.Log(99, GetType().Name, "LogicEvaluateCycleEnd - Logic ID " + ID, Error.Message);
+                bigLogger?.Log(99, GetType().Name, "LogicEvaluateCycleEnd - Logic ID " + ID, Error.Message);
             }
         }
         
@@ -1282,7 +1275,7 @@ namespace JALVIREN.Omnia.Managers.LogicManager.Models
 
                                         #region ... GUID...
 
-                                        if (arrayRPNFields[arrayRPNFieldsPosition].IsValidGuidAddress())
+                                        if (IsValidGuidAddress(arrayRPNFields[arrayRPNFieldsPosition]))
                                         {
                                             rpnEvaluate.Push(arrayRPNFields[arrayRPNFieldsPosition]);
                                         }
@@ -1375,7 +1368,7 @@ namespace JALVIREN.Omnia.Managers.LogicManager.Models
                             // On an unknown operator failure the loop exits after logging, leaving
                             // partial results on the stack.
                             if (!correctSyntax)
-                                jalvirenLogger.Log(99, Description + " - Check logic function syntax: wrong parameter index " + arrayRPNFieldsPosition + " (" + arrayRPNFields[arrayRPNFieldsPosition] + ")!");
+                                bigLogger.Log(99, Description + " - Check logic function syntax: wrong parameter index " + arrayRPNFieldsPosition + " (" + arrayRPNFields[arrayRPNFieldsPosition] + ")!");
 
                             arrayRPNFieldsPosition++;
                         }
@@ -1385,7 +1378,7 @@ namespace JALVIREN.Omnia.Managers.LogicManager.Models
                         // function is reassigned.
                         if (rpnEvaluate.StackCount != 1)
                         {
-                            jalvirenLogger.Log(99, "Error occured during logic evaluation! Check logic function syntax! (rpnEvaluate.StackCount = " + rpnEvaluate.StackCount + ")");
+                            bigLogger.Log(99, "Error occured during logic evaluation! Check logic function syntax! (rpnEvaluate.StackCount = " + rpnEvaluate.StackCount + ")");
                             correctSyntax = false;
                         }
                         else
@@ -1399,13 +1392,13 @@ namespace JALVIREN.Omnia.Managers.LogicManager.Models
                     }
                     catch (Exception Error)
                     {
-                        jalvirenLogger.Log(99, GetType().Name, "JALVIRENLogicEvaluateCycle - Evaluation loop  - Logic ID " + ID + " - arrayRPNFieldsPosition=" + arrayRPNFieldsPosition, Error.Message);
+                        bigLogger.Log(99, GetType().Name, "BIGLogicEvaluateCycle - Evaluation loop  - Logic ID " + ID + " - arrayRPNFieldsPosition=" + arrayRPNFieldsPosition, Error.Message);
                     }
                 }
             }
             catch (Exception Error)
             {
-                jalvirenLogger.Log(99, GetType().Name, "JALVIRENLogicEvaluateCycle - Logic ID " + ID, Error.Message);
+                bigLogger.Log(99, GetType().Name, "BIGLogicEvaluateCycle - Logic ID " + ID, Error.Message);
             }
         }
 
@@ -1445,74 +1438,74 @@ namespace JALVIREN.Omnia.Managers.LogicManager.Models
             try
             {
                 // Risolvo precedente allarme con allarme secondario in Normale, solo stesso allarme
-                if (((Kind == JALVIRENLogicKind.Alarm) && currentValue) || ((Kind == JALVIRENLogicKind.SecondaryAlarm) && (!currentValue)))
+                if (((Kind == BIGLogicKind.Alarm) && currentValue) || ((Kind == BIGLogicKind.SecondaryAlarm) && (!currentValue)))
                 {
                     // Risolvo solo alarmi con stato 0 e 1
                     // Recupero LOGIC LOG sulla base della LOGIC interessata
-                    List<JALVIRENLogicLogDB> ArrayJALVIRENLogicLogDB = null;
+                    List<BIGLogicLogDB> ArrayBIGLogicLogDB = null;
 
                     // Only rows below ALARM_FROM_OMNIA that are not newer than the timestamp are
                     // closed; if none are found, the notes of the latest closed row are returned
                     // for the notification.
-                    if (_jalvirenQuery.GetJALVIRENLogicLogByWhereClause("ID_BIGLOGIC=" + IDLogic + " AND STATE<" + ((int) JALVIRENLogicLogState.ALARM_FROM_OMNIA) + " AND BIGLOGICS_LOG.TIMESTAMP<=" + Timestamp.DateTimeToSQL(), ref ArrayJALVIRENLogicLogDB))
+                    if (_bigQuery.GetBIGLogicLogByWhereClause("ID_BIGLOGIC=" + IDLogic + " AND STATE<" + ((int) BIGLogicLogState.ALARM_FROM_OMNIA) + " AND BIGLOGICS_LOG.TIMESTAMP<=" + Conversion.DateTimeToSQL(Timestamp), out ArrayBIGLogicLogDB))
                     {
-                        for (int index = 0; index < ArrayJALVIRENLogicLogDB.Count; index++)
+                        for (int index = 0; index < ArrayBIGLogicLogDB.Count; index++)
                         {
-                            ArrayJALVIRENLogicLogDB[index].State = JALVIRENLogicLogState.ALARM_FROM_OMNIA;
-                            ArrayJALVIRENLogicLogDB[index].UserNameEdit = "System";
-                            ArrayJALVIRENLogicLogDB[index].Pcname = Environment.MachineName;
-                            ArrayJALVIRENLogicLogDB[index].TimestampSolution = Timestamp;
-                            ArrayJALVIRENLogicLogDB[index].Notes = SolutionNotes;
+                            ArrayBIGLogicLogDB[index].State = BIGLogicLogState.ALARM_FROM_OMNIA;
+                            ArrayBIGLogicLogDB[index].UserNameEdit = "System";
+                            ArrayBIGLogicLogDB[index].Pcname = Environment.MachineName;
+                            ArrayBIGLogicLogDB[index].TimestampSolution = Timestamp;
+                            ArrayBIGLogicLogDB[index].Notes = SolutionNotes;
 
-                            ArrayJALVIRENLogicLogDB[index].SaveChanges("WCSLogicManager");
+                            ArrayBIGLogicLogDB[index].SaveChanges("WCSLogicManager");
                         }
-                        ArrayJALVIRENLogicLogDB.Clear();
-                        ArrayJALVIRENLogicLogDB = null;
+                        ArrayBIGLogicLogDB.Clear();
+                        ArrayBIGLogicLogDB = null;
 
                         // Valore notifica da passare...
                         SolutionNoteFromDB = SolutionNotes;
                     }
-                    else SolutionNoteFromDB = _jalvirenQuery.GetScalarRequestValue("SELECT TOP 1 ISNULL(NOTES,'') FROM BIGLOGICS_LOG WHERE ID_BIGLOGIC=" + IDLogic + " AND STATE=" + ((int) JALVIRENLogicLogState.ALARM_FROM_OMNIA) + " AND TIMESTAMP<=" + Timestamp.DateTimeToSQL() + " ORDER BY TIMESTAMP DESC");
+                    else SolutionNoteFromDB = _bigQuery.GetScalarRequestValue("SELECT TOP 1 ISNULL(NOTES,'') FROM BIGLOGICS_LOG WHERE ID_BIGLOGIC=" + IDLogic + " AND STATE=" + ((int) BIGLogicLogState.ALARM_FROM_OMNIA) + " AND TIMESTAMP<=" + Conversion.DateTimeToSQL(Timestamp) + " ORDER BY TIMESTAMP DESC");
                 }
                 else
                 {
-                    JALVIRENLogicLogDB NewJALVIRENLogicLogDB = new JALVIRENLogicLogDB(ref jalvirenLogger, _jalvirenQuery.ConnectionString, _jalvirenQuery.TraceActive);
-                    NewJALVIRENLogicLogDB.IDBIGLogic = IDLogic;
-                    NewJALVIRENLogicLogDB.IDTypeAlarm = IDTypeAlarm;
-                    NewJALVIRENLogicLogDB.IDEnvironment = IDEnvironment;
-                    NewJALVIRENLogicLogDB.Description = Description;
+                    BIGLogicLogDB NewBIGLogicLogDB = new BIGLogicLogDB(ref bigLogger, _bigQuery.ConnectionString, _bigQuery.TraceActive);
+                    NewBIGLogicLogDB.IDBIGLogic = IDLogic;
+                    NewBIGLogicLogDB.IDTypeAlarm = IDTypeAlarm;
+                    NewBIGLogicLogDB.IDEnvironment = IDEnvironment;
+                    NewBIGLogicLogDB.Description = Description;
 
-                    NewJALVIRENLogicLogDB.TimeStamp = Timestamp;
-                    NewJALVIRENLogicLogDB.State = JALVIRENLogicLogState.ALARM_TRIE;
+                    NewBIGLogicLogDB.TimeStamp = Timestamp;
+                    NewBIGLogicLogDB.State = BIGLogicLogState.ALARM_TRIE;
 
-                    NewJALVIRENLogicLogDB.Kind = Kind;
-                    NewJALVIRENLogicLogDB.EvaluatedValue = currentValue;
+                    NewBIGLogicLogDB.Kind = Kind;
+                    NewBIGLogicLogDB.EvaluatedValue = currentValue;
 
                     // A new secondary alarm is parked in ALARM_LATER when an earlier instance is
                     // already parked, so it inherits the postponement.
-                    if ((Kind == JALVIRENLogicKind.SecondaryAlarm) && currentValue)
+                    if ((Kind == BIGLogicKind.SecondaryAlarm) && currentValue)
                     {
-                        List<JALVIRENLogicLogDB> ArrayJALVIRENLogicLogDB = null;
+                        List<BIGLogicLogDB> ArrayBIGLogicLogDB = null;
 
-                        if (_jalvirenQuery.GetJALVIRENLogicLogByQuery("SELECT TOP 1 BIGLOGICS_LOG.*,TYPE_ALARM.LEVEL FROM BIGLOGICS_LOG LEFT OUTER JOIN TYPE_ALARM ON TYPE_ALARM.ID=BIGLOGICS_LOG.ID_TYPEALARM WHERE ID_BIGLOGIC=" + IDLogic + " AND STATE=" + ((int)JALVIRENLogicLogState.ALARM_LATER) + " AND BIGLOGICS_LOG.TIMESTAMP<=" + Timestamp.DateTimeToSQL() + " ORDER BY BIGLOGICS_LOG.TIMESTAMP", ref ArrayJALVIRENLogicLogDB))
+                        if (_bigQuery.GetBIGLogicLogByQuery("SELECT TOP 1 BIGLOGICS_LOG.*,TYPE_ALARM.LEVEL FROM BIGLOGICS_LOG LEFT OUTER JOIN TYPE_ALARM ON TYPE_ALARM.ID=BIGLOGICS_LOG.ID_TYPEALARM WHERE ID_BIGLOGIC=" + IDLogic + " AND STATE=" + ((int)BIGLogicLogState.ALARM_LATER) + " AND BIGLOGICS_LOG.TIMESTAMP<=" + Conversion.DateTimeToSQL(Timestamp) + " ORDER BY BIGLOGICS_LOG.TIMESTAMP", out ArrayBIGLogicLogDB))
                         {
-                            NewJALVIRENLogicLogDB.TimestampSolveLater = DateTime.Now;
-                            NewJALVIRENLogicLogDB.SolveLaterNotes = "User " + ArrayJALVIRENLogicLogDB[0].SolveLaterUsername + " works over a previous instance of same alarm (idLogicLog " + ArrayJALVIRENLogicLogDB[0].ID + ") with the same idLogic";
-                            NewJALVIRENLogicLogDB.SolveLaterUsername = "System";
-                            NewJALVIRENLogicLogDB.State = JALVIRENLogicLogState.ALARM_LATER;
+                            NewBIGLogicLogDB.TimestampSolveLater = DateTime.Now;
+                            NewBIGLogicLogDB.SolveLaterNotes = "User " + ArrayBIGLogicLogDB[0].SolveLaterUsername + " works over a previous instance of same alarm (idLogicLog " + ArrayBIGLogicLogDB[0].ID + ") with the same idLogic";
+                            NewBIGLogicLogDB.SolveLaterUsername = "System";
+                            NewBIGLogicLogDB.State = BIGLogicLogState.ALARM_LATER;
                         }
                         // The list is cleared even when the query returned false, so the lookup
                         // must still hand back a list in that case.
-                        ArrayJALVIRENLogicLogDB.Clear();
-                        ArrayJALVIRENLogicLogDB = null;
+                        ArrayBIGLogicLogDB.Clear();
+                        ArrayBIGLogicLogDB = null;
                     }
 
-                    NewJALVIRENLogicLogDB.SaveChanges("WCSLogicManager");
+                    NewBIGLogicLogDB.SaveChanges("WCSLogicManager");
                 }
             }
             catch (Exception Error)
             {
-                jalvirenLogger.Log(99, GetType().Name, "JalvirenLogic_OnLogLogic", Error.Message);
+                bigLogger.Log(99, GetType().Name, "JalvirenLogic_OnLogLogic", Error.Message);
             }
         }
         
@@ -1529,7 +1522,7 @@ namespace JALVIREN.Omnia.Managers.LogicManager.Models
             }
             catch (Exception Error)
             {
-                jalvirenLogger?.LogException(Error);
+                bigLogger?.LogException(Error);
             }
         }
 
@@ -1566,7 +1559,7 @@ namespace JALVIREN.Omnia.Managers.LogicManager.Models
             }
             catch (Exception Error)
             {
-                jalvirenLogger.Log(99, GetType().Name, "JalvirenLogic_OnLogLogic", Error.Message);
+                bigLogger.Log(99, GetType().Name, "JalvirenLogic_OnLogLogic", Error.Message);
             }
         }
 
@@ -1576,7 +1569,7 @@ namespace JALVIREN.Omnia.Managers.LogicManager.Models
         /// ignored), whose room is empty and has no other reservation starting within the next
         /// minute.
         /// </summary>
-        private bool CheckExecutionCommandOnPreconditioningStart(SelraLio Reservation, JALVIRENEnvironmentDB Environment)
+        private bool CheckExecutionCommandOnPreconditioningStart(SelraLio Reservation, BIGEnvironmentDB Environment)
         {
             bool ExecuteCommand = true;
 
@@ -1585,46 +1578,46 @@ namespace JALVIREN.Omnia.Managers.LogicManager.Models
                 if (Reservation != null)
                 {
                     // Eseguo solo su prenotazioni in stato BOOKED o CHECK_IN, oppure ignorando lo stato della prenotazione
-                    if (ignoreReservationState || (Reservation.State == JALVIREN.Static.Enum.ReservationState.Booked || Reservation.State == JALVIREN.Static.Enum.ReservationState.CheckIn))
+                    if (ignoreReservationState || (Reservation.State == BIG.Static.Enum.ReservationState.Booked || Reservation.State == BIG.Static.Enum.ReservationState.CheckIn))
                     {
                         // Verifico se ci sono clienti in ambiente
-                        if ((Environment != null) && (!_jalvirenQuery.SomeoneInRoom(ref jalvirenSrv3, Environment.ID)))
+                        if ((Environment != null) && (!_bigQuery.SomeoneInRoom(ref bigSrv3, Environment.ID)))
                         {
                             // Verifico se ci sono prenotazioni a breve (1 minuto)
-                            ExecuteCommand = _jalvirenQuery.ReservationCanBeBooked(DateTime.Now, DateTime.Now.AddMinutes(1), Environment.ID, Reservation.ID, ReservationState.CheckIn);
+                            ExecuteCommand = _bigQuery.ReservationCanBeBooked(DateTime.Now, DateTime.Now.AddMinutes(1), Environment.ID, Reservation.ID, ReservationState.CheckIn);
                             if (!ExecuteCommand)
                             {
 
-                                jalvirenLogger?.LogAlways(string.Format($"CANNOT START PRECONDITIONING LOGIC FOR RESERVATION ID={Reservation.ID} BECAUSE NEXT RESERVATION PRESENT."));
+                                bigLogger?.LogAlways(string.Format($"CANNOT START PRECONDITIONING LOGIC FOR RESERVATION ID={Reservation.ID} BECAUSE NEXT RESERVATION PRESENT."));
                             }
                         }
                         else
                         {
                             if (Environment != null)
-                                jalvirenLogger?.LogAlways(string.Format($"CANNOT START PRECONDITIONING LOGIC FOR RESERVATION ID={Reservation.ID} BECAUSE SOMEONE IN ROOM."));
+                                bigLogger?.LogAlways(string.Format($"CANNOT START PRECONDITIONING LOGIC FOR RESERVATION ID={Reservation.ID} BECAUSE SOMEONE IN ROOM."));
                             else
-                                jalvirenLogger?.LogAlways(string.Format($"CANNOT START PRECONDITIONING LOGIC ID={ID} BECAUSE RELATED ID_ENVIRONMENT <= 0."));
+                                bigLogger?.LogAlways(string.Format($"CANNOT START PRECONDITIONING LOGIC ID={ID} BECAUSE RELATED ID_ENVIRONMENT <= 0."));
 
                             ExecuteCommand = false;
                         }
                     }
                     else
                     {
-                        jalvirenLogger?.LogAlways(string.Format("CANNOT START PRECONDITIONING LOGIC FOR RESERVATION ID={0} BECAUSE STATE IS NOT BOOKED OR CHECK-IN (AND NOT IGNORING RESERVATION STATE).", Reservation.ID));
+                        bigLogger?.LogAlways(string.Format("CANNOT START PRECONDITIONING LOGIC FOR RESERVATION ID={0} BECAUSE STATE IS NOT BOOKED OR CHECK-IN (AND NOT IGNORING RESERVATION STATE).", Reservation.ID));
 
                         ExecuteCommand = false;
                     }
                 }
                 else
                 {
-                    jalvirenLogger?.LogAlways(string.Format("CANNOT START PRECONDITIONING LOGIC ID={0} BECAUSE RELATED RESERVATION NOT FOUND.", id));
+                    bigLogger?.LogAlways(string.Format("CANNOT START PRECONDITIONING LOGIC ID={0} BECAUSE RELATED RESERVATION NOT FOUND.", id));
 
                     ExecuteCommand = false;
                 }
             }
             catch (Exception Error)
             {
-                jalvirenLogger?.LogException(Error);
+                bigLogger?.LogException(Error);
                 throw Error;
             }
 
@@ -1636,7 +1629,7 @@ namespace JALVIREN.Omnia.Managers.LogicManager.Models
         /// With no environment nothing runs; otherwise the end runs only if the environment is free
         /// for the next minute.
         /// </summary>
-        private bool CheckExecutionCommandOnPreconditioningEnd(SelraLio Reservation, JALVIRENEnvironmentDB Environment)
+        private bool CheckExecutionCommandOnPreconditioningEnd(SelraLio Reservation, BIGEnvironmentDB Environment)
         {
             bool ExecuteCommand = false;
 
@@ -1646,15 +1639,15 @@ namespace JALVIREN.Omnia.Managers.LogicManager.Models
                 {
                     // Verifico se ci sono prenotazioni a breve (1 minuto)
                     if ((Reservation != null) && (Reservation.ID > 0))
-                        ExecuteCommand = _jalvirenQuery.ReservationCanBeBooked(DateTime.Now, DateTime.Now.AddMinutes(1), Environment.ID, Reservation.ID, ReservationState.CheckIn);
+                        ExecuteCommand = _bigQuery.ReservationCanBeBooked(DateTime.Now, DateTime.Now.AddMinutes(1), Environment.ID, Reservation.ID, ReservationState.CheckIn);
                     else
-                        ExecuteCommand = _jalvirenQuery.ReservationCanBeBooked(DateTime.Now, DateTime.Now.AddMinutes(1), Environment.ID, -1, ReservationState.None);
+                        ExecuteCommand = _bigQuery.ReservationCanBeBooked(DateTime.Now, DateTime.Now.AddMinutes(1), Environment.ID, -1, ReservationState.None);
 
                 }
             }
             catch (Exception Error)
             {
-                jalvirenLogger?.LogException(Error);
+                bigLogger?.LogException(Error);
                 throw Error;
             }
 
@@ -1662,16 +1655,16 @@ namespace JALVIREN.Omnia.Managers.LogicManager.Models
         }
 
 
-        private void CheckPreconditioningEndForNextReservation(SelraLio CurrentReservation, JALVIRENEnvironmentDB Environment, int PreconditioningEndDelay)
+        private void CheckPreconditioningEndForNextReservation(SelraLio CurrentReservation, BIGEnvironmentDB Environment, int PreconditioningEndDelay)
         {
             SelraLio NextReservation = null;
-            JALVIRENEnvironmentDB EnvironmentNextReservation = null;
+            BIGEnvironmentDB EnvironmentNextReservation = null;
 
             try
             {
-                if (_jalvirenQuery.GetFirstReservationAfter(CurrentReservation, ref NextReservation))
+                if (_bigQuery.GetFirstReservationAfter(CurrentReservation, out NextReservation))
                 {
-                    if ((CurrentReservation.IDJalvirenLogicPreconditioning > 0) && _jalvirenQuery.GetEnvironmentByID(NextReservation.IDEnvironment, ref EnvironmentNextReservation))
+                    if ((CurrentReservation.IDBigLogicPreconditioning > 0) && _bigQuery.GetEnvironmentByID(NextReservation.IDEnvironment, out EnvironmentNextReservation))
                     {
                         // Verifico se ho abbastanza tempo per eseguire calcolo precondizionamento
                         DateTime PreconditioningEndTimestamp = NextReservation.ArrivalDate.AddMinutes(-EnvironmentNextReservation.PreConditioning_Minutes);
@@ -1684,20 +1677,20 @@ namespace JALVIREN.Omnia.Managers.LogicManager.Models
                             // Metto 5 minuti di tampone
                             PreconditioningEndDelay += 5;
 
-                            jalvirenSrv3.Refresh("11111111-1111-1111-1111-111111111111", "RESERVED_REQUEST_EXECLOGIC", $@"{NextReservation.IDJalvirenLogicPreconditioning}|{true}|{NextReservation.ID}|{NextReservation.IDEnvironment}", PreconditioningEndDelay * 10, "STRING", out _, JALVIRENServer3.Priority.prLow);
+                            bigSrv3.Refresh("11111111-1111-1111-1111-111111111111", "RESERVED_REQUEST_EXECLOGIC", $@"{NextReservation.IDBigLogicPreconditioning}|{true}|{NextReservation.ID}|{NextReservation.IDEnvironment}", PreconditioningEndDelay * 10, "STRING", out _, BIGServer3.Priority.prLow);
                         }
                     }
                 }
             }
             catch (Exception Error)
             {
-                jalvirenLogger?.LogException(Error);
+                bigLogger?.LogException(Error);
                 throw Error;
             }
         }
 
 
-        public int PreConditioningEndOperations(SelraLio Reservation, JALVIRENEnvironmentDB Environment, ref int MaxTimeDelay, int StartDelay = 0, int CommandInterval = 1)
+        public int PreConditioningEndOperations(SelraLio Reservation, BIGEnvironmentDB Environment, ref int MaxTimeDelay, int StartDelay = 0, int CommandInterval = 1)
         {
             int AddedCommands = 0;
 
@@ -1709,8 +1702,8 @@ namespace JALVIREN.Omnia.Managers.LogicManager.Models
                     AddedCommands += ExecuteTrueScenario(ref MaxTimeDelay, StartDelay);
 
                     // Termostato spento on checkout
-                    AddedCommands += _jalvirenQuery.ExecuteThermostatMasterOnCheckOut(ref jalvirenSrv3, Environment.ID, StartDelay + (AddedCommands * CommandInterval), CommandInterval);
-                    AddedCommands += _jalvirenQuery.UpdateCleanFrigobarStateOnCheckout(ref jalvirenSrv3, Environment.ID, usernameEdit, StartDelay + (AddedCommands * CommandInterval), CommandInterval);
+                    AddedCommands += _bigQuery.ExecuteThermostatMasterOnCheckOut(ref bigSrv3, Environment.ID, StartDelay + (AddedCommands * CommandInterval), CommandInterval);
+                    AddedCommands += _bigQuery.UpdateCleanFrigobarStateOnCheckout(ref bigSrv3, Environment.ID, usernameEdit, StartDelay + (AddedCommands * CommandInterval), CommandInterval);
 
                     // Scenario al check-out per spegnimento luci
                     AddedCommands += ExecuteScenario(Environment.IDScenarioOnCheckout, ref MaxTimeDelay, StartDelay + (AddedCommands * CommandInterval));
@@ -1721,7 +1714,7 @@ namespace JALVIREN.Omnia.Managers.LogicManager.Models
             }
             catch (Exception Error)
             {
-                jalvirenLogger?.LogException(Error);
+                bigLogger?.LogException(Error);
             }
 
             return AddedCommands;

@@ -20,6 +20,7 @@ namespace BIG.Calrara.Managers.AcccessManager.Models.FIAS
     {
         private Shared.Classes.Logger bigLogger;
         private BIGServer bigSrv3;
+        private Database.BIGQuery bigQuery;
 
         private const string INTERFACE_TYPE = "DL";
         private const string VERSION = "2.1";
@@ -863,7 +864,7 @@ namespace BIG.Calrara.Managers.AcccessManager.Models.FIAS
                 BIGPMSRawRequestDB pMSRawRequestDB = new BIGPMSRawRequestDB(ref bigLogger, bigQuery.ConnectionString, bigQuery.TraceActive);
                 pMSRawRequestDB.PMSKind = Static.Enum.PMS.ORACLE_FIAS;
                 pMSRawRequestDB.Request = RawRequest;
-                pMSRawRequestDB.SaveChanges();
+                pMSRawRequestDB.SaveChanges("");
                 Hashtable fields = RequestData(Request);
                 string keycoder = fields.ContainsKey("KC") ? fields["KC"].ToString() : "0";
                 string wordSystem = Static.Conversion.StrToSQL(fields.ContainsKey("WS") ? fields["WS"].ToString() : "");
@@ -985,7 +986,7 @@ namespace BIG.Calrara.Managers.AcccessManager.Models.FIAS
             BIGPMSRawRequestDB pMSRawRequestDB = new BIGPMSRawRequestDB(ref bigLogger, bigQuery.ConnectionString, bigQuery.TraceActive);
             pMSRawRequestDB.PMSKind = Static.Enum.PMS.ORACLE_FIAS;
             pMSRawRequestDB.Request = RawRequest;
-            pMSRawRequestDB.SaveChanges();
+            pMSRawRequestDB.SaveChanges("");
             Hashtable fields = RequestData(Request);
             string roomNumber = Static.Conversion.StrToSQL(fields.ContainsKey("RN") ? fields["RN"].ToString() : "");
             string keycoder = Static.Conversion.StrToSQL(fields.ContainsKey("KC") ? fields["KC"].ToString() : "");
@@ -1047,7 +1048,7 @@ namespace BIG.Calrara.Managers.AcccessManager.Models.FIAS
             BIGPMSRawRequestDB pMSRawRequestDB = new BIGPMSRawRequestDB(ref bigLogger, bigQuery.ConnectionString, bigQuery.TraceActive);
             pMSRawRequestDB.PMSKind = Static.Enum.PMS.ORACLE_FIAS;
             pMSRawRequestDB.Request = RawRequest;
-            pMSRawRequestDB.SaveChanges();
+            pMSRawRequestDB.SaveChanges("");
             Hashtable fields = RequestData(Request);
             string roomNumber = Static.Conversion.StrToSQL(fields.ContainsKey("RN") ? fields["RN"].ToString() : "");
             string keycoder = Static.Conversion.StrToSQL(fields.ContainsKey("KC") ? fields["KC"].ToString() : "");
@@ -1111,7 +1112,7 @@ namespace BIG.Calrara.Managers.AcccessManager.Models.FIAS
             BIGPMSRawRequestDB pMSRawRequestDB = new BIGPMSRawRequestDB(ref bigLogger, bigQuery.ConnectionString, bigQuery.TraceActive);
             pMSRawRequestDB.PMSKind = Static.Enum.PMS.ORACLE_FIAS;
             pMSRawRequestDB.Request = RawRequest;
-            pMSRawRequestDB.SaveChanges();
+            pMSRawRequestDB.SaveChanges("");
             Hashtable fields = RequestData(Request);
             string G_hash = ToSQLNumber(fields.ContainsKey("G#") ? fields["G#"].ToString() : "0", "0");
             string roomNumber = Static.Conversion.StrToSQL(fields.ContainsKey("RN") ? fields["RN"].ToString() : "");
@@ -1154,7 +1155,7 @@ namespace BIG.Calrara.Managers.AcccessManager.Models.FIAS
             BIGPMSRawRequestDB pMSRawRequestDB = new BIGPMSRawRequestDB(ref bigLogger, bigQuery.ConnectionString, bigQuery.TraceActive);
             pMSRawRequestDB.PMSKind = Static.Enum.PMS.ORACLE_FIAS;
             pMSRawRequestDB.Request = RawRequest;
-            pMSRawRequestDB.SaveChanges();
+            pMSRawRequestDB.SaveChanges("");
             Hashtable fields = RequestData(Request);
             string roomNumber = Static.Conversion.StrToSQL(fields.ContainsKey("RN") ? fields["RN"].ToString() : "");
             string keycoder = Static.Conversion.StrToSQL(fields.ContainsKey("KC") ? fields["KC"].ToString() : "");
@@ -1193,7 +1194,7 @@ namespace BIG.Calrara.Managers.AcccessManager.Models.FIAS
             BIGPMSRawRequestDB pMSRawRequestDB = new BIGPMSRawRequestDB(ref bigLogger, bigQuery.ConnectionString, bigQuery.TraceActive);
             pMSRawRequestDB.PMSKind = Static.Enum.PMS.ORACLE_FIAS;
             pMSRawRequestDB.Request = RawRequest;
-            pMSRawRequestDB.SaveChanges();
+            pMSRawRequestDB.SaveChanges("");
             Hashtable fields = RequestData(Request);
             string G_hash = ToSQLNumber(fields.ContainsKey("G#") ? fields["G#"].ToString() : "0", "0");
             string roomNumber = Static.Conversion.StrToSQL(fields.ContainsKey("RN") ? fields["RN"].ToString() : "");
@@ -1245,7 +1246,7 @@ namespace BIG.Calrara.Managers.AcccessManager.Models.FIAS
             BIGPMSRawRequestDB pMSRawRequestDB = new BIGPMSRawRequestDB(ref bigLogger, bigQuery.ConnectionString, bigQuery.TraceActive);
             pMSRawRequestDB.PMSKind = Static.Enum.PMS.ORACLE_FIAS;
             pMSRawRequestDB.Request = RawRequest;
-            pMSRawRequestDB.SaveChanges();
+            pMSRawRequestDB.SaveChanges("");
             Hashtable fields = RequestData(Request);
             string G_hash = ToSQLNumber(fields.ContainsKey("G#") ? fields["G#"].ToString() : "0", "0");
             string roomNumber = Static.Conversion.StrToSQL(fields.ContainsKey("RN") ? fields["RN"].ToString() : "");

@@ -845,7 +845,7 @@ namespace BIG.Calrara.Managers.AcccessManager.Models.FIAS
                                     if (idCard > 0)
                                     {
                                         if (bigQuery.WWW_GetEnvironmentByWhereClause(" AND ENVIRONMENT.ID IN (SELECT ID_ENVIRONMENT FROM [CARD_ENVIRONMENT] WHERE ID_CARD=" + idCard.ToString() + " AND VALID=1)" +
-                                                                                 " AND (ENVIRONMENT.TYPE_ENVIRONMENT=" + ((int)BIGAbstractClassDB.EnvironmentType.Room).ToString() + " OR ENVIRONMENT.TYPE_ENVIRONMENT=" + ((int)BIGAbstractClassDB.EnvironmentType.Suite).ToString() + ")",
+                                                                                 " AND (ENVIRONMENT.TYPE_ENVIRONMENT=" + ((int)Static.Enum.EnvironmentType.Room).ToString() + " OR ENVIRONMENT.TYPE_ENVIRONMENT=" + ((int)Static.Enum.EnvironmentType.Suite).ToString() + ")",
                                                                                  out List<BIGEnvironment> bigEnvironments,
                                                                                  out Exception ex))
                                         {

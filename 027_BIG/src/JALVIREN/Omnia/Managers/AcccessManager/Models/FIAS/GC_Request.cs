@@ -1,8 +1,8 @@
-using JALVIREN.Static;
+using BIG.Static;
 using System;
 using System.Data.SqlClient;
 
-namespace JALVIREN.Omnia.Managers.AcccessManager.Models.FIAS
+namespace BIG.Calrara.Managers.AcccessManager.Models.FIAS
 {
     /// <summary>
     /// Read-only snapshot of one request row. Every field keeps its default unless the matching
@@ -312,19 +312,19 @@ namespace JALVIREN.Omnia.Managers.AcccessManager.Models.FIAS
                 // When the column is already a DateTime, the culture argument is ignored. Only a
                 // string value is parsed with that culture, so a format that does not match it
                 // throws a FormatException here.
-                datetime = Convert.ToDateTime(Reader["DA_TI"], JALVIREN.Static.JALVIREN.ITCultureInfo());
+                datetime = Convert.ToDateTime(Reader["DA_TI"], BIG.Static.BIG.ITCultureInfo());
             }
 
             if (!System.DBNull.Value.Equals(Reader["GA"]))
             {
                 // Arrival and departure are read independently. Nothing here checks that departure
                 // follows arrival.
-                arrivalDate = Convert.ToDateTime(Reader["GA"], JALVIREN.Static.JALVIREN.ITCultureInfo());
+                arrivalDate = Convert.ToDateTime(Reader["GA"], BIG.Static.BIG.ITCultureInfo());
             }
 
             if (!System.DBNull.Value.Equals(Reader["GD"]))
             {
-                departureDate = Convert.ToDateTime(Reader["GD"], JALVIREN.Static.JALVIREN.ITCultureInfo());
+                departureDate = Convert.ToDateTime(Reader["GD"], BIG.Static.BIG.ITCultureInfo());
             }
 
             if (!System.DBNull.Value.Equals(Reader["GF"]))

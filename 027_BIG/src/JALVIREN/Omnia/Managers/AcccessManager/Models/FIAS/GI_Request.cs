@@ -1,8 +1,8 @@
-using JALVIREN.Static;
+using BIG.Static;
 using System;
 using System.Data.SqlClient;
 
-namespace JALVIREN.Omnia.Managers.AcccessManager.Models.FIAS
+namespace BIG.Calrara.Managers.AcccessManager.Models.FIAS
 {
     /// <summary>
     /// Read-only snapshot of one request row. Its field set is a superset of the other request
@@ -308,7 +308,7 @@ namespace JALVIREN.Omnia.Managers.AcccessManager.Models.FIAS
             {
                 // A DateTime value passes through unchanged. Only string values are parsed with
                 // the given culture, and a mismatched format throws.
-                datetime = Convert.ToDateTime(Reader["DA_TI"], JALVIREN.Static.JALVIREN.ITCultureInfo());
+                datetime = Convert.ToDateTime(Reader["DA_TI"], BIG.Static.BIG.ITCultureInfo());
             }
 
             if (!System.DBNull.Value.Equals(Reader["G+"]))
@@ -322,12 +322,12 @@ namespace JALVIREN.Omnia.Managers.AcccessManager.Models.FIAS
             {
                 // Arrival and departure are read independently, and no ordering between them is
                 // checked.
-                arrivalDate = Convert.ToDateTime(Reader["GA"], JALVIREN.Static.JALVIREN.ITCultureInfo());
+                arrivalDate = Convert.ToDateTime(Reader["GA"], BIG.Static.BIG.ITCultureInfo());
             }
 
             if (!System.DBNull.Value.Equals(Reader["GD"]))
             {
-                departureDate = Convert.ToDateTime(Reader["GD"], JALVIREN.Static.JALVIREN.ITCultureInfo());
+                departureDate = Convert.ToDateTime(Reader["GD"], BIG.Static.BIG.ITCultureInfo());
             }
 
             if (!System.DBNull.Value.Equals(Reader["GF"]))

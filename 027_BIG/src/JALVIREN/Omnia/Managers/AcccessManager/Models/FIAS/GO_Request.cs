@@ -1,8 +1,8 @@
-using JALVIREN.Static;
+using BIG.Static;
 using System;
 using System.Data.SqlClient;
 
-namespace JALVIREN.Omnia.Managers.AcccessManager.Models.FIAS
+namespace BIG.Calrara.Managers.AcccessManager.Models.FIAS
 {
     /// <summary>
     /// Read-only snapshot of a request row that carries only identifiers, the timestamp, flags and
@@ -120,7 +120,7 @@ namespace JALVIREN.Omnia.Managers.AcccessManager.Models.FIAS
             {
                 // Only string values are parsed with this culture. A DateTime column value is
                 // returned as is.
-                datetime = Convert.ToDateTime(Reader["DA_TI"], JALVIREN.Static.JALVIREN.ITCultureInfo());
+                datetime = Convert.ToDateTime(Reader["DA_TI"], BIG.Static.BIG.ITCultureInfo());
             }
 
             if (!System.DBNull.Value.Equals(Reader["SF"]))

@@ -1,8 +1,8 @@
-using JALVIREN.Static;
+using BIG.Static;
 using System;
 using System.Data.SqlClient;
 
-namespace JALVIREN.Omnia.Managers.AcccessManager.Models.FIAS
+namespace BIG.Calrara.Managers.AcccessManager.Models.FIAS
 {
     /// <summary>
     /// Read-only snapshot of a request row with the KC, UID, RT and SI columns. Any column left
@@ -134,7 +134,7 @@ namespace JALVIREN.Omnia.Managers.AcccessManager.Models.FIAS
             {
                 // A string value is parsed with this culture and throws if its format does not
                 // match. A DateTime value passes through unchanged.
-                datetime = Convert.ToDateTime(Reader["DA_TI"], JALVIREN.Static.JALVIREN.ITCultureInfo());
+                datetime = Convert.ToDateTime(Reader["DA_TI"], BIG.Static.BIG.ITCultureInfo());
             }
 
             if (!System.DBNull.Value.Equals(Reader["G#"]))

@@ -1,0 +1,39 @@
+using System.IO;
+using System.Threading;
+using BIG.Database;
+using BIG.Static.Enum;
+using BIG.Static.Gateways.Omnia.PMS;
+
+namespace BIG.Calrara.Managers.AcccessManager.PMS
+{
+    // The fields and the constructor of SoftHotelInterface, which no file of the part declares (WCSPMSManager
+    // builds it with the logger, the BIGServer3 server and the BIGQuery).
+    public partial class SoftHotelInterface
+    {
+        /// <summary>
+        /// Folder where SoftHotel writes ITC.txt (PMS_SoftHotelPath).
+        /// </summary>
+        private string path;
+        /// <summary>
+        /// How ITC.txt arrives (PMS_SoftHotelProtocol): FileSystem, a new file each time, watched; Polling, one file appended to, read every 5 s.
+        /// </summary>
+        private PMSExchangeProtocol protocol;
+        private FileSystemWatcher pathWatcher;
+        private System.Timers.Timer timerReloadFileITC;
+        /// <summary>
+        /// Handles the stored requests (started by Start).
+        /// </summary>
+        private Thread elaborateRequestsThread;
+
+        public SoftHotelInterface(ref BIG.Shared.Classes.Logger BIGLogger, ref BIGServer3.BIGServer BIGServer3, ref BIGQuery BIGQuery) : base(ref BIGLogger, ref BIGServer3, ref BIGQuery)
+        {
+            workstation = PMSInterfaceSetup.Workstation(ref bigLogger, bigQuery, SoftHotel.SOFTHOTEL_WORKSTATION_NAME, SoftHotel.SOFTHOTEL_WORKSTATION_DESCRIPTION, PMS_USERNAME);
+            path = PMSInterfaceSetup.Setting(bigQuery, "PMS_SoftHotelPath", "");
+            protocol = (PMSExchangeProtocol)PMSInterfaceSetup.SettingAsInt(bigQuery, "PMS_SoftHotelProtocol", (int)PMSExchangeProtocol.FileSystem);
+            if (protocol == PMSExchangeProtocol.FileSystem)
+                pathWatcher = PMSInterfaceSetup.Watcher(path, bigLogger, nameof(SoftHotelInterface));
+            timerReloadFileITC = new System.Timers.Timer();
+            timerReloadFileITC.Elapsed += timerReloadFileITC_Elapsed;
+        }
+    }
+}
