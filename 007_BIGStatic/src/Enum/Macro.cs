@@ -12,9 +12,9 @@ namespace BIG.Static.Enum
         Input = 1,
         Output = 2,
         Parameter = 3,
-        // Names used by BIG.Database callers.
-        In = 4,
-        Out = 5
+        // Names used by BIG.Database callers (BIGMacroDetailDB) for the same kinds as Input/Output.
+        In = Input,
+        Out = Output
     }
 
     /// <summary>
