@@ -7,25 +7,18 @@ using System.Windows.Forms;
 
 using BIG.Database.Classes;
 using BIG.Gateways.Classes;
-using BIG.Library.Static;
-using BIG.PropertiesDataBigSrv;
 using BIG.Static;
-using BIGDatabase;
-using ServerBIGWCS;
+using BIG.Database;
 
 using System.Collections.Generic;
 
-using BIGSTATIC;
 
-using BIG.Library.Components;
 
 using DevExpress.XtraBars;
 using DevExpress.XtraBars.Ribbon;
 using DevExpress.XtraEditors;
 using DevExpress.Utils.Menu;
-using DevExpress.Utils.Extensions;
 
-using DevExpress.XtraBars.Ribbon.Gallery;
 
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Grid;
@@ -33,7 +26,6 @@ using DevExpress.XtraGrid.Views.Grid;
 using MultiLang;
 using System.Threading.Tasks;
 
-using BIG.Interfaces;
 
 using System.ComponentModel;
 
@@ -191,7 +183,7 @@ namespace Melveto.WCS.Package
                     List<BIGGatewayDB> assaAbloyGateways = null;
 
                     // Only the first gateway of this kind is used; any others are left unchanged.
-                    if (Globals.BigQuery.GetGatewaysByKind(BIG.Static.Enum.GatewayKind.gtAssaAbloyVingCard, ref assaAbloyGateways))
+                    if (Globals.BigQuery.GetGatewaysByKind(BIG.Static.Enum.GatewayKind.AssaAbloy, out assaAbloyGateways))
                     {
                         assaAbloyGateway = assaAbloyGateways[0];
                         if (assaAbloyGateway.Active != chkActive.Checked)
@@ -215,7 +207,7 @@ namespace Melveto.WCS.Package
                                 "",
                                 7001,
                                 "Melveto WCP AssaAbloy VingCard Gateway",
-                                BIG.Static.Enum.GatewayKind.gtAssaAbloyVingCard,
+                                BIG.Static.Enum.GatewayKind.AssaAbloy,
                                 out message))
                             {
                                 Globals.BigLogger.LogAlways("Creation new 'Melveto WCP AssaAbloy VingCard Gateway' OK!");
@@ -228,7 +220,7 @@ namespace Melveto.WCS.Package
                             // Reads the list again to get the record the creation made. If
                             // creation failed, the gateway stays null and the cached values are
                             // left untouched.
-                            if (Globals.BigQuery.GetGatewaysByKind(BIG.Static.Enum.GatewayKind.gtAssaAbloyVingCard, ref assaAbloyGateways))
+                            if (Globals.BigQuery.GetGatewaysByKind(BIG.Static.Enum.GatewayKind.AssaAbloy, out assaAbloyGateways))
                             {
                                 assaAbloyGateway = assaAbloyGateways[0];
                             }
@@ -282,7 +274,7 @@ namespace Melveto.WCS.Package
                         if (Globals.CurrentAssaAbloyVingCardGatewayInstanceGuid == "")
                         {
                             List<BIGGatewayDB> lstGateways = null;
-                            if (Globals.BigQuery.GetGatewaysByKind(BIG.Static.Enum.GatewayKind.gtAssaAbloyVingCard, ref lstGateways))
+                            if (Globals.BigQuery.GetGatewaysByKind(BIG.Static.Enum.GatewayKind.AssaAbloy, out lstGateways))
                             {
                                 Globals.CurrentAssaAbloyVingCardGatewayID = lstGateways[0].ID;
                                 Globals.CurrentAssaAbloyVingCardGatewayDescription = lstGateways[0].Description;
@@ -498,7 +490,7 @@ namespace Melveto.WCS.Package
             try
             {
                 _listAssaAbloyEvents.Clear();
-                AssaAbloyEventDB.Load(Globals.BigLogger, Globals.BigQuery, ref _listAssaAbloyEvents, null);
+                AssaAbloyEventDB.Load(Globals.BigLogger, Globals.BigQuery, out _listAssaAbloyEvents, null);
                 grdAssaAbloyEventsControl.DataSource = _listAssaAbloyEvents;
             }
             catch (Exception ex)
@@ -530,7 +522,7 @@ namespace Melveto.WCS.Package
                         int idEvent = (int)grdAssaAbloyEventsView.GetRowCellValue(index, _colID);
                         // Finds the list entry by event ID; -1 means the row has no match and is
                         // skipped.
-                        int i = _listAssaAbloyEvents.IndexOf(assaAbloyEvent => assaAbloyEvent.ID == idEvent);
+                        int i = _listAssaAbloyEvents.FindIndex(assaAbloyEvent => assaAbloyEvent.ID == idEvent);
                         if (i > -1)
                         {
                             if (!_listAssaAbloyEvents[i].ActiveByDefault)
@@ -576,7 +568,7 @@ namespace Melveto.WCS.Package
                     foreach (int index in indexes)
                     {
                         int idEvent = (int)grdAssaAbloyEventsView.GetRowCellValue(index, _colID);
-                        int i = _listAssaAbloyEvents.IndexOf(assaAbloyEvent => assaAbloyEvent.ID == idEvent);
+                        int i = _listAssaAbloyEvents.FindIndex(assaAbloyEvent => assaAbloyEvent.ID == idEvent);
                         if (i > -1)
                         {
                             _listAssaAbloyEvents[i].CreateAlarm = newValue;

@@ -5,7 +5,6 @@ using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Mask;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Grid;
-using DevExpress.XtraPrinting;
 using DevExpress.XtraTab;
 using MLRuntime;
 using MultiLang;
@@ -22,6 +21,7 @@ using System.Windows.Forms;
 using System.Xml;
 using System.Xml.XPath;
 using WCS.Globals;
+using BIG.Static.Enum;
 
 namespace Melveto.WCS.Package
 {
@@ -275,7 +275,7 @@ namespace Melveto.WCS.Package
             }
             catch (Exception ex)
             {
-                Globals.BigLogger.Log((int)ErrorLevel.ERR_MESSAGEBOX_DB_ERRORS, this.GetType().Name, "AccessControlConfiguration_CISA_Load", ex.Message);
+                Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "AccessControlConfiguration_CISA_Load", ex.Message);
                 if (Globals.DEBUG)
                 {
                     MessageBox.Show(ex.Message);
@@ -352,7 +352,7 @@ namespace Melveto.WCS.Package
 
                         // The service restart comes after the file is saved, so the gateway starts
                         // with the new active flag and sector.
-                        Globals.CardProgrammerGateway?.Write(out rWriteTicks, "", "RESERVED_RESTART_SERVICE", "", BIG.Static.Enum.Priority.prHigh, BIG.Static.Enum.WriteCase.Normal, 0, "");
+                        Globals.CardProgrammerGateway?.Write(out rWriteTicks, "", "RESERVED_RESTART_SERVICE", "", BIG.Static.Enum.Priority.PriorityHigh, BIG.Static.Enum.WriteCase.Write, 0, "");
                     }
                 }
                 else
@@ -362,7 +362,7 @@ namespace Melveto.WCS.Package
                     if (Globals.CISA_AccessControlInterfaceActive != chkActive.Checked)
                     {
                         Globals.CISA_AccessControlInterfaceActive = chkActive.Checked;
-                        Globals.CardProgrammerGateway?.Write(out rWriteTicks, "", "AC_CISA_ACTIVE", chkActive.Checked.ToString(), BIG.Static.Enum.Priority.prHigh, BIG.Static.Enum.WriteCase.Normal, 0, "");
+                        Globals.CardProgrammerGateway?.Write(out rWriteTicks, "", "AC_CISA_ACTIVE", chkActive.Checked.ToString(), BIG.Static.Enum.Priority.PriorityHigh, BIG.Static.Enum.WriteCase.Write, 0, "");
                     }
                 }
             }
@@ -580,7 +580,7 @@ namespace Melveto.WCS.Package
             }
             catch (Exception ex)
             {
-                Globals.BigLogger.Log((int)ErrorLevel.ERR_MESSAGEBOX_DB_ERRORS, this.GetType().Name, "LoadSettingsGrids", ex.Message);
+                Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "LoadSettingsGrids", ex.Message);
                 if (Globals.DEBUG)
                 {
                     MessageBox.Show(ex.Message);
@@ -616,7 +616,7 @@ namespace Melveto.WCS.Package
             }
             catch (Exception ex)
             {
-                Globals.BigLogger.Log((int)ErrorLevel.ERR_MESSAGEBOX_DB_ERRORS, this.GetType().Name, "LoadGridsData", ex.Message);
+                Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "LoadGridsData", ex.Message);
                 if (Globals.DEBUG)
                 {
                     MessageBox.Show(ex.Message);
@@ -670,7 +670,7 @@ namespace Melveto.WCS.Package
             }
             catch (Exception ex)
             {
-                Globals.BigLogger.Log((int)ErrorLevel.ERR_MESSAGEBOX_DB_ERRORS, this.GetType().Name, "FillCategoryDetailsData", ex.Message);
+                Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "FillCategoryDetailsData", ex.Message);
                 if (Globals.DEBUG)
                 {
                     MessageBox.Show(ex.Message);
@@ -709,7 +709,7 @@ namespace Melveto.WCS.Package
             }
             catch (Exception ex)
             {
-                Globals.BigLogger.Log((int)ErrorLevel.ERR_MESSAGEBOX_DB_ERRORS, this.GetType().Name, "txtCategoryName_EditValueChanged", ex.Message);
+                Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "txtCategoryName_EditValueChanged", ex.Message);
                 if (Globals.DEBUG)
                 {
                     MessageBox.Show(ex.Message);
@@ -734,7 +734,7 @@ namespace Melveto.WCS.Package
             }
             catch (Exception ex)
             {
-                Globals.BigLogger.Log((int)ErrorLevel.ERR_MESSAGEBOX_DB_ERRORS, this.GetType().Name, "txtCategoryNotes_EditValueChanged", ex.Message);
+                Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "txtCategoryNotes_EditValueChanged", ex.Message);
                 if (Globals.DEBUG)
                 {
                     MessageBox.Show(ex.Message);
@@ -762,9 +762,9 @@ namespace Melveto.WCS.Package
                 string ErrorDescr = "";
                 // env.ID is passed here, so this call must follow SaveChanges. A failure is logged
                 // only, and the item is still added to the list.
-                if (!Globals.BigQuery.AddCISAEnvironmentToCards(env.ID, Globals.CurrentUserLogged.Username, ref ErrorDescr))
+                if (!Globals.BigQuery.AddCISAEnvironmentToCards(env.ID, Globals.CurrentUserLogged.Username, out ErrorDescr))
                 {
-                    Globals.BigLogger.Log((int)ErrorLevel.ERR_MESSAGEBOX_DB_ERRORS, this.GetType().Name, "BigQuery.AddCISAEnvironmentToCards", ErrorDescr);
+                    Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "BigQuery.AddCISAEnvironmentToCards", ErrorDescr);
                 }
                 Globals.CISA_Categories.Add(env);
                 // RefreshData is needed because List<T>.Add does not notify the grid.
@@ -779,7 +779,7 @@ namespace Melveto.WCS.Package
             }
             catch (Exception ex)
             {
-                Globals.BigLogger.Log((int)ErrorLevel.ERR_MESSAGEBOX_DB_ERRORS, this.GetType().Name, "btnNewCategory_Click", ex.Message);
+                Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "btnNewCategory_Click", ex.Message);
                 if (Globals.DEBUG)
                 {
                     MessageBox.Show(ex.Message);
@@ -816,7 +816,7 @@ namespace Melveto.WCS.Package
             }
             catch (Exception ex)
             {
-                Globals.BigLogger.Log((int)ErrorLevel.ERR_MESSAGEBOX_DB_ERRORS, this.GetType().Name, "btnDeleteCategory_Click", ex.Message);
+                Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "btnDeleteCategory_Click", ex.Message);
                 if (Globals.DEBUG)
                 {
                     MessageBox.Show(ex.Message);
@@ -854,7 +854,7 @@ namespace Melveto.WCS.Package
             }
             catch (Exception ex)
             {
-                Globals.BigLogger.Log((int)ErrorLevel.ERR_MESSAGEBOX_DB_ERRORS, this.GetType().Name, "FillZoneDetailsData", ex.Message);
+                Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "FillZoneDetailsData", ex.Message);
                 if (Globals.DEBUG)
                 {
                     MessageBox.Show(ex.Message);
@@ -888,7 +888,7 @@ namespace Melveto.WCS.Package
             }
             catch (Exception ex)
             {
-                Globals.BigLogger.Log((int)ErrorLevel.ERR_MESSAGEBOX_DB_ERRORS, this.GetType().Name, "txtZoneName_EditValueChanged", ex.Message);
+                Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "txtZoneName_EditValueChanged", ex.Message);
                 if (Globals.DEBUG)
                 {
                     MessageBox.Show(ex.Message);
@@ -912,7 +912,7 @@ namespace Melveto.WCS.Package
             }
             catch (Exception ex)
             {
-                Globals.BigLogger.Log((int)ErrorLevel.ERR_MESSAGEBOX_DB_ERRORS, this.GetType().Name, "txtZoneNotes_EditValueChanged", ex.Message);
+                Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "txtZoneNotes_EditValueChanged", ex.Message);
                 if (Globals.DEBUG)
                 {
                     MessageBox.Show(ex.Message);
@@ -934,9 +934,9 @@ namespace Melveto.WCS.Package
                 env.IDRelatedEnvironment = -1;
                 env.SaveChanges(Globals.CurrentUserLogged.Username);
                 string ErrorDescr = "";
-                if (!Globals.BigQuery.AddCISAEnvironmentToCards(env.ID, Globals.CurrentUserLogged.Username, ref ErrorDescr))
+                if (!Globals.BigQuery.AddCISAEnvironmentToCards(env.ID, Globals.CurrentUserLogged.Username, out ErrorDescr))
                 {
-                    Globals.BigLogger.Log((int)ErrorLevel.ERR_MESSAGEBOX_DB_ERRORS, this.GetType().Name, "BigQuery.AddCISAEnvironmentToCards", ErrorDescr);
+                    Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "BigQuery.AddCISAEnvironmentToCards", ErrorDescr);
                 }
                 Globals.CISA_Zones.Add(env);
                 this.grdZoneView.RefreshData();
@@ -948,7 +948,7 @@ namespace Melveto.WCS.Package
             }
             catch (Exception ex)
             {
-                Globals.BigLogger.Log((int)ErrorLevel.ERR_MESSAGEBOX_DB_ERRORS, this.GetType().Name, "btnNewZone_Click", ex.Message);
+                Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "btnNewZone_Click", ex.Message);
                 if (Globals.DEBUG)
                 {
                     MessageBox.Show(ex.Message);
@@ -981,7 +981,7 @@ namespace Melveto.WCS.Package
             }
             catch (Exception ex)
             {
-                Globals.BigLogger.Log((int)ErrorLevel.ERR_MESSAGEBOX_DB_ERRORS, this.GetType().Name, "btnDeleteZone_Click", ex.Message);
+                Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "btnDeleteZone_Click", ex.Message);
                 if (Globals.DEBUG)
                 {
                     MessageBox.Show(ex.Message);
@@ -1017,7 +1017,7 @@ namespace Melveto.WCS.Package
             }
             catch (Exception ex)
             {
-                Globals.BigLogger.Log((int)ErrorLevel.ERR_MESSAGEBOX_DB_ERRORS, this.GetType().Name, "editCISASector_EditValueChanged", ex.Message);
+                Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "editCISASector_EditValueChanged", ex.Message);
                 if (Globals.DEBUG)
                 {
                     MessageBox.Show(ex.Message);
@@ -1034,7 +1034,7 @@ namespace Melveto.WCS.Package
             }
             catch (Exception ex)
             {
-                Globals.BigLogger.Log((int)ErrorLevel.ERR_MESSAGEBOX_DB_ERRORS, this.GetType().Name, "chkCISAOverridePrivacyDefault_CheckedChanged", ex.Message);
+                Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "chkCISAOverridePrivacyDefault_CheckedChanged", ex.Message);
                 if (Globals.DEBUG)
                 {
                     MessageBox.Show(ex.Message);
@@ -1050,7 +1050,7 @@ namespace Melveto.WCS.Package
             }
             catch (Exception ex)
             {
-                Globals.BigLogger.Log((int)ErrorLevel.ERR_MESSAGEBOX_DB_ERRORS, this.GetType().Name, "chkCISAOfficeDefault_CheckedChanged", ex.Message);
+                Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "chkCISAOfficeDefault_CheckedChanged", ex.Message);
                 if (Globals.DEBUG)
                 {
                     MessageBox.Show(ex.Message);
@@ -1138,7 +1138,7 @@ namespace Melveto.WCS.Package
             }
             catch (Exception ex)
             {
-                Globals.BigLogger.Log((int)ErrorLevel.ERR_MESSAGEBOX_DB_ERRORS, this.GetType().Name, "CheckKeyTextBoxValue", ex.Message);
+                Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "CheckKeyTextBoxValue", ex.Message);
                 if (Globals.DEBUG)
                 {
                     MessageBox.Show(ex.Message);
@@ -1175,7 +1175,7 @@ namespace Melveto.WCS.Package
 
                 // The result is checked right after the call. The SETTINGS rows above are already
                 // saved, so the database holds the new keys even when the programmer write fails.
-                BIG.Gateways.Classes.DataReceivedMessage WriteResult = Globals.CardProgrammerGateway.WriteWaiting(out rWriteTicks, "", "AC_CISA_KEYS_AB", cmd, BIG.Static.Enum.Priority.prHigh, BIG.Static.Enum.WriteCase.Normal, "");
+                BIG.Gateways.Classes.DataReceivedMessage WriteResult = Globals.CardProgrammerGateway.WriteWaiting(out rWriteTicks, "", "AC_CISA_KEYS_AB", cmd, BIG.Static.Enum.Priority.PriorityHigh, BIG.Static.Enum.WriteCase.Write, "");
                 if (!WriteResult.Result)
                 {
                     CheckInOut myError = new CheckInOut(CheckInOutDefaultFormType.CardWriteErrorsWithDetails, WriteResult.GatewayErrorCode.ToString() + " " + WriteResult.GatewayErrorDescription);
@@ -1192,7 +1192,7 @@ namespace Melveto.WCS.Package
             }
             catch (Exception ex)
             {
-                Globals.BigLogger.Log((int)ErrorLevel.ERR_MESSAGEBOX_DB_ERRORS, this.GetType().Name, "btnUpdateKeyCISA_Click", ex.Message);
+                Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "btnUpdateKeyCISA_Click", ex.Message);
                 if (Globals.DEBUG)
                 {
                     MessageBox.Show(ex.Message);
@@ -1213,7 +1213,7 @@ namespace Melveto.WCS.Package
             }
             catch (Exception ex)
             {
-                Globals.BigLogger.Log((int)ErrorLevel.ERR_MESSAGEBOX_DB_ERRORS, this.GetType().Name, "chkActive_CheckedChanged", ex.Message);
+                Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "chkActive_CheckedChanged", ex.Message);
                 if (Globals.DEBUG)
                 {
                     MessageBox.Show(ex.Message);
@@ -1238,7 +1238,7 @@ namespace Melveto.WCS.Package
             }
             catch (Exception ex)
             {
-                Globals.BigLogger.Log((int)ErrorLevel.ERR_MESSAGEBOX_DB_ERRORS, this.GetType().Name, "editCISAProfile_EditValueChanged", ex.Message);
+                Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "editCISAProfile_EditValueChanged", ex.Message);
                 if (Globals.DEBUG)
                 {
                     MessageBox.Show(ex.Message);

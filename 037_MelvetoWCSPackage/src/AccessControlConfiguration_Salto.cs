@@ -9,7 +9,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Reflection;
 using DevExpress.Utils;
-using DevExpress.Utils.Extensions;
 using DevExpress.XtraBars.Ribbon;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
@@ -19,7 +18,6 @@ using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraTab;
-using DevExpress.XtraPrinting.DataNodes;
 using BIG;
 using BIG.Static.Enum;
 using BIG.Database.Classes;
@@ -182,7 +180,7 @@ namespace Melveto.WCS.Package
 					BIGGatewayDB saltoGateway = null;
 				    List<BIGGatewayDB> saltoGateways = null;
 					// Only the first gateway of kind Salto is used.
-					if(Globals.BigQuery.GetGatewaysByKind(GatewayKind.Salto, ref saltoGateways))
+					if(Globals.BigQuery.GetGatewaysByKind(GatewayKind.Salto, out saltoGateways))
 					{
 						saltoGateway = saltoGateways[0];
 						if(saltoGateway.Active != chkActive.Checked)
@@ -207,7 +205,7 @@ namespace Melveto.WCS.Package
 							else
 								Globals.BigLogger.LogError("CreateNewFinalGateway, exception: " + err, GetType().Name, MethodBase.GetCurrentMethod().Name);
 
-							if(Globals.BigQuery.GetGatewaysByKind(GatewayKind.Salto, ref saltoGateways))
+							if(Globals.BigQuery.GetGatewaysByKind(GatewayKind.Salto, out saltoGateways))
 							{
 								saltoGateway = saltoGateways[0];
 							}
@@ -249,7 +247,7 @@ namespace Melveto.WCS.Package
 						// gateway found becomes current.
 						if(Globals.CurrentSaltoGatewayInstanceGuid == "")
 						{
-							if(Globals.BigQuery.GetGatewaysByKind(GatewayKind.Salto, ref saltoGateways))
+							if(Globals.BigQuery.GetGatewaysByKind(GatewayKind.Salto, out saltoGateways))
 							{
 								Globals.CurrentSaltoGatewayID = saltoGateways[0].ID;
 								Globals.CurrentSaltoGatewayDescription = saltoGateways[0].Description;
@@ -478,7 +476,7 @@ namespace Melveto.WCS.Package
 			try
 			{
 				_listSaltoEvents.Clear();
-				SaltoEventDB.Load(Globals.BigLogger, Globals.BigQuery, ref _listSaltoEvents);
+				SaltoEventDB.Load(Globals.BigLogger, Globals.BigQuery, out _listSaltoEvents);
 				grdSaltoEventsControl.DataSource = _listSaltoEvents;
 			}
 			catch (Exception ex)
@@ -505,7 +503,7 @@ namespace Melveto.WCS.Package
 					foreach(int i in selectedRows)
 					{
 						int idEvent = (int)grdSaltoEventsView.GetRowCellValue(i, _colID);
-						int index = _listSaltoEvents.IndexOf(saltoEvent => saltoEvent.ID == idEvent);
+						int index = _listSaltoEvents.FindIndex(saltoEvent => saltoEvent.ID == idEvent);
 						if(index > -1)
 						{
 							// Rows with ActiveByDefault keep their Active state.
@@ -547,7 +545,7 @@ namespace Melveto.WCS.Package
 					foreach(int i in selectedRows)
 					{
 						int idEvent = (int)grdSaltoEventsView.GetRowCellValue(i, _colID);
-						int index = _listSaltoEvents.IndexOf(saltoEvent => saltoEvent.ID == idEvent);
+						int index = _listSaltoEvents.FindIndex(saltoEvent => saltoEvent.ID == idEvent);
 						if(index > -1)
 						{
 							_listSaltoEvents[index].CreateAlarm = newValue;

@@ -67,7 +67,7 @@ namespace Melveto.WCS.Package
                 _idEnvironment = idEnvironment;
                 // Templates are the virtual custom interfaces other than the one being edited.
                 // They are loaded only in this constructor.
-                Globals.BigQuery.GetCustomInterfacesDBByWhereClause(string.Format("CUSTOM_INTERFACE.ID != {0} AND CUSTOM_INTERFACE.VIRTUAL = 1", idCustomInterface), ref _templates);
+                Globals.BigQuery.GetCustomInterfacesDBByWhereClause(string.Format("CUSTOM_INTERFACE.ID != {0} AND CUSTOM_INTERFACE.VIRTUAL = 1", idCustomInterface), out _templates);
             }
             catch (Exception ex)
             {
@@ -180,7 +180,7 @@ namespace Melveto.WCS.Package
                 List<BIG.Database.Classes.BIGAreaDB> areas = null;
                 // -1 asks for the top-level areas. Environments that belong to no area are
                 // appended after them at the root.
-                if (Globals.BigQuery.GetChildAreasByIDArea(-1, ref areas, false))
+                if (Globals.BigQuery.GetChildAreasByIDArea(-1, out areas, false))
                 {
                     foreach (BIG.Database.Classes.BIGAreaDB area in areas)
                     {
@@ -189,7 +189,7 @@ namespace Melveto.WCS.Package
                 }
 
                 List<BIG.Database.Classes.BIGEnvironmentDB> masterEnvironments = null;
-                if (Globals.BigQuery.GetEnvironmentsWithoutArea(false, ref masterEnvironments))
+                if (Globals.BigQuery.GetEnvironmentsWithoutArea(false, out masterEnvironments))
                 {
                     foreach (BIG.Database.Classes.BIGEnvironmentDB environment in masterEnvironments)
                     {
@@ -224,7 +224,7 @@ namespace Melveto.WCS.Package
                 // Only area nodes are passed here, so the Tag is always a BIGAreaDB.
                 BIG.Database.Classes.BIGAreaDB Area = (BIG.Database.Classes.BIGAreaDB)ParentNode.Tag;
                 List<BIG.Database.Classes.BIGAreaDB> childAreas = null;
-                if (Globals.BigQuery.GetChildAreasByIDArea(Area.ID, ref childAreas, false))
+                if (Globals.BigQuery.GetChildAreasByIDArea(Area.ID, out childAreas, false))
                 {
                     foreach (BIG.Database.Classes.BIGAreaDB area in childAreas)
                     {
@@ -233,7 +233,7 @@ namespace Melveto.WCS.Package
                 }
 
                 List<BIG.Database.Classes.BIGEnvironmentDB> environments = null;
-                if (Globals.BigQuery.GetEnvironmentsByIDArea(Area.ID, ref environments))
+                if (Globals.BigQuery.GetEnvironmentsByIDArea(Area.ID, out environments))
                 {
                     foreach (BIG.Database.Classes.BIGEnvironmentDB environment in environments)
                     {
@@ -290,8 +290,8 @@ namespace Melveto.WCS.Package
                 {
                     // Common and private rooms are always listed. Control cabinets and suites are
                     // listed only in template mode.
-                    if (Environment.TypeEnvironment == EnvironmentType.COMMON_ROOM || Environment.TypeEnvironment == EnvironmentType.PRIVATE_ROOM
-                        || (_isAssociatedAreaSelection && (Environment.TypeEnvironment == EnvironmentType.CONTROL_CABINET || Environment.TypeEnvironment == EnvironmentType.ROOM_SUITE)))
+                    if (Environment.TypeEnvironment == EnvironmentType.CommonArea || Environment.TypeEnvironment == EnvironmentType.Room
+                        || (_isAssociatedAreaSelection && (Environment.TypeEnvironment == EnvironmentType.TechnicalArea || Environment.TypeEnvironment == EnvironmentType.Suite)))
                     {
                         bool HasDevice = true;
                         string SearchFilter = string.Format(@"
@@ -302,7 +302,7 @@ namespace Melveto.WCS.Package
                             )", Environment.ID);
                         //KNX Check
                         List<BIG.Database.Classes.BIGDeviceDB> AllDevice = null;
-                        if (Globals.BigQuery.GetDevicesByManufacturerSystemAndWhere(BIG.Static.Enum.ManufacturerSystem.KNX, SearchFilter, ref AllDevice))
+                        if (Globals.BigQuery.GetDevicesByManufacturerSystemAndWhere(BIG.Static.Enum.ManufacturerSystem.KNX, SearchFilter, out AllDevice))
                         {
                             HasDevice = true;
                         }
@@ -338,19 +338,19 @@ namespace Melveto.WCS.Package
 
                             // Indices follow the image collection: 0 area, 1 private room, 2
                             // common room, 3 suite, 4 control cabinet.
-                            if (Environment.TypeEnvironment == BIG.Static.Enum.EnvironmentType.PRIVATE_ROOM)
+                            if (Environment.TypeEnvironment == BIG.Static.Enum.EnvironmentType.Room)
                             {
                                 NewNode.StateImageIndex = 1;
                             }
-                            else if (Environment.TypeEnvironment == BIG.Static.Enum.EnvironmentType.COMMON_ROOM)
+                            else if (Environment.TypeEnvironment == BIG.Static.Enum.EnvironmentType.CommonArea)
                             {
                                 NewNode.StateImageIndex = 2;
                             }
-                            else if (Environment.TypeEnvironment == BIG.Static.Enum.EnvironmentType.CONTROL_CABINET)
+                            else if (Environment.TypeEnvironment == BIG.Static.Enum.EnvironmentType.TechnicalArea)
                             {
                                 NewNode.StateImageIndex = 4;
                             }
-                            else if (Environment.TypeEnvironment == BIG.Static.Enum.EnvironmentType.ROOM_SUITE)
+                            else if (Environment.TypeEnvironment == BIG.Static.Enum.EnvironmentType.Suite)
                             {
                                 NewNode.StateImageIndex = 3;
                             }

@@ -1,9 +1,8 @@
 using System;
 using BIG.Static;
-using BIGCommon;
 
 //Device Agent Classes
-using BIGGATEWAYSCLASSES;
+using BIG.Gateways.Classes;
 
 namespace Melveto.WCS.Package
 {

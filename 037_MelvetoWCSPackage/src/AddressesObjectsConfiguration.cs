@@ -108,7 +108,7 @@ namespace Melveto.WCS.Package
             }
             catch (Exception exc)
             {
-                Globals.BigLogger.Log(BIGLogger.Level.ERROR, GetType().Name, "AddressesObjectsConfiguration_Load", exc.Message);
+                Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "AddressesObjectsConfiguration_Load", exc.Message);
                 if (Globals.DEBUG) MessageBox.Show(exc.Message);
             }
         }
@@ -123,7 +123,7 @@ namespace Melveto.WCS.Package
                 // Concatenating with "" turns a null instance GUID into a string, so Replace
                 // cannot throw. Doubling single quotes keeps the value inside the SQL literal.
                 string instanceGuid = ("" + Globals.CurrentFalconGatewayInstanceGuid).Replace("'", "''");
-                Globals.BigQuery.GetAddressesByWhereClause("ADDRESSES.INSTANCEGUID='" + instanceGuid + "' AND ADDRESSES.IsVariable=0", ref objAddress);
+                Globals.BigQuery.GetAddressesByWhereClause("ADDRESSES.INSTANCEGUID='" + instanceGuid + "' AND ADDRESSES.IsVariable=0", out objAddress);
 
                 List<string> AddressAdded = new List<string>();
 
@@ -169,7 +169,7 @@ namespace Melveto.WCS.Package
             }
             catch (Exception exc)
             {
-                Globals.BigLogger.Log(BIGLogger.Level.ERROR, GetType().Name, "LoadAddressObjects", exc.Message);
+                Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "LoadAddressObjects", exc.Message);
                 if (Globals.DEBUG) MessageBox.Show(exc.Message);
             }
         }
@@ -331,7 +331,7 @@ namespace Melveto.WCS.Package
             }
             catch (Exception exc)
             {
-                Globals.BigLogger.Log(BIGLogger.Level.ERROR, GetType().Name, "LoadSettinggrdAddressesObjects", exc.Message);
+                Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "LoadSettinggrdAddressesObjects", exc.Message);
                 if (Globals.DEBUG) MessageBox.Show(exc.Message);
             }
         }
@@ -351,7 +351,7 @@ namespace Melveto.WCS.Package
             }
             catch (Exception exc)
             {
-                Globals.BigLogger.Log(BIGLogger.Level.ERROR, GetType().Name, "grdAddressesObjectsView_CustomColumnSort", exc.Message);
+                Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "grdAddressesObjectsView_CustomColumnSort", exc.Message);
                 if (Globals.DEBUG) MessageBox.Show(exc.Message);
             }
         }
@@ -380,7 +380,7 @@ namespace Melveto.WCS.Package
             }
             catch (Exception exc)
             {
-                Globals.BigLogger.Log(BIGLogger.Level.ERROR, GetType().Name, "grdAddressesObjectsView_CellValueChanged", exc.Message);
+                Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "grdAddressesObjectsView_CellValueChanged", exc.Message);
                 if (Globals.DEBUG) MessageBox.Show(exc.Message);
             }
         }
@@ -404,7 +404,7 @@ namespace Melveto.WCS.Package
             }
             catch (Exception exc)
             {
-                Globals.BigLogger.Log(BIGLogger.Level.ERROR, GetType().Name, "grdAddressesObjectsView_ShowingEditor", exc.Message);
+                Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "grdAddressesObjectsView_ShowingEditor", exc.Message);
                 if (Globals.DEBUG) MessageBox.Show(exc.Message);
             }
         }
@@ -440,7 +440,7 @@ namespace Melveto.WCS.Package
             }
             catch (Exception exc)
             {
-                Globals.BigLogger.Log(BIGLogger.Level.ERROR, GetType().Name, "ckReadInterval_EditValueChanging", exc.Message);
+                Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "ckReadInterval_EditValueChanging", exc.Message);
                 if (Globals.DEBUG) MessageBox.Show(exc.Message);
             }
         }
@@ -458,7 +458,7 @@ namespace Melveto.WCS.Package
             }
             catch (Exception exc)
             {
-                Globals.BigLogger.Log(BIGLogger.Level.ERROR, GetType().Name, "ckServiceRead_EditValueChanging", exc.Message);
+                Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "ckServiceRead_EditValueChanging", exc.Message);
                 if (Globals.DEBUG) MessageBox.Show(exc.Message);
             }
         }
@@ -482,7 +482,7 @@ namespace Melveto.WCS.Package
             }
             catch (Exception exc)
             {
-                Globals.BigLogger.Log(BIGLogger.Level.ERROR, GetType().Name, "AddressesObjectsConfiguration_FormClosing", exc.Message);
+                Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "AddressesObjectsConfiguration_FormClosing", exc.Message);
                 if (Globals.DEBUG) MessageBox.Show(exc.Message);
             }
         }

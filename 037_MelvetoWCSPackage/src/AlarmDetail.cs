@@ -31,7 +31,7 @@ namespace Melveto.WCS.Package
 
             BIGLogicLogDB = BIGLogicLogAlarmMessage;
             Exception ee = null;
-            Globals.BigQuery.GetBIGLogicByID(BIGLogicLogDB.IDBIGLogic, ref BIGLogic, ref ee);
+            Globals.BigQuery.GetBIGLogicByID(BIGLogicLogDB.IDBIGLogic, out BIGLogic, out ee);
 
             // For a live alarm, Escape postpones instead of using the designer's btnEsc.
             this.CancelButton = this.btnReminderLater;
@@ -62,7 +62,7 @@ namespace Melveto.WCS.Package
             
             BIGLogicLogDB = BIGLogicLogAlarmMessage;
             Exception ee = null;
-            Globals.BigQuery.GetBIGLogicByID(BIGLogicLogDB.IDBIGLogic, ref BIGLogic, ref ee);
+            Globals.BigQuery.GetBIGLogicByID(BIGLogicLogDB.IDBIGLogic, out BIGLogic, out ee);
             Case = 1;
           
         }
@@ -84,7 +84,7 @@ namespace Melveto.WCS.Package
                 {
                     MessageBox.Show(MultiLang.ml.ml_string(584, "La Logica di Allarme è stata eliminata!!! Tutte le segnalazioni verranno messe in archivio"));
                     List<BIGLogicLogDB> AlarmsList = new List < BIGLogicLogDB >();
-                    if (Globals.BigQuery.GetBIGLogicLogByWhereClause("ID_BIGLOGIC=" + BIGLogicLogDB.IDBIGLogic.ToString() + " AND STATE<" + ((int)BIGLogicLogState.Solved).ToString() + " AND BIGLOGICS_LOG.TIMESTAMP<=" + Conversion.DateTimeToSQL(BIGLogicLogDB.TimeStamp), ref AlarmsList))
+                    if (Globals.BigQuery.GetBIGLogicLogByWhereClause("ID_BIGLOGIC=" + BIGLogicLogDB.IDBIGLogic.ToString() + " AND STATE<" + ((int)BIGLogicLogState.Solved).ToString() + " AND BIGLOGICS_LOG.TIMESTAMP<=" + Conversion.DateTimeToSQL(BIGLogicLogDB.TimeStamp), out AlarmsList))
                     {
                         for (int i = 0; i < AlarmsList.Count; i++)
                         {
@@ -106,7 +106,7 @@ namespace Melveto.WCS.Package
                 if (BIGLogicLogDB.IDTypeAlarm  > 0)
                 {
                     BIGTypeAlarmDB TypeAlarm = null;
-                    if (Globals.BigQuery.GetTypeAlarmByID(BIGLogic.IDTypeAlarm, ref TypeAlarm))
+                    if (Globals.BigQuery.GetTypeAlarmByID(BIGLogic.IDTypeAlarm, out TypeAlarm))
                     {
                         TypeAlarm.UserLanguage = Globals.CurrentUserLogged.DefaultLanguage;
                         if (TypeAlarm != null)
@@ -134,7 +134,7 @@ namespace Melveto.WCS.Package
                 if (BIGLogicLogDB.IDEnvironment > 0)
                 {
                     BIGEnvironmentDB Environment = null;
-                    Globals.BigQuery.GetEnvironmentByID(BIGLogicLogDB.IDEnvironment, ref Environment);
+                    Globals.BigQuery.GetEnvironmentByID(BIGLogicLogDB.IDEnvironment, out Environment);
                     if (Environment != null)
                     {
                         this.lblEnvironment.Text = Environment.EnvironmentDescription;
@@ -167,7 +167,7 @@ namespace Melveto.WCS.Package
                 // The entry is reloaded first, so that an alarm solved by another user meanwhile
                 // goes to the already-solved branch. If the reload fails, the form closes and
                 // ActionClosing keeps its earlier value.
-                if (Globals.BigQuery.GetBIGLogicLogByID(BIGLogicLogDB.ID, ref BIGLogicLogDB))
+                if (Globals.BigQuery.GetBIGLogicLogByID(BIGLogicLogDB.ID, out BIGLogicLogDB))
                 {
                     if (BIGLogicLogDB.State != BIGLogicLogState.Solved)
                     {
@@ -181,7 +181,7 @@ namespace Melveto.WCS.Package
                             for (int i = 0; i < Count; i++)
                             {
                                 BIGNotificationDB Notification = null;
-                                Globals.BigQuery.GetFirstNotificationByObjectKindAndID(NotificationObjectKind.Logic, BIGLogic.ID, ref Notification);
+                                Globals.BigQuery.GetFirstNotificationByObjectKindAndID(NotificationObjectKind.LogicTrue, BIGLogic.ID, out Notification);
                                 if (Notification != null )
                                 {
                                     if( Notification.WithAudio && Globals.AlarmAudio!= null && Globals.AlarmAudio.Contains(BIGLogic.IDTypeAlarm) )
@@ -203,7 +203,7 @@ namespace Melveto.WCS.Package
                         // stopped instead of one per entry.
                         ActionClosing = 3;
                         BIGNotificationDB NotificationUpdate = null;
-                        if (Globals.BigQuery.GetFirstNotificationByObjectKindAndID(NotificationObjectKind.Logic, BIGLogic.ID, ref NotificationUpdate) && NotificationUpdate!=null )
+                        if (Globals.BigQuery.GetFirstNotificationByObjectKindAndID(NotificationObjectKind.LogicTrue, BIGLogic.ID, out NotificationUpdate) && NotificationUpdate!=null )
                         {
                             if( NotificationUpdate.WithAudio && Globals.AlarmAudio!= null && Globals.AlarmAudio.Contains(BIGLogic.IDTypeAlarm) )
                                 ((AlarmSoundNotification)Globals.AlarmAudio[BIGLogic.IDTypeAlarm]).DetachAllAlarm();
@@ -232,7 +232,7 @@ namespace Melveto.WCS.Package
 
                 // The result of the reload is not checked, so a failed reload falls through to the
                 // state test on the entry held before.
-                Globals.BigQuery.GetBIGLogicLogByID(BIGLogicLogDB.ID, ref BIGLogicLogDB);
+                Globals.BigQuery.GetBIGLogicLogByID(BIGLogicLogDB.ID, out BIGLogicLogDB);
 
                 if (BIGLogicLogDB.State != BIGLogicLogState.Solved)
                 {
@@ -240,7 +240,7 @@ namespace Melveto.WCS.Package
                     List<BIGLogicLogDB> AlarmsList = new List<BIGLogicLogDB>();
                     // Only entries with state below 1 move to Seem. The note is written to each of
                     // them, replacing its earlier Notes.
-                    if (Globals.BigQuery.GetBIGLogicLogByWhereClause("ID_BIGLOGIC=" + BIGLogicLogDB.IDBIGLogic.ToString() + " AND STATE<1 AND BIGLOGICS_LOG.TIMESTAMP<=" + Conversion.DateTimeToSQL(BIGLogicLogDB.TimeStamp), ref AlarmsList))
+                    if (Globals.BigQuery.GetBIGLogicLogByWhereClause("ID_BIGLOGIC=" + BIGLogicLogDB.IDBIGLogic.ToString() + " AND STATE<1 AND BIGLOGICS_LOG.TIMESTAMP<=" + Conversion.DateTimeToSQL(BIGLogicLogDB.TimeStamp), out AlarmsList))
                     {
                         for (int i = 0; i < AlarmsList.Count; i++)
                         {
@@ -257,7 +257,7 @@ namespace Melveto.WCS.Package
                 {
                     ActionClosing = 3;
                     BIGNotificationDB NotificationUpdate = null;
-                    if (Globals.BigQuery.GetFirstNotificationByObjectKindAndID(NotificationObjectKind.Logic, BIGLogic.ID, ref NotificationUpdate) && NotificationUpdate!=null )
+                    if (Globals.BigQuery.GetFirstNotificationByObjectKindAndID(NotificationObjectKind.LogicTrue, BIGLogic.ID, out NotificationUpdate) && NotificationUpdate!=null )
                     {
                         if( NotificationUpdate.WithAudio && Globals.AlarmAudio!= null && Globals.AlarmAudio.Contains(BIGLogic.IDTypeAlarm) )
                             ((AlarmSoundNotification)Globals.AlarmAudio[BIGLogic.IDTypeAlarm]).DetachAllAlarm();

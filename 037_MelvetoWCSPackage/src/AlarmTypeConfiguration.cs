@@ -11,7 +11,6 @@ using BIG.Database.Classes;
 using BIG.Static;
 using BIG.Static.Enum;
 using DevExpress.Data;
-using DevExpress.Data.Filtering;
 using DevExpress.Utils;
 using DevExpress.XtraBars;
 using DevExpress.XtraBars.Ribbon;
@@ -133,7 +132,7 @@ namespace Melveto.WCS.Package
             try
             {
                 allTypeAlarms.Clear();
-                Globals.BigQuery.GetTypeAlarmsByWhereClause("", ref allTypeAlarms);
+                Globals.BigQuery.GetTypeAlarmsByWhereClause("", out allTypeAlarms);
                 for (var i = 0; i < allTypeAlarms.Count; i++)
                     allTypeAlarms[i].UserLanguage = Globals.CurrentUserLogged.DefaultLanguage;
                 grdTypeAlarmControl.DataSource = allTypeAlarms;
@@ -267,7 +266,7 @@ namespace Melveto.WCS.Package
 
 
                 BIGImageDB? image = null;
-                if (Globals.BigQuery.GetImageByID(allTypeAlarms[idx].IDImageOn, ref image))
+                if (Globals.BigQuery.GetImageByID(allTypeAlarms[idx].IDImageOn, out image))
                 {
                     pctImageOn.Image = image.Image;
                 }
@@ -280,7 +279,7 @@ namespace Melveto.WCS.Package
                 // The true argument selects the notification for the alarm turning on. Sound
                 // settings live only on that one. Mail settings are kept on both it and the off
                 // notification, whose name ends in " (false)".
-                if (Globals.BigQuery.GetFirstNotificationByIDTypeAlarm(allTypeAlarms[idx].ID, true, ref alarmNotification))
+                if (Globals.BigQuery.GetFirstNotificationByIDTypeAlarm(allTypeAlarms[idx].ID, true, out alarmNotification))
                 {
                     chkAudioAlarm.Checked = alarmNotification.WithAudio;
                     lblAudioFile.Enabled = chkAudioAlarm.Checked;
@@ -295,7 +294,7 @@ namespace Melveto.WCS.Package
                     if (alarmNotification.WithAudio)
                     {
                         BIGSoundDB? sound = null;
-                        if (Globals.BigQuery.GetSoundByID(alarmNotification.AudioID, ref sound))
+                        if (Globals.BigQuery.GetSoundByID(alarmNotification.AudioID, out sound))
                         {
                             txtAudioFile.Text = sound.Name;
                         }
@@ -586,7 +585,7 @@ namespace Melveto.WCS.Package
             if (idx <= -1)
                 return;
             BIGNotificationDB? notification = null;
-            if (!Globals.BigQuery.GetFirstNotificationByIDTypeAlarm(allTypeAlarms[idx].ID, true, ref notification))
+            if (!Globals.BigQuery.GetFirstNotificationByIDTypeAlarm(allTypeAlarms[idx].ID, true, out notification))
             {
                 notification = new BIGNotificationDB(ref Globals.BigLogger, Globals.BigQuery.ConnectionString, Globals.TraceActive);
             }
@@ -599,7 +598,7 @@ namespace Melveto.WCS.Package
                 // Save before writing the relation, because the relation is keyed on
                 // notification.ID.
                 notification.SaveChanges(Globals.CurrentUserLogged.Username);
-                Globals.BigQuery.SaveNotificationRelation(notification.ID.ToString(), NotificationObjectKind.TypeAlarm, allTypeAlarms[idx].ID, ref ex, false);
+                Globals.BigQuery.SaveNotificationRelation(notification.ID.ToString(), NotificationObjectKind.TypeAlarmTrue, allTypeAlarms[idx].ID, out ex, false);
             }
             else
             {
@@ -625,7 +624,7 @@ namespace Melveto.WCS.Package
                     notification.AudioRepeatSecondsInterval = 0;
                     notification.AudioRepeatTimes = 1;
                     notification.SaveChanges(Globals.CurrentUserLogged.Username);
-                    Globals.BigQuery.SaveNotificationRelation(notification.ID.ToString(), NotificationObjectKind.TypeAlarm, allTypeAlarms[idx].ID, ref ex, false);
+                    Globals.BigQuery.SaveNotificationRelation(notification.ID.ToString(), NotificationObjectKind.TypeAlarmTrue, allTypeAlarms[idx].ID, out ex, false);
                 }
             }
 
@@ -651,7 +650,7 @@ namespace Melveto.WCS.Package
             var idx = allTypeAlarms.FindIndex(type => type.ID == Convert.ToInt32(grdTypeAlarmView.GetFocusedRowCellValue(grdTypeAlarm_Col_Guid)));
             if (idx <= -1) return;
             BIGNotificationDB? notification = null;
-            if (!Globals.BigQuery.GetFirstNotificationByIDTypeAlarm(allTypeAlarms[idx].ID, true, ref notification))
+            if (!Globals.BigQuery.GetFirstNotificationByIDTypeAlarm(allTypeAlarms[idx].ID, true, out notification))
             {
                 notification = new BIGNotificationDB(ref Globals.BigLogger, Globals.BigQuery.ConnectionString, Globals.TraceActive);
             }
@@ -660,7 +659,7 @@ namespace Melveto.WCS.Package
             // loss.
             notification.AudioRepeatTimes = Convert.ToInt32(speAudioRepeatTime.Value);
             notification.SaveChanges(Globals.CurrentUserLogged.Username);
-            Globals.BigQuery.SaveNotificationRelation(notification.ID.ToString(), NotificationObjectKind.TypeAlarm, allTypeAlarms[idx].ID, ref ex, false);
+            Globals.BigQuery.SaveNotificationRelation(notification.ID.ToString(), NotificationObjectKind.TypeAlarmTrue, allTypeAlarms[idx].ID, out ex, false);
         }
 
         private void btnAudioFile_Click(object sender, EventArgs e)
@@ -687,7 +686,7 @@ namespace Melveto.WCS.Package
                 var idx = allTypeAlarms.FindIndex(type => type.ID == Convert.ToInt32(grdTypeAlarmView.GetFocusedRowCellValue(grdTypeAlarm_Col_Guid)));
                 if (idx <= -1) return;
                 BIGNotificationDB? notification = null;
-                if (!Globals.BigQuery.GetFirstNotificationByIDTypeAlarm(allTypeAlarms[idx].ID, true, ref notification))
+                if (!Globals.BigQuery.GetFirstNotificationByIDTypeAlarm(allTypeAlarms[idx].ID, true, out notification))
                 {
                     notification = new BIGNotificationDB(ref Globals.BigLogger, Globals.BigQuery.ConnectionString, Globals.TraceActive);
                 }
@@ -699,7 +698,7 @@ namespace Melveto.WCS.Package
 
                 notification.SaveChanges(Globals.CurrentUserLogged.Username);
                 Exception relationError = null;
-                Globals.BigQuery.SaveNotificationRelation(notification.ID.ToString(), NotificationObjectKind.TypeAlarm, allTypeAlarms[idx].ID, ref relationError, false);
+                Globals.BigQuery.SaveNotificationRelation(notification.ID.ToString(), NotificationObjectKind.TypeAlarmTrue, allTypeAlarms[idx].ID, out relationError, false);
                 txtAudioFile.Text = ImageDefinition.FileName;
             }
             catch (Exception ex)
@@ -716,7 +715,7 @@ namespace Melveto.WCS.Package
             var idx = allTypeAlarms.FindIndex(type => type.ID == Convert.ToInt32(grdTypeAlarmView.GetFocusedRowCellValue(grdTypeAlarm_Col_Guid)));
             if (idx <= -1) return;
             BIGNotificationDB? notification = null;
-            if (!Globals.BigQuery.GetFirstNotificationByIDTypeAlarm(allTypeAlarms[idx].ID, true, ref notification))
+            if (!Globals.BigQuery.GetFirstNotificationByIDTypeAlarm(allTypeAlarms[idx].ID, true, out notification))
             {
                 notification = new BIGNotificationDB(ref Globals.BigLogger, Globals.BigQuery.ConnectionString, Globals.TraceActive);
             }
@@ -726,7 +725,7 @@ namespace Melveto.WCS.Package
             notification.AudioRepeatSecondsInterval = Convert.ToInt32(speAudioRepeatSeconds.Value);
 
             notification.SaveChanges(Globals.CurrentUserLogged.Username);
-            Globals.BigQuery.SaveNotificationRelation(notification.ID.ToString(), NotificationObjectKind.TypeAlarm, allTypeAlarms[idx].ID, ref ex, false);
+            Globals.BigQuery.SaveNotificationRelation(notification.ID.ToString(), NotificationObjectKind.TypeAlarmTrue, allTypeAlarms[idx].ID, out ex, false);
         }
 
         private void chkSendMail_CheckedChanged(object sender, EventArgs e)
@@ -737,7 +736,7 @@ namespace Melveto.WCS.Package
             if (idx <= -1)
                 return;
             BIGNotificationDB? notification = null;
-            if (!Globals.BigQuery.GetFirstNotificationByIDTypeAlarm(allTypeAlarms[idx].ID, true, ref notification))
+            if (!Globals.BigQuery.GetFirstNotificationByIDTypeAlarm(allTypeAlarms[idx].ID, true, out notification))
             {
                 notification = new BIGNotificationDB(ref Globals.BigLogger, Globals.BigQuery.ConnectionString, Globals.TraceActive);
             }
@@ -746,7 +745,7 @@ namespace Melveto.WCS.Package
             if (notification.WithMail)
             {
                 notification.SaveChanges(Globals.CurrentUserLogged.Username);
-                Globals.BigQuery.SaveNotificationRelation(notification.ID.ToString(), NotificationObjectKind.TypeAlarm, allTypeAlarms[idx].ID, ref ex, false);
+                Globals.BigQuery.SaveNotificationRelation(notification.ID.ToString(), NotificationObjectKind.TypeAlarmTrue, allTypeAlarms[idx].ID, out ex, false);
             }
             else
             {
@@ -766,14 +765,14 @@ namespace Melveto.WCS.Package
                     notification.MailCustomText = string.Empty;
                     notification.MailCustomTitle = string.Empty;
                     notification.SaveChanges(Globals.CurrentUserLogged.Username);
-                    Globals.BigQuery.SaveNotificationRelation(notification.ID.ToString(), NotificationObjectKind.TypeAlarm, allTypeAlarms[idx].ID, ref ex, false);
+                    Globals.BigQuery.SaveNotificationRelation(notification.ID.ToString(), NotificationObjectKind.TypeAlarmTrue, allTypeAlarms[idx].ID, out ex, false);
                 }
             }
 
             // The off notification is linked as TypeAlarmOff and this form gives it only mail
             // fields, so turning mail off deletes it outright once its ID is above -1.
             BIGNotificationDB? notification1 = null;
-            if (!Globals.BigQuery.GetFirstNotificationByIDTypeAlarm(allTypeAlarms[idx].ID, false, ref notification1))
+            if (!Globals.BigQuery.GetFirstNotificationByIDTypeAlarm(allTypeAlarms[idx].ID, false, out notification1))
             {
                 notification1 = new BIGNotificationDB(ref Globals.BigLogger, Globals.BigQuery.ConnectionString, Globals.TraceActive);
             }
@@ -782,7 +781,7 @@ namespace Melveto.WCS.Package
             if (notification1.WithMail)
             {
                 notification1.SaveChanges(Globals.CurrentUserLogged.Username);
-                Globals.BigQuery.SaveNotificationRelation(notification1.ID.ToString(), NotificationObjectKind.TypeAlarmOff, allTypeAlarms[idx].ID, ref ex, false);
+                Globals.BigQuery.SaveNotificationRelation(notification1.ID.ToString(), NotificationObjectKind.TypeAlarmFalse, allTypeAlarms[idx].ID, out ex, false);
             }
             else if (notification1.ID > -1)
             {
@@ -800,7 +799,7 @@ namespace Melveto.WCS.Package
             if (idx <= -1)
                 return;
             BIGNotificationDB? notification = null;
-            if (!Globals.BigQuery.GetFirstNotificationByIDTypeAlarm(allTypeAlarms[idx].ID, true, ref notification))
+            if (!Globals.BigQuery.GetFirstNotificationByIDTypeAlarm(allTypeAlarms[idx].ID, true, out notification))
             {
                 notification = new BIGNotificationDB(ref Globals.BigLogger, Globals.BigQuery.ConnectionString, Globals.TraceActive);
             }
@@ -809,13 +808,13 @@ namespace Melveto.WCS.Package
             notification.WithMail = true;
             notification.MailReceivers = txtMailReceivers.Text;
             notification.SaveChanges(Globals.CurrentUserLogged.Username);
-            Globals.BigQuery.SaveNotificationRelation(notification.ID.ToString(), NotificationObjectKind.TypeAlarm, allTypeAlarms[idx].ID, ref ex, false);
+            Globals.BigQuery.SaveNotificationRelation(notification.ID.ToString(), NotificationObjectKind.TypeAlarmTrue, allTypeAlarms[idx].ID, out ex, false);
 
 
             // The same receivers are written to the off notification as well, so on and off alerts
             // reach the same people. This runs, with two saves, on every edit of the field.
             BIGNotificationDB? notification1 = null;
-            if (!Globals.BigQuery.GetFirstNotificationByIDTypeAlarm(allTypeAlarms[idx].ID, false, ref notification1))
+            if (!Globals.BigQuery.GetFirstNotificationByIDTypeAlarm(allTypeAlarms[idx].ID, false, out notification1))
             {
                 notification1 = new BIGNotificationDB(ref Globals.BigLogger, Globals.BigQuery.ConnectionString, Globals.TraceActive);
             }
@@ -823,7 +822,7 @@ namespace Melveto.WCS.Package
             notification1.WithMail = true;
             notification1.MailReceivers = txtMailReceivers.Text;
             notification1.SaveChanges(Globals.CurrentUserLogged.Username);
-            Globals.BigQuery.SaveNotificationRelation(notification1.ID.ToString(), NotificationObjectKind.TypeAlarmOff, allTypeAlarms[idx].ID, ref ex, false);
+            Globals.BigQuery.SaveNotificationRelation(notification1.ID.ToString(), NotificationObjectKind.TypeAlarmFalse, allTypeAlarms[idx].ID, out ex, false);
         }
 
         private void grdTypeAlarmView_CalcRowHeight(object sender, RowHeightEventArgs e)

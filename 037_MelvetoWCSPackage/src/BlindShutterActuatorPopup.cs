@@ -6,19 +6,16 @@ namespace Melveto.WCS.Package
     using System.Drawing;
     using System.Windows.Forms;
 
-    using MLRuntime;
 
     using DevExpress.XtraBars.Ribbon;
     using DevExpress.XtraEditors;
     using DevExpress.XtraGrid.Views.Base;
 
     using BIG.Database.Classes;
-    using BIG.WCSMobile.DbMobile;
     using BIG.Static;
     using BIG.Static.Enum;
 
     using BIGServer3;
-    using BIGServer3EventSink;
 
     using WCSComponents;
 
@@ -153,7 +150,7 @@ namespace Melveto.WCS.Package
             catch (System.Exception ee)
             {
                 // Failures are only logged, so the form can be left partly initialized.
-                Globals.BigLogger.Log(EventLevel.Error, this.GetType().Name, "BlindShutterActuatorPopup", ee.Message);
+                Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "BlindShutterActuatorPopup", ee.Message);
             }
 
         }
@@ -212,7 +209,7 @@ namespace Melveto.WCS.Package
             }
             catch (System.Exception ee)
             {
-                Globals.BigLogger.Log(EventLevel.Error, this.GetType().Name, "BlindShutterActuatorPopup", ee.Message);
+                Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "BlindShutterActuatorPopup", ee.Message);
             }
         }
         /// <summary>
@@ -238,7 +235,7 @@ namespace Melveto.WCS.Package
                 this.masterSlat = new List<string>();
 
                 List<BIGMasterFunctionObjectDB> objects = new List<BIGMasterFunctionObjectDB>();
-                Globals.BigQuery.GetMasterFunctionObjectsByIDMasterFunction(BIGMasterFunctionDB.ID, ref objects);
+                Globals.BigQuery.GetMasterFunctionObjectsByIDMasterFunction(BIGMasterFunctionDB.ID, out objects);
 
                 bool nullUpDown = true;
                 this.ClosedOnConstructor = false;
@@ -264,7 +261,7 @@ namespace Melveto.WCS.Package
                             // The function counts as usable as soon as any channel bit is set,
                             // even if none of the address lookups below succeeds.
                             nullUpDown = false;
-                            if (Globals.BigQuery.GetBlindShutterActuatorChannelMoveUpDownAddress(objects[i].IDDevice, (MelvetoWCS_BlindShutterActuatorOutput)j, ref upDownAddressDB))
+                            if (Globals.BigQuery.GetBlindShutterActuatorChannelMoveUpDownAddress(objects[i].IDDevice, (MelvetoWCS_BlindShutterActuatorOutput)j, out upDownAddressDB))
                             {
                                 if (!this.masterUpDown.Contains(upDownAddressDB.Address))
                                 {
@@ -272,7 +269,7 @@ namespace Melveto.WCS.Package
                                 }
                             }
 
-                            if (Globals.BigQuery.GetBlindShutterActuatorChannelSlatAdjustStopAddress(objects[i].IDDevice, (MelvetoWCS_BlindShutterActuatorOutput)j, ref slatAdjustStopAddressDB))
+                            if (Globals.BigQuery.GetBlindShutterActuatorChannelSlatAdjustStopAddress(objects[i].IDDevice, (MelvetoWCS_BlindShutterActuatorOutput)j, out slatAdjustStopAddressDB))
                             {
                                 if (!this.masterSlatAdjustStop.Contains(slatAdjustStopAddressDB.Address))
                                 {
@@ -288,7 +285,7 @@ namespace Melveto.WCS.Package
                                 }
                             }
 
-                            if (Globals.BigQuery.GetBlindShutterActuatorChannelMoveToPositionHeightAddress(objects[i].IDDevice, (MelvetoWCS_BlindShutterActuatorOutput)j, ref heightAddressDB))
+                            if (Globals.BigQuery.GetBlindShutterActuatorChannelMoveToPositionHeightAddress(objects[i].IDDevice, (MelvetoWCS_BlindShutterActuatorOutput)j, out heightAddressDB))
                             {
                                 if (!this.masterHeight.Contains(heightAddressDB.Address))
                                 {
@@ -296,7 +293,7 @@ namespace Melveto.WCS.Package
                                 }
                             }
 
-                            if (Globals.BigQuery.GetBlindShutterActuatorChannelMoveSlatsAddress(objects[i].IDDevice, (MelvetoWCS_BlindShutterActuatorOutput)j, ref slatAddressDB))
+                            if (Globals.BigQuery.GetBlindShutterActuatorChannelMoveSlatsAddress(objects[i].IDDevice, (MelvetoWCS_BlindShutterActuatorOutput)j, out slatAddressDB))
                             {
                                 if (!this.masterSlat.Contains(slatAddressDB.Address))
                                 {
@@ -323,7 +320,7 @@ namespace Melveto.WCS.Package
             }
             catch (System.Exception ee)
             {
-                Globals.BigLogger.Log(EventLevel.Error, this.GetType().Name, "BlindShutterActuatorPopup", ee.Message);
+                Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "BlindShutterActuatorPopup", ee.Message);
             }
         }
 
@@ -438,7 +435,7 @@ namespace Melveto.WCS.Package
                     {
                         lock (_popupLock)
                         {
-                            Globals.BigLogger.Log(EventLevel.Verbose, "UpdateInterfaceLock: SHUTTER SetTrackBarHeightValue");
+                            Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_VERBOSE, "UpdateInterfaceLock: SHUTTER SetTrackBarHeightValue");
                             lblHeight.Text = Value.ToString() + " %";
                             // The label shows any value, but the bar moves only within its range,
                             // whose Maximum is 100. A value of 120 shows "120 %" and leaves the
@@ -473,8 +470,8 @@ namespace Melveto.WCS.Package
                         Globals.BIGSrv3.Read(	heightState.InstanceGUID, 
                         heightState.Address, 
                         0, 
-                        ReadFrom.rfDevice, out Kcode, 
-                        Priority.prLow);
+                        BIGServer3.ReadFrom.rfDevice, out Kcode, 
+                        BIGServer3.Priority.prLow);
                 }
             }
             catch (Exception ee)
@@ -497,7 +494,7 @@ namespace Melveto.WCS.Package
                     {
                         lock (_popupLock)
                         {
-                            Globals.BigLogger.Log(EventLevel.Verbose, "UpdateInterfaceLock: SHUTTER SetTrackBarSlatValue");
+                            Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_VERBOSE, "UpdateInterfaceLock: SHUTTER SetTrackBarSlatValue");
                             lblSlat.Text = Value.ToString() + " %";
                             if (Value <= trackBarSlat.Properties.Maximum && Value >= trackBarSlat.Properties.Minimum)
                                 trackBarSlat.EditValue = Value;
@@ -528,13 +525,13 @@ namespace Melveto.WCS.Package
                         Globals.BIGSrv3.Read(	slatState.InstanceGUID,
                         slatState.Address,
                         0,
-                        ReadFrom.rfDevice, out Kcode,
-                        Priority.prLow);
+                        BIGServer3.ReadFrom.rfDevice, out Kcode,
+                        BIGServer3.Priority.prLow);
                 }
             }
             catch (Exception ee)
             {
-                Globals.BigLogger.Log(EventLevel.Error, this.GetType().Name, "RefreshStatusHeight", ee.Message);
+                Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "RefreshStatusHeight", ee.Message);
             }
         }
 
@@ -575,8 +572,8 @@ namespace Melveto.WCS.Package
                             heightState.Address,
                             "",
                             true,
-                            Priority.prLow,	// priorita'
-                            WriteCase.wcWrite // caso WCS di scrittura
+                            BIGServer3.Priority.prLow,	// priorita'
+                            BIGServer3.WriteCase.wcWrite // caso WCS di scrittura
                             );
                         }
                         else
@@ -591,8 +588,8 @@ namespace Melveto.WCS.Package
                             "",
                             "",
                             true,
-                            Priority.prLow,	// priorita'
-                            WriteCase.wcWrite // caso WCS di scrittura
+                            BIGServer3.Priority.prLow,	// priorita'
+                            BIGServer3.WriteCase.wcWrite // caso WCS di scrittura
                             );
                         }
                     }
@@ -608,10 +605,10 @@ namespace Melveto.WCS.Package
                             this.masterHeight[i]
                             , Globals.CurrentFalconGatewayInstanceGuid
                             , this.trackBarHeight.EditValue.ToString()
-                            , OperationKind.okNormal
+                            , global::BIG.Static.Enum.OperationKind.OperationKind_Write
                             , Globals.CurrentUserLogged.Username
-                            , FailedBusOperation_Kind.fbokOther
-                            , FailedBusOperation_Priority.fbopLow
+                            , FailedBusOperation_Kind.Unknown
+                            , FailedBusOperation_Priority.Low
                             , idMasterFunction
                             , gIdMessage.ToString()
                             );
@@ -620,7 +617,7 @@ namespace Melveto.WCS.Package
                     long KCode;
                     // The server is notified once, after all channels are queued, not once per
                     // channel.
-                    Globals.BIGSrv3.Refresh("11111111-1111-1111-1111-111111111111", "RESERVED_DB_OTHER_FAILEDOPERATION_INSERTED", Globals.CurrentFalconGatewayInstanceGuid, 0, "STRING", out KCode, Priority.prLow, "srvWCSService");
+                    Globals.BIGSrv3.Refresh("11111111-1111-1111-1111-111111111111", "RESERVED_DB_OTHER_FAILEDOPERATION_INSERTED", Globals.CurrentFalconGatewayInstanceGuid, 0, "STRING", out KCode, BIGServer3.Priority.prLow, "srvWCSService");
                 }
             }
         }
@@ -644,8 +641,8 @@ namespace Melveto.WCS.Package
                         "",
                         "",
                         true,
-                        Priority.prLow,	// priorita'
-                        WriteCase.wcWrite // caso WCS di scrittura
+                        BIGServer3.Priority.prLow,	// priorita'
+                        BIGServer3.WriteCase.wcWrite // caso WCS di scrittura
                         );
                 }
             }
@@ -658,17 +655,17 @@ namespace Melveto.WCS.Package
                         this.masterUpDown[i]
                         , Globals.CurrentFalconGatewayInstanceGuid
                         , "0"
-                        , OperationKind.okNormal
+                        , global::BIG.Static.Enum.OperationKind.OperationKind_Write
                         , Globals.CurrentUserLogged.Username
-                        , FailedBusOperation_Kind.fbokOther
-                        , FailedBusOperation_Priority.fbopLow
+                        , FailedBusOperation_Kind.Unknown
+                        , FailedBusOperation_Priority.Low
                         , idMasterFunction
                         , gIdMessage.ToString()
                         );
 
                 }
                 long KCode;
-                Globals.BIGSrv3.Refresh("11111111-1111-1111-1111-111111111111", "RESERVED_DB_OTHER_FAILEDOPERATION_INSERTED", Globals.CurrentFalconGatewayInstanceGuid, 0, "STRING", out KCode, Priority.prLow, "srvWCSService");
+                Globals.BIGSrv3.Refresh("11111111-1111-1111-1111-111111111111", "RESERVED_DB_OTHER_FAILEDOPERATION_INSERTED", Globals.CurrentFalconGatewayInstanceGuid, 0, "STRING", out KCode, BIGServer3.Priority.prLow, "srvWCSService");
             }
         }
 
@@ -691,8 +688,8 @@ namespace Melveto.WCS.Package
                         "",
                         "",
                         true,
-                        Priority.prLow,	// priorita'
-                        WriteCase.wcWrite // caso WCS di scrittura
+                        BIGServer3.Priority.prLow,	// priorita'
+                        BIGServer3.WriteCase.wcWrite // caso WCS di scrittura
                         );
                 }
                 else if (stop != null)
@@ -708,8 +705,8 @@ namespace Melveto.WCS.Package
                         "",
                         "",
                         true,
-                        Priority.prLow,	// priorita'
-                        WriteCase.wcWrite // caso WCS di scrittura
+                        BIGServer3.Priority.prLow,	// priorita'
+                        BIGServer3.WriteCase.wcWrite // caso WCS di scrittura
                         );
                 }
             }
@@ -726,10 +723,10 @@ namespace Melveto.WCS.Package
                                                                     this.masterSlatAdjustStop[i]
                                                                     , Globals.CurrentFalconGatewayInstanceGuid
                                                                     , "0"
-                                                                    , OperationKind.okNormal
+                                                                    , global::BIG.Static.Enum.OperationKind.OperationKind_Write
                                                                     , Globals.CurrentUserLogged.Username
-                                                                    , FailedBusOperation_Kind.fbokOther
-                                                                    , FailedBusOperation_Priority.fbopLow
+                                                                    , FailedBusOperation_Kind.Unknown
+                                                                    , FailedBusOperation_Priority.Low
                                                                     , idMasterFunction
                                                                     , gIdMessage.ToString()
                                                                     );
@@ -743,17 +740,17 @@ namespace Melveto.WCS.Package
                                                                     this.masterStop[i]
                                                                     , Globals.CurrentFalconGatewayInstanceGuid
                                                                     , "0"
-                                                                    , OperationKind.okNormal
+                                                                    , global::BIG.Static.Enum.OperationKind.OperationKind_Write
                                                                     , Globals.CurrentUserLogged.Username
-                                                                    , FailedBusOperation_Kind.fbokOther
-                                                                    , FailedBusOperation_Priority.fbopLow
+                                                                    , FailedBusOperation_Kind.Unknown
+                                                                    , FailedBusOperation_Priority.Low
                                                                     , idMasterFunction
                                                                     , gIdMessage.ToString()
                                                                     );
                     }
                 }
                 long KCode;
-                Globals.BIGSrv3.Refresh("11111111-1111-1111-1111-111111111111", "RESERVED_DB_OTHER_FAILEDOPERATION_INSERTED", Globals.CurrentFalconGatewayInstanceGuid, 0, "STRING", out KCode, Priority.prLow, "srvWCSService");
+                Globals.BIGSrv3.Refresh("11111111-1111-1111-1111-111111111111", "RESERVED_DB_OTHER_FAILEDOPERATION_INSERTED", Globals.CurrentFalconGatewayInstanceGuid, 0, "STRING", out KCode, BIGServer3.Priority.prLow, "srvWCSService");
             }
         }
 
@@ -774,8 +771,8 @@ namespace Melveto.WCS.Package
                         "",
                         "",
                         true,
-                        Priority.prLow,	// priorita'
-                        WriteCase.wcWrite // caso WCS di scrittura
+                        BIGServer3.Priority.prLow,	// priorita'
+                        BIGServer3.WriteCase.wcWrite // caso WCS di scrittura
                         );
                 }
             }
@@ -788,17 +785,17 @@ namespace Melveto.WCS.Package
                         this.masterUpDown[i]
                         , Globals.CurrentFalconGatewayInstanceGuid
                         , "1"
-                        , OperationKind.okNormal
+                        , global::BIG.Static.Enum.OperationKind.OperationKind_Write
                         , Globals.CurrentUserLogged.Username
-                        , FailedBusOperation_Kind.fbokOther
-                        , FailedBusOperation_Priority.fbopLow
+                        , FailedBusOperation_Kind.Unknown
+                        , FailedBusOperation_Priority.Low
                         , idMasterFunction
                         , gIdMessage.ToString()
                         );
 
                 }
                 long KCode;
-                Globals.BIGSrv3.Refresh("11111111-1111-1111-1111-111111111111", "RESERVED_DB_OTHER_FAILEDOPERATION_INSERTED", Globals.CurrentFalconGatewayInstanceGuid, 0, "STRING", out KCode, Priority.prLow, "srvWCSService");
+                Globals.BIGSrv3.Refresh("11111111-1111-1111-1111-111111111111", "RESERVED_DB_OTHER_FAILEDOPERATION_INSERTED", Globals.CurrentFalconGatewayInstanceGuid, 0, "STRING", out KCode, BIGServer3.Priority.prLow, "srvWCSService");
             }
         }
 
@@ -825,8 +822,8 @@ namespace Melveto.WCS.Package
                             slatState.Address,
                             "",
                             true,
-                            Priority.prLow,	// priorita'
-                            WriteCase.wcWrite // caso WCS di scrittura
+                            BIGServer3.Priority.prLow,	// priorita'
+                            BIGServer3.WriteCase.wcWrite // caso WCS di scrittura
                             );
                         }
                         else
@@ -841,8 +838,8 @@ namespace Melveto.WCS.Package
                             "",
                             "",
                             true,
-                            Priority.prLow,	// priorita'
-                            WriteCase.wcWrite // caso WCS di scrittura
+                            BIGServer3.Priority.prLow,	// priorita'
+                            BIGServer3.WriteCase.wcWrite // caso WCS di scrittura
                             );
                         }
                     }
@@ -856,17 +853,17 @@ namespace Melveto.WCS.Package
                             this.masterSlat[i]
                             , Globals.CurrentFalconGatewayInstanceGuid
                             , this.trackBarSlat.EditValue.ToString()
-                            , OperationKind.okNormal
+                            , global::BIG.Static.Enum.OperationKind.OperationKind_Write
                             , Globals.CurrentUserLogged.Username
-                            , FailedBusOperation_Kind.fbokOther
-                            , FailedBusOperation_Priority.fbopLow
+                            , FailedBusOperation_Kind.Unknown
+                            , FailedBusOperation_Priority.Low
                             , idMasterFunction
                             , gIdMessage.ToString()
                             );
 
                     }
                     long KCode;
-                    Globals.BIGSrv3.Refresh("11111111-1111-1111-1111-111111111111", "RESERVED_DB_OTHER_FAILEDOPERATION_INSERTED", Globals.CurrentFalconGatewayInstanceGuid, 0, "STRING", out KCode, Priority.prLow, "srvWCSService");
+                    Globals.BIGSrv3.Refresh("11111111-1111-1111-1111-111111111111", "RESERVED_DB_OTHER_FAILEDOPERATION_INSERTED", Globals.CurrentFalconGatewayInstanceGuid, 0, "STRING", out KCode, BIGServer3.Priority.prLow, "srvWCSService");
                 }
             }
         }
@@ -892,8 +889,8 @@ namespace Melveto.WCS.Package
                         "",
                         "",
                         true,
-                        Priority.prLow,	// priorita'
-                        WriteCase.wcWrite // caso WCS di scrittura
+                        BIGServer3.Priority.prLow,	// priorita'
+                        BIGServer3.WriteCase.wcWrite // caso WCS di scrittura
                         );
                     }
                     else
@@ -908,8 +905,8 @@ namespace Melveto.WCS.Package
                         "",
                         "",
                         true,
-                        Priority.prLow,	// priorita'
-                        WriteCase.wcWrite // caso WCS di scrittura
+                        BIGServer3.Priority.prLow,	// priorita'
+                        BIGServer3.WriteCase.wcWrite // caso WCS di scrittura
                         );
                     }
                 }
@@ -923,17 +920,17 @@ namespace Melveto.WCS.Package
                         this.masterSlatAdjustStop[i]
                         , Globals.CurrentFalconGatewayInstanceGuid
                         , "0"
-                        , OperationKind.okNormal
+                        , global::BIG.Static.Enum.OperationKind.OperationKind_Write
                         , Globals.CurrentUserLogged.Username
-                        , FailedBusOperation_Kind.fbokOther
-                        , FailedBusOperation_Priority.fbopLow
+                        , FailedBusOperation_Kind.Unknown
+                        , FailedBusOperation_Priority.Low
                         , idMasterFunction
                         , gIdMessage.ToString()
                         );
 
                 }
                 long KCode;
-                Globals.BIGSrv3.Refresh("11111111-1111-1111-1111-111111111111", "RESERVED_DB_OTHER_FAILEDOPERATION_INSERTED", Globals.CurrentFalconGatewayInstanceGuid, 0, "STRING", out KCode, Priority.prLow, "srvWCSService");
+                Globals.BIGSrv3.Refresh("11111111-1111-1111-1111-111111111111", "RESERVED_DB_OTHER_FAILEDOPERATION_INSERTED", Globals.CurrentFalconGatewayInstanceGuid, 0, "STRING", out KCode, BIGServer3.Priority.prLow, "srvWCSService");
             }
         }
 
@@ -956,8 +953,8 @@ namespace Melveto.WCS.Package
                         "",
                         "",
                         true,
-                        Priority.prLow,	// priorita'
-                        WriteCase.wcWrite // caso WCS di scrittura
+                        BIGServer3.Priority.prLow,	// priorita'
+                        BIGServer3.WriteCase.wcWrite // caso WCS di scrittura
                         );
                     }
                     else
@@ -972,8 +969,8 @@ namespace Melveto.WCS.Package
                         "",
                         "",
                         true,
-                        Priority.prLow,	// priorita'
-                        WriteCase.wcWrite // caso WCS di scrittura
+                        BIGServer3.Priority.prLow,	// priorita'
+                        BIGServer3.WriteCase.wcWrite // caso WCS di scrittura
                         );
                     }
                 }
@@ -987,17 +984,17 @@ namespace Melveto.WCS.Package
                         this.masterSlatAdjustStop[i]
                         , Globals.CurrentFalconGatewayInstanceGuid
                         , "1"
-                        , OperationKind.okNormal
+                        , global::BIG.Static.Enum.OperationKind.OperationKind_Write
                         , Globals.CurrentUserLogged.Username
-                        , FailedBusOperation_Kind.fbokOther
-                        , FailedBusOperation_Priority.fbopLow
+                        , FailedBusOperation_Kind.Unknown
+                        , FailedBusOperation_Priority.Low
                         , idMasterFunction
                         , gIdMessage.ToString()
                         );
 
                 }
                 long KCode;
-                Globals.BIGSrv3.Refresh("11111111-1111-1111-1111-111111111111", "RESERVED_DB_OTHER_FAILEDOPERATION_INSERTED", Globals.CurrentFalconGatewayInstanceGuid, 0, "STRING", out KCode, Priority.prLow, "srvWCSService");
+                Globals.BIGSrv3.Refresh("11111111-1111-1111-1111-111111111111", "RESERVED_DB_OTHER_FAILEDOPERATION_INSERTED", Globals.CurrentFalconGatewayInstanceGuid, 0, "STRING", out KCode, BIGServer3.Priority.prLow, "srvWCSService");
             }
         }
 
@@ -1264,15 +1261,15 @@ namespace Melveto.WCS.Package
         /// </summary>
         int idMasterFunction;
 
-        BIG.Database.Classes.Web.BIGCustomInterfaceAddress heightState;
-        BIG.Database.Classes.Web.BIGCustomInterfaceAddress upDown;
-        BIG.Database.Classes.Web.BIGCustomInterfaceAddress slatAdjustStop;
-        BIG.Database.Classes.Web.BIGCustomInterfaceAddress stop;
-        BIG.Database.Classes.Web.BIGCustomInterfaceAddress height;
-        BIG.Database.Classes.Web.BIGCustomInterfaceAddress slatState;
-        BIG.Database.Classes.Web.BIGCustomInterfaceAddress slat;
-        BIG.Database.Classes.BIGDeviceDB _device;
-        BIG.Static.Enum.MelvetoWCS_BlindShutterActuatorOutput _output;
+        global::BIG.Database.Classes.Web.BIGCustomInterfaceAddress heightState;
+        global::BIG.Database.Classes.Web.BIGCustomInterfaceAddress upDown;
+        global::BIG.Database.Classes.Web.BIGCustomInterfaceAddress slatAdjustStop;
+        global::BIG.Database.Classes.Web.BIGCustomInterfaceAddress stop;
+        global::BIG.Database.Classes.Web.BIGCustomInterfaceAddress height;
+        global::BIG.Database.Classes.Web.BIGCustomInterfaceAddress slatState;
+        global::BIG.Database.Classes.Web.BIGCustomInterfaceAddress slat;
+        global::BIG.Database.Classes.BIGDeviceDB _device;
+        global::BIG.Static.Enum.MelvetoWCS_BlindShutterActuatorOutput _output;
         /// <summary>
         /// True only when the master-function constructor found no channel bit set. Callers check
         /// it before showing the form.

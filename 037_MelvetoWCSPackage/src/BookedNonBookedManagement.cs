@@ -350,8 +350,8 @@ namespace Melveto.WCS.Package
                 // For the start action, BOOKED means before the reservation and ENABLED means at
                 // check-in.
                 var lstActivation = new List<WCS.Package.WCSComboItem<int>>() {
-                    new WCSComboItem<int>((int)(WCSStatic.PreConditioningActivation.BOOKED), MultiLang.ml.ml_string(10557, "Prima della prenotazione")),
-                    new WCSComboItem<int>((int)(WCSStatic.PreConditioningActivation.ENABLED), MultiLang.ml.ml_string(10558, "Al check in")),
+                    new WCSComboItem<int>((int)(WCSStatic.PreConditioningActivation.BeforeReservationStart), MultiLang.ml.ml_string(10557, "Prima della prenotazione")),
+                    new WCSComboItem<int>((int)(WCSStatic.PreConditioningActivation.OnCheckIn), MultiLang.ml.ml_string(10558, "Al check in")),
                 };
                 lkuActivation.DataSource = lstActivation;
 
@@ -392,8 +392,8 @@ namespace Melveto.WCS.Package
                 // The end list uses its own enum. Here ENABLED means at check-out and BOOKED means
                 // after the booking ends, the reverse reading of the start list.
                 var lstEndActivation = new List<WCS.Package.WCSComboItem<int>>() {
-                    new WCSComboItem<int>((int)(WCSStatic.PreConditioningEndActivation.ENABLED), MultiLang.ml.ml_string(10559, "Al check out")),
-                    new WCSComboItem<int>((int)(WCSStatic.PreConditioningEndActivation.BOOKED), MultiLang.ml.ml_string(10560, "Dopo la fine della prenotazione")),
+                    new WCSComboItem<int>((int)(WCSStatic.PreConditioningEndActivation.OnCheckout), MultiLang.ml.ml_string(10559, "Al check out")),
+                    new WCSComboItem<int>((int)(WCSStatic.PreConditioningEndActivation.OnReservationEnd), MultiLang.ml.ml_string(10560, "Dopo la fine della prenotazione")),
                 };
                 lkuEndActivation.DataSource = lstEndActivation;
 
@@ -440,7 +440,7 @@ namespace Melveto.WCS.Package
                 _listEnvironments.Clear();
 
                 // Only environments of type ROOM are listed.
-                Globals.BigQuery.GetEnvironmentsByWhereClause(String.Format("TYPE_ENVIRONMENT={0}", (int)WCSStatic.EnvironmentType.ROOM), ref _listEnvironments);
+                Globals.BigQuery.GetEnvironmentsByWhereClause(String.Format("TYPE_ENVIRONMENT={0}", (int)WCSStatic.EnvironmentType.Room), out _listEnvironments);
                 grdPreConditioningControl.DataSource = _listEnvironments;
             }
             catch (System.Exception ex)
@@ -460,7 +460,7 @@ namespace Melveto.WCS.Package
 
                 System.Collections.Generic.List<WCSDB.BIGScenarioDB> lstScenarios = null;
                 System.Exception exquery = null;
-                if (!Globals.BigQuery.GetScenariosByWhereClause("", ref lstScenarios, ref exquery))
+                if (!Globals.BigQuery.GetScenariosByWhereClause("", out lstScenarios, out exquery))
                 {
                     lstScenarios = new System.Collections.Generic.List<WCSDB.BIGScenarioDB>();
                 }
@@ -505,26 +505,26 @@ namespace Melveto.WCS.Package
                     // reports success.
                     if (Globals.BigQuery.GetAddressByIDEnvironmentAndPropertyAndDeviceFamily(idEnvironment,
                                                                                              "HolderPID_CardInserted",
-                                                                                             WCSStatic.DeviceFamily.BADGE,
-                                                                                             ref lstAddresses, true))
+                                                                                             WCSStatic.DeviceFamily.CardReader,
+                                                                                             out lstAddresses, true))
                     {
                         // A room with no matching badge address does not get the "simulate card"
                         // option.
                         if (lstAddresses.Count > 0)
                         {
-                            lstMode.Add(new WCS.Package.WCSComboItem<int>((int)WCSStatic.PreConditioningMode.EXECUTE, MultiLang.ml.ml_string(10551, "Simula presenza card")));
+                            lstMode.Add(new WCS.Package.WCSComboItem<int>((int)WCSStatic.PreConditioningMode.ExecCommands, MultiLang.ml.ml_string(10551, "Simula presenza card")));
                         }
                     }
                 }
                 else
                 {
-                    lstMode.Add(new WCS.Package.WCSComboItem<int>((int)WCSStatic.PreConditioningMode.EXECUTE, MultiLang.ml.ml_string(10551, "Simula presenza card")));
+                    lstMode.Add(new WCS.Package.WCSComboItem<int>((int)WCSStatic.PreConditioningMode.ExecCommands, MultiLang.ml.ml_string(10551, "Simula presenza card")));
                 }
 
-                lstMode.Add(new WCS.Package.WCSComboItem<int>((int)WCSStatic.PreConditioningMode.COMFORT, MultiLang.ml.ml_string(10552, "Imposta termostati in comfort")));
-                lstMode.Add(new WCS.Package.WCSComboItem<int>((int)WCSStatic.PreConditioningMode.STANBY, MultiLang.ml.ml_string(10553, "Imposta termostati in standby")));
-                lstMode.Add(new WCS.Package.WCSComboItem<int>((int)WCSStatic.PreConditioningMode.ECONOMY, MultiLang.ml.ml_string(10554, "Imposta termostati in economy")));
-                lstMode.Add(new WCS.Package.WCSComboItem<int>((int)WCSStatic.PreConditioningMode.SCENARIO, MultiLang.ml.ml_string(1331, "Esegui scenario")));
+                lstMode.Add(new WCS.Package.WCSComboItem<int>((int)WCSStatic.PreConditioningMode.SetComfort, MultiLang.ml.ml_string(10552, "Imposta termostati in comfort")));
+                lstMode.Add(new WCS.Package.WCSComboItem<int>((int)WCSStatic.PreConditioningMode.SetStandBy, MultiLang.ml.ml_string(10553, "Imposta termostati in standby")));
+                lstMode.Add(new WCS.Package.WCSComboItem<int>((int)WCSStatic.PreConditioningMode.SetEconomy, MultiLang.ml.ml_string(10554, "Imposta termostati in economy")));
+                lstMode.Add(new WCS.Package.WCSComboItem<int>((int)WCSStatic.PreConditioningMode.ExecScenario, MultiLang.ml.ml_string(1331, "Esegui scenario")));
 
                 RepositoryItemLookUpEdit lkuMode = grdPreConditioning_colMode.ColumnEdit as RepositoryItemLookUpEdit;
                 lkuMode.DataSource = lstMode;
@@ -555,24 +555,24 @@ namespace Melveto.WCS.Package
                     System.Collections.Generic.List<WCSDB.BIGAddressDB> lstAddresses = null;
                     if (Globals.BigQuery.GetAddressByIDEnvironmentAndPropertyAndDeviceFamily(idEnvironment,
                                                                                              "HolderPID_CardInserted",
-                                                                                             WCSStatic.DeviceFamily.BADGE,
-                                                                                             ref lstAddresses, true))
+                                                                                             WCSStatic.DeviceFamily.CardReader,
+                                                                                             out lstAddresses, true))
                     {
                         if (lstAddresses.Count > 0)
                         {
-                            lstMode.Add(new WCS.Package.WCSComboItem<int>((int)WCSStatic.PreConditioningMode.EXECUTE, MultiLang.ml.ml_string(10556, "Simula rimozione card")));
+                            lstMode.Add(new WCS.Package.WCSComboItem<int>((int)WCSStatic.PreConditioningMode.ExecCommands, MultiLang.ml.ml_string(10556, "Simula rimozione card")));
                         }
                     }
                 }
                 else
                 {
-                    lstMode.Add(new WCS.Package.WCSComboItem<int>((int)WCSStatic.PreConditioningMode.EXECUTE, MultiLang.ml.ml_string(10556, "Simula rimozione card")));
+                    lstMode.Add(new WCS.Package.WCSComboItem<int>((int)WCSStatic.PreConditioningMode.ExecCommands, MultiLang.ml.ml_string(10556, "Simula rimozione card")));
                 }
 
-                lstMode.Add(new WCS.Package.WCSComboItem<int>((int)WCSStatic.PreConditioningMode.STANBY, MultiLang.ml.ml_string(10553, "Imposta termostati in standby")));
-                lstMode.Add(new WCS.Package.WCSComboItem<int>((int)WCSStatic.PreConditioningMode.ECONOMY, MultiLang.ml.ml_string(10554, "Imposta termostati in economy")));
-                lstMode.Add(new WCS.Package.WCSComboItem<int>((int)WCSStatic.PreConditioningMode.OFF_PROTECTION, MultiLang.ml.ml_string(10561, "Imposta termostati in Off/Protection")));
-                lstMode.Add(new WCS.Package.WCSComboItem<int>((int)WCSStatic.PreConditioningMode.SCENARIO, MultiLang.ml.ml_string(1331, "Esegui scenario")));
+                lstMode.Add(new WCS.Package.WCSComboItem<int>((int)WCSStatic.PreConditioningMode.SetStandBy, MultiLang.ml.ml_string(10553, "Imposta termostati in standby")));
+                lstMode.Add(new WCS.Package.WCSComboItem<int>((int)WCSStatic.PreConditioningMode.SetEconomy, MultiLang.ml.ml_string(10554, "Imposta termostati in economy")));
+                lstMode.Add(new WCS.Package.WCSComboItem<int>((int)WCSStatic.PreConditioningMode.SetProtection, MultiLang.ml.ml_string(10561, "Imposta termostati in Off/Protection")));
+                lstMode.Add(new WCS.Package.WCSComboItem<int>((int)WCSStatic.PreConditioningMode.ExecScenario, MultiLang.ml.ml_string(1331, "Esegui scenario")));
 
                 RepositoryItemLookUpEdit lkuMode = grdPreConditioning_colEndMode.ColumnEdit as RepositoryItemLookUpEdit;
                 lkuMode.DataSource = lstMode;
@@ -661,7 +661,7 @@ namespace Melveto.WCS.Package
                         WCSDB.BIGEnvironmentDB environment = null;
                         // Each row is reloaded from the database by ID, changed and saved at once.
                         // A row whose ID is not found is skipped and keeps its grid value.
-                        if (Globals.BigQuery.GetEnvironmentByID(idEnvironment, ref environment))
+                        if (Globals.BigQuery.GetEnvironmentByID(idEnvironment, out environment))
                         {
                             environment.PreConditioning = value;
 
@@ -712,7 +712,7 @@ namespace Melveto.WCS.Package
                         bool endEnabled = (bool)grdPreConditioningView.GetRowCellValue(row, grdPreConditioning_colEndEnabled);
                         int idEnvironment = (int)grdPreConditioningView.GetRowCellValue(row, grdPreConditioning_colIDEnvironment);
                         WCSDB.BIGEnvironmentDB environment = null;
-                        if (Globals.BigQuery.GetEnvironmentByID(idEnvironment, ref environment))
+                        if (Globals.BigQuery.GetEnvironmentByID(idEnvironment, out environment))
                         {
                             // Activation is only changed for rows whose start action is enabled.
                             // For other selected rows, the cell is reset below to the stored
@@ -786,14 +786,14 @@ namespace Melveto.WCS.Package
                         var activation = (WCSStatic.PreConditioningActivation)grdPreConditioningView.GetRowCellValue(row, grdPreConditioning_colActivation);
                         int idEnvironment = (int)grdPreConditioningView.GetRowCellValue(row, grdPreConditioning_colIDEnvironment);
                         WCSDB.BIGEnvironmentDB environment = null;
-                        if (Globals.BigQuery.GetEnvironmentByID(idEnvironment, ref environment))
+                        if (Globals.BigQuery.GetEnvironmentByID(idEnvironment, out environment))
                         {
 
                             // Minutes are only stored when the start action is enabled and runs
                             // before the reservation. This matches the lock rule in
                             // CellIsDisabled. Other rows get their stored minutes written back, so
                             // the edit visibly does not take there.
-                            if (enabled && activation == WCSStatic.PreConditioningActivation.BOOKED)
+                            if (enabled && activation == WCSStatic.PreConditioningActivation.BeforeReservationStart)
                             {
                                 environment.PreConditioning_Minutes = value;
                                 environment.SaveChanges(Globals.CurrentUserLogged.Username);
@@ -835,7 +835,7 @@ namespace Melveto.WCS.Package
                         bool endEnabled = (bool)grdPreConditioningView.GetRowCellValue(row, grdPreConditioning_colEndEnabled);
                         int idEnvironment = (int)grdPreConditioningView.GetRowCellValue(row, grdPreConditioning_colIDEnvironment);
                         WCSDB.BIGEnvironmentDB environment = null;
-                        if (Globals.BigQuery.GetEnvironmentByID(idEnvironment, ref environment))
+                        if (Globals.BigQuery.GetEnvironmentByID(idEnvironment, out environment))
                         {
                             if (enabled)
                             {
@@ -888,12 +888,12 @@ namespace Melveto.WCS.Package
                         WCSStatic.PreConditioningMode mode = (WCSStatic.PreConditioningMode)grdPreConditioningView.GetRowCellValue(row, grdPreConditioning_colMode);
                         int idEnvironment = (int)grdPreConditioningView.GetRowCellValue(row, grdPreConditioning_colIDEnvironment);
                         WCSDB.BIGEnvironmentDB environment = null;
-                        if (Globals.BigQuery.GetEnvironmentByID(idEnvironment, ref environment))
+                        if (Globals.BigQuery.GetEnvironmentByID(idEnvironment, out environment))
                         {
 
                             // The scenario is only stored when the start action is enabled and the
                             // mode is SCENARIO, matching the lock rule.
-                            if (enabled && mode == WCSStatic.PreConditioningMode.SCENARIO)
+                            if (enabled && mode == WCSStatic.PreConditioningMode.ExecScenario)
                             {
                                 environment.PreConditioning_IDScenario = value;
                                 environment.SaveChanges(Globals.CurrentUserLogged.Username);
@@ -932,7 +932,7 @@ namespace Melveto.WCS.Package
                     {
                         int idEnvironment = (int)grdPreConditioningView.GetRowCellValue(row, grdPreConditioning_colIDEnvironment);
                         WCSDB.BIGEnvironmentDB environment = null;
-                        if (Globals.BigQuery.GetEnvironmentByID(idEnvironment, ref environment))
+                        if (Globals.BigQuery.GetEnvironmentByID(idEnvironment, out environment))
                         {
                             environment.PreConditioningEnd = value;
 
@@ -981,7 +981,7 @@ namespace Melveto.WCS.Package
                         bool endEnabled = (bool)grdPreConditioningView.GetRowCellValue(row, grdPreConditioning_colEndEnabled);
                         int idEnvironment = (int)grdPreConditioningView.GetRowCellValue(row, grdPreConditioning_colIDEnvironment);
                         WCSDB.BIGEnvironmentDB environment = null;
-                        if (Globals.BigQuery.GetEnvironmentByID(idEnvironment, ref environment))
+                        if (Globals.BigQuery.GetEnvironmentByID(idEnvironment, out environment))
                         {
                             // End activation is only stored for rows whose end action is enabled.
                             if (endEnabled)
@@ -1027,7 +1027,7 @@ namespace Melveto.WCS.Package
                         bool endEnabled = (bool)grdPreConditioningView.GetRowCellValue(row, grdPreConditioning_colEndEnabled);
                         int idEnvironment = (int)grdPreConditioningView.GetRowCellValue(row, grdPreConditioning_colIDEnvironment);
                         WCSDB.BIGEnvironmentDB environment = null;
-                        if (Globals.BigQuery.GetEnvironmentByID(idEnvironment, ref environment))
+                        if (Globals.BigQuery.GetEnvironmentByID(idEnvironment, out environment))
                         {
                             // End mode is only stored for rows whose end action is enabled. Other
                             // rows get their stored mode written back.
@@ -1073,13 +1073,13 @@ namespace Melveto.WCS.Package
                         WCSStatic.PreConditioningMode endMode = (WCSStatic.PreConditioningMode)grdPreConditioningView.GetRowCellValue(row, grdPreConditioning_colEndMode);
                         int idEnvironment = (int)grdPreConditioningView.GetRowCellValue(row, grdPreConditioning_colIDEnvironment);
                         WCSDB.BIGEnvironmentDB environment = null;
-                        if (Globals.BigQuery.GetEnvironmentByID(idEnvironment, ref environment))
+                        if (Globals.BigQuery.GetEnvironmentByID(idEnvironment, out environment))
                         {
 
                             // The end scenario is stored when either the start or end action is
                             // enabled and the end mode is SCENARIO. Every other row shows its
                             // stored scenario again.
-                            if ((enabled || endEnabled) && endMode == WCSStatic.PreConditioningMode.SCENARIO)
+                            if ((enabled || endEnabled) && endMode == WCSStatic.PreConditioningMode.ExecScenario)
                             {
                                 environment.PreConditioningEnd_IDScenario = value;
                                 environment.SaveChanges(Globals.CurrentUserLogged.Username);
@@ -1117,7 +1117,7 @@ namespace Melveto.WCS.Package
                     {
                         int idEnvironment = (int)grdPreConditioningView.GetRowCellValue(row, grdPreConditioning_colIDEnvironment);
                         WCSDB.BIGEnvironmentDB environment = null;
-                        if (Globals.BigQuery.GetEnvironmentByID(idEnvironment, ref environment))
+                        if (Globals.BigQuery.GetEnvironmentByID(idEnvironment, out environment))
                         {
                             // The check-out scenario has no condition. It is saved for every
                             // selected room whose ID is found.
@@ -1171,7 +1171,7 @@ namespace Melveto.WCS.Package
                             if (ColIndex == grdPreConditioning_colMinutes.AbsoluteIndex)
                             {
                                 // Minutes apply only to the before-the-reservation start.
-                                if ((WCSStatic.PreConditioningActivation)grdPreConditioningView.GetRowCellValue(RowHandle, grdPreConditioning_colActivation) != WCSStatic.PreConditioningActivation.BOOKED)
+                                if ((WCSStatic.PreConditioningActivation)grdPreConditioningView.GetRowCellValue(RowHandle, grdPreConditioning_colActivation) != WCSStatic.PreConditioningActivation.BeforeReservationStart)
                                 {
                                     retValue = true;
                                 }
@@ -1179,7 +1179,7 @@ namespace Melveto.WCS.Package
                             else if (ColIndex == grdPreConditioning_colScenario.AbsoluteIndex)
                             {
                                 // The scenario applies only when the start mode is SCENARIO.
-                                if ((WCSStatic.PreConditioningMode)grdPreConditioningView.GetRowCellValue(RowHandle, grdPreConditioning_colMode) != WCSStatic.PreConditioningMode.SCENARIO)
+                                if ((WCSStatic.PreConditioningMode)grdPreConditioningView.GetRowCellValue(RowHandle, grdPreConditioning_colMode) != WCSStatic.PreConditioningMode.ExecScenario)
                                 {
                                     retValue = true;
                                 }
@@ -1197,7 +1197,7 @@ namespace Melveto.WCS.Package
                             if (ColIndex == grdPreConditioning_colEndScenario.AbsoluteIndex)
                             {
                                 // The end scenario applies only when the end mode is SCENARIO.
-                                if ((WCSStatic.PreConditioningMode)grdPreConditioningView.GetRowCellValue(RowHandle, grdPreConditioning_colEndMode) != WCSStatic.PreConditioningMode.SCENARIO)
+                                if ((WCSStatic.PreConditioningMode)grdPreConditioningView.GetRowCellValue(RowHandle, grdPreConditioning_colEndMode) != WCSStatic.PreConditioningMode.ExecScenario)
                                 {
                                     retValue = true;
                                 }
@@ -1265,11 +1265,11 @@ namespace Melveto.WCS.Package
 
                     // For rooms set to act before the reservation, every confirmed reservation is
                     // checked again, so the new setting also covers bookings that already exist.
-                    if (environment.PreConditioning_Activation == WCSStatic.PreConditioningActivation.BOOKED)
+                    if (environment.PreConditioning_Activation == WCSStatic.PreConditioningActivation.BeforeReservationStart)
                     {
                         System.Collections.Generic.List<WCSDB.SelraLio> reservations = null;
                         // Only reservations in the CONFIRMED state are checked again.
-                        if (Globals.BigQuery.GetReservationByIDEnvironmentAndState(environment.ID, WCSStatic.ReservationState.CONFIRMED, ref reservations))
+                        if (Globals.BigQuery.GetReservationByIDEnvironmentAndState(environment.ID, WCSStatic.ReservationState.Booked, out reservations))
                         {
                             foreach (WCSDB.SelraLio reservation in reservations)
                             {

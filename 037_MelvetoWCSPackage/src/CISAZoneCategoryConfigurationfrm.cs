@@ -62,7 +62,7 @@ namespace Melveto.WCS.Package
             {
                 // Errors are only logged here. A message box appears only in debug builds, so in
                 // production a failed load shows an empty window.
-                Globals.BigLogger.Log((int)BIG.Static.Enum.eLogError.Error, this.GetType().Name, "CISAZoneCategoryConfiguration_Load", ex.Message);
+                Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "CISAZoneCategoryConfiguration_Load", ex.Message);
                 if (Globals.DEBUG) MessageBox.Show(ex.Message);
             }
         }
@@ -74,12 +74,12 @@ namespace Melveto.WCS.Package
                 allZoneCategory.Clear();
                 // Each item is saved as soon as it changes, so the list is reloaded from the
                 // database and not cached between openings.
-                Globals.BigQuery.GetEnvironmentsByWhereClause("TYPE_ENVIRONMENT = " + (int)ZoneCategory, ref allZoneCategory);
+                Globals.BigQuery.GetEnvironmentsByWhereClause("TYPE_ENVIRONMENT = " + (int)ZoneCategory, out allZoneCategory);
                 grdZoneCategoryControl.DataSource = allZoneCategory;
             }
             catch (Exception ex)
             {
-                Globals.BigLogger.Log((int)BIG.Static.Enum.eLogError.Error, this.GetType().Name, "LoadgrdZoneCategory", ex.Message);
+                Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "LoadgrdZoneCategory", ex.Message);
                 if (Globals.DEBUG) MessageBox.Show(ex.Message);
             }
         }
@@ -92,7 +92,7 @@ namespace Melveto.WCS.Package
                 // "-" means no linked area. It maps to IDRelatedEnvironment = -1 both when showing
                 // an item and when saving one.
                 cboListCommonAccess.Properties.Items.Add("-");
-                if (Globals.BigQuery.GetEnvironmentsByWhereClause("TYPE_ENVIRONMENT = " + (int)BIG.Static.Enum.EnvironmentType.Environment, ref envs))
+                if (Globals.BigQuery.GetEnvironmentsByWhereClause("TYPE_ENVIRONMENT = " + (int)BIG.Static.Enum.EnvironmentType.Environment, out envs))
                 {
                     for (int i = 0; i < envs.Count; i++)
                     {
@@ -104,7 +104,7 @@ namespace Melveto.WCS.Package
             }
             catch (Exception ex)
             {
-                Globals.BigLogger.Log((int)BIG.Static.Enum.eLogError.Error, this.GetType().Name, "LoadcboCommonAccess", ex.Message);
+                Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "LoadcboCommonAccess", ex.Message);
                 if (Globals.DEBUG) MessageBox.Show(ex.Message);
             }
         }
@@ -162,15 +162,15 @@ namespace Melveto.WCS.Package
                 GridView.Columns.Add(grdZoneCategory_Col_Name);
 
                 GridView.Columns[0].Visible = false;
-                GridView.Appearance.FocusedCell.ForeColor = Globals.GeneralForecolor;
+                GridView.Appearance.FocusedCell.ForeColor = global::WCS.Globals.WCSStyle.GeneralForeColor;
                 GridView.Appearance.FocusedCell.Font = new Font("Calibri", 10);
-                GridView.Appearance.FocusedRow.ForeColor = Globals.GeneralForecolor;
+                GridView.Appearance.FocusedRow.ForeColor = global::WCS.Globals.WCSStyle.GeneralForeColor;
                 GridView.Appearance.FocusedRow.Font = new Font("Calibri", 10);
-                GridView.Appearance.Row.ForeColor = Globals.GeneralForecolor;
+                GridView.Appearance.Row.ForeColor = global::WCS.Globals.WCSStyle.GeneralForeColor;
                 GridView.Appearance.Row.Font = new Font("Calibri", 10);
-                GridView.Appearance.HeaderPanel.ForeColor = Globals.GeneralForecolor;
+                GridView.Appearance.HeaderPanel.ForeColor = global::WCS.Globals.WCSStyle.GeneralForeColor;
                 GridView.Appearance.HeaderPanel.Font = new Font("Calibri", 10);
-                GridView.Appearance.ViewCaption.ForeColor = Globals.GeneralForecolor;
+                GridView.Appearance.ViewCaption.ForeColor = global::WCS.Globals.WCSStyle.GeneralForeColor;
                 GridView.Appearance.ViewCaption.Font = new Font("Calibri", 10);
                 GridView.Appearance.FocusedRow.BackColor = System.Drawing.Color.FromArgb(182, 196, 226);
                 GridView.Appearance.FocusedCell.BackColor = System.Drawing.Color.FromArgb(182, 196, 226);
@@ -182,7 +182,7 @@ namespace Melveto.WCS.Package
             }
             catch (Exception ex)
             {
-                Globals.BigLogger.Log((int)BIG.Static.Enum.eLogError.Error, this.GetType().Name, "LoadSettingsgrdZoneCategory", ex.Message);
+                Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "LoadSettingsgrdZoneCategory", ex.Message);
                 if (Globals.DEBUG) MessageBox.Show(ex.Message);
             }
         }
@@ -229,7 +229,7 @@ namespace Melveto.WCS.Package
             }
             catch (Exception ex)
             {
-                Globals.BigLogger.Log((int)BIG.Static.Enum.eLogError.Error, this.GetType().Name, "GrdZoneCategoryView_FocusedRowChanged", ex.Message);
+                Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GrdZoneCategoryView_FocusedRowChanged", ex.Message);
                 if (Globals.DEBUG) MessageBox.Show(ex.Message);
             }
         }
@@ -259,7 +259,7 @@ namespace Melveto.WCS.Package
             }
             catch (Exception ex)
             {
-                Globals.BigLogger.Log((int)BIG.Static.Enum.eLogError.Error, this.GetType().Name, "btnNewZoneCategory_Click", ex.Message);
+                Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "btnNewZoneCategory_Click", ex.Message);
                 if (Globals.DEBUG) MessageBox.Show(ex.Message);
             }
         }
@@ -274,7 +274,7 @@ namespace Melveto.WCS.Package
                     if (index > -1)
                     {
                         // Deletion goes ahead only if the user confirms in this dialog.
-                        CheckInOut frmSwitch = new CheckInOut(48, "");
+                        CheckInOut frmSwitch = new CheckInOut(CheckInOutDefaultFormType.RequestDeleteElement, "");
                         frmSwitch.ShowDialog();
                         if (frmSwitch.ConfirmationResult)
                         {
@@ -288,7 +288,7 @@ namespace Melveto.WCS.Package
             }
             catch (Exception ex)
             {
-                Globals.BigLogger.Log((int)BIG.Static.Enum.eLogError.Error, this.GetType().Name, "btnDeleteZoneCategory_Click", ex.Message);
+                Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "btnDeleteZoneCategory_Click", ex.Message);
                 if (Globals.DEBUG) MessageBox.Show(ex.Message);
             }
         }
@@ -356,7 +356,7 @@ namespace Melveto.WCS.Package
             }
             catch (Exception ex)
             {
-                Globals.BigLogger.Log((int)BIG.Static.Enum.eLogError.Error, this.GetType().Name, "txtName_EditValueChanged", ex.Message);
+                Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "txtName_EditValueChanged", ex.Message);
                 if (Globals.DEBUG) MessageBox.Show(ex.Message);
             }
         }
@@ -378,7 +378,7 @@ namespace Melveto.WCS.Package
             }
             catch (Exception ex)
             {
-                Globals.BigLogger.Log((int)BIG.Static.Enum.eLogError.Error, this.GetType().Name, "txtNotes_EditValueChanged", ex.Message);
+                Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "txtNotes_EditValueChanged", ex.Message);
                 if (Globals.DEBUG) MessageBox.Show(ex.Message);
             }
         }
@@ -416,7 +416,7 @@ namespace Melveto.WCS.Package
             }
             catch (Exception ex)
             {
-                Globals.BigLogger.Log((int)BIG.Static.Enum.eLogError.Error, this.GetType().Name, "cboListCommonAccess_SelectedIndexChanged", ex.Message);
+                Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "cboListCommonAccess_SelectedIndexChanged", ex.Message);
                 if (Globals.DEBUG) MessageBox.Show(ex.Message);
             }
         }

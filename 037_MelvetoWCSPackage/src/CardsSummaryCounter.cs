@@ -9,10 +9,8 @@ using System.Text;
 using System.Windows.Forms;
 using WCS.Globals;
 using MultiLang;
-using BIG.Static.Exception;
 using BIG.Static;
 using BIG.Static.Enum;
-using BIG.Communication.Classes;
 using BIG.Database.Classes;
 using DevExpress.Data;
 using DevExpress.XtraEditors;
@@ -133,7 +131,7 @@ namespace Melveto.WCS.Package
             }
             catch (Exception ex)
             {
-                Globals.BigLogger.Log((Int32)BIGExceptionType.Exception_generic, GetType().Name,
+                Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name,
                                       "AddressesObjectsConfiguration_Load", ex.Message);
 
                 // Errors are always logged. The message box appears only in debug builds of the
@@ -154,7 +152,7 @@ namespace Melveto.WCS.Package
             }
             catch (Exception ex)
             {
-                Globals.BigLogger.Log((Int32)BIGExceptionType.Exception_generic, GetType().Name,
+                Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name,
                                       "LoadSummary", ex.Message);
 
                 if (Globals.DEBUG)
@@ -327,7 +325,7 @@ namespace Melveto.WCS.Package
             }
             catch (Exception ex)
             {
-                Globals.BigLogger.Log((Int32)BIGExceptionType.Exception_generic, GetType().Name,
+                Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name,
                                       "LoadSettingSummary", ex.Message);
 
                 if (Globals.DEBUG)
@@ -346,19 +344,19 @@ namespace Melveto.WCS.Package
                     // The Kind cell shows the CardType enum name, and only the displayed text is
                     // replaced here, not the bound value. Kinds not listed keep their enum name on
                     // screen.
-                    if (e.DisplayText == CardType.CardRights_Admin.ToString())
+                    if (e.DisplayText == CardType.Administrator.ToString())
                         e.DisplayText = ml.ml_string(1145, "Amministratore");
-                    else if (e.DisplayText == CardType.CardRights_Assistance.ToString())
+                    else if (e.DisplayText == CardType.Assistance.ToString())
                         e.DisplayText = ml.ml_string(1144, "Assistenza");
-                    else if (e.DisplayText == CardType.CardRights_Guest.ToString())
+                    else if (e.DisplayText == CardType.Guest.ToString())
                         e.DisplayText = ml.ml_string(1348, "Ospite");
-                    else if (e.DisplayText == CardType.CardRights_Installation.ToString())
+                    else if (e.DisplayText == CardType.Installer.ToString())
                         e.DisplayText = ml.ml_string(525, "Installatore");
-                    else if (e.DisplayText == CardType.CardRights_Maintenance.ToString())
+                    else if (e.DisplayText == CardType.Maintenance.ToString())
                         e.DisplayText = ml.ml_string(28, "Manutenzione");
-                    else if (e.DisplayText == CardType.CardRights_Security.ToString())
+                    else if (e.DisplayText == CardType.Security.ToString())
                         e.DisplayText = ml.ml_string(526, "Sicurezza");
-                    else if (e.DisplayText == CardType.CardRights_Service.ToString())
+                    else if (e.DisplayText == CardType.Service.ToString())
                         e.DisplayText = ml.ml_string(523, "Servizio");
                 }
             }
@@ -366,7 +364,7 @@ namespace Melveto.WCS.Package
             {
                 // This handler runs for every painted cell. It only logs and never shows a message
                 // box.
-                Globals.BigLogger.Log((Int32)BIGExceptionType.Exception_generic, GetType().Name,
+                Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name,
                                       "grdSummaryView_CustomDrawCell", ex.Message);
             }
         }
@@ -379,7 +377,7 @@ namespace Melveto.WCS.Package
             }
             catch (Exception ex)
             {
-                Globals.BigLogger.Log((Int32)BIGExceptionType.Exception_generic, GetType().Name,
+                Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name,
                                       "AddressesObjectsConfiguration_FormClosing", ex.Message);
 
                 if (Globals.DEBUG)
@@ -435,7 +433,7 @@ namespace Melveto.WCS.Package
                     // least one day in the past. For example, 7 becomes -7, and cards whose
                     // TIMESTAMP is before now minus seven days are selected.
                     daysOlder = (-1) * Convert.ToInt32(this.txtDelete.Value);
-                    String sNotRegistered = " AND CARD_TYPE=" + ((Int32)CardType.CardRights_Guest).ToString() + " ";
+                    String sNotRegistered = " AND CARD_TYPE=" + ((Int32)CardType.Guest).ToString() + " ";
                     // Users with administration rights drop the card-type filter, so inactivated
                     // cards of every kind are deleted. Reception-only users delete inactivated
                     // guest cards only.
@@ -486,7 +484,7 @@ namespace Melveto.WCS.Package
                 }
                 catch (Exception ex)
                 {
-                    Globals.BigLogger.Log((Int32)BIGExceptionType.Exception_generic, GetType().Name,
+                    Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name,
                                           "btnDelete_Click", ex.Message);
                 }
                 finally

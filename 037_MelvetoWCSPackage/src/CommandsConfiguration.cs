@@ -281,7 +281,7 @@ namespace Melveto.WCS.Package
                     strLanguage = "ITA";
                 }
 
-                if (Globals.BigQuery.GetCalendarsByWhereClause("ACTIVE = 1 AND (COUNTRY_CODE = '" + strLanguage + "' OR COUNTRY_CODE IS NULL OR COUNTRY_CODE = '') ORDER BY NAME", ref CalendarList))
+                if (Globals.BigQuery.GetCalendarsByWhereClause("ACTIVE = 1 AND (COUNTRY_CODE = '" + strLanguage + "' OR COUNTRY_CODE IS NULL OR COUNTRY_CODE = '') ORDER BY NAME", out CalendarList))
                 {
                     // The submenu is wired only when the calendar query succeeds; otherwise it
                     // stays without items or handler.
@@ -449,7 +449,7 @@ namespace Melveto.WCS.Package
                 List<BIGLogicConditionDB> currentLogicConditions = null;
 
                 // When the query fails, both grids stay empty and no error is shown.
-                if (Globals.BigQuery.GetBIGLogicConditionByIDLogic(currentLogic.ID, ref currentLogicConditions))
+                if (Globals.BigQuery.GetBIGLogicConditionByIDLogic(currentLogic.ID, out currentLogicConditions))
                 {
                     List<int> CalendarOR = new List<int>();
                     List<int> CalendarAND = new List<int>();

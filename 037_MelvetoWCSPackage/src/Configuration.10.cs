@@ -1,23 +1,14 @@
 using BIG.Database.Classes;
 using BIG.Static;
 using BIG.Static.Enum;
-using BIG.Static.ExternalMetodsLibrary;
-using BIG.Static.Struct;
-using BIG.Utilities.WCS;
 using DevExpress.XtraBars;
 using DevExpress.XtraBars.Ribbon;
 using DevExpress.XtraEditors;
-using DevExpress.XtraReports.UI;
 using DevExpress.XtraScheduler;
 using DevExpress.XtraTreeList;
 using DevExpress.XtraTreeList.Nodes;
 using DevExpress.XtraTreeList.Nodes.Operations;
-using Greatis.FormDesigner.Designer;
-using HardwareKeyUtilities;
-using Knx.Falcon.KnxNetIp.Responses;
 using Microsoft.Win32;
-using BIGServer3EventSink;
-using Note = BIG.Static.Note;
 using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
@@ -29,30 +20,9 @@ using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Windows.Forms;
 using System.Xml.Schema;
-using ChartType = BIG.Static.Enum.ChartType;
 using DevExpress.Utils;
-using DashboardDesk = BIG.Static.DashboardExt.DashboardDesk;
-using BIG.Static.TranslationsLibrary;
-using BIG.Utilities.DDF360;
-using BIG.Utilities.POP;
-using DevExpress.Utils.Serializing.Helpers;
-using SocketHelper;
-using WCSComponents.Client;
-using WCSComponents.Client.Forms;
-using WCSComponents.Client.Forms.GuiConfiguration;
-using BIG.Utilities.WCS.Backup;
-using WCS_Commons.Client.Classes;
-using DevExpress.Printing;
 using DevExpress.Skins;
-using WCSComponents.Client.Controls;
-using WCSComponents.Client.Classes;
-using BIG.Utilities.WCS.Connection;
 using DevExpress.XtraScheduler.Drawing;
-using BIG.Database.DBManager;
-using WCSComponents.Client.Forms.FactoryDefault;
-using BIG.Utilities;
-using Knx.Falcon.ApplicationData.SceneApplicationData.KnxV10;
-using WCSComponents.MainBugGems.Forms;
 
 namespace Melveto.WCS.Package
 {
@@ -200,7 +170,7 @@ namespace Melveto.WCS.Package
                                                             // The final decision is delegated to
                                                             // Globals.EnableCopyObjectToMasterFunction. Even a
                                                             // type match is refused when it returns false.
-                                                            if (Globals.EnableCopyObjectToMasterFunction((BIGMasterFunctionDB)hitInfo.Node.Tag, ((BIGDeviceDB)trlAree.Selection[0].Tag)))
+                                                            if (Globals.EnableCopyObjectToMasterFunction((BIGMasterFunctionDB)hitInfo.Node.Tag, ((BIGDeviceDB)trlAree.Selection[0].Tag), -1))
                                                                 e.Effect = DragDropEffects.Copy;
                                                             else
                                                                 e.Effect = DragDropEffects.None;
@@ -475,7 +445,7 @@ namespace Melveto.WCS.Package
                                             // Even when the device type matches,
                                             // Globals.EnableCopyObjectToMasterFunction has the
                                             // final say.
-                                            if (Globals.EnableCopyObjectToMasterFunction((BIGMasterFunctionDB)hitInfo.Node.Tag, ((BIGDeviceDB)trlDispositivi.Selection[0].Tag)))
+                                            if (Globals.EnableCopyObjectToMasterFunction((BIGMasterFunctionDB)hitInfo.Node.Tag, ((BIGDeviceDB)trlDispositivi.Selection[0].Tag), -1))
                                                 e.Effect = DragDropEffects.Copy;
                                             else
                                                 e.Effect = DragDropEffects.None;

@@ -1,7 +1,5 @@
 using BIG.Static;
-using BIGServer3EventSinkClasses;
-using BIGStatic;
-using BIGETSImport;
+using BIG.ETS.Import;
 using DevExpress.Skins;
 using DevExpress.UserSkins;
 using DevExpress.XtraTreeList;
@@ -19,34 +17,16 @@ using BIG.Database.WCS.DBClasses;
 using BIG.Database;
 using DevExpress.XtraEditors;
 using DevExpress.XtraBars;
-using WCSImpl.Forms;
-using DevExpress.XtraTabbedMdi;
 using DevExpress.XtraEditors.Controls;
-using DevExpress.XtraPrinting;
-using Knx.Bus.Knxnet.Variants;
-using Knx.Falcon.Configuration;
-using Knx.Falcon.Sdk.Tunnelling;
-using WcsNamedPipe;
 using System.Security.Cryptography;
-using WCSImpl;
-using WCSImpl.Models.Wcs;
-using WCSImpl.Wcs;
-using WCSImpl.Core;
-using GuessDeviceColorLogic;
-using WCSPackage.Core;
-using DevExpress.XtraReports.UI;
-using WCSPackage.Compare;
 using System.Data;
-using ModbusTcpClient;
 using System.Web.UI.Design;
-using GreatisFormDesigner;
-using BIGGatewaysClasses;
+using BIG.Gateways.Classes;
 using System.Web.UI;
 using System.Net.Http;
-using IoTLibrary.Helpers;
 using System.Web;
-using HardwareKeyUtilities;
-using WCSComponents;
+using Melveto.WCSComponents;
+using Static = BIG.Static;
 
 namespace Melveto.WCS.Package
 {
@@ -330,7 +310,7 @@ namespace Melveto.WCS.Package
                             // is placed.
                             if (IDci > -1)
                             {
-                                WCSStateBoxMaster wdg = new WCSStateBoxMaster(Globals.BigLogger, Globals.BigQuery);
+                                global::BIG.Database.WCS.DBClasses.WCSStateBoxMaster wdg = new global::BIG.Database.WCS.DBClasses.WCSStateBoxMaster(Globals.BigLogger, Globals.BigQuery);
                                 wdg.IDCustomInterface = IDci;
                                 wdg.Visible = true;
 

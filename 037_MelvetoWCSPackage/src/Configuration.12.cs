@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using BIG;
 using BIG.Database;
 using BIG.Database.Classes;
-using BIG.Database.WCS.Classes;
 using BIG.Database.WCS.DBClasses;
 using BIG.Shared;
 using BIG.Shared.Classes;
@@ -293,13 +292,13 @@ namespace Melveto.WCS.Package
 
 										// carico le master funzioni della master zone
 										List<BIGMasterFunctionDB> loc_MasterFunctionOfMasterZone = new List<BIGMasterFunctionDB>();
-										Globals.BigQuery.GetMasterFunctionsByIDMasterZone(loc_BIGMasterZoneDB.ID, ref loc_MasterFunctionOfMasterZone);
+										Globals.BigQuery.GetMasterFunctionsByIDMasterZone(loc_BIGMasterZoneDB.ID, out loc_MasterFunctionOfMasterZone);
 										
 										// aggiungo gli eventuali indirizzi di default
 										List<BIGAddressDB> loc_AddressDBOfEnv = new List<BIGAddressDB>();
 										// Addresses are processed before devices, so functions
 										// they add can already be matched by the device loop.
-										Globals.BigQuery.GetAddressesByIDEnvironment(loc_BIGEnvironmentDB.ID, ref loc_AddressDBOfEnv);
+										Globals.BigQuery.GetAddressesByIDEnvironment(loc_BIGEnvironmentDB.ID, out loc_AddressDBOfEnv);
 
 										for (int i = 0; i < loc_AddressDBOfEnv.Count; i++)
 											AddAutoMasterFunctionByAddress(true, loc_BIGMasterZoneDB.ID, extIDStateBox, loc_AddressDBOfEnv[i], ref loc_MasterFunctionOfMasterZone, ref hitinfo);
@@ -310,7 +309,7 @@ namespace Melveto.WCS.Package
 										// se il dispositivo è un termostato sbloccato, per la master funzione utilizzo solo il funzionamento base, perchè molto probabilmente se sono stati impostati diversi
 										// funzionamenti è perchè è stato aggiunto successivamente
                                         loc_DevicOfEnv = new List<BIGDeviceDB>();
-                                        Globals.BigQuery.GetDevicesByIDEnvironment(((BIGEnvironmentDB)loc_nodSourceEnv.Tag).ID, ref loc_DevicOfEnv);
+                                        Globals.BigQuery.GetDevicesByIDEnvironment(((BIGEnvironmentDB)loc_nodSourceEnv.Tag).ID, out loc_DevicOfEnv);
                                         
 										// Only thermostats, dimmers, shutter actuators and
 										// groupware devices produce master functions; other
@@ -400,7 +399,7 @@ namespace Melveto.WCS.Package
 													if (indexMF > -1)
 													{
 														// controllo che sia possibile inserirlo in quanto potrebbe già esserci
-														if (Globals.EnableCopyObjectToMasterFunction(loc_MasterFunctionOfMasterZone[indexMF], loc_DevicOfEnv[i]))
+														if (Globals.EnableCopyObjectToMasterFunction(loc_MasterFunctionOfMasterZone[indexMF], loc_DevicOfEnv[i], -1))
 														{
 															// aggiungo l'oggetto alla master funzione
 															loc_BIGMasterFunctionObjectDB = new BIGMasterFunctionObjectDB(ref Globals.BigLogger, Globals.BigQuery.ConnectionString, Globals.TraceActive);
@@ -431,7 +430,7 @@ namespace Melveto.WCS.Package
 															// appended under it.
 															int nodeMasterFunctionIndex = ConfigurationUtilities.IndexNodeMasterFunction(hitinfo.Node.Nodes[1], loc_MasterFunctionOfMasterZone[indexMF].ID);
 															trlAree.AppendNode("", hitinfo.Node.Nodes[1].Nodes[nodeMasterFunctionIndex]);
-															hitinfo.Node.Nodes[1].Nodes[nodeMasterFunctionIndex].LastNode.SetValue(ConstantsTranslatable.ColonnaTreeAree, loc_DevicOfEnv[i].PhysicalAddress + " " + loc_DevicOfEnv[i].GetCustomDescription());
+															hitinfo.Node.Nodes[1].Nodes[nodeMasterFunctionIndex].LastNode.SetValue(ConstantsTranslatable.ColonnaTreeAree, loc_DevicOfEnv[i].PhysicalAddress + " " + loc_DevicOfEnv[i].GetCustomDescription(0));
 															hitinfo.Node.Nodes[1].Nodes[nodeMasterFunctionIndex].LastNode.Tag = loc_DevicOfEnv[i];
 															hitinfo.Node.Nodes[1].Nodes[nodeMasterFunctionIndex].LastNode.StateImageIndex = stateIndexForNewDeviceMF;
 
@@ -507,7 +506,7 @@ namespace Melveto.WCS.Package
                                                                     newthermo.Visible = true;
 
                                                                     // popolo il widget dei clima in tutti i t/h
-                                                                    Globals.BigQuery.WCSGetWidgetPoint(extIDStateBox, MainForm.WCSMainForm.WidgetContainerWidth, 150, MelvetoWCS_WidgetKind.MasterThermostat, true, ref extXForWidget, ref extYForWidget);
+                                                                    Globals.BigQuery.WCSGetWidgetPoint(extIDStateBox, MainForm.WCSMainForm.WidgetContainerWidth, 150, MelvetoWCS_WidgetKind.Thermostat, true, out extXForWidget, out extYForWidget);
                                                                     newthermo.Left = extXForWidget;
                                                                     newthermo.Top = extYForWidget;
                                                                     newthermo.Height = 75;
@@ -523,7 +522,7 @@ namespace Melveto.WCS.Package
                                                                     // The groupware widget is positioned as a dimmer
                                                                     // kind with width 170, but is saved 150 wide and 70
                                                                     // high.
-                                                                    Globals.BigQuery.WCSGetWidgetPoint(extIDStateBox, MainForm.WCSMainForm.WidgetContainerWidth, 170, MelvetoWCS_WidgetKind.MasterDimmer, true, ref extXForWidget, ref extYForWidget);
+                                                                    Globals.BigQuery.WCSGetWidgetPoint(extIDStateBox, MainForm.WCSMainForm.WidgetContainerWidth, 170, MelvetoWCS_WidgetKind.MasterDimmer, true, out extXForWidget, out extYForWidget);
                                                                     newgroupware.Left = extXForWidget;
                                                                     newgroupware.Top = extYForWidget;
                                                                     newgroupware.Height = 70;
@@ -533,7 +532,7 @@ namespace Melveto.WCS.Package
                                                                 }
                                                                 else if (extIDMelvetoDevice == Globals.IDMelvetoDALIGatewayDevice)
                                                                 {
-                                                                    Globals.BigQuery.WCSGetWidgetPoint(extIDStateBox, MainForm.WCSMainForm.WidgetContainerWidth, 180, MelvetoWCS_WidgetKind.MasterDimmer, true, ref extXForWidget, ref extYForWidget);
+                                                                    Globals.BigQuery.WCSGetWidgetPoint(extIDStateBox, MainForm.WCSMainForm.WidgetContainerWidth, 180, MelvetoWCS_WidgetKind.MasterDimmer, true, out extXForWidget, out extYForWidget);
                                                                     BIG.Database.WCS.DBClasses.WCSDALIGatewayStateBoxMaster newdimmer = new BIG.Database.WCS.DBClasses.WCSDALIGatewayStateBoxMaster(Globals.BigLogger, Globals.BigQuery);
                                                                     newdimmer.IDCustomInterface = extIDStateBox;
                                                                     newdimmer.Visible = true;
@@ -542,14 +541,14 @@ namespace Melveto.WCS.Package
                                                                     newdimmer.Height = 50;
                                                                     newdimmer.Width = 180;
                                                                     newdimmer.IDMasterFunction = loc_BIGMasterFunctionDB.ID;
-                                                                    newdimmer.Kind = WCSStateBoxKind.DALIGateway;
+                                                                    newdimmer.Kind = WCSStateBoxKind.DALI;
                                                                     newdimmer.SaveChanges("");
                                                                 }
                                                                 else if (extIDMelvetoDevice == Globals.IDMelvetoDimmer2Fold)
                                                                 {
                                                                     // A two-fold dimmer uses the same widget class as
                                                                     // the DALI gateway and is told apart only by Kind.
-                                                                    Globals.BigQuery.WCSGetWidgetPoint(extIDStateBox, MainForm.WCSMainForm.WidgetContainerWidth, 180, MelvetoWCS_WidgetKind.MasterDimmer, true, ref extXForWidget, ref extYForWidget);
+                                                                    Globals.BigQuery.WCSGetWidgetPoint(extIDStateBox, MainForm.WCSMainForm.WidgetContainerWidth, 180, MelvetoWCS_WidgetKind.MasterDimmer, true, out extXForWidget, out extYForWidget);
                                                                     BIG.Database.WCS.DBClasses.WCSDALIGatewayStateBoxMaster newdimmer = new BIG.Database.WCS.DBClasses.WCSDALIGatewayStateBoxMaster(Globals.BigLogger, Globals.BigQuery);
                                                                     newdimmer.IDCustomInterface = extIDStateBox;
                                                                     newdimmer.Visible = true;
@@ -558,12 +557,12 @@ namespace Melveto.WCS.Package
                                                                     newdimmer.Height = 50;
                                                                     newdimmer.Width = 180;
                                                                     newdimmer.IDMasterFunction = loc_BIGMasterFunctionDB.ID;
-                                                                    newdimmer.Kind = WCSStateBoxKind.Dimmer2Fold;
+                                                                    newdimmer.Kind = WCSStateBoxKind.Dimmer;
                                                                     newdimmer.SaveChanges("");
                                                                 }
                                                                 else if (WCSDeviceManager.DeviceIsBSA(extIDMelvetoDevice))
 																{
-																	Globals.BigQuery.WCSGetWidgetPoint(extIDStateBox, MainForm.WCSMainForm.WidgetContainerWidth, 180, MelvetoWCS_WidgetKind.MasterBlindShutterActuator, true, ref extXForWidget, ref extYForWidget);
+																	Globals.BigQuery.WCSGetWidgetPoint(extIDStateBox, MainForm.WCSMainForm.WidgetContainerWidth, 180, MelvetoWCS_WidgetKind.BlindShutterActuator, true, out extXForWidget, out extYForWidget);
 																	BIG.Database.WCS.DBClasses.WCSBlindShutterActuatorStateBoxMaster newactuator = new BIG.Database.WCS.DBClasses.WCSBlindShutterActuatorStateBoxMaster(Globals.BigLogger, Globals.BigQuery);
 																	newactuator.IDCustomInterface = extIDStateBox;
 																	newactuator.Visible = true;
@@ -604,7 +603,7 @@ namespace Melveto.WCS.Package
 															hitinfo.Node.Nodes[1].LastNode.StateImageIndex = 9;
 
 															trlAree.AppendNode("", hitinfo.Node.Nodes[1].LastNode);
-															hitinfo.Node.Nodes[1].LastNode.LastNode.SetValue(ConstantsTranslatable.ColonnaTreeAree, loc_DevicOfEnv[i].PhysicalAddress + " " + loc_DevicOfEnv[i].GetCustomDescription());
+															hitinfo.Node.Nodes[1].LastNode.LastNode.SetValue(ConstantsTranslatable.ColonnaTreeAree, loc_DevicOfEnv[i].PhysicalAddress + " " + loc_DevicOfEnv[i].GetCustomDescription(0));
 															hitinfo.Node.Nodes[1].LastNode.LastNode.Tag = loc_DevicOfEnv[i];
 															hitinfo.Node.Nodes[1].LastNode.LastNode.StateImageIndex = stateIndexForNewDeviceMF;
 
@@ -657,7 +656,7 @@ namespace Melveto.WCS.Package
 										// index of the node just appended.
 										int numMasterFunctionObject = 0;
 										loc_MasterFunctionObjectOfMasterFunction = new List<BIGMasterFunctionObjectDB>();
-										Globals.BigQuery.GetMasterFunctionObjectsByIDMasterFunction(((BIGMasterFunctionDB)loc_nodSourceEnv.Tag).ID, ref loc_MasterFunctionObjectOfMasterFunction);
+										Globals.BigQuery.GetMasterFunctionObjectsByIDMasterFunction(((BIGMasterFunctionDB)loc_nodSourceEnv.Tag).ID, out loc_MasterFunctionObjectOfMasterFunction);
 
 										for (int i = 0; i < loc_MasterFunctionObjectOfMasterFunction.Count; i++)
 										{
@@ -683,7 +682,7 @@ namespace Melveto.WCS.Package
 												// The device object is read from the database for
 												// its kind and default; its display text comes from
 												// the cached row below.
-												Globals.BigQuery.GetDeviceByID(loc_MasterFunctionObjectOfMasterFunction[i].IDDevice, ref loc_objBIGDevice);
+												Globals.BigQuery.GetDeviceByID(loc_MasterFunctionObjectOfMasterFunction[i].IDDevice, out loc_objBIGDevice);
 
                                                 DataRow drDevice = Globals.BigQuery.DefaultDataSet.Tables["DEVICES"].Rows.Find(loc_MasterFunctionObjectOfMasterFunction[i].IDDevice);
                                                 // A device missing from the cached table is skipped
@@ -700,7 +699,7 @@ namespace Melveto.WCS.Package
 												// Matches on the device kind as text from the cached
 												// row, so the constants compared against are string
 												// forms of the kind IDs.
-												switch (drDevice["IDMelvetoDevice"].ToString())
+												switch (Globals.IDMelvetoDeviceStr(drDevice["IDMelvetoDevice"]))
 												{
 													case Globals.IDMelvetoDALIGatewayDeviceStr:
 														stateIndexForNewDeviceMF = 15;
@@ -792,14 +791,14 @@ namespace Melveto.WCS.Package
 													BIG.Database.WCS.DBClasses.WCSStateBoxMaster newstate = new BIG.Database.WCS.DBClasses.WCSStateBoxMaster(Globals.BigLogger, Globals.BigQuery);
 													newstate.IDCustomInterface = extIDStateBox;
 													newstate.Visible = true;
-													Globals.BigQuery.WCSGetWidgetPoint(extIDStateBox, MainForm.WCSMainForm.WidgetContainerWidth, 180, MelvetoWCS_WidgetKind.MasterDeviceKindNoOID, true, ref extX, ref extY);
+													Globals.BigQuery.WCSGetWidgetPoint(extIDStateBox, MainForm.WCSMainForm.WidgetContainerWidth, 180, MelvetoWCS_WidgetKind.MasterDeviceKindNoOID, true, out extX, out extY);
 													newstate.Left = extX;
 													newstate.Top = extY;
 													newstate.Height = 50;
 													newstate.Width = 180;
 													newstate.IDMasterFunction = MFMasterZone.IDMasterFunction;
 
-													if (Globals.BigQuery.GetDeviceKindByID(((BIGMasterFunctionDB)loc_nodSourceEnv.Tag).IDDeviceKind, ref loc_BIGDeviceKindDB))
+													if (Globals.BigQuery.GetDeviceKindByID(((BIGMasterFunctionDB)loc_nodSourceEnv.Tag).IDDeviceKind, out loc_BIGDeviceKindDB))
 														newstate.IDImage = loc_BIGDeviceKindDB.IDImageOff;
 
 													newstate.SaveChanges("");
@@ -816,7 +815,7 @@ namespace Melveto.WCS.Package
 														newthermo.Visible = true;
 
 														// popolo il widget dei clima in tutti i t/h
-														Globals.BigQuery.WCSGetWidgetPoint(extIDStateBox, MainForm.WCSMainForm.WidgetContainerWidth, 150, MelvetoWCS_WidgetKind.MasterThermostat, true, ref extX, ref extY);
+														Globals.BigQuery.WCSGetWidgetPoint(extIDStateBox, MainForm.WCSMainForm.WidgetContainerWidth, 150, MelvetoWCS_WidgetKind.Thermostat, true, out extX, out extY);
 														newthermo.Left = extX;
 														newthermo.Top = extY;
 														newthermo.Height = 75;
@@ -829,7 +828,7 @@ namespace Melveto.WCS.Package
                                                         BIG.Database.WCS.DBClasses.WCSGroupwareStateBoxMaster newgroupware = new BIG.Database.WCS.DBClasses.WCSGroupwareStateBoxMaster(Globals.BigLogger, Globals.BigQuery);
                                                         newgroupware.IDCustomInterface = extIDStateBox;
                                                         newgroupware.Visible = true;
-                                                        Globals.BigQuery.WCSGetWidgetPoint(extIDStateBox, MainForm.WCSMainForm.WidgetContainerWidth, 170, MelvetoWCS_WidgetKind.MasterGroupware, true, ref extX, ref extY);
+                                                        Globals.BigQuery.WCSGetWidgetPoint(extIDStateBox, MainForm.WCSMainForm.WidgetContainerWidth, 170, MelvetoWCS_WidgetKind.MasterGroupware, true, out extX, out extY);
                                                         newgroupware.Left = extX;
                                                         newgroupware.Top = extY;
                                                         newgroupware.Height = 70;
@@ -842,7 +841,7 @@ namespace Melveto.WCS.Package
                                                         BIG.Database.WCS.DBClasses.WCSDALIGatewayStateBoxMaster newdimmer = new BIG.Database.WCS.DBClasses.WCSDALIGatewayStateBoxMaster(Globals.BigLogger, Globals.BigQuery);
                                                         newdimmer.IDCustomInterface = extIDStateBox;
                                                         newdimmer.Visible = true;
-                                                        Globals.BigQuery.WCSGetWidgetPoint(extIDStateBox, MainForm.WCSMainForm.WidgetContainerWidth, 180, MelvetoWCS_WidgetKind.MasterDimmer, true, ref extX, ref extY);
+                                                        Globals.BigQuery.WCSGetWidgetPoint(extIDStateBox, MainForm.WCSMainForm.WidgetContainerWidth, 180, MelvetoWCS_WidgetKind.MasterDimmer, true, out extX, out extY);
                                                         newdimmer.Left = extX;
                                                         newdimmer.Top = extY;
                                                         newdimmer.Height = 50;
@@ -851,14 +850,14 @@ namespace Melveto.WCS.Package
                                                         // Both dimmer kinds share one widget class and
                                                         // differ only in Kind.
                                                         if (loc_objMF.IDMelvetoDevice == Globals.IDMelvetoDimmer2Fold)
-                                                            newdimmer.Kind = WCSStateBoxKind.Dimmer2Fold;
+                                                            newdimmer.Kind = WCSStateBoxKind.Dimmer;
                                                         else
-                                                            newdimmer.Kind = WCSStateBoxKind.DALIGateway;
+                                                            newdimmer.Kind = WCSStateBoxKind.DALI;
                                                         newdimmer.SaveChanges("");
                                                     }
                                                     else if (loc_objMF.IDMelvetoDevice == Globals.IDMelvetoBlindShutterActuatorDevice)
 													{
-														Globals.BigQuery.WCSGetWidgetPoint(extIDStateBox, MainForm.WCSMainForm.WidgetContainerWidth, 180, MelvetoWCS_WidgetKind.MasterBlindShutterActuator, true, ref extX, ref extY);
+														Globals.BigQuery.WCSGetWidgetPoint(extIDStateBox, MainForm.WCSMainForm.WidgetContainerWidth, 180, MelvetoWCS_WidgetKind.BlindShutterActuator, true, out extX, out extY);
 														BIG.Database.WCS.DBClasses.WCSBlindShutterActuatorStateBoxMaster newactuator = new BIG.Database.WCS.DBClasses.WCSBlindShutterActuatorStateBoxMaster(Globals.BigLogger, Globals.BigQuery);
 														newactuator.IDCustomInterface = extIDStateBox;
 														newactuator.Visible = true;
@@ -871,7 +870,7 @@ namespace Melveto.WCS.Package
 													}
                                                     else if (loc_objMF.IDMelvetoDevice == Globals.IDMelvetoEnergyWidgetsDevice)
                                                     {
-                                                        Globals.BigQuery.WCSGetWidgetPoint(extIDStateBox, MainForm.WCSMainForm.WidgetContainerWidth, 180, MelvetoWCS_WidgetKind.MasterDeviceKindNoOID, true, ref extX, ref extY);
+                                                        Globals.BigQuery.WCSGetWidgetPoint(extIDStateBox, MainForm.WCSMainForm.WidgetContainerWidth, 180, MelvetoWCS_WidgetKind.MasterDeviceKindNoOID, true, out extX, out extY);
                                                         BIG.Database.WCS.DBClasses.WCSStateBoxMaster newstate = new BIG.Database.WCS.DBClasses.WCSStateBoxMaster(Globals.BigLogger, Globals.BigQuery);
                                                         newstate.IDCustomInterface = extIDStateBox;
                                                         newstate.Visible = true; 
@@ -915,11 +914,11 @@ namespace Melveto.WCS.Package
 
 									// carico le master funzioni della master zone
 									List<BIGMasterFunctionDB> MasterFunctionOfMasterZone = new List<BIGMasterFunctionDB>();
-									Globals.BigQuery.GetMasterFunctionsByIDMasterZone(loc_objBIGMasterZone.ID, ref MasterFunctionOfMasterZone);
+									Globals.BigQuery.GetMasterFunctionsByIDMasterZone(loc_objBIGMasterZone.ID, out MasterFunctionOfMasterZone);
 
 									// aggiungo gli eventuali indirizzi di default
 									List<BIGAddressDB> AddressDBOfEnv = new List<BIGAddressDB>();
-									Globals.BigQuery.GetAddressesByIDEnvironment(loc_BIGEnvironmentDB.ID, ref AddressDBOfEnv);
+									Globals.BigQuery.GetAddressesByIDEnvironment(loc_BIGEnvironmentDB.ID, out AddressDBOfEnv);
 
 									for (int i = 0; i < AddressDBOfEnv.Count; i++)
 										AddAutoMasterFunctionByAddress(false, loc_objBIGMasterZone.ID, extIDStateBox, AddressDBOfEnv[i], ref MasterFunctionOfMasterZone, ref hitinfo);
@@ -930,7 +929,7 @@ namespace Melveto.WCS.Package
 									// se il dispositivo è un termostato sbloccato, per la master funzione utilizzo solo il funzionamento base, perchè molto probabilmente se sono stati impostati diversi
 									// funzionamenti è perchè è stato aggiunto successivamente
 									loc_DevicOfEnv = new List<BIGDeviceDB>();
-									Globals.BigQuery.GetDevicesByIDEnvironment(((BIGEnvironmentDB)loc_nodSourceEnv.Tag).ID, ref loc_DevicOfEnv);
+									Globals.BigQuery.GetDevicesByIDEnvironment(((BIGEnvironmentDB)loc_nodSourceEnv.Tag).ID, out loc_DevicOfEnv);
 
 									// Same grouping rules as the master zone drop above. Here
 									// multi-temperature thermostats are recognised through
@@ -990,7 +989,7 @@ namespace Melveto.WCS.Package
 
 												if (indexMF > -1)
 												{
-													if (Globals.EnableCopyObjectToMasterFunction(MasterFunctionOfMasterZone[indexMF], loc_DevicOfEnv[i]))
+													if (Globals.EnableCopyObjectToMasterFunction(MasterFunctionOfMasterZone[indexMF], loc_DevicOfEnv[i], -1))
 													{
 														// aggiungo l'oggetto alla master funzione
 														loc_BIGMasterFunctionObjectDB = new BIGMasterFunctionObjectDB(ref Globals.BigLogger, Globals.BigQuery.ConnectionString, Globals.TraceActive);
@@ -1018,7 +1017,7 @@ namespace Melveto.WCS.Package
 														// the master function lookup here.
 														int nodeMasterFunctionIndex = ConfigurationUtilities.IndexNodeMasterFunction(hitinfo.Node.ParentNode.Nodes[1], MasterFunctionOfMasterZone[indexMF].ID);
 														trlAree.AppendNode("", hitinfo.Node.ParentNode.Nodes[1].Nodes[nodeMasterFunctionIndex]);
-														hitinfo.Node.ParentNode.Nodes[1].Nodes[nodeMasterFunctionIndex].LastNode.SetValue(ConstantsTranslatable.ColonnaTreeAree, loc_DevicOfEnv[i].PhysicalAddress + " " + loc_DevicOfEnv[i].GetCustomDescription());
+														hitinfo.Node.ParentNode.Nodes[1].Nodes[nodeMasterFunctionIndex].LastNode.SetValue(ConstantsTranslatable.ColonnaTreeAree, loc_DevicOfEnv[i].PhysicalAddress + " " + loc_DevicOfEnv[i].GetCustomDescription(0));
 														hitinfo.Node.ParentNode.Nodes[1].Nodes[nodeMasterFunctionIndex].LastNode.Tag = loc_DevicOfEnv[i];
 														hitinfo.Node.ParentNode.Nodes[1].Nodes[nodeMasterFunctionIndex].LastNode.StateImageIndex = stateIndexForNewDeviceMF;
 													}
@@ -1071,7 +1070,7 @@ namespace Melveto.WCS.Package
                                                                 newthermo.Visible = true;
 
                                                                 // popolo il widget dei clima in tutti i t/h
-                                                                Globals.BigQuery.WCSGetWidgetPoint(extIDStateBox, MainForm.WCSMainForm.WidgetContainerWidth, 150, MelvetoWCS_WidgetKind.MasterThermostat, true, ref extXForWidget, ref extYForWidget);
+                                                                Globals.BigQuery.WCSGetWidgetPoint(extIDStateBox, MainForm.WCSMainForm.WidgetContainerWidth, 150, MelvetoWCS_WidgetKind.Thermostat, true, out extXForWidget, out extYForWidget);
                                                                     newthermo.Left = extXForWidget;
                                                                     newthermo.Top = extYForWidget;
                                                                     newthermo.Height = 75;
@@ -1084,7 +1083,7 @@ namespace Melveto.WCS.Package
                                                                 BIG.Database.WCS.DBClasses.WCSGroupwareStateBoxMaster newgroupware = new BIG.Database.WCS.DBClasses.WCSGroupwareStateBoxMaster(Globals.BigLogger, Globals.BigQuery);
                                                                 newgroupware.IDCustomInterface = extIDStateBox;
                                                                 newgroupware.Visible = true;
-                                                                Globals.BigQuery.WCSGetWidgetPoint(extIDStateBox, MainForm.WCSMainForm.WidgetContainerWidth, 170, MelvetoWCS_WidgetKind.MasterDimmer, true, ref extXForWidget, ref extYForWidget);
+                                                                Globals.BigQuery.WCSGetWidgetPoint(extIDStateBox, MainForm.WCSMainForm.WidgetContainerWidth, 170, MelvetoWCS_WidgetKind.MasterDimmer, true, out extXForWidget, out extYForWidget);
                                                                 newgroupware.Left = extXForWidget;
                                                                 newgroupware.Top = extYForWidget;
                                                                 newgroupware.Height = 70;
@@ -1094,7 +1093,7 @@ namespace Melveto.WCS.Package
                                                             }
                                                             else if (WCSDeviceManager.DeviceIsDimmer(extIDMelvetoDevice))
                                                             {
-                                                                Globals.BigQuery.WCSGetWidgetPoint(extIDStateBox, MainForm.WCSMainForm.WidgetContainerWidth, 180, MelvetoWCS_WidgetKind.MasterDimmer, true, ref extXForWidget, ref extYForWidget);
+                                                                Globals.BigQuery.WCSGetWidgetPoint(extIDStateBox, MainForm.WCSMainForm.WidgetContainerWidth, 180, MelvetoWCS_WidgetKind.MasterDimmer, true, out extXForWidget, out extYForWidget);
                                                                 BIG.Database.WCS.DBClasses.WCSDALIGatewayStateBoxMaster newdimmer = new BIG.Database.WCS.DBClasses.WCSDALIGatewayStateBoxMaster(Globals.BigLogger, Globals.BigQuery);
                                                                 newdimmer.IDCustomInterface = extIDStateBox;
                                                                 newdimmer.Visible = true;
@@ -1104,14 +1103,14 @@ namespace Melveto.WCS.Package
                                                                 newdimmer.Width = 180;
                                                                 newdimmer.IDMasterFunction = loc_BIGMasterFunctionDB.ID;
                                                                 if (extIDMelvetoDevice == Globals.IDMelvetoDimmer2Fold)
-                                                                    newdimmer.Kind = WCSStateBoxKind.Dimmer2Fold;
+                                                                    newdimmer.Kind = WCSStateBoxKind.Dimmer;
                                                                 else
-                                                                    newdimmer.Kind = WCSStateBoxKind.DALIGateway;
+                                                                    newdimmer.Kind = WCSStateBoxKind.DALI;
                                                                 newdimmer.SaveChanges("");
                                                             }
                                                             else if (extIDMelvetoDevice == Globals.IDMelvetoBlindShutterActuatorDevice)
 															{
-																Globals.BigQuery.WCSGetWidgetPoint(extIDStateBox, MainForm.WCSMainForm.WidgetContainerWidth, 180, MelvetoWCS_WidgetKind.MasterBlindShutterActuator, true, ref extXForWidget, ref extYForWidget);
+																Globals.BigQuery.WCSGetWidgetPoint(extIDStateBox, MainForm.WCSMainForm.WidgetContainerWidth, 180, MelvetoWCS_WidgetKind.BlindShutterActuator, true, out extXForWidget, out extYForWidget);
 																BIG.Database.WCS.DBClasses.WCSBlindShutterActuatorStateBoxMaster newactuator = new BIG.Database.WCS.DBClasses.WCSBlindShutterActuatorStateBoxMaster(Globals.BigLogger, Globals.BigQuery);
 																newactuator.IDCustomInterface = extIDStateBox;
 																newactuator.Visible = true;
@@ -1146,7 +1145,7 @@ namespace Melveto.WCS.Package
 														hitinfo.Node.ParentNode.Nodes[1].LastNode.StateImageIndex = 9;
 
 														trlAree.AppendNode("", hitinfo.Node.ParentNode.Nodes[1].LastNode);
-														hitinfo.Node.ParentNode.Nodes[1].LastNode.LastNode.SetValue(ConstantsTranslatable.ColonnaTreeAree, loc_DevicOfEnv[i].PhysicalAddress + " " + loc_DevicOfEnv[i].GetCustomDescription());
+														hitinfo.Node.ParentNode.Nodes[1].LastNode.LastNode.SetValue(ConstantsTranslatable.ColonnaTreeAree, loc_DevicOfEnv[i].PhysicalAddress + " " + loc_DevicOfEnv[i].GetCustomDescription(0));
 														hitinfo.Node.ParentNode.Nodes[1].LastNode.LastNode.Tag = loc_DevicOfEnv[i];
 														hitinfo.Node.ParentNode.Nodes[1].LastNode.LastNode.StateImageIndex = stateIndexForNewDeviceMF;
 													}
@@ -1266,7 +1265,7 @@ namespace Melveto.WCS.Package
 							// The custom fields are applied to the source node in the device tree,
 							// not to the node appended here.
 							WCSDeviceManager.CheckIsGroupwareAndApplyCustomFields(loc_nodSourceDisp, true);
-							hitinfo.Node.LastNode.SetValue(ConstantsTranslatable.ColonnaTreeAree, loc_objBIGDevice.GetCustomDescription());
+							hitinfo.Node.LastNode.SetValue(ConstantsTranslatable.ColonnaTreeAree, loc_objBIGDevice.GetCustomDescription(0));
 							hitinfo.Node.LastNode.Tag = loc_objBIGDevice;
 
 							// The icon is built from the device, as in the internal move.

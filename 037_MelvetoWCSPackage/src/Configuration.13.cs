@@ -6,35 +6,19 @@ using System.Windows.Forms;
 using BIG.Database.Classes;
 using BIG.Static;
 using BIG.Static.Enum;
-using BIG.Static.Exceptions;
 using BIG.Static.Models.BIG;
-using BIG.Static.Objects;
 using DevExpress.Data;
 using DevExpress.Utils;
-using DevExpress.Utils.DragDrop;
 using DevExpress.XtraBars.Ribbon;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 using DevExpress.XtraNavBar;
-using DevExpress.XtraPrinting;
 using DevExpress.XtraTreeList;
 using DevExpress.XtraTreeList.Nodes;
-using DevExpress.XtraTreeList.ViewInfo;
 using Greatis.FormDesigner;
-using Melveto.WCS.Package.DataContract;
-using Melveto.WCS.Package.Service;
-using Melveto.WCS.Package.Service.Basics;
-using Melveto.WCS.Package.Service.BIG.Database.Classes;
-using Melveto.WCS.Package.Service.Enums;
-using Melveto.WCS.Package.Utilities;
-using Melveto.WCS.Package.View;
-using MRG.Controls.UI;
-using static Melveto.WCS.Package.Service.Basics.Helper;
-using static Melveto.WCS.Package.Utilities.ConfigurationUtilities;
-using static BIG.Static.Enum.EnvironmentVisualizationExtensions;
-using BIGTags = Melveto.WCS.Package.DataContract.BIGTags;
+using static Melveto.WCS.Package.ConfigurationUtilities;
 
 // ReSharper disable IdentifierTypo
 
@@ -234,8 +218,8 @@ namespace Melveto.WCS.Package
 					else
 						newFunction.IDMelvetoDevice = frm.IDMelvetoDevice;
 
-					newFunction.Kind = MasterFunctionKind.MasterFunction;
-					newFunction.Timing = (int)MasterFunctionTiming.Manual;
+					newFunction.Kind = MasterFunctionKind.Manual;
+					newFunction.Timing = 3;
 					newFunction.SaveChanges(Globals.CurrentUserLogged.Username);
 
 					// The new master node is appended under the focused node, registered in the ID
@@ -243,7 +227,7 @@ namespace Melveto.WCS.Package
 					trlAmbienti.AppendNode("", trlAmbienti.FocusedNode);
 					trlAmbienti.FocusedNode.LastNode.SetValue(ConstantsTranslatable.ColonnaTreeAmbienti, newFunction.Name);
 					trlAmbienti.FocusedNode.LastNode.Tag = newFunction;
-					trlAmbienti.FocusedNode.LastNode.StateImageIndex = (int)Icona.MasterFoglia;
+					trlAmbienti.FocusedNode.LastNode.StateImageIndex = (int)ImagesManager.DeviceStateImage.MasterFunctions;
 					// Add throws on a duplicate ID, which would leave the node in the tree but
 					// unregistered.
 					_envNodeByIDMasterFunction.Add(newFunction.ID, trlAmbienti.FocusedNode.LastNode);
@@ -562,10 +546,10 @@ namespace Melveto.WCS.Package
 
 				// Only non-variable addresses feed the address-object tree; the list is released
 				// once the trees are built.
-				Globals.BigQuery.GetAddressesByWhereClause("ADDRESSES.IsVariable=0", ref addresses);
+				Globals.BigQuery.GetAddressesByWhereClause("ADDRESSES.IsVariable=0", out addresses);
 
-				LoadTreeDevices(trlDispositivi, DeviceFamily.None, ref _deviceNodeByIDDevice);
-				LoadTreeAddressesObject(trlIndirizziOggetti, trlIndirizziOggetti.Nodes.ParentNode, -1, ref addresses);
+				LoadTreeDevices(trlDispositivi, DeviceFamily.All, ref _deviceNodeByIDDevice);
+				LoadTreeAddressesObject(trlIndirizziOggetti, trlIndirizziOggetti.Nodes.ParentNode, -1, ref addresses, false);
 				LoadTreeEnvironment(trlAmbienti, ref _envNodeByIDAddress, ref _envNodeByIDDevice, ref _envNodeByIDMasterFunction, ref _nodeByIDEnvironment);
 				// The area tree is loaded last because it reuses the environment address and
 				// device maps filled just above.

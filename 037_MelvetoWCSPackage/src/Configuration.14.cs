@@ -4,7 +4,6 @@ using System.Data;
 using System.Linq;
 using System.Windows.Forms;
 
-using Knx.Falcon;
 using BIG.Database.Classes;
 using BIG.Database.Classes.Web;
 using BIG.Database.WCS.DBClasses;
@@ -13,14 +12,8 @@ using DevExpress.XtraEditors;
 using DevExpress.XtraNavBar;
 using BIG.Static;
 using System.Data.SqlClient;
-using Message = BIG.Static.MelvetoEventMessage;
-using BIG.Gateway.GatewayClasses.Agent;
-using BIG.Gateway.GatewayClasses.Definition;
 using Greatis.FormDesigner;
-using Melveto.WCS.Component;
-using Melveto.WCS.MainForm;
 using AbstractDeviceDB = BIG.Database.Classes.BIGAbstractClassDB;
-using BIG.EventSink;
 using MultiLang;
 using DevExpress.Skins;
 using Microsoft.Win32;
@@ -77,7 +70,7 @@ namespace Melveto.WCS.Package
                                 string result = string.Empty;
                                 List<int> deviceIDList = new List<int>();
 
-                                WCSStateBox customInterfaceStateBox;
+                                global::BIG.Database.WCS.DBClasses.WCSStateBox customInterfaceStateBox;
 
                                 // Opened per interface because the finally block closes it at the
                                 // end of every pass. Opening it once outside the loop would leave
@@ -94,7 +87,7 @@ namespace Melveto.WCS.Package
                                 // The result string is placed inside NOT IN below, so it has to be
                                 // a comma separated list of address ids. For example, "12,15"
                                 // becomes "AND ADDRESSES.ID NOT IN (12,15)".
-                                WCSStateBoxManager.ResetAddressesStateBoxesToDefault(customInterface.IDEnvironment, deviceKinds, out result);
+                                WCSStateBoxManager.ResetAddressesStateBoxesToDefault(customInterface.IDEnvironment, deviceKinds, ref result);
 
                                 // Pumps the message loop between the long reset steps so the form
                                 // keeps repainting. Any handler that runs here can re-enter the
@@ -104,19 +97,19 @@ namespace Melveto.WCS.Package
                                 // Each reset call replaces deviceIDList, so the check before
                                 // AddDeviceStateBoxToEnvironment only sees the list returned by
                                 // the last call.
-                                WCSStateBoxManager.ResetThermostatStateBoxesToDefault(customInterface.IDEnvironment, devices, out deviceIDList);
+                                WCSStateBoxManager.ResetThermostatStateBoxesToDefault(customInterface.IDEnvironment, devices, ref deviceIDList);
 
                                 Application.DoEvents();
 
-                                WCSStateBoxManager.ResetDALIStateBoxesToDefault(customInterface.IDEnvironment, devices, out deviceIDList);
+                                WCSStateBoxManager.ResetDALIStateBoxesToDefault(customInterface.IDEnvironment, devices, ref deviceIDList);
     
                                 Application.DoEvents();
 
-                                WCSStateBoxManager.ResetDimmerStateBoxesToDefault(customInterface.IDEnvironment, devices, out deviceIDList);
+                                WCSStateBoxManager.ResetDimmerStateBoxesToDefault(customInterface.IDEnvironment, devices, ref deviceIDList);
     
                                 Application.DoEvents();
 
-                                WCSStateBoxManager.ResetBlindShutterActorStateBoxesToDefault(customInterface.IDEnvironment, devices, out deviceIDList);
+                                WCSStateBoxManager.ResetBlindShutterActorStateBoxesToDefault(customInterface.IDEnvironment, devices, ref deviceIDList);
 
                                 Application.DoEvents();
 
@@ -187,7 +180,7 @@ namespace Melveto.WCS.Package
                                         // One new state box is created and saved for each address
                                         // row. Rows come displayed first, so visible boxes claim
                                         // the earliest free positions.
-                                        customInterfaceStateBox = new WCSStateBox(Globals.BigLogger, Globals.BigQuery);
+                                        customInterfaceStateBox = new global::BIG.Database.WCS.DBClasses.WCSStateBox(Globals.BigLogger, Globals.BigQuery);
                                         customInterfaceStateBox.IDCustomInterface = customInterface.ID;
                                         // DISPLAYED is parsed from its text form, so it must read
                                         // "True" or "False". A null value becomes an empty string,
@@ -198,7 +191,7 @@ namespace Melveto.WCS.Package
                                         // The position is asked for with the box's width as it is
                                         // before line 164 sets it to 180. Moving the size
                                         // assignment above this call changes the layout.
-                                        Globals.BigQuery.WCSGetWidgetPoint(customInterface.ID, Melveto.WCS.MainForm.WCSMainForm.WidgetContainerWidth, (int)customInterfaceStateBox.Width, MelvetoWCS_WidgetKind.Custom, true, out left, out top);
+                                        Globals.BigQuery.WCSGetWidgetPoint(customInterface.ID, MainForm.WCSMainForm.WidgetContainerWidth, (int)customInterfaceStateBox.Width, MelvetoWCS_WidgetKind.Custom, true, out left, out top);
                                         customInterfaceStateBox.Left = left;
                                         customInterfaceStateBox.Top = top;
                                         customInterfaceStateBox.Height = 50;
@@ -249,7 +242,7 @@ namespace Melveto.WCS.Package
                                         // Each box is saved as soon as it is built, so an
                                         // exception part way through the rows leaves the earlier
                                         // boxes stored.
-                                        customInterfaceStateBox.SaveChanges();
+                                        customInterfaceStateBox.SaveChanges(Globals.CurrentUserLogged.Username);
 
                                         Application.DoEvents();
                                     }

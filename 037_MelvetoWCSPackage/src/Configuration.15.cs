@@ -5,8 +5,6 @@ using System.Windows.Forms;
 
 using DevExpress.Skins;
 using DevExpress.LookAndFeel;
-using DevExpress.XtraPrinting;
-using DevExpress.XtraReports.UI;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraEditors;
 using DevExpress.XtraTreeList.Nodes;
@@ -15,13 +13,10 @@ using DevExpress.XtraTreeList.Nodes.Operations;
 using DevExpress.XtraBars;
 using DevExpress.XtraBars.Ribbon;
 using DevExpress.XtraGrid.Columns;
-using DevExpress.XtraBars.Docking;
 
 
 using BIG.Static;
 using BIG.Database.Classes;
-using BIG.Gateway_Common;
-using BIG.ConfigurationUtilities;
 
 namespace Melveto.WCS.Package
 {
@@ -104,7 +99,7 @@ namespace Melveto.WCS.Package
                                 // PhysicalAddress, excluding this device's ID, and a true result
                                 // means the value is taken.
                                 List<BIGDeviceDB> devices = null;
-                                if (Globals.BigQuery.GetDevicesByWhereClause(whereClause, ref devices))
+                                if (Globals.BigQuery.GetDevicesByWhereClause(whereClause, out devices))
                                 {
                                     _anotherFunctionIsRunning = true;
                                     // The box is rolled back to the stored value before the
@@ -248,7 +243,7 @@ namespace Melveto.WCS.Package
                                 // A'1 becomes 'A''1'. The saved AccessCode keeps the text as
                                 // typed.
                                 List<BIGDeviceDB> devices = null;
-                                if (Globals.BigQuery.GetDevicesByWhereClause(whereClause, ref devices))
+                                if (Globals.BigQuery.GetDevicesByWhereClause(whereClause, out devices))
                                 {
                                     _anotherFunctionIsRunning = true;
                                     current.Text = selectedDevice.AccessCode;
@@ -323,7 +318,7 @@ namespace Melveto.WCS.Package
                 List<BIGDeviceKindDB> deviceKinds = null;
                 // All device kinds are loaded once with an empty where clause and resolved in
                 // memory. An unknown kind ID yields format "".
-                Globals.BigQuery.GetDeviceKindByWhereClause("", ref deviceKinds);
+                Globals.BigQuery.GetDeviceKindByWhereClause("", out deviceKinds);
                 // Ricavo la deviceKind corrente del primo address
                 idCurrentDeviceKind = listSelectedAddress[0].IDDeviceKind;
                 // Ricavo il GatewayDataFormat della deviceKind corrente del primo address
@@ -592,7 +587,7 @@ namespace Melveto.WCS.Package
                                 , selectedDevice.ID                                                // 3
                             );
                             List<BIGDeviceDB> devices = null;
-                            if (Globals.BigQuery.GetDevicesByWhereClause(whereClause, ref devices))
+                            if (Globals.BigQuery.GetDevicesByWhereClause(whereClause, out devices))
                             {
                                 _anotherFunctionIsRunning = true;
                                 current.Text = selectedDevice.PhysicalAddress;

@@ -4,7 +4,7 @@ using BIG.Database.Classes;
 using BIG.Static;
 using BIG.Static.Enum;
 using BIG.Static.Models.BIG;
-using BIGETSImport;
+using BIG.ETS.Import;
 using DevExpress.Utils;
 using DevExpress.XtraBars.Ribbon;
 using DevExpress.XtraEditors;
@@ -12,7 +12,6 @@ using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Columns;
-using DevExpress.XtraGrid.Selection;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
@@ -25,8 +24,6 @@ using System.Data;
 using System.Linq;
 using System.Windows.Forms;
 using Melveto.Classes.SentinelHardwarekey;
-using Melveto.Database;
-using Melveto.Database.Classes;
 using Melveto.WCS.Package;
 
 namespace Melveto.WCS.Package;
@@ -50,7 +47,7 @@ public partial class Configuration : RibbonForm
 				_eisDevKinds.Clear();
 				// The lookups stay empty when the query reports failure, and the combo then gets
 				// no new items.
-				if (Globals.BigQuery.GetDeviceKindByWhereClause("[GATEWAYDATAFORMAT] NOT LIKE '5.79%' AND GATEWAY_KIND=" + 10.ToString(), ref TempObjDeviceKinds))
+				if (Globals.BigQuery.GetDeviceKindByWhereClause("[GATEWAYDATAFORMAT] NOT LIKE '5.79%' AND GATEWAY_KIND=" + 10.ToString(), out TempObjDeviceKinds))
 				{
 					for (int i = 0; i < TempObjDeviceKinds.Count; i++)
 					{
@@ -464,11 +461,11 @@ public partial class Configuration : RibbonForm
 			int cmbEnvironmentKindIndexByTypeEnvironment = 0;
 			// For example, Living is position 1 under the reseller licence and position 2 under
 			// any other licence.
-			if (Globals.KeyLicence_Type == Licence_TypeVersion.CalraViaReseller)
+			if (Globals.KeyLicence_Type == Licence_TypeVersion.Unknown)
 			{
 				switch (EnvType)
 				{
-				case EnvironmentType.Bedroom:
+				case EnvironmentType.Room:
 				case EnvironmentType.Toilet:
 					cmbEnvironmentKindIndexByTypeEnvironment = 0;
 					break;
@@ -484,7 +481,7 @@ public partial class Configuration : RibbonForm
 			{
 				switch (EnvType)
 				{
-				case EnvironmentType.Bedroom:
+				case EnvironmentType.Room:
 					cmbEnvironmentKindIndexByTypeEnvironment = 1;
 					break;
 				case EnvironmentType.Living:
@@ -512,12 +509,12 @@ public partial class Configuration : RibbonForm
 		private EnvironmentType GetTypeEnvironmentByCmbEnvironmentKindIndex(int Index)
 		{
 			EnvironmentType environmentType = EnvironmentType.Exterior;
-			if (Globals.KeyLicence_Type == Licence_TypeVersion.CalraViaReseller)
+			if (Globals.KeyLicence_Type == Licence_TypeVersion.Unknown)
 			{
 				switch (Index)
 				{
 				case 0:
-					environmentType = EnvironmentType.Bedroom;
+					environmentType = EnvironmentType.Room;
 					break;
 				case 1:
 					environmentType = EnvironmentType.Living;
@@ -532,7 +529,7 @@ public partial class Configuration : RibbonForm
 				switch (Index)
 				{
 				case 1:
-					environmentType = EnvironmentType.Bedroom;
+					environmentType = EnvironmentType.Room;
 					break;
 				case 2:
 					environmentType = EnvironmentType.Living;

@@ -73,10 +73,10 @@ namespace Melveto.WCS.Package
                             {
                                 EnvironmentType environmentType = ((BIGEnvironmentDB)trlAmbienti.Selection[0].Tag).TypeEnvironment;
 
-                                if (environmentType != EnvironmentType.CustomAmbient)
+                                if (environmentType != EnvironmentType.Customized)
                                 {
                                     btnNewEnvironment.Visibility = BarItemVisibility.Always;
-                                    if (environmentType == EnvironmentType.SUITE)
+                                    if (environmentType == EnvironmentType.Suite)
                                     {
                                         btnNewSuite.Visibility = BarItemVisibility.Always;
                                     }
@@ -113,7 +113,7 @@ namespace Melveto.WCS.Package
                                 btnNewMasterFunctionManual.Visibility = BarItemVisibility.Never;
                                 btnMFTiming.Visibility = BarItemVisibility.Never;
                                 if (((BIGMasterFunctionDB)trlAmbienti.Selection[0].Tag).IDMelvetoDevice == Globals.IDMelvetoThermostatDevice &&
-                                    Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Basic)
+                                    Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Unknown)
                                 { btnSetMasterAsMasterDefaultOfChild2.Visibility = BarItemVisibility.Always; }
                                 else { btnSetMasterAsMasterDefaultOfChild2.Visibility = BarItemVisibility.Never; }
                                 btnDeleteParentMasterAsHisMasterDefault2.Visibility = BarItemVisibility.Never;
@@ -136,7 +136,7 @@ namespace Melveto.WCS.Package
                                 // listed.
                                 if ((selDevice).IDMasterFunctionDefault != ((BIGMasterFunctionDB)trlAmbienti.Selection[0].ParentNode.Tag).ID)
                                 {
-                                    if (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Basic)
+                                    if (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Unknown)
                                     {
                                         if (selDevice.IDMelvetoDevice == Globals.IDMelvetoDALIGatewayDevice || selDevice.IDMelvetoDevice == Globals.IDMelvetoDimmer2Fold
                                         || selDevice.IDMelvetoDevice == Globals.IDMelvetoBlindShutterActuatorDevice || selDevice.IDMelvetoDevice == Globals.IDMelvetoBlindShutterActuator2Device
@@ -161,7 +161,7 @@ namespace Melveto.WCS.Package
                                 }
                                 else
                                 {
-                                    if (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Basic)
+                                    if (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Unknown)
                                     {
                                         btnSetParentMasterAsHisMasterDefault2.Visibility = BarItemVisibility.Never;
                                         btnDeleteParentMasterAsHisMasterDefault2.Visibility = BarItemVisibility.Always;
@@ -221,7 +221,7 @@ namespace Melveto.WCS.Package
                 BIGAddressDB address = (BIGAddressDB)AddressNode.Tag;
                 BIGDeviceKindDB bigDeviceKind = null;
                 // bigDeviceKind is fetched but not read below.
-                Globals.BigQuery.GetDeviceKindByID(address.IDDeviceKind, ref bigDeviceKind);
+                Globals.BigQuery.GetDeviceKindByID(address.IDDeviceKind, out bigDeviceKind);
                 ArrayList arrNodesToUpdate = (ArrayList)_nodeByIDEnvironment[IDEnvironment];
                 for (int i = 0; i < arrNodesToUpdate.Count; i++)
                 {
@@ -289,7 +289,7 @@ namespace Melveto.WCS.Package
             {
                 BIGDeviceDB device = (BIGDeviceDB)DeviceNode.Tag;
                 List<BIGAddressDB> addresses = null;
-                Globals.BigQuery.GetAddressesByIDDevice(device.ID, ref addresses);
+                Globals.BigQuery.GetAddressesByIDDevice(device.ID, out addresses);
 
                 ArrayList arrNodesToUpdate = (ArrayList)_nodeByIDEnvironment[IDEnvironment];
                 for (int i = 0; i < arrNodesToUpdate.Count; i++)
@@ -305,11 +305,11 @@ namespace Melveto.WCS.Package
                         // others get "physical address + description".
                         if (WCSDeviceManager.DeviceIsTPAccessControl(device.IDMelvetoDevice))
                         {
-                            envNode.LastNode.SetValue(ConstantsTranslatable.ColonnaTreeAmbienti, device.GetCustomDescription());
+                            envNode.LastNode.SetValue(ConstantsTranslatable.ColonnaTreeAmbienti, device.GetCustomDescription(0));
                         }
                         else
                         {
-                            envNode.LastNode.SetValue(ConstantsTranslatable.ColonnaTreeAmbienti, device.PhysicalAddress + " " + device.GetCustomDescription());
+                            envNode.LastNode.SetValue(ConstantsTranslatable.ColonnaTreeAmbienti, device.PhysicalAddress + " " + device.GetCustomDescription(0));
                         }
 
                         envNode.LastNode.StateImageIndex = DeviceNode.StateImageIndex;
@@ -410,7 +410,7 @@ namespace Melveto.WCS.Package
                 {
                     TreeListNode envNode = (TreeListNode)arrNodesToUpdate[i];
                     List<BIGAddressDB> lstAddress = null;
-                    if (Globals.BigQuery.GetAddressesByIDDevice(IDDevice, ref lstAddress))
+                    if (Globals.BigQuery.GetAddressesByIDDevice(IDDevice, out lstAddress))
                     {
                         for (int j = 0; j < envNode.Nodes.Count; j++)
                         {

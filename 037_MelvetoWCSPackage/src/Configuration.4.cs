@@ -7,7 +7,6 @@ using System.Windows.Forms;
 
 using BIG.Database.Classes;
 using BIG.Static;
-using DevExpress.Data.Filtering;
 using DevExpress.XtraEditors;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraNavBar;
@@ -141,7 +140,7 @@ namespace Melveto.WCS.Package
                             // Moving a by-me device into a room that is not a group first detaches
                             // it from every other non-group environment. Group memberships are
                             // kept, so the device ends up in exactly one room plus its groups.
-                            if (!(tmpEnvironment.TypeEnvironment == BIG.Static.Enum.EnvironmentType.Group) && WCSDeviceManager.DeviceIsByMe(tmpDevice.IDMelvetoDevice) && Globals.BigQuery.GetEnvironmentsByIDDevice(tmpDevice.ID, ref tmpEnvironmentsOfDevice))
+                            if (!(tmpEnvironment.TypeEnvironment == BIG.Static.Enum.EnvironmentType.Group) && WCSDeviceManager.DeviceIsByMe(tmpDevice.IDMelvetoDevice) && Globals.BigQuery.GetEnvironmentsByIDDevice(tmpDevice.ID, out tmpEnvironmentsOfDevice))
                             {
                                 foreach (var tmpEnvToRemove in tmpEnvironmentsOfDevice)
                                 {
@@ -149,7 +148,7 @@ namespace Melveto.WCS.Package
                                     {
                                         RemoveDeviceNodeFromEnvironmentNode(tmpEnvToRemove.ID, tmpDevice.ID, ref _envNodeByIDDevice, ref _envNodeByIDAddress);
                                         BIGEnvironmentDeviceDB tmpEnvironmentDeviceDB = null;
-                                        Globals.BigQuery.GetEnvironmentDeviceByEnvironmentIDAndDeviceID(tmpEnvToRemove.ID, tmpDevice.ID, ref tmpEnvironmentDeviceDB);
+                                        Globals.BigQuery.GetEnvironmentDeviceByEnvironmentIDAndDeviceID(tmpEnvToRemove.ID, tmpDevice.ID, out tmpEnvironmentDeviceDB);
                                         if (tmpEnvironmentDeviceDB != null)
                                         {
                                             tmpEnvironmentDeviceDB.Delete(Globals.CurrentUserLogged.Username);
@@ -270,7 +269,7 @@ namespace Melveto.WCS.Package
                             BIGEnvironmentDB tmpSuite = null;
                             // The suite is reloaded from the database so the working-hour check
                             // uses the saved value, not the node's copy.
-                            if (Globals.BigQuery.GetEnvironmentByID(((BIGEnvironmentDB)trlAmbienti.Selection[0].Tag).ID, ref tmpSuite) && tmpSuite.WorkingHourEnabled)
+                            if (Globals.BigQuery.GetEnvironmentByID(((BIGEnvironmentDB)trlAmbienti.Selection[0].Tag).ID, out tmpSuite) && tmpSuite.WorkingHourEnabled)
                             {
                                 MessageBox.Show(MultiLang.ml.ml_string(10269, "Le suite e gli ambienti contenuti non possono avere orario di prenotazione limitato!"));
                                 return;
@@ -397,7 +396,7 @@ namespace Melveto.WCS.Package
                         Globals.BIGSrv3.Refresh("11111111-1111-1111-1111-111111111111", "RESERVED_DB_ADDRESSES_REFRESH", _newEtsImport.ToString(), 0, "STRING", out tmpMsgID, BIGServer3.Priority.prLow, string.Empty);
                         Application.DoEvents();
                         var tmpAlarmsResult = false;
-                        Globals.BigQuery.CreateAlarmForAlarmAddresses(Globals.CurrentUserLogged.Username, MultiLang.ml.ml_string(656, "Allarme "), int.MaxValue, ref tmpAlarmsResult);
+                        Globals.BigQuery.CreateAlarmForAlarmAddresses(Globals.CurrentUserLogged.Username, MultiLang.ml.ml_string(656, "Allarme "), int.MaxValue, out tmpAlarmsResult);
                         Application.DoEvents();
                         Globals.BigQuery.UpdateAllPreConditioningLogics(Globals.CurrentUserLogged.Username, Globals.CurrentFalconGatewayInstanceGuid);
                         Globals.BIGSrv3.Refresh("11111111-1111-1111-1111-111111111111", "RESERVED_DB_BIGLOGICS_REFRESH", true.ToString(), 0, "STRING", out tmpMsgID, BIGServer3.Priority.prLow, "srvWCSService");

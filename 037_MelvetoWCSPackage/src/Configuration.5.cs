@@ -4,8 +4,6 @@ using DevExpress.XtraEditors;
 using DevExpress.XtraTreeList.Nodes;
 using System;
 using Melveto.WCS;
-using Melveto.WCS.Package.My;
-using Melveto.WCS.Types;
 
 namespace Melveto.WCS.Package
 {
@@ -104,7 +102,7 @@ namespace Melveto.WCS.Package
             nvgDeviceDetail.GroupClientHeight = 90;
             if (CurrentDevice is object)
             {
-                txtDeviceDescription.Text = CurrentDevice.GetCustomDescription();
+                txtDeviceDescription.Text = CurrentDevice.GetCustomDescription(0);
                 txtDeviceDescription.Enabled = true;
 
                 if (CurrentDevice.IDMelvetoDevice == Globals.IDMelvetoThermostatDevice)
@@ -144,7 +142,7 @@ namespace Melveto.WCS.Package
                         // This reference is reused by both lookups below. Only the return value
                         // decides what is shown.
                         BIGAddressDB tempAddress = null;
-                        if (!Globals.BigQuery.GetAddressByPropertyAndDeviceID("ThermostatPID_SummerWinter", CurrentDevice.ID, ref tempAddress, true))
+                        if (!Globals.BigQuery.GetAddressByPropertyAndDeviceID("ThermostatPID_SummerWinter", CurrentDevice.ID, out tempAddress, true))
                         {
                             lblNeutralZone.Visible = true;
                             // Both widths shrink together so the A and B boxes stay aligned, even
@@ -158,7 +156,7 @@ namespace Melveto.WCS.Package
                             chkNeutralZoneA.Enabled = Convert.ToInt32(Globals.BigQuery.GetScalarRequestValue("SELECT COUNT(ID) FROM MASTERFUNCTION_OBJECTS WHERE ID_DEVICE=" + CurrentDevice.ID.ToString() + " AND DOUBLE_THERMOSTAT IN (0, 2)")) == 0;
                         }
 
-                        if (!Globals.BigQuery.GetAddressByPropertyAndDeviceID("ThermostatPID_B_SummerWinter", CurrentDevice.ID, ref tempAddress, true))
+                        if (!Globals.BigQuery.GetAddressByPropertyAndDeviceID("ThermostatPID_B_SummerWinter", CurrentDevice.ID, out tempAddress, true))
                         {
                             lblNeutralZone.Visible = true;
                             txtDeviceDescriptionB.Width = 237;
@@ -189,13 +187,13 @@ namespace Melveto.WCS.Package
                     {
                         _anotherFunctionIsRunning = true;
                         BIGAddressDB tempAddress = null;
-                        Globals.BigQuery.GetAddressByInstanceGUIDAndAddress(CurrentDevice.AccessCode, CurrentDevice.InstanceGUID, ref tempAddress);
+                        Globals.BigQuery.GetAddressByInstanceGUIDAndAddress(CurrentDevice.AccessCode, CurrentDevice.InstanceGUID, out tempAddress);
                         // The item text is built as the address, a space, then the name. This has
                         // to match the format of the loaded items, or nothing is selected.
                         cmbDeviceAccessCode.SelectedItem = tempAddress.Address + " " + tempAddress.Name;
                         // The same reference is filled again for the guest-data address, so the
                         // access-code text has to be taken from it before this call.
-                        Globals.BigQuery.GetAddressByInstanceGUIDAndAddress(CurrentDevice.GuestData, CurrentDevice.InstanceGUID, ref tempAddress);
+                        Globals.BigQuery.GetAddressByInstanceGUIDAndAddress(CurrentDevice.GuestData, CurrentDevice.InstanceGUID, out tempAddress);
                         cmbDeviceGuestData.SelectedItem = tempAddress.Address + " " + tempAddress.Name;
                         cmbDeviceAccessCode.Enabled = true;
                         cmbDeviceGuestData.Enabled = true;
@@ -258,7 +256,7 @@ namespace Melveto.WCS.Package
                     BIGAddressDB tempAddress = null;
                     // An empty string skips the lookup entirely. The address text is shown only
                     // when the lookup returns true.
-                    if (CurrentDevice.AccessCode != "" && Globals.BigQuery.GetAddressByInstanceGUIDAndAddress(CurrentDevice.AccessCode, CurrentDevice.InstanceGUID, ref tempAddress))
+                    if (CurrentDevice.AccessCode != "" && Globals.BigQuery.GetAddressByInstanceGUIDAndAddress(CurrentDevice.AccessCode, CurrentDevice.InstanceGUID, out tempAddress))
                     {
                         txtRele1.Text = tempAddress.Address + " " + tempAddress.Name;
                     }
@@ -266,7 +264,7 @@ namespace Melveto.WCS.Package
                     // Relay 2 uses GuestData in the same way relay 1 uses AccessCode. It reuses
                     // the same address reference.
                     txtRele2.Text = "";
-                    if (CurrentDevice.GuestData != "" && Globals.BigQuery.GetAddressByInstanceGUIDAndAddress(CurrentDevice.GuestData, CurrentDevice.InstanceGUID, ref tempAddress))
+                    if (CurrentDevice.GuestData != "" && Globals.BigQuery.GetAddressByInstanceGUIDAndAddress(CurrentDevice.GuestData, CurrentDevice.InstanceGUID, out tempAddress))
                     {
                         txtRele2.Text = tempAddress.Address + " " + tempAddress.Name;
                     }

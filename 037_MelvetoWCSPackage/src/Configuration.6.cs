@@ -248,7 +248,7 @@ namespace Melveto.WCS.Package
 					// the default), 18 for MeetingRoom and 19 for Suite.
 					int index = 2;
 
-					if (_Room.TypeEnvironment == BIG.Static.Enum.EnvironmentType.Room || _Room.TypeEnvironment == BIG.Static.Enum.EnvironmentType.Undefined)
+					if (_Room.TypeEnvironment == BIG.Static.Enum.EnvironmentType.Room || _Room.TypeEnvironment == BIG.Static.Enum.EnvironmentType.Unknown)
 					{
 						index = 2;
 					}
@@ -451,7 +451,7 @@ namespace Melveto.WCS.Package
 				BIG.Database.Classes.BIGEnvironmentDB _EnvironmentById3 = default;
 
 				// A suite cannot be created from an environment that has limited booking hours.
-				if (Globals.BigQuery.GetEnvironmentByID(((BIG.Database.Classes.BIGEnvironmentDB)this.trlAmbienti.FocusedNode.Tag).ID, ref _EnvironmentById3) && _EnvironmentById3.WorkingHourEnabled)
+				if (Globals.BigQuery.GetEnvironmentByID(((BIG.Database.Classes.BIGEnvironmentDB)this.trlAmbienti.FocusedNode.Tag).ID, out _EnvironmentById3) && _EnvironmentById3.WorkingHourEnabled)
 				{
 					System.Windows.Forms.MessageBox.Show(MultiLang.ml.ml_string(10269, "Le suite e gli ambienti contenuti non possono avere orario di prenotazione limitato!"));
 					return;
@@ -466,7 +466,7 @@ namespace Melveto.WCS.Package
 					ib = new InputBox(MultiLang.ml.ml_string(1524, "Nuova Suite"), MultiLang.ml.ml_string(1538, "Inserisci il nome della nuova Suite. Il nome dovrà essere diverso da tutti gli altri. Si ricorda che non potrà più essere modificato!"));
 					ib.ShowDialog();
 					_Suite = null;
-					Globals.BigQuery.GetEnvironmentByDescription(Globals.CurrentFalconGatewayInstanceGuid, ib.Value, ref _Suite);
+					Globals.BigQuery.GetEnvironmentByDescription(Globals.CurrentFalconGatewayInstanceGuid, ib.Value, out _Suite);
 				} while (_Suite != null && ib.Confirmation);
 				if (ib.Confirmation)
 				{
@@ -479,7 +479,7 @@ namespace Melveto.WCS.Package
 					// They are left-padded with zeros to 25 characters, so text order matches
 					// number order. For example, "7" becomes 24 zeros followed by 7 and sorts
 					// before "12".
-					if (Globals.BigQuery.GetEnvironmentsByQuery("SELECT ENVIRONMENT.* FROM ENVIRONMENT INNER JOIN ENVIRONMENT_SUITE ON ENVIRONMENT_SUITE.ROOM_ID=ENVIRONMENT.ID AND ENVIRONMENT_SUITE.SUITE_ID=" + ((BIG.Database.Classes.BIGEnvironmentDB)this.trlAmbienti.FocusedNode.Tag).ID.ToString() + " WHERE INSTANCEGUID='" + Globals.CurrentFalconGatewayInstanceGuid + "' AND TYPE_ENVIRONMENT=" + ((int)BIG.Static.Enum.EnvironmentType.Room).ToString() + " ORDER BY ISNUMERIC(N_ROOM) DESC, LEFT('0000000000000000000000000', 25-LEN(N_ROOM))+N_ROOM;", ref ListToadd))
+					if (Globals.BigQuery.GetEnvironmentsByQuery("SELECT ENVIRONMENT.* FROM ENVIRONMENT INNER JOIN ENVIRONMENT_SUITE ON ENVIRONMENT_SUITE.ROOM_ID=ENVIRONMENT.ID AND ENVIRONMENT_SUITE.SUITE_ID=" + ((BIG.Database.Classes.BIGEnvironmentDB)this.trlAmbienti.FocusedNode.Tag).ID.ToString() + " WHERE INSTANCEGUID='" + Globals.CurrentFalconGatewayInstanceGuid + "' AND TYPE_ENVIRONMENT=" + ((int)BIG.Static.Enum.EnvironmentType.Room).ToString() + " ORDER BY ISNUMERIC(N_ROOM) DESC, LEFT('0000000000000000000000000', 25-LEN(N_ROOM))+N_ROOM;", out ListToadd))
 					{
 						for (int j = 0; j < ListToadd.Count; j++)
 						{
@@ -531,7 +531,7 @@ namespace Melveto.WCS.Package
 							"Si ricorda che non potrà più essere modificato!"));
 					ib.ShowDialog();
 					_Room = null;
-					Globals.BigQuery.GetEnvironmentByDescription(Globals.CurrentFalconGatewayInstanceGuid, ib.Value, ref _Room);
+					Globals.BigQuery.GetEnvironmentByDescription(Globals.CurrentFalconGatewayInstanceGuid, ib.Value, out _Room);
 				} while (_Room != null && ib.Confirmation);
 				if (ib.Confirmation)
 				{

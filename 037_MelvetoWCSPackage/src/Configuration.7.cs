@@ -17,8 +17,6 @@ using System.Drawing.Drawing2D;
 using System.Runtime.ExceptionServices;
 using System.Security;
 using System.Windows.Forms;
-using Melveto.BIGGatewaysClasses;
-using Melveto.WCSDatabase;
 
 namespace Melveto.WCS.Package
 {
@@ -608,7 +606,7 @@ namespace Melveto.WCS.Package
             // count already sees the new DOUBLE_THERMOSTAT value. A zone master takes its own
             // NeutralArea flag; a centralized master counts touch thermostats whose selected side
             // is neutral: 0 checks side A, 1 checks side B, 2 needs both A and B neutral.
-            this.chkMasterFunctionNeutral.Checked = ((masterFunction.Kind == MasterFunctionKind.IsZone && masterFunction.NeutralArea) || (masterFunction.Kind == MasterFunctionKind.IsCentralized && Convert.ToInt32(Globals.BigQuery.GetScalarRequestValue("SELECT COUNT([MASTERFUNCTION_OBJECTS].[ID]) FROM [MASTERFUNCTION_OBJECTS] INNER JOIN [DEVICES] ON [DEVICES].[ID]=[MASTERFUNCTION_OBJECTS].[ID_DEVICE] AND [DEVICES].[ID_MELVETO_DEVICE]=" + Globals.IDMelvetoThermostatTouchDevice.ToString() + " AND (([MASTERFUNCTION_OBJECTS].DOUBLE_THERMOSTAT=0 AND [DEVICES].[ThermostatA_NeutralZone]=1) OR ([MASTERFUNCTION_OBJECTS].DOUBLE_THERMOSTAT=1 AND [DEVICES].[ThermostatB_NeutralZone]=1) OR ([MASTERFUNCTION_OBJECTS].DOUBLE_THERMOSTAT=2 AND [DEVICES].[ThermostatA_NeutralZone]=1 AND [DEVICES].[ThermostatB_NeutralZone]=1)) WHERE [ID_MASTERFUNCTION]=" + masterFunction.ID.ToString()))) > 0);
+            this.chkMasterFunctionNeutral.Checked = ((masterFunction.Kind == MasterFunctionKind.IsZone && masterFunction.NeutralArea) || (masterFunction.Kind == MasterFunctionKind.IsCentralized && Convert.ToInt32(Globals.BigQuery.GetScalarRequestValue("SELECT COUNT([MASTERFUNCTION_OBJECTS].[ID]) FROM [MASTERFUNCTION_OBJECTS] INNER JOIN [DEVICES] ON [DEVICES].[ID]=[MASTERFUNCTION_OBJECTS].[ID_DEVICE] AND [DEVICES].[ID_MELVETO_DEVICE]=" + Globals.IDMelvetoThermostatTouchDevice.ToString() + " AND (([MASTERFUNCTION_OBJECTS].DOUBLE_THERMOSTAT=0 AND [DEVICES].[ThermostatA_NeutralZone]=1) OR ([MASTERFUNCTION_OBJECTS].DOUBLE_THERMOSTAT=1 AND [DEVICES].[ThermostatB_NeutralZone]=1) OR ([MASTERFUNCTION_OBJECTS].DOUBLE_THERMOSTAT=2 AND [DEVICES].[ThermostatA_NeutralZone]=1 AND [DEVICES].[ThermostatB_NeutralZone]=1)) WHERE [ID_MASTERFUNCTION]=" + masterFunction.ID.ToString())) > 0));
             this.chkMasterFunctionNeutral.Visible = this.chkMasterFunctionNeutral.Checked;
             this.lblMasterFunctionNeutral.Visible = this.chkMasterFunctionNeutral.Checked;
             if (this.chkMasterFunctionNeutral.Visible)
@@ -640,7 +638,7 @@ namespace Melveto.WCS.Package
             }), 30);
             // Same neutral rule as the room-tree handler, but for the zone tree: the UPDATE must
             // run before this count so the new selection is included.
-            this.chkMasterZoneNeutral.Checked = ((masterFunction.Kind == MasterFunctionKind.IsZone && masterFunction.NeutralArea) || (masterFunction.Kind == MasterFunctionKind.IsCentralized && Convert.ToInt32(Globals.BigQuery.GetScalarRequestValue("SELECT COUNT([MASTERFUNCTION_OBJECTS].[ID]) FROM [MASTERFUNCTION_OBJECTS] INNER JOIN [DEVICES] ON [DEVICES].[ID]=[MASTERFUNCTION_OBJECTS].[ID_DEVICE] AND [DEVICES].[ID_MELVETO_DEVICE]=" + Globals.IDMelvetoThermostatTouchDevice.ToString() + " AND (([MASTERFUNCTION_OBJECTS].DOUBLE_THERMOSTAT=0 AND [DEVICES].[ThermostatA_NeutralZone]=1) OR ([MASTERFUNCTION_OBJECTS].DOUBLE_THERMOSTAT=1 AND [DEVICES].[ThermostatB_NeutralZone]=1) OR ([MASTERFUNCTION_OBJECTS].DOUBLE_THERMOSTAT=2 AND [DEVICES].[ThermostatA_NeutralZone]=1 AND [DEVICES].[ThermostatB_NeutralZone]=1)) WHERE [ID_MASTERFUNCTION]=" + masterFunction.ID.ToString()))) > 0);
+            this.chkMasterZoneNeutral.Checked = ((masterFunction.Kind == MasterFunctionKind.IsZone && masterFunction.NeutralArea) || (masterFunction.Kind == MasterFunctionKind.IsCentralized && Convert.ToInt32(Globals.BigQuery.GetScalarRequestValue("SELECT COUNT([MASTERFUNCTION_OBJECTS].[ID]) FROM [MASTERFUNCTION_OBJECTS] INNER JOIN [DEVICES] ON [DEVICES].[ID]=[MASTERFUNCTION_OBJECTS].[ID_DEVICE] AND [DEVICES].[ID_MELVETO_DEVICE]=" + Globals.IDMelvetoThermostatTouchDevice.ToString() + " AND (([MASTERFUNCTION_OBJECTS].DOUBLE_THERMOSTAT=0 AND [DEVICES].[ThermostatA_NeutralZone]=1) OR ([MASTERFUNCTION_OBJECTS].DOUBLE_THERMOSTAT=1 AND [DEVICES].[ThermostatB_NeutralZone]=1) OR ([MASTERFUNCTION_OBJECTS].DOUBLE_THERMOSTAT=2 AND [DEVICES].[ThermostatA_NeutralZone]=1 AND [DEVICES].[ThermostatB_NeutralZone]=1)) WHERE [ID_MASTERFUNCTION]=" + masterFunction.ID.ToString())) > 0));
             this.chkMasterZoneNeutral.Visible = this.chkMasterZoneNeutral.Checked;
             this.lblMasterZoneNeutral.Visible = this.chkMasterZoneNeutral.Checked;
         }

@@ -2,17 +2,11 @@ using BIG;
 using BIG.Database.Classes;
 using BIG.Static;
 using BIG.Static.Enum;
-using BigServer3EventSink;
 using DevExpress.Utils;
 using DevExpress.XtraEditors;
 using DevExpress.XtraNavBar;
 using DevExpress.XtraTreeList;
 using DevExpress.XtraTreeList.Nodes;
-using Greatis.FormDesigner.Interop;
-using Knx.Falcon;
-using Knx.Falcon.Sdk;
-using Knx.Falcon.Sdk.Plugin.KnxGroupAddressExport;
-using MRG.Controls.UI;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -21,9 +15,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using System.Xml.Linq;
-using Melveto.WCS.CustomComponents;
-using Melveto.WCS.Package.Helpers;
-using WCSComponents;
+using Melveto.WCSComponents;
 
 
 
@@ -181,7 +173,7 @@ namespace Melveto.WCS.Package
                     BIGEnvironmentDB environment = (BIGEnvironmentDB)trlAmbienti.FocusedNode.Tag;
                     // Types up to GuestRoom are treated as rooms, and any other type as a
                     // denomination.
-                    if (environment.TypeEnvironment <= HomeDesignerEnvironmentTypeUI.GuestRoom)
+                    if (environment.TypeEnvironment <= EnvironmentType.Room)
                     {
                         //è stato selezionato un ambiente
                         txtEnvironmentName.Enabled = false;
@@ -463,11 +455,11 @@ namespace Melveto.WCS.Package
                     // node copies the icon of the focused parent node.
                     if (device.IDMelvetoDevice == Globals.IDAssaAbloyLock && device.PhysicalAddress == "")
                     {
-                        trlDispositivi.FocusedNode.LastNode.StateImageIndex = (int)MelvetoWCS_StateImageListMF.LockEV_Black;
+                        trlDispositivi.FocusedNode.LastNode.StateImageIndex = (int)ImagesManager.DeviceStateImage.AssaAbloyLockPending;
                     }
                     else if (device.IDMelvetoDevice == Globals.IDSaltoLock && device.PhysicalAddress == "")
                     {
-                        trlDispositivi.FocusedNode.LastNode.StateImageIndex = (int)MelvetoWCS_StateImageListMF.LockST_Black;
+                        trlDispositivi.FocusedNode.LastNode.StateImageIndex = (int)ImagesManager.DeviceStateImage.SaltoLockPending;
                     }
                     else
                     {
@@ -611,11 +603,11 @@ namespace Melveto.WCS.Package
                             // every other device inherits the icon of its parent node.
                             if (device.IDMelvetoDevice == Globals.IDAssaAbloyLock && device.PhysicalAddress == "")
                             {
-                                trlDispositivi.FocusedNode.LastNode.StateImageIndex = (int)MelvetoWCS_StateImageListMF.LockEV_Black;
+                                trlDispositivi.FocusedNode.LastNode.StateImageIndex = (int)ImagesManager.DeviceStateImage.AssaAbloyLockPending;
                             }
                             else if (device.IDMelvetoDevice == Globals.IDSaltoLock && device.PhysicalAddress == "")
                             {
-                                trlDispositivi.FocusedNode.LastNode.StateImageIndex = (int)MelvetoWCS_StateImageListMF.LockST_Black;
+                                trlDispositivi.FocusedNode.LastNode.StateImageIndex = (int)ImagesManager.DeviceStateImage.SaltoLockPending;
                             }
                             else
                             {

@@ -10,7 +10,6 @@ using System.Threading.Tasks;
 using DevExpress.XtraScheduler;
 using DevExpress.XtraBars;
 using DevExpress.XtraBars.Ribbon;
-using DevExpress.XtraPrinting;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraTreeList;
@@ -20,7 +19,6 @@ using BIG.Database.Classes;
 using BIG.Database;
 using BIG.Static.Models.BIG;
 using MultiLang;
-using static BIG.Static.Models.BIG.BIGEnum;
 
 namespace Melveto.WCS.Package
 {
@@ -100,7 +98,7 @@ namespace Melveto.WCS.Package
             // Root tree nodes only (no parent) of the first device's instance whose Handle is one
             // of the lock addresses; every device in the list is taken to belong to that same
             // instance, and the list must not be empty.
-            Globals.BigQuery.GetTreeNodesByWhereClause(@" TREENODES.INSTANCEGUID ='" + LockDevices[0].InstanceGUID?.Replace("'", "''") + "' AND [Handle] IN (" + physicalAddressAssaAbloy + ") AND ISNULL(ID_PARENT_TREENODE,-1)=-1", ref configTreeNodeDB);
+            Globals.BigQuery.GetTreeNodesByWhereClause(@" TREENODES.INSTANCEGUID ='" + LockDevices[0].InstanceGUID?.Replace("'", "''") + "' AND [Handle] IN (" + physicalAddressAssaAbloy + ") AND ISNULL(ID_PARENT_TREENODE,-1)=-1", out configTreeNodeDB);
 
             for (int i = 0; i < trlIndirizziOggetti.Nodes.Count; i++)
             {
@@ -114,7 +112,7 @@ namespace Melveto.WCS.Package
                         List<BIGAddressDB> bigAddresses = null;
                         Globals.BigQuery.GetAddressesByWhereClause(
                                 @"ADDRESSES.IsVariable=0 AND ADDRESSES.ID IN (SELECT ID_ADDRESS FROM ADDRESSES_DEVICES WHERE ID_DEVICE=" + LockDevices[j].ID + ")",
-                                ref bigAddresses);
+                                out bigAddresses);
                         Application.DoEvents();
 
                         // A device without an address list gets no node in the tree.
@@ -262,7 +260,7 @@ namespace Melveto.WCS.Package
 
             List<BIGTreeNodeDB> configTreeNodeDB = new List<BIGTreeNodeDB>();
             string physicalAddressSalto = string.Join(",", LockDevices.Select(item => "'" + item.PhysicalAddress?.Replace("'", "''") + "'"));
-            Globals.BigQuery.GetTreeNodesByWhereClause(@" TREENODES.INSTANCEGUID ='" + LockDevices[0].InstanceGUID?.Replace("'", "''") + "' AND [Handle] IN (" + physicalAddressSalto + ") AND ISNULL(ID_PARENT_TREENODE,-1)=-1", ref configTreeNodeDB);
+            Globals.BigQuery.GetTreeNodesByWhereClause(@" TREENODES.INSTANCEGUID ='" + LockDevices[0].InstanceGUID?.Replace("'", "''") + "' AND [Handle] IN (" + physicalAddressSalto + ") AND ISNULL(ID_PARENT_TREENODE,-1)=-1", out configTreeNodeDB);
 
             for (int i = 0; i < trlIndirizziOggetti.Nodes.Count; i++)
             {
@@ -276,7 +274,7 @@ namespace Melveto.WCS.Package
                         List<BIGAddressDB> bigAddresses = null;
                         Globals.BigQuery.GetAddressesByWhereClause(
                                 @"ADDRESSES.IsVariable=0 AND ADDRESSES.ID IN (SELECT ID_ADDRESS FROM ADDRESSES_DEVICES WHERE ID_DEVICE=" + LockDevices[j].ID + ")",
-                                ref bigAddresses);
+                                out bigAddresses);
                         Application.DoEvents();
 
                         if (bigAddresses != null)

@@ -13,25 +13,15 @@ using DevExpress.XtraTreeList;
 using DevExpress.XtraTreeList.Nodes;
 using DevExpress.XtraBars.Ribbon;
 using DevExpress.XtraBars;
-using DevExpress.Utils.About;
 using DevExpress.XtraGrid.Views.Grid;
 using System.ServiceProcess;
 
 using Melveto.Classes;
-using Melveto.Controls;
-using Melveto.WCS.Classes;
 using Melveto.WCS.Package;
-using Melveto.GatewaysProgramming.Falcon.Classes;
 using BIG.Gateways.Classes;
 using BIG.Static.Enum;
 using BIG.Static.Models.BIG;
 using BIG.Database.Classes;
-using BIG.Static.Handler;
-using BIG.Static.InnerOperations;
-using BIG.Static.Enum.Query.ETS;
-using BIG.Static.Enum.Query;
-using BIG.Database.ETS.Models;
-using BIG.Database.Classes.Release;
 
 namespace Melveto.WCS.Package
 {
@@ -264,7 +254,7 @@ namespace Melveto.WCS.Package
             try
             {
                 //Carico il gateway iniziale
-                Globals.BigQuery.GetGatewaysByKind(GatewayKind.FalconGateway, ref gates);
+                Globals.BigQuery.GetGatewaysByKind(GatewayKind.KNX, out gates);
                 //se si clikka su X la configurazione non va avanti            
                 if (gates.Count == 0)
                 {
@@ -272,8 +262,8 @@ namespace Melveto.WCS.Package
                     // With no Falcon gateway present, one is created with fixed settings and the
                     // list is read again. StrError is not checked; if creation fails the list
                     // stays empty and the lock-out check at the end disables editing.
-                    BIG.Gateways.Classes.BIGGatewayServer.CreateNewFinalGateway(true, Globals.BigQuery.ConnectionString, "", 6501, "Falcon Gateway - WCS", GatewayKind.FalconGateway, out StrError);
-                    Globals.BigQuery.GetGatewaysByKind(GatewayKind.FalconGateway, ref gates);
+                    BIG.Gateways.Classes.BIGGatewayServer.CreateNewFinalGateway(true, Globals.BigQuery.ConnectionString, "", 6501, "Falcon Gateway - WCS", GatewayKind.KNX, out StrError);
+                    Globals.BigQuery.GetGatewaysByKind(GatewayKind.KNX, out gates);
                 }
                 // With exactly one gateway it is selected without asking. With several, or none
                 // after a failed creation, the selection dialog is shown.
@@ -303,7 +293,7 @@ namespace Melveto.WCS.Package
                 clientPanel.Visible = false; //nascondo il contenitore della form
                 // The waiting form is shown before the long tree loads; a later exception skips
                 // CloseFormWaiting and leaves it open.
-                Globals.frmMessageWaiting.DisplayFormShow(Melveto.WCS.Classes.ConstantsTranslatable.MessageHeaderLoadingConfiguration, Melveto.WCS.Classes.ConstantsTranslatable.MessagePleaseWait);
+                Globals.frmMessageWaiting.DisplayFormShow(ConstantsTranslatable.MessageHeaderLoadingConfiguration, ConstantsTranslatable.MessagePleaseWait);
                 ConfigurationUtilities.LoadSettingsTreeAreas(trlAree);
                 ConfigurationUtilities.LoadSettingsTreeEnvironments(trlAmbienti);
                 ConfigurationUtilities.LoadSettingsTreeDevices(trlDispositivi);
@@ -311,11 +301,11 @@ namespace Melveto.WCS.Package
 
                 nvgDetails.Enabled = true;
                 //Indirizzi
-                Globals.BigQuery.GetAddressesByWhereClause("ADDRESSES.IsVariable=0", ref addresses);
+                Globals.BigQuery.GetAddressesByWhereClause("ADDRESSES.IsVariable=0", out addresses);
                 // The tree loading order follows the dependencies: devices and addresses first,
                 // then environments, which fill the address and device node maps that
                 // LoadTreeAreas receives next.
-                ConfigurationUtilities.LoadTreeDevices(trlDispositivi, DeviceFamily.None, ref _deviceNodeByIDDevice, false);
+                ConfigurationUtilities.LoadTreeDevices(trlDispositivi, DeviceFamily.All, ref _deviceNodeByIDDevice, false);
                 ConfigurationUtilities.LoadTreeAddressesObject(trlIndirizziOggetti, trlIndirizziOggetti.Nodes.ParentNode, -1, ref addresses, true);
                 ConfigurationUtilities.LoadTreeEnvironment(trlAmbienti, ref _envNodeByIDAddress, ref _envNodeByIDDevice, ref _envNodeByIDMasterFunction, ref _nodeByIDEnvironment);
                 ConfigurationUtilities.LoadTreeAreas(trlAree, ref _areaNodeByIDEnvironment, ref _areaNodeByIDMasterFunction, ref _envNodeByIDAddress, ref _envNodeByIDDevice, ref _nodeByIDArea, true);
@@ -331,7 +321,7 @@ namespace Melveto.WCS.Package
                 nvgDetails.Enabled = true;
 
                 //Carico il pulsante per attivare le funzioni nei virtual device
-                if (Globals.BigQuery.GetCustomInterfacesDBByWhereClause("CUSTOM_INTERFACE.VIRTUAL = 1", ref customIfaces))
+                if (Globals.BigQuery.GetCustomInterfacesDBByWhereClause("CUSTOM_INTERFACE.VIRTUAL = 1", out customIfaces))
                 {
                     if (customIfaces.Count > 0)
                     {
@@ -360,7 +350,7 @@ namespace Melveto.WCS.Package
 
                 MainForm.WCSMainForm.CloseFormWaiting();
                 this.clientPanel.Visible = true;
-                if (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Residential)
+                if (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Office)
                 {
                     // The residential licence hides the first environment kind. This relies on the
                     // combo's item order as set in the designer.
@@ -603,7 +593,7 @@ namespace Melveto.WCS.Package
                         GATEWAYDATAFORMAT NOT LIKE '5.79%' AND 
                         GATEWAY_KIND = {0} 
                     ORDER BY START",
-                    (int)GatewayKind.FalconGateway);
+                    (int)GatewayKind.KNX);
 
                 sqlDtr = comm.ExecuteReader();
                 while (sqlDtr.Read())

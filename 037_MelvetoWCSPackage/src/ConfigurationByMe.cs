@@ -82,7 +82,7 @@ namespace Melveto.WCS.Package
                 // The form is disabled while loading. DoEvents lets the wait form paint before the
                 // grid loads run.
                 this.Enabled = false;
-                Globals.frmMessageWaiting.DisplayFormShow(MLRuntime.MultiLang.ml.ml_string(557, "Caricamento"), ConstantsTranslatable.MessagePleaseWait);
+                Globals.frmMessageWaiting.DisplayFormShow(MultiLang.ml.ml_string(557, "Caricamento"), ConstantsTranslatable.MessagePleaseWait);
                 Application.DoEvents();
                 // Each grid's settings are loaded before its data. Columns and repository editors
                 // must exist before the device list is bound. The DataTable that each settings
@@ -116,9 +116,9 @@ namespace Melveto.WCS.Package
                 // becomes a LIKE pattern on d.DESCRIPTION with single quotes doubled; for example,
                 // Hall 'A' becomes '%Hall ''A''%'.
                 if (searchDescription == "" || searchDescription == null)
-                    Globals.BigQuery.GetDevicesByMeInfo(Globals.IDMelvetoByMeThermostat, ref this._byMeThermostats, DeviceFamily.Thermostat);
+                    Globals.BigQuery.GetDevicesByMeInfo(Globals.IDMelvetoByMeThermostat, out this._byMeThermostats, DeviceFamily.Thermostat);
                 else
-                    Globals.BigQuery.GetDevicesByMeInfoByWhereClause(Globals.IDMelvetoByMeThermostat, "d.DESCRIPTION LIKE '%" + searchDescription.Replace("'", "''") + "%'", ref this._byMeThermostats, DeviceFamily.Thermostat);
+                    Globals.BigQuery.GetDevicesByMeInfoByWhereClause(Globals.IDMelvetoByMeThermostat, "d.DESCRIPTION LIKE '%" + searchDescription.Replace("'", "''") + "%'", out this._byMeThermostats, DeviceFamily.Thermostat);
                 // The order comes from BIGByMeDevice's own comparison.
                 this._byMeThermostats.Sort();
                 // The grid binds straight to the list. The handlers read ids back from the row
@@ -161,7 +161,7 @@ namespace Melveto.WCS.Package
                 // 
                 // grdByMeThermostats_Col_DeviceDescription
                 // 
-                this.grdByMeThermostats_Col_DeviceDescription.Caption = MLRuntime.MultiLang.ml.ml_string(559, "Descrizione");
+                this.grdByMeThermostats_Col_DeviceDescription.Caption = MultiLang.ml.ml_string(559, "Descrizione");
                 this.grdByMeThermostats_Col_DeviceDescription.FieldName = "DeviceDescription";
                 this.grdByMeThermostats_Col_DeviceDescription.Name = "grdByMeThermostats_Col_DeviceDescription";
                 this.grdByMeThermostats_Col_DeviceDescription.Visible = true;
@@ -171,7 +171,7 @@ namespace Melveto.WCS.Package
                 // 
                 // grdByMeThermostats_Col_RoomNumber
                 // 
-                this.grdByMeThermostats_Col_RoomNumber.Caption = MLRuntime.MultiLang.ml.ml_string(10433, "Numero Ambiente");
+                this.grdByMeThermostats_Col_RoomNumber.Caption = MultiLang.ml.ml_string(10433, "Numero Ambiente");
                 this.grdByMeThermostats_Col_RoomNumber.FieldName = "NRoom";
                 this.grdByMeThermostats_Col_RoomNumber.Name = "grdByMeThermostats_Col_RoomNumber";
                 this.grdByMeThermostats_Col_RoomNumber.Visible = true;
@@ -181,7 +181,7 @@ namespace Melveto.WCS.Package
                 // 
                 // grdByMeThermostats_Col_ActualTemperature
                 // 
-                this.grdByMeThermostats_Col_ActualTemperature.Caption = MLRuntime.MultiLang.ml.ml_string(10414, "Temperatura Attuale");
+                this.grdByMeThermostats_Col_ActualTemperature.Caption = MultiLang.ml.ml_string(10414, "Temperatura Attuale");
                 this.grdByMeThermostats_Col_ActualTemperature.FieldName = "ActualTemperature";
                 this.grdByMeThermostats_Col_ActualTemperature.Name = "grdByMeThermostats_Col_ActualTemperature";
                 this.grdByMeThermostats_Col_ActualTemperature.Visible = true;
@@ -194,7 +194,7 @@ namespace Melveto.WCS.Package
                 // 
                 // grdByMeThermostats_Col_ActualSetpoint
                 // 
-                this.grdByMeThermostats_Col_ActualSetpoint.Caption = MLRuntime.MultiLang.ml.ml_string(10426, "Setpoint Attuale");
+                this.grdByMeThermostats_Col_ActualSetpoint.Caption = MultiLang.ml.ml_string(10426, "Setpoint Attuale");
                 this.grdByMeThermostats_Col_ActualSetpoint.FieldName = "ActualSetpoint";
                 this.grdByMeThermostats_Col_ActualSetpoint.Name = "grdByMeThermostats_Col_ActualSetpoint";
                 this.grdByMeThermostats_Col_ActualSetpoint.Visible = true;
@@ -205,7 +205,7 @@ namespace Melveto.WCS.Package
                 // 
                 // grdByMeThermostats_Col_ActualSetpointState
                 // 
-                this.grdByMeThermostats_Col_ActualSetpointState.Caption = MLRuntime.MultiLang.ml.ml_string(10415, "Info Setpoint Attuale");
+                this.grdByMeThermostats_Col_ActualSetpointState.Caption = MultiLang.ml.ml_string(10415, "Info Setpoint Attuale");
                 this.grdByMeThermostats_Col_ActualSetpointState.FieldName = "ActualSetpointState";
                 this.grdByMeThermostats_Col_ActualSetpointState.Name = "grdByMeThermostats_Col_ActualSetpointState";
                 this.grdByMeThermostats_Col_ActualSetpointState.Visible = true;
@@ -216,7 +216,7 @@ namespace Melveto.WCS.Package
                 // 
                 // grdByMeThermostats_Col_Mode
                 // 
-                this.grdByMeThermostats_Col_Mode.Caption = MLRuntime.MultiLang.ml.ml_string(1330, "Modalità");
+                this.grdByMeThermostats_Col_Mode.Caption = MultiLang.ml.ml_string(1330, "Modalità");
                 this.grdByMeThermostats_Col_Mode.FieldName = "Mode";
                 this.grdByMeThermostats_Col_Mode.Name = "grdByMeThermostats_Col_Mode";
                 this.grdByMeThermostats_Col_Mode.Visible = true;
@@ -227,7 +227,7 @@ namespace Melveto.WCS.Package
                 // 
                 // grdByMeThermostats_Col_ModeState
                 // 
-                this.grdByMeThermostats_Col_ModeState.Caption = MLRuntime.MultiLang.ml.ml_string(10416, "Info Modalità");
+                this.grdByMeThermostats_Col_ModeState.Caption = MultiLang.ml.ml_string(10416, "Info Modalità");
                 this.grdByMeThermostats_Col_ModeState.FieldName = "ModeState";
                 this.grdByMeThermostats_Col_ModeState.Name = "grdByMeThermostats_Col_ModeState";
                 this.grdByMeThermostats_Col_ModeState.Visible = true;
@@ -238,7 +238,7 @@ namespace Melveto.WCS.Package
                 // 
                 // grdByMeThermostats_Col_FanAutoManual
                 // 
-                this.grdByMeThermostats_Col_FanAutoManual.Caption = MLRuntime.MultiLang.ml.ml_string(10417, "Fan Manual Enable");
+                this.grdByMeThermostats_Col_FanAutoManual.Caption = MultiLang.ml.ml_string(10417, "Fan Manual Enable");
                 this.grdByMeThermostats_Col_FanAutoManual.FieldName = "FanManualAuto";
                 this.grdByMeThermostats_Col_FanAutoManual.Name = "grdByMeThermostats_Col_FanAutoManual";
                 this.grdByMeThermostats_Col_FanAutoManual.Visible = true;
@@ -249,7 +249,7 @@ namespace Melveto.WCS.Package
                 // 
                 // grdByMeThermostats_Col_FanAutoManualState
                 // 
-                this.grdByMeThermostats_Col_FanAutoManualState.Caption = MLRuntime.MultiLang.ml.ml_string(10418, "Info Fan Manual Enable");
+                this.grdByMeThermostats_Col_FanAutoManualState.Caption = MultiLang.ml.ml_string(10418, "Info Fan Manual Enable");
                 this.grdByMeThermostats_Col_FanAutoManualState.FieldName = "FanManualAutoState";
                 this.grdByMeThermostats_Col_FanAutoManualState.Name = "grdByMeThermostats_Col_FanAutoManualState";
                 this.grdByMeThermostats_Col_FanAutoManualState.Visible = true;
@@ -260,7 +260,7 @@ namespace Melveto.WCS.Package
                 // 
                 // grdByMeThermostats_Col_FanSpeed
                 // 
-                this.grdByMeThermostats_Col_FanSpeed.Caption = MLRuntime.MultiLang.ml.ml_string(10419, "Fan Speed");
+                this.grdByMeThermostats_Col_FanSpeed.Caption = MultiLang.ml.ml_string(10419, "Fan Speed");
                 this.grdByMeThermostats_Col_FanSpeed.FieldName = "FanSpeed";
                 this.grdByMeThermostats_Col_FanSpeed.Name = "grdByMeThermostats_Col_FanSpeed";
                 this.grdByMeThermostats_Col_FanSpeed.Visible = true;
@@ -271,7 +271,7 @@ namespace Melveto.WCS.Package
                 // 
                 // grdByMeThermostats_Col_FanSpeedState
                 // 
-                this.grdByMeThermostats_Col_FanSpeedState.Caption = MLRuntime.MultiLang.ml.ml_string(10420, "Info Fan Speed");
+                this.grdByMeThermostats_Col_FanSpeedState.Caption = MultiLang.ml.ml_string(10420, "Info Fan Speed");
                 this.grdByMeThermostats_Col_FanSpeedState.FieldName = "FanSpeedState";
                 this.grdByMeThermostats_Col_FanSpeedState.Name = "grdByMeThermostats_Col_FanSpeedState";
                 this.grdByMeThermostats_Col_FanSpeedState.Visible = true;
@@ -282,7 +282,7 @@ namespace Melveto.WCS.Package
                 // 
                 // grdByMeThermostats_Col_Season
                 // 
-                this.grdByMeThermostats_Col_Season.Caption = MLRuntime.MultiLang.ml.ml_string(10377, "Modalità Stagionale");
+                this.grdByMeThermostats_Col_Season.Caption = MultiLang.ml.ml_string(10377, "Modalità Stagionale");
                 this.grdByMeThermostats_Col_Season.FieldName = "SeasonMode";
                 this.grdByMeThermostats_Col_Season.Name = "grdByMeThermostats_Col_Season";
                 this.grdByMeThermostats_Col_Season.Visible = true;
@@ -293,7 +293,7 @@ namespace Melveto.WCS.Package
                 // 
                 // grdByMeThermostats_Col_SeasonState
                 // 
-                this.grdByMeThermostats_Col_SeasonState.Caption = MLRuntime.MultiLang.ml.ml_string(10421, "Info Modalità Stagionale");
+                this.grdByMeThermostats_Col_SeasonState.Caption = MultiLang.ml.ml_string(10421, "Info Modalità Stagionale");
                 this.grdByMeThermostats_Col_SeasonState.FieldName = "SeasonModeState";
                 this.grdByMeThermostats_Col_SeasonState.Name = "grdByMeThermostats_Col_SeasonState";
                 this.grdByMeThermostats_Col_SeasonState.Visible = true;
@@ -304,7 +304,7 @@ namespace Melveto.WCS.Package
                 // 
                 // grdByMeThermostats_Col_MidSeason
                 // 
-                this.grdByMeThermostats_Col_MidSeason.Caption = MLRuntime.MultiLang.ml.ml_string(10422, "Mezza Stagione");
+                this.grdByMeThermostats_Col_MidSeason.Caption = MultiLang.ml.ml_string(10422, "Mezza Stagione");
                 this.grdByMeThermostats_Col_MidSeason.FieldName = "MidSeason";
                 this.grdByMeThermostats_Col_MidSeason.Name = "grdByMeThermostats_Col_MidSeason";
                 this.grdByMeThermostats_Col_MidSeason.Visible = true;
@@ -315,7 +315,7 @@ namespace Melveto.WCS.Package
                 // 
                 // grdByMeThermostats_Col_MidSeasonState
                 // 
-                this.grdByMeThermostats_Col_MidSeasonState.Caption = MLRuntime.MultiLang.ml.ml_string(10423, "Info Mezza Stagione");
+                this.grdByMeThermostats_Col_MidSeasonState.Caption = MultiLang.ml.ml_string(10423, "Info Mezza Stagione");
                 this.grdByMeThermostats_Col_MidSeasonState.FieldName = "MidSeasonState";
                 this.grdByMeThermostats_Col_MidSeasonState.Name = "grdByMeThermostats_Col_MidSeasonState";
                 this.grdByMeThermostats_Col_MidSeasonState.Visible = true;
@@ -326,7 +326,7 @@ namespace Melveto.WCS.Package
                 // 
                 // grdByMeThermostats_Col_FancoilHandling
                 // 
-                this.grdByMeThermostats_Col_FancoilHandling.Caption = MLRuntime.MultiLang.ml.ml_string(10499, "Gestione Fan coil");
+                this.grdByMeThermostats_Col_FancoilHandling.Caption = MultiLang.ml.ml_string(10499, "Gestione Fan coil");
                 this.grdByMeThermostats_Col_FancoilHandling.FieldName = "Proportional3Speed";
                 this.grdByMeThermostats_Col_FancoilHandling.Name = "grdByMeThermostats_Col_FancoilHandling";
                 this.grdByMeThermostats_Col_FancoilHandling.Visible = true;
@@ -337,7 +337,7 @@ namespace Melveto.WCS.Package
                 // 
                 // grdByMeThermostats_Col_NeutralZone
                 // 
-                this.grdByMeThermostats_Col_NeutralZone.Caption = MLRuntime.MultiLang.ml.ml_string(1501, "Zona neutra");
+                this.grdByMeThermostats_Col_NeutralZone.Caption = MultiLang.ml.ml_string(1501, "Zona neutra");
                 this.grdByMeThermostats_Col_NeutralZone.FieldName = "NeutralZone";
                 this.grdByMeThermostats_Col_NeutralZone.Name = "grdByMeThermostats_Col_NeutralZone";
                 this.grdByMeThermostats_Col_NeutralZone.Visible = true;
@@ -350,7 +350,7 @@ namespace Melveto.WCS.Package
                 // 
                 // grdByMeThermostats_Col_CommandOn
                 // 
-                this.grdByMeThermostats_Col_CommandOn.Caption = MLRuntime.MultiLang.ml.ml_string(10531, "Associazione comando ON su widget semplificato");
+                this.grdByMeThermostats_Col_CommandOn.Caption = MultiLang.ml.ml_string(10531, "Associazione comando ON su widget semplificato");
                 this.grdByMeThermostats_Col_CommandOn.FieldName = "CommandOn";
                 this.grdByMeThermostats_Col_CommandOn.Name = "grdByMeThermostats_Col_CommandOn";
                 this.grdByMeThermostats_Col_CommandOn.Visible = true;
@@ -369,7 +369,7 @@ namespace Melveto.WCS.Package
                 // 
                 // grdByMeThermostats_Col_CommandOff
                 // 
-                this.grdByMeThermostats_Col_CommandOff.Caption = MLRuntime.MultiLang.ml.ml_string(10532, "Associazione comando OFF su widget semplificato");
+                this.grdByMeThermostats_Col_CommandOff.Caption = MultiLang.ml.ml_string(10532, "Associazione comando OFF su widget semplificato");
                 this.grdByMeThermostats_Col_CommandOff.FieldName = "CommandOff";
                 this.grdByMeThermostats_Col_CommandOff.Name = "grdByMeThermostats_Col_CommandOff";
                 this.grdByMeThermostats_Col_CommandOff.Visible = true;
@@ -463,8 +463,8 @@ namespace Melveto.WCS.Package
                 List<WCSComboItem<int>> lst = new List<WCSComboItem<int>>();
                 // The values 0 and 1 are cast to ThermostatProportional3Speed when saved. Their
                 // order must match that enum.
-                lst.Add(new WCSComboItem<int>(0, MLRuntime.MultiLang.ml.ml_string(10470, "3 velocità")));
-                lst.Add(new WCSComboItem<int>(1, MLRuntime.MultiLang.ml.ml_string(10500, "Proporzionale")));
+                lst.Add(new WCSComboItem<int>(0, MultiLang.ml.ml_string(10470, "3 velocità")));
+                lst.Add(new WCSComboItem<int>(1, MultiLang.ml.ml_string(10500, "Proporzionale")));
 
                 this.grdByMeThermostats_cmbFancoilHandling.ShowFooter = false;
                 this.grdByMeThermostats_cmbFancoilHandling.ShowHeader = false;
@@ -543,7 +543,7 @@ namespace Melveto.WCS.Package
                         // The device id cell must hold an int for this cast.
                         int idDevice = (int)grdByMeThermostatView.GetRowCellValue(rowHandle, this.grdByMeThermostats_Col_IDDevice);
                         BIGDeviceDB byMeDevice = null;
-                        if (Globals.BigQuery.GetDeviceByID(idDevice, ref byMeDevice))
+                        if (Globals.BigQuery.GetDeviceByID(idDevice, out byMeDevice))
                         {
                             SomethingIsChanged = true;
                             // The new check state is cast straight to bool and saved per device
@@ -611,7 +611,7 @@ namespace Melveto.WCS.Package
                     {
                         int idDevice = (int)grdByMeThermostatView.GetRowCellValue(rowHandle, this.grdByMeThermostats_Col_IDDevice);
                         BIGDeviceDB byMeDevice = null;
-                        if (Globals.BigQuery.GetDeviceByID(idDevice, ref byMeDevice))
+                        if (Globals.BigQuery.GetDeviceByID(idDevice, out byMeDevice))
                         {
                             SomethingIsChanged = true;
                             byMeDevice.Proportional3Speed = (ThermostatProportional3Speed)selectedValue;
@@ -659,7 +659,7 @@ namespace Melveto.WCS.Package
                         idDevice = (int)grdByMeThermostatView.GetRowCellValue(rowHandle, this.grdByMeThermostats_Col_IDDevice);
                         // Update the command one
                         BIGDeviceDB byMeDevice = null;
-                        if (Globals.BigQuery.GetDeviceByID(idDevice, ref byMeDevice))
+                        if (Globals.BigQuery.GetDeviceByID(idDevice, out byMeDevice))
                         {
                             // On codes are the combo index plus 1. Comfort (index 0) saves "1",
                             // Standby (1) saves "2" and Economy (2) saves "3". The device keeps
@@ -673,12 +673,12 @@ namespace Melveto.WCS.Package
                             this.grdByMeThermostatView.SetRowCellValue(rowHandle, this.grdByMeThermostats_Col_CommandOn, ((ComboBoxEdit)sender).EditValue);
                         }
                         // Update the simplified widget associated thermostats
-                        List<WCSThermostatStateBox> lstThStatBox = null;
+                        List<global::BIG.Database.WCS.DBClasses.WCSThermostatStateBox> lstThStatBox = null;
                         // State boxes are read for the row's IdEnvironment and then matched on
                         // device id. Only boxes listed under that environment are updated.
-                        if (Globals.BigQuery.WCSGetThermostatStateBoxesByIDEnvironment((int)this.grdByMeThermostatView.GetRowCellValue(rowHandle, this.grdByMeThermostats_Col_IDEnvironment), false, ref lstThStatBox))
+                        if (Globals.BigQuery.WCSGetThermostatStateBoxesByIDEnvironment((int)this.grdByMeThermostatView.GetRowCellValue(rowHandle, this.grdByMeThermostats_Col_IDEnvironment), false, out lstThStatBox))
                         {
-                            foreach (WCSThermostatStateBox tsb in lstThStatBox)
+                            foreach (global::BIG.Database.WCS.DBClasses.WCSThermostatStateBox tsb in lstThStatBox)
                             {
                                 if (tsb.IDDevice == idDevice)
                                 {
@@ -729,7 +729,7 @@ namespace Melveto.WCS.Package
                         idDevice = (int)grdByMeThermostatView.GetRowCellValue(rowHandle, this.grdByMeThermostats_Col_IDDevice);
                         // Update the command two
                         BIGDeviceDB byMeDevice = null;
-                        if (Globals.BigQuery.GetDeviceByID(idDevice, ref byMeDevice))
+                        if (Globals.BigQuery.GetDeviceByID(idDevice, out byMeDevice))
                         {
                             // Off codes are the combo index plus 2, one more than the on offset.
                             // Standby (index 0) saves "2", Economy (1) saves "3" and
@@ -742,10 +742,10 @@ namespace Melveto.WCS.Package
                             this.grdByMeThermostatView.SetRowCellValue(rowHandle, this.grdByMeThermostats_Col_CommandOff, ((ComboBoxEdit)sender).EditValue);
                         }
                         // Update the simplified widget associated thermostats
-                        List<WCSThermostatStateBox> lstThStatBox = null;
-                        if (Globals.BigQuery.WCSGetThermostatStateBoxesByIDEnvironment((int)this.grdByMeThermostatView.GetRowCellValue(rowHandle, this.grdByMeThermostats_Col_IDEnvironment), false, ref lstThStatBox))
+                        List<global::BIG.Database.WCS.DBClasses.WCSThermostatStateBox> lstThStatBox = null;
+                        if (Globals.BigQuery.WCSGetThermostatStateBoxesByIDEnvironment((int)this.grdByMeThermostatView.GetRowCellValue(rowHandle, this.grdByMeThermostats_Col_IDEnvironment), false, out lstThStatBox))
                         {
-                            foreach (WCSThermostatStateBox tsb in lstThStatBox)
+                            foreach (global::BIG.Database.WCS.DBClasses.WCSThermostatStateBox tsb in lstThStatBox)
                             {
                                 if (tsb.IDDevice == idDevice)
                                 {
@@ -792,7 +792,7 @@ namespace Melveto.WCS.Package
                         {
                             int idDevice = (int)grdByMeThermostatView.GetRowCellValue(rowHandle, this.grdByMeThermostats_Col_IDDevice);
                             BIGDeviceDB byMeDevice = null;
-                            if (Globals.BigQuery.GetDeviceByID(idDevice, ref byMeDevice))
+                            if (Globals.BigQuery.GetDeviceByID(idDevice, out byMeDevice))
                             {
                                 WCSDeviceManager.EditByMeDeviceDescription(byMeDevice, e.Value.ToString());
                                 // The focused row already holds the typed text through its editor.
@@ -825,9 +825,9 @@ namespace Melveto.WCS.Package
                 // An empty or null search loads every dimmer. Otherwise single quotes are doubled
                 // inside the LIKE pattern.
                 if (searchDescription == "" || searchDescription == null)
-                    Globals.BigQuery.GetDevicesByMeInfo(Globals.IDMelvetoByMeDimmer, ref this._byMeDimmer, DeviceFamily.Dimmer);
+                    Globals.BigQuery.GetDevicesByMeInfo(Globals.IDMelvetoByMeDimmer, out this._byMeDimmer, DeviceFamily.Dimmer);
                 else
-                    Globals.BigQuery.GetDevicesByMeInfoByWhereClause(Globals.IDMelvetoByMeDimmer, "d.DESCRIPTION LIKE '%" + searchDescription.Replace("'", "''") + "%'", ref this._byMeDimmer, DeviceFamily.Dimmer);
+                    Globals.BigQuery.GetDevicesByMeInfoByWhereClause(Globals.IDMelvetoByMeDimmer, "d.DESCRIPTION LIKE '%" + searchDescription.Replace("'", "''") + "%'", out this._byMeDimmer, DeviceFamily.Dimmer);
                 this._byMeDimmer.Sort();
                 grdByMeDimmersControl.DataSource = this._byMeDimmer;
             }
@@ -860,7 +860,7 @@ namespace Melveto.WCS.Package
                 // 
                 // grdByMeDimmers_Col_DeviceDescription
                 // 
-                this.grdByMeDimmers_Col_DeviceDescription.Caption = MLRuntime.MultiLang.ml.ml_string(559, "Descrizione");
+                this.grdByMeDimmers_Col_DeviceDescription.Caption = MultiLang.ml.ml_string(559, "Descrizione");
                 this.grdByMeDimmers_Col_DeviceDescription.FieldName = "DeviceDescription";
                 this.grdByMeDimmers_Col_DeviceDescription.Name = "grdByMeDimmers_Col_DeviceDescription";
                 this.grdByMeDimmers_Col_DeviceDescription.Visible = true;
@@ -870,7 +870,7 @@ namespace Melveto.WCS.Package
                 // 
                 // grdByMeDimmers_Col_RoomNumber
                 // 
-                this.grdByMeDimmers_Col_RoomNumber.Caption = MLRuntime.MultiLang.ml.ml_string(10433, "Numero Ambiente");
+                this.grdByMeDimmers_Col_RoomNumber.Caption = MultiLang.ml.ml_string(10433, "Numero Ambiente");
                 this.grdByMeDimmers_Col_RoomNumber.FieldName = "NRoom";
                 this.grdByMeDimmers_Col_RoomNumber.Name = "grdByMeDimmers_Col_RoomNumber";
                 this.grdByMeDimmers_Col_RoomNumber.Visible = true;
@@ -880,7 +880,7 @@ namespace Melveto.WCS.Package
                 // 
                 // grdByMeDimmers_Col_OnOff
                 // 
-                this.grdByMeDimmers_Col_OnOff.Caption = MLRuntime.MultiLang.ml.ml_string(10427, "Comando On/Off");
+                this.grdByMeDimmers_Col_OnOff.Caption = MultiLang.ml.ml_string(10427, "Comando On/Off");
                 this.grdByMeDimmers_Col_OnOff.FieldName = "OnOffSwitch";
                 this.grdByMeDimmers_Col_OnOff.Name = "grdByMeDimmers_Col_OnOff";
                 this.grdByMeDimmers_Col_OnOff.Visible = true;
@@ -891,7 +891,7 @@ namespace Melveto.WCS.Package
                 // 
                 // grdByMeDimmers_Col_OnOffState
                 // 
-                this.grdByMeDimmers_Col_OnOffState.Caption = MLRuntime.MultiLang.ml.ml_string(10428, "Info On/Off");
+                this.grdByMeDimmers_Col_OnOffState.Caption = MultiLang.ml.ml_string(10428, "Info On/Off");
                 this.grdByMeDimmers_Col_OnOffState.FieldName = "OnOffState";
                 this.grdByMeDimmers_Col_OnOffState.Name = "grdByMeDimmers_Col_OnOffState";
                 this.grdByMeDimmers_Col_OnOffState.Visible = true;
@@ -902,7 +902,7 @@ namespace Melveto.WCS.Package
                 // 
                 // grdByMeDimmers_Col_Value
                 // 
-                this.grdByMeDimmers_Col_Value.Caption = MLRuntime.MultiLang.ml.ml_string(10430, "Imposta Valore Percentuale");
+                this.grdByMeDimmers_Col_Value.Caption = MultiLang.ml.ml_string(10430, "Imposta Valore Percentuale");
                 this.grdByMeDimmers_Col_Value.FieldName = "AbsoluteValue";
                 this.grdByMeDimmers_Col_Value.Name = "grdByMeDimmers_Col_Value";
                 this.grdByMeDimmers_Col_Value.Visible = true;
@@ -913,7 +913,7 @@ namespace Melveto.WCS.Package
                 // 
                 // grdByMeDimmers_Col_ValueState
                 // 
-                this.grdByMeDimmers_Col_ValueState.Caption = MLRuntime.MultiLang.ml.ml_string(10429, "Info Valore Percentuale");
+                this.grdByMeDimmers_Col_ValueState.Caption = MultiLang.ml.ml_string(10429, "Info Valore Percentuale");
                 this.grdByMeDimmers_Col_ValueState.FieldName = "AbsoluteValueState";
                 this.grdByMeDimmers_Col_ValueState.Name = "grdByMeDimmers_Col_ValueState";
                 this.grdByMeDimmers_Col_ValueState.Visible = true;
@@ -983,7 +983,7 @@ namespace Melveto.WCS.Package
                         {
                             int idDevice = (int)grdByMeDimmersView.GetRowCellValue(rowHandle, this.grdByMeDimmers_Col_IDDevice);
                             BIGDeviceDB byMeDevice = null;
-                            if (Globals.BigQuery.GetDeviceByID(idDevice, ref byMeDevice))
+                            if (Globals.BigQuery.GetDeviceByID(idDevice, out byMeDevice))
                             {
                                 WCSDeviceManager.EditByMeDeviceDescription(byMeDevice, e.Value.ToString());
                                 if (rowHandle != this.grdByMeDimmersView.FocusedRowHandle)
@@ -1013,9 +1013,9 @@ namespace Melveto.WCS.Package
                 // An empty or null search loads every blind actuator. Otherwise single quotes are
                 // doubled inside the LIKE pattern.
                 if (searchDescription == "" || searchDescription == null)
-                    Globals.BigQuery.GetDevicesByMeInfo(Globals.IDMelvetoByMeBlindShutterActuator, ref this._byMeBlindShutterActuator, DeviceFamily.BlindShutterActuator);
+                    Globals.BigQuery.GetDevicesByMeInfo(Globals.IDMelvetoByMeBlindShutterActuator, out this._byMeBlindShutterActuator, DeviceFamily.BlindShutterActuator);
                 else
-                    Globals.BigQuery.GetDevicesByMeInfoByWhereClause(Globals.IDMelvetoByMeBlindShutterActuator, "d.DESCRIPTION LIKE '%" + searchDescription.Replace("'", "''") + "%'", ref this._byMeBlindShutterActuator, DeviceFamily.BlindShutterActuator);
+                    Globals.BigQuery.GetDevicesByMeInfoByWhereClause(Globals.IDMelvetoByMeBlindShutterActuator, "d.DESCRIPTION LIKE '%" + searchDescription.Replace("'", "''") + "%'", out this._byMeBlindShutterActuator, DeviceFamily.BlindShutterActuator);
                 this._byMeBlindShutterActuator.Sort();
                 grdByMeBlindShutterActuatorsControl.DataSource = this._byMeBlindShutterActuator;
             }
@@ -1048,7 +1048,7 @@ namespace Melveto.WCS.Package
                 // 
                 // grdByMeBlindShutterActuators_Col_DeviceDescription
                 // 
-                this.grdByMeBlindShutterActuators_Col_DeviceDescription.Caption = MLRuntime.MultiLang.ml.ml_string(559, "Descrizione");
+                this.grdByMeBlindShutterActuators_Col_DeviceDescription.Caption = MultiLang.ml.ml_string(559, "Descrizione");
                 this.grdByMeBlindShutterActuators_Col_DeviceDescription.FieldName = "DeviceDescription";
                 this.grdByMeBlindShutterActuators_Col_DeviceDescription.Name = "grdByMeBlindShutterActuators_Col_DeviceDescription";
                 this.grdByMeBlindShutterActuators_Col_DeviceDescription.Visible = true;
@@ -1058,7 +1058,7 @@ namespace Melveto.WCS.Package
                 // 
                 // grdByMeBlindShutterActuators_Col_RoomNumber
                 // 
-                this.grdByMeBlindShutterActuators_Col_RoomNumber.Caption = MLRuntime.MultiLang.ml.ml_string(10433, "Numero Ambiente");
+                this.grdByMeBlindShutterActuators_Col_RoomNumber.Caption = MultiLang.ml.ml_string(10433, "Numero Ambiente");
                 this.grdByMeBlindShutterActuators_Col_RoomNumber.FieldName = "NRoom";
                 this.grdByMeBlindShutterActuators_Col_RoomNumber.Name = "grdByMeBlindShutterActuators_Col_RoomNumber";
                 this.grdByMeBlindShutterActuators_Col_RoomNumber.Visible = true;
@@ -1068,7 +1068,7 @@ namespace Melveto.WCS.Package
                 // 
                 // grdByMeBlindShutterActuators_Col_StopStepUpDown
                 // 
-                this.grdByMeBlindShutterActuators_Col_StopStepUpDown.Caption = MLRuntime.MultiLang.ml.ml_string(10431, "Comando Stop");
+                this.grdByMeBlindShutterActuators_Col_StopStepUpDown.Caption = MultiLang.ml.ml_string(10431, "Comando Stop");
                 this.grdByMeBlindShutterActuators_Col_StopStepUpDown.FieldName = "SlatAdjustStop";
                 this.grdByMeBlindShutterActuators_Col_StopStepUpDown.Name = "grdByMeBlindShutterActuators_Col_StopStepUpDown";
                 this.grdByMeBlindShutterActuators_Col_StopStepUpDown.Visible = true;
@@ -1079,7 +1079,7 @@ namespace Melveto.WCS.Package
                 // 
                 // grdByMeBlindShutterActuators_Col_MoveUpDown
                 // 
-                this.grdByMeBlindShutterActuators_Col_MoveUpDown.Caption = MLRuntime.MultiLang.ml.ml_string(10434, "Comando Su/Giù");
+                this.grdByMeBlindShutterActuators_Col_MoveUpDown.Caption = MultiLang.ml.ml_string(10434, "Comando Su/Giù");
                 this.grdByMeBlindShutterActuators_Col_MoveUpDown.FieldName = "MoveUpDown";
                 this.grdByMeBlindShutterActuators_Col_MoveUpDown.Name = "grdByMeBlindShutterActuators_Col_MoveUpDown";
                 this.grdByMeBlindShutterActuators_Col_MoveUpDown.Visible = true;
@@ -1090,7 +1090,7 @@ namespace Melveto.WCS.Package
                 // 
                 // grdByMeBlindShutterActuators_Col_AbsPosBlindsPercentage
                 // 
-                this.grdByMeBlindShutterActuators_Col_AbsPosBlindsPercentage.Caption = MLRuntime.MultiLang.ml.ml_string(10435, "Imposta Posizione Percentuale");
+                this.grdByMeBlindShutterActuators_Col_AbsPosBlindsPercentage.Caption = MultiLang.ml.ml_string(10435, "Imposta Posizione Percentuale");
                 this.grdByMeBlindShutterActuators_Col_AbsPosBlindsPercentage.FieldName = "MoveToPositionHeight";
                 this.grdByMeBlindShutterActuators_Col_AbsPosBlindsPercentage.Name = "grdByMeBlindShutterActuators_Col_AbsPosBlindsPercentage";
                 this.grdByMeBlindShutterActuators_Col_AbsPosBlindsPercentage.Visible = true;
@@ -1101,7 +1101,7 @@ namespace Melveto.WCS.Package
                 // 
                 // grdByMeBlindShutterActuators_Col_AbsPosBlindsPercentageState
                 // 
-                this.grdByMeBlindShutterActuators_Col_AbsPosBlindsPercentageState.Caption = MLRuntime.MultiLang.ml.ml_string(10436, "Info Posizione Percentuale");
+                this.grdByMeBlindShutterActuators_Col_AbsPosBlindsPercentageState.Caption = MultiLang.ml.ml_string(10436, "Info Posizione Percentuale");
                 this.grdByMeBlindShutterActuators_Col_AbsPosBlindsPercentageState.FieldName = "StatusHeight";
                 this.grdByMeBlindShutterActuators_Col_AbsPosBlindsPercentageState.Name = "grdByMeBlindShutterActuators_Col_AbsPosBlindsPercentageState";
                 this.grdByMeBlindShutterActuators_Col_AbsPosBlindsPercentageState.Visible = true;
@@ -1112,7 +1112,7 @@ namespace Melveto.WCS.Package
                 // 
                 // grdByMeBlindShutterActuators_Col_AbsPosSlatPercentage
                 // 
-                this.grdByMeBlindShutterActuators_Col_AbsPosSlatPercentage.Caption = MLRuntime.MultiLang.ml.ml_string(10437, "Imposta Lamelle Percentuale");
+                this.grdByMeBlindShutterActuators_Col_AbsPosSlatPercentage.Caption = MultiLang.ml.ml_string(10437, "Imposta Lamelle Percentuale");
                 this.grdByMeBlindShutterActuators_Col_AbsPosSlatPercentage.FieldName = "MoveSlats";
                 this.grdByMeBlindShutterActuators_Col_AbsPosSlatPercentage.Name = "grdByMeBlindShutterActuators_Col_AbsPosSlatPercentage";
                 this.grdByMeBlindShutterActuators_Col_AbsPosSlatPercentage.Visible = true;
@@ -1123,7 +1123,7 @@ namespace Melveto.WCS.Package
                 // 
                 // grdByMeBlindShutterActuators_Col_AbsPosSlatPercentageState
                 // 
-                this.grdByMeBlindShutterActuators_Col_AbsPosSlatPercentageState.Caption = MLRuntime.MultiLang.ml.ml_string(10438, "Info Lamelle Percentuale");
+                this.grdByMeBlindShutterActuators_Col_AbsPosSlatPercentageState.Caption = MultiLang.ml.ml_string(10438, "Info Lamelle Percentuale");
                 this.grdByMeBlindShutterActuators_Col_AbsPosSlatPercentageState.FieldName = "StatusSlat";
                 this.grdByMeBlindShutterActuators_Col_AbsPosSlatPercentageState.Name = "grdByMeBlindShutterActuators_Col_AbsPosSlatPercentageState";
                 this.grdByMeBlindShutterActuators_Col_AbsPosSlatPercentageState.Visible = true;
@@ -1134,7 +1134,7 @@ namespace Melveto.WCS.Package
                 // 
                 // grdByMeBlindShutterActuators_Col_UseSlats
                 // 
-                this.grdByMeBlindShutterActuators_Col_UseSlats.Caption = MLRuntime.MultiLang.ml.ml_string(10448, "Abilita regolaz. lamelle");
+                this.grdByMeBlindShutterActuators_Col_UseSlats.Caption = MultiLang.ml.ml_string(10448, "Abilita regolaz. lamelle");
                 this.grdByMeBlindShutterActuators_Col_UseSlats.FieldName = "UseSlat";
                 this.grdByMeBlindShutterActuators_Col_UseSlats.Name = "grdByMeBlindShutterActuators_Col_UseSlats";
                 this.grdByMeBlindShutterActuators_Col_UseSlats.Visible = true;
@@ -1219,7 +1219,7 @@ namespace Melveto.WCS.Package
                         {
                             int idDevice = (int)grdByMeBlindShutterActuatorsView.GetRowCellValue(rowHandle, this.grdByMeBlindShutterActuators_Col_IDDevice);
                             BIGDeviceDB byMeDevice = null;
-                            if (Globals.BigQuery.GetDeviceByID(idDevice, ref byMeDevice))
+                            if (Globals.BigQuery.GetDeviceByID(idDevice, out byMeDevice))
                             {
                                 // Convert.ToBoolean turns a null new value into false.
                                 byMeDevice.UseSlat = Convert.ToBoolean(e.NewValue);
@@ -1256,7 +1256,7 @@ namespace Melveto.WCS.Package
                         {
                             int idDevice = (int)grdByMeBlindShutterActuatorsView.GetRowCellValue(rowHandle, this.grdByMeBlindShutterActuators_Col_IDDevice);
                             BIGDeviceDB byMeDevice = null;
-                            if (Globals.BigQuery.GetDeviceByID(idDevice, ref byMeDevice))
+                            if (Globals.BigQuery.GetDeviceByID(idDevice, out byMeDevice))
                             {
                                 WCSDeviceManager.EditByMeDeviceDescription(byMeDevice, e.Value.ToString());
                                 if (rowHandle != this.grdByMeBlindShutterActuatorsView.FocusedRowHandle)
@@ -1600,7 +1600,7 @@ namespace Melveto.WCS.Package
                     idDevice = (int)this.grdByMeThermostatView.GetFocusedRowCellValue(this.grdByMeThermostats_Col_IDDevice);
                     // The device list is read again from the database before the focused device is
                     // looked up. Find returns the first device with that Id, or null.
-                    Globals.BigQuery.GetDevicesByMeInfo(Globals.IDMelvetoByMeThermostat, ref this._byMeThermostats, DeviceFamily.Thermostat);
+                    Globals.BigQuery.GetDevicesByMeInfo(Globals.IDMelvetoByMeThermostat, out this._byMeThermostats, DeviceFamily.Thermostat);
                     selectedDeviceFamily = DeviceFamily.Thermostat;
                     selectedByMeDevice = this._byMeThermostats.Find(d => d.Id == idDevice);
                 }
@@ -1609,7 +1609,7 @@ namespace Melveto.WCS.Package
                     if (this.grdByMeDimmersView.FocusedRowHandle == Int32.MinValue)
                         return;
                     idDevice = (int)this.grdByMeDimmersView.GetFocusedRowCellValue(this.grdByMeDimmers_Col_IDDevice);
-                    Globals.BigQuery.GetDevicesByMeInfo(Globals.IDMelvetoByMeDimmer, ref this._byMeDimmer, DeviceFamily.Dimmer);
+                    Globals.BigQuery.GetDevicesByMeInfo(Globals.IDMelvetoByMeDimmer, out this._byMeDimmer, DeviceFamily.Dimmer);
                     selectedDeviceFamily = DeviceFamily.Dimmer;
                     selectedByMeDevice = this._byMeDimmer.Find(d => d.Id == idDevice);
                 }
@@ -1618,7 +1618,7 @@ namespace Melveto.WCS.Package
                     if (this.grdByMeBlindShutterActuatorsView.FocusedRowHandle == Int32.MinValue)
                         return;
                     idDevice = (int)this.grdByMeBlindShutterActuatorsView.GetFocusedRowCellValue(this.grdByMeBlindShutterActuators_Col_IDDevice);
-                    Globals.BigQuery.GetDevicesByMeInfo(Globals.IDMelvetoByMeBlindShutterActuator, ref this._byMeBlindShutterActuator, DeviceFamily.BlindShutterActuator);
+                    Globals.BigQuery.GetDevicesByMeInfo(Globals.IDMelvetoByMeBlindShutterActuator, out this._byMeBlindShutterActuator, DeviceFamily.BlindShutterActuator);
                     selectedDeviceFamily = DeviceFamily.BlindShutterActuator;
                     selectedByMeDevice = this._byMeBlindShutterActuator.Find(d => d.Id == idDevice);
                 }
@@ -1658,7 +1658,7 @@ namespace Melveto.WCS.Package
                 SomethingIsChanged = true;
                 // The wait form shows during deletion and is closed at 1953. DoEvents lets it
                 // paint first.
-                Globals.frmMessageWaiting.DisplayFormShow(MLRuntime.MultiLang.ml.ml_string(557, "Caricamento"), ConstantsTranslatable.MessagePleaseWait);
+                Globals.frmMessageWaiting.DisplayFormShow(MultiLang.ml.ml_string(557, "Caricamento"), ConstantsTranslatable.MessagePleaseWait);
                 Application.DoEvents();
                 GridView currentView = null;
                 GridColumn colIDDevice = null;
@@ -1700,24 +1700,24 @@ namespace Melveto.WCS.Package
         {
             // This runs on every language change and resets the captions of the form, buttons,
             // grids and tabs.
-            this.Text = MLRuntime.MultiLang.ml.ml_string(10390, "Definizione dispositivi By-me");
+            this.Text = MultiLang.ml.ml_string(10390, "Definizione dispositivi By-me");
 
-            this.btnDelete.Text = MLRuntime.MultiLang.ml.ml_string(57, "Elimina");
-            this.btnDuplicate.Text = MLRuntime.MultiLang.ml.ml_string(10391, "Duplica");
-            this.btnEsc.Text = MLRuntime.MultiLang.ml.ml_string(37, "Esci");
-            this.btnNew.Text = MLRuntime.MultiLang.ml.ml_string(58, "Nuovo");
-            this.btnSearch.Text = MLRuntime.MultiLang.ml.ml_string(10449, "Cerca");
+            this.btnDelete.Text = MultiLang.ml.ml_string(57, "Elimina");
+            this.btnDuplicate.Text = MultiLang.ml.ml_string(10391, "Duplica");
+            this.btnEsc.Text = MultiLang.ml.ml_string(37, "Esci");
+            this.btnNew.Text = MultiLang.ml.ml_string(58, "Nuovo");
+            this.btnSearch.Text = MultiLang.ml.ml_string(10449, "Cerca");
 
-            this.grdByMeBlindShutterActuatorsControl.EmbeddedNavigator.TextStringFormat = MLRuntime.MultiLang.ml.ml_string(10161, "Record {0} of {1}");
-            this.grdByMeBlindShutterActuatorsView.GroupFormat = MLRuntime.MultiLang.ml.ml_string(10162, "{0}: [#image]{1} {2}");
-            this.grdByMeDimmersControl.EmbeddedNavigator.TextStringFormat = MLRuntime.MultiLang.ml.ml_string(10161, "Record {0} of {1}");
-            this.grdByMeDimmersView.GroupFormat = MLRuntime.MultiLang.ml.ml_string(10162, "{0}: [#image]{1} {2}");
-            this.grdByMeThermostatsControl.EmbeddedNavigator.TextStringFormat = MLRuntime.MultiLang.ml.ml_string(10161, "Record {0} of {1}");
-            this.grdByMeThermostatView.GroupFormat = MLRuntime.MultiLang.ml.ml_string(10162, "{0}: [#image]{1} {2}");
+            this.grdByMeBlindShutterActuatorsControl.EmbeddedNavigator.TextStringFormat = MultiLang.ml.ml_string(10161, "Record {0} of {1}");
+            this.grdByMeBlindShutterActuatorsView.GroupFormat = MultiLang.ml.ml_string(10162, "{0}: [#image]{1} {2}");
+            this.grdByMeDimmersControl.EmbeddedNavigator.TextStringFormat = MultiLang.ml.ml_string(10161, "Record {0} of {1}");
+            this.grdByMeDimmersView.GroupFormat = MultiLang.ml.ml_string(10162, "{0}: [#image]{1} {2}");
+            this.grdByMeThermostatsControl.EmbeddedNavigator.TextStringFormat = MultiLang.ml.ml_string(10161, "Record {0} of {1}");
+            this.grdByMeThermostatView.GroupFormat = MultiLang.ml.ml_string(10162, "{0}: [#image]{1} {2}");
 
-            this.tabBlindShutterActuator.Text = MLRuntime.MultiLang.ml.ml_string(10573, "Attuatori tapparelle");
-            this.tabDimmer.Text = MLRuntime.MultiLang.ml.ml_string(1394, "Dimmer");
-            this.tabThermostats.Text = MLRuntime.MultiLang.ml.ml_string(215, "Termostati");
+            this.tabBlindShutterActuator.Text = MultiLang.ml.ml_string(10573, "Attuatori tapparelle");
+            this.tabDimmer.Text = MultiLang.ml.ml_string(1394, "Dimmer");
+            this.tabThermostats.Text = MultiLang.ml.ml_string(215, "Termostati");
         }
 
         public void ConfigurationByMe_Disposed(object sender, System.EventArgs e)
@@ -1798,7 +1798,7 @@ namespace Melveto.WCS.Package
                             {
                                 BIGEnvironmentDeviceDB ByMeDeviceEnvLink = null;
                                 Globals.BigQuery.GetEnvironmentDeviceByEnvironmentIDAndDeviceID(
-                                    idEnvironment, idDevice, ref ByMeDeviceEnvLink);
+                                    idEnvironment, idDevice, out ByMeDeviceEnvLink);
                                 if (ByMeDeviceEnvLink != null)
                                     ByMeDeviceEnvLink.Delete(Globals.CurrentUserLogged.Username);
                             }
@@ -1880,7 +1880,7 @@ namespace Melveto.WCS.Package
                             // address picked in the dialog. If it is not found, selectedAddress
                             // becomes null and this row is skipped below. The derived text still
                             // seeds the next row, so later rows keep advancing along the chain.
-                            if (Globals.BigQuery.GetAddressByInstanceGUIDAndAddress(selectedAddresss, Globals.SelectedAddress.InstanceGUID, ref tmpSelectedAddress))
+                            if (Globals.BigQuery.GetAddressByInstanceGUIDAndAddress(selectedAddresss, Globals.SelectedAddress.InstanceGUID, out tmpSelectedAddress))
                                 selectedAddress = tmpSelectedAddress;
                             else
                                 selectedAddress = null;

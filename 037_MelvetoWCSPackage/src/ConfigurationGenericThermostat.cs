@@ -11,20 +11,12 @@ using DevExpress.XtraBars.Ribbon;
 using DevExpress.XtraGrid.Columns;
 using MLRuntime;
 using BIG;
-using Html;
-using Knx.Falcon;
-using GreatisSoft.FormDesigner;
-using GreatisSoft.FormDesigner.Controls;
 using BIG.Static.Enum;
-using BIG.WCS.Program.WCSComponents;
 using BIG.Database;
 using BIG.Database.Classes;
 using BIG.Database.WCS.DBClasses;
 using BIG.Database.WCS;
-using BIG.WCS.Program;
 using BIG.Database.WCS.GridElements;
-using static BIG.WCS.Program.WCSComponents.EditorManager;
-using static BIG.WCS.Program.WCSComponents.DevExpressGridManager;
 using DevExpress.XtraGrid.Views.Grid;
 using System.ServiceProcess;
 
@@ -296,7 +288,7 @@ namespace Melveto.WCS.Package
                 // The grid is bound to this same list instance, so it is cleared and refilled in
                 // place instead of being replaced.
                 _listThermostats.Clear();
-                Globals.BigQuery.WCSGetThermostatGridElements(ref _listThermostats, DeviceFamily.Thermal);
+                Globals.BigQuery.WCSGetThermostatGridElements(out _listThermostats, DeviceFamily.Thermostat);
                 grdThermostatsControl.DataSource = _listThermostats;
             }
             catch(Exception ex)
@@ -315,7 +307,7 @@ namespace Melveto.WCS.Package
                 DevExpress.XtraEditors.Repository.RepositoryItemCheckedComboBoxEdit chkCboMaster = (DevExpress.XtraEditors.Repository.RepositoryItemCheckedComboBoxEdit)grdThermostats_Col_AssociatedMasters.ColumnEdit;
                 // Only master functions whose IDVIMARDEVICE matches the thermostat device ID are
                 // offered as masters.
-                Globals.BigQuery.GetMasterFunctionsByWhereClause(string.Format("MASTER_FUNCTIONS.IDVIMARDEVICE = {0}", Globals.IDMelvetoThermostatDevice), ref _listThermostatsMasters);
+                Globals.BigQuery.GetMasterFunctionsByWhereClause(string.Format("MASTER_FUNCTIONS.IDVIMARDEVICE = {0}", Globals.IDMelvetoThermostatDevice), out _listThermostatsMasters);
                 chkCboMaster.DataSource = _listThermostatsMasters;
             }
             catch (Exception ex)
@@ -344,7 +336,7 @@ namespace Melveto.WCS.Package
                 {
                     int IDDevice = Convert.ToInt32(grdThermostatsView.GetRowCellValue(RowHandle, grdThermostats_Col_IDDevice));
                     List<BIGMasterFunctionObjectDB> listMasterObjects = null;
-                    if (Globals.BigQuery.GetMasterFunctionObjectsByIDDevice(IDDevice, ref listMasterObjects))
+                    if (Globals.BigQuery.GetMasterFunctionObjectsByIDDevice(IDDevice, out listMasterObjects))
                     {
                         associatedMasterIDs = listMasterObjects.Select(master => master.IDMasterFunction).ToList();
                     }
@@ -476,7 +468,7 @@ namespace Melveto.WCS.Package
                         // each master cell costs a query.
                         int IDDevice = (int)grdThermostatsView.GetRowCellValue(RowHandle, grdThermostats_Col_IDDevice);
                         BIGDeviceDB objectDevice = null;
-                        if (Globals.BigQuery.GetDeviceByID(IDDevice, ref objectDevice))
+                        if (Globals.BigQuery.GetDeviceByID(IDDevice, out objectDevice))
                         {
                             if (objectDevice.IDMelvetoDevice == Globals.IDMelvetoByMeThermostat)
                             {
@@ -563,7 +555,7 @@ namespace Melveto.WCS.Package
                     {
                         int IDDevice = (int)grdThermostatsView.GetRowCellValue(RowHandle, grdThermostats_Col_IDDevice);
                         BIGDeviceDB objectDevice = null;
-                        if (Globals.BigQuery.GetDeviceByID(IDDevice, ref objectDevice))
+                        if (Globals.BigQuery.GetDeviceByID(IDDevice, out objectDevice))
                         {
                             objectDevice.MasterManaged = (bool)e.NewValue;
                             objectDevice.SaveChanges(Globals.CurrentUserLogged.Username);
@@ -601,7 +593,7 @@ namespace Melveto.WCS.Package
                     {
                         int IDDevice = Convert.ToInt32(grdThermostatsView.GetRowCellValue(RowHandle, grdThermostats_Col_IDDevice));
                         BIGDeviceDB objectDevice = null;
-                        if (Globals.BigQuery.GetDeviceByID(IDDevice, ref objectDevice))
+                        if (Globals.BigQuery.GetDeviceByID(IDDevice, out objectDevice))
                         {
                             int defaultMasterID = Convert.ToInt32(grdThermostatsView.GetRowCellValue(RowHandle, grdThermostats_Col_DefaultMaster));
                             // The half this row edits. It picks which existing links to keep,
@@ -615,7 +607,7 @@ namespace Melveto.WCS.Package
                             // logged, and the guard is reset in the catch block.
                             List<int> newAssociatedMastersIDs = newAssociatedMastersString.Split(new char[] { ',', ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(el => int.Parse(el)).ToList();
                             List<BIGMasterFunctionObjectDB> listObjetMasters = null;
-                            if (Globals.BigQuery.GetMasterFunctionObjectsByIDDevice(IDDevice, ref listObjetMasters))
+                            if (Globals.BigQuery.GetMasterFunctionObjectsByIDDevice(IDDevice, out listObjetMasters))
                             {
                                 foreach (BIGMasterFunctionObjectDB masterObject in listObjetMasters)
                                 {
@@ -662,7 +654,7 @@ namespace Melveto.WCS.Package
                             // end up unlinked.
                             foreach (BIGMasterFunctionDB newMaster in new List<BIGMasterFunctionDB>(_listThermostatsMasters.Where(tm => newAssociatedMastersIDs.Any(amID => amID == tm.ID))))
                             {
-                                if (Globals.EnableCopyObjectToMasterFunction(newMaster, objectDevice))
+                                if (Globals.EnableCopyObjectToMasterFunction(newMaster, objectDevice, -1))
                                 {
                                     new BIGMasterFunctionObjectDB(ref Globals.BigLogger, Globals.BigQuery.ConnectionString, Globals.TraceActive)
                                     {
@@ -716,14 +708,14 @@ namespace Melveto.WCS.Package
                     {
                         int IDDevice = (int)grdThermostatsView.GetRowCellValue(RowHandle, grdThermostats_Col_IDDevice);
                         BIGDeviceDB objectDevice = null;
-                        if (Globals.BigQuery.GetDeviceByID(IDDevice, ref objectDevice))
+                        if (Globals.BigQuery.GetDeviceByID(IDDevice, out objectDevice))
                         {
                             List<int> associatedMasterIDs = new List<int>();
                             // The new default is checked against the device's links, whichever
                             // half owns them.
                             int valueDefaultMasterID = (int)e.NewValue;
                             List<BIGMasterFunctionObjectDB> listObjetMasters = null;
-                            if (Globals.BigQuery.GetMasterFunctionObjectsByIDDevice(IDDevice, ref listObjetMasters))
+                            if (Globals.BigQuery.GetMasterFunctionObjectsByIDDevice(IDDevice, out listObjetMasters))
                             {
                                 associatedMasterIDs = listObjetMasters.Select(master => master.IDMasterFunction).ToList();
                             }
@@ -761,7 +753,7 @@ namespace Melveto.WCS.Package
                     {
                         int IDDevice = (int)grdThermostatsView.GetRowCellValue(RowHandle, grdThermostats_Col_IDDevice);
                         BIGDeviceDB objectDevice = null;
-                        if (Globals.BigQuery.GetDeviceByID(IDDevice, ref objectDevice))
+                        if (Globals.BigQuery.GetDeviceByID(IDDevice, out objectDevice))
                         {
                             // Stored on the device, so both halves of a double thermostat get the
                             // same flag.
@@ -793,7 +785,7 @@ namespace Melveto.WCS.Package
                     {
                         int IDDevice = (int)grdThermostatsView.GetRowCellValue(RowHandle, grdThermostats_Col_IDDevice);
                         BIGDeviceDB objectDevice = null;
-                        if (Globals.BigQuery.GetDeviceByID(IDDevice, ref objectDevice))
+                        if (Globals.BigQuery.GetDeviceByID(IDDevice, out objectDevice))
                         {
                             objectDevice.CheckoutRestoreMasterMode = (bool)e.NewValue;
                             objectDevice.SaveChanges(Globals.CurrentUserLogged.Username);
@@ -820,7 +812,7 @@ namespace Melveto.WCS.Package
             int[] RowHands;
             int selectedIndex, IDDevice, IDStatebox;
             BIGDeviceDB objectDevice = null;
-            WCSThermostatStateBox objectStatebox = null;
+            global::BIG.Database.WCS.DBClasses.WCSThermostatStateBox objectStatebox = null;
             try
             {
                 if (!_updatingCombo)
@@ -837,12 +829,12 @@ namespace Melveto.WCS.Package
                         // Each row has its own statebox, so the statebox value is set per row
                         // while the device record is shared.
                         IDStatebox = (int)grdThermostatsView.GetRowCellValue(rowhandle, grdThermostats_Col_IDStatebox);
-                        if (Globals.BigQuery.GetDeviceByID(IDDevice, ref objectDevice))
+                        if (Globals.BigQuery.GetDeviceByID(IDDevice, out objectDevice))
                         {
                             objectDevice.Command1 = selectedIndex.ToString();
                             objectDevice.SaveChanges(Globals.CurrentUserLogged.Username);
                         }
-                        if (Globals.BigQuery.WCSGetThermostatStateBoxByID(IDStatebox, ref objectStatebox))
+                        if (Globals.BigQuery.WCSGetThermostatStateBoxByID(IDStatebox, out objectStatebox))
                         {
                             objectStatebox.OnCommand = selectedIndex;
                             objectStatebox.SaveChanges(Globals.CurrentUserLogged.Username);
@@ -869,7 +861,7 @@ namespace Melveto.WCS.Package
             int[] RowHands;
             int selectedIndex, IDDevice, IDStatebox;
             BIGDeviceDB objectDevice = null;
-            WCSThermostatStateBox objectStatebox = null;
+            global::BIG.Database.WCS.DBClasses.WCSThermostatStateBox objectStatebox = null;
             try
             {
                 if (!_updatingCombo)
@@ -884,13 +876,13 @@ namespace Melveto.WCS.Package
                     {
                         IDDevice = (int)grdThermostatsView.GetRowCellValue(rowhandle, grdThermostats_Col_IDDevice);
                         IDStatebox = (int)grdThermostatsView.GetRowCellValue(rowhandle, grdThermostats_Col_IDStatebox);
-                        if (Globals.BigQuery.GetDeviceByID(IDDevice, ref objectDevice))
+                        if (Globals.BigQuery.GetDeviceByID(IDDevice, out objectDevice))
                         {
                             // Command2 holds the Off value, and Command1 holds the On value.
                             objectDevice.Command2 = selectedIndex.ToString();
                             objectDevice.SaveChanges(Globals.CurrentUserLogged.Username);
                         }
-                        if (Globals.BigQuery.WCSGetThermostatStateBoxByID(IDStatebox, ref objectStatebox))
+                        if (Globals.BigQuery.WCSGetThermostatStateBoxByID(IDStatebox, out objectStatebox))
                         {
                             objectStatebox.OffCommand = selectedIndex;
                             objectStatebox.SaveChanges(Globals.CurrentUserLogged.Username);

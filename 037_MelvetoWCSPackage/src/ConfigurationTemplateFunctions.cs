@@ -1,16 +1,12 @@
+using BIG.Database.Classes.Web;
 namespace Melveto.WCS.Package;
 
 #region Usings
 
-using WCSStaticZones;
 using BIG.Static;
 using BIG.Static.Enum;
-using BIG.Classes.StaticWCS;
 using BIG.Database.Classes;
-using BIG.Gateways.KNX;
 using BIG.Static.Gateways;
-using HardHelper;
-using LicKeyUtils;
 using System;
 using System.Drawing;
 using System.Linq;
@@ -25,13 +21,7 @@ using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Base;
-using DevExpress.XtraGrid.Blending;
 using DevExpress.XtraGrid.Views.Layout;
-using DevExpress.XtraPrinting;
-using mCommon;
-using DevExpress.XtraBars.Docking;
-using DevExpress.Data.Filtering;
-using DevExpress.XtraSplashScreen;
 using DevExpress.XtraTab;
 using DevExpress.Data;
 using DevExpress.XtraTreeList;
@@ -133,7 +123,7 @@ public partial class ConfigurationTemplateFunctions : DevExpress.XtraBars.Ribbon
     {
         try
         {
-            Globals.BigQuery.GetCustomInterfacesDBByWhereClause("Virtual = 1", ref _listTemplates);
+            Globals.BigQuery.GetCustomInterfacesDBByWhereClause("Virtual = 1", out _listTemplates);
             BIGCustomInterfaceDB noFilter = new BIGCustomInterfaceDB();
             noFilter.ID = -1;
             noFilter.TemplateDescription = MultiLang.ml.ml_string(1166, "Tutti");
@@ -226,11 +216,11 @@ public partial class ConfigurationTemplateFunctions : DevExpress.XtraBars.Ribbon
         try
         {
             _addressFunctionRelations.Clear();
-            Globals.BigQuery.WCSGetStateboxFunctionsByWidgetKind(MelvetoWCS_WidgetKind.Address, ref widgetFunctions);
-            Globals.BigQuery.WCSGetTemplateStateboxFunctionsDictionaryByTemplateAndWidgetKind(MelvetoWCS_WidgetKind.Address, ref _templateFunctions);
+            Globals.BigQuery.WCSGetStateboxFunctionsByWidgetKind(MelvetoWCS_WidgetKind.Address, out widgetFunctions);
+            Globals.BigQuery.WCSGetTemplateStateboxFunctionsDictionaryByTemplateAndWidgetKind(MelvetoWCS_WidgetKind.Address, out _templateFunctions);
             // The query receives the selected template, so this grid is narrowed at the source as
             // well as by ActiveFilterString. -1 stands for all templates.
-            Globals.BigQuery.WCSGetAddressFunctionRelationsOnCustomInterface(_selectedTemplate, ref _addressFunctionRelations);
+            Globals.BigQuery.WCSGetAddressFunctionRelationsOnCustomInterface(_selectedTemplate, out _addressFunctionRelations);
 
             grdAddressesView.Columns.Clear();
             // Funzioni indirizzo
@@ -470,9 +460,9 @@ public partial class ConfigurationTemplateFunctions : DevExpress.XtraBars.Ribbon
         { 
             _listThermostats.Clear();
             // Load all thermostats
-            Globals.BigQuery.GetWCSDetailedDeviceStateBoxesByWhereClause("", ref _listThermostats, DeviceFamily.Thermostat);
+            Globals.BigQuery.GetWCSDetailedDeviceStateBoxesByWhereClause("", out _listThermostats, DeviceFamily.Thermostat);
             // Load all template functions
-            Globals.BigQuery.WCSGetTemplateStateboxFunctionsDictionaryByTemplateAndWidgetKind(MelvetoWCS_WidgetKind.Thermostat, ref _thermostatsTemplateFunctions);
+            Globals.BigQuery.WCSGetTemplateStateboxFunctionsDictionaryByTemplateAndWidgetKind(MelvetoWCS_WidgetKind.Thermostat, out _thermostatsTemplateFunctions);
             // Set datasource
             grdThermostatsControl.DataSource = _listThermostats;
         }
@@ -568,7 +558,7 @@ public partial class ConfigurationTemplateFunctions : DevExpress.XtraBars.Ribbon
             List<BIGAddressFunctionDB> compatibleFunctions = null;
             if (idTemplate == -1)
             {
-                if (!Globals.BigQuery.WCSGetStateboxFunctionsByWidgetKind(MelvetoWCS_WidgetKind.Thermostat, ref compatibleFunctions))
+                if (!Globals.BigQuery.WCSGetStateboxFunctionsByWidgetKind(MelvetoWCS_WidgetKind.Thermostat, out compatibleFunctions))
                 {
                     compatibleFunctions = new List<BIGAddressFunctionDB>();
                 }
@@ -705,9 +695,9 @@ public partial class ConfigurationTemplateFunctions : DevExpress.XtraBars.Ribbon
             // Load all dimmers
             _listDimmers.Clear();
             // State boxes of DeviceFamily.Dali fill the dimmer tab.
-            Globals.BigQuery.GetWCSDetailedDeviceStateBoxesByWhereClause("", ref _listDimmers, DeviceFamily.Dali);
+            Globals.BigQuery.GetWCSDetailedDeviceStateBoxesByWhereClause("", out _listDimmers, DeviceFamily.DALIGateway);
             // Load all template functions
-            Globals.BigQuery.WCSGetTemplateStateboxFunctionsDictionaryByTemplateAndWidgetKind(MelvetoWCS_WidgetKind.Dimmer, ref _dimmersTemplateFunctions);
+            Globals.BigQuery.WCSGetTemplateStateboxFunctionsDictionaryByTemplateAndWidgetKind(MelvetoWCS_WidgetKind.Dimmer, out _dimmersTemplateFunctions);
             // Set datasource
             grdDimmersControl.DataSource = _listDimmers;
         }
@@ -792,7 +782,7 @@ public partial class ConfigurationTemplateFunctions : DevExpress.XtraBars.Ribbon
             List<BIGAddressFunctionDB> compatibleFunctions = null;
             if (idTemplate == -1)
             {
-                if (!Globals.BigQuery.WCSGetStateboxFunctionsByWidgetKind(MelvetoWCS_WidgetKind.Dimmer, ref compatibleFunctions))
+                if (!Globals.BigQuery.WCSGetStateboxFunctionsByWidgetKind(MelvetoWCS_WidgetKind.Dimmer, out compatibleFunctions))
                 {
                     compatibleFunctions = new List<BIGAddressFunctionDB>();
                 }
@@ -928,9 +918,9 @@ public partial class ConfigurationTemplateFunctions : DevExpress.XtraBars.Ribbon
         {
             // Load all blindShutterActuators
             _listBlindShutterActuators.Clear();
-            Globals.BigQuery.GetWCSDetailedDeviceStateBoxesByWhereClause("", ref _listBlindShutterActuators, DeviceFamily.BlindShutterActuator);
+            Globals.BigQuery.GetWCSDetailedDeviceStateBoxesByWhereClause("", out _listBlindShutterActuators, DeviceFamily.BlindShutterActuator);
             // Load all template functions
-            Globals.BigQuery.WCSGetTemplateStateboxFunctionsDictionaryByTemplateAndWidgetKind(MelvetoWCS_WidgetKind.BlindShutterActuator, ref _blindShutterActuatorsTemplateFunctions);
+            Globals.BigQuery.WCSGetTemplateStateboxFunctionsDictionaryByTemplateAndWidgetKind(MelvetoWCS_WidgetKind.BlindShutterActuator, out _blindShutterActuatorsTemplateFunctions);
             // Set datasource
             grdBlindShutterActuatorsControl.DataSource = _listBlindShutterActuators;
         }
@@ -1076,7 +1066,7 @@ public partial class ConfigurationTemplateFunctions : DevExpress.XtraBars.Ribbon
             List<BIGAddressFunctionDB> compatibleFunctions = null;
             if (idTemplate == -1)
             {
-                if (!Globals.BigQuery.WCSGetStateboxFunctionsByWidgetKind(MelvetoWCS_WidgetKind.BlindShutterActuator, ref compatibleFunctions))
+                if (!Globals.BigQuery.WCSGetStateboxFunctionsByWidgetKind(MelvetoWCS_WidgetKind.BlindShutterActuator, out compatibleFunctions))
                 {
                     compatibleFunctions = new List<BIGAddressFunctionDB>();
                 }
@@ -1497,7 +1487,7 @@ public partial class ConfigurationTemplateFunctions : DevExpress.XtraBars.Ribbon
                                 // order, and the first one that knows it wins. Its instance GUID
                                 // is stored with the function. If none resolves the address,
                                 // nothing is saved and the grid cell keeps its old value.
-                                DTAddresses rowAddress = Globals.BigQuery.Address2Address(Globals.CurrentFalconGatewayInstanceGuid, newAddr, "it");
+                                BIGCustomInterfaceAddress rowAddress = Globals.BigQuery.Address2Address(Globals.CurrentFalconGatewayInstanceGuid, newAddr, "it");
                                 if (rowAddress != null)
                                 {
                                     WCSStateBoxManager.SetAddressForFunction(selectedFunction.Contains("_Command"), idCI, functionID, newAddr, Globals.CurrentFalconGatewayInstanceGuid);

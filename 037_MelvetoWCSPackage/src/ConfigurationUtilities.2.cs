@@ -46,16 +46,16 @@ namespace Melveto.WCS.Package
                         (Globals.CISA_AccessControlInterfaceActive && KnownDevice.ManufacturerSystem == ManufacturerSystem.CISA) ||
                         (Globals.AssaAbloy_AccessControlInterfaceActive && KnownDevice.ManufacturerSystem == ManufacturerSystem.AssaAbloy) ||
                         (Globals.Salto_AccessControlInterfaceActive && KnownDevice.ManufacturerSystem == ManufacturerSystem.Salto) ||
-                        (!IgnoreByMeDevices && KnownDevice.ManufacturerSystem == ManufacturerSystem.ByMe))
+                        (!IgnoreByMeDevices && KnownDevice.ManufacturerSystem == ManufacturerSystem.Melveto_ByMe))
                     {
                         // DeviceFamily.None means every family. User-defined types pass this
                         // filter only when no family is requested.
-                        if ((DeviceFamily == DeviceFamily.None || DeviceFamily == KnownDevice.DeviceFamily) &&
+                        if ((DeviceFamily == DeviceFamily.All || DeviceFamily == KnownDevice.DeviceFamily) &&
                             (WCSDeviceManager.DeviceIsAccessControl(KnownDevice.ID, true) ||
                             WCSDeviceManager.DeviceIsThermostat(KnownDevice.ID, true) ||
                             WCSDeviceManager.DeviceIsDimmer(KnownDevice.ID, true) ||
                             WCSDeviceManager.DeviceIsBSA(KnownDevice.ID, true) ||
-                            (KnownDevice.UserDefined && DeviceFamily == DeviceFamily.None)
+                            (KnownDevice.UserDefined && DeviceFamily == DeviceFamily.All)
                             ))
                         {
                             bool skipDevice = false;
@@ -227,7 +227,7 @@ namespace Melveto.WCS.Package
                                 TreeDispositivi.Nodes.LastNode.StateImageIndex = (int)ImagesManager.DeviceStateImage.SaltoLock;
                                 DeviceImageIndex = (int)ImagesManager.DeviceStateImage.SaltoLock;
                             }
-                            else if (KnownDevice.UserDefined && DeviceFamily == DeviceFamily.None)
+                            else if (KnownDevice.UserDefined && DeviceFamily == DeviceFamily.All)
                             {
                                 if (KnownDevice.DeviceFamily == BIG.Static.Enum.DeviceFamily.Ambiental)
                                 {
@@ -293,7 +293,7 @@ namespace Melveto.WCS.Package
                                     ParentNode = TreeDispositivi.Nodes.LastNode;
                                 }
                                 //riempio con lista dispositivi
-                                if (ParentNode != null && Globals.BigQuery.GetDevicesByWhereClause($"ID_MELVETO_DEVICE = {KnownDevice.ID} AND DEVICES.INSTANCEGUID IN ('{Globals.CurrentFalconGatewayInstanceGuid}', '{Globals.CurrentAssaAbloyVingCardGatewayInstanceGuid}', '{Globals.CurrentSaltoGatewayInstanceGuid}')", ref ListaDispositivi))
+                                if (ParentNode != null && Globals.BigQuery.GetDevicesByWhereClause($"ID_MELVETO_DEVICE = {KnownDevice.ID} AND DEVICES.INSTANCEGUID IN ('{Globals.CurrentFalconGatewayInstanceGuid}', '{Globals.CurrentAssaAbloyVingCardGatewayInstanceGuid}', '{Globals.CurrentSaltoGatewayInstanceGuid}')", out ListaDispositivi))
                                 {
 
                                     // Sorting uses the default comparer of BIGDeviceDB.
@@ -305,9 +305,9 @@ namespace Melveto.WCS.Package
                                         // All other devices are prefixed with their physical
                                         // address.
                                         if (WCSDeviceManager.DeviceIsTPAccessControl(KnownDevice.ID))
-                                            ParentNode.LastNode.SetValue(ConstantsTranslatable.ColonnaTreeDispositivi, ListaDispositivi[j].GetCustomDescription());
+                                            ParentNode.LastNode.SetValue(ConstantsTranslatable.ColonnaTreeDispositivi, ListaDispositivi[j].GetCustomDescription(0));
                                         else
-                                            ParentNode.LastNode.SetValue(ConstantsTranslatable.ColonnaTreeDispositivi, ListaDispositivi[j].PhysicalAddress + " " + ListaDispositivi[j].GetCustomDescription());
+                                            ParentNode.LastNode.SetValue(ConstantsTranslatable.ColonnaTreeDispositivi, ListaDispositivi[j].PhysicalAddress + " " + ListaDispositivi[j].GetCustomDescription(0));
                                         ParentNode.LastNode.Tag = ListaDispositivi[j];
                                         // The globally selected device is reselected after a
                                         // reload.
@@ -361,15 +361,15 @@ namespace Melveto.WCS.Package
                 int i = 0;
                 List<BIGEnvironmentDB> ListaEnvironments = new List<BIGEnvironmentDB>();
                 //primo gruppone generico ambienti
-                if (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Standard)
+                if (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Unknown)
                 {
                     // A Standard licence lists only types up to Room. Other licences also list
                     // suites.
-                    Globals.BigQuery.GetEnvironmentsByWhereClause("INSTANCEGUID='" + Globals.CurrentFalconGatewayInstanceGuid + "' AND TYPE_ENVIRONMENT<=" + ((int)BIG.Static.Enum.EnvironmentType.Room).ToString(), ref ListaEnvironments);
+                    Globals.BigQuery.GetEnvironmentsByWhereClause("INSTANCEGUID='" + Globals.CurrentFalconGatewayInstanceGuid + "' AND TYPE_ENVIRONMENT<=" + ((int)BIG.Static.Enum.EnvironmentType.Room).ToString(), out ListaEnvironments);
                 }
                 else
                 {
-                    Globals.BigQuery.GetEnvironmentsByWhereClause("INSTANCEGUID='" + Globals.CurrentFalconGatewayInstanceGuid + "' AND (TYPE_ENVIRONMENT<=" + ((int)BIG.Static.Enum.EnvironmentType.Room).ToString() + " OR TYPE_ENVIRONMENT= " + ((int)BIG.Static.Enum.EnvironmentType.Suite).ToString() + ")", ref ListaEnvironments);
+                    Globals.BigQuery.GetEnvironmentsByWhereClause("INSTANCEGUID='" + Globals.CurrentFalconGatewayInstanceGuid + "' AND (TYPE_ENVIRONMENT<=" + ((int)BIG.Static.Enum.EnvironmentType.Room).ToString() + " OR TYPE_ENVIRONMENT= " + ((int)BIG.Static.Enum.EnvironmentType.Suite).ToString() + ")", out ListaEnvironments);
                 }
 
                 while (i < ListaEnvironments.Count)
@@ -388,7 +388,7 @@ namespace Melveto.WCS.Package
                         // number is left-padded with zeros to 25 characters so that text order
                         // matches numeric order. For example, "7" becomes 24 zeros followed by "7"
                         // and sorts before "12", which becomes 23 zeros followed by "12".
-                        if (Globals.BigQuery.GetEnvironmentsByQuery("SELECT ENVIRONMENT.* FROM ENVIRONMENT INNER JOIN ENVIRONMENT_SUITE ON ENVIRONMENT_SUITE.ROOM_ID=ENVIRONMENT.ID AND ENVIRONMENT_SUITE.SUITE_ID=" + ListaEnvironments[i].ID.ToString() + " WHERE INSTANCEGUID='" + Globals.CurrentFalconGatewayInstanceGuid + "' AND TYPE_ENVIRONMENT=" + ((int)BIG.Static.Enum.EnvironmentType.Room).ToString() + " ORDER BY ISNUMERIC(N_ROOM) DESC, LEFT('0000000000000000000000000', 25-LEN(N_ROOM))+N_ROOM;", ref ListaAmbientiSuite))
+                        if (Globals.BigQuery.GetEnvironmentsByQuery("SELECT ENVIRONMENT.* FROM ENVIRONMENT INNER JOIN ENVIRONMENT_SUITE ON ENVIRONMENT_SUITE.ROOM_ID=ENVIRONMENT.ID AND ENVIRONMENT_SUITE.SUITE_ID=" + ListaEnvironments[i].ID.ToString() + " WHERE INSTANCEGUID='" + Globals.CurrentFalconGatewayInstanceGuid + "' AND TYPE_ENVIRONMENT=" + ((int)BIG.Static.Enum.EnvironmentType.Room).ToString() + " ORDER BY ISNUMERIC(N_ROOM) DESC, LEFT('0000000000000000000000000', 25-LEN(N_ROOM))+N_ROOM;", out ListaAmbientiSuite))
                         {
                             for (int k = 0; k < ListaAmbientiSuite.Count; k++)
                             {
@@ -422,7 +422,7 @@ namespace Melveto.WCS.Package
                 TreeAmbienti.Nodes[i].StateImageIndex = (int)ImagesManager.DeviceStateImage.Custom;
 
                 ListaEnvironments = new List<BIGEnvironmentDB>();
-                Globals.BigQuery.GetEnvironmentsByWhereClause("INSTANCEGUID='" + Globals.CurrentFalconGatewayInstanceGuid + "' AND TYPE_ENVIRONMENT=" + ((int)BIG.Static.Enum.EnvironmentType.Custom).ToString(), ref ListaEnvironments);
+                Globals.BigQuery.GetEnvironmentsByWhereClause("INSTANCEGUID='" + Globals.CurrentFalconGatewayInstanceGuid + "' AND TYPE_ENVIRONMENT=" + ((int)BIG.Static.Enum.EnvironmentType.Customized).ToString(), out ListaEnvironments);
 
                 // After the first loop, i equals the number of environment roots, so Nodes[i] is
                 // the root just appended.
@@ -449,7 +449,7 @@ namespace Melveto.WCS.Package
                 TreeAmbienti.Nodes.LastNode.StateImageIndex = (int)ImagesManager.DeviceStateImage.MasterFunctions;
                 List<BIGMasterFunctionDB> ListaMasterFunctions = new List<BIGMasterFunctionDB>();
                 // Only master functions of the Manual kind are listed.
-                Globals.BigQuery.GetMasterFunctionsByWhereClause("KIND=" + ((int)MasterFunctionKindType.Manual).ToString(), ref ListaMasterFunctions);
+                Globals.BigQuery.GetMasterFunctionsByWhereClause("KIND=" + ((int)MasterFunctionKind.Manual).ToString(), out ListaMasterFunctions);
                 for (i = 0; i < ListaMasterFunctions.Count; i++)
                 {
                     // Nodes.LastNode.LastNode is the master-function node just appended under the
@@ -462,14 +462,14 @@ namespace Melveto.WCS.Package
 
                     List<BIGMasterFunctionObjectDB> ListaObjectMasterFunctions = new List<BIGMasterFunctionObjectDB>();
                     int j = 0;
-                    Globals.BigQuery.GetMasterFunctionObjectsByIDMasterFunction(ListaMasterFunctions[i].ID, ref ListaObjectMasterFunctions);
+                    Globals.BigQuery.GetMasterFunctionObjectsByIDMasterFunction(ListaMasterFunctions[i].ID, out ListaObjectMasterFunctions);
                     while (j < ListaObjectMasterFunctions.Count)
                     {
                         // A master function with an IDDeviceKind above zero holds addresses.
                         // Otherwise its objects refer to devices.
                         if (ListaMasterFunctions[i].IDDeviceKind > 0)
                         {
-                            Globals.BigQuery.GetAddressByID(ListaObjectMasterFunctions[j].IDAddress, ref Address);
+                            Globals.BigQuery.GetAddressByID(ListaObjectMasterFunctions[j].IDAddress, out Address);
                             TreeAmbienti.AppendNode("", TreeAmbienti.Nodes.LastNode.LastNode);
                             // Nodes[j] matches j because exactly one child is appended per object
                             // in both branches.
@@ -481,9 +481,9 @@ namespace Melveto.WCS.Package
                         }
                         else
                         {
-                            Globals.BigQuery.GetDeviceByID(ListaObjectMasterFunctions[j].IDDevice, ref Device);
+                            Globals.BigQuery.GetDeviceByID(ListaObjectMasterFunctions[j].IDDevice, out Device);
                             TreeAmbienti.AppendNode("", TreeAmbienti.Nodes.LastNode.LastNode);
-                            TreeAmbienti.Nodes.LastNode.LastNode.Nodes[j].SetValue(ConstantsTranslatable.ColonnaTreeAmbienti, Device.PhysicalAddress + " " + Device.GetCustomDescription());
+                            TreeAmbienti.Nodes.LastNode.LastNode.Nodes[j].SetValue(ConstantsTranslatable.ColonnaTreeAmbienti, Device.PhysicalAddress + " " + Device.GetCustomDescription(0));
                             TreeAmbienti.Nodes.LastNode.LastNode.Nodes[j].Tag = Device;
                             // Only on the device's default master function is the device image
                             // loaded with the default flags. Everywhere else it is loaded with the

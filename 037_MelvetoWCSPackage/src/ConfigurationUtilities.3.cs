@@ -4,25 +4,16 @@ using BIG.Static.Enum;
 using BIG.Static.Models.BIG;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Views.Grid;
-using DevExpress.XtraLayout;
-using DevExpress.XtraLayout.Customization;
 using DevExpress.XtraNavBar;
-using DevExpress.XtraReports.UI;
 using DevExpress.XtraScheduler;
 using DevExpress.XtraTab;
 using DevExpress.XtraTreeList.Nodes;
-using Knx.Falcon;
-using MRG.Controls.UI;
-using NexusEngine.Common.Data.Structure;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using WCS.Comands;
-using WCS.Communication;
 using WCS.Globals;
-using WCS.Layout;
 
 namespace Melveto.WCS.Package
 {
@@ -56,7 +47,7 @@ namespace Melveto.WCS.Package
                 {
                     environmentFather = (BIGEnvironmentDB)ParentNode.Tag;
                     var DevicesOfEnvironment = new List<BIGDeviceDB>();
-                    Globals.BigQuery.GetDevicesByIDEnvironment(environmentFather.ID, ref DevicesOfEnvironment);
+                    Globals.BigQuery.GetDevicesByIDEnvironment(environmentFather.ID, out DevicesOfEnvironment);
 
 
                     while (i < DevicesOfEnvironment.Count)
@@ -213,7 +204,7 @@ namespace Melveto.WCS.Package
                     {
                         // When OnlyRoom is false, every environment passes. When it is true, only
                         // Room and Control_Room pass.
-                        if (!OnlyRoom || (OnlyRoom && EnvironmentsWithoutArea[i].TypeEnvironment == EnvironmentType.Room) || (OnlyRoom && EnvironmentsWithoutArea[i].TypeEnvironment == EnvironmentType.Control_Room))
+                        if (!OnlyRoom || (OnlyRoom && EnvironmentsWithoutArea[i].TypeEnvironment == EnvironmentType.Room) || (OnlyRoom && EnvironmentsWithoutArea[i].TypeEnvironment == EnvironmentType.TechnicalArea))
                         {
                             //Aggiungo il nodo ambiente
                             TreeAree.AppendNode("", -1);
@@ -297,13 +288,13 @@ namespace Melveto.WCS.Package
                         case EnvironmentType.Room:
                             ParentNode.LastNode.Nodes[i].StateImageIndex = 2;
                             break;
-                        case EnvironmentType.Zone:
+                        case EnvironmentType.MasterZone:
                             ParentNode.LastNode.Nodes[i].StateImageIndex = 19;
                             break;
                         case EnvironmentType.Garden:
                             ParentNode.LastNode.Nodes[i].StateImageIndex = 18;
                             break;
-                        case EnvironmentType.Control_Room:
+                        case EnvironmentType.TechnicalArea:
                             ParentNode.LastNode.Nodes[i].StateImageIndex = 20;
                             break;
 
@@ -451,7 +442,7 @@ namespace Melveto.WCS.Package
                 i = 0;
                 while (i < EnvironmentsOfArea.Count)
                 {
-                    if (!OnlyRoom || (OnlyRoom && EnvironmentsOfArea[i].TypeEnvironment == EnvironmentType.Room) || (OnlyRoom && EnvironmentsOfArea[i].TypeEnvironment == EnvironmentType.Control_Room))
+                    if (!OnlyRoom || (OnlyRoom && EnvironmentsOfArea[i].TypeEnvironment == EnvironmentType.Room) || (OnlyRoom && EnvironmentsOfArea[i].TypeEnvironment == EnvironmentType.TechnicalArea))
                     {
                         //Aggiungo il nodo ambiente
                         TreeAree.AppendNode("", ParentNode, EnvironmentsOfArea[i]);

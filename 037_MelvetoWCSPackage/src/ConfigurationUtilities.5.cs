@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Windows.Forms;
-using Melveto.WCS.Performance;
 
 using DevExpress.XtraBars;
 using DevExpress.XtraEditors;
@@ -11,19 +10,14 @@ using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraTreeList;
 using DevExpress.XtraTreeList.Nodes;
 using System.Xml.Serialization;
-using DevExpress.XtraBars.Docking;
 
 
 
-using Melveto.Static.Custom;
 
 using BIG.Database.Classes;
 using BIG.Static;
-using BIG.Static.Classes;
 using BIG.Static.Enum;
 using BIG.Static.Models.BIG;
-using Knx.Falcon;
-using DevExpress.XtraEditors.DXErrorProvider;
 
 namespace Melveto.WCS.Package
 {
@@ -128,7 +122,7 @@ namespace Melveto.WCS.Package
                         List<BIGMasterFunctionDB> BIGMasterFunctions = new List<BIGMasterFunctionDB>();
                         // When the lookup fails, no master function is unlinked, but the zone node
                         // and the zone record are still deleted below.
-                        if (Globals.BigQuery.GetMasterFunctionsByIDMasterZone(theMasterZone.ID, ref BIGMasterFunctions))
+                        if (Globals.BigQuery.GetMasterFunctionsByIDMasterZone(theMasterZone.ID, out BIGMasterFunctions))
                         {
                             for (int j = 0; j < BIGMasterFunctions.Count; j++)
                             {
@@ -168,7 +162,7 @@ namespace Melveto.WCS.Package
                                     // it as its default is reset to 0, saved, and refreshed in
                                     // both device trees.
                                     List<BIGDeviceDB> BIGDevices = new List<BIGDeviceDB>();
-                                    if (Globals.BigQuery.GetDevicesByWhereClause("ID_MASTERFUNCTIONDEFAULT=" + BIGMasterFunctions[j].ID, ref BIGDevices))
+                                    if (Globals.BigQuery.GetDevicesByWhereClause("ID_MASTERFUNCTIONDEFAULT=" + BIGMasterFunctions[j].ID, out BIGDevices))
                                     {
                                         for (int i3 = 0; i3 < BIGDevices.Count; i3++)
                                         {
@@ -228,7 +222,7 @@ namespace Melveto.WCS.Package
                         if (theMasterFunction.Kind == MasterFunctionKind.Manual)
                         {
                             List<BIGDeviceDB> BIGDevices = new List<BIGDeviceDB>();
-                            if (Globals.BigQuery.GetDevicesByWhereClause("ID_MASTERFUNCTIONDEFAULT=" + theMasterFunction.ID, ref BIGDevices))
+                            if (Globals.BigQuery.GetDevicesByWhereClause("ID_MASTERFUNCTIONDEFAULT=" + theMasterFunction.ID, out BIGDevices))
                             {
                                 for (int i3 = 0; i3 < BIGDevices.Count; i3++)
                                 {
@@ -320,7 +314,7 @@ namespace Melveto.WCS.Package
                                     BIGMasterZoneDB theMasterZone = (BIGMasterZoneDB)TreeAree.Selection[0].ParentNode.ParentNode.Tag;
 
                                     List<BIGDeviceDB> BIGDevices = new List<BIGDeviceDB>();
-                                    if (Globals.BigQuery.GetDevicesByWhereClause("ID_MASTERFUNCTIONDEFAULT=" + theMasterFunction.ID, ref BIGDevices))
+                                    if (Globals.BigQuery.GetDevicesByWhereClause("ID_MASTERFUNCTIONDEFAULT=" + theMasterFunction.ID, out BIGDevices))
                                     {
                                         for (int i3 = 0; i3 < BIGDevices.Count; i3++)
                                         {

@@ -10,7 +10,6 @@ using DevExpress.XtraTreeList.Nodes;
 using DevExpress.XtraEditors;
 using System.Data.SqlClient;
 using System.Data;
-using Melveto.WCS.StaticClass;
 
 namespace Melveto.WCS.Package
 {

@@ -13,7 +13,6 @@ using DevExpress.XtraTreeList.Nodes;
 using MultiLang;
 using Melveto.Classes;
 using Melveto.WCS;
-using Melveto.WCS.WCSDevices;
 
 #endregion
 
@@ -260,7 +259,7 @@ namespace Melveto.WCS.Package
                     NameNewEnvironment);
                 // The icon follows the licence type. Suite licences tell suites from virtual
                 // rooms, and other licences always use the closed single-room icon.
-                if (Globals.KeyLicence_Type == SentinelHardwarekey.Licence_TypeVersion.Suite)
+                if (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Hotel)
                 {
                     if (IsSuite) TreeEnv.Nodes[IndexDestination].StateImageIndex = (int)Enums.EnvIcons.Suite;
                     else TreeEnv.Nodes[IndexDestination].StateImageIndex = (int)Enums.IconsPackage.Virtual;
@@ -286,7 +285,7 @@ namespace Melveto.WCS.Package
                 }
                 // The type saved to the database follows the same licence rule as the icon above,
                 // so the icon and TypeEnvironment stay in step.
-                if (Globals.KeyLicence_Type == SentinelHardwarekey.Licence_TypeVersion.Suite)
+                if (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Hotel)
                 {
                     if (IsSuite) Nuovo.TypeEnvironment = EnvironmentType.ClosedSenaryoSuite;
                     else Nuovo.TypeEnvironment = EnvironmentType.ClosedSenarioRoom;
@@ -455,7 +454,7 @@ namespace Melveto.WCS.Package
                 Nuovo.EnvironmentDescription = ml.ml_string(1241, "Nuovo Ambiente Personalizzato ") +
                                                Parent.Nodes.Count;
                 Nuovo.IDTimeSlotDefault = 1;
-                Nuovo.TypeEnvironment = EnvironmentType.PersonalizedClosed;
+                Nuovo.TypeEnvironment = EnvironmentType.Customized;
                 Nuovo.IsClean = true;
                 Nuovo.IsMinibarOK = true;
                 Nuovo.InstanceGUID = Globals.CurrentFalconGatewayInstanceGuid;

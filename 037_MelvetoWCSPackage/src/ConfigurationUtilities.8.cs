@@ -320,22 +320,22 @@ namespace Melveto.WCS.Package
                         {
                             switch (HotelVersion)
                             {
-                                case Classes.SentinelHardwarekey.Licence_HotelVersion.HotelLight:
+                                case Classes.SentinelHardwarekey.Licence_HotelVersion.Light:
                                     // The files are read from the program folder; a missing file
                                     // throws, the error is logged, and neither icon is applied.
                                     ApplicationIcon = new Bitmap(Path.Combine(Application.StartupPath, "WCS-Light.png"));
                                     FormIcon = new Icon(Path.Combine(Application.StartupPath, "WCS-Light.ico"));
                                     break;
-                                case Classes.SentinelHardwarekey.Licence_HotelVersion.HotelBasic:
+                                case Classes.SentinelHardwarekey.Licence_HotelVersion.Basic:
                                     ApplicationIcon = new Bitmap(Path.Combine(Application.StartupPath, "WCS-Basic.png"));
                                     FormIcon = new Icon(Path.Combine(Application.StartupPath, "WCS-Basic.ico"));
                                     break;
-                                case Classes.SentinelHardwarekey.Licence_HotelVersion.HotelTop:
+                                case Classes.SentinelHardwarekey.Licence_HotelVersion.Top:
                                     ApplicationIcon = new Bitmap(Path.Combine(Application.StartupPath, "WCS-Top.png"));
                                     FormIcon = new Icon(Path.Combine(Application.StartupPath, "WCS-Top.ico"));
                                     break;
                                 // The custom hotel edition reuses the Basic icon files.
-                                case Classes.SentinelHardwarekey.Licence_HotelVersion.HotelCustom:
+                                case Classes.SentinelHardwarekey.Licence_HotelVersion.Unknown:
                                     ApplicationIcon = new Bitmap(Path.Combine(Application.StartupPath, "WCS-Basic.png"));
                                     FormIcon = new Icon(Path.Combine(Application.StartupPath, "WCS-Basic.ico"));
                                     break;
@@ -401,19 +401,19 @@ namespace Melveto.WCS.Package
                 // Environment types not listed keep the node's previous state icon.
                 switch (Environment.TypeEnvironment)
                 {
-                    case EnvironmentType.ENV_STANDARD:
-                    case EnvironmentType.TECH:
+                    case EnvironmentType.Room:
+                    case EnvironmentType.Customized:
                         Node.StateImageIndex = 2;
                         break;
-                    case EnvironmentType.LAREA:
+                    case EnvironmentType.TechnicalArea:
 
                         Node.StateImageIndex = 18;
                         break;
-                    case EnvironmentType.LROOM:
+                    case EnvironmentType.CommonArea:
 
                         Node.StateImageIndex = 19;
                         break;
-                    case EnvironmentType.CUSTOM_ENVIRONMENT:
+                    case EnvironmentType.Suite:
                         Node.StateImageIndex = 20;
                         break;
                 }

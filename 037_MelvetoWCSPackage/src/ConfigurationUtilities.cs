@@ -1,9 +1,5 @@
-using BIG.Languages;
 using DevExpress.XtraTreeList;
 using DevExpress.XtraTreeList.Nodes;
-using Knx.Falcon;
-using Knx.Falcon.Configuration;
-using Knx.Falcon.Sdk;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -125,7 +121,7 @@ namespace Melveto.WCS.Package
                     IsMainGatewayConf = false;
                 }
 
-                Globals.BigQuery.GetChildTreeNodesByIDTreeNode(IDParentNode, GatewayInstanceGUID, IsMainGatewayConf, false, ref ChildNodes);
+                Globals.BigQuery.GetChildTreeNodesByIDTreeNode(IDParentNode, GatewayInstanceGUID, IsMainGatewayConf, false, out ChildNodes);
 
                 for (int i = 0; i < ChildNodes.Count; i++)
                 {
@@ -200,7 +196,7 @@ namespace Melveto.WCS.Package
                                 }
                                 else
                                 {
-                                    Globals.BigQuery.GetAddressByID(ChildNodes[i].IDAddress, ref Address);
+                                    Globals.BigQuery.GetAddressByID(ChildNodes[i].IDAddress, out Address);
                                 }
 
 
@@ -285,7 +281,7 @@ namespace Melveto.WCS.Package
                                 }
                                 else
                                 {
-                                    Globals.BigQuery.GetAddressByID(ChildNodes[i].IDAddress, ref Address);
+                                    Globals.BigQuery.GetAddressByID(ChildNodes[i].IDAddress, out Address);
                                 }
 
                                 if (Address != null && Address.IsVariable == false)

@@ -124,7 +124,7 @@ namespace Melveto.WCS.Package
                         MessageBox.Show(MultiLang.ml.ml_string(657, "Sono state apportate delle modifiche a questo oggetto da un altro utente....."));
                     }
                     //Aggiorno il Kind del device nella tabella WCS_STATEBOX se l'indirizzo era associato ad un device (provenienza SSL)
-                    else if (Globals.BigQuery.GetDeviceKindByID(objKnxAddress.IDDeviceKind, ref envKind))
+                    else if (Globals.BigQuery.GetDeviceKindByID(objKnxAddress.IDDeviceKind, out envKind))
                     {
                         // Read-only addresses get no click action on their status widgets.
                         string clickAction = Globals.Method_NoActions;
@@ -293,7 +293,7 @@ namespace Melveto.WCS.Package
                             {
                                 if (stateboxValue.Kind == Static.Enum.MasterFunctionKind.dynamic)
                                 {
-                                    if (Globals.KeyLicence_Type != Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.WCS_VxViewEventi)
+                                    if (Globals.KeyLicence_Type != Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Unknown)
                                         btnSetMasterAsMasterDefaultOfChild.Visibility = BarItemVisibility.Always;
                                     else
                                         btnSetMasterAsMasterDefaultOfChild.Visibility = BarItemVisibility.Never;
@@ -335,7 +335,7 @@ namespace Melveto.WCS.Package
 
                                 if (parentMasterFunction.IDMelvetoDevice == Globals.IDMelvetoThermostatDevice)
                                 {//Se thermostat...
-                                    if (parentMasterFunction.Kind == Static.Enum.MasterFunctionKind.dynamic && (Globals.KeyLicence_Type != Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.WCS_VxViewEventi))
+                                    if (parentMasterFunction.Kind == Static.Enum.MasterFunctionKind.dynamic && (Globals.KeyLicence_Type != Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Unknown))
                                     //gestione master function non built in e licenza non è view eventi
                                     {
                                         var deviceValueKind = ((BIGDeviceDB)hittest.Node.Tag);

@@ -12,11 +12,9 @@ using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Grid;
 using MultiLang;
-using Melveto.WCS.Package.Utilities;
 using WCS.Globals;
-using Melveto.WCS.Package.StateBox;
 using BIG.Static;
-using WCSComponents.Classes;
+using BIG.Static.Enum;
 
 namespace Melveto.WCS.Package
 {
@@ -95,8 +93,8 @@ namespace Melveto.WCS.Package
 				string whereClause;
 				// Keeps only virtual-state gateway kinds. It drops any whose data format begins
 				// with "5.79" (LIKE prefix match).
-				whereClause = "[GATEWAYDATAFORMAT] NOT LIKE '5.79%' AND GATEWAY_KIND=" + ((byte)GatewayKind.VIRTUALSTATE).ToString();
-				Globals.BigQuery.GetDeviceKindByWhereClause(whereClause, ref allDeviceKinds);
+				whereClause = "[GATEWAYDATAFORMAT] NOT LIKE '5.79%' AND GATEWAY_KIND=" + ((byte)GatewayKind.VirtualVariable).ToString();
+				Globals.BigQuery.GetDeviceKindByWhereClause(whereClause, out allDeviceKinds);
 				for (int nIndex = 0; nIndex < allDeviceKinds.Count; nIndex++)
 				{
 					// The user's language is set on each kind before sorting and binding, so
@@ -436,7 +434,7 @@ namespace Melveto.WCS.Package
                                     List<BIGAddressDB> allAddresses = null;
                                     // Only addresses with IsVariable=0 are copied to. Variable
                                     // addresses of the same kind keep their state-box values.
-                                    if (Globals.BigQuery.GetAddressesByWhereClause("ADDRESSES.IsVariable=0 AND ID_DEVICE_KIND=" + allDeviceKinds[nIndex].ID.ToString(), ref allAddresses))
+                                    if (Globals.BigQuery.GetAddressesByWhereClause("ADDRESSES.IsVariable=0 AND ID_DEVICE_KIND=" + allDeviceKinds[nIndex].ID.ToString(), out allAddresses))
                                     {
                                         for (int nAddress = 0; nAddress < allAddresses.Count; nAddress++)
                                         {
@@ -501,7 +499,7 @@ namespace Melveto.WCS.Package
                     if (allDeviceKinds[nIndex].SaveChanges(Globals.CurrentUserLogged.Username) == true)
                     {
                         List<BIGAddressDB> allAddresses = null;
-                        if (Globals.BigQuery.GetAddressesByWhereClause("ADDRESSES.IsVariable=0 AND ID_DEVICE_KIND=" + allDeviceKinds[nIndex].ID.ToString(), ref allAddresses))
+                        if (Globals.BigQuery.GetAddressesByWhereClause("ADDRESSES.IsVariable=0 AND ID_DEVICE_KIND=" + allDeviceKinds[nIndex].ID.ToString(), out allAddresses))
                         {
                             for (int nAddress = 0; nAddress < allAddresses.Count; nAddress++)
                             {
@@ -559,7 +557,7 @@ namespace Melveto.WCS.Package
                         allDeviceKinds[nIndex].IDImageOff = imageDB.ID;
                         if (allDeviceKinds[nIndex].SaveChanges(Globals.CurrentUserLogged.Username) == true)
                         {
-                            if (Globals.BigQuery.GetAddressesByWhereClause("ADDRESSES.IsVariable=0 AND ID_DEVICE_KIND=" + allDeviceKinds[nIndex].ID.ToString(), ref allAddresses))
+                            if (Globals.BigQuery.GetAddressesByWhereClause("ADDRESSES.IsVariable=0 AND ID_DEVICE_KIND=" + allDeviceKinds[nIndex].ID.ToString(), out allAddresses))
                             {
                                 for (int nAddress = 0; nAddress < allAddresses.Count; nAddress++)
                                 {
@@ -615,7 +613,7 @@ namespace Melveto.WCS.Package
                         allDeviceKinds[nIndex].IDImageOn = imageDB.ID;
                         if (allDeviceKinds[nIndex].SaveChanges(Globals.CurrentUserLogged.Username) == true)
                         {
-                            if (Globals.BigQuery.GetAddressesByWhereClause("ADDRESSES.IsVariable=0 AND ID_DEVICE_KIND=" + allDeviceKinds[nIndex].ID.ToString(), ref allAddresses))
+                            if (Globals.BigQuery.GetAddressesByWhereClause("ADDRESSES.IsVariable=0 AND ID_DEVICE_KIND=" + allDeviceKinds[nIndex].ID.ToString(), out allAddresses))
                             {
                                 for (int nAddress = 0; nAddress < allAddresses.Count; nAddress++)
                                 {

@@ -10,7 +10,6 @@ using Greatis.FormDesigner;
 using DevExpress.XtraEditors.Repository;
 using MultiLang;
 using DevExpress.XtraGrid;
-using WCS.Api;
 using BIG.Database.Classes;
 using BIG.Static.Enum;
 using BIG.Static;
@@ -165,7 +164,7 @@ namespace Melveto.WCS.Package
             catch (Exception ex)
             {
                 // Non Abort the program!!
-                Globals.BigLogger.Log((int)BIG.Static.Enum.LogType.EXCEPTION, this.GetType().Name, "DevicesConfiguration_Load", ex.Message);
+                Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "DevicesConfiguration_Load", ex.Message);
             }
         }
 
@@ -317,7 +316,7 @@ namespace Melveto.WCS.Package
             }
             catch (Exception ex)
             {
-                Globals.BigLogger.Log((int)BIG.Static.Enum.LogType.EXCEPTION, GetType().Name, "LoadSettingsKnownDeviceGrid", ex.Message);
+                Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "LoadSettingsKnownDeviceGrid", ex.Message);
             }
         }
 
@@ -414,7 +413,7 @@ namespace Melveto.WCS.Package
             }
             catch (Exception ex)
             {
-                Globals.BigLogger.Log((int)BIG.Static.Enum.LogType.EXCEPTION, GetType().Name, "grdDeviceGridView_FocusedRowChanged", ex.Message);
+                Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "grdDeviceGridView_FocusedRowChanged", ex.Message);
                 // When Globals.DEBUG is set, the exception text is also shown to the user.
                 if (Globals.DEBUG) MessageBox.Show(ex.Message);
             }
@@ -529,7 +528,7 @@ namespace Melveto.WCS.Package
             catch (Exception ex)
             {
                 // Non Abort the program!!
-                Globals.BigLogger.Log((int)BIG.Static.Enum.LogType.EXCEPTION, GetType().Name, "btnNew_Click", ex.Message);
+                Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "btnNew_Click", ex.Message);
             }
         }
 
@@ -576,7 +575,7 @@ namespace Melveto.WCS.Package
             catch (Exception ex)
             {
                 // Non Abort the program!!
-                Globals.BigLogger.Log((int)BIG.Static.Enum.LogType.EXCEPTION, GetType().Name, "btnDelete_Click", ex.Message);
+                Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "btnDelete_Click", ex.Message);
             }
         }
 
@@ -616,7 +615,7 @@ namespace Melveto.WCS.Package
             catch (Exception ex)
             {
                 // Non Abort the program!!
-                Globals.BigLogger.Log((int)BIG.Static.Enum.LogType.EXCEPTION, GetType().Name, "txtManufacturer_Leave", ex.Message);
+                Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "txtManufacturer_Leave", ex.Message);
             }
         }
         
@@ -669,7 +668,7 @@ namespace Melveto.WCS.Package
             catch (Exception ex)
             {
                 // Non Abort the program!!
-                Globals.BigLogger.Log((int)BIG.Static.Enum.LogType.EXCEPTION, GetType().Name, "txtDeviceType_Leave", ex.Message);
+                Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "txtDeviceType_Leave", ex.Message);
             }
         }
 
@@ -726,7 +725,7 @@ namespace Melveto.WCS.Package
             catch (Exception ex)
             {
                 // Non Abort the program!!
-                Globals.BigLogger.Log((int)BIG.Static.Enum.LogType.EXCEPTION, GetType().Name, "txtDeviceType_Leave", ex.Message);
+                Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "txtDeviceType_Leave", ex.Message);
             }
         }
         /// <summary>
@@ -772,7 +771,7 @@ namespace Melveto.WCS.Package
             catch (Exception ex)
             {
                 // Non Abort the program!!
-                Globals.BigLogger.Log((int)BIG.Static.Enum.LogType.EXCEPTION, GetType().Name, "txtDeviceType_Leave", ex.Message);
+                Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "txtDeviceType_Leave", ex.Message);
             }
         }
         /// <summary>
@@ -818,7 +817,7 @@ namespace Melveto.WCS.Package
             catch (Exception ex)
             {
                 // Non Abort the program!!
-                Globals.BigLogger.Log((int)BIG.Static.Enum.LogType.EXCEPTION, GetType().Name, "txtDeviceType_Leave", ex.Message);
+                Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "txtDeviceType_Leave", ex.Message);
             }
         }
 
@@ -862,7 +861,7 @@ namespace Melveto.WCS.Package
             catch (Exception ex)
             {
                 // Non Abort the program!!
-                Globals.BigLogger.Log((int)BIG.Static.Enum.LogType.EXCEPTION, GetType().Name, "txtDeviceType_Leave", ex.Message);
+                Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "txtDeviceType_Leave", ex.Message);
             }
         }
         /// <summary>

@@ -7,7 +7,6 @@ using System.Windows.Forms;
 
 using DevExpress.Data;
 using DevExpress.Utils;
-using DevExpress.XtraBars.Docking;
 using DevExpress.XtraBars.Ribbon;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
@@ -60,7 +59,7 @@ namespace Melveto.WCS.Package
         /// Selects which settings and address properties the copies receive; set it before
         /// confirming.
         /// </summary>
-        public BIG.Static.Enum.DeviceFamily DeviceFamily = ByMeUtils.DeviceFamily.Load;
+        public BIG.Static.Enum.DeviceFamily DeviceFamily = BIG.Static.Enum.DeviceFamily.Unknown;
 
         #region Member
         /// <summary>
@@ -495,7 +494,7 @@ namespace Melveto.WCS.Package
 
                     // Only the selected family's addresses are read. The others stay empty, so
                     // their blocks in the loop are skipped.
-                    if (DeviceFamily == ByMeUtils.DeviceFamily.Thermostat)
+                    if (DeviceFamily == BIG.Static.Enum.DeviceFamily.Thermostat)
                     {
 
                         #region Address Thermostat
@@ -561,7 +560,7 @@ namespace Melveto.WCS.Package
 
 
 
-                    else if (DeviceFamily == ByMeUtils.DeviceFamily.Dimmer)
+                    else if (DeviceFamily == BIG.Static.Enum.DeviceFamily.Dimmer)
                     {
                         #region Address Dimmer
                         if (!string.IsNullOrEmpty(_byMeDevice.AddressOnOffSwitch))
@@ -584,7 +583,7 @@ namespace Melveto.WCS.Package
 
                     }
 
-                    else if (DeviceFamily == ByMeUtils.DeviceFamily.ShutterActuator)
+                    else if (DeviceFamily == BIG.Static.Enum.DeviceFamily.BlindShutterActuator)
                     {
                         #region Address Shutteractuator
                         if (!string.IsNullOrEmpty(_byMeDevice.AddressSlatAdjustStop))
@@ -630,7 +629,7 @@ namespace Melveto.WCS.Package
                     // already saved in place, since nothing here undoes them.
                     for (int i = 0; i < editNObjectToGenerate.Value; i++)
                     {
-                        BIG.Database.Classes.BIGDeviceDB newObject = new BIG.Database.Classes.BIGDeviceDB(ref Globals.BigLogger, Globals.BigQuery.ConnectionString);
+                        BIG.Database.Classes.BIGDeviceDB newObject = new BIG.Database.Classes.BIGDeviceDB(ref Globals.BigLogger, Globals.BigQuery.ConnectionString, Globals.TraceActive);
                         newObject.InstanceGUID = Globals.CurrentFalconGatewayInstanceGuid;
                         // The description is the prefix followed by start + increment × i, so the
                         // first copy uses the start value itself. Example: prefix "Thermo ", start
@@ -641,7 +640,7 @@ namespace Melveto.WCS.Package
                         // Only Thermostat, Dimmer and ShutterActuator get a device id and address
                         // links. Any other family, including the default Load, saves copies with
                         // only a description and an environment.
-                        if (DeviceFamily == ByMeUtils.DeviceFamily.Thermostat)
+                        if (DeviceFamily == BIG.Static.Enum.DeviceFamily.Thermostat)
                         {
                             newObject.IDMelvetoDevice = Globals.IDMelvetoByMeThermostat;
 
@@ -649,7 +648,7 @@ namespace Melveto.WCS.Package
                             // The source settings are read from the database again for every copy.
                             // If the source is not found, the copy keeps the values of a new
                             // BIGDeviceDB.
-                            if (Globals.BigQuery.GetDeviceByID(_byMeDevice.Id, ref deviceByMe))
+                            if (Globals.BigQuery.GetDeviceByID(_byMeDevice.Id, out deviceByMe))
                             {
                                 newObject.Command1 = deviceByMe.Command1;
                                 newObject.Command2 = deviceByMe.Command2;
@@ -658,17 +657,17 @@ namespace Melveto.WCS.Package
                             }
                             newObject.ThermostatA_NeutralZone = deviceByMe.ThermostatA_NeutralZone;
                         }
-                        else if (DeviceFamily == ByMeUtils.DeviceFamily.Dimmer)
+                        else if (DeviceFamily == BIG.Static.Enum.DeviceFamily.Dimmer)
                         {
                             newObject.IDMelvetoDevice = Globals.IDMelvetoByMeDimmer;
                         }
-                        else if (DeviceFamily == ByMeUtils.DeviceFamily.ShutterActuator)
+                        else if (DeviceFamily == BIG.Static.Enum.DeviceFamily.BlindShutterActuator)
                         {
                             newObject.IDMelvetoDevice = Globals.IDMelvetoByMeBlindShutterActuator;
                             // Only UseSlat is carried over from the source shutter; all other
                             // settings keep the new object's values.
                             BIG.Database.Classes.BIGDeviceDB deviceByMe = new BIG.Database.Classes.BIGDeviceDB();
-                            if (Globals.BigQuery.GetDeviceByID(_byMeDevice.Id, ref deviceByMe))
+                            if (Globals.BigQuery.GetDeviceByID(_byMeDevice.Id, out deviceByMe))
                             {
                                 newObject.UseSlat = deviceByMe.UseSlat;
 
@@ -690,7 +689,7 @@ namespace Melveto.WCS.Package
                             // computed number, leaves the copy without an environment. An
                             // increment of 0 puts every copy in the source room.
                             RoomNumberTemp = RoomNumberTemp + ((i + 1) * (Int32)editNRoomIncrement.Value);
-                            if (Globals.BigQuery.GetEnvironmentByRoomNumber(RoomNumberTemp.ToString(), ref envBig))
+                            if (Globals.BigQuery.GetEnvironmentByRoomNumber(RoomNumberTemp.ToString(), out envBig))
                             {
                                 WCSDeviceManager.EditDeviceEnvironment(newObject.ID, envBig.ID);
                             }
@@ -701,7 +700,7 @@ namespace Melveto.WCS.Package
                         string alarmName = "";
                         #region 3 Level format
 
-                        if (DeviceFamily == ByMeUtils.DeviceFamily.Thermostat)
+                        if (DeviceFamily == BIG.Static.Enum.DeviceFamily.Thermostat)
                         {
                             if (actualTemperatureAddress != "")
                             {
@@ -821,7 +820,7 @@ namespace Melveto.WCS.Package
                             }
               
                         }
-                        else if (DeviceFamily == ByMeUtils.DeviceFamily.Dimmer)
+                        else if (DeviceFamily == BIG.Static.Enum.DeviceFamily.Dimmer)
                         {
                             if (onOffAddress != "")
                             {
@@ -852,7 +851,7 @@ namespace Melveto.WCS.Package
                             }
 
                         }
-                        else if (DeviceFamily == ByMeUtils.DeviceFamily.ShutterActuator)
+                        else if (DeviceFamily == BIG.Static.Enum.DeviceFamily.BlindShutterActuator)
                         {
 
                             if (slatAdjustFormComfortActuator != "")
@@ -947,7 +946,7 @@ namespace Melveto.WCS.Package
             BIG.Database.Classes.BIGAddressDB address = new BIG.Database.Classes.BIGAddressDB();
             try
             {
-                if (Globals.BigQuery.GetAddressByInstanceGUIDAndAddress(Address, InstanceGUID, ref address))
+                if (Globals.BigQuery.GetAddressByInstanceGUIDAndAddress(Address, InstanceGUID, out address))
                 {
 
                     WCSDeviceManager.EditDevicePropertyAddress(DeviceID, PropertyIdentification, address.ID);

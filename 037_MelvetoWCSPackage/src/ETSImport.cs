@@ -1,3 +1,4 @@
+using BIG.Shared.Classes;
 namespace Melveto.WCS.Package
 {
 	using System;
@@ -9,10 +10,8 @@ namespace Melveto.WCS.Package
 	using System.ComponentModel;
 	using DevExpress.XtraBars;
 	using DevExpress.XtraBars.Ribbon;
-	using DevExpress.XtraBars.Registrator;
 	using DevExpress.Utils;
 	using BIG;
-	using MLRuntime;
 	using Melveto.Classes;
 
 	public class ETSImport : DevExpress.XtraBars.Ribbon.RibbonForm
@@ -85,7 +84,7 @@ namespace Melveto.WCS.Package
 			}
 			catch (Exception ex)
 			{
-				Globals.BigLogger.Log(LogType.LOG_ERROR, this.GetType().Name, "ShowFunctionAlreadyExisting", ex.Message);
+				Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "ShowFunctionAlreadyExisting", ex.Message);
 			}
 		}
 		

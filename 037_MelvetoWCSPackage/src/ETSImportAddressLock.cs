@@ -6,20 +6,16 @@ using DevExpress.XtraEditors;
 using DevExpress.XtraTreeList;
 using BIG;
 using BIG.Database.Classes;
-using BIG.XML;
 using MLRuntime;
 
 using WCS;
 using WCS.Globals;
 using DevExpress.XtraBars.Ribbon;
 using DevExpress.XtraGrid;
-using Knx.Falcon;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Grid;
 using BIG.Static;
 
-using Knx.Falcon.Sdk;
-using BIG.Database.Classes.Core;
 using DevExpress.XtraNavBar;
 using Greatis.FormDesigner;
 using System.Data.OleDb;
@@ -27,11 +23,8 @@ using DevExpress.XtraTreeList.Nodes;
 using DevExpress.XtraTreeList.StyleFormatConditions;
 using System.Security.Cryptography;
 using System.Diagnostics.Eventing.Reader;
-using BIG.Static.Generic;
 using System.Net.NetworkInformation;
 using System.Runtime.Remoting;
-using static BIGServer3EventSink.BgwETSImportFinders;
-using DevExpress.XtraBars.Docking2010.Customization;
 
 namespace Melveto.WCS.Package
 {
@@ -174,7 +167,7 @@ namespace Melveto.WCS.Package
             try
             {
                 idx = 0;
-                Globals.BigQuery.GetChildTreeNodesByIDTreeNode(IDParentNode, Globals.CurrentFalconGatewayInstanceGuid, true, false, ref TreeNodes);
+                Globals.BigQuery.GetChildTreeNodesByIDTreeNode(IDParentNode, Globals.CurrentFalconGatewayInstanceGuid, true, false, out TreeNodes);
                 idx = 0;
                 for (idx = 0; idx < TreeNodes.Count; idx++)
                 {
@@ -198,7 +191,7 @@ namespace Melveto.WCS.Package
                                 trlTreeNodes.DeleteNode(trlTreeNodes.Nodes.LastNode);
                             }
                         }
-                        else if (Globals.BigQuery.GetAddressByID(TreeNodes[idx].IDAddress, ref address))
+                        else if (Globals.BigQuery.GetAddressByID(TreeNodes[idx].IDAddress, out address))
                         {
                             ParentNode.LastNode.SetValue("TREE_NODE", address.Address + " " + address.Name);
 
@@ -241,7 +234,7 @@ namespace Melveto.WCS.Package
                             ParentNode.LastNode.SetValue("TREE_NODE", TreeNodes[idx].Handle.ToString() + " - " + TreeNodes[idx].NodeName);
                             LoadTree(ParentNode.LastNode, TreeNodes[idx].ID);
                         }
-                        else if (Globals.BigQuery.GetAddressByID(TreeNodes[idx].IDAddress, ref address))
+                        else if (Globals.BigQuery.GetAddressByID(TreeNodes[idx].IDAddress, out address))
                         {
                             ParentNode.LastNode.SetValue("TREE_NODE", address.Address + " " + address.Name);
 

@@ -134,7 +134,7 @@ namespace Melveto.WCS.Package
                 BIGAreaDB area = new BIGAreaDB(ref Globals.BigLogger, Globals.BigQuery.ConnectionString, Globals.TraceActive);
 
                 // CARICAMENTO AREE (NODI-PADRE)
-                Globals.BigQuery.GetChildAreasByIDArea(area.ID, ref areaList, false);
+                Globals.BigQuery.GetChildAreasByIDArea(area.ID, out areaList, false);
                 for (int i = 0; i < areaList.Count; i++)
                 {
                     trlRoomArea.AppendNode(string.Empty, -1);
@@ -159,7 +159,7 @@ namespace Melveto.WCS.Package
                 List<BIGEnvironmentDB> EnvironmentsWithoutArea = null;
                 // The group node for environments without an area is added only when this lookup
                 // returns true.
-                if (Globals.BigQuery.GetEnvironmentsWithoutArea(false, ref EnvironmentsWithoutArea))
+                if (Globals.BigQuery.GetEnvironmentsWithoutArea(false, out EnvironmentsWithoutArea))
                 {
                     trlRoomArea.AppendNode(string.Empty, -1);
                     trlRoomArea.Nodes[tNodeIndex].Tag = null;
@@ -179,11 +179,11 @@ namespace Melveto.WCS.Package
                             // Indices refer to imgColAddRoomArea: 1 environment, 5 common area, 7
                             // control cabinet. Other environment types keep the default state
                             // image.
-                            if ((EnvironmentsWithoutArea[i].TypeEnvironment == EnvironmentType.STANDARD) || (EnvironmentsWithoutArea[i].TypeEnvironment == EnvironmentType.SAFEBOX))
+                            if ((EnvironmentsWithoutArea[i].TypeEnvironment == EnvironmentType.Room) || (EnvironmentsWithoutArea[i].TypeEnvironment == EnvironmentType.SAFEBOX))
                                 trlRoomArea.Nodes[tNodeIndex].Nodes[tNode2Index].StateImageIndex = 1;
                             else if (EnvironmentsWithoutArea[i].TypeEnvironment == EnvironmentType.GENERALSERVICES)
                                 trlRoomArea.Nodes[tNodeIndex].Nodes[tNode2Index].StateImageIndex = 5;
-                            else if (EnvironmentsWithoutArea[i].TypeEnvironment == EnvironmentType.ELEVATOR)
+                            else if (EnvironmentsWithoutArea[i].TypeEnvironment == EnvironmentType.etElevator)
                                 trlRoomArea.Nodes[tNodeIndex].Nodes[tNode2Index].StateImageIndex = 7;
                             trlRoomArea.Nodes[tNodeIndex].Nodes[tNode2Index].Checked = false;
                             trlRoomArea.Nodes[tNodeIndex].Nodes[tNode2Index].SetValue("ACTIVE", "0");
@@ -222,17 +222,17 @@ namespace Melveto.WCS.Package
         private void LoadTreeChildDevices(TreeListNode ParentNode)
         {
             List<BIGDeviceDB> Devices = null;
-            Globals.BigQuery.GetDevicesByIDEnvironment(((BIGEnvironmentDB)ParentNode.Tag).ID, ref Devices);
+            Globals.BigQuery.GetDevicesByIDEnvironment(((BIGEnvironmentDB)ParentNode.Tag).ID, out Devices);
             for (int i = 0; i < Devices.Count; i++)
             {
                 if (Devices[i].IDMelvetoDevice != Globals.IDMelvetoHolderStandAloneDevice) // Escludo holderstandalone
                 {
-                    if (Devices[i].DeviceFamily == DeviceFamily.CARDREADER || Devices[i].DeviceFamily == DeviceFamily.TRANSPONDER)
+                    if (Devices[i].DeviceFamily == DeviceFamily.CardReader || Devices[i].DeviceFamily == DeviceFamily.CardReader)
                     {
                         trlRoomArea.AppendNode(string.Empty, ParentNode);
                         ParentNode.LastNode.SetValue(MultiLang.ml.ml_string(567, "AREE-CAMERE"), Devices[i].PhysicalAddress + " " + Devices[i].GetCustomDescription(1, string.Empty));
                         ParentNode.LastNode.Tag = Devices[i];
-                        if (Devices[i].DeviceFamily == DeviceFamily.TRANSPONDER)
+                        if (Devices[i].DeviceFamily == DeviceFamily.CardReader)
                         {
                             // Touch readers get image 4, other transponders 2, card readers 3.
                             if (Devices[i].IDMelvetoDevice == Globals.IDMelvetoReaderTouchDevice)
@@ -260,7 +260,7 @@ namespace Melveto.WCS.Package
                 int tNodeIndex = 0;
                 BIGAreaDB area = (BIGAreaDB)ParentNode.Tag;
                 List<BIGAreaDB> areaList = null;
-                Globals.BigQuery.GetChildAreasByIDArea(area.ID, ref areaList, false); //CARICAMENTO DEI FIGLI (NODI-AREA)
+                Globals.BigQuery.GetChildAreasByIDArea(area.ID, out areaList, false); //CARICAMENTO DEI FIGLI (NODI-AREA)
                 for (int i = 0; i < areaList.Count; i++)
                 {
                     trlRoomArea.AppendNode(string.Empty, ParentNode);
@@ -276,7 +276,7 @@ namespace Melveto.WCS.Package
                         tNodeIndex += 1;
                 }
                 List<BIGEnvironmentDB> Environments = null;
-                Globals.BigQuery.GetEnvironmentsByIDArea(area.ID, ref Environments);    //CARICAMENTO AMBIENTI COLLEGATI AL PADRE (NODI-AREA)
+                Globals.BigQuery.GetEnvironmentsByIDArea(area.ID, out Environments);    //CARICAMENTO AMBIENTI COLLEGATI AL PADRE (NODI-AREA)
                 for (int i = 0; i < Environments.Count; i++)
                 {
                     if (Environments[i].TypeEnvironment != EnvironmentType.SERVICERDEPARTMENT && Environments[i].TypeEnvironment != EnvironmentType.PREDISPOSITION) //Escludo le stanze di servizi e le Predisposition
@@ -285,11 +285,11 @@ namespace Melveto.WCS.Package
                         trlRoomArea.AppendNode(string.Empty, ParentNode);
                         ParentNode.LastNode.SetValue(MultiLang.ml.ml_string(567, "AREE-CAMERE"), Environments[i].EnvironmentDescription);
                         ParentNode.LastNode.Tag = Environments[i];
-                        if (Environments[i].TypeEnvironment == EnvironmentType.STANDARD || Environments[i].TypeEnvironment == EnvironmentType.SAFEBOX)
+                        if (Environments[i].TypeEnvironment == EnvironmentType.Room || Environments[i].TypeEnvironment == EnvironmentType.SAFEBOX)
                             ParentNode.LastNode.StateImageIndex = 1;
                         else if (Environments[i].TypeEnvironment == EnvironmentType.GENERALSERVICES)
                             ParentNode.LastNode.StateImageIndex = 5;
-                        else if (Environments[i].TypeEnvironment == EnvironmentType.ELEVATOR)
+                        else if (Environments[i].TypeEnvironment == EnvironmentType.etElevator)
                             ParentNode.LastNode.StateImageIndex = 7;
                         ParentNode.LastNode.Checked = false;
                         ParentNode.LastNode.SetValue("ACTIVE", "0");
@@ -493,7 +493,7 @@ namespace Melveto.WCS.Package
                         // that lookup fails or returns a date not later than the fixed threshold,
                         // a non-null EXPIRATION_DATE replaces it; otherwise the value stays as the
                         // lookup left it.
-                        if (!Globals.BigQuery.GetMinDepartureDateByIDCustomerAndIDEnvironmentAndIDCard(IDCustomer, IDEnvironment, IDCard, ref DepartureDate) || DepartureDate.CompareTo(new DateTime(2005, 1, 1, 12, 0, 0)) <= 0)
+                        if (!Globals.BigQuery.GetMinDepartureDateByIDCustomerAndIDEnvironmentAndIDCard(IDCustomer, IDEnvironment, IDCard, out DepartureDate) || DepartureDate.CompareTo(new DateTime(2005, 1, 1, 12, 0, 0)) <= 0)
                         {
                             if (!DBNull.Value.Equals(myDataReader["EXPIRATION_DATE"]))
                                 DepartureDate = Convert.ToDateTime(myDataReader["EXPIRATION_DATE"], BIG.Static.BIG.ITCultureInfo());
@@ -502,7 +502,7 @@ namespace Melveto.WCS.Package
                         // DoEvents lets the window repaint during the send; the form is disabled
                         // by btnOk_Click, so queued clicks cannot start a second run.
                         Application.DoEvents();
-                        Globals.BigQuery.AccessControl_WriteCardToTransponder(Globals.CurrentUserLogged.Username, TimeSlot, CardNumber, DepartureDate, Device, FailedBusOperation_Priority.prLow, ref FailedOperations, RequestGUID);
+                        Globals.BigQuery.AccessControl_WriteCardToTransponder(Globals.CurrentUserLogged.Username, TimeSlot, CardNumber, DepartureDate, Device, FailedBusOperation_Priority.Low, ref FailedOperations, RequestGUID);
                         Application.DoEvents();
                     }
                 }
@@ -581,7 +581,7 @@ namespace Melveto.WCS.Package
                 // Sent once after all devices are processed, even when none were checked, so the
                 // other WCS instances reload the failed-operation table including entries queued
                 // here.
-                Globals.BIGSrv3.Refresh("11111111-1111-1111-1111-111111111111", "RESERVED_DB_ACCESSCONTROL_FAILEDOPERATION_INSERTED", Globals.CurrentFalconGatewayInstanceGuid, 0, "STRING", out TimeStamp, Priority.prLow, "srvWCSService");
+                Globals.BIGSrv3.Refresh("11111111-1111-1111-1111-111111111111", "RESERVED_DB_ACCESSCONTROL_FAILEDOPERATION_INSERTED", Globals.CurrentFalconGatewayInstanceGuid, 0, "STRING", out TimeStamp, BIGServer3.Priority.prLow, "srvWCSService");
 
                 this.Enabled = true;
                 this.Close();

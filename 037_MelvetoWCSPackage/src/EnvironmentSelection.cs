@@ -146,7 +146,7 @@ namespace Melveto.WCS.Package
             {
                 n = 0;
                 ParentArea = new BIGAreaDB(ref Globals.BigLogger, Globals.BigQuery.ConnectionString, Globals.TraceActive);
-                Globals.BigQuery.GetChildAreasByIDArea(ParentArea.ID, ref AreaList, false);
+                Globals.BigQuery.GetChildAreasByIDArea(ParentArea.ID, out AreaList, false);
 
                 // Any exception, including a null list from the query, aborts the rest of the load
                 // and leaves the nodes added so far.
@@ -161,7 +161,7 @@ namespace Melveto.WCS.Package
                     n += 1;
                 }
 
-                if (Globals.BigQuery.GetEnvironmentsWithoutArea(false, ref EnvironmentsWithoutArea))
+                if (Globals.BigQuery.GetEnvironmentsWithoutArea(false, out EnvironmentsWithoutArea))
                 {
                     trlRoomArea.AppendNode("", -1);
                     // The group node has a null Tag and icon 0, so a click on it never reaches the
@@ -175,7 +175,7 @@ namespace Melveto.WCS.Package
                     for (int i = 0; i < EnvironmentsWithoutArea.Count; i++)
                     {
                         //Controlli Sulle tipologie di Ambiente che non sono selezionabili 
-                        if (EnvironmentsWithoutArea[i].TypeEnvironment != BIG.Static.Enum.EnvironmentType.AreaComune &&
+                        if (EnvironmentsWithoutArea[i].TypeEnvironment != BIG.Static.Enum.EnvironmentType.CommonArea &&
                             EnvironmentsWithoutArea[i].TypeEnvironment != BIG.Static.Enum.EnvironmentType.AreaSoggiorno &&
                             EnvironmentsWithoutArea[i].TypeEnvironment != BIG.Static.Enum.EnvironmentType.GroupCondominiale &&
                             EnvironmentsWithoutArea[i].TypeEnvironment != BIG.Static.Enum.EnvironmentType.GroupAppartamenti)
@@ -184,7 +184,7 @@ namespace Melveto.WCS.Package
                             trlRoomArea.Nodes[n].Nodes[cnt].SetValue(MultiLang.ml.ml_string(567, "AREE-CAMERE"), EnvironmentsWithoutArea[i].EnvironmentDescription);
                             trlRoomArea.Nodes[n].Nodes[cnt].Tag = EnvironmentsWithoutArea[i];
                             if ((EnvironmentsWithoutArea[i].TypeEnvironment == BIG.Static.Enum.EnvironmentType.Hotel) ||
-                            (EnvironmentsWithoutArea[i].TypeEnvironment == BIG.Static.Enum.EnvironmentType.Camera))
+                            (EnvironmentsWithoutArea[i].TypeEnvironment == BIG.Static.Enum.EnvironmentType.Room))
                             {
                                 trlRoomArea.Nodes[n].Nodes[cnt].StateImageIndex = 1;
                             }
@@ -196,7 +196,7 @@ namespace Melveto.WCS.Package
                             {
                                 trlRoomArea.Nodes[n].Nodes[cnt].StateImageIndex = 7;
                             }
-                            else if (EnvironmentsWithoutArea[i].TypeEnvironment == BIG.Static.Enum.EnvironmentType.SuiteArea)
+                            else if (EnvironmentsWithoutArea[i].TypeEnvironment == BIG.Static.Enum.EnvironmentType.Suite)
                             {
                                 trlRoomArea.Nodes[n].Nodes[i].StateImageIndex = 6;
                             }
@@ -238,7 +238,7 @@ namespace Melveto.WCS.Package
                 n = 0;
                 // Only area nodes are passed in, so the Tag is a BIGAreaDB.
                 ParentArea = (BIGAreaDB)ParentNode.Tag;
-                Globals.BigQuery.GetChildAreasByIDArea(ParentArea.ID, ref AreaList, false);
+                Globals.BigQuery.GetChildAreasByIDArea(ParentArea.ID, out AreaList, false);
                 for (int i = 0; i < AreaList.Count; i++)
                 {
                     trlRoomArea.AppendNode("", ParentNode, AreaList[i]);
@@ -261,12 +261,12 @@ namespace Melveto.WCS.Package
                 }
                 // Environments are appended after the sub-area loop, so index n above still
                 // addresses the area just added.
-                Globals.BigQuery.GetEnvironmentsByIDArea(ParentArea.ID, ref Environments);
+                Globals.BigQuery.GetEnvironmentsByIDArea(ParentArea.ID, out Environments);
 
                 for (int i = 0; i < Environments.Count; i++)
                 {
                     //Controlli Sulle tipologie di Ambiente che non sono selezionabili 
-                    if (Environments[i].TypeEnvironment != BIG.Static.Enum.EnvironmentType.AreaComune && Environments[i].TypeEnvironment != BIG.Static.Enum.EnvironmentType.AreaSoggiorno)
+                    if (Environments[i].TypeEnvironment != BIG.Static.Enum.EnvironmentType.CommonArea && Environments[i].TypeEnvironment != BIG.Static.Enum.EnvironmentType.AreaSoggiorno)
                     {
                         trlRoomArea.AppendNode("", ParentNode, Environments[i]);
                         // LastNode is used because kept sub-areas come before the environments, so
@@ -274,7 +274,7 @@ namespace Melveto.WCS.Package
                         ParentNode.LastNode.SetValue(MultiLang.ml.ml_string(567, "AREE-CAMERE"), Environments[i].EnvironmentDescription);
                         ParentNode.LastNode.Tag = Environments[i];
                         if ((Environments[i].TypeEnvironment == BIG.Static.Enum.EnvironmentType.Hotel) ||
-                        (Environments[i].TypeEnvironment == BIG.Static.Enum.EnvironmentType.Camera))
+                        (Environments[i].TypeEnvironment == BIG.Static.Enum.EnvironmentType.Room))
                         {
                             ParentNode.LastNode.StateImageIndex = 1;
                         }
@@ -286,7 +286,7 @@ namespace Melveto.WCS.Package
                         {
                             ParentNode.LastNode.StateImageIndex = 7;
                         }
-                        else if (Environments[i].TypeEnvironment == BIG.Static.Enum.EnvironmentType.SuiteArea)
+                        else if (Environments[i].TypeEnvironment == BIG.Static.Enum.EnvironmentType.Suite)
                         {
                             ParentNode.LastNode.StateImageIndex = 6;
                         }

@@ -136,7 +136,7 @@ namespace Melveto.WCS.Package
 			try
 			{
 				int num = 0;
-				Globals.BigQuery.GetAddressesByIDMasterFunction(mMasterFunction.ID, ref bIGAddressDB);
+				Globals.BigQuery.GetAddressesByIDMasterFunction(mMasterFunction.ID, out bIGAddressDB);
 				int numberOfCommands = 0;
 				if (bIGAddressDB.Count > 0)
 				{
@@ -340,7 +340,7 @@ namespace Melveto.WCS.Package
 				SimpleButton val = (SimpleButton)sender;
 				// The address list is read again at click time, so it may differ from the list
 				// used to lay out the buttons.
-				Globals.BigQuery.GetAddressesByIDMasterFunction(mMasterFunction.ID, ref bIGAddressDB);
+				Globals.BigQuery.GetAddressesByIDMasterFunction(mMasterFunction.ID, out bIGAddressDB);
 				if (!((BIGMethod)((Control)val).Tag).AskForValue)
 				{
 					// One new Guid is shared by every operation queued by this click, so the whole

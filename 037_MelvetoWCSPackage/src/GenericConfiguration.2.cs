@@ -106,7 +106,7 @@ namespace Melveto.WCS.Package
         txtTimingUpdateDateTimeMinute.Enabled = ckSendDateTime.Checked;
         // With an Events licence the labels talk about users and access instead of customers and
         // check-in or check-out, and the planner options are hidden.
-        if (Globals.KeyLicence_Type == Classes.SentinelHardwarekey.Licence_TypeVersion.Events)
+        if (Globals.KeyLicence_Type == Classes.SentinelHardwarekey.Licence_TypeVersion.Unknown)
         {
           labelControl15.Text = MultiLang.ml.ml_string(1295, "Sfondo Dettaglio Utente/Personale");
           chkShowDescriptionOnPlanner.Visible = false;
@@ -125,11 +125,11 @@ namespace Melveto.WCS.Package
         BIGImageDB image1 = new BIGImageDB(ref Globals.BigLogger, Globals.BigQuery.ConnectionString, Globals.TraceActive);
         // A missing image id falls back to 0. The picture box is only set when image1 is not null
         // after the lookup.
-        Globals.BigQuery.GetImageByID(BIG.Static.DB.GetDatabaseParameterAsInt(Globals.BigQuery.ConnectionString, "SETTINGS", new string[0], new string[0], "NAME", "BackGroundCustomerDetail", "VALUE", 0), ref image1);
+        Globals.BigQuery.GetImageByID(BIG.Static.DB.GetDatabaseParameterAsInt(Globals.BigQuery.ConnectionString, "SETTINGS", new string[0], new string[0], "NAME", "BackGroundCustomerDetail", "VALUE", 0), out image1);
         if (image1 != null)
           pctBackGroundCustomerDetail.Image = image1.Image;
         BIGImageDB image2 = new BIGImageDB(ref Globals.BigLogger, Globals.BigQuery.ConnectionString, Globals.TraceActive);
-        Globals.BigQuery.GetImageByID(BIG.Static.DB.GetDatabaseParameterAsInt(Globals.BigQuery.ConnectionString, "SETTINGS", new string[0], new string[0], "NAME", "MainFormTopRightIcon", "VALUE", 0), ref image2);
+        Globals.BigQuery.GetImageByID(BIG.Static.DB.GetDatabaseParameterAsInt(Globals.BigQuery.ConnectionString, "SETTINGS", new string[0], new string[0], "NAME", "MainFormTopRightIcon", "VALUE", 0), out image2);
         if (image2 != null)
           pctIconTopRight.Image = image2.Image;
         lblWCSDBConnectionString.Text = Globals.BigQuery.ConnectionString;

@@ -6,10 +6,7 @@ using System.Resources;
 using System.Runtime.CompilerServices;
 using System.Text;
 using System.Windows.Forms;
-using Melveto.WCS.Package.Properties;
-using BIG.SharedInterface.ApplicationInterface;
-using BIG.STATIC;
-using BIG.STATIC.Utilities;
+using BIG.Static;
 using DevExpress.Utils;
 using DevExpress.Utils.Menu;
 using DevExpress.XtraBars;
@@ -17,7 +14,6 @@ using DevExpress.XtraBars.Ribbon;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Mask;
 using DevExpress.XtraEditors.Repository;
-using MRG.Controls.UI;
 
 
 

@@ -11,10 +11,7 @@ using System.Xml;
 using System.Xml.XPath;
 using BIG.Database;
 using BIG.Database.Classes;
-using BIG.Library;
-using BIG.Logger;
 using BIG.Static;
-using DevExpress.XtraReports.UI;
 using DevExpress.XtraEditors;
 
 namespace Melveto.WCS.Package
@@ -24,7 +21,7 @@ namespace Melveto.WCS.Package
     /// compares each control with the value kept in its Tag to decide which refreshes and restarts
     /// the server and services must receive.
     /// </summary>
-    public class GenericConfiguration : DevExpress.XtraBars.Ribbon.RibbonForm
+    public partial class GenericConfiguration : DevExpress.XtraBars.Ribbon.RibbonForm
     {
         /// <summary>
         /// Maps a country code to its position in the fixed code array. Array.IndexOf returns -1
@@ -593,7 +590,7 @@ namespace Melveto.WCS.Package
                             }
                             document.Save(PathNameFile);
                         }
-                        Globals.CardProgrammerGateway.Write(out CommandID, "", "RESERVED_RESTART_SERVICE", "", BIG.Static.Enum.Priority.prLow, BIG.Static.Enum.WriteCase.wcWrite, 0);
+                        Globals.CardProgrammerGateway.Write(out CommandID, "", "RESERVED_RESTART_SERVICE", "", BIG.Static.Enum.Priority.PriorityLow, BIG.Static.Enum.WriteCase.Write, 0);
                     }
                     // Set even for a remote gateway, so that the client connection is rebuilt
                     // afterwards.

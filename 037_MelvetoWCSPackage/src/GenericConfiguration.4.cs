@@ -1,10 +1,7 @@
 using BIG;
 using BIG.Database.Classes;
-using BIG.Database.Enum;
-using BIG.Gateways.Enum;
 using BIG.Static;
 using BIG.Static.Enum;
-using BIG.ThirdParts.Classes;
 using BIGServer3;
 using DevExpress.XtraEditors;
 using MLRuntime;
@@ -13,6 +10,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
+using BIG.Database;
 
 namespace Melveto.WCS.Package
 {
@@ -681,7 +679,7 @@ namespace Melveto.WCS.Package
                 DataValue += BIG.Static.Conversion.IntToHexString(DB.GetDatabaseParameterAsInt(Globals.BigQuery.ConnectionString, "SETTINGS", new string[] { }, new string[] { }, "NAME", "CardAccessControlLowerKeyA", "VALUE", 0xaaaa), 4);
                 // WriteWaiting waits for the gateway's answer, so Msg.Result tells whether the
                 // card programmer accepted the key.
-                var Msg = Globals.CardProgrammerGateway.WriteWaiting(out R, "", "AC_KEYA", DataValue, BIG.Static.Enum.Priority.pr1Low, BIG.Static.Enum.WriteCase.wc0Normal);
+                var Msg = Globals.CardProgrammerGateway.WriteWaiting(out R, "", "AC_KEYA", DataValue, BIG.Static.Enum.Priority.PriorityLow, BIG.Static.Enum.WriteCase.Write);
                 if (!Msg.Result)
                 {
                     // A refused write opens the card write error form with the gateway's code and

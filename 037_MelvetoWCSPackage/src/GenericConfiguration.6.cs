@@ -622,12 +622,12 @@ namespace Melveto.WCS.Package
             {
                 BIG.Static.DB.SetDatabaseParameter(Globals.BigQuery.ConnectionString, "GATEWAYS_SETTINGS", new string[] { "ID_GATEWAY" },
                         new string[] { Globals.CurrentFalconGatewayID.ToString() }, "NAME", "LogAllTelegrams", "VALUE", this.chkEnableLogAllTelegrams.Checked.ToString());
-                if (Globals.BigQuery.GetGatewaysByKind(BIG.Static.Enum.GatewayKind.Modbus, ref listBIGGatewaysDB))
+                if (Globals.BigQuery.GetGatewaysByKind(BIG.Static.Enum.GatewayKind.Modbus, out listBIGGatewaysDB))
                 {
                     BIG.Static.DB.SetDatabaseParameter(Globals.BigQuery.ConnectionString, "GATEWAYS_SETTINGS", new string[] { "ID_GATEWAY" },
                         new string[] { listBIGGatewaysDB[0].ID.ToString() }, "NAME", "LogAllTelegrams", "VALUE", this.chkEnableLogAllTelegrams.Checked.ToString());
                 }
-                if (Globals.BigQuery.GetGatewaysByKind(BIG.Static.Enum.GatewayKind.BACnet, ref listBACnetGatewaysDB))
+                if (Globals.BigQuery.GetGatewaysByKind(BIG.Static.Enum.GatewayKind.BACNET, out listBACnetGatewaysDB))
                 {
                     BIG.Static.DB.SetDatabaseParameter(Globals.BigQuery.ConnectionString, "GATEWAYS_SETTINGS", new string[] { "ID_GATEWAY" },
                         new string[] { listBACnetGatewaysDB[0].ID.ToString() }, "NAME", "LogAllTelegrams", "VALUE", this.chkEnableLogAllTelegrams.Checked.ToString());

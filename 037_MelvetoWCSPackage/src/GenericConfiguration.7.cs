@@ -4,13 +4,9 @@ using DevExpress.XtraBars;
 using DevExpress.XtraBars.Ribbon;
 using DevExpress.XtraEditors;
 using DevExpress.XtraGrid.Columns;
-using BIGServer3EventSink;
-using MLNS;
 using BIG.Static;
-using BIG.BigDB;
 using System.IO.Ports;
 #if (DEBUG)
-using WCS.PACKAGE.DEV;
 #else
 using Greatis.FormDesigner;
 #endif

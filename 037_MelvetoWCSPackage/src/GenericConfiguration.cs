@@ -18,13 +18,9 @@ using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Grid;
 
-using Melveto.WCS.ControlsLib;
-using Melveto.WCS.ControlsLib.Hotel;
-using Melveto.WCS.ControlsLib.Real;
 using BIG;
 using System.Security.Cryptography;
 using DevExpress.XtraBars.Ribbon;
-using DevExpress.Utils.Frames;
 using DevExpress.XtraTab;
 using DevExpress.XtraEditors.Repository;
 

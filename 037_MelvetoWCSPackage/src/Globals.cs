@@ -7,10 +7,6 @@ using System.Drawing;
 using System.Globalization;
 using BIG.Static;
 using BIG.Static.Models.BIG;
-using BIG.Static.AccessControl;
-using BIG.Static.AccessControl.Assa_Abloy;
-using BIG.Static.AccessControl.Spider;
-using MRG.Controls.UI;
 using Melveto.Classes.SentinelHardwarekey;
 using System.Windows.Forms;
 using BIG.Shared.Classes;
@@ -21,22 +17,17 @@ using BIG.Database.WCS.DBClasses;
 using System.Data;
 using System.Data.SqlClient;
 using System.Data.OleDb;
-using BIG.Static.User;
 using BIG.Database.Classes.Web;
-using BIG.Database.Classes.Bus;
-using BIG.Database.Classes.Nodes.DoorAccess;
 using System.ServiceProcess;
 using DevExpress.XtraGrid;
 using MLRuntime;
 using static System.Windows.Forms.VisualStyles.VisualStyleElement.ToolTip;
-using SkinWCS113;
 using System.Runtime.InteropServices.ComTypes;
 using System.Net.NetworkInformation;
 using System.Security.Policy;
 using System.Runtime.InteropServices.WindowsRuntime;
 using DevExpress.XtraEditors;
-using BIG.Static.UI;
-using static BIG.Static.ControlsCreator;
+using static BIG.Static.AccessControl;
 
 
 namespace Melveto.WCS.Package
@@ -151,8 +142,8 @@ namespace Melveto.WCS.Package
         #region Public static properties
 
         // Key
-        public static volatile Licence_TypeVersion KeyLicence_Type = Licence_TypeVersion.Trial;
-        public static volatile Licence_HotelVersion KeyLicence_Hotel = Licence_HotelVersion.Hotel_WCS_Trial;
+        public static volatile Licence_TypeVersion KeyLicence_Type = Licence_TypeVersion.Unknown;
+        public static volatile Licence_HotelVersion KeyLicence_Hotel = Licence_HotelVersion.Unknown;
         public static volatile uint KeyLicence_MaxConnections;
         public static volatile uint KeyLicence_MaxRooms;
         public static volatile string KeyLicence_SoftwareCode;
@@ -506,7 +497,7 @@ namespace Melveto.WCS.Package
                 List<BIGDeviceDB> deviceList = null;
                 // Unlike the CISA check, this has no try/catch, so a database error here reaches
                 // the caller.
-                existAssaAbloyDevice = BigQuery.GetDevicesByManufacturerSystem(BIG.Static.Enum.ManufacturerSystem.AssaAbloy_ASM, out deviceList);
+                existAssaAbloyDevice = BigQuery.GetDevicesByManufacturerSystem(BIG.Static.Enum.ManufacturerSystem.AssaAbloy, out deviceList);
                 if (deviceList != null)
                 {
                     deviceList.Clear();
@@ -788,7 +779,7 @@ namespace Melveto.WCS.Package
                     // exception is caught below and the method returns false.
                     SQLqueryLogin.Parameters.AddWithValue("@ValuePrefix", TransponderAuthorizations.Substring(0, 6));
                     SQLqueryLogin.Parameters.AddWithValue("@Value", TransponderAuthorizations);
-                    SQLqueryLogin.Parameters.AddWithValue("@Operation", (int)IBusInterface.wcWrite);
+                    SQLqueryLogin.Parameters.AddWithValue("@Operation", (int)BIGServer3.WriteCase.wcWrite);
                     SQLqueryLogin.Parameters.AddWithValue("@Kind", (int)BIG.Static.Enum.WCT_FailedBusOperation_Kind.LongAddressWrite);
                     SQLqueryLogin.Parameters.AddWithValue("@Address", AddressesToWrite[i]);
                     // CurrentUserLogged must be set, otherwise this dereference throws and the
@@ -927,7 +918,7 @@ namespace Melveto.WCS.Package
                     WidgetLocation = new Point(Left, Top);
 
 
-                    WCSStateBox CurrWidget = new WCSStateBox(BigLogger, BigQuery);
+                    global::BIG.Database.WCS.DBClasses.WCSStateBox CurrWidget = new global::BIG.Database.WCS.DBClasses.WCSStateBox(BigLogger, BigQuery);
                     CurrWidget.IDCustomInterface = IDCustomInterface;
                     CurrWidget.Visible = true;
                     CurrWidget.Left = WidgetLocation.X;
@@ -996,7 +987,7 @@ namespace Melveto.WCS.Package
                     CurrWidget.OnClick = widgetOnClick;
 
                     // Salva il widget
-                    CurrWidget.SaveChanges();
+                    CurrWidget.SaveChanges(Globals.CurrentUserLogged.Username);
                 }
                 SQLreader.Close();
 
@@ -1014,11 +1005,11 @@ namespace Melveto.WCS.Package
                         // Its position is reserved using the big width whatever size is chosen
                         // afterwards.
                         WidgetSize = new Size(Globals.ThermostatStateBox_Width_Big, Globals.ThermostatStateBox_Height_Big);
-                        BigQuery.WCSGetWidgetPoint(IDCustomInterface, WidgetContainerWidth, Globals.ThermostatStateBox_Width_Big, BIG.Static.Enum.MelvetoWCS_WidgetKind.ThermostatWidget, true, out Left, out Top);
+                        BigQuery.WCSGetWidgetPoint(IDCustomInterface, WidgetContainerWidth, Globals.ThermostatStateBox_Width_Big, BIG.Static.Enum.MelvetoWCS_WidgetKind.Thermostat, true, out Left, out Top);
                         WidgetLocation = new Point(Left, Top);
 
                         // Crea il widget del termostato
-                        WCSThermostatStateBox CurrThermostat = new WCSThermostatStateBox(BigLogger, BigQuery);
+                        global::BIG.Database.WCS.DBClasses.WCSThermostatStateBox CurrThermostat = new global::BIG.Database.WCS.DBClasses.WCSThermostatStateBox(BigLogger, BigQuery);
                         CurrThermostat.IDCustomInterface = IDCustomInterface;
                         CurrThermostat.Visible = true;
                         CurrThermostat.Left = WidgetLocation.X;
@@ -1055,7 +1046,7 @@ namespace Melveto.WCS.Package
                             CurrThermostat.OffCommand = Convert.ToInt32(listDevices[i].Command2);
                         }
                         // Salva il widget
-                        CurrThermostat.SaveChanges();
+                        CurrThermostat.SaveChanges(Globals.CurrentUserLogged.Username);
 
                         continue;
                     }
@@ -1065,11 +1056,11 @@ namespace Melveto.WCS.Package
                     {
                         // Double and touch thermostats always get an A widget. A second B widget
                         // follows only when side B is active.
-                        BigQuery.WCSGetWidgetPoint(IDCustomInterface, WidgetContainerWidth, Globals.ThermostatStateBox_Width_Big, BIG.Static.Enum.MelvetoWCS_WidgetKind.ThermostatWidget, true, out Left, out Top);
+                        BigQuery.WCSGetWidgetPoint(IDCustomInterface, WidgetContainerWidth, Globals.ThermostatStateBox_Width_Big, BIG.Static.Enum.MelvetoWCS_WidgetKind.Thermostat, true, out Left, out Top);
                         WidgetLocation = new Point(Left, Top);
 
                         // Crea il widget del termostato
-                        WCSThermostatStateBox CurrThermostat = new WCSThermostatStateBox(BigLogger, BigQuery);
+                        global::BIG.Database.WCS.DBClasses.WCSThermostatStateBox CurrThermostat = new global::BIG.Database.WCS.DBClasses.WCSThermostatStateBox(BigLogger, BigQuery);
                         CurrThermostat.IDCustomInterface = IDCustomInterface;
                         CurrThermostat.Visible = true;
                         CurrThermostat.Left = WidgetLocation.X;
@@ -1092,15 +1083,15 @@ namespace Melveto.WCS.Package
                         CurrThermostat.OnCommand = DB.GetDatabaseParameterAsInt(BigQuery.ConnectionString, "SETTINGS", new string[0], new string[0], "NAME", "WidgetSemplifiedOnCommand", "VALUE", 1);
                         CurrThermostat.OffCommand = DB.GetDatabaseParameterAsInt(BigQuery.ConnectionString, "SETTINGS", new string[0], new string[0], "NAME", "WidgetSemplifiedOffCommand", "VALUE", 4);
                         // Salva il widget
-                        CurrThermostat.SaveChanges();
+                        CurrThermostat.SaveChanges(Globals.CurrentUserLogged.Username);
 
                         // Controlla se B è attiva e crea un ulteriore thermostat
                         if (BigQuery.IsThermostatB_Active(listDevices[i].ID))
                         {
-                            BigQuery.WCSGetWidgetPoint(IDCustomInterface, WidgetContainerWidth, Globals.ThermostatStateBox_Width_Big, BIG.Static.Enum.MelvetoWCS_WidgetKind.ThermostatWidget, true, out Left, out Top);
+                            BigQuery.WCSGetWidgetPoint(IDCustomInterface, WidgetContainerWidth, Globals.ThermostatStateBox_Width_Big, BIG.Static.Enum.MelvetoWCS_WidgetKind.Thermostat, true, out Left, out Top);
                             WidgetLocation = new Point(Left, Top);
 
-                            WCSThermostatStateBox CurrThermostatB = new WCSThermostatStateBox(BigLogger, BigQuery);
+                            global::BIG.Database.WCS.DBClasses.WCSThermostatStateBox CurrThermostatB = new global::BIG.Database.WCS.DBClasses.WCSThermostatStateBox(BigLogger, BigQuery);
                             CurrThermostatB.IDCustomInterface = IDCustomInterface;
                             CurrThermostatB.Visible = true;
                             CurrThermostatB.Left = WidgetLocation.X;
@@ -1123,7 +1114,7 @@ namespace Melveto.WCS.Package
                             CurrThermostatB.OnCommand = DB.GetDatabaseParameterAsInt(BigQuery.ConnectionString, "SETTINGS", new string[0], new string[0], "NAME", "WidgetSemplifiedOnCommand", "VALUE", 1);
                             CurrThermostatB.OffCommand = DB.GetDatabaseParameterAsInt(BigQuery.ConnectionString, "SETTINGS", new string[0], new string[0], "NAME", "WidgetSemplifiedOffCommand", "VALUE", 4);
                             // Salva il widget
-                            CurrThermostatB.SaveChanges();
+                            CurrThermostatB.SaveChanges(Globals.CurrentUserLogged.Username);
                         }
 
                         continue;
@@ -1136,28 +1127,28 @@ namespace Melveto.WCS.Package
                         // A non-short-circuit "|" is used so that both address lookups always run.
                         // A widget is created when either address exists, and only channel A is
                         // used.
-                        if (BigQuery.GetDimmerChannelRelativeDimmingAddress(listDevices[i].ID, BIG.Static.Enum.MelvetoWCS_DALIGatewayChannel.ChannelA, out relativeDimmingAddress) | BigQuery.GetDimmerChannelSetBrightnessValueAddress(listDevices[i].ID, BIG.Static.Enum.MelvetoWCS_DALIGatewayChannel.ChannelA, out setBrightnessValueAddress))
+                        if (BigQuery.GetDimmerChannelRelativeDimmingAddress(listDevices[i].ID, BIG.Static.Enum.MelvetoWCS_DALIGatewayChannel.A, out relativeDimmingAddress) | BigQuery.GetDimmerChannelSetBrightnessValueAddress(listDevices[i].ID, BIG.Static.Enum.MelvetoWCS_DALIGatewayChannel.A, out setBrightnessValueAddress))
                         {
 
                             WidgetSize = new Size(Globals.StateBox_Width, Globals.StateBox_Height);
-                            BigQuery.WCSGetWidgetPoint(IDCustomInterface, WidgetContainerWidth, Globals.StateBox_Width, BIG.Static.Enum.MelvetoWCS_WidgetKind.DALIGatewayWidget, true, out Left, out Top);
+                            BigQuery.WCSGetWidgetPoint(IDCustomInterface, WidgetContainerWidth, Globals.StateBox_Width, BIG.Static.Enum.MelvetoWCS_WidgetKind.DALIGateway, true, out Left, out Top);
                             WidgetLocation = new Point(Left, Top);
 
                             // Widget 
-                            WCSDALIGatewayStateBox CurrWidget = new WCSDALIGatewayStateBox(BigLogger, BigQuery);
+                            global::BIG.Database.WCS.DBClasses.WCSDALIGatewayStateBox CurrWidget = new global::BIG.Database.WCS.DBClasses.WCSDALIGatewayStateBox(BigLogger, BigQuery);
                             CurrWidget.IDCustomInterface = IDCustomInterface;
                             CurrWidget.Visible = true;
                             CurrWidget.Left = WidgetLocation.X;
                             CurrWidget.Top = WidgetLocation.Y;
                             CurrWidget.Height = WidgetSize.Height;
                             CurrWidget.Width = WidgetSize.Width;
-                            CurrWidget.Kind = BIG.Static.Enum.WCSStateBoxKind.DimmerNoAction;
+                            CurrWidget.Kind = BIG.Static.Enum.WCSStateBoxKind.Dimmer;
                             CurrWidget.IDDevice = listDevices[i].ID;
                             CurrWidget.HeaderText = listDevices[i].GetCustomDescription(1, "");
                             CurrWidget.HeaderVisible = true;
                             CurrWidget.Channel = 0;
                             // Salva il widget
-                            CurrWidget.SaveChanges();
+                            CurrWidget.SaveChanges(Globals.CurrentUserLogged.Username);
 
                             // A ByMe dimmer that has neither address skips this continue and falls
                             // through to the remaining checks, none of which match it.
@@ -1180,18 +1171,18 @@ namespace Melveto.WCS.Package
                                 if (BigQuery.GetDimmerChannelRelativeDimmingAddress(listDevices[i].ID, (BIG.Static.Enum.MelvetoWCS_DALIGatewayChannel)ChannelIndex, out relativeDimmingAddress) | BigQuery.GetDimmerChannelSetBrightnessValueAddress(listDevices[i].ID, (BIG.Static.Enum.MelvetoWCS_DALIGatewayChannel)ChannelIndex, out setBrightnessValueAddress))
                                 {
                                     WidgetSize = new Size(Globals.StateBox_Width, Globals.StateBox_Height);
-                                    BigQuery.WCSGetWidgetPoint(IDCustomInterface, WidgetContainerWidth, Globals.StateBox_Width, BIG.Static.Enum.MelvetoWCS_WidgetKind.DALIGatewayWidget, true, out Left, out Top);
+                                    BigQuery.WCSGetWidgetPoint(IDCustomInterface, WidgetContainerWidth, Globals.StateBox_Width, BIG.Static.Enum.MelvetoWCS_WidgetKind.DALIGateway, true, out Left, out Top);
                                     WidgetLocation = new Point(Left, Top);
 
                                     // Widget Led
-                                    WCSDALIGatewayStateBox CurrWidget = new WCSDALIGatewayStateBox(BigLogger, BigQuery);
+                                    global::BIG.Database.WCS.DBClasses.WCSDALIGatewayStateBox CurrWidget = new global::BIG.Database.WCS.DBClasses.WCSDALIGatewayStateBox(BigLogger, BigQuery);
                                     CurrWidget.IDCustomInterface = IDCustomInterface;
                                     CurrWidget.Visible = true;
                                     CurrWidget.Left = WidgetLocation.X;
                                     CurrWidget.Top = WidgetLocation.Y;
                                     CurrWidget.Height = WidgetSize.Height;
                                     CurrWidget.Width = WidgetSize.Width;
-                                    CurrWidget.Kind = BIG.Static.Enum.WCSStateBoxKind.DimmerNoAction;
+                                    CurrWidget.Kind = BIG.Static.Enum.WCSStateBoxKind.Dimmer;
                                     CurrWidget.IDDevice = listDevices[i].ID;
                                     // This ByMe check can never be true inside the Dimmer2Fold
                                     // branch.
@@ -1205,7 +1196,7 @@ namespace Melveto.WCS.Package
                                     CurrWidget.HeaderVisible = true;
                                     CurrWidget.Channel = ChannelIndex;
                                     // Salva il widget
-                                    CurrWidget.SaveChanges();
+                                    CurrWidget.SaveChanges(Globals.CurrentUserLogged.Username);
                                 }
                             }
                         }
@@ -1229,18 +1220,18 @@ namespace Melveto.WCS.Package
                                 {
 
                                     WidgetSize = new Size(Globals.StateBox_Width, Globals.StateBox_Height);
-                                    BigQuery.WCSGetWidgetPoint(IDCustomInterface, WidgetContainerWidth, Globals.StateBox_Width, BIG.Static.Enum.MelvetoWCS_WidgetKind.DALIGatewayWidget, true, out Left, out Top);
+                                    BigQuery.WCSGetWidgetPoint(IDCustomInterface, WidgetContainerWidth, Globals.StateBox_Width, BIG.Static.Enum.MelvetoWCS_WidgetKind.DALIGateway, true, out Left, out Top);
                                     WidgetLocation = new Point(Left, Top);
 
                                     // Widget Led
-                                    WCSDALIGatewayStateBox CurrWidget = new WCSDALIGatewayStateBox(BigLogger, BigQuery);
+                                    global::BIG.Database.WCS.DBClasses.WCSDALIGatewayStateBox CurrWidget = new global::BIG.Database.WCS.DBClasses.WCSDALIGatewayStateBox(BigLogger, BigQuery);
                                     CurrWidget.IDCustomInterface = IDCustomInterface;
                                     CurrWidget.Visible = true;
                                     CurrWidget.Left = WidgetLocation.X;
                                     CurrWidget.Top = WidgetLocation.Y;
                                     CurrWidget.Height = WidgetSize.Height;
                                     CurrWidget.Width = WidgetSize.Width;
-                                    CurrWidget.Kind = BIG.Static.Enum.WCSStateBoxKind.DALIGatewayNoAction;
+                                    CurrWidget.Kind = BIG.Static.Enum.WCSStateBoxKind.DALI;
                                     CurrWidget.IDDevice = listDevices[i].ID;
                                     switch (ChannelIndex)
                                     {
@@ -1257,7 +1248,7 @@ namespace Melveto.WCS.Package
                                     CurrWidget.HeaderVisible = true;
                                     CurrWidget.Channel = ChannelIndex;
                                     // Salva il widget
-                                    CurrWidget.SaveChanges();
+                                    CurrWidget.SaveChanges(Globals.CurrentUserLogged.Username);
                                 }
                             }
                         }
@@ -1267,11 +1258,11 @@ namespace Melveto.WCS.Package
                     {
                         // Ricerca gli indirizzi delle uscite attive
                         WidgetSize = new Size(Globals.StateBox_Width, Globals.StateBox_Height);
-                        BigQuery.WCSGetWidgetPoint(IDCustomInterface, WidgetContainerWidth, Globals.StateBox_Width, BIG.Static.Enum.MelvetoWCS_WidgetKind.BlindShutterActuatorWidget, true, out Left, out Top);
+                        BigQuery.WCSGetWidgetPoint(IDCustomInterface, WidgetContainerWidth, Globals.StateBox_Width, BIG.Static.Enum.MelvetoWCS_WidgetKind.BlindShutterActuator, true, out Left, out Top);
                         WidgetLocation = new Point(Left, Top);
 
                         // Widget Led
-                        WCSBlindShutterActuatorStateBox CurrWidget = new WCSBlindShutterActuatorStateBox(BigLogger, BigQuery);
+                        global::BIG.Database.WCS.DBClasses.WCSBlindShutterActuatorStateBox CurrWidget = new global::BIG.Database.WCS.DBClasses.WCSBlindShutterActuatorStateBox(BigLogger, BigQuery);
                         CurrWidget.IDCustomInterface = IDCustomInterface;
                         CurrWidget.Visible = true;
                         CurrWidget.Left = WidgetLocation.X;
@@ -1281,9 +1272,9 @@ namespace Melveto.WCS.Package
                         CurrWidget.IDDevice = listDevices[i].ID;
                         CurrWidget.HeaderText = listDevices[i].GetCustomDescription(1, "");
                         CurrWidget.HeaderVisible = true;
-                        CurrWidget.Output = BIG.Static.Enum.MelvetoWCS_BlindShutterActuatorOutput.OutputA;
+                        CurrWidget.Output = (int)BIG.Static.Enum.MelvetoWCS_BlindShutterActuatorOutput.A;
                         // Salva il widget
-                        CurrWidget.SaveChanges();
+                        CurrWidget.SaveChanges(Globals.CurrentUserLogged.Username);
                     }
                     else if (listDevices[i].IDMelvetoDevice == IDMelvetoBlindShutterActuatorDevice || listDevices[i].IDMelvetoDevice == IDMelvetoBlindShutterActuator2Device)
                     {
@@ -1296,11 +1287,11 @@ namespace Melveto.WCS.Package
                             if (ActiveOutput[OutputIndex])
                             {
                                 WidgetSize = new Size(Globals.StateBox_Width, Globals.StateBox_Height);
-                                BigQuery.WCSGetWidgetPoint(IDCustomInterface, WidgetContainerWidth, Globals.StateBox_Width, BIG.Static.Enum.MelvetoWCS_WidgetKind.BlindShutterActuatorWidget, true, out Left, out Top);
+                                BigQuery.WCSGetWidgetPoint(IDCustomInterface, WidgetContainerWidth, Globals.StateBox_Width, BIG.Static.Enum.MelvetoWCS_WidgetKind.BlindShutterActuator, true, out Left, out Top);
                                 WidgetLocation = new Point(Left, Top);
 
                                 // Widget Led
-                                WCSBlindShutterActuatorStateBox CurrWidget = new WCSBlindShutterActuatorStateBox(BigLogger, BigQuery);
+                                global::BIG.Database.WCS.DBClasses.WCSBlindShutterActuatorStateBox CurrWidget = new global::BIG.Database.WCS.DBClasses.WCSBlindShutterActuatorStateBox(BigLogger, BigQuery);
                                 CurrWidget.IDCustomInterface = IDCustomInterface;
                                 CurrWidget.Visible = true;
                                 CurrWidget.Left = WidgetLocation.X;
@@ -1320,9 +1311,9 @@ namespace Melveto.WCS.Package
                                     case 7: CurrWidget.HeaderText = listDevices[i].GetCustomDescription(8, MultiLang.ml.ml_string(1392, " Uscita") + " H"); break;
                                 }
                                 CurrWidget.HeaderVisible = true;
-                                CurrWidget.Output = (BIG.Static.Enum.MelvetoWCS_BlindShutterActuatorOutput)OutputIndex;
+                                CurrWidget.Output = (int)(BIG.Static.Enum.MelvetoWCS_BlindShutterActuatorOutput)OutputIndex;
                                 // Salva il widget
-                                CurrWidget.SaveChanges();
+                                CurrWidget.SaveChanges(Globals.CurrentUserLogged.Username);
                             }
                         }
                     }
@@ -1343,11 +1334,11 @@ namespace Melveto.WCS.Package
                             if (ActiveOutput[OutputIndex])
                             {
                                 WidgetSize = new Size(Globals.StateBox_Width, Globals.StateBox_Height);
-                                BigQuery.WCSGetWidgetPoint(IDCustomInterface, WidgetContainerWidth, Globals.StateBox_Width, BIG.Static.Enum.MelvetoWCS_WidgetKind.BlindShutterActuatorWidget, true, out Left, out Top);
+                                BigQuery.WCSGetWidgetPoint(IDCustomInterface, WidgetContainerWidth, Globals.StateBox_Width, BIG.Static.Enum.MelvetoWCS_WidgetKind.BlindShutterActuator, true, out Left, out Top);
                                 WidgetLocation = new Point(Left, Top);
 
                                 // Widget Led
-                                WCSBlindShutterActuatorStateBox CurrWidget = new WCSBlindShutterActuatorStateBox(BigLogger, BigQuery);
+                                global::BIG.Database.WCS.DBClasses.WCSBlindShutterActuatorStateBox CurrWidget = new global::BIG.Database.WCS.DBClasses.WCSBlindShutterActuatorStateBox(BigLogger, BigQuery);
                                 CurrWidget.IDCustomInterface = IDCustomInterface;
                                 CurrWidget.Visible = true;
                                 CurrWidget.Left = WidgetLocation.X;
@@ -1357,9 +1348,9 @@ namespace Melveto.WCS.Package
                                 CurrWidget.IDDevice = listDevices[i].ID;
                                 CurrWidget.HeaderText = listDevices[i].GetCustomDescription(1, "");
                                 CurrWidget.HeaderVisible = true;
-                                CurrWidget.Output = (BIG.Static.Enum.MelvetoWCS_BlindShutterActuatorOutput)OutputIndex;
+                                CurrWidget.Output = (int)(BIG.Static.Enum.MelvetoWCS_BlindShutterActuatorOutput)OutputIndex;
                                 // Salva il widget
-                                CurrWidget.SaveChanges();
+                                CurrWidget.SaveChanges(Globals.CurrentUserLogged.Username);
                             }
                         }
                     }
@@ -1375,7 +1366,7 @@ namespace Melveto.WCS.Package
                     BigQuery.WCSGetWidgetPoint(IDCustomInterface, WidgetContainerWidth, WidgetSize.Width, BIG.Static.Enum.MelvetoWCS_WidgetKind.DisplayWidget, false, out Left, out Top);
                     WidgetLocation = new Point(Left, Top);
 
-                    WCSStateBox CurrWidget = new WCSStateBox(BigLogger, BigQuery);
+                    global::BIG.Database.WCS.DBClasses.WCSStateBox CurrWidget = new global::BIG.Database.WCS.DBClasses.WCSStateBox(BigLogger, BigQuery);
                     CurrWidget.IDCustomInterface = IDCustomInterface;
                     CurrWidget.Visible = false;
                     CurrWidget.Left = WidgetLocation.X;
@@ -1421,7 +1412,7 @@ namespace Melveto.WCS.Package
                         CurrWidget.OnClick = Method_NoActions;
                     }
                     // Salva il widget
-                    CurrWidget.SaveChanges();
+                    CurrWidget.SaveChanges(Globals.CurrentUserLogged.Username);
                 }
                 SQLreader.Close();
 
@@ -1462,14 +1453,14 @@ namespace Melveto.WCS.Package
             string addressProperty = "BlindShutterPID_OutputA_SlatAdjust_Stop";
             switch (Output)
             {
-                case BIG.Static.Enum.MelvetoWCS_BlindShutterActuatorOutput.OutputA: addressProperty = Melveto.WCS.Package.Globals.BlindShutterPID_OutputA_Stop; break;
-                case BIG.Static.Enum.MelvetoWCS_BlindShutterActuatorOutput.OutputB: addressProperty = Melveto.WCS.Package.Globals.BlindShutterPID_OutputB_Stop; break;
-                case BIG.Static.Enum.MelvetoWCS_BlindShutterActuatorOutput.OutputC: addressProperty = Melveto.WCS.Package.Globals.BlindShutterPID_OutputC_Stop; break;
-                case BIG.Static.Enum.MelvetoWCS_BlindShutterActuatorOutput.OutputD: addressProperty = Melveto.WCS.Package.Globals.BlindShutterPID_OutputD_Stop; break;
-                case BIG.Static.Enum.MelvetoWCS_BlindShutterActuatorOutput.OutputE: addressProperty = Melveto.WCS.Package.Globals.BlindShutterPID_OutputE_Stop; break;
-                case BIG.Static.Enum.MelvetoWCS_BlindShutterActuatorOutput.OutputF: addressProperty = Melveto.WCS.Package.Globals.BlindShutterPID_OutputF_Stop; break;
-                case BIG.Static.Enum.MelvetoWCS_BlindShutterActuatorOutput.OutputG: addressProperty = Melveto.WCS.Package.Globals.BlindShutterPID_OutputG_Stop; break;
-                case BIG.Static.Enum.MelvetoWCS_BlindShutterActuatorOutput.OutputH: addressProperty = Melveto.WCS.Package.Globals.BlindShutterPID_OutputH_Stop; break;
+                case BIG.Static.Enum.MelvetoWCS_BlindShutterActuatorOutput.A: addressProperty = Melveto.WCS.Package.Globals.BlindShutterPID_OutputA_Stop; break;
+                case BIG.Static.Enum.MelvetoWCS_BlindShutterActuatorOutput.B: addressProperty = Melveto.WCS.Package.Globals.BlindShutterPID_OutputB_Stop; break;
+                case BIG.Static.Enum.MelvetoWCS_BlindShutterActuatorOutput.C: addressProperty = Melveto.WCS.Package.Globals.BlindShutterPID_OutputC_Stop; break;
+                case BIG.Static.Enum.MelvetoWCS_BlindShutterActuatorOutput.D: addressProperty = Melveto.WCS.Package.Globals.BlindShutterPID_OutputD_Stop; break;
+                case BIG.Static.Enum.MelvetoWCS_BlindShutterActuatorOutput.E: addressProperty = Melveto.WCS.Package.Globals.BlindShutterPID_OutputE_Stop; break;
+                case BIG.Static.Enum.MelvetoWCS_BlindShutterActuatorOutput.F: addressProperty = Melveto.WCS.Package.Globals.BlindShutterPID_OutputF_Stop; break;
+                case BIG.Static.Enum.MelvetoWCS_BlindShutterActuatorOutput.G: addressProperty = Melveto.WCS.Package.Globals.BlindShutterPID_OutputG_Stop; break;
+                case BIG.Static.Enum.MelvetoWCS_BlindShutterActuatorOutput.H: addressProperty = Melveto.WCS.Package.Globals.BlindShutterPID_OutputH_Stop; break;
             }
             return BigQuery.GetAddressByPropertyAndDeviceID(addressProperty, ID_Device, out Address);
         }

@@ -430,7 +430,7 @@ namespace Melveto.WCS.Package
                                 // label shows the stored file name only when the record is found.
                                 int.TryParse(Value, out _idMediaKeyRing);
                                 BIGImageDB image = null;
-                                if (_idMediaKeyRing > 0 && Globals.BigQuery.GetImageByID(_idMediaKeyRing, ref image))
+                                if (_idMediaKeyRing > 0 && Globals.BigQuery.GetImageByID(_idMediaKeyRing, out image))
                                 {
                                     lblFileKeyRing.Text = image.Name;
                                 }
@@ -548,7 +548,7 @@ namespace Melveto.WCS.Package
                             case "IDMediaKeyRing":
                                 int.TryParse(Parameters[j].Split(new char[] { '=' })[1].Replace("'", ""), out _idMediaKeyRing);
                                 BIGImageDB image = null;
-                                if (_idMediaKeyRing > 0 && Globals.BigQuery.GetImageByID(_idMediaKeyRing, ref image))
+                                if (_idMediaKeyRing > 0 && Globals.BigQuery.GetImageByID(_idMediaKeyRing, out image))
                                 {
                                     lblFileKeyRingRouting.Text = image.Name;
                                 }

@@ -9,28 +9,14 @@ using System.Resources;
 using System.Windows.Forms;
 using BIG.Database;
 using BIG.Database.Classes;
-using BIG.Database.HO;
-using BIG.Database.Packet;
-using BIG.Database.Planner;
-using BIG.ETS5Import;
-using BIG.Logger;
 using BIG.Static;
-using BIG.Static.AppConstants;
-using BIG.Static.Data;
 using BIG.Static.Enum;
-using BIG.Static.Exceptions;
 using DevExpress.Utils;
 using DevExpress.Utils.Drawing;
 using DevExpress.XtraBars;
-using DevExpress.XtraBars.Navigation;
 using DevExpress.XtraBars.Ribbon;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.ViewInfo;
-using Interface.Object;
-using Knx.Falcon;
-using Knx.Falcon.Sdk;
-using MRG.Controls.UI;
-using SkinWCS113;
 namespace Melveto.WCS.Package
 {
     public partial class MainForm : RibbonForm
@@ -85,13 +71,13 @@ namespace Melveto.WCS.Package
                 {
                     // Reloads the customer from the database so the state checks below use current
                     // values and not what the screen last showed.
-                    Globals.BigQuery.GetCustomerStaffByID(CustomerLoaded.ID, ref CustomerLoaded);
+                    Globals.BigQuery.GetCustomerStaffByID(CustomerLoaded.ID, out CustomerLoaded);
                     if (btnConfirmation.Text == ConstantsTranslatable.BtnConfirmationTextCheckIn)
                     {
                         List<SelraLio> lstSelraLioTemp = new List<SelraLio>();
                         List<SelraLio> lstSelraLio_Temp = new List<SelraLio>();
                         _mDataSet.Tables[Globals.NameDataSetCheckInOutPopup].Clear();
-                        Globals.BigQuery.GetReservationByIDCustomerAndState(CustomerLoaded.ID, ReservationState.Confirmed, ref lstSelraLioTemp);
+                        Globals.BigQuery.GetReservationByIDCustomerAndState(CustomerLoaded.ID, ReservationState.Booked, out lstSelraLioTemp);
                         List<string> InvisibleIdEnvsList = new List<string>();
                         // InvisibleIdEnvs is a comma-separated list of environment IDs. Entries
                         // are matched as exact strings against IDEnvironment.ToString(). An empty
@@ -114,7 +100,7 @@ namespace Melveto.WCS.Package
                                 // dialog.
                                 _rowCustomer["Check"] = 1;
                                 _rowCustomer[MultiLang.ml.ml_string(768, "StateBooking")] = MultiLang.ml.ml_string(769, "da avviare");
-                                if (Globals.BigQuery.GetEnvironmentByID(lstSelraLioTemp[i].IDEnvironment, ref BIGEnvironmentDB))
+                                if (Globals.BigQuery.GetEnvironmentByID(lstSelraLioTemp[i].IDEnvironment, out BIGEnvironmentDB))
                                 {
                                     _rowCustomer["NRoom"] = BIGEnvironmentDB.NRoom;
                                 }
@@ -153,7 +139,7 @@ namespace Melveto.WCS.Package
                                         if (!AnotherBookingCheckInInTheSameEnvironment(reservationTemp.IDEnvironment))
                                         {
                                             blnisCheckOutAcceptOrCheckInConfirm = true;
-                                            reservationTemp.State = ReservationState.CheckedIn;
+                                            reservationTemp.State = ReservationState.CheckIn;
                                             // Collects the checked-in reservation IDs as a
                                             // comma-separated list, for example "15,22". The IN
                                             // clauses below use it to find the cards and the
@@ -178,7 +164,7 @@ namespace Melveto.WCS.Package
                                             for (int j = 0; j < _mDataSet.Tables[Globals.NameDataSetRoomBookedList].Rows.Count; j++)
                                             {
                                                 DataRow row2 = _mDataSet.Tables[Globals.NameDataSetRoomBookedList].Rows[j];
-                                                if (Globals.BigQuery.GetReservationByID(Convert.ToInt32(row2["Guid"]), ref SelraLioTemp))
+                                                if (Globals.BigQuery.GetReservationByID(Convert.ToInt32(row2["Guid"]), out SelraLioTemp))
                                                 {
                                                     if (SelraLioTemp.ID == reservationTemp.ID)
                                                     {
@@ -230,7 +216,7 @@ namespace Melveto.WCS.Package
 
                                     // IDCardDB is never empty here, because the flag and the list
                                     // are set together.
-                                    if (Globals.BigQuery.GetCardsByWhereClause("ID_ENVIRONMENT_CUSTOMER IN (" + IDCardDB + ")", ref lstBIGCardDB))
+                                    if (Globals.BigQuery.GetCardsByWhereClause("ID_ENVIRONMENT_CUSTOMER IN (" + IDCardDB + ")", out lstBIGCardDB))
                                     {
                                         CheckAndUpdateCardsStartValidityDate(ref lstBIGCardDB);
 
@@ -243,7 +229,7 @@ namespace Melveto.WCS.Package
                                             btnDeleteBooking.Visible = false;
                                             if (Convert.ToInt32(Globals.BigQuery.GetScalarRequestValue("COUNT(ID)",
                                                     "ENVIRONMENT_CUSTOMERS", "ID_CUSTOMER=" + CustomerLoaded.ID + "AND STATE='" +
-                                                    EnumToString.ReservationStateAsString(ReservationState.Confirmed) + "'")) > 0)
+                                                    EnumToString.ReservationStateAsString(ReservationState.Booked) + "'")) > 0)
                                             {
                                                 btnCheckInRoom.Visible = true;
                                             }
@@ -334,7 +320,7 @@ namespace Melveto.WCS.Package
                                         if (CustomerLoaded != null &&
                                             Convert.ToInt32(Globals.BigQuery.GetScalarRequestValue("COUNT(ID)",
                                                 "ENVIRONMENT_CUSTOMERS", "ID_CUSTOMER=" + CustomerLoaded.ID + "AND STATE='" +
-                                                EnumToString.ReservationStateAsString(ReservationState.Confirmed) + "'")) > 0)
+                                                EnumToString.ReservationStateAsString(ReservationState.Booked) + "'")) > 0)
                                         {
                                             btnCheckInRoom.Visible = true;
                                         }
@@ -365,23 +351,23 @@ namespace Melveto.WCS.Package
                     {
                         // A blocked customer has to be unlocked first. In that case no check-out
                         // or revoke runs, and the lock button is switched to Unlock.
-                        if (CustomerLoaded.State != CustomerStaffState.AccessRevoked)
+                        if (CustomerLoaded.State != CustomerStaffState.Blocked)
                         {
-                            if (CustomerLoaded.State != CustomerStaffState.Notactive)
+                            if (CustomerLoaded.State != CustomerStaffState.Archived)
                             {
                                 // Customers who are neither Completed nor Expired go through
                                 // reservation check-out. Staff, and Completed or Expired
                                 // customers, go to the revoke path further down, which deletes
                                 // every card.
-                                if (CustomerLoaded.State != CustomerStaffState.Completed &&
-                                    CustomerLoaded.State != CustomerStaffState.Expired &&
+                                if (CustomerLoaded.State != CustomerStaffState.Archived &&
+                                    CustomerLoaded.State != CustomerStaffState.Archived &&
                                     CustomerLoaded.IDType ==
                                     (int)CustomerStaffTypeID.Customer)
                                 {
                                     List<SelraLio> lstSelraLioTemp = new List<SelraLio>();
                                     List<SelraLio> lstSelraLio_Temp = new List<SelraLio>();
                                     _mDataSet.Tables[Globals.NameDataSetCheckInOutPopup].Clear();
-                                    if (Globals.BigQuery.GetReservationByIDCustomerAndState(CustomerLoaded.ID, ReservationState.CheckedIn, ref lstSelraLioTemp))
+                                    if (Globals.BigQuery.GetReservationByIDCustomerAndState(CustomerLoaded.ID, ReservationState.CheckIn, out lstSelraLioTemp))
                                     {
                                         List<string> InvisibleIdEnvsList = new List<string>();
                                         if (Globals.InvisibleIdEnvs.Length > 0) { InvisibleIdEnvsList = new List<string>(Globals.InvisibleIdEnvs.Split(',')); }
@@ -417,7 +403,7 @@ namespace Melveto.WCS.Package
                                                 // "greater than 0" is used afterwards. UNION merges
                                                 // equal counts, so 1 and 1 sum to 1, not 2, and the
                                                 // result is still above zero.
-                                                string sql = "IF (SELECT [TYPE_ENVIRONMENT] FROM [ENVIRONMENT] WHERE ID=" + lstSelraLioTemp[i].IDEnvironment + ")=" + (int)EnvironmentLogicsType.Suite + @"
+                                                string sql = "IF (SELECT [TYPE_ENVIRONMENT] FROM [ENVIRONMENT] WHERE ID=" + lstSelraLioTemp[i].IDEnvironment + ")=" + (int)EnvironmentType.Suite + @"
 	SELECT ISNULL(ID_ScenarioOnCheckout, 0) 
 	FROM ENVIRONMENT 
 	WHERE ID=" + lstSelraLioTemp[i].IDEnvironment + @" 
@@ -453,7 +439,7 @@ ELSE
                                                 // The customer's card list is loaded once and passed
                                                 // by ref to every ReservationCheckout call in this
                                                 // loop.
-                                                Globals.BigQuery.GetCardsByIDCustomerStaff(CustomerLoaded.ID, true, ref lstBIGCardDBDelete);
+                                                Globals.BigQuery.GetCardsByIDCustomerStaff(CustomerLoaded.ID, true, out lstBIGCardDBDelete);
                                                 i = 0;
                                                 while (i < frm.DataGridResult.Rows.Count)
                                                 {
@@ -469,7 +455,7 @@ ELSE
                                                             // to the one being checked out are checked out as
                                                             // well, using the same scenario choice as the parent
                                                             // row.
-                                                            if (Globals.BigQuery.GetReservationByWhereClause("ID_SUITE_RESERVATION=" + reservationTemp.ID, ref lstSelraLio))
+                                                            if (Globals.BigQuery.GetReservationByWhereClause("ID_SUITE_RESERVATION=" + reservationTemp.ID, out lstSelraLio))
                                                             {
                                                                 for (int RoomServiceSuite = 0; RoomServiceSuite < lstSelraLio.Count; RoomServiceSuite++)
                                                                 {
@@ -481,7 +467,7 @@ ELSE
                                                                     object groupAddress = Globals.BigQuery.GetScalarRequestValue("SELECT [ADDRESS] FROM ENVIRONMENT_DEVICES INNER JOIN DEVICES ON DEVICES.ID = ENVIRONMENT_DEVICES.ID_DEVICE AND DEVICES.ID_MELVETO_DEVICE=" +
                                                                         Globals.IDMelvetoHolderDevice + " INNER JOIN ADDRESSES_DEVICES ON DEVICES.ID = ADDRESSES_DEVICES.ID_DEVICE INNER JOIN ADDRESSES ON ADDRESSES.ID = ADDRESSES_DEVICES.ID_ADDRESS INNER JOIN MELVETO_DEVICE_DEVICE_KIND ON MELVETO_DEVICE_DEVICE_KIND.PROPERTY_IDENTIFICATION = ADDRESSES_DEVICES.PROPERTY_IDENTIFICATION AND MELVETO_DEVICE_DEVICE_KIND.ID_MELVETO_DEVICE = DEVICES.ID_MELVETO_DEVICE AND MELVETO_DEVICE_DEVICE_KIND.FROMDATABANK = 1 " +
                                                                         "WHERE ID_ENVIRONMENT = " + lstSelraLio[RoomServiceSuite].IDEnvironment + " AND MELVETO_DEVICE_DEVICE_KIND.[DESCRIPTION] = 'HolderPID_CardInserted'");
-                                                                    if (groupAddress != null && Gateways.KNX.IsValidGroupAddress(groupAddress.ToString()))
+                                                                    if (groupAddress != null && global::BIG.Static.Gateways.KNX.IsValidGroupAddress(groupAddress.ToString()))
                                                                     {
                                                                         // Writes "0" to that address only when the value
                                                                         // parses as a KNX group address. The fourth argument
@@ -532,14 +518,14 @@ ELSE
                                                 {
                                                     if (Convert.ToInt32(Globals.BigQuery.GetScalarRequestValue("COUNT(ID)",
                                                             "ENVIRONMENT_CUSTOMERS", "ID_CUSTOMER=" + CustomerLoaded.ID + "AND STATE='" +
-                                                            EnumToString.ReservationStateAsString(ReservationState.CheckedIn) + "'")) > 0)
+                                                            EnumToString.ReservationStateAsString(ReservationState.CheckIn) + "'")) > 0)
                                                     {
                                                         if (Convert.ToInt32(
                                                                 Globals.BigQuery.GetScalarRequestValue("COUNT(ID)",
                                                                     "ENVIRONMENT_CUSTOMERS",
                                                                     "ID_CUSTOMER=" + CustomerLoaded.ID +
                                                                     "AND STATE='" +
-                                                                    EnumToString.ReservationStateAsString(ReservationState.Confirmed) +
+                                                                    EnumToString.ReservationStateAsString(ReservationState.Booked) +
                                                                     "'")) > 0)
                                                         {
                                                             btnCheckInRoom.Visible = true;
@@ -556,10 +542,10 @@ ELSE
                                                                     "ENVIRONMENT_CUSTOMERS",
                                                                     "ID_CUSTOMER=" + CustomerLoaded.ID +
                                                                     "AND STATE='" +
-                                                                    EnumToString.ReservationStateAsString(ReservationState.Confirmed) +
+                                                                    EnumToString.ReservationStateAsString(ReservationState.Booked) +
                                                                     "'")) > 0)
                                                         {
-                                                            CustomerLoaded.State = CustomerStaffState.PartialCheckOut;
+                                                            CustomerLoaded.State = CustomerStaffState.Outgoing;
                                                             CustomerLoaded.SaveChanges(Globals.CurrentUserLogged.Username);
                                                             btnConfirmation.Visible = true;
                                                             btnConfirmation.Text = ConstantsTranslatable.BtnConfirmationTextCheckIn;
@@ -567,7 +553,7 @@ ELSE
                                                         }
                                                         else
                                                         {
-                                                            CustomerLoaded.State = CustomerStaffState.Notactive;
+                                                            CustomerLoaded.State = CustomerStaffState.Archived;
                                                             CustomerLoaded.SaveChanges(Globals.CurrentUserLogged.Username);
                                                             btnBacktoStaffDetail.Visible = false;
                                                             btnNewCustomerWriteCard.Visible = true;
@@ -597,10 +583,10 @@ ELSE
                                         // With no checked-in reservation, the customer is set
                                         // Notactive, and all cards are deleted only if that save
                                         // succeeds.
-                                        CustomerLoaded.State = CustomerStaffState.Notactive;
+                                        CustomerLoaded.State = CustomerStaffState.Archived;
                                         if (CustomerLoaded.SaveChanges(Globals.CurrentUserLogged.Username))
                                         {
-                                            Globals.BigQuery.GetCardsByIDCustomerStaff(CustomerLoaded.ID, ref lstBIGCardDBAll);
+                                            Globals.BigQuery.GetCardsByIDCustomerStaff(CustomerLoaded.ID, out lstBIGCardDBAll);
                                             i = 0;
                                             while (i < lstBIGCardDBAll.Count)
                                             {
@@ -644,10 +630,10 @@ ELSE
                                     // Revoke path: state is saved first, then every card is
                                     // removed from the transponder where it was written, and
                                     // deleted.
-                                    CustomerLoaded.State = CustomerStaffState.Notactive;
+                                    CustomerLoaded.State = CustomerStaffState.Archived;
                                     if (CustomerLoaded.SaveChanges(Globals.CurrentUserLogged.Username))
                                     {
-                                        Globals.BigQuery.GetCardsByIDCustomerStaff(CustomerLoaded.ID, ref lstBIGCardDBAsign);
+                                        Globals.BigQuery.GetCardsByIDCustomerStaff(CustomerLoaded.ID, out lstBIGCardDBAsign);
                                         i = 0;
                                         while (i < lstBIGCardDBAsign.Count)
                                         {
@@ -674,7 +660,7 @@ ELSE
                                             btnCustomerNotActiveList_Click(sender, e);
                                         }
                                         else if (CustomerLoaded.IDType == (int)CustomerStaffTypeID.Customer &&
-                                                 Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.BUILDINGWARE)
+                                                 Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Office)
                                         {
                                             btnNewCustomerWriteCard.Image = Image.FromFile(Path.Combine(Application.StartupPath, "Icons\\BE_New_client.png"));
                                             btnNewCustomerWriteCard.Text = MultiLang.ml.ml_string(379, "Nuovo Utente");
@@ -713,7 +699,7 @@ ELSE
                                     btnCustomerNotActiveList_Click(sender, e);
                                 }
                                 else if (CustomerLoaded.IDType == (int)CustomerStaffTypeID.Customer &&
-                                         Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.BUILDINGWARE)
+                                         Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Office)
                                 {
                                     btnNewCustomerWriteCard.Image = Image.FromFile(Path.Combine(Application.StartupPath, "Icons\\BE_New_client.png"));
                                     btnNewCustomerWriteCard.Text = MultiLang.ml.ml_string(379, "Nuovo Utente");

@@ -7,18 +7,12 @@ using System.Timers;
 using System.Windows.Forms;
 
 using BIG.Database.Classes;
-using BIG.Gateways.Platform.Classes;
-using BIG.Gateways.Platform.DBClasses.Controllers;
 using DevExpress.XtraBars;
 using DevExpress.XtraBars.Ribbon;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
-using DevExpress.XtraSplashScreen;
-using MRG.Controls.UI;
-using Melveto.CalraVia.CalraViaXml;
-using Melveto.ProMeeting;
 
 namespace Melveto.WCS.Package
 {
@@ -64,7 +58,7 @@ namespace Melveto.WCS.Package
 							BIGCardEnvironmentDB CardEnv = null;
 							// Only a link that exists and is still valid is revoked, so a card
 							// already revoked is not touched twice.
-							if (Globals.BigQuery.GetCardEnvironmentByCardIDAndEnvironmentID(CustomerCards[countCard].ID, IDEnvironment, ref CardEnv) && CardEnv.IsValid)
+							if (Globals.BigQuery.GetCardEnvironmentByCardIDAndEnvironmentID(CustomerCards[countCard].ID, IDEnvironment, out CardEnv) && CardEnv.IsValid)
 							{
 								CardEnv.IsValid = false;
 								CardEnv.SaveChanges(Globals.CurrentUserLogged.Username);

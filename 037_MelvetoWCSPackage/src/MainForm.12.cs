@@ -11,7 +11,6 @@ using DevExpress.UserSkins;
 using DevExpress.Utils;
 using DevExpress.XtraBars;
 using DevExpress.XtraBars.Ribbon;
-using DevExpress.XtraBars.Ribbon.Gallery;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraEditors.Repository;
@@ -21,17 +20,11 @@ using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraNavBar;
 using DevExpress.XtraScheduler;
 using DevExpress.XtraScheduler.Drawing;
-using MRG.Controls.UI;
-using Knx.Falcon;
-using Knx.Falcon.Sdk;
-using Melveto.WVPT.Drivers.Domus;
-using BIGServer3EventSink;
-using DevExpress.XtraSplashScreen;
 using Melveto.Classes.SentinelHardwarekey;
 using Greatis.FormDesigner;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraBars.Alerter;
-using BIGClientServer;
+using BIG.Static.Enum;
 
 namespace Melveto.WCS.Package
 {
@@ -100,17 +93,17 @@ namespace Melveto.WCS.Package
                     // Takes the hotel path only when the hotel licence is active and there is at
                     // least one booked room row. With an empty room grid, a hotel save falls
                     // through to the later branches.
-                    if ((_mDataSet.Tables[Globals.NameDataSetRoomBookedList].Rows.Count > 0) && (Globals.KeyLicence_Type == SentinelHardwarekey.Licence_TypeVersion.HotelVersion))
+                    if ((_mDataSet.Tables[Globals.NameDataSetRoomBookedList].Rows.Count > 0) && (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Hotel))
                     {
 
                         // A customer who is not yet stayed or blocked moves to check-in when they
                         // have bookings. Stayed and blocked customers keep their state and are
                         // offered check-out instead.
-                        if ((CustomerLoaded.State != (BIG.Static.Enum.CustomerStaffState.CStateStayed)) && (CustomerLoaded.State != (BIG.Static.Enum.CustomerStaffState.CStateBloc)))
+                        if ((CustomerLoaded.State != (BIG.Static.Enum.CustomerStaffState.CheckIn)) && (CustomerLoaded.State != (BIG.Static.Enum.CustomerStaffState.Blocked)))
                         {
-                            CustomerLoaded.State = BIG.Static.Enum.CustomerStaffState.CStateCheckIn;
+                            CustomerLoaded.State = BIG.Static.Enum.CustomerStaffState.CheckIn;
 
-                            DisplayStateCustomer(BIG.Static.Enum.CustomerStaffState.CStateCheckIn);
+                            DisplayStateCustomer(BIG.Static.Enum.CustomerStaffState.CheckIn);
 
                             btnConfirmation.Visible = true;
                             btnConfirmation.Text = ConstantsTranslatable.BtnConfirmationTextCheckIn;
@@ -122,13 +115,13 @@ namespace Melveto.WCS.Package
                         }
                         else
                         {
-                            if (CustomerLoaded.State == (BIG.Static.Enum.CustomerStaffState.CStateStayed))
+                            if (CustomerLoaded.State == (BIG.Static.Enum.CustomerStaffState.CheckIn))
                             {
-                                DisplayStateCustomer(BIG.Static.Enum.CustomerStaffState.CStateStayed);
+                                DisplayStateCustomer(BIG.Static.Enum.CustomerStaffState.CheckIn);
                             }
                             else
                             {
-                                DisplayStateCustomer(BIG.Static.Enum.CustomerStaffState.CStateBloc);
+                                DisplayStateCustomer(BIG.Static.Enum.CustomerStaffState.Blocked);
                             }
 
                             btnConfirmation.Visible = true;
@@ -141,7 +134,7 @@ namespace Melveto.WCS.Package
                             // least one confirmed reservation that is not yet checked in. The
                             // count comes from the environment-customer link table.
                             if (Convert.ToInt32(Globals.BigQuery.GetScalarRequestValue("COUNT(ID)", "ENVIRONMENT_CUSTOMERS", "ID_CUSTOMER=" + CustomerLoaded.ID.ToString() + "AND STATE='"
-                                + BIG.Static.EnumToString.ReservationStateAsString(BIG.Static.Enum.ReservationState.ReservationStateConfirmed) + "'")) > 0)
+                                + BIG.Static.EnumToString.ReservationStateAsString(BIG.Static.Enum.ReservationState.Booked) + "'")) > 0)
                             {
                                 btnCheckInRoom.Visible = true;
                             }
@@ -163,7 +156,7 @@ namespace Melveto.WCS.Package
                             {
                                 // Rows whose reservation can no longer be loaded are skipped, and
                                 // no message is shown for them.
-                                if (Globals.BigQuery.GetReservationByID(Convert.ToInt32(grdRoomBookedView.GetRowCellValue(Count, grdRoomBooked_Col_Guid)), ref objRoomBookedLoaded))
+                                if (Globals.BigQuery.GetReservationByID(Convert.ToInt32(grdRoomBookedView.GetRowCellValue(Count, grdRoomBooked_Col_Guid)), out objRoomBookedLoaded))
                                 {
                                     objRoomBookedLoaded.IDCustomer = CustomerLoaded.ID;
                                     // Every reservation touched here becomes a timed booking, not
@@ -171,24 +164,24 @@ namespace Melveto.WCS.Package
                                     objRoomBookedLoaded.Allday = false;
 
                                     BIG.Database.Classes.BIGEnvironmentDB objEnvLoaded = null;
-                                    Globals.BigQuery.GetEnvironmentByID(objRoomBookedLoaded.IDEnvironment, ref objEnvLoaded);
+                                    Globals.BigQuery.GetEnvironmentByID(objRoomBookedLoaded.IDEnvironment, out objEnvLoaded);
 
                                     // Only unconfirmed reservations are confirmed and given cards.
                                     // Reservations that are already confirmed count as a success
                                     // and skip all the work below.
-                                    if (objRoomBookedLoaded.State == BIG.Static.Enum.ReservationState.ReservationStateUnconfirmed)
+                                    if (objRoomBookedLoaded.State == BIG.Static.Enum.ReservationState.Temporary)
                                     {
-                                        objRoomBookedLoaded.State = BIG.Static.Enum.ReservationState.ReservationStateConfirmed;
+                                        objRoomBookedLoaded.State = BIG.Static.Enum.ReservationState.Booked;
                                         // The grid shows the row as confirmed before the
                                         // availability check runs. If the check fails, the grid is
                                         // reloaded after the loop to drop that row.
-                                        grdRoomBookedView.SetRowCellValue(Count, grdRoomBooked_Col_StateBooking, Convert.ToInt32(BIG.Static.Enum.ReservationState.ReservationStateConfirmed));
+                                        grdRoomBookedView.SetRowCellValue(Count, grdRoomBooked_Col_StateBooking, Convert.ToInt32(BIG.Static.Enum.ReservationState.Booked));
                                         grdRoomBookedView.RefreshData();
 
                                         // Checks that the room is free for these dates in the
                                         // confirmed state, leaving out this reservation's own ID
                                         // so that it does not clash with itself.
-                                        Result = Globals.BigQuery.ReservationCanBeBooked(objRoomBookedLoaded.ArrivalDate, objRoomBookedLoaded.DepartureDate, objRoomBookedLoaded.IDEnvironment, objRoomBookedLoaded.ID, BIG.Static.Enum.ReservationState.ReservationStateConfirmed);
+                                        Result = Globals.BigQuery.ReservationCanBeBooked(objRoomBookedLoaded.ArrivalDate, objRoomBookedLoaded.DepartureDate, objRoomBookedLoaded.IDEnvironment, objRoomBookedLoaded.ID, BIG.Static.Enum.ReservationState.Booked);
 
                                         if (Result)
                                         {
@@ -199,11 +192,11 @@ namespace Melveto.WCS.Package
                                             // Refreshes the check-in button only when the customer
                                             // is already stayed or has a checked-in room. A first
                                             // check-in keeps the visibility set earlier.
-                                            if ((CustomerLoaded.State == (BIG.Static.Enum.CustomerStaffState.CStateStayed)) || (Convert.ToInt32(Globals.BigQuery.GetScalarRequestValue("COUNT(ID)", "ENVIRONMENT_CUSTOMERS", "ID_CUSTOMER=" + CustomerLoaded.ID.ToString() + "AND STATE='"
-                                                + BIG.Static.EnumToString.ReservationStateAsString(BIG.Static.Enum.ReservationState.ReservationStateChecked) + "'")) > 0))
+                                            if ((CustomerLoaded.State == (BIG.Static.Enum.CustomerStaffState.CheckIn)) || (Convert.ToInt32(Globals.BigQuery.GetScalarRequestValue("COUNT(ID)", "ENVIRONMENT_CUSTOMERS", "ID_CUSTOMER=" + CustomerLoaded.ID.ToString() + "AND STATE='"
+                                                + BIG.Static.EnumToString.ReservationStateAsString(BIG.Static.Enum.ReservationState.Booked) + "'")) > 0))
                                             {
                                                 if (Convert.ToInt32(Globals.BigQuery.GetScalarRequestValue("COUNT(ID)", "ENVIRONMENT_CUSTOMERS", "ID_CUSTOMER=" + CustomerLoaded.ID.ToString() + "AND STATE='"
-                                                    + BIG.Static.EnumToString.ReservationStateAsString(BIG.Static.Enum.ReservationState.ReservationStateConfirmed) + "'")) > 0)
+                                                    + BIG.Static.EnumToString.ReservationStateAsString(BIG.Static.Enum.ReservationState.Booked) + "'")) > 0)
                                                 {
                                                     btnCheckInRoom.Visible = true;
                                                 }
@@ -248,27 +241,27 @@ namespace Melveto.WCS.Package
                                             // unconfirmed child gets the same customer,
                                             // confirmation, preconditioning and lock release as
                                             // the parent.
-                                            if (objEnvLoaded.TypeEnvironment == BIG.Static.Enum.EnvironmentType.SuiteEnvironment)
+                                            if (objEnvLoaded.TypeEnvironment == BIG.Static.Enum.EnvironmentType.Suite)
                                             {
-                                                if (Globals.BigQuery.GetReservationByWhereClause("ID_SUITE_RESERVATION=" + objRoomBookedLoaded.ID.ToString(), ref objReservationDBs))
+                                                if (Globals.BigQuery.GetReservationByWhereClause("ID_SUITE_RESERVATION=" + objRoomBookedLoaded.ID.ToString(), out objReservationDBs))
                                                 {
                                                     for (int i = 0; i < objReservationDBs.Count; i++)
                                                     {
                                                         BIG.Database.Classes.SelraLio objReservationToUpdate = objReservationDBs[i];
                                                         objReservationToUpdate.IDCustomer = CustomerLoaded.ID;
                                                         objReservationToUpdate.Allday = false;
-                                                        if (objReservationToUpdate.State == BIG.Static.Enum.ReservationState.ReservationStateUnconfirmed)
+                                                        if (objReservationToUpdate.State == BIG.Static.Enum.ReservationState.Temporary)
                                                         {
                                                             BIG.Database.Classes.BIGEnvironmentDB objEnvRoomLoaded = null;
-                                                            Globals.BigQuery.GetEnvironmentByID(objReservationToUpdate.IDEnvironment, ref objEnvRoomLoaded);
-                                                            objReservationToUpdate.State = BIG.Static.Enum.ReservationState.ReservationStateConfirmed;
+                                                            Globals.BigQuery.GetEnvironmentByID(objReservationToUpdate.IDEnvironment, out objEnvRoomLoaded);
+                                                            objReservationToUpdate.State = BIG.Static.Enum.ReservationState.Booked;
                                                             objReservationToUpdate.SaveChanges(Globals.CurrentUserLogged.Username, ref Globals.BIGSrv3);
                                                             Globals.BigQuery.UpdatePreConditioningLogics(Globals.CurrentUserLogged.Username, objEnvRoomLoaded, objReservationToUpdate.ID);
                                                             // Each suite room's environment is set to end
                                                             // preconditioning at departure and saved. This
                                                             // happens before the end logic is recalculated, so
                                                             // the recalculation uses that setting.
-                                                            objEnvRoomLoaded.PreConditioningEnd_Activation = BIG.Static.Enum.PreConditioningEndActivation.AtDepartureDate;
+                                                            objEnvRoomLoaded.PreConditioningEnd_Activation = BIG.Static.Enum.PreConditioningEndActivation.OnReservationEnd;
                                                             objEnvRoomLoaded.SaveChanges(Globals.CurrentUserLogged.Username);
                                                             Globals.BigQuery.UpdatePreConditioningEndLogics(Globals.CurrentUserLogged.Username, objEnvRoomLoaded, objReservationToUpdate.ID);
                                                             Application.DoEvents();
@@ -297,7 +290,7 @@ namespace Melveto.WCS.Package
                                             // passes and next ID 4 does not.
                                             if (Globals.BigQuery.GetValidCardsNumberByIDCustomer(CustomerLoaded.ID) < Globals.MaxCardForCustomer)
                                             {
-                                                if (Globals.BigQuery.GetNewCardIDByIDCustomer(CustomerLoaded.ID) <= Globals.MaxCardForCustomer)
+                                                if (Globals.BigQuery.GetNewCardIDByIDCustomer(CustomerLoaded.ID, CardKind.RealCard) <= Globals.MaxCardForCustomer)
                                                 {
                                                     // Adds one grid button column for the new card. The
                                                     // column is placed after the existing ones, and its
@@ -322,23 +315,23 @@ namespace Melveto.WCS.Package
                                                     objBtn.Buttons[0].Caption = String.Empty;
                                                     objBtn.Buttons[0].ImageLocation = ImageLocation.MiddleCenter;
 
-                                                    if (CustomerLoaded.State != BIG.Static.Enum.CustomerStaffState.CStateDeleted)
+                                                    if (CustomerLoaded.State != BIG.Static.Enum.CustomerStaffState.Archived)
                                                     {
                                                         // The button image shows a booked card, or a
                                                         // cancelled one for a deleted customer. The date ten
                                                         // years ahead matches the expiry used for cards that
                                                         // have no booking.
-                                                        objBtn.Buttons[0].Image = GetCardStateImage(BIG.Static.Enum.CardState.CardStateBooked, false, Globals.BigQuery.GetNewCardIDByIDCustomer(CustomerLoaded.ID), DateTime.Today.AddYears(10));
+                                                        objBtn.Buttons[0].Image = GetCardStateImage(BIG.Static.Enum.CardState.CardStateBooked, false, Globals.BigQuery.GetNewCardIDByIDCustomer(CustomerLoaded.ID, CardKind.RealCard), DateTime.Today.AddYears(10));
                                                     }
                                                     else
                                                     {
-                                                        objBtn.Buttons[0].Image = GetCardStateImage(BIG.Static.Enum.CardState.CardStateCancelled, false, Globals.BigQuery.GetNewCardIDByIDCustomer(CustomerLoaded.ID), DateTime.Today.AddYears(10));
+                                                        objBtn.Buttons[0].Image = GetCardStateImage(BIG.Static.Enum.CardState.CardStateCancelled, false, Globals.BigQuery.GetNewCardIDByIDCustomer(CustomerLoaded.ID, CardKind.RealCard), DateTime.Today.AddYears(10));
                                                     }
 
                                                     // The tag holds the card identification that the
                                                     // click handler receives. It is the same value later
                                                     // stored on the new card.
-                                                    objBtn.Buttons[0].Tag = Globals.BigQuery.GetNewCardIDByIDCustomer(CustomerLoaded.ID);
+                                                    objBtn.Buttons[0].Tag = Globals.BigQuery.GetNewCardIDByIDCustomer(CustomerLoaded.ID, CardKind.RealCard);
 
                                                     objBtn.ButtonClick += new DevExpress.XtraEditors.Controls.ButtonPressedEventHandler(btnCardClick);
                                                     objBtn.TextEditStyle = TextEditStyles.DisableTextEditor;
@@ -353,10 +346,10 @@ namespace Melveto.WCS.Package
                                                     objNewCard.IDCustomer = CustomerLoaded.ID;
                                                     objNewCard.IsValid = true;
 
-                                                    objNewCard.CardType = BIG.Static.Enum.CardType.Customer;
+                                                    objNewCard.CardType = BIG.Static.Enum.CardType.Guest;
                                                     // A card number of 0 means the numbers for this type
                                                     // have run out, and no card is saved.
-                                                    objNewCard.CardNumber = Globals.BigQuery.GetNewCardNumberByCardType(BIG.Static.Enum.CardType.Customer);
+                                                    objNewCard.CardNumber = Globals.BigQuery.GetNewCardNumberByCardType(BIG.Static.Enum.CardType.Guest);
 
 
                                                     // The CISA options are built as a string of option
@@ -366,7 +359,7 @@ namespace Melveto.WCS.Package
                                                     if (BIG.Static.DB.GetDatabaseParameterAsBool(Globals.BigQuery.ConnectionString, "SETTINGS",
                                                         new string[0], new string[0], "NAME", "CisaDefaultOverridePrivacy", "VALUE", true, true))
                                                     {
-                                                        objNewCard.CISAOptions = ((int)BIG.Static.Enum.CISAOption.Overrideprivacy).ToString();
+                                                        objNewCard.CISAOptions = ((int)BIG.Static.Enum.CISAOption.privacy).ToString();
                                                     }
 
                                                     if (BIG.Static.DB.GetDatabaseParameterAsBool(Globals.BigQuery.ConnectionString, "SETTINGS",
@@ -377,7 +370,7 @@ namespace Melveto.WCS.Package
                                                             objNewCard.CISAOptions += "|";
                                                         }
 
-                                                        objNewCard.CISAOptions += ((int)BIG.Static.Enum.CISAOption.Office).ToString();
+                                                        objNewCard.CISAOptions += ((int)BIG.Static.Enum.CISAOption.office).ToString();
                                                     }
 
                                                     if (objNewCard.CardNumber == 0)
@@ -385,7 +378,7 @@ namespace Melveto.WCS.Package
                                                         // The message picks its type text from CardLoaded,
                                                         // not from the new card. The new card is always a
                                                         // customer card.
-                                                        if (CardLoaded.CardType == BIG.Static.Enum.CardType.Customer)
+                                                        if (CardLoaded.CardType == BIG.Static.Enum.CardType.Guest)
                                                         {
                                                             MessageBox.Show(MultiLang.ml.ml_string(1549, "Codici tessera esauriti per il tipo ") + MultiLang.ml.ml_string(1348, "Ospite"));
                                                         }
@@ -401,15 +394,15 @@ namespace Melveto.WCS.Package
                                                         {
                                                             MessageBox.Show(MultiLang.ml.ml_string(1549, "Codici tessera esauriti per il tipo ") + MultiLang.ml.ml_string(525, "Installatore"));
                                                         }
-                                                        else if (CardLoaded.CardType == BIG.Static.Enum.CardType.Safety)
+                                                        else if (CardLoaded.CardType == BIG.Static.Enum.CardType.Security)
                                                         {
                                                             MessageBox.Show(MultiLang.ml.ml_string(1549, "Codici tessera esauriti per il tipo ") + MultiLang.ml.ml_string(526, "Sicurezza"));
                                                         }
-                                                        else if (CardLoaded.CardType == BIG.Static.Enum.CardType.Assistence)
+                                                        else if (CardLoaded.CardType == BIG.Static.Enum.CardType.Assistance)
                                                         {
                                                             MessageBox.Show(MultiLang.ml.ml_string(1549, "Codici tessera esauriti per il tipo ") + MultiLang.ml.ml_string(1144, "Assistenza"));
                                                         }
-                                                        else if (CardLoaded.CardType == BIG.Static.Enum.CardType.Admin)
+                                                        else if (CardLoaded.CardType == BIG.Static.Enum.CardType.Administrator)
                                                         {
                                                             MessageBox.Show(MultiLang.ml.ml_string(1549, "Codici tessera esauriti per il tipo ") + MultiLang.ml.ml_string(1145, "Amministratore"));
                                                         }
@@ -435,13 +428,13 @@ namespace Melveto.WCS.Package
                                                             btnConfirmation.Visible = true;
                                                             btnConfirmation.Text = ConstantsTranslatable.BtnConfirmationTextCheckOut;
                                                             btnConfirmation.Image = Image.FromFile(System.IO.Path.Combine(Application.StartupPath, "Icons\\BE_Checkout.png"));
-                                                            CustomerLoaded.State = BIG.Static.Enum.CustomerStaffState.CStateValid;
+                                                            CustomerLoaded.State = BIG.Static.Enum.CustomerStaffState.Active;
                                                             SaveCustomerStaffDetails();
                                                         }
 
                                                         Globals.BigLogger.Log((int)BIG.Static.EnumTrace.eTracePackMin, "Created new card ");
 
-                                                        if (CustomerLoaded.State != BIG.Static.Enum.CustomerStaffState.CStateDeleted)
+                                                        if (CustomerLoaded.State != BIG.Static.Enum.CustomerStaffState.Archived)
                                                         {
                                                             objNewCard.State = BIG.Static.Enum.CardState.CardStateBooked;
                                                         }
@@ -454,7 +447,7 @@ namespace Melveto.WCS.Package
                                                         // The card identification has to be the same next-ID
                                                         // value shown on the grid button, so that clicks map
                                                         // to this card.
-                                                        objNewCard.CardIdentification = Globals.BigQuery.GetNewCardIDByIDCustomer(CustomerLoaded.ID);
+                                                        objNewCard.CardIdentification = Globals.BigQuery.GetNewCardIDByIDCustomer(CustomerLoaded.ID, CardKind.RealCard);
                                                         objNewCard.SaveChanges(Globals.CurrentUserLogged.Username);
 
                                                         // Copies the previous common accesses onto the new
@@ -466,13 +459,13 @@ namespace Melveto.WCS.Package
                                                         List<BIG.Database.Classes.BIGCardDB> objAllCustomerCards;
                                                         objAllCustomerCards = new List<BIG.Database.Classes.BIGCardDB>();
 
-                                                        if (Globals.BigQuery.GetCardsByIDCustomerStaff(CustomerLoaded.ID, ref objAllCustomerCards))
+                                                        if (Globals.BigQuery.GetCardsByIDCustomerStaff(CustomerLoaded.ID, out objAllCustomerCards))
                                                         {
                                                             // For a suite, the new card is linked to every child
                                                             // room. Otherwise it is linked to the reserved room
                                                             // alone. All of the customer's cards are updated for
                                                             // each of those rooms.
-                                                            if (objEnvLoaded.TypeEnvironment == BIG.Static.Enum.EnvironmentType.SuiteEnvironment)
+                                                            if (objEnvLoaded.TypeEnvironment == BIG.Static.Enum.EnvironmentType.Suite)
                                                             {
                                                                 // objReservationDBs is filled only for a suite whose
                                                                 // child query succeeded. This loop relies on that.
@@ -540,7 +533,7 @@ namespace Melveto.WCS.Package
                             }
                         }
                     }
-                    else if (_mDataSet.Tables[Globals.NameDataSetRoomBookedList].Rows.Count == 1 && Globals.KeyLicence_Type == SentinelHardwarekey.Licence_TypeVersion.OfficeVersion)
+                    else if (_mDataSet.Tables[Globals.NameDataSetRoomBookedList].Rows.Count == 1 && Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Office)
                     {
                         //User Save
                         if (CustomerLoaded.SaveChanges(Globals.CurrentUserLogged.Username))
@@ -549,7 +542,7 @@ namespace Melveto.WCS.Package
                             DisplayStateUserOffice(CustomerLoaded.State);
 
                             btnConfirmation.Visible = true;
-                            if (CustomerLoaded.State == BIG.Static.Enum.CustomerStaffState.CStateCheckIn)
+                            if (CustomerLoaded.State == BIG.Static.Enum.CustomerStaffState.CheckIn)
                             {
                                 btnConfirmation.Text = MultiLang.ml.ml_string(766, "Torna alla Lista Utenti");
                                 btnBloc.Visible = false;
@@ -583,16 +576,16 @@ namespace Melveto.WCS.Package
                             // A stayed customer remains stayed and is locked for check-out.
                             // Otherwise the customer becomes blocked if any card was written to
                             // the bus, and deleted if none was.
-                            if (CustomerLoaded.State == (BIG.Static.Enum.CustomerStaffState.CStateStayed))
+                            if (CustomerLoaded.State == (BIG.Static.Enum.CustomerStaffState.CheckIn))
                             {
-                                CustomerLoaded.State = BIG.Static.Enum.CustomerStaffState.CStateStayed;
+                                CustomerLoaded.State = BIG.Static.Enum.CustomerStaffState.CheckIn;
                                 BtnLockSetValue(true, false);
-                                DisplayStateCustomer(BIG.Static.Enum.CustomerStaffState.CStateStayed);
+                                DisplayStateCustomer(BIG.Static.Enum.CustomerStaffState.CheckIn);
                             }
                             else
                             {
                                 List<BIG.Database.Classes.BIGCardDB> objCardsCollection = new List<BIG.Database.Classes.BIGCardDB>();
-                                Globals.BigQuery.GetCardsByIDCustomerStaff(CustomerLoaded.ID, ref objCardsCollection);
+                                Globals.BigQuery.GetCardsByIDCustomerStaff(CustomerLoaded.ID, out objCardsCollection);
                                 bool CardRead = false;
 
                                 for (Count = 0; Count < objCardsCollection.Count; Count++)
@@ -605,15 +598,15 @@ namespace Melveto.WCS.Package
 
                                 if (CardRead)
                                 {
-                                    CustomerLoaded.State = BIG.Static.Enum.CustomerStaffState.CStateBloc;
+                                    CustomerLoaded.State = BIG.Static.Enum.CustomerStaffState.Blocked;
                                     BtnLockSetValue(true, true);
-                                    DisplayStateCustomer(BIG.Static.Enum.CustomerStaffState.CStateBloc);
+                                    DisplayStateCustomer(BIG.Static.Enum.CustomerStaffState.Blocked);
                                 }
                                 else
                                 {
-                                    CustomerLoaded.State = BIG.Static.Enum.CustomerStaffState.CStateDeleted;
+                                    CustomerLoaded.State = BIG.Static.Enum.CustomerStaffState.Archived;
                                     btnBloc.Visible = false;
-                                    DisplayStateCustomer(BIG.Static.Enum.CustomerStaffState.CStateDeleted);
+                                    DisplayStateCustomer(BIG.Static.Enum.CustomerStaffState.Archived);
                                 }
                             }
 
@@ -622,7 +615,7 @@ namespace Melveto.WCS.Package
                                 btnConfirmation.Visible = true;
                                 btnDeleteBooking.Visible = false;
                                 btnConfirmation.Visible = true;
-                                if (CustomerLoaded.State == (BIG.Static.Enum.CustomerStaffState.CStateBloc))
+                                if (CustomerLoaded.State == (BIG.Static.Enum.CustomerStaffState.Blocked))
                                 {
                                     btnConfirmation.Text = ConstantsTranslatable.BtnConfirmationTextCheckOut;
                                     btnConfirmation.Image = Image.FromFile(System.IO.Path.Combine(Application.StartupPath, "Icons\\BE_Checkout.png"));
@@ -647,9 +640,9 @@ namespace Melveto.WCS.Package
                         {
                             // A staff member who is not stayed or blocked is marked deleted when
                             // saved from this branch.
-                            if (CustomerLoaded.State != (BIG.Static.Enum.CustomerStaffState.CStateStayed) && CustomerLoaded.State != (BIG.Static.Enum.CustomerStaffState.CStateBloc))
+                            if (CustomerLoaded.State != (BIG.Static.Enum.CustomerStaffState.CheckIn) && CustomerLoaded.State != (BIG.Static.Enum.CustomerStaffState.Blocked))
                             {
-                                CustomerLoaded.State = BIG.Static.Enum.CustomerStaffState.CStateDeleted;
+                                CustomerLoaded.State = BIG.Static.Enum.CustomerStaffState.Archived;
                                 btnBloc.Visible = false;
                             }
 
@@ -658,7 +651,7 @@ namespace Melveto.WCS.Package
                                 DisplayStateStaff(CustomerLoaded.State);
 
                                 btnConfirmation.Visible = true;
-                                if (CustomerLoaded.State == BIG.Static.Enum.CustomerStaffState.CStateDeleted)
+                                if (CustomerLoaded.State == BIG.Static.Enum.CustomerStaffState.Archived)
                                 {
                                     btnConfirmation.Text = MultiLang.ml.ml_string(767, "Torna alla Lista Personale");
                                     btnConfirmation.Image = Image.FromFile(System.IO.Path.Combine(Application.StartupPath, "Icons\\BE_Back.png"));
@@ -670,7 +663,7 @@ namespace Melveto.WCS.Package
                                     // a hotel, remove access otherwise.
                                     if (CustomerLoaded.IDType == 1)
                                     {
-                                        if (Globals.KeyLicence_Type == SentinelHardwarekey.Licence_TypeVersion.HotelVersion)
+                                        if (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Hotel)
                                         {
                                             btnConfirmation.Text = ConstantsTranslatable.BtnConfirmationTextCheckOut;
                                         }
@@ -685,7 +678,7 @@ namespace Melveto.WCS.Package
                                     }
                                     btnConfirmation.Image = Image.FromFile(System.IO.Path.Combine(Application.StartupPath, "Icons\\BE_Checkout.png"));
                                 }
-                                if (Globals.KeyLicence_Type == SentinelHardwarekey.Licence_TypeVersion.HotelVersion)
+                                if (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Hotel)
                                 {
                                     btnDeleteBooking.Text = ConstantsTranslatable.BtnWorkList;
                                     btnDeleteBooking.Image = Image.FromFile(System.IO.Path.Combine(Application.StartupPath, "Icons\\BE_Worklist.png"));
@@ -711,14 +704,14 @@ namespace Melveto.WCS.Package
                         // the cancel action. An office user of IDType 1 also gets a checked-in
                         // reservation running from today at the default arrival time until
                         // tomorrow at the default departure time.
-                        if (CustomerLoaded.State != (BIG.Static.Enum.CustomerStaffState.CStateDeleted))
+                        if (CustomerLoaded.State != (BIG.Static.Enum.CustomerStaffState.Archived))
                         {
-                            CustomerLoaded.State = BIG.Static.Enum.CustomerStaffState.CStateDeleted;
+                            CustomerLoaded.State = BIG.Static.Enum.CustomerStaffState.Archived;
                             btnBloc.Visible = true;
                             btnBloc.Text = MultiLang.ml.ml_string(75, "Annulla");
                             btnBloc.Image = Image.FromFile(System.IO.Path.Combine(Application.StartupPath, "Icons\\BE_Cancel.png"));
 
-                            if ((Globals.KeyLicence_Type == SentinelHardwarekey.Licence_TypeVersion.OfficeVersion) && (CustomerLoaded.IDType == 1))
+                            if ((Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Office) && (CustomerLoaded.IDType == 1))
                             {
                                 objReservationBasic = new BIG.Database.Classes.SelraLio(ref Globals.BigLogger, Globals.BigQuery.ConnectionString, Globals.TraceActive);
 
@@ -727,7 +720,7 @@ namespace Melveto.WCS.Package
                                 // and the catch below logs it.
                                 objReservationBasic.ArrivalDate = new DateTime(DateTime.Now.Date.Year, DateTime.Now.Date.Month, DateTime.Now.Date.Day, Convert.ToInt32(Globals.DefaultArrivalTime.Substring(0, Globals.DefaultArrivalTime.IndexOf(':'))), Convert.ToInt32(Globals.DefaultArrivalTime.Substring(Globals.DefaultArrivalTime.IndexOf(':') + 1)), 0);
                                 objReservationBasic.DepartureDate = new DateTime(DateTime.Now.Date.AddDays(1).Year, DateTime.Now.Date.AddDays(1).Month, DateTime.Now.Date.AddDays(1).Day, Convert.ToInt32(Globals.DefaultDepartureTime.Substring(0, Globals.DefaultDepartureTime.IndexOf(':'))), Convert.ToInt32(Globals.DefaultDepartureTime.Substring(Globals.DefaultDepartureTime.IndexOf(':') + 1)), 0);
-                                objReservationBasic.State = BIG.Static.Enum.ReservationState.ReservationStateChecked;
+                                objReservationBasic.State = BIG.Static.Enum.ReservationState.Booked;
                                 objReservationBasic.Allday = false;
                             }
                         }
@@ -756,19 +749,19 @@ namespace Melveto.WCS.Package
                             btnConfirmation.Visible = true;
                             if (CustomerLoaded.IDType == 1)
                             {
-                                if (Globals.KeyLicence_Type == SentinelHardwarekey.Licence_TypeVersion.HotelVersion)
+                                if (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Hotel)
                                 {
                                     btnConfirmation.Text = MultiLang.ml.ml_string(763, "Torna alla Lista Clienti");
                                     btnConfirmation.Image = Image.FromFile(System.IO.Path.Combine(Application.StartupPath, "Icons\\BE_Back.png"));
-                                    DisplayStateCustomer(BIG.Static.Enum.CustomerStaffState.CStateDeleted);
+                                    DisplayStateCustomer(BIG.Static.Enum.CustomerStaffState.Archived);
                                     btnDeleteBooking.Visible = false;
                                 }
-                                else if (Globals.KeyLicence_Type == SentinelHardwarekey.Licence_TypeVersion.OfficeVersion)
+                                else if (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Office)
                                 {
                                     btnConfirmation.Text = MultiLang.ml.ml_string(766, "Torna alla Lista Utenti");
                                     btnConfirmation.Image = Image.FromFile(System.IO.Path.Combine(Application.StartupPath, "Icons\\BE_Back.png"));
 
-                                    DisplayStateUserOffice(BIG.Static.Enum.CustomerStaffState.CStateDeleted);
+                                    DisplayStateUserOffice(BIG.Static.Enum.CustomerStaffState.Archived);
 
                                     btnDeleteBooking.Visible = false;
 
@@ -786,8 +779,8 @@ namespace Melveto.WCS.Package
                                 btnConfirmation.Text = MultiLang.ml.ml_string(767, "Torna alla Lista Personale");
                                 btnConfirmation.Image = Image.FromFile(System.IO.Path.Combine(Application.StartupPath, "Icons\\BE_Back.png"));
 
-                                DisplayStateStaff(BIG.Static.Enum.CustomerStaffState.CStateDeleted);
-                                if (Globals.KeyLicence_Type == SentinelHardwarekey.Licence_TypeVersion.HotelVersion)
+                                DisplayStateStaff(BIG.Static.Enum.CustomerStaffState.Archived);
+                                if (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Hotel)
                                 {
                                     btnDeleteBooking.Text = ConstantsTranslatable.BtnWorkList;
                                     btnDeleteBooking.Image = Image.FromFile(System.IO.Path.Combine(Application.StartupPath, "Icons\\BE_Worklist.png"));

@@ -6,28 +6,14 @@ using DevExpress.XtraEditors.Repository;
 using System.Windows.Forms;
 using System;
 using MultiLang;
-using BIG.Comunication.EventArgsDefinitions;
-using BIG.Communication.EventsArgDefinitions;
 using BIG.Database.Classes;
-using BIG.Devices.Classes;
-using BIG.Devices.Classes.SettingsObjects;
 using BIG.Gateways;
-using BIG.Gateways.GatewayEventArgs;
 using BIG.Static;
 using BIG.Static.Enum;
-using Melveto.WCS.Common;
-using BIG.Comunication;
 using BIG.Gateways.Classes;
-using Melveto.Classes.KNXDevicesManagement;
-using HardwareKeyUtilities;
-using Melveto.Classes.Report;
-using DevExpress.XtraReports.UI;
-using Melveto.Utility.XtraReports;
-using Melveto.WCS.Util;
 using DevExpress.Utils;
 using Melveto.Classes.SentinelHardwarekey;
 using BIG.Database;
-using LogManagementLibrary;
 
 
 namespace Melveto.WCS.Package
@@ -37,14 +23,7 @@ namespace Melveto.WCS.Package
 
         #region PRIVATE VARIABLES
 
-        DataSet _mDataSet;
-        private BIGCustomerStaffDB CustomerLoaded;
-        private BIGCardDB CardLoaded;
 
-        private DevExpress.XtraGrid.Columns.GridColumn grdRoomBooked_Col_Guid;
-        private DevExpress.XtraEditors.GroupControl grpCustomerStaff;
-        private DevExpress.XtraGrid.Views.Grid.GridView grdRoomBookedView;
-        private DevExpress.XtraEditors.LabelControl lblCISALockAccesses;
 
         #endregion
 
@@ -65,7 +44,7 @@ namespace Melveto.WCS.Package
             {
                 for (i = 0; i < _mDataSet.Tables[Globals.NameDataSetRoomBookedList].Rows.Count; i++)
                 {
-                    if (Globals.BigQuery.GetReservationByID(Convert.ToInt32(grdRoomBookedView.GetRowCellValue(i, grdRoomBooked_Col_Guid)), ref Reservation))
+                    if (Globals.BigQuery.GetReservationByID(Convert.ToInt32(grdRoomBookedView.GetRowCellValue(i, grdRoomBooked_Col_Guid)), out Reservation))
                     {
                         NeedToRewriteCISA(Reservation);
                     }
@@ -87,15 +66,15 @@ namespace Melveto.WCS.Package
             // Selects Melveto environments held by the previous card, which is the highest card ID
             // for the username other than IDCardNew. Only Melveto and Eikon device families count.
             // The join to devices makes an environment with no such device drop out.
-            Query += "SELECT DISTINCT CARD_ENVIRONMENT.*,TIME_SLOTS.KIND AS TSKIND,TIME_SLOTS.IS_DEFAULT FROM CARD_ENVIRONMENT INNER JOIN ENVIRONMENT ON CARD_ENVIRONMENT.ID_ENVIRONMENT = ENVIRONMENT.ID INNER JOIN TIME_SLOTS ON CARD_ENVIRONMENT.ID_TIMESLOT = TIME_SLOTS.ID INNER JOIN ENVIRONMENT_DEVICES ON ENVIRONMENT.ID = ENVIRONMENT_DEVICES.ID_ENVIRONMENT INNER JOIN DEVICES ON ENVIRONMENT_DEVICES.ID_DEVICE = DEVICES.ID INNER JOIN KNOWN_DEVICES ON DEVICES.ID_MELVETO_DEVICE = KNOWN_DEVICES.ID WHERE CARD_ENVIRONMENT.ID_CARD=(SELECT MAX(ID) FROM CARDS WHERE (USERNAME='" + Conversion.StrToSQL(CurrentUsernameEdit) + "') AND (ID <> " + IDCardNew.ToString() + ")) AND ENVIRONMENT.TYPE_ENVIRONMENT=" + ((int)EnvType.Melveto).ToString() + " AND (MANUFACTURER_SYSTEM = " + ((int)ManufacturerSystem.Melveto).ToString() + " AND (DEVICE_FAMILY = " + ((int)DevicesFamilyDB.DeviceFamily.Melveto).ToString() + " OR DEVICE_FAMILY = " + ((int)DevicesFamilyDB.DeviceFamily.Melveto_Eikon).ToString() + ")) "; ;
+            Query += "SELECT DISTINCT CARD_ENVIRONMENT.*,TIME_SLOTS.KIND AS TSKIND,TIME_SLOTS.IS_DEFAULT FROM CARD_ENVIRONMENT INNER JOIN ENVIRONMENT ON CARD_ENVIRONMENT.ID_ENVIRONMENT = ENVIRONMENT.ID INNER JOIN TIME_SLOTS ON CARD_ENVIRONMENT.ID_TIMESLOT = TIME_SLOTS.ID INNER JOIN ENVIRONMENT_DEVICES ON ENVIRONMENT.ID = ENVIRONMENT_DEVICES.ID_ENVIRONMENT INNER JOIN DEVICES ON ENVIRONMENT_DEVICES.ID_DEVICE = DEVICES.ID INNER JOIN KNOWN_DEVICES ON DEVICES.ID_MELVETO_DEVICE = KNOWN_DEVICES.ID WHERE CARD_ENVIRONMENT.ID_CARD=(SELECT MAX(ID) FROM CARDS WHERE (USERNAME='" + Conversion.StrToSQL(CurrentUsernameEdit) + "') AND (ID <> " + IDCardNew.ToString() + ")) AND ENVIRONMENT.TYPE_ENVIRONMENT=" + ((int)EnvironmentType.Room).ToString() + " AND (MANUFACTURER_SYSTEM = " + ((int)ManufacturerSystem.Melveto).ToString() + " AND (DEVICE_FAMILY = " + ((int)DeviceFamily.CardReader).ToString() + " OR DEVICE_FAMILY = " + ((int)DeviceFamily.CardHolder).ToString() + ")) "; ;
             // Selects relations on environments that some environment names as its related one.
             // ISNULL maps a missing link to -1, so unlinked environments never match here.
             Query += "SELECT DISTINCT CARD_ENVIRONMENT.*,TIME_SLOTS.KIND AS TSKIND,TIME_SLOTS.IS_DEFAULT FROM CARD_ENVIRONMENT INNER JOIN ENVIRONMENT ON CARD_ENVIRONMENT.ID_ENVIRONMENT = ENVIRONMENT.ID INNER JOIN TIME_SLOTS ON CARD_ENVIRONMENT.ID_TIMESLOT = TIME_SLOTS.ID INNER JOIN ENVIRONMENT_DEVICES ON ENVIRONMENT.ID = ENVIRONMENT_DEVICES.ID_ENVIRONMENT INNER JOIN DEVICES ON ENVIRONMENT_DEVICES.ID_DEVICE = DEVICES.ID INNER JOIN KNOWN_DEVICES ON DEVICES.ID_MELVETO_DEVICE = KNOWN_DEVICES.ID WHERE ENVIRONMENT.ID IN (SELECT DISTINCT ISNULL(ID_RELATED_ENVIRONMENT,-1) FROM ENVIRONMENT) ";
             // Adds KNX scenario environments of the same previous card, but only those with no
             // related environment. The others are covered by the select above.
-            Query += " UNION SELECT DISTINCT CARD_ENVIRONMENT.*,TIME_SLOTS.KIND AS TSKIND,TIME_SLOTS.IS_DEFAULT FROM CARD_ENVIRONMENT INNER JOIN ENVIRONMENT ON CARD_ENVIRONMENT.ID_ENVIRONMENT = ENVIRONMENT.ID INNER JOIN TIME_SLOTS ON CARD_ENVIRONMENT.ID_TIMESLOT = TIME_SLOTS.ID WHERE CARD_ENVIRONMENT.ID_CARD=(SELECT MAX(ID) FROM CARDS WHERE (USERNAME='" + Conversion.StrToSQL(CurrentUsernameEdit) + "') AND (ID <> " + IDCardNew.ToString() + ")) AND (ENVIRONMENT.TYPE_ENVIRONMENT=" + ((int)EnvType.KNXScenario).ToString() + " AND ISNULL(ID_RELATED_ENVIRONMENT,-1) < 0);";
+            Query += " UNION SELECT DISTINCT CARD_ENVIRONMENT.*,TIME_SLOTS.KIND AS TSKIND,TIME_SLOTS.IS_DEFAULT FROM CARD_ENVIRONMENT INNER JOIN ENVIRONMENT ON CARD_ENVIRONMENT.ID_ENVIRONMENT = ENVIRONMENT.ID INNER JOIN TIME_SLOTS ON CARD_ENVIRONMENT.ID_TIMESLOT = TIME_SLOTS.ID WHERE CARD_ENVIRONMENT.ID_CARD=(SELECT MAX(ID) FROM CARDS WHERE (USERNAME='" + Conversion.StrToSQL(CurrentUsernameEdit) + "') AND (ID <> " + IDCardNew.ToString() + ")) AND (ENVIRONMENT.TYPE_ENVIRONMENT=" + ((int)EnvironmentType.Customized).ToString() + " AND ISNULL(ID_RELATED_ENVIRONMENT,-1) < 0);";
 
-            if (Globals.BigQuery.GetCardEnvironmentByQuery(Query, ref CardEnvironments, false))
+            if (Globals.BigQuery.GetCardEnvironmentByQuery(Query, out CardEnvironments, false))
             {
                 List<string> InvisibleIDs = new List<string>();
                 // InvisibleIDEnvs is a comma-separated list of environment IDs. Matching is by
@@ -158,7 +137,7 @@ namespace Melveto.WCS.Package
                 else
                 {
                     BIGCardEnvironmentDB CurrentCE = null;
-                    if (Globals.BigQuery.GetCardEnvironmentByCardIDAndEnvironmentID(CurrentCard.ID, IDEnvironment, ref CurrentCE))
+                    if (Globals.BigQuery.GetCardEnvironmentByCardIDAndEnvironmentID(CurrentCard.ID, IDEnvironment, out CurrentCE))
                     {
                         if (CurrentCard.State == CardState.Written || CurrentCard.State == CardState.UpdateNeeded)
                         {
@@ -173,13 +152,13 @@ namespace Melveto.WCS.Package
                 }
                 // CARICO SE CLIENTE HA CASA O AREE CHE HANNO UN COLLEGAMENTO NEL DB SE PRESENTI E NON SONO GIA STATE INSERITE NEL DB
                 List<SelraLio> EnvCustom = null;
-                if (Globals.BigQuery.GetReservationByIDCustomer(IDCustomer, ref EnvCustom))
+                if (Globals.BigQuery.GetReservationByIDCustomer(IDCustomer, out EnvCustom))
                 {
                     for (int j = 0; j < EnvCustom.Count; j++)
                     {
                         // Checked-out reservations give no access, and environments already
                         // handled are not added twice.
-                        if (!IDEnvAdded.Contains(EnvCustom[j].IDEnvironment) && EnvCustom[j].State != ReservationState.CheckOut)
+                        if (!IDEnvAdded.Contains(EnvCustom[j].IDEnvironment) && EnvCustom[j].State != ReservationState.Archived)
                         {
                             BIGCardEnvironmentDB NewCustomerRelation = new BIGCardEnvironmentDB(ref Globals.BigLogger, Globals.BigQuery.ConnectionString, Globals.TraceActive);
                             NewCustomerRelation.IDCard = CurrentCard.ID;
@@ -212,7 +191,7 @@ namespace Melveto.WCS.Package
                 // Reads CustomerLoaded, which must be set before this runs. An exception here is
                 // only logged. The flag is true under a multi-user licence or for anyone who is
                 // not a customer.
-                CurrentCard.AddMelvetoMissingEnvironmentsRelation(false, (Globals.KeyLicence_Type == Licence_TypeVersion.MultiUser || (!(CustomerLoaded.IDType == (int)TypeCustomerStaffController.Customer))));
+                CurrentCard.AddMelvetoMissingEnvironmentsRelation(false, (Globals.KeyLicence_Type == Licence_TypeVersion.Unknown || (!(CustomerLoaded.IDType == (int)CustomerStaffTypeID.Customer))));
             }
             catch (Exception ex) { Globals.BigLogger?.LogException(ex); }
 
@@ -229,7 +208,7 @@ namespace Melveto.WCS.Package
                 for (int j = 0; j < Cards.Count; j++)
                 {
                     List<BIGCardEnvironmentDB> CardEnvironments = new List<BIGCardEnvironmentDB>();
-                    if (!Globals.BigQuery.GetCardEnvironmentByWhereClause("ID_CARD=" + Cards[j].ID.ToString() + " AND ID_ENVIRONMENT=" + IDEnvironment.ToString(), ref CardEnvironments))
+                    if (!Globals.BigQuery.GetCardEnvironmentByWhereClause("ID_CARD=" + Cards[j].ID.ToString() + " AND ID_ENVIRONMENT=" + IDEnvironment.ToString(), out CardEnvironments))
                     {
                         BIGCardEnvironmentDB cardNoAccess = new BIGCardEnvironmentDB(ref Globals.BigLogger, Globals.BigQuery.ConnectionString, Globals.TraceActive);
                         cardNoAccess.IDCard = Cards[j].ID;
@@ -269,12 +248,12 @@ namespace Melveto.WCS.Package
                     // Old-room rows are removed from the customer's cards of other reservations
                     // only when the customer has no reservation left in the old room. While
                     // another booking still uses that room, those cards keep their access.
-                    if (!Globals.BigQuery.GetReservationByCustomerIDAndEnvironmentID(CurrentReservation.IDCustomer, OldIDEnvironment, ref customerReservationsByOldIDEnvironment))
+                    if (!Globals.BigQuery.GetReservationByCustomerIDAndEnvironmentID(CurrentReservation.IDCustomer, OldIDEnvironment, out customerReservationsByOldIDEnvironment))
                     {
                         for (int i = 0; i < CardsByIDReservationDifferent.Count; i++)
                         {
                             List<BIGCardEnvironmentDB> CardsByDifferentIDReservation = new List<BIGCardEnvironmentDB>();
-                            if (Globals.BigQuery.GetCardEnvironmentByWhereClause("ID_CARD=" + CardsByIDReservationDifferent[i].ID.ToString() + " AND ID_ENVIRONMENT=" + OldIDEnvironment.ToString(), ref CardsByDifferentIDReservation))
+                            if (Globals.BigQuery.GetCardEnvironmentByWhereClause("ID_CARD=" + CardsByIDReservationDifferent[i].ID.ToString() + " AND ID_ENVIRONMENT=" + OldIDEnvironment.ToString(), out CardsByDifferentIDReservation))
                             {
                                 for (int j = 0; j < CardsByDifferentIDReservation.Count; j++)
                                 {
@@ -286,7 +265,7 @@ namespace Melveto.WCS.Package
                 }
 
                 //OTTENGO LE CARTE COLLEGATE ALLA PRENOTAZIONE (DEVONO AVERE AL MASSIMO 1 RELAZIONE CON UNA CAMERA DELLA STESSA PRENOTAZIONE
-                if (Globals.BigQuery.GetCardsByIDReservation(CurrentReservation.ID, ref CardsByIDReservationSame))
+                if (Globals.BigQuery.GetCardsByIDReservation(CurrentReservation.ID, out CardsByIDReservationSame))
                 {
                     //PRENDO TUTTI I PUNTI DI ACCESSO DELLA CARTA
                     for (int j = 0; j < CardsByIDReservationSame.Count; j++)
@@ -294,7 +273,7 @@ namespace Melveto.WCS.Package
                         //OTTENGO TUTTE LE RELAZIONI CARTA PRECEDENTEMENTE ATTIVE DELLA VECCHIA CAMERA 
                         List<BIGCardEnvironmentDB> CEBySameIDReservation = new List<BIGCardEnvironmentDB>();
 
-                        if (Globals.BigQuery.GetCardEnvironmentByWhereClause("ID_CARD=" + CardsByIDReservationSame[j].ID.ToString() + " AND ID_ENVIRONMENT=" + OldIDEnvironment.ToString(), ref CEBySameIDReservation))
+                        if (Globals.BigQuery.GetCardEnvironmentByWhereClause("ID_CARD=" + CardsByIDReservationSame[j].ID.ToString() + " AND ID_ENVIRONMENT=" + OldIDEnvironment.ToString(), out CEBySameIDReservation))
                         {
                             // A card already written on the bus loses the old-room access on the
                             // transponder before its row is deleted or moved. Otherwise the
@@ -309,7 +288,7 @@ namespace Melveto.WCS.Package
                             // The new room is a suite. The old-room row is dropped, and the card
                             // gets one valid row per suite room, with each new one written to the
                             // transponder.
-                            if (Globals.BigQuery.GetRoomIDBySuiteID(CurrentReservation.IDEnvironment, ref resultIDSByIDEnv))
+                            if (Globals.BigQuery.GetRoomIDBySuiteID(CurrentReservation.IDEnvironment, out resultIDSByIDEnv))
                             {
                                 //SE NE TROVO UNA LA ELIMINO   
                                 CEBySameIDReservation[0].Delete(Globals.CurrentUserLogged.Username);
@@ -317,7 +296,7 @@ namespace Melveto.WCS.Package
                                 for (int k = 0; k < resultIDSByIDEnv.Count; k++)
                                 {
                                     List<BIGCardEnvironmentDB> CEAlreadyPresent = null;
-                                    if (!Globals.BigQuery.GetCardEnvironmentByWhereClause("ID_CARD=" + CardsByIDReservationSame[j].ID.ToString() + " AND ID_ENVIRONMENT=" + resultIDSByIDEnv[k].ToString(), ref CEAlreadyPresent))
+                                    if (!Globals.BigQuery.GetCardEnvironmentByWhereClause("ID_CARD=" + CardsByIDReservationSame[j].ID.ToString() + " AND ID_ENVIRONMENT=" + resultIDSByIDEnv[k].ToString(), out CEAlreadyPresent))
                                     {
                                         BIGCardEnvironmentDB newCE = new BIGCardEnvironmentDB(ref Globals.BigLogger, Globals.BigQuery.ConnectionString, Globals.TraceActive);
                                         newCE.IDCard = CardsByIDReservationSame[j].ID;
@@ -345,7 +324,7 @@ namespace Melveto.WCS.Package
                             {
                                 //SE NON NE TROVO CREO LA RELAZIONE CAMERA CARTE
                                 List<BIGCardEnvironmentDB> CEAlreadyPresent = null;
-                                if (!Globals.BigQuery.GetCardEnvironmentByWhereClause("ID_CARD=" + CardsByIDReservationSame[j].ID.ToString() + " AND ID_ENVIRONMENT=" + CurrentReservation.IDEnvironment, ref CEAlreadyPresent))
+                                if (!Globals.BigQuery.GetCardEnvironmentByWhereClause("ID_CARD=" + CardsByIDReservationSame[j].ID.ToString() + " AND ID_ENVIRONMENT=" + CurrentReservation.IDEnvironment, out CEAlreadyPresent))
                                 {
                                     // The existing row is moved to the new room rather than
                                     // replaced, so it keeps its own time slot and lock flag.
@@ -383,7 +362,7 @@ namespace Melveto.WCS.Package
                             // The card had no row for the old room.
                             List<int> resultIDSByIDEnv = null;
                             //AL CASO LA VECCHIA CAMERA HA SUITE ASSOCIATA
-                            if (Globals.BigQuery.GetRoomIDBySuiteID(OldIDEnvironment, ref resultIDSByIDEnv))
+                            if (Globals.BigQuery.GetRoomIDBySuiteID(OldIDEnvironment, out resultIDSByIDEnv))
                             {
                                 for (int k = 0; k < resultIDSByIDEnv.Count; k++)
                                 {
@@ -393,13 +372,13 @@ namespace Melveto.WCS.Package
                                 }
                             }
                             else
-                            if (Globals.BigQuery.GetRoomIDBySuiteID(CurrentReservation.IDEnvironment, ref resultIDSByIDEnv))
+                            if (Globals.BigQuery.GetRoomIDBySuiteID(CurrentReservation.IDEnvironment, out resultIDSByIDEnv))
                             {
                                 for (int k = 0; k < resultIDSByIDEnv.Count; k++)
                                 {
                                     //CONTROLLO SE E' GIA PRESENTE LA RELAZIONE
                                     List<BIGCardEnvironmentDB> CEAlreadyPresent = null;
-                                    if (!Globals.BigQuery.GetCardEnvironmentByWhereClause("ID_CARD=" + CardsByIDReservationSame[j].ID.ToString() + " AND ID_ENVIRONMENT=" + resultIDSByIDEnv[k].ToString(), ref CEAlreadyPresent))
+                                    if (!Globals.BigQuery.GetCardEnvironmentByWhereClause("ID_CARD=" + CardsByIDReservationSame[j].ID.ToString() + " AND ID_ENVIRONMENT=" + resultIDSByIDEnv[k].ToString(), out CEAlreadyPresent))
                                     {
                                         BIGCardEnvironmentDB newCE = new BIGCardEnvironmentDB(ref Globals.BigLogger, Globals.BigQuery.ConnectionString, Globals.TraceActive);
                                         newCE.IDCard = CardsByIDReservationSame[j].ID;
@@ -416,7 +395,7 @@ namespace Melveto.WCS.Package
                             else
                             {
                                 List<BIGCardEnvironmentDB> CEAlreadyPresent = null;
-                                if (!Globals.BigQuery.GetCardEnvironmentByWhereClause("ID_CARD=" + CardsByIDReservationSame[j].ID.ToString() + " AND ID_ENVIRONMENT=" + CurrentReservation.IDEnvironment, ref CEAlreadyPresent))
+                                if (!Globals.BigQuery.GetCardEnvironmentByWhereClause("ID_CARD=" + CardsByIDReservationSame[j].ID.ToString() + " AND ID_ENVIRONMENT=" + CurrentReservation.IDEnvironment, out CEAlreadyPresent))
                                 {
                                     BIGCardEnvironmentDB cardNoAccess = new BIGCardEnvironmentDB(ref Globals.BigLogger, Globals.BigQuery.ConnectionString, Globals.TraceActive);
                                     cardNoAccess.IDCard = CardsByIDReservationSame[j].ID;
@@ -444,12 +423,12 @@ namespace Melveto.WCS.Package
                             // is added to this card as a not-valid row. This lets every card list
                             // the same environments without granting them.
                             List<BIGCardEnvironmentDB> CardEnvsByOldCardID = new List<BIGCardEnvironmentDB>();
-                            if (Globals.BigQuery.GetCardEnvironmentByWhereClause("ID_CARD=" + CardsByIDReservationDifferent[k].ID.ToString(), ref CardEnvsByOldCardID))
+                            if (Globals.BigQuery.GetCardEnvironmentByWhereClause("ID_CARD=" + CardsByIDReservationDifferent[k].ID.ToString(), out CardEnvsByOldCardID))
                             {
                                 for (int j_old = 0; j_old < CardEnvsByOldCardID.Count; j_old++)
                                 {
                                     List<BIGCardEnvironmentDB> CEAlreadyPresent = null;
-                                    if (!Globals.BigQuery.GetCardEnvironmentByWhereClause("ID_CARD=" + CardsByIDReservationSame[j].ID.ToString() + " AND ID_ENVIRONMENT=" + CardEnvsByOldCardID[j_old].IDEnvironment.ToString(), ref CEAlreadyPresent))
+                                    if (!Globals.BigQuery.GetCardEnvironmentByWhereClause("ID_CARD=" + CardsByIDReservationSame[j].ID.ToString() + " AND ID_ENVIRONMENT=" + CardEnvsByOldCardID[j_old].IDEnvironment.ToString(), out CEAlreadyPresent))
                                     {
                                         BIGCardEnvironmentDB cardNoAccess = new BIGCardEnvironmentDB(ref Globals.BigLogger, Globals.BigQuery.ConnectionString, Globals.TraceActive);
                                         cardNoAccess.IDCard = CardsByIDReservationSame[j].ID;
@@ -467,10 +446,10 @@ namespace Melveto.WCS.Package
                 // Finally, every card of the customer gets at least a not-valid row for the
                 // reservation's current room.
                 BIGCustomerStaffDB customerStaff = null;
-                if (Globals.BigQuery.GetCustomerStaffByID(CurrentReservation.IDCustomer, ref customerStaff, false))
+                if (Globals.BigQuery.GetCustomerStaffByID(CurrentReservation.IDCustomer, out customerStaff, false))
                 {
                     List<BIGCardDB> CardDatas = new List<BIGCardDB>();
-                    if (Globals.BigQuery.GetCardsByIDCustomerStaff(customerStaff.ID, ref CardDatas))
+                    if (Globals.BigQuery.GetCardsByIDCustomerStaff(customerStaff.ID, out CardDatas))
                     {
                         UpdateAllCustomerCards(CardDatas, CurrentReservation.IDEnvironment);
                     }
@@ -492,11 +471,11 @@ namespace Melveto.WCS.Package
             {
                 switch (CustomerUserStaff.IDType)
                 {
-                    case (int)TypeCustomerStaffController.Customer:
-                        if (Globals.KeyLicence_Type == Licence_TypeVersion.StandAlone) { DisplayStateCustomer(CustomerUserStaff.State); }
+                    case (int)CustomerStaffTypeID.Customer:
+                        if (Globals.KeyLicence_Type == Licence_TypeVersion.Unknown) { DisplayStateCustomer(CustomerUserStaff.State); }
                         else { DisplayStateUserOffice(CustomerUserStaff.State); }
                         break;
-                    case (int)TypeCustomerStaffController.Staff:
+                    case (int)CustomerStaffTypeID.Staff:
                         // Staff states are shown the same way under every licence.
                         DisplayStateStaff(CustomerUserStaff.State); //METODO VELOCE PER CAMBIARE LO STATO DI CUSTOMER/STAFF
                         break;
@@ -514,21 +493,21 @@ namespace Melveto.WCS.Package
             {
                 switch (CustomerStaffState)
                 {
-                    case CustomerStaffState.WaitingForArriving:
+                    case CustomerStaffState.Booked:
                         // The icon is loaded before the text. A missing icon file throws, the
                         // error is logged, and the previous caption text stays on screen.
                         grpCustomerStaff.CaptionImage = Image.FromFile(Path.Combine(Application.StartupPath, @"Icons\TP_Clientdetail_booked.png"));
                         grpCustomerStaff.Text = ml.ml_string(781, @"Cliente [Prenotato]");
                         break;
-                    case CustomerStaffState.Arrived:
+                    case CustomerStaffState.CheckIn:
                         grpCustomerStaff.CaptionImage = Image.FromFile(Path.Combine(Application.StartupPath, @"Icons\TP_Clientdetail_registered.png"));
                         grpCustomerStaff.Text = ml.ml_string(782, @"Cliente [Check-In]");
                         break;
-                    case CustomerStaffState.Departing:
+                    case CustomerStaffState.Outgoing:
                         grpCustomerStaff.CaptionImage = Image.FromFile(Path.Combine(Application.StartupPath, @"Icons\TP_Clientdetail_departing.png"));
                         grpCustomerStaff.Text = ml.ml_string(783, @"Cliente [In Partenza]");
                         break;
-                    case CustomerStaffState.ToArrive:
+                    case CustomerStaffState.Incoming:
                         grpCustomerStaff.CaptionImage = Image.FromFile(Path.Combine(Application.StartupPath, @"Icons\TP_Clientdetail_arriving.png"));
                         grpCustomerStaff.Text = ml.ml_string(784, @"Cliente [In Arrivo]");
                         break;
@@ -546,12 +525,12 @@ namespace Melveto.WCS.Package
                         grpCustomerStaff.CaptionImage = Image.FromFile(Path.Combine(Application.StartupPath, @"Icons\TP_Clientdetail_blocked.png"));
                         grpCustomerStaff.Text = ml.ml_string(787, @"Cliente [Overtime]");
                         break;
-                    case CustomerStaffState.Locked:
+                    case CustomerStaffState.Blocked:
                         grpCustomerStaff.CaptionImage = Image.FromFile(Path.Combine(Application.StartupPath, @"Icons\TP_Clientdetail_blocked.png"));
                         grpCustomerStaff.Text = ml.ml_string(788, @"Cliente [Bloccato]");
                         lblCISALockAccesses.Visible = Globals.ExistCISADevice;
                         break;
-                    case CustomerStaffState.Registered:
+                    case CustomerStaffState.Authorized:
                         grpCustomerStaff.CaptionImage = Image.FromFile(Path.Combine(Application.StartupPath, @"Icons\TP_Clientdetail_registered.png"));
                         grpCustomerStaff.Text = ml.ml_string(789, @"Cliente [Autorizzato]");
                         break;
@@ -575,7 +554,7 @@ namespace Melveto.WCS.Package
                 lblCISALockAccesses.Visible = false;
                 switch (StaffState)
                 {
-                    case CustomerStaffState.Locked:
+                    case CustomerStaffState.Blocked:
                         grpCustomerStaff.CaptionImage = Image.FromFile(Path.Combine(Application.StartupPath, @"Icons\TP_Clientdetail_blocked.png"));
                         grpCustomerStaff.Text = ml.ml_string(792, @"Utente [Bloccato]");
                         lblCISALockAccesses.Visible = Globals.ExistCISADevice;
@@ -614,7 +593,7 @@ namespace Melveto.WCS.Package
                         grpCustomerStaff.Text = ml.ml_string(795, @"Personale [Archivio]");
                         grpCustomerStaff.CaptionImage = Image.FromFile(Path.Combine(Application.StartupPath, @"Icons\TP_Staffdetail_archive.png"));
                         break;
-                    case CustomerStaffState.Locked:
+                    case CustomerStaffState.Blocked:
                         grpCustomerStaff.Text = ml.ml_string(796, @"Personale [Bloccato]");
                         grpCustomerStaff.CaptionImage = Image.FromFile(Path.Combine(Application.StartupPath, @"Icons\TP_Staffdetail_blocked.png"));
                         lblCISALockAccesses.Visible = Globals.ExistCISADevice;

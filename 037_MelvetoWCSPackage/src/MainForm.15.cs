@@ -1,32 +1,22 @@
 using DevExpress.XtraBars.Ribbon;
 using DevExpress.XtraGrid.Columns;
-using DevExpress.XtraTreeList.Localization;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using BIG.Static.Enum;
-using BIG.Static.Constants;
-using Falcon.Communication.Base.Classes;
-using Falcon.Communication.Framework.Classes;
-using UtilsGreatis;
 using DevExpress.XtraBars;
-using BIG.NotifierOnFile;
 using Greatis.FormDesigner;
 using BIG.Database;
 using BIG.Database.Classes;
-using BIG.Configuration;
-using BIG.ETSImport;
+using BIG.ETS.Import;
 using DevExpress.XtraGrid.Views.BandedGrid;
-using MRG.Controls.UI;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Repository;
-using BIG.Logger;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 using System.Linq.Expressions;
 using System.Drawing;
-using DevExpress.XtraPrinting;
 
 namespace Melveto.WCS.Package
 {
@@ -65,14 +55,14 @@ namespace Melveto.WCS.Package
                         // The focused row's Guid column holds the numeric card-environment ID,
                         // despite its name. Which column is read depends on which grid raised the
                         // click.
-                        if (Globals.BigQuery.GetCardEnvironmentByID(Convert.ToInt32(CurrentGrid.GetRowCellValue(CurrentGrid.FocusedRowHandle, CurrentColumn)), ref CurrentEnvironment))
+                        if (Globals.BigQuery.GetCardEnvironmentByID(Convert.ToInt32(CurrentGrid.GetRowCellValue(CurrentGrid.FocusedRowHandle, CurrentColumn)), out CurrentEnvironment))
                         {
                             TimeSlotSet SetTimeSlotsForm = new TimeSlotSet(CurrentEnvironment.IDTimeSlot);
                             SetTimeSlotsForm.ShowDialog();
                             List<BIGCardDB> cardList = new List<BIGCardDB>();
                             if (SetTimeSlotsForm.Confirmation == true)
                             {
-                                if (Globals.BigQuery.GetCardByIDCard(CurrentEnvironment.IDCard, ref CurrentCard))
+                                if (Globals.BigQuery.GetCardByIDCard(CurrentEnvironment.IDCard, out CurrentCard))
                                 {
                                     cardList.Add(CurrentCard);
 
@@ -99,13 +89,13 @@ namespace Melveto.WCS.Package
                             {
                                 BIGTimeSlotDB CurrentTimeSlot = null;
                                 List<BIGCardEnvironmentDB> CurrentEnvironments = null;
-                                if (Globals.BigQuery.GetTimeSlotByID(SetTimeSlotsForm.DeletedTimeSlot[i], ref CurrentTimeSlot))
+                                if (Globals.BigQuery.GetTimeSlotByID(SetTimeSlotsForm.DeletedTimeSlot[i], out CurrentTimeSlot))
                                 {
                                     // Only environments of valid, bus-written cards in the two
                                     // blacklist states are moved off the deleted slot. Any
                                     // environment outside this filter keeps pointing at the slot
                                     // that is deleted below.
-                                    if (Globals.BigQuery.GetCardEnvironmentByQuery("SELECT CARD_ENVIRONMENT.*,TIME_SLOTS.KIND as TSKIND,TIME_SLOTS.IS_DEFAULT FROM CARD_ENVIRONMENT INNER JOIN CARDS ON CARD_ENVIRONMENT.ID_CARD = CARDS.ID INNER JOIN TIME_SLOTS ON CARD_ENVIRONMENT.ID_TIMESLOT=TIME_SLOTS.ID WHERE (CARD_ENVIRONMENT.ID_TIMESLOT = " + CurrentTimeSlot.ID + ") AND (CARD_ENVIRONMENT.VALID = 'True') AND (CARDS.BUS_WRITTEN = 'True') AND (CARDS.VALID = 'True') AND ((CARDS.STATE = " + ((int)CardState.C_NOT_READ_BLACKLIST) + " OR CARDS.STATE = " + ((int)CardState.C_READ_BLACKLIST_REALEASED) + "));", ref CurrentEnvironments, false))
+                                    if (Globals.BigQuery.GetCardEnvironmentByQuery("SELECT CARD_ENVIRONMENT.*,TIME_SLOTS.KIND as TSKIND,TIME_SLOTS.IS_DEFAULT FROM CARD_ENVIRONMENT INNER JOIN CARDS ON CARD_ENVIRONMENT.ID_CARD = CARDS.ID INNER JOIN TIME_SLOTS ON CARD_ENVIRONMENT.ID_TIMESLOT=TIME_SLOTS.ID WHERE (CARD_ENVIRONMENT.ID_TIMESLOT = " + CurrentTimeSlot.ID + ") AND (CARD_ENVIRONMENT.VALID = 'True') AND (CARDS.BUS_WRITTEN = 'True') AND (CARDS.VALID = 'True') AND ((CARDS.STATE = " + ((int)CardState.C_NOT_READ_BLACKLIST) + " OR CARDS.STATE = " + ((int)CardState.C_READ_BLACKLIST_REALEASED) + "));", out CurrentEnvironments, false))
                                     {
                                         for (int j = 0; j < CurrentEnvironments.Count; j++)
                                         {
@@ -131,7 +121,7 @@ namespace Melveto.WCS.Package
                                                 // the previous card, or null, and that value is what
                                                 // gets added. The null check below guards only the
                                                 // null case.
-                                                Globals.BigQuery.GetCardByIDCard(CurrentEnvironments[j].IDCard, ref CurrentCard);
+                                                Globals.BigQuery.GetCardByIDCard(CurrentEnvironments[j].IDCard, out CurrentCard);
                                                 cardList.Add(CurrentCard);
                                             }
 
@@ -159,12 +149,12 @@ namespace Melveto.WCS.Package
                             {
                                 BIGTimeSlotDB CurrentTimeSlot = null;
                                 List<BIGCardEnvironmentDB> CurrentEnvironments = null;
-                                if (Globals.BigQuery.GetTimeSlotByID(SetTimeSlotsForm.UpdatedTimeSlot[i], ref CurrentTimeSlot))
+                                if (Globals.BigQuery.GetTimeSlotByID(SetTimeSlotsForm.UpdatedTimeSlot[i], out CurrentTimeSlot))
                                 {
                                     // Unlike the deleted-slot query, this one keeps only
                                     // C_NOT_READ_BLACKLIST cards, because only those are rewritten
                                     // here.
-                                    if (Globals.BigQuery.GetCardEnvironmentByQuery("SELECT CARD_ENVIRONMENT.*,TIME_SLOTS.KIND AS TSKIND,TIME_SLOTS.IS_DEFAULT FROM CARD_ENVIRONMENT INNER JOIN CARDS ON CARD_ENVIRONMENT.ID_CARD = CARDS.ID INNER JOIN TIME_SLOTS ON CARD_ENVIRONMENT.ID_TIMESLOT=TIME_SLOTS.ID WHERE (CARD_ENVIRONMENT.ID_TIMESLOT = " + CurrentTimeSlot.ID + ") AND (CARD_ENVIRONMENT.VALID = 'True') AND (CARDS.BUS_WRITTEN = 'True') AND (CARDS.VALID = 'True') AND (CARDS.STATE = " + ((int)CardState.C_NOT_READ_BLACKLIST) + ");", ref CurrentEnvironments, false))
+                                    if (Globals.BigQuery.GetCardEnvironmentByQuery("SELECT CARD_ENVIRONMENT.*,TIME_SLOTS.KIND AS TSKIND,TIME_SLOTS.IS_DEFAULT FROM CARD_ENVIRONMENT INNER JOIN CARDS ON CARD_ENVIRONMENT.ID_CARD = CARDS.ID INNER JOIN TIME_SLOTS ON CARD_ENVIRONMENT.ID_TIMESLOT=TIME_SLOTS.ID WHERE (CARD_ENVIRONMENT.ID_TIMESLOT = " + CurrentTimeSlot.ID + ") AND (CARD_ENVIRONMENT.VALID = 'True') AND (CARDS.BUS_WRITTEN = 'True') AND (CARDS.VALID = 'True') AND (CARDS.STATE = " + ((int)CardState.C_NOT_READ_BLACKLIST) + ");", out CurrentEnvironments, false))
                                     {
                                         for (int j = 0; j < CurrentEnvironments.Count; j++)
                                         {
@@ -175,7 +165,7 @@ namespace Melveto.WCS.Package
                                             }
                                             else
                                             {
-                                                Globals.BigQuery.GetCardByIDCard(CurrentEnvironments[j].IDCard, ref CurrentCard);
+                                                Globals.BigQuery.GetCardByIDCard(CurrentEnvironments[j].IDCard, out CurrentCard);
                                                 cardList.Add(CurrentCard);
                                             }
 
@@ -315,7 +305,7 @@ namespace Melveto.WCS.Package
             List<BIGCardDB> currentCards = null;
             try
             {
-                if (Globals.BigQuery.GetCardsByIDReservation(CurrentReservation.ID, ref currentCards))
+                if (Globals.BigQuery.GetCardsByIDReservation(CurrentReservation.ID, out currentCards))
                 {
                     for (int i = 0; i < currentCards.Count(); i++)
                     {
@@ -348,9 +338,9 @@ namespace Melveto.WCS.Package
                     if (Globals.ExistCISADevice && (CurrentCard.State == CardState.C_NOT_READ_BLACKLIST || CurrentCard.State == CardState.C_READ_BLACKLIST_REALEASED))
                     {
                         BIGEnvironmentDB currentEnvironment = null;
-                        if (Globals.BigQuery.GetEnvironmentByID(IDEnvironmentAddOrRemove, ref currentEnvironment))
+                        if (Globals.BigQuery.GetEnvironmentByID(IDEnvironmentAddOrRemove, out currentEnvironment))
                         {
-                            if (CurrentCard.CardType == CardType.C_BIGCARDTYPE_CLIENT || currentEnvironment.TypeEnvironment == EnvironmentType.C_BIGENVTYPE_HOTELCISALOCKER || currentEnvironment.TypeEnvironment == EnvironmentType.C_BIGENVTYPE_CISACARDCATEGORY)
+                            if (CurrentCard.CardType == CardType.Guest || currentEnvironment.TypeEnvironment == EnvironmentType.C_BIGENVTYPE_HOTELCISALOCKER || currentEnvironment.TypeEnvironment == EnvironmentType.CISACategory)
                             {
                                 needRewrite = currentEnvironment.HasCISAInformation();
                             }
@@ -404,7 +394,7 @@ namespace Melveto.WCS.Package
                 if (CurrentCard != null)
                 {
                     listCommand = new List<string>();
-                    if (Globals.BigQuery.GetCardsByWhereClause("ORIGINAL_CARD = " + CurrentCard.ID, ref CardArray))
+                    if (Globals.BigQuery.GetCardsByWhereClause("ORIGINAL_CARD = " + CurrentCard.ID, out CardArray))
                     {
                         for (int i = 0; i < CardArray.Count(); i++)
                         {
@@ -458,7 +448,7 @@ namespace Melveto.WCS.Package
                             RowActiveState = Convert.ToInt32(grdCommonAccessesView.GetRowCellValue(CurrentHitInfo.RowHandle, grdCommonAccesses_Col_Active));
 
                             BIGEnvironment = null;
-                            if (Globals.BigQuery.GetCardEnvironmentByID(Convert.ToInt32(grdCommonAccessesView.GetRowCellValue(CurrentHitInfo.RowHandle, grdCommonAccesses_Col_Guid)), ref BIGCardEnvironment))
+                            if (Globals.BigQuery.GetCardEnvironmentByID(Convert.ToInt32(grdCommonAccessesView.GetRowCellValue(CurrentHitInfo.RowHandle, grdCommonAccesses_Col_Guid)), out BIGCardEnvironment))
                             {
                                 // Computed before the toggle, so the rewrite notice reflects the
                                 // environment being changed. A flag already set on the card is
@@ -504,7 +494,7 @@ namespace Melveto.WCS.Package
                                     // && binds tighter than ||. If the environment lookup fails,
                                     // BIGEnvironment is null and the related-environment query
                                     // throws.
-                                    if (Globals.BigQuery.GetEnvironmentByID(BIGCardEnvironment.IDEnvironment, ref BIGEnvironment) && BIGEnvironment.TypeEnvironment == EnvironmentType.C_BIGENVTYPE_CISACARDCATEGORY || Globals.BigQuery.GetEnvironmentsByWhereClause($"ID_RELATED_ENVIRONMENT = {BIGEnvironment.ID}", ref CurrentRelatedEnvs))
+                                    if (Globals.BigQuery.GetEnvironmentByID(BIGCardEnvironment.IDEnvironment, out BIGEnvironment) && BIGEnvironment.TypeEnvironment == EnvironmentType.CISACategory || Globals.BigQuery.GetEnvironmentsByWhereClause($"ID_RELATED_ENVIRONMENT = {BIGEnvironment.ID}", out CurrentRelatedEnvs))
                                     {
                                         // A card may hold fewer than one CISA category, so at most
                                         // one. Activating a second is refused.
@@ -593,7 +583,7 @@ namespace Melveto.WCS.Package
                         if (CurrentHitInfo.Column == grdRoomCard_Col_Room || CurrentHitInfo.Column == grdRoomCard_Col_Description)
                         {
                             int RowActiveState = Convert.ToInt32(grdRoomCardView.GetRowCellValue(CurrentHitInfo.RowHandle, grdRoomCard_Col_Active));
-                            Globals.BigQuery.GetCardEnvironmentByID(Convert.ToInt32(grdRoomCardView.GetRowCellValue(CurrentHitInfo.RowHandle, grdRoomCard_Col_Guid)), ref BIGCardEnvironment);
+                            Globals.BigQuery.GetCardEnvironmentByID(Convert.ToInt32(grdRoomCardView.GetRowCellValue(CurrentHitInfo.RowHandle, grdRoomCard_Col_Guid)), out BIGCardEnvironment);
 
                             if (RowActiveState == 1)
                             {
@@ -608,7 +598,7 @@ namespace Melveto.WCS.Package
                                     bool HasCISALock = Convert.ToInt32(Globals.BigQuery.GetScalarRequestValue($"SELECT COUNT(ENVIRONMENT_DEVICES.ID) FROM ENVIRONMENT_DEVICES WHERE ID_ENVIRONMENT={BIGCardEnvironment.IDEnvironment} AND ID_DEVICE IN (SELECT ID FROM DEVICES WHERE ID_MELVETO_DEVICE={Globals.IDCISALock})")) > 0;
                                     grdRoomCardView.SetRowCellValue(CurrentHitInfo.RowHandle, grdRoomCard_Col_Active, 0);
                                     grdRoomCardView.OptionsBehavior.KeepFocusedRowOnUpdate = false;
-                                    if (Globals.CISA_AccessControlInterfaceActive && (int)CardLoaded.CardType == (int)CardType.C_BIGCARDTYPE_CLIENT && HasCISALock)
+                                    if (Globals.CISA_AccessControlInterfaceActive && (int)CardLoaded.CardType == (int)CardType.Guest && HasCISALock)
                                     {
                                         var pl = CardLoaded.OriginalCardID;
                                         if (Globals.CISA_Categories != null && Globals.CISA_Categories.Count > 0 && !CardLoaded.HasCISARoomsAccesses(Globals.IDCISALock))
@@ -646,20 +636,20 @@ namespace Melveto.WCS.Package
                                 // slot choice.
                                 BIGCardEnvironment.IDTimeSlot = 1;
                                 bool canAddAccess = true;
-                                if (CustomerLoaded.IDType == (int)BigTypeGroupCustomer.C_BIGCUSTTYPE_GUEST)
+                                if (CustomerLoaded.IDType == (int)CustomerStaffTypeID.Customer)
                                 {
                                     canAddAccess = CanActiveRoomAccess(BIGCardEnvironment.IDEnvironment);
                                 }
                                 if (canAddAccess)
                                 {
-                                    if (CustomerLoaded.IDType == (int)BigTypeGroupCustomer.C_BIGCUSTTYPE_GUEST)
+                                    if (CustomerLoaded.IDType == (int)CustomerStaffTypeID.Customer)
                                     {
-                                        if (Globals.BigQuery.GetDevicesByIDEnvironment(BIGCardEnvironment.IDEnvironment, ref roomDevices) && roomDevices.FindIndex(d => d.ManufacturerSystem == ManufacturerSystem.C_EXTERNALCISASTANDALONE) >= 0)
+                                        if (Globals.BigQuery.GetDevicesByIDEnvironment(BIGCardEnvironment.IDEnvironment, out roomDevices) && roomDevices.FindIndex(d => d.ManufacturerSystem == ManufacturerSystem.CISA) >= 0)
                                         {
                                             // A guest card may hold fewer than 4 CISA room
                                             // environments, so at most 3, before a room with a
                                             // standalone CISA device is refused.
-                                            canAddAccess = Globals.BigQuery.GetCISACardEnvironmentOnCardID(CardLoaded.ID, EnvironmentType.C_BIGENVTYPE_CISAROOMS) < 4;
+                                            canAddAccess = Globals.BigQuery.GetCISACardEnvironmentOnCardID(CardLoaded.ID, EnvironmentType.CISAZone) < 4;
                                         }
                                     }
                                     if (canAddAccess)

@@ -15,7 +15,6 @@ using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraNavBar;
 using DevExpress.XtraScheduler;
 using Greatis.FormDesigner;
-using Greatis.FormDesigner.Treasury.Wizard;
 using MLRuntime;
 using System;
 using System.Collections.Generic;
@@ -28,7 +27,6 @@ using System.Media;
 using System.ServiceProcess;
 using System.Windows;
 using System.Windows.Forms;
-using Melveto.WCS.Package.Interop.BIGServer3Sink;
 namespace Melveto.WCS.Package
 {
 	public partial class MainForm : RibbonForm
@@ -43,12 +41,12 @@ namespace Melveto.WCS.Package
 			{
 				bool CanActiveRoomAccess = false;
 				List<SelraLio> ReservationsLists = new List<SelraLio>();
-				Globals.BigQuery.GetReservationByIDCustomer(CustomerLoaded.ID, ref ReservationsLists);
+				Globals.BigQuery.GetReservationByIDCustomer(CustomerLoaded.ID, out ReservationsLists);
 				// The loop stops at the first match; the guard in the condition makes a break
 				// unnecessary.
 				for (int i = 0; i < ReservationsLists.Count && !CanActiveRoomAccess; i++)
 				{
-					if (ReservationsLists[i].IDEnvironment == IDEnviroment && ReservationsLists[i].State == ReservationState.Confirm)
+					if (ReservationsLists[i].IDEnvironment == IDEnviroment && ReservationsLists[i].State == ReservationState.Booked)
 					{
 						CanActiveRoomAccess = true;
 					}
@@ -78,7 +76,7 @@ namespace Melveto.WCS.Package
 				// empty or partly filled rather than holding the previous card's rows.
 				_mDataSet.Tables[Globals.NameDataSetCommonAccessesCardList].Clear();
 				_mDataSet.Tables[Globals.NameDataSetRoomAccessesCardList].Clear();
-				Globals.BigQuery.GetCardEnvironmentByWhereClause("ID_CARD=" + CardLoaded.ID.ToString(), ref ListCardEnv);
+				Globals.BigQuery.GetCardEnvironmentByWhereClause("ID_CARD=" + CardLoaded.ID.ToString(), out ListCardEnv);
 
 				cntFormLoad.Open();
 				// The inner query picks the card's accesses to KNX-bus rooms, to rooms that some
@@ -110,7 +108,7 @@ namespace Melveto.WCS.Package
 													" or KNOWN_DEVICES.DEVICE_FAMILY = " + ((int)OperatingSystemManufacturer.Domotica_KNX).ToString() + "))" +
 													" OR (TYPE_ENVIRONMENT=" + ((int)EnvironmentType.Room).ToString() + "" +
 													" AND ENVIRONMENT.ID IN (SELECT DISTINCT ISNULL(ID_RELATED_ENVIRONMENT, -1) FROM [ENVIRONMENT]))" +
-													" OR TYPE_ENVIRONMENT=" + ((int)EnvironmentType.ParkingLot).ToString() + ")" +
+													" OR TYPE_ENVIRONMENT=" + ((int)EnvironmentType.parking).ToString() + ")" +
 													" AND ID_CARD=" + CardLoaded.ID.ToString() +
 													")";
 				// InvisibleIdEnvs is pasted in as a ready-made comma-separated list, so it must
@@ -138,7 +136,7 @@ namespace Melveto.WCS.Package
 						// Parking-lot accesses go to the room-access table and every other access
 						// goes to the common-access table, the opposite of what the table names
 						// suggest.
-						if (Convert.ToInt32(drFormLoad["TYPE_ENVIRONMENT"]) == (int)EnvironmentType.ParkingLot)
+						if (Convert.ToInt32(drFormLoad["TYPE_ENVIRONMENT"]) == (int)EnvironmentType.parking)
 						{
 							DataRow rw = _mDataSet.Tables[Globals.NameDataSetRoomAccessesCardList].NewRow();
 							rw["Guid"] = FromDB;
@@ -300,7 +298,7 @@ namespace Melveto.WCS.Package
 					// This reads CardLoaded, not CurrentCard, so the card type and its enabled
 					// state come from the loaded card even when another card is passed in.
 					cboCardType.SelectedIndex = (int)CardLoaded.CardType;
-					if (CardLoaded.State == CardState.Ok || CardLoaded.State == CardState.Shortfall)
+					if (CardLoaded.State == CardState.OK || CardLoaded.State == CardState.Shortfall)
 					{
 						cboCardType.Enabled = true;
 					}
@@ -357,29 +355,29 @@ namespace Melveto.WCS.Package
 					// category or zone is configured.
 					if (Globals.ExistCISADevice || ((Globals.CISA_Categories != null && Globals.CISA_Categories.Count > 0) || (Globals.CISA_Zones != null && Globals.CISA_Zones.Count > 0)))
 					{
-						bool HasCategory = Globals.BigQuery.GetCISACardEnvironmentOnCardID(CurrentCard.ID, EnvironmentType.ParkingLot) > 0;
+						bool HasCategory = Globals.BigQuery.GetCISACardEnvironmentOnCardID(CurrentCard.ID, EnvironmentType.parking) > 0;
 						// Non-customer cards always show the panel; customer cards show it only
 						// when they hold a CISA parking-lot access.
-						pnCISAContainer.Visible = HasCategory || CurrentCard.CardType != CardType.Customer;
+						pnCISAContainer.Visible = HasCategory || CurrentCard.CardType != CardType.Guest;
 						if (pnCISAContainer.Visible)
 						{
-							chkCISAOverridePrivacy.Visible = CurrentCard.CardType == CardType.Customer;
+							chkCISAOverridePrivacy.Visible = CurrentCard.CardType == CardType.Guest;
 							// The privacy override is disabled when the CisaProfile setting equals
 							// 1; the 2 passed here is the default used when the setting is
 							// missing.
 							chkCISAOverridePrivacy.Enabled = BIG.Static.DB.GetDatabaseParameterAsInt(Globals.BigQuery.ConnectionString,
 								"SETTINGS", new string[] { }, new string[] { }, "NAME", "CisaProfile", "VALUE", 2, true) != 1;
-							chkCISAOverridePrivacy.Checked = CurrentCard.CISAOptions.Contains(Convert.ToString((int)CISAOption.IgnorePrivacy));
-							btnCisaOptions.Visible = CurrentCard.CardType != CardType.Customer;
-							btnCISATimeshift.Visible = CurrentCard.CardType != CardType.Customer;
-							lblCISAZone.Visible = CurrentCard.CardType != CardType.Customer;
-							cmbCISAZone.Visible = CurrentCard.CardType != CardType.Customer;
+							chkCISAOverridePrivacy.Checked = CurrentCard.CISAOptions.Contains(Convert.ToString((int)CISAOption.privacy));
+							btnCisaOptions.Visible = CurrentCard.CardType != CardType.Guest;
+							btnCISATimeshift.Visible = CurrentCard.CardType != CardType.Guest;
+							lblCISAZone.Visible = CurrentCard.CardType != CardType.Guest;
+							cmbCISAZone.Visible = CurrentCard.CardType != CardType.Guest;
 							lblCISACopyIN.Visible = false;
 							lblCISACopyOriginal.Visible = false;
 							btnCisaRemoveCopy.Visible = false;
 							btnCisaRemoveCopy.Enabled = false;
 							txtStartValidityDateTimeCISA.Text = CurrentCard.ValidFromDate.Day.ToString("D2") + "/" + CurrentCard.ValidFromDate.Month.ToString("D2") + "/" + CurrentCard.ValidFromDate.Year.ToString("D2");
-							if (CurrentCard.CardType == CardType.Customer)
+							if (CurrentCard.CardType == CardType.Guest)
 							{
 								txtStartValidityTimeCISA.Enabled = true;
 								int CISATotalCopy = CurrentCard.CISATotalCopy;
@@ -395,10 +393,10 @@ namespace Melveto.WCS.Package
 										btnCisaRemoveCopy.Enabled = true;
 										lblCISACopyOriginal.Visible = true;
 										lblCISACopyOriginal.Text = MultiLang.ml.ml_string(10350, "Originale: ") + Globals.BigQuery.GetScalarRequestValue(@"SELECT ISNULL(CARD_IDENTIFICATION, -1) FROM CARDS WHERE ID = " + CurrentCard.OriginalCardID);
-										if (CurrentCard.State == CardState.Ok || CurrentCard.State == CardState.Shortfall)
+										if (CurrentCard.State == CardState.OK || CurrentCard.State == CardState.Shortfall)
 										{
 											BIGCardDB OriginalCardInfo = null;
-											if (Globals.BigQuery.GetCardByIDCard(CurrentCard.OriginalCardID, ref OriginalCardInfo))
+											if (Globals.BigQuery.GetCardByIDCard(CurrentCard.OriginalCardID, out OriginalCardInfo))
 											{
 												// A copy may be written only when its original is
 												// Unactivated or DisabledTemporarily, does not need
@@ -475,17 +473,17 @@ namespace Melveto.WCS.Package
 
 				if (CurrentCard != null)
 				{
-					if (CurrentCard.CardType == CardType.Customer && CurrentCard.OriginalCardID > 0)
+					if (CurrentCard.CardType == CardType.Guest && CurrentCard.OriginalCardID > 0)
 					{
-						if (CurrentCard.State == CardState.Ok || CurrentCard.State == CardState.Shortfall)
+						if (CurrentCard.State == CardState.OK || CurrentCard.State == CardState.Shortfall)
 						{
 							if (Globals.ExistCISADevice || ((Globals.CISA_Categories != null && Globals.CISA_Categories.Count > 0) || (Globals.CISA_Zones != null && Globals.CISA_Zones.Count > 0)))
 							{
-								bool HasCategory = Globals.BigQuery.GetCISACardEnvironmentOnCardID(CurrentCard.ID, EnvironmentType.ParkingLot) > 0;
+								bool HasCategory = Globals.BigQuery.GetCISACardEnvironmentOnCardID(CurrentCard.ID, EnvironmentType.parking) > 0;
 								if (HasCategory)
 								{
 									BIGCardDB OriginalCardInfo = null;
-									if (Globals.BigQuery.GetCardByIDCard(CurrentCard.OriginalCardID, ref OriginalCardInfo))
+									if (Globals.BigQuery.GetCardByIDCard(CurrentCard.OriginalCardID, out OriginalCardInfo))
 									{
 										if (OriginalCardInfo.State == CardState.Unactivated || OriginalCardInfo.State == CardState.DisabledTemporarily)
 										{
@@ -523,7 +521,7 @@ namespace Melveto.WCS.Package
 		private void SetCISAComboCategoryValue(int IDCard)
 		{
 			List<BIGCardEnvironmentDB> cardEnvCisa = null;
-			Globals.BigQuery.GetCardEnvironmentByWhereClause("ID_CARD=" + IDCard + " AND VALID=1" + " AND ID_ENVIRONMENT IN (SELECT ID FROM ENVIRONMENT WHERE TYPE_ENVIRONMENT=" + (int)EnvironmentType.Category + ")", ref cardEnvCisa);
+			Globals.BigQuery.GetCardEnvironmentByWhereClause("ID_CARD=" + IDCard + " AND VALID=1" + " AND ID_ENVIRONMENT IN (SELECT ID FROM ENVIRONMENT WHERE TYPE_ENVIRONMENT=" + (int)EnvironmentType.CISACategory + ")", out cardEnvCisa);
 			if (cardEnvCisa.Count > 0)
 			{
 				// Index 0 of the combo is the entry with no category, so the list index is shifted
@@ -542,7 +540,7 @@ namespace Melveto.WCS.Package
 		private void SetCISAComboZoneValue(int IDCard)
 		{
 			List<BIGCardEnvironmentDB> cardEnvCisa = null;
-			Globals.BigQuery.GetCardEnvironmentByWhereClause("ID_CARD=" + IDCard + " AND VALID=1" + " AND ID_ENVIRONMENT IN (SELECT ID FROM ENVIRONMENT WHERE TYPE_ENVIRONMENT=" + (int)EnvironmentType.CISAZone + ")", ref cardEnvCisa);
+			Globals.BigQuery.GetCardEnvironmentByWhereClause("ID_CARD=" + IDCard + " AND VALID=1" + " AND ID_ENVIRONMENT IN (SELECT ID FROM ENVIRONMENT WHERE TYPE_ENVIRONMENT=" + (int)EnvironmentType.CISAZone + ")", out cardEnvCisa);
 			if (cardEnvCisa.Count > 0)
 			{
 				// This uses the same shift as the category combo: 0 means no zone, and an unknown
@@ -566,7 +564,7 @@ namespace Melveto.WCS.Package
 				if (LoadAccessesForCard(CardIdentification))
 				{
 					grpCard.Enabled = true;
-					int HasCategory = Globals.BigQuery.GetCISACardEnvironmentOnCardID(CardLoaded.ID, EnvironmentType.Category);
+					int HasCategory = Globals.BigQuery.GetCISACardEnvironmentOnCardID(CardLoaded.ID, EnvironmentType.CISACategory);
 					int HasZone = 0;
 					// Zones are looked up only for a customer whose IDType is not 0; otherwise
 					// HasZone stays 0 and the zone combo is reset.
@@ -576,7 +574,7 @@ namespace Melveto.WCS.Package
 					}
 					// For a copied card on a site with a CISA device, the top CISA controls are
 					// locked when the card holds any CISA-relevant access, category or zone.
-					if (Globals.ExistCISADevice && CardLoaded.OriginalCardID > 0 && (Globals.BigQuery.GetCISACardEnvironmentOnCardID(CardLoaded.ID, EnvironmentType.ParkingLot) > 0 || Globals.BigQuery.GetCISACardEnvironmentOnCardID(CardLoaded.ID, EnvironmentType.Room) > 0 || HasCategory > 0 || HasZone > 0))
+					if (Globals.ExistCISADevice && CardLoaded.OriginalCardID > 0 && (Globals.BigQuery.GetCISACardEnvironmentOnCardID(CardLoaded.ID, EnvironmentType.parking) > 0 || Globals.BigQuery.GetCISACardEnvironmentOnCardID(CardLoaded.ID, EnvironmentType.Room) > 0 || HasCategory > 0 || HasZone > 0))
 					{
 						pnCISAChildTop.Enabled = false;
 					}
@@ -588,7 +586,7 @@ namespace Melveto.WCS.Package
 					DisplayCardState(CardLoaded.State, CardLoaded.BusWritten, CardLoaded.CardIdentification, CardLoaded.ExpirationDate);
 					_anotherFunctionRun = true;
 					cboCardType.SelectedIndex = (int)CardLoaded.CardType;
-					if (CardLoaded.State == CardState.Ok || CardLoaded.State == CardState.Shortfall)
+					if (CardLoaded.State == CardState.OK || CardLoaded.State == CardState.Shortfall)
 					{
 						// After the first rule, the card type can be changed only for IDType 2 and
 						// only while the card has not expired.
@@ -705,7 +703,7 @@ namespace Melveto.WCS.Package
 				grdCustomerCardControl.Refresh();
 				grdCustomerCardView.RefreshRow(0);
 				grdCustomerCardView.RefreshData();
-				if (CustomerLoaded.State == CustomerStaffState.Inactive)
+				if (CustomerLoaded.State == CustomerStaffState.Archived)
 				{
 					btnOpenSearchRoom.Enabled = false;
 				}

@@ -11,10 +11,7 @@ using DevExpress.XtraEditors;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Grid;
-using WinFormProject;
 using Image = System.Drawing.Image;
-using BIG.Types;
-using Constants = BIG.Static.Constants;
 
 namespace Melveto.WCS.Package
 {
@@ -108,14 +105,14 @@ namespace Melveto.WCS.Package
                     // The second flag is true for a Customer_basic licence or any customer type
                     // other than 1. This runs before the grids are filled so the added relations
                     // show up in them.
-                    CardLoaded.AddMelvetoMissingEnvironmentsRelation(false, (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Customer_basic) || (CustomerLoaded.IDType != 1));
+                    CardLoaded.AddMelvetoMissingEnvironmentsRelation(false, (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Unknown) || (CustomerLoaded.IDType != 1));
 
                     LoadRoomAndCommonAccessesCardList();
 
                     // Colours the room grid's focused row by the record behind its Guid cell: red
                     // when the environment is locked, green when valid and unlocked, white when
                     // not valid. If the lookup fails the previous colours stay.
-                    if (Globals.BigQuery.GetCardEnvironmentByID(Convert.ToInt32(grdRoomCardView.GetRowCellValue(grdRoomCardView.FocusedRowHandle, grdRoomCard_Col_Guid)), ref tmpCardEnvironmentDB))
+                    if (Globals.BigQuery.GetCardEnvironmentByID(Convert.ToInt32(grdRoomCardView.GetRowCellValue(grdRoomCardView.FocusedRowHandle, grdRoomCard_Col_Guid)), out tmpCardEnvironmentDB))
                     {
                         if (tmpCardEnvironmentDB.IsValid)
                         {
@@ -140,7 +137,7 @@ namespace Melveto.WCS.Package
                     // Handle 0 is excluded, so the first common-access row is never recoloured
                     // here and keeps whatever colour was set before. The row count check keeps the
                     // Guid read away from an empty grid.
-                    if ((grdCommonAccessesView.RowCount > 0) && (grdCommonAccessesView.FocusedRowHandle > 0) && (Globals.BigQuery.GetCardEnvironmentByID(Convert.ToInt32(grdCommonAccessesView.GetRowCellValue(grdCommonAccessesView.FocusedRowHandle, grdCommonAccesses_Col_Guid)), ref tmpCardEnvironmentDB)))
+                    if ((grdCommonAccessesView.RowCount > 0) && (grdCommonAccessesView.FocusedRowHandle > 0) && (Globals.BigQuery.GetCardEnvironmentByID(Convert.ToInt32(grdCommonAccessesView.GetRowCellValue(grdCommonAccessesView.FocusedRowHandle, grdCommonAccesses_Col_Guid)), out tmpCardEnvironmentDB)))
                     {
                         if (tmpCardEnvironmentDB.IsValid)
                         {
@@ -166,7 +163,7 @@ namespace Melveto.WCS.Package
                     // Column 4 is addressed by position, so reordering the grid's columns changes
                     // which column this hides. It stays visible for ordinary cards, and for any
                     // card when the customer type is 2.
-                    grdRoomCardView.Columns[ExpiredColumnIndex].Visible = (((CardLoaded.CardType != CardType.SupervisorCard) && (CardLoaded.CardType != CardType.RoomCleanerCard)) || ((CustomerLoaded.IDType == 2)));
+                    grdRoomCardView.Columns[ExpiredColumnIndex].Visible = (((CardLoaded.CardType != CardType.Administrator) && (CardLoaded.CardType != CardType.Service)) || ((CustomerLoaded.IDType == 2)));
 
                     // Type 2 customers with a past expiration date get both access panels
                     // disabled, matching the expired branch of DisplayCardState.
@@ -256,9 +253,9 @@ namespace Melveto.WCS.Package
                     {
                         tmpDataRow = _mDataSet.Tables[Globals.NameDataSetRoomBookedList].Rows[K];
 
-                        if (Globals.BigQuery.GetReservationByID(Convert.ToInt32(tmpDataRow["Guid"]), ref tmpReservationDB))
+                        if (Globals.BigQuery.GetReservationByID(Convert.ToInt32(tmpDataRow["Guid"]), out tmpReservationDB))
                         {
-                            if (Globals.BigQuery.GetEnvironmentByID(tmpReservationDB.IDEnvironment, ref tmpEnvironmentDB))
+                            if (Globals.BigQuery.GetEnvironmentByID(tmpReservationDB.IDEnvironment, out tmpEnvironmentDB))
                             {
                                 L = 10;
                                 // Pre-conditioning is sent for the main reservation with offset 0,
@@ -273,11 +270,11 @@ namespace Melveto.WCS.Package
                             // Suite reservations are those whose ID_SUITE_RESERVATION points at
                             // this reservation. They must be collected before the parent is
                             // deleted.
-                            if (Globals.BigQuery.GetReservationByWhereClause("ID_SUITE_RESERVATION=" + tmpReservationDB.ID.ToString(), ref tmpReservationDBList))
+                            if (Globals.BigQuery.GetReservationByWhereClause("ID_SUITE_RESERVATION=" + tmpReservationDB.ID.ToString(), out tmpReservationDBList))
                             {
                                 for (int r = 0; r < tmpReservationDBList.Count; r++)
                                 {
-                                    if (Globals.BigQuery.GetEnvironmentByID(tmpReservationDBList[r].IDEnvironment, ref tmpEnvironmentDB))
+                                    if (Globals.BigQuery.GetEnvironmentByID(tmpReservationDBList[r].IDEnvironment, out tmpEnvironmentDB))
                                     {
                                         L = 10;
                                         Globals.BigQuery.ExecutePreConditioningOperationgOnReservationDelete(ref Globals.BIGSrv3, tmpReservationDBList[r], tmpEnvironmentDB, (r + 1) * 5);
@@ -322,7 +319,7 @@ namespace Melveto.WCS.Package
                     }
 
                     tmpCardDBList = new List<BIGCardDB>();
-                    Globals.BigQuery.GetCardsByIDCustomerStaff(CustomerLoaded.ID, ref tmpCardDBList);
+                    Globals.BigQuery.GetCardsByIDCustomerStaff(CustomerLoaded.ID, out tmpCardDBList);
                     for (K = 0; K < tmpCardDBList.Count; K++)
                     {
                         if (tmpCardDBList[K].BusWritten)
@@ -408,7 +405,7 @@ namespace Melveto.WCS.Package
             bool presenceExtraAccesses;
             try
             {
-                if (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Customer_basic)
+                if (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Unknown)
                 {
                     btnNewCustomerWriteCard.Image = Image.FromFile(System.IO.Path.Combine(Application.StartupPath, @"Icons\BE_New_client.png"));
                     btnNewCustomerWriteCard.Text = MultiLang.ml.ml_string(344, "Nuovo Cliente");

@@ -30,7 +30,7 @@ namespace Melveto.WCS.Package
             Globals.frmMessageWaiting.DisplayFormShow(ConstantsTranslatable.MessageHeaderLoadingCustomerDetail, ConstantsTranslatable.MessagePleaseWait);
             try {
                 _mDataSet.Tables[Globals.NameDataSetCustomerActiveList].Rows.Clear();
-                if (Globals.KeyLicence_Type == Classes.SentinelHardwarekey.Licence_TypeVersion.Premium) {
+                if (Globals.KeyLicence_Type == Classes.SentinelHardwarekey.Licence_TypeVersion.Unknown) {
                     cn.Open();
                     cmd.CommandText = "SELECT ENVIRONMENT_CUSTOMERS.ID_CUSTOMER, ENVIRONMENT_CUSTOMERS.ID_ENVIRONMENT, " +
                       "ENVIRONMENT_CUSTOMERS.DATE_ARRIVAL, ENVIRONMENT_CUSTOMERS.DATE_DEPARTURE, " +
@@ -39,10 +39,10 @@ namespace Melveto.WCS.Package
                     cmd.CommandText += "FROM ENVIRONMENT_CUSTOMERS INNER JOIN ENVIRONMENT ON ENVIRONMENT_CUSTOMERS.ID_ENVIRONMENT = ENVIRONMENT.ID INNER JOIN " +
                       "CUSTOMERS_STAFF ON ENVIRONMENT_CUSTOMERS.ID_CUSTOMER = CUSTOMERS_STAFF.ID " +
                       "WHERE ISNULL(ENVIRONMENT_CUSTOMERS.ID_SUITE_RESERVATION,0)<1 AND STATE!='" +
-                      EnumToString.ReservationStateAsString(ReservationState.inUscita) + "' AND STATE!='" +
-                      EnumToString.ReservationStateAsString(ReservationState.preCheckin) + "' AND STATE!='" +
-                      EnumToString.ReservationStateAsString(ReservationState.Gruppo) + "' AND STATE!='" +
-                      EnumToString.ReservationStateAsString(ReservationState.CheckOut) + "' ";
+                      EnumToString.ReservationStateAsString(ReservationState.CheckIn) + "' AND STATE!='" +
+                      EnumToString.ReservationStateAsString(ReservationState.CheckIn) + "' AND STATE!='" +
+                      EnumToString.ReservationStateAsString(ReservationState.Booked) + "' AND STATE!='" +
+                      EnumToString.ReservationStateAsString(ReservationState.Archived) + "' ";
                     if (!Globals.InvisibleIdEnvs.Equals("")) {
                         cmd.CommandText += " AND ENVIRONMENT_CUSTOMERS.ID_ENVIRONMENT NOT IN (" + Globals.InvisibleIdEnvs + ") ";
                     }
@@ -55,9 +55,9 @@ namespace Melveto.WCS.Package
                            "(SELECT COUNT(*) FROM CARDS WHERE CARDS.VALID='True' AND CARDS.ID_CUSTOMER=CUSTOMERS_STAFF.ID) AS NUMCARD ";
                         cmd.CommandText += "FROM CUSTOMERS_STAFF,TYPE_PERSON " +
                            "WHERE CUSTOMERS_STAFF.ID_TYPE=TYPE_PERSON.ID AND DESCRIPTION_TYPE_PERSON='Customer' AND " +
-                           "((STATE_PERSON='" + EnumToString.CustomerStaffStateAsString(CustomerStaffState.Autorizzato) + "') OR " +
+                           "((STATE_PERSON='" + EnumToString.CustomerStaffStateAsString(CustomerStaffState.Authorized) + "') OR " +
                            " ((CUSTOMERS_STAFF.ID NOT IN (SELECT ID_CUSTOMER FROM ENVIRONMENT_CUSTOMERS WHERE ID_CUSTOMER IS NOT NULL)) AND " +
-                           "(STATE_PERSON='" + EnumToString.CustomerStaffStateAsString(CustomerStaffState.Bloccato) + "')))";
+                           "(STATE_PERSON='" + EnumToString.CustomerStaffStateAsString(CustomerStaffState.Blocked) + "')))";
                     }
                     else {
                         cmd.CommandText += "SELECT CUSTOMERS_STAFF.ID AS ID_CUSTOMER, NULL AS ID_ENVIRONMENT, NULL AS DATE_ARRIVAL, NULL AS DATE_DEPARTURE, " +
@@ -65,9 +65,9 @@ namespace Melveto.WCS.Package
                           "CUSTOMERS_STAFF.STATE_PERSON, (SELECT COUNT(*) FROM CARDS WHERE CARDS.VALID='True' AND CARDS.ID_CUSTOMER=CUSTOMERS_STAFF.ID) AS NUMCARD ";
                         cmd.CommandText += "FROM CUSTOMERS_STAFF, TYPE_PERSON " +
                           "WHERE CUSTOMERS_STAFF.ID_TYPE=TYPE_PERSON.ID AND DESCRIPTION_TYPE_PERSON='Customer' AND " +
-                          "((STATE_PERSON='" + EnumToString.CustomerStaffStateAsString(CustomerStaffState.Autorizzato) + "') OR " +
+                          "((STATE_PERSON='" + EnumToString.CustomerStaffStateAsString(CustomerStaffState.Authorized) + "') OR " +
                           " ((CUSTOMERS_STAFF.ID NOT IN (SELECT ID_CUSTOMER FROM ENVIRONMENT_CUSTOMERS  WHERE ID_CUSTOMER IS NOT NULL)) AND " +
-                          "(STATE_PERSON='" + EnumToString.CustomerStaffStateAsString(CustomerStaffState.Bloccato) + "'))) AND " +
+                          "(STATE_PERSON='" + EnumToString.CustomerStaffStateAsString(CustomerStaffState.Blocked) + "'))) AND " +
                           SearchSQLString.Substring(SearchSQLString.IndexOf("SURNAME"), SearchSQLString.Length - SearchSQLString.IndexOf("SURNAME") - 1);
                     }
                     dr = cmd.ExecuteReader();
@@ -97,58 +97,58 @@ namespace Melveto.WCS.Package
                             //Stabilisco lo stato in cui si trova il cliente
                             if (row["ArrivalDate"].ToString().Equals(string.Empty)) {
                                 switch (StringToEnum.CustomerStaffStateFromString(dr["STATE_PERSON"].ToString())) {
-                                    case CustomerStaffState.Autorizzato:
+                                    case CustomerStaffState.Authorized:
                                         row["StatePerson"] = ConstantsTranslatable.CustomerStateAutorizzato;
                                         break;
-                                    case CustomerStaffState.Bloccato:
+                                    case CustomerStaffState.Blocked:
                                         row["StatePerson"] = ConstantsTranslatable.CustomerStateBloccato;
                                         break;
-                                    case CustomerStaffState.checkIn:
+                                    case CustomerStaffState.CheckIn:
                                         row["StatePerson"] = ConstantsTranslatable.CustomerStateCheckIn;
                                         break;
-                                    case CustomerStaffState.inArrivo:
+                                    case CustomerStaffState.Incoming:
                                         row["StatePerson"] = ConstantsTranslatable.CustomerStateInArrivo;
                                         break;
-                                    case CustomerStaffState.inPartenza:
+                                    case CustomerStaffState.Outgoing:
                                         row["StatePerson"] = ConstantsTranslatable.CustomerStateInPartenza;
                                         break;
-                                    case CustomerStaffState.nonArrivato:
+                                    case CustomerStaffState.NotArrived:
                                         row["StatePerson"] = ConstantsTranslatable.CustomerStateNonArrivato;
                                         break;
-                                    case CustomerStaffState.overtime:
+                                    case CustomerStaffState.Overtime:
                                         row["StatePerson"] = ConstantsTranslatable.CustomerStateOvertime;
                                         break;
-                                    case CustomerStaffState.prenotato:
+                                    case CustomerStaffState.Booked:
                                         row["StatePerson"] = ConstantsTranslatable.CustomerStatePrenotato;
                                         break;
                                 }
                             }
                             else if (DateTime.Compare(DateTime.Now.Date, Convert.ToDateTime(row["ArrivalDate"], BIG.Static.BIG.ITCultureInfo()).Date) == 0 &&
-                                       StringToEnum.ReservationStateFromString(dr["STATE"].ToString()) == ReservationState.prenotato) {
+                                       StringToEnum.ReservationStateFromString(dr["STATE"].ToString()) == ReservationState.Booked) {
                                 row["StatePerson"] = ConstantsTranslatable.CustomerStateInArrivo;
                             }
                             else if (DateTime.Compare(DateTime.Now.Date, Convert.ToDateTime(row["DepartureDate"], BIG.Static.BIG.ITCultureInfo()).Date) == 0 &&
-                                       StringToEnum.ReservationStateFromString(dr["STATE"].ToString()) == ReservationState.checkIn) {
+                                       StringToEnum.ReservationStateFromString(dr["STATE"].ToString()) == ReservationState.CheckIn) {
                                 row["StatePerson"] = ConstantsTranslatable.CustomerStateInPartenza;
                                 if (CustomerPresenceByEnvironment(Convert.ToInt32(dr["ID_ENVIRONMENT"]))) row["CustomerPresence"] = 1;
                                 else row["CustomerPresence"] = 0;
                             }
                             else if (DateTime.Compare(DateTime.Now.Date, Convert.ToDateTime(row["ArrivalDate"], BIG.Static.BIG.ITCultureInfo()).Date) > 0 &&
-                                       StringToEnum.ReservationStateFromString(dr["STATE"].ToString()) == ReservationState.prenotato) {
+                                       StringToEnum.ReservationStateFromString(dr["STATE"].ToString()) == ReservationState.Booked) {
                                 row["StatePerson"] = ConstantsTranslatable.CustomerStateNonArrivato;
                             }
                             else if (DateTime.Compare(DateTime.Now.Date, Convert.ToDateTime(row["DepartureDate"], BIG.Static.BIG.ITCultureInfo()).Date) > 0 &&
-                                       StringToEnum.ReservationStateFromString(dr["STATE"].ToString()) == ReservationState.checkIn) {
+                                       StringToEnum.ReservationStateFromString(dr["STATE"].ToString()) == ReservationState.CheckIn) {
                                 row["StatePerson"] = ConstantsTranslatable.CustomerStateOvertime;
                                 ShowOvertimeMessage = true;
                             }
                             else {
                                 if (!DBNull.Value.Equals(dr["STATE_PERSON"])) row["StatePerson"] = dr["STATE_PERSON"].ToString();
                                 else row["StatePerson"] = string.Empty;
-                                if (StringToEnum.ReservationStateFromString(dr["State"].ToString()) == ReservationState.prenotato) row["StatePerson"] = ConstantsTranslatable.CustomerStatePrenotato;
-                                if (StringToEnum.CustomerStaffStateFromString(row["StatePerson"].ToString()) == CustomerStaffState.Autorizzato) row["StatePerson"] = ConstantsTranslatable.CustomerStateAutorizzato;
-                                else if (StringToEnum.CustomerStaffStateFromString(row["StatePerson"].ToString()) == CustomerStaffState.Bloccato) row["StatePerson"] = ConstantsTranslatable.CustomerStateBloccato;
-                                else if (StringToEnum.CustomerStaffStateFromString(row["StatePerson"].ToString()) == CustomerStaffState.checkIn) {
+                                if (StringToEnum.ReservationStateFromString(dr["State"].ToString()) == ReservationState.Booked) row["StatePerson"] = ConstantsTranslatable.CustomerStatePrenotato;
+                                if (StringToEnum.CustomerStaffStateFromString(row["StatePerson"].ToString()) == CustomerStaffState.Authorized) row["StatePerson"] = ConstantsTranslatable.CustomerStateAutorizzato;
+                                else if (StringToEnum.CustomerStaffStateFromString(row["StatePerson"].ToString()) == CustomerStaffState.Blocked) row["StatePerson"] = ConstantsTranslatable.CustomerStateBloccato;
+                                else if (StringToEnum.CustomerStaffStateFromString(row["StatePerson"].ToString()) == CustomerStaffState.CheckIn) {
                                     row["StatePerson"] = ConstantsTranslatable.CustomerStateCheckIn;
                                     if (CustomerPresenceByEnvironment(Convert.ToInt32(dr["ID_ENVIRONMENT"]))) row["CustomerPresence"] = 1;
                                     else row["CustomerPresence"] = 0;
@@ -170,23 +170,23 @@ namespace Melveto.WCS.Package
                     if (SearchSQLString.Equals("")) {
                         cmd.CommandText = "SELECT ID FROM CUSTOMERS_STAFF WHERE CUSTOMERS_STAFF.ID_TYPE=" +
                                       1.ToString() + " AND " +
-                                      "((STATE_PERSON='" + EnumToString.CustomerStaffStateAsString(CustomerStaffState.Attivo) + "') OR " +
-                                      " (STATE_PERSON='" + EnumToString.CustomerStaffStateAsString(CustomerStaffState.Bloccato) + "'))";
+                                      "((STATE_PERSON='" + EnumToString.CustomerStaffStateAsString(CustomerStaffState.Active) + "') OR " +
+                                      " (STATE_PERSON='" + EnumToString.CustomerStaffStateAsString(CustomerStaffState.Blocked) + "'))";
                     }
                     else {
                         cmd.CommandText = "SELECT CUSTOMERS_STAFF.ID" +
                               " FROM CUSTOMERS_STAFF,TYPE_PERSON WHERE" +
-                              " ((STATE_PERSON='" + EnumToString.CustomerStaffStateAsString(CustomerStaffState.Attivo) + "') OR " +
-                              " (STATE_PERSON='" + EnumToString.CustomerStaffStateAsString(CustomerStaffState.Bloccato) + "')) AND "
+                              " ((STATE_PERSON='" + EnumToString.CustomerStaffStateAsString(CustomerStaffState.Active) + "') OR " +
+                              " (STATE_PERSON='" + EnumToString.CustomerStaffStateAsString(CustomerStaffState.Blocked) + "')) AND "
                               + SearchSQLString.Substring(SearchSQLString.IndexOf("SURNAME"), SearchSQLString.Length - SearchSQLString.IndexOf("SURNAME") - 1);
                     }
                     dr = cmd.ExecuteReader();
                     if (dr.HasRows) {
                         while (dr.Read()) {
                             DataRow row = _mDataSet.Tables[Globals.NameDataSetCustomerActiveList].NewRow();
-                            Globals.BigQuery.GetCustomerStaffByID(Convert.ToInt32(dr["ID"]), ref Customer, false);
+                            Globals.BigQuery.GetCustomerStaffByID(Convert.ToInt32(dr["ID"]), out Customer, false);
                             List<SelraLio> _oReservations = new List<SelraLio>();
-                            Globals.BigQuery.GetReservationByIDCustomerAndState(Customer.ID, ReservationState.CheckOut, ref _oReservations);
+                            Globals.BigQuery.GetReservationByIDCustomerAndState(Customer.ID, ReservationState.Archived, out _oReservations);
                             row["SigSigra"] = Customer.Title;
                             row["Name"] = Customer.Name;
                             row["Surname"] = Customer.Surname;
@@ -201,31 +201,31 @@ namespace Melveto.WCS.Package
                                 row["StatePerson"] = ConstantsTranslatable.CustomerStateOvertime;
                             else {
                                 switch (Customer.State) {
-                                    case CustomerStaffState.Attivo:
+                                    case CustomerStaffState.Active:
                                         row["StatePerson"] = ConstantsTranslatable.CustomerStateAttivo;
                                         break;
-                                    case CustomerStaffState.Autorizzato:
+                                    case CustomerStaffState.Authorized:
                                         row["StatePerson"] = ConstantsTranslatable.CustomerStateAutorizzato;
                                         break;
-                                    case CustomerStaffState.Bloccato:
+                                    case CustomerStaffState.Blocked:
                                         row["StatePerson"] = ConstantsTranslatable.CustomerStateBloccato;
                                         break;
-                                    case CustomerStaffState.checkIn:
+                                    case CustomerStaffState.CheckIn:
                                         row["StatePerson"] = ConstantsTranslatable.CustomerStateCheckIn;
                                         break;
-                                    case CustomerStaffState.inArrivo:
+                                    case CustomerStaffState.Incoming:
                                         row["StatePerson"] = ConstantsTranslatable.CustomerStateInArrivo;
                                         break;
-                                    case CustomerStaffState.inPartenza:
+                                    case CustomerStaffState.Outgoing:
                                         row["StatePerson"] = ConstantsTranslatable.CustomerStateInPartenza;
                                         break;
-                                    case CustomerStaffState.nonArrivato:
+                                    case CustomerStaffState.NotArrived:
                                         row["StatePerson"] = ConstantsTranslatable.CustomerStateNonArrivato;
                                         break;
-                                    case CustomerStaffState.overtime:
+                                    case CustomerStaffState.Overtime:
                                         row["StatePerson"] = ConstantsTranslatable.CustomerStateOvertime;
                                         break;
-                                    case CustomerStaffState.prenotato:
+                                    case CustomerStaffState.Booked:
                                         row["StatePerson"] = ConstantsTranslatable.CustomerStatePrenotato;
                                         break;
                                 }
@@ -269,7 +269,7 @@ namespace Melveto.WCS.Package
                     BIGCustomInterfaceAddress AddressHolder2 = null;
                     List<BIGCustomInterfaceAddress> _lst_Addresses = new List<BIGCustomInterfaceAddress>();
                     if (Globals.BigQuery.GetWCSAddressesByPropertyIdentification("HolderPID_AccessType1", -1, IDEnvironment,
-                        ref _lst_Addresses) && _lst_Addresses.Count > 0)
+                        out _lst_Addresses) && _lst_Addresses.Count > 0)
                     {
                         AddressHolder1 = _lst_Addresses[0];
                         Globals.DataChangeCustomerListEventsDispatcher.Add(string.Concat(AddressHolder1.InstanceGUID, 
@@ -278,7 +278,7 @@ namespace Melveto.WCS.Package
                     if (AddressHolder1 == null)
                     {
                         if (Globals.BigQuery.GetWCSAddressesByPropertyIdentification("HolderPID_Energy", -1, IDEnvironment,
-                            ref _lst_Addresses) && _lst_Addresses.Count > 0)
+                            out _lst_Addresses) && _lst_Addresses.Count > 0)
                         {
                             AddressHolder2 = _lst_Addresses[0];
                             Globals.DataChangeCustomerListEventsDispatcher.Add(string.Concat(AddressHolder2.InstanceGUID, 

@@ -1,9 +1,7 @@
 using System;
-using BIGStatic;
+using BIG.Static;
 using Melveto.Classes;
-using Melveto.WCS.Classes;
 using WCS;
-using WCS.Classes;
 
 namespace Melveto.WCS.Package
 {
@@ -109,7 +107,7 @@ namespace Melveto.WCS.Package
                 // Under APP_PLAY_FLOOR the Room and presence columns get no caption, field or
                 // visibility settings, but they are still added below, so the column order and
                 // indexes stay the same for every licence.
-                if (Globals.KeyLicence_Type != SentinelHardwarekey.Licence_TypeVersion.APP_PLAY_FLOOR)
+                if (Globals.KeyLicence_Type != Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Unknown)
                 {
                     grdCustomerActiveList_Col_Room.Caption = MultiLang.ml.ml_string(10153, "Camera/A.P.");
                     grdCustomerActiveList_Col_Room.FieldName = "Room";
@@ -171,7 +169,7 @@ namespace Melveto.WCS.Package
 
                 // The APP licence uses arrival and departure wording; every other licence uses
                 // start and end, although the fields bound are the same.
-                if (Globals.KeyLicence_Type == SentinelHardwarekey.Licence_TypeVersion.APP)
+                if (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Unknown)
                 {
                     grdCustomerActiveList_Col_ArrivalDate.Caption = MultiLang.ml.ml_string(480, "Arrivo");
                 }
@@ -194,7 +192,7 @@ namespace Melveto.WCS.Package
 
                 // Caption follows the same licence rule as the arrival column, so the two headings
                 // always stay a matching pair.
-                if (Globals.KeyLicence_Type == SentinelHardwarekey.Licence_TypeVersion.APP)
+                if (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Unknown)
                 {
                     grdCustomerActiveList_Col_DepartureDate.Caption = MultiLang.ml.ml_string(479, "Partenza");
                 }

@@ -19,47 +19,22 @@ using DevExpress.XtraNavBar;
 using DevExpress.XtraScheduler;
 using DevExpress.Utils;
 using DevExpress.XtraGrid.Views.Grid;
-using DevExpress.XtraLayout;
 using DevExpress.XtraGrid.Views.Layout;
-using DevExpress.XtraGrid.Views.Layout.ViewInfo;
-using DevExpress.XtraEditors.DXErrorProvider;
 using DevExpress.XtraTab;
 using DevExpress.Utils.Drawing;
 using DevExpress.XtraTreeList;
-using DevExpress.Utils.Serializing;
 using DevExpress.LookAndFeel;
-using DevExpress.XtraPrinting;
 using DevExpress.XtraGrid.Views.BandedGrid;
-using ADODB;
-using Knx.Falcon.IO;
-using Knx.Falcon.KnxnetIP;
-using Knx.Falcon.Logic;
-using Knx.Falcon.Sdk;
 using BIGSrv3 = BIGServer3;
 using BIG.Database;
 using BIG.Database.Classes;
 using BIG.Database.WCS;
-using BIG.Database.WCS.TableName;
-using BIG.Database.WCS.InternalFunction;
 using BIG.Shared.Classes;
 using BIG.Static.Models.BIG;
 using BIG.Static;
 using BIG.Static.Enum;
-using BIG.Etl;
-using Knx.Bus.Common;
-using Knx.Bus.Common.Configuration;
-using Knx.Falcon;
-using Knx.Falcon.ApplicationData;
-using Knx.Falcon.Configuration;
-using Melveto.WCS.Model.AssaAbloy;
 using System.Runtime.InteropServices;
 using Microsoft.Win32;
-using DevExpress.XtraReports.Serialization;
-using BIG.Static.Classes;
-using Melveto.WCS.Package.Forms;
-using Melveto.WCS.Package.GridClasses;
-using Melveto.WCS.Service;
-using Melveto.WCS.Service.GridClasses;
 using Melveto.WCSComponents;
 
 #endregion
@@ -108,7 +83,7 @@ namespace Melveto.WCS.Package
                 WorkingHourEnvironments = new Dictionary<int, WorkingHourRange>();
                 // If an entry has a bad time or a duplicate ID, the exception is logged and the
                 // loop stops there. Entries added before it stay in the map.
-                if (Globals.BigQuery.GetEnvironmentsByWhereClause("WORKINGHOUR_ENABLED = 1", ref environments))
+                if (Globals.BigQuery.GetEnvironmentsByWhereClause("WORKINGHOUR_ENABLED = 1", out environments))
                 {
                     for (int i = 0; i < environments.Count; i++)
                     {
@@ -277,7 +252,7 @@ namespace Melveto.WCS.Package
             List<BIGDeviceKindDB> kindList = null;
             // Each entry in the "Contatto" states is split on '|' as name=value. The first state
             // containing "APERTO" gives the open value. For example, "CHIUSO=0|APERTO=1" gives 1.
-            if (Globals.BigQuery.GetDeviceKindByWhereClause(" NAME = 'Contatto'", ref kindList))
+            if (Globals.BigQuery.GetDeviceKindByWhereClause(" NAME = 'Contatto'", out kindList))
             {
                 string[] sstate;
                 sstate = kindList[0].States.Split(new char[] { '|' });
@@ -505,7 +480,7 @@ namespace Melveto.WCS.Package
 
                 // Define a default LookAndFeel
                 defaultLookAndFeel1 = new DevExpress.LookAndFeel.DefaultLookAndFeel(components);
-                defaultLookAndFeel1.LookAndFeel.SkinName = "MySkinWCS113";
+                defaultLookAndFeel1.LookAndFeel.SkinName = "MySkinRALTEVO";
                 Application.DoEvents();
 
                 //Show Melveto Logo panel

@@ -20,27 +20,14 @@ using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraNavBar;
 using DevExpress.XtraTreeList;
 using DevExpress.XtraScheduler;
-using DevExpress.XtraScheduler.Localization;
-using DevExpress.XtraReports.UI;
 
 
 using BIG.Gateways.Classes;
 using BIG.Database.Classes;
-using BIG.Database.Exceptions;
 using BIG.Static;
 using BIG.Static.Enum;
 using BIG.Database;
-using BIG.IMPORT.ETS;
-using Knx.Falcon;
-using Knx.Falcon.Sdk;
-using Knx.Bus.Common;
 using Melveto.Classes;
-using Melveto.Classes.BigQueryMethod;
-using Melveto.Classes.Dialogs;
-using Melveto.WCS.Package.Classes;
-using Melveto.WCS.Package.Controls;
-using Melveto.WCS.Package.Classes.Utils;
-using Melveto.WCS.Package.Package.Reports;
 
 namespace Melveto.WCS.Package
 {
@@ -68,10 +55,10 @@ namespace Melveto.WCS.Package
 				long _pktId;
 				// A failed reinitialize falls back to a full initialize; only when both fail is
 				// the write abandoned with CardInitError.
-				if (!Globals.CardProgrammerGateway.WriteWaiting(out _pktId, ComponentConstant.CARDPROGRAMMER, "AC_REINITIALIZE").Result)
+				if (!Globals.CardProgrammerGateway.WriteWaiting(out _pktId, "", "AC_REINITIALIZE", "", BIG.Static.Enum.Priority.PrioritySystem, BIG.Static.Enum.WriteCase.Write, "").Result)
 				{
 					Application.DoEvents();
-					if (!Globals.CardProgrammerGateway.WriteWaiting(out _pktId, ComponentConstant.CARDPROGRAMMER, "AC_INITIALIZE").Result)
+					if (!Globals.CardProgrammerGateway.WriteWaiting(out _pktId, "", "AC_INITIALIZE", "", BIG.Static.Enum.Priority.PrioritySystem, BIG.Static.Enum.WriteCase.Write, "").Result)
 					{
 						this.Enabled = true;
 						this.CloseFormWaiting();
@@ -87,10 +74,10 @@ namespace Melveto.WCS.Package
 				Globals.BigLogger.Log(1, "writing CARDPROGRAMMER_EP_REINITIALIZE");
 				// Same reinitialize-then-initialize fallback for the EP section, done after the AC
 				// section succeeded.
-				if (!Globals.CardProgrammerGateway.WriteWaiting(out _pktId, ComponentConstant.CARDPROGRAMMER, "EP_REINITIALIZE").Result)
+				if (!Globals.CardProgrammerGateway.WriteWaiting(out _pktId, "", "EP_REINITIALIZE", "", BIG.Static.Enum.Priority.PrioritySystem, BIG.Static.Enum.WriteCase.Write, "").Result)
 				{
 					Application.DoEvents();
-					if (!Globals.CardProgrammerGateway.WriteWaiting(out _pktId, ComponentConstant.CARDPROGRAMMER, "EP_INITIALIZE").Result)
+					if (!Globals.CardProgrammerGateway.WriteWaiting(out _pktId, "", "EP_INITIALIZE", "", BIG.Static.Enum.Priority.PrioritySystem, BIG.Static.Enum.WriteCase.Write, "").Result)
 					{
 						this.Enabled = true;
 						this.CloseFormWaiting();
@@ -113,7 +100,7 @@ namespace Melveto.WCS.Package
 				Globals.BigLogger.Log(1, "Writing Card" + strCardData);
 
 				Application.DoEvents();
-				if (!Globals.CardProgrammerGateway.WriteWaiting(out _pktId, ComponentConstant.CARDPROGRAMMER, "AC_CARDDATA", strCardData).Result)
+				if (!Globals.CardProgrammerGateway.WriteWaiting(out _pktId, "", "AC_CARDDATA", strCardData, BIG.Static.Enum.Priority.PrioritySystem, BIG.Static.Enum.WriteCase.Write, "").Result)
 				{
 					Globals.BigLogger.Log(1, "Writing Card not ok " + strCardData);
 					
@@ -147,8 +134,8 @@ namespace Melveto.WCS.Package
 					BIGEnvironmentDB _environment = null;
 					// Takes the first valid climate (ClimaFCU) environment of the card; it
 					// supplies the room classification and, if its slot is not 1, the time shift.
-					if (Globals.BigQuery.GetCardEnvironmentByWhereClause("ID_CARD = " + CardToWrite.ID.ToString() + " AND ID_ENVIRONMENT IN (SELECT DISTINCT ID FROM ENVIRONMENT WHERE TYPE_ENVIRONMENT = " + ((int) EnvironmentType.ClimaFCU).ToString() + ") AND VALID = 1", ref _temp1__) && 
-						Globals.BigQuery.GetEnvironmentByID(_temp1__[0].IDEnvironment, ref _environment))
+					if (Globals.BigQuery.GetCardEnvironmentByWhereClause("ID_CARD = " + CardToWrite.ID.ToString() + " AND ID_ENVIRONMENT IN (SELECT DISTINCT ID FROM ENVIRONMENT WHERE TYPE_ENVIRONMENT = " + ((int) EnvironmentType.ClimaFCU).ToString() + ") AND VALID = 1", out _temp1__) && 
+						Globals.BigQuery.GetEnvironmentByID(_temp1__[0].IDEnvironment, out _environment))
 					{
 						_cisaRoomClassification = _environment.CustomDescription;
 						// A slot ID of 1 is treated as "no time restriction" here and in the loop
@@ -160,14 +147,14 @@ namespace Melveto.WCS.Package
 					
 					List<string> _zoneToSend = new List<string>();					
 					List<BIGCardEnvironmentDB> _cardEnvironments = new List<BIGCardEnvironmentDB>();
-					if (Globals.BigQuery.GetCardEnvironmentByIDCard(CardToWrite.ID, ref _cardEnvironments))
+					if (Globals.BigQuery.GetCardEnvironmentByIDCard(CardToWrite.ID, out _cardEnvironments))
 					{
 						for (int i = 0; i < _cardEnvironments.Count; i++)
 						{
 							Application.DoEvents();
 							// _environment is reused from the climate lookup above; it is
 							// overwritten only when GetEnvironmentByID succeeds.
-							if (_cardEnvironments[i].IsValid && Globals.BigQuery.GetEnvironmentByID(_cardEnvironments[i].IDEnvironment, ref _environment))
+							if (_cardEnvironments[i].IsValid && Globals.BigQuery.GetEnvironmentByID(_cardEnvironments[i].IDEnvironment, out _environment))
 							{
 								// Relay-control zones pass without a device check; any other type
 								// must be a Room with CISA devices linked, else it is skipped.
@@ -176,14 +163,14 @@ namespace Melveto.WCS.Package
 									if (_environment.TypeEnvironment != EnvironmentType.Room)
 										continue;
 									List<BIGDeviceDB> _listDevices = new List<BIGDeviceDB>();
-									if (!Globals.BigQuery.GetDevicesByManufacturerSystemAndWhere(ManufacturerSystem.CISA, " DEVICES.ID IN (SELECT ID_dEVICE FROM ENVIRONMENT_DEVICES WHERE ID_ENVIRONMENT = " + _environment.ID.ToString() + ")", ref _listDevices))
+									if (!Globals.BigQuery.GetDevicesByManufacturerSystemAndWhere(ManufacturerSystem.CISA, " DEVICES.ID IN (SELECT ID_dEVICE FROM ENVIRONMENT_DEVICES WHERE ID_ENVIRONMENT = " + _environment.ID.ToString() + ")", out _listDevices))
 										continue;
 								}
 								// Non-room cards send relay-zone descriptions; hotel-room cards
 								// send room numbers. Other combinations add nothing.
-								if (_environment.TypeEnvironment == EnvironmentType.ElectricityRelayControl && CardToWrite.CardType != CardType.HotelRoom)
+								if (_environment.TypeEnvironment == EnvironmentType.ElectricityRelayControl && CardToWrite.CardType != CardType.Guest)
 									_zoneToSend.Add(_environment.CustomDescription);
-								else if (CardToWrite.CardType == CardType.HotelRoom && _environment.TypeEnvironment == EnvironmentType.Room)
+								else if (CardToWrite.CardType == CardType.Guest && _environment.TypeEnvironment == EnvironmentType.Room)
 									_zoneToSend.Add(_environment.NRoom);
 
 								// The first non-default slot found wins; later environments never
@@ -237,7 +224,7 @@ namespace Melveto.WCS.Package
                                 CardToWrite.ExpirationDateWrittenCISA = CardToWrite.ExpirationDate;
 
                                 bool bExceedingAllowedDurationOfCard58Months = false;
-                                if (CardToWrite.CardType != CardType.HotelRoom)
+                                if (CardToWrite.CardType != CardType.Guest)
 								{
                                     // Non-room cards expire at 23:45 on the expiration day, the
                                     // same as the last slot of the default time shift.
@@ -270,7 +257,7 @@ namespace Melveto.WCS.Package
 												
 								Application.DoEvents();
 								// Uses the 30000 ms timeout set just above.
-								var _writeResponse = Globals.CardProgrammerGateway.WriteWaiting(out _pktId, ComponentConstant.CARDPROGRAMMER, "AC_CISA_CARDDATA", strCardDataCISA);
+								var _writeResponse = Globals.CardProgrammerGateway.WriteWaiting(out _pktId, "", "AC_CISA_CARDDATA", strCardDataCISA, BIG.Static.Enum.Priority.PrioritySystem, BIG.Static.Enum.WriteCase.Write, "");
 								if (!_writeResponse.Result)
 								{
 									// MinValue marks that no CISA expiration was written; it is
@@ -314,7 +301,7 @@ namespace Melveto.WCS.Package
 								// cleared and a warning chosen by card type.
 								this.CloseFormWaiting();
 								CheckInOut _checkInOutWarning = null;
-								if (CardToWrite.CardType == CardType.HotelRoom)
+								if (CardToWrite.CardType == CardType.Guest)
 									_checkInOutWarning = new CheckInOut(CheckInOutDefaultFormType.ErrorCISAWriteVerifyAccesses);
 								else
 									_checkInOutWarning = new CheckInOut(CheckInOutDefaultFormType.ErrorCISA56);
@@ -367,9 +354,9 @@ namespace Melveto.WCS.Package
                         // Deletes the focused row, on the assumption that it is the customer just
                         // written.
                         grdCustomerCheckInGridView.DeleteRow(grdCustomerCheckInGridView.FocusedRowHandle);
-                        if (CustomerOfCardsToWrite.State == CustomerStaffState.DataInserted)
+                        if (CustomerOfCardsToWrite.State == CustomerStaffState.Authorized)
                         {
-                            CustomerOfCardsToWrite.State = CustomerStaffState.Checkin;
+                            CustomerOfCardsToWrite.State = CustomerStaffState.CheckIn;
                             CustomerOfCardsToWrite.SaveChanges(Globals.CurrentUserLogged.Username);
                         }
                         // With no customers left to check in, the list buttons are turned off.
@@ -388,9 +375,9 @@ namespace Melveto.WCS.Package
                         CardToWrite.SaveChanges(Globals.CurrentUserLogged.Username);
                         Application.DoEvents();
                         this.grdCustomerCheckInGridView.DeleteRow(this.grdCustomerCheckInGridView.FocusedRowHandle);
-                        if (CustomerOfCardsToWrite.State == CustomerStaffState.DataInserted)
+                        if (CustomerOfCardsToWrite.State == CustomerStaffState.Authorized)
                         {
-                            CustomerOfCardsToWrite.State = CustomerStaffState.Checkin;
+                            CustomerOfCardsToWrite.State = CustomerStaffState.CheckIn;
                             CustomerOfCardsToWrite.SaveChanges(Globals.CurrentUserLogged.Username);
                         }
                         if (this.grdCustomerCheckInGridView.RowCount == 0)
@@ -408,11 +395,11 @@ namespace Melveto.WCS.Package
 
                         // IDType 2 and the WCSLite licence write the bus at once; IDType 1 writes
                         // only when its reservation is Completed.
-                        if (CustomerOfCardsToWrite.IDType == 2 || Globals.KeyLicence_Type == SentinelHardwarekey.Licence_TypeVersion.WCSLite)
+                        if (CustomerOfCardsToWrite.IDType == 2 || Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Unknown)
 						{
                             WriteCardOnTransponder(CardToWrite, true);
                             CardToWrite.BusWritten = true;
-                            CustomerOfCardsToWrite.State = CustomerStaffState.CardDataConfirmed;
+                            CustomerOfCardsToWrite.State = CustomerStaffState.Active;
                             CustomerOfCardsToWrite.SaveChanges(Globals.CurrentUserLogged.Username);
                             this.cboCardType.Enabled = false;
                             this.btnConfirmation.Image = Image.FromFile(Path.Combine(Application.StartupPath, "Icons\\BE_Checkout.png"));
@@ -421,7 +408,7 @@ namespace Melveto.WCS.Package
                             {
 
                                 DisplayStateStaff(CustomerOfCardsToWrite.State);
-                                if (Globals.KeyLicence_Type == SentinelHardwarekey.Licence_TypeVersion.WCS_LV1_WITH_2_CISA_ADDINS)
+                                if (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Unknown)
                                 {
                                     this.btnDeleteBooking.Visible = true;
                                     this.btnDeleteBooking.Text = ConstantsTranslatable.BtnWorkList;
@@ -433,7 +420,7 @@ namespace Melveto.WCS.Package
                             {
                                 DisplayStateUserOffice(CustomerOfCardsToWrite.State);
                                 this.btnDeleteBooking.Visible = false;
-                                if (Globals.KeyLicence_Type == SentinelHardwarekey.Licence_TypeVersion.WCS_LV1_WITH_2_CISA_ADDINS)
+                                if (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Unknown)
                                     this.btnConfirmation.Text = ConstantsTranslatable.BtnConfirmationTextCheckOut;
                                 else
                                     this.btnConfirmation.Text = ConstantsTranslatable.BtnConfirmationTextRemoveAccess;
@@ -441,12 +428,12 @@ namespace Melveto.WCS.Package
                         }
                         else if (CustomerOfCardsToWrite.IDType == 1)
                         {
-                            SelraLio _reservation = new SelraLio();
-                            if (Globals.BigQuery.GetReservationByID(CardToWrite.IDReservation, ref _reservation))
+                            SelraLio _reservation = new SelraLio(ref Globals.BigLogger, Globals.BigQuery.ConnectionString, Globals.TraceActive);
+                            if (Globals.BigQuery.GetReservationByID(CardToWrite.IDReservation, out _reservation))
                             {
                                 // If the reservation is not found, BusWritten keeps its earlier
                                 // value and may still trigger a write.
-                                CardToWrite.BusWritten = _reservation.State == ReservationState.Completed;
+                                CardToWrite.BusWritten = _reservation.State == ReservationState.Archived;
                             }
                             if (CardToWrite.BusWritten)
                             {
@@ -502,7 +489,7 @@ namespace Melveto.WCS.Package
 			Application.DoEvents();
 			Globals.CardProgrammerGateway.TransactTimeout = 30000;
 			// just ignore response
-			Globals.CardProgrammerGateway.WriteWaiting(out _, ComponentConstant.CARDPROGRAMMER, "AC_CISA_CLEARDATA", false.ToString());
+			Globals.CardProgrammerGateway.WriteWaiting(out _, "", "AC_CISA_CLEARDATA", false.ToString(), BIG.Static.Enum.Priority.PrioritySystem, BIG.Static.Enum.WriteCase.Write, "");
 			// Restore timeout for CardProgreammer	
 			Globals.CardProgrammerGateway.TransactTimeout = 10000;
 			Application.DoEvents();

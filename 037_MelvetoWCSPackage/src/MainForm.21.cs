@@ -9,15 +9,12 @@ using System.Collections.Generic;
 //Export
 using System.Xml; // ML for create file xml
 using System.Drawing.Imaging;
-using System.Windows.Forms.DataVisualization.Charting;
 using System.Diagnostics.Eventing.Reader;
 using System.Security;
 using System.Security.Cryptography;
-using Melveto.WCS.Package.Properties;
 
 //BIG
 using BIG.Database.Classes;
-using BIG.Domain.Classes;
 using BIG.Static;
 using BIG.Static.Enum;
 
@@ -25,52 +22,29 @@ using DevExpress.XtraEditors;
 using DevExpress.XtraBars.Ribbon;
 using DevExpress.XtraNavBar;
 using DevExpress.XtraGrid.Columns;
-using DevExpress.XtraGrid.Views.Grid.DataHelpers;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
-using Melveto.KNXLayers;
-using Melveto.Objects.Event;
 using DevExpress.XtraScheduler;
-using DevExpress.XtraScheduler.Reporting;
-using DevExpress.XtraReports.UI;
-using DevExpress.XtraPrintingLinks;
 using DevExpress.XtraTreeList.Nodes;
 using DevExpress.XtraEditors.ViewInfo;
 using Melveto.WCSComponents;
-using DevExpress.XtraReports.Parameters;
 using System.Runtime.Remoting.Lifetime;
-using DevExpress.XtraGrid.Views.Layout.ViewInfo;
-using Melveto.KNXLayers.Classes;
 using System.Security.Policy;
-using MRG.Controls.UI;
-using Melveto.WCS.Package.Form;
 using System.Runtime.InteropServices.ComTypes;
 using System.Xml.Linq;
 using MessageBox = System.Windows.Forms.MessageBox;
 using DevExpress.Utils;
-using DevExpress.Data.Filtering;
-using DevExpress.Utils.Extensions;
 using System.Net.Mail;
-using DevExpress.XtraEditors.DXErrorProvider;
-using Melveto.Log;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid;
-using DevExpress.XtraPrinting;
 //-- Console Log
 using Melveto;
 using System.Data.SqlClient;
-using BigEtsImport;
+using BIG.ETS.Import;
 
-using MultiLang = Melveto.WCS.Package.MultiLanguages;
-using MultiLang_bind = Melveto.WCS.Package.MultiLanguagesBindingFields;
 
 using static Melveto.WCS.Package.Globals;
 using Melveto.Classes;
-using DevExpress.Data.Helpers;
-using DevExpress.CodeParser;
-using DevExpress.XtraExport.Helpers;
-using static SkinWCS113.ConstantSkinsWCS;
-using Melveto.WCSComponents.Form;
 
 namespace Melveto.WCS.Package
 {
@@ -153,7 +127,7 @@ namespace Melveto.WCS.Package
 
                     // The card id comes from the focused row of the check-in grid. If the lookup
                     // fails, the handler does nothing and shows no message.
-                    if (Globals.BigQuery.GetCardByIDCard(Convert.ToInt32(this.grdCustomerCheckInGridView.GetFocusedRowCellValue(this.grdCustomerCheckIn_Col_Guid)), ref CardDataBase))
+                    if (Globals.BigQuery.GetCardByIDCard(Convert.ToInt32(this.grdCustomerCheckInGridView.GetFocusedRowCellValue(this.grdCustomerCheckIn_Col_Guid)), out CardDataBase))
                     {
                         // When the card belongs to the holder already loaded, that same object is
                         // used, so the state change to ActivationCardPushed below also applies to
@@ -165,7 +139,7 @@ namespace Melveto.WCS.Package
                         }
                         else
                         {
-                            Globals.BigQuery.GetCustomerStaffByID(CardDataBase.IDCustomer, ref CustomerCard, false);
+                            Globals.BigQuery.GetCustomerStaffByID(CardDataBase.IDCustomer, out CustomerCard, false);
                         }
 
 
@@ -180,7 +154,7 @@ namespace Melveto.WCS.Package
                             // with the card write, button 1 opens the holder's details instead,
                             // and any other choice does nothing. For any other state the popup is
                             // created but never shown, and Procedi stays true.
-                            if (CustomerCard.State == BIG.Static.Enum.CustomerStaffState.Disabled) {
+                            if (CustomerCard.State == BIG.Static.Enum.CustomerStaffState.Archived) {
 
                                 popupState.ShowDialog();
 
@@ -227,7 +201,7 @@ namespace Melveto.WCS.Package
                                         // state.
                                         if (CustomerCard.State == BIG.Static.Enum.CustomerStaffState.Active) {
 
-                                            CustomerCard.State = BIG.Static.Enum.CustomerStaffState.ActivationCardPushed;
+                                            CustomerCard.State = BIG.Static.Enum.CustomerStaffState.Active;
                                             CustomerCard.SaveChanges(Globals.CurrentUserLogged.Username);
 
                                         }
@@ -308,7 +282,7 @@ namespace Melveto.WCS.Package
                     AutoSearch = false;
 
                     //-- Nascondo la griglia in caso di versione diversa da Advanced
-                    if (KeyLicence_Type != SentinelHardwarekey.Licence_TypeVersion.TPAdvanced)
+                    if (KeyLicence_Type != Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Unknown)
                     {
                         // The booked-room grid is hidden for staff unless the licence is
                         // TPAdvanced.
@@ -499,7 +473,7 @@ namespace Melveto.WCS.Package
                         grdCustomerActiveGridView.MouseDown -= grdCustomerActiveGridView_MouseDown;
 
                         Globals.BigQuery.GetCustomerStaffByID(Convert.ToInt32(grdCustomerActiveGridView.GetRowCellValue(CustomerInfo.RowHandle, this.grdCustomerActiveList_Col_Guid))
-                                                                , ref CustomerLoaded, false);
+                                                                , out CustomerLoaded, false);
 
                         Globals.frmMessageWaiting.DisplayFormShow(MultiLang.ml.ml_string(816, "Caricamento Dati Cliente/Utente"),
                                                                   ConstantsTranslatable.MessagePleaseWait);
@@ -517,7 +491,7 @@ namespace Melveto.WCS.Package
                         {
                             // The room search and delete buttons are shown only with a TPAdvanced
                             // licence.
-                            if (KeyLicence_Type == SentinelHardwarekey.Licence_TypeVersion.TPAdvanced)
+                            if (KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Unknown)
                             {
                                 btnOpenSearchRoom.Visible = true;
                                 btnDeleteRowRoom.Visible = true;
@@ -590,7 +564,7 @@ namespace Melveto.WCS.Package
                 // Columns are cleared on every call so a reload does not add them a second time.
                 grdCustomerCardView.Columns.Clear();
 
-                Globals.BigQuery.GetCardsByIDCustomerStaff(this.CustomerLoaded.ID, ref CustomerCards);
+                Globals.BigQuery.GetCardsByIDCustomerStaff(this.CustomerLoaded.ID, out CustomerCards);
                 _mDataSet.Tables[NameDataSetRoomAccessesCardList].Rows.Clear();
                 _mDataSet.Tables[NameDataSetCommonAccessesCardList].Rows.Clear();
 
@@ -697,7 +671,7 @@ namespace Melveto.WCS.Package
                 List<SelraLio> CustomerReservations = null;
                 // If the reservation query fails, ExistPrenotation stays false and both labels
                 // stay hidden.
-                if(Globals.BigQuery.GetReservationByIDCustomer(CustomerLoaded.ID, ref CustomerReservations)) {
+                if(Globals.BigQuery.GetReservationByIDCustomer(CustomerLoaded.ID, out CustomerReservations)) {
 
                     for (int i = 0; i < CustomerReservations.Count(); i++) {
 
@@ -713,7 +687,7 @@ namespace Melveto.WCS.Package
                 if (ExistPrenotation) {
                 
                     List<BIGCardDB> CustomerCards = new List<BIGCardDB>();
-                    if (Globals.BigQuery.GetCardsByIDCustomerStaff(CustomerLoaded.ID, ref CustomerCards)) {
+                    if (Globals.BigQuery.GetCardsByIDCustomerStaff(CustomerLoaded.ID, out CustomerCards)) {
 
 
                         for (int i = 0; i < CustomerCards.Count; i++) {
@@ -790,7 +764,7 @@ namespace Melveto.WCS.Package
                     switch (CardState)
                     {
 
-                        case CardState.NotDefined:
+                        case CardState.NOTDEFINED:
                             cardStateImage = System.Drawing.Image.FromFile(System.IO.Path.Combine(System.Windows.Forms.Application.StartupPath,
                                                                                                 @"Icons\Card_States\NotRegistered\" + "LC_Card_notregistered_" + CardIdentification + ".png"));
                             break;

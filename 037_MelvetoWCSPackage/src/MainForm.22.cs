@@ -1,7 +1,6 @@
 using BIG.Database.Classes;
 using BIG.Static.Enum;
 using DevExpress.Data;
-using DevExpress.Data.Helpers;
 using DevExpress.Skins;
 using DevExpress.Utils;
 using DevExpress.Utils.Drawing;
@@ -17,12 +16,10 @@ using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
-using DevExpress.XtraPrinting;
 using DevExpress.XtraTab;
 using DevExpress.XtraTreeList.Nodes;
 using Greatis.FormDesigner;
 using MLRuntime;
-using SkinWCS113;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -32,18 +29,13 @@ using System.IO;
 using System.IO.Ports;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
-using Melveto.WCS.Package.GridClasses;
-using Melveto.WCS.Package.WorkData;
 using WCS;
-using WCS.Classes;
 using WCS.Globals;
-using WCS.UserControls;
 
 namespace Melveto.WCS.Package
 {
 	public partial class MainForm : RibbonForm
 	{
-		private bool selectedAllNotActiveCustomers;
 
 		private void LoadSettingsgrdCustomerNotActiveList()
 		{
@@ -132,7 +124,7 @@ namespace Melveto.WCS.Package
 				gridColumn3.Width = 40;
 				gridColumn3.OptionsColumn.AllowEdit = false;
 				gridColumn3.OptionsFilter.AllowFilter = false;
-				if (Globals.KeyLicence_Type == SentinelHardwarekey.Licence_TypeVersion.Motel_Albergo)
+				if (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Hotel)
 				{
 					gridColumn4.Caption = MultiLang.ml.ml_string(480, "Arrivo");
 				}
@@ -150,7 +142,7 @@ namespace Melveto.WCS.Package
 				// Custom sort mode sends date ordering through CustomColumnSort instead of
 				// comparing the cell values directly.
 				gridColumn4.SortMode = ColumnSortMode.Custom;
-				if (Globals.KeyLicence_Type == SentinelHardwarekey.Licence_TypeVersion.Motel_Albergo)
+				if (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Hotel)
 				{
 					gridColumn5.Caption = MultiLang.ml.ml_string(479, "Partenza");
 				}
@@ -166,7 +158,7 @@ namespace Melveto.WCS.Package
 				gridColumn5.OptionsColumn.AllowEdit = false;
 				gridColumn5.OptionsFilter.AllowFilter = false;
 				gridColumn5.SortMode = ColumnSortMode.Custom;
-				if (Globals.KeyLicence_Type != SentinelHardwarekey.Licence_TypeVersion.Standard)
+				if (Globals.KeyLicence_Type != Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Unknown)
 				{
 					gridColumn6.Caption = MultiLang.ml.ml_string(824, "Ultima");
 					gridColumn6.FieldName = "LastRoom";
@@ -248,24 +240,24 @@ namespace Melveto.WCS.Package
 				// Rows are matched to the backing list by the hidden IDCustomer column of the
 				// focused row, so the check box being toggled must belong to the focused row; an
 				// ID not in the list leaves everything unchanged.
-				int num = MainForm.listNotActiveCustomer.FindIndex((NotActiveCustomer cust) => cust.IDCustomer == Convert.ToInt32(this.grdCustomerNotActiveGridView.GetFocusedRowCellValue(this.grdCustomerNotActiveList_Col_Guid)));
+				int num = this.listNotActiveCustomer.FindIndex((NotActiveCustomer cust) => cust.IDCustomer == Convert.ToInt32(this.grdCustomerNotActiveGridView.GetFocusedRowCellValue(this.grdCustomerNotActiveList_Col_Guid)));
 				bool flag = num > -1;
 				if (flag)
 				{
-					MainForm.listNotActiveCustomer[num].ToDelete = (bool)e.NewValue;
+					this.listNotActiveCustomer[num].ToDelete = (bool)e.NewValue;
 					// The first entry is the reference value for the "all the same" test; the list
 					// is non-empty here because FindIndex has just returned an index into it.
-					bool toDelete = MainForm.listNotActiveCustomer[0].ToDelete;
+					bool toDelete = this.listNotActiveCustomer[0].ToDelete;
 					bool flag2 = true;
 					// With a single entry the loop is skipped and that entry alone decides the
 					// header state.
-					bool flag3 = MainForm.listNotActiveCustomer.Count > 1;
+					bool flag3 = this.listNotActiveCustomer.Count > 1;
 					if (flag3)
 					{
 						int i = 0;
-						while (i < MainForm.listNotActiveCustomer.Count)
+						while (i < this.listNotActiveCustomer.Count)
 						{
-							bool flag4 = MainForm.listNotActiveCustomer[i].ToDelete != toDelete;
+							bool flag4 = this.listNotActiveCustomer[i].ToDelete != toDelete;
 							if (flag4)
 							{
 								flag2 = false;
@@ -284,17 +276,17 @@ namespace Melveto.WCS.Package
 						bool flag6 = !toDelete;
 						if (flag6)
 						{
-							MainForm.btnDeleteSelectedArchivedRows.Enabled = false;
+							this.btnDeleteSelectedArchivedRows.Enabled = false;
 						}
 						else
 						{
-							MainForm.btnDeleteSelectedArchivedRows.Enabled = true;
+							this.btnDeleteSelectedArchivedRows.Enabled = true;
 						}
 					}
 					else
 					{
 						this.selectedAllNotActiveCustomers = false;
-						MainForm.btnDeleteSelectedArchivedRows.Enabled = true;
+						this.btnDeleteSelectedArchivedRows.Enabled = true;
 					}
 					// The header is drawn by hand, so it must be invalidated for the new header
 					// state to appear.
@@ -366,15 +358,15 @@ namespace Melveto.WCS.Package
 							// BeginUpdate and EndUpdate wrap the loop so the grid repaints once,
 							// and RefreshData then reloads the changed ToDelete values.
 							this.grdCustomerNotActiveGridView.BeginUpdate();
-							for (int i = 0; i < MainForm.listNotActiveCustomer.Count; i++)
+							for (int i = 0; i < this.listNotActiveCustomer.Count; i++)
 							{
-								MainForm.listNotActiveCustomer[i].ToDelete = this.selectedAllNotActiveCustomers;
+								this.listNotActiveCustomer[i].ToDelete = this.selectedAllNotActiveCustomers;
 							}
 							this.grdCustomerNotActiveGridView.EndUpdate();
 							this.grdCustomerNotActiveGridView.RefreshData();
 							// After a bulk toggle the button follows the header state: enabled
 							// only when everything is ticked.
-							MainForm.btnDeleteSelectedArchivedRows.Enabled = this.selectedAllNotActiveCustomers;
+							this.btnDeleteSelectedArchivedRows.Enabled = this.selectedAllNotActiveCustomers;
 						}
 						else
 						{
@@ -391,11 +383,11 @@ namespace Melveto.WCS.Package
 								this.grdCustomerNotActiveGridView.MouseDown -= new MouseEventHandler(this.grdCustomerNotActiveGridView_MouseDown);
 								// The row's hidden IDCustomer value selects the record, which is
 								// loaded into the shared CustomerLoaded.
-								Globals.BigQuery.GetCustomerStaffByID(Convert.ToInt32(this.grdCustomerNotActiveGridView.GetRowCellValue(gridHitInfo.RowHandle, this.grdCustomerNotActiveList_Col_Guid)), ref MainForm.CustomerLoaded, false);
+								Globals.BigQuery.GetCustomerStaffByID(Convert.ToInt32(this.grdCustomerNotActiveGridView.GetRowCellValue(gridHitInfo.RowHandle, this.grdCustomerNotActiveList_Col_Guid)), out this.CustomerLoaded, false);
 								bool flag4 = this.LoadlstSurname(CustomerStaffTypeID.Customer, false);
 								if (flag4)
 								{
-									bool flag5 = Globals.KeyLicence_Type == SentinelHardwarekey.Licence_TypeVersion.Motel_Albergo;
+									bool flag5 = Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Hotel;
 									if (flag5)
 									{
 										this.btnOpenSearchRoom.Visible = true;
@@ -407,7 +399,7 @@ namespace Melveto.WCS.Package
 									// Passing -1 to LoadCustomerCard and clearing CardLoaded means
 									// no card is selected when the details open.
 									this.LoadCustomerCard(-1);
-									MainForm.CardLoaded = null;
+									this.CardLoaded = null;
 									this.pnCustomerStaffDetails.Visible = true;
 									this.btnDettaglioCliente.Visible = true;
 									this.btnDettaglioCliente.Checked = true;
@@ -420,7 +412,7 @@ namespace Melveto.WCS.Package
 									// and the licence type: type 1 gives the guest list caption on
 									// Motel_Albergo, the user list caption on Standard, and the
 									// staff list caption otherwise.
-									bool flag6 = MainForm.CustomerLoaded.IDType == 1 && Globals.KeyLicence_Type == SentinelHardwarekey.Licence_TypeVersion.Motel_Albergo;
+									bool flag6 = this.CustomerLoaded.IDType == 1 && Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Hotel;
 									if (flag6)
 									{
 										this.btnConfirmation.Text = MultiLang.ml.ml_string(763, "Torna alla Lista Clienti");
@@ -429,7 +421,7 @@ namespace Melveto.WCS.Package
 									}
 									else
 									{
-										bool flag7 = MainForm.CustomerLoaded.IDType == 1 && Globals.KeyLicence_Type == SentinelHardwarekey.Licence_TypeVersion.Standard;
+										bool flag7 = this.CustomerLoaded.IDType == 1 && Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Unknown;
 										if (flag7)
 										{
 											this.btnConfirmation.Text = MultiLang.ml.ml_string(766, "Torna alla Lista Utenti");
@@ -443,8 +435,8 @@ namespace Melveto.WCS.Package
 											this.btnCheckInRoom.Visible = false;
 										}
 									}
-									MainForm.AutoSearch = false;
-									this.ShowSurnameButtons(MainForm.AutoSearch);
+									this.AutoSearch = false;
+									this.ShowSurnameButtons(this.AutoSearch);
 									this.btnDeleteBooking.Visible = false;
 								}
 								else
@@ -475,14 +467,14 @@ namespace Melveto.WCS.Package
 					// _anotherFunctionRun guards against re-entry; setting lueSurname.Text and
 					// EditValue below can raise this event again, and the flag stops that second
 					// call from creating another record.
-					bool flag = !MainForm._anotherFunctionRun && e.DisplayValue.ToString() != "";
+					bool flag = !this._anotherFunctionRun && e.DisplayValue.ToString() != "";
 					if (flag)
 					{
 						Globals.BigLogger.Log(1, "CUSTOMERS starting lueSurname_ProcessNewValue...");
-						MainForm._anotherFunctionRun = true;
+						this._anotherFunctionRun = true;
 						// A surname equal to the one already loaded, on a saved record (ID 1 or
 						// more), saves the current record instead of creating a new one.
-						bool flag2 = MainForm.CustomerLoaded.ID >= 1 && MainForm.CustomerLoaded.Surname == e.DisplayValue.ToString();
+						bool flag2 = this.CustomerLoaded.ID >= 1 && this.CustomerLoaded.Surname == e.DisplayValue.ToString();
 						if (flag2)
 						{
 							Globals.BigLogger.Log(1, "CUSTOMERS lueSurname_ProcessNewValue: SaveCustomerStaffDetails2");
@@ -493,7 +485,7 @@ namespace Melveto.WCS.Package
 							// Any other surname starts a new blank record. The form is cleared
 							// before saving so that the previous guest's fields are not stored
 							// with it.
-							MainForm.CustomerLoaded = new BIGCustomerStaffDB(ref Globals.BigLogger, Globals.BigQuery.ConnectionString, Globals.TraceActive);
+							this.CustomerLoaded = new BIGCustomerStaffDB(ref Globals.BigLogger, Globals.BigQuery.ConnectionString, Globals.TraceActive);
 							this.txtTitle.Text = string.Empty;
 							this.txtName.Text = string.Empty;
 							this.txtAddress.Text = string.Empty;
@@ -529,13 +521,13 @@ namespace Melveto.WCS.Package
 							// The list is re-sorted after the new record is added, and EditValue
 							// is set to its ID, so the lookup selects the record that was just
 							// saved.
-							MainForm.Customers.Add(MainForm.CustomerLoaded);
-							MainForm.Customers.Sort();
-							this.lueSurname.EditValue = MainForm.CustomerLoaded.ID;
+							this.Customers.Add(this.CustomerLoaded);
+							this.Customers.Sort();
+							this.lueSurname.EditValue = this.CustomerLoaded.ID;
 						}
 						this.txtSurname.Text = e.DisplayValue.ToString();
 						this.ShowSurnameButtons(false);
-						MainForm._anotherFunctionRun = false;
+						this._anotherFunctionRun = false;
 					}
 					else
 					{
@@ -547,10 +539,10 @@ namespace Melveto.WCS.Package
 						if (flag3)
 						{
 							this.SaveCustomerStaffDetails();
-							MainForm._anotherFunctionRun = true;
+							this._anotherFunctionRun = true;
 							this.txtSurname.Text = e.DisplayValue.ToString();
 							this.ShowSurnameButtons(false);
-							MainForm._anotherFunctionRun = false;
+							this._anotherFunctionRun = false;
 						}
 						else
 						{

@@ -3,20 +3,17 @@ using System.Collections.Generic;
 using System.Linq;
 using BIG.Database;
 using BIG.Database.Classes;
-using BIG.Database.GatewaysClasses;
-using BIG.Keycards.Data;
 using DevExpress;
 using DevExpress.XtraBars;
 using DevExpress.XtraBars.Ribbon;
 using DevExpress.XtraEditors;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Grid;
-using DevExpress.XtraReports.UI;
 using System.Windows.Forms;
 using System.IO;
 using System.Data.SqlClient;
-using Melveto.WCS.Package.GridClasses;
 using System.Data;
+using BIG.Static.Enum;
 
 
 
@@ -313,7 +310,7 @@ namespace Melveto.WCS.Package
                 // and 2 "NotPrg". STUFF removes the leading separator: rooms 101 and 102 give ",
                 // 101, 102", which becomes "101, 102". SearchSQLString is added after the last
                 // condition, so a non-empty value has to begin with AND.
-                SqlCmd.CommandText = "SELECT ISNULL(CUSTOMERS_STAFF.TITLE,'') AS Title,ISNULL(CUSTOMERS_STAFF.SURNAME,'') As Surname,ISNULL(CUSTOMERS_STAFF.[NAME],'') AS Name,CARDS.ID AS IDCard,CARDS.CARD_IDENTIFICATION AS NCard,CASE CARDS.[STATE] WHEN 0 THEN 2 WHEN 2 THEN 2 ELSE 1 END as StateCard, ISNULL(tAccesses.ACCESSES,'') As Accesses FROM CUSTOMERS_STAFF INNER JOIN CARDS ON CUSTOMERS_STAFF.ID = CARDS.ID_CUSTOMER INNER JOIN (SELECT ID_CARD, ACCESSES = STUFF((SELECT ', ' + N_ROOM FROM CARD_ENVIRONMENT t1 INNER JOIN ENVIRONMENT ON ENVIRONMENT.ID = t1.ID_ENVIRONMENT " + InvisibleIdEnvString + "WHERE VALID = 1 AND  t1.ID_CARD = t2.ID_CARD FOR XML PATH('')), 1, 2, '') from CARD_ENVIRONMENT t2 GROUP BY ID_CARD) tAccesses ON tAccesses.ID_CARD=CARDS.ID WHERE CARDS.VALID=1 AND CARDS.BUS_WRITTEN=0 AND (CARDS.[STATE]=" + ((int)CARDSTATE.OUT_OF_ORDER).ToString() + " OR CARDS.[STATE]=" + ((int)CARDSTATE.WAITING_CENTRAL).ToString() + ") AND CUSTOMERS_STAFF.ID_TYPE=" + ((int)CUSTOMERTYPE.CUSTOMERS).ToString() + " AND ISNULL(tAccesses.ACCESSES,'')<>'' " + SearchSQLString;
+                SqlCmd.CommandText = "SELECT ISNULL(CUSTOMERS_STAFF.TITLE,'') AS Title,ISNULL(CUSTOMERS_STAFF.SURNAME,'') As Surname,ISNULL(CUSTOMERS_STAFF.[NAME],'') AS Name,CARDS.ID AS IDCard,CARDS.CARD_IDENTIFICATION AS NCard,CASE CARDS.[STATE] WHEN 0 THEN 2 WHEN 2 THEN 2 ELSE 1 END as StateCard, ISNULL(tAccesses.ACCESSES,'') As Accesses FROM CUSTOMERS_STAFF INNER JOIN CARDS ON CUSTOMERS_STAFF.ID = CARDS.ID_CUSTOMER INNER JOIN (SELECT ID_CARD, ACCESSES = STUFF((SELECT ', ' + N_ROOM FROM CARD_ENVIRONMENT t1 INNER JOIN ENVIRONMENT ON ENVIRONMENT.ID = t1.ID_ENVIRONMENT " + InvisibleIdEnvString + "WHERE VALID = 1 AND  t1.ID_CARD = t2.ID_CARD FOR XML PATH('')), 1, 2, '') from CARD_ENVIRONMENT t2 GROUP BY ID_CARD) tAccesses ON tAccesses.ID_CARD=CARDS.ID WHERE CARDS.VALID=1 AND CARDS.BUS_WRITTEN=0 AND (CARDS.[STATE]=" + ((int)CardState.NotRegistered).ToString() + " OR CARDS.[STATE]=" + ((int)CardState.Registered).ToString() + ") AND CUSTOMERS_STAFF.ID_TYPE=" + ((int)CustomerStaffTypeID.Customer).ToString() + " AND ISNULL(tAccesses.ACCESSES,'')<>'' " + SearchSQLString;
 
                 SqlDataReader = SqlCmd.ExecuteReader();
                 // When no row is returned, DataSource stays null from the reset above and the grid
@@ -382,7 +379,7 @@ namespace Melveto.WCS.Package
                 BIGCardDB CardSelected = new BIGCardDB();
                 // The hidden CardID column supplies the card key. If the card is not found, the
                 // write button keeps whatever Enabled state it had before.
-                if (Globals.BigQuery.GetCardByIDCard(Convert.ToInt32(grdCustomerCheckInGridView.GetFocusedRowCellValue(grdCustomerCheckIn_Col_Guid)), ref CardSelected))
+                if (Globals.BigQuery.GetCardByIDCard(Convert.ToInt32(grdCustomerCheckInGridView.GetFocusedRowCellValue(grdCustomerCheckIn_Col_Guid)), out CardSelected))
                 {
                     btnNewCustomerWriteCard.Enabled = CardCanBeWritable(CardSelected);
                 }

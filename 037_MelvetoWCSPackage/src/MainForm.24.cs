@@ -12,7 +12,6 @@ using System.Windows.Forms;
 using System.Xml.Serialization;
 using BIG.Database.Classes;
 using BIG.Static.Enum;
-using BIGServer3EventSink;
 using DevExpress.XtraBars;
 using DevExpress.XtraBars.Ribbon;
 using DevExpress.XtraEditors;
@@ -27,40 +26,16 @@ using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 using DevExpress.XtraScheduler;
 using DevExpress.XtraTreeList.Nodes;
 using Greatis.FormDesigner;
-using Greatis.FormDesigner.Interop;
-using Greatis.FormDesigner.Treasury;
-using Knx.Bus.Common.GroupValues;
-using Knx.Falcon;
-using Knx.Falcon.PdmCommands;
-using Knx.Falcon.Sdk;
 using MLRuntime;
-using Melveto.WCS.Organization;
 using XtraForm = DevExpress.XtraEditors.XtraForm;
 
 namespace Melveto.WCS.Package
 {
-	public class MainForm : RibbonForm
+	public partial class MainForm : RibbonForm
 	{
-		private DataSet _mDataSet;
 
-		private GridColumn grdPlanner_Col_Guid;
-		private GridColumn grdPlanner_Col_C1;
-		private GridColumn grdPlanner_Col_C2;
-		private GridColumn grdPlanner_Col_C3;
-		private GridColumn grdPlanner_Col_C4;
-		private GridColumn grdPlanner_Col_Beds;
 
-		private bool _anotherFunctionRun;
-		private bool firstBoot;
 
-		private SchedulerStorage PlannerStorage;
-		private GridControl grdPlannerGrid;
-		private GridView grdPlannerView;
-		private SchedulerControl PlannerControl;
-		private DevExpress.Utils.ImageCollection PlannerImagesCollection;
-		private CheckButton btnPrenotazioni;
-		private LabelControl lblPlannerColumnHeader;
-		private LabelControl lblPlannerColumnHeader2;
 
 		private void LoadSettingsPlannerGrid()
 		{
@@ -352,7 +327,7 @@ namespace Melveto.WCS.Package
 					&& grdPlannerView.GetRowCellValue(rowHandle, grdPlanner_Col_Guid) != null)
 				{
 					// Suites have no room state dialog. Their status is derived from their rooms.
-					if (Globals.BigQuery.GetEnvironmentByID(Convert.ToInt32(grdPlannerView.GetRowCellValue(rowHandle, grdPlanner_Col_Guid)), ref o) && o != null && o.TypeEnvironment != EnvironmentType.Suite)
+					if (Globals.BigQuery.GetEnvironmentByID(Convert.ToInt32(grdPlannerView.GetRowCellValue(rowHandle, grdPlanner_Col_Guid)), out o) && o != null && o.TypeEnvironment != EnvironmentType.Suite)
 					{
 						object[] aParam = new object[0];
 						RoomState roomState = new RoomState(o, aParam);
@@ -363,15 +338,15 @@ namespace Melveto.WCS.Package
 						{
 							Appointment appointment = PlannerStorage.CreateAppointment(AppointmentType.Normal);
 							appointment.AllDay = false;
-							appointment.Start = roomState.MaintenanceAdded[i].ArrivalDate;
-							appointment.End = roomState.MaintenanceAdded[i].DepartureDate;
+							appointment.Start = ((SelraLio)roomState.MaintenanceAdded[i]).ArrivalDate;
+							appointment.End = ((SelraLio)roomState.MaintenanceAdded[i]).DepartureDate;
 							appointment.LabelKey = 1;
-							appointment.ResourceId = roomState.MaintenanceAdded[i].IDEnvironment;
+							appointment.ResourceId = ((SelraLio)roomState.MaintenanceAdded[i]).IDEnvironment;
 							string text = string.Empty;
 							// The description carries the booking id in the same XML shape as
 							// customer bookings, with customer and suite reservation both set to
 							// 0.
-							text = "<?xml version=\"1.0\" encoding=\"UTF-8\"?><ENVIRONMENT_CUSTOMER ID=\"" + roomState.MaintenanceAdded[i].ID.ToString() + "\"><ID_CUSTOMER>0</ID_CUSTOMER><ID_SUITE_RESERVATION>0</ID_SUITE_RESERVATION></ENVIRONMENT_CUSTOMER>";
+							text = "<?xml version=\"1.0\" encoding=\"UTF-8\"?><ENVIRONMENT_CUSTOMER ID=\"" + ((SelraLio)roomState.MaintenanceAdded[i]).ID.ToString() + "\"><ID_CUSTOMER>0</ID_CUSTOMER><ID_SUITE_RESERVATION>0</ID_SUITE_RESERVATION></ENVIRONMENT_CUSTOMER>";
 							appointment.Description = text;
 							appointment.StatusKey = 3;
 							PlannerStorage.Appointments.Add(appointment);
@@ -399,7 +374,7 @@ namespace Melveto.WCS.Package
 			BIGEnvironmentDB bIGEnvironmentDB = default(BIGEnvironmentDB);
 			try
 			{
-				if (!Globals.BigQuery.GetEnvironmentByID(IDEnv, ref bIGEnvironmentDB))
+				if (!Globals.BigQuery.GetEnvironmentByID(IDEnv, out bIGEnvironmentDB))
 				{
 					return;
 				}
@@ -412,7 +387,7 @@ namespace Melveto.WCS.Package
 					// instance, with quotes in the instance id doubled. Numeric room numbers sort
 					// first, left-padded with zeros to 25 characters, so "9" sorts before "10".
 					if (Globals.BigQuery.GetEnvironmentsByQuery("SELECT ENVIRONMENT.* FROM ENVIRONMENT INNER JOIN ENVIRONMENT_SUITE ON ENVIRONMENT_SUITE.ROOM_ID=ENVIRONMENT.ID AND ENVIRONMENT_SUITE.SUITE_ID=" + bIGEnvironmentDB.ID + " WHERE INSTANCEGUID='" + Globals.CurrentFalconGatewayInstanceGuid?.Replace("'", "''") + "' AND TYPE_ENVIRONMENT=" + 3.ToString() + " ORDER BY ISNUMERIC(N_ROOM) DESC, LEFT('0000000000000000000000000', 25-LEN(N_ROOM))+N_ROOM;"
-						, ref list))
+						, out list))
 					{
 						while (j < _mDataSet.Tables[Globals.NameDataSetPlanner].Rows.Count)
 						{
@@ -466,11 +441,11 @@ namespace Melveto.WCS.Package
 					// The room is bookable from now until tomorrow midnight. A bookable room is 2
 					// (ready later) if a check-in is under way, or if it is not clean or its
 					// minibar is not OK. Otherwise it is 1.
-					if (Globals.BigQuery.ReservationCanBeBooked(DateTime.Now, aDate, IDEnv, -1, ReservationState.CheckInInCorso))
+					if (Globals.BigQuery.ReservationCanBeBooked(DateTime.Now, aDate, IDEnv, -1, ReservationState.CheckIn))
 					{
 						num4 = ((!SomeCheckInOfEnvironment(IDEnv)) ? ((!bIGEnvironmentDB.IsClean || !bIGEnvironmentDB.IsMinibarOK) ? 2 : 1) : 2);
 					}
-					else if (NowState(IDEnv) == EnvironmentState.OutOfOrder)
+					else if (NowState(IDEnv) == EnvironmentState.Maintenance)
 					{
 						num4 = 4;
 					}
@@ -496,7 +471,7 @@ namespace Melveto.WCS.Package
 					// This fetches the suites (type 5) that contain this room, for the current
 					// gateway instance.
 					if (Globals.BigQuery.GetEnvironmentsByQuery("SELECT ENVIRONMENT.* FROM ENVIRONMENT INNER JOIN ENVIRONMENT_SUITE ON ENVIRONMENT_SUITE.SUITE_ID=ENVIRONMENT.ID AND ENVIRONMENT_SUITE.ROOM_ID=" + bIGEnvironmentDB.ID + " WHERE INSTANCEGUID='" + Globals.CurrentFalconGatewayInstanceGuid?.Replace("'", "''") + "' AND TYPE_ENVIRONMENT=" + 5.ToString() + " ORDER BY ISNUMERIC(N_ROOM) DESC, LEFT('0000000000000000000000000', 25-LEN(N_ROOM))+N_ROOM;"
-													, ref list2))
+													, out list2))
 					{
 						for (int k = 0; k < list2.Count; k++)
 						{

@@ -5,31 +5,16 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using Melveto.WCS.Package;
-using WCS.ModelView;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Repository;
 using BIG.Database.Classes;
 using BIG.Static;
 using BIG.Static.Enum;
-using BIG.Query;
-using BIG.Query.Operators;
 using Melveto.Classes;
 using DevExpress.XtraScheduler;
 using DevExpress.XtraBars;
 using System.IO;
-using BIG.Database.Admin.Style;
-using BIG.Common.Helpers;
-using Knx.Bus.Common.Configuration;
-using Knx.Bus.Common;
-using Knx.Bus.Common.PersistentSerializer;
-using Knx.Bus.Common.PersistentConfiguration;
-using Knx.Falcon.Configuration;
-using Knx.Falcon;
-using Knx.Falcon.Sdk;
 using System.Xml.Serialization;
-using BIG.Query;
-using Knx.Bus.Common.Configuration.IotGateway;
-using Knx.Falcon.IotGateway;
 using Licence_TypeVersion = Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion;
 
 namespace Melveto.WCS.Package
@@ -50,9 +35,9 @@ namespace Melveto.WCS.Package
                 // sort first. Their subjects are then in SuiteRoomReservation before any linked
                 // room is reached, so the lookup further down finds them.
                 Globals.BigQuery.GetReservationByWhereClause(string.Format(@"STATE!='{0}' AND STATE!='{1}' ORDER BY ISNULL(ID_SUITE_RESERVATION,0)",
-                                                                                EnumToString.ReservationStateAsString(ReservationState.DELETED),
-                                                                                EnumToString.ReservationStateAsString(ReservationState.CANCELED)),
-                                                                                ref ReservationsList);
+                                                                                EnumToString.ReservationStateAsString(ReservationState.Archived),
+                                                                                EnumToString.ReservationStateAsString(ReservationState.Archived)),
+                                                                                out ReservationsList);
                 // Updates are batched between BeginUpdate and EndUpdate, so the timeline redraws
                 // once rather than once per added appointment.
                 PlannerStorage.BeginUpdate();
@@ -73,11 +58,11 @@ namespace Melveto.WCS.Package
                     // A room-lock reservation is shown only when no lock owner is recorded, or
                     // when the current user on this same machine holds the lock. Locks held by
                     // other users or machines are left off this planner.
-                    if (ReservationsList[Index].State == ReservationState.ROOM_LOCK)
+                    if (ReservationsList[Index].State == ReservationState.Maintenance)
                     {
                         // Controllo che la stanza non sia in stato lock
                         string sUsername = null, sMachineName = null;
-                        Globals.BigQuery.GetEnvironmentLockedInfoByID(ReservationsList[Index].IDEnvironment, ref sUsername, ref sMachineName);
+                        Globals.BigQuery.GetEnvironmentLockedInfoByID(ReservationsList[Index].IDEnvironment, out sUsername, out sMachineName);
                         if ((sUsername == "") && (sMachineName == ""))
                         {
                             OkCustomerLock = true;
@@ -93,7 +78,7 @@ namespace Melveto.WCS.Package
                     }
                     if (OkCustomerLock)
                     {
-                        if (ReservationsList[Index].State == ReservationState.CHECK_IN)
+                        if (ReservationsList[Index].State == ReservationState.CheckIn)
                         {
                             // Only guests still checked in whose departure date is before today
                             // raise the overtime flag. A departure later today compares as not
@@ -113,10 +98,10 @@ namespace Melveto.WCS.Package
                             string sSurnameCustomer = string.Empty;
                             // Stays RESTITUTION when there is no customer, so such a check-in is
                             // given label 3 rather than the locked-customer label 0.
-                            CustomerStaffState StateCustomer = CustomerStaffState.RESTITUTION;
+                            CustomerStaffState StateCustomer = CustomerStaffState.Archived;
                             if (ReservationsList[Index].IDCustomer > 0)
                             {
-                                Globals.BigQuery.GetCustomerStaffSurnameAndStateByID(ReservationsList[Index].IDCustomer, ref sSurnameCustomer, ref StateCustomer);
+                                Globals.BigQuery.GetCustomerStaffSurnameAndStateByID(ReservationsList[Index].IDCustomer, out sSurnameCustomer, out StateCustomer);
                             }
                             AppointmentEnv.AllDay = false;
                             DateTime dArrivalDate = ReservationsList[Index].ArrivalDate;
@@ -171,13 +156,13 @@ namespace Melveto.WCS.Package
                             }
                             // Label keys set the colour: 2 checked out, 0 checked in with a locked
                             // customer, 3 checked in, 4 room lock, and 1 for every other state.
-                            if (ReservationsList[Index].State == ReservationState.CHECK_OUT)
+                            if (ReservationsList[Index].State == ReservationState.Archived)
                             {
                                 AppointmentEnv.LabelKey = 2;
                             }
-                            else if (ReservationsList[Index].State == ReservationState.CHECK_IN)
+                            else if (ReservationsList[Index].State == ReservationState.CheckIn)
                             {
-                                if (StateCustomer == CustomerStaffState.LOCK_COSTUMER)
+                                if (StateCustomer == CustomerStaffState.Blocked)
                                 {
                                     AppointmentEnv.LabelKey = 0;
                                 }
@@ -186,7 +171,7 @@ namespace Melveto.WCS.Package
                                     AppointmentEnv.LabelKey = 3;
                                 }
                             }
-                            else if (ReservationsList[Index].State == ReservationState.ROOM_LOCK)
+                            else if (ReservationsList[Index].State == ReservationState.Maintenance)
                             {
                                 AppointmentEnv.LabelKey = 4;
                                 ObjTempAptPlanner.Add(ReservationsList[Index]);
@@ -375,7 +360,7 @@ namespace Melveto.WCS.Package
             // not locked.
             if (CustomerLoaded.ID > 0)
             {
-                if (CustomerLoaded.State != CustomerStaffState.LOCK_COSTUMER)
+                if (CustomerLoaded.State != CustomerStaffState.Blocked)
                 {
                     try
                     {
@@ -397,46 +382,46 @@ namespace Melveto.WCS.Package
                                 //Controllo se nessuna array delle carte e della prenotazioni non sono state associate e serve per rendere di nuovo visibile il bottone di conferma per associare delle altre carte
                                 if ((grdCustomerCardView.Columns.Count == 0) && (grdRoomBookedView.RowCount == 0))
                                 {
-                                    CustomerLoaded.State = CustomerStaffState.RESTITUTION;
+                                    CustomerLoaded.State = CustomerStaffState.Archived;
                                     btnConfirmation.Visible = true;
                                     if (CustomerLoaded.IDType == 1)
                                     {
                                         btnConfirmation.Text = MultiLang.ml.ml_string(763, "Torna alla Lista Clienti");
                                         btnConfirmation.Image = Image.FromFile(Path.Combine(Application.StartupPath, "Icons\\BE_Back.png"));
-                                        DisplayStateCustomer(CustomerStaffState.RESTITUTION);
+                                        DisplayStateCustomer(CustomerStaffState.Archived);
                                     }
                                     else
                                     {
                                         btnConfirmation.Text = MultiLang.ml.ml_string(767, "Torna alla Lista Personale");
                                         btnConfirmation.Image = Image.FromFile(Path.Combine(Application.StartupPath, "Icons\\BE_Back.png"));
-                                        DisplayStateStaff(CustomerStaffState.RESTITUTION);
+                                        DisplayStateStaff(CustomerStaffState.Archived);
                                     }
                                     btnCheckInRoom.Visible = false;
                                     SaveCustomerStaffDetails();
                                 }
-                                else if ((grdCustomerCardView.Columns.Count == 0) && (grdRoomBookedView.RowCount == 1) && (Globals.KeyLicence_Type == Licence_TypeVersion.HOTEL_KEY))
+                                else if ((grdCustomerCardView.Columns.Count == 0) && (grdRoomBookedView.RowCount == 1) && (Globals.KeyLicence_Type == Licence_TypeVersion.Hotel))
                                 {
-                                    CustomerLoaded.State = CustomerStaffState.RESTITUTION;
+                                    CustomerLoaded.State = CustomerStaffState.Archived;
                                     btnConfirmation.Visible = true;
 
                                     btnConfirmation.Text = MultiLang.ml.ml_string(766, "Torna alla Lista Utenti");
                                     btnConfirmation.Image = Image.FromFile(Path.Combine(Application.StartupPath, "Icons\\BE_Back.png"));
                                     btnCheckInRoom.Visible = false;
                                     SaveCustomerStaffDetails();
-                                    DisplayStateUserOffice(CustomerStaffState.RESTITUTION);
+                                    DisplayStateUserOffice(CustomerStaffState.Archived);
                                 }
-                                else if ((grdCustomerCardView.Columns.Count != 0) || (CustomerLoaded.State != CustomerStaffState.LOCK_COSTUMER))
+                                else if ((grdCustomerCardView.Columns.Count != 0) || (CustomerLoaded.State != CustomerStaffState.Blocked))
                                 {
                                     //Controllo se si sono associate solo card senza nesuna prenotazione, in questo caso visualizzo il tasto di confirm e procedo con il check-out
                                     if (((grdCustomerCardView.Columns.Count > 0) && (grdRoomBookedView.RowCount == 0)) ||
-                                        ((grdCustomerCardView.Columns.Count > 0) && (grdRoomBookedView.RowCount == 1) && (Globals.KeyLicence_Type == Licence_TypeVersion.HOTEL_KEY)))
+                                        ((grdCustomerCardView.Columns.Count > 0) && (grdRoomBookedView.RowCount == 1) && (Globals.KeyLicence_Type == Licence_TypeVersion.Hotel)))
                                     {
                                         // The holder's remaining cards are scanned. "Written"
                                         // means at least one card went to the bus; "active" means
                                         // at least one is ACTIVE or READY.
                                         bool OkWritedInCard = false, OKActiveInCard = false;
                                         List<BIGCardDB> CardsList = null;
-                                        if (Globals.BigQuery.GetCardsByIDCustomerStaff(CustomerLoaded.ID, ref CardsList))
+                                        if (Globals.BigQuery.GetCardsByIDCustomerStaff(CustomerLoaded.ID, out CardsList))
                                         {
                                             for (int Index = 0; Index < CardsList.Count; Index++)
                                             {
@@ -454,16 +439,16 @@ namespace Melveto.WCS.Package
                                             if (CustomerLoaded.IDType == 1)
                                             {
 
-                                                if (Globals.KeyLicence_Type == Licence_TypeVersion.CLASSIC_KEY)
+                                                if (Globals.KeyLicence_Type == Licence_TypeVersion.Unknown)
                                                 {
-                                                    CustomerLoaded.State = CustomerStaffState.CHECK_OUT;
-                                                    DisplayStateCustomer(CustomerStaffState.CHECK_OUT);
+                                                    CustomerLoaded.State = CustomerStaffState.Archived;
+                                                    DisplayStateCustomer(CustomerStaffState.Archived);
                                                     btnConfirmation.Text = ConstantsTranslatable.BtnConfirmationTextCheckOut;
                                                 }
                                                 else
                                                 {
-                                                    CustomerLoaded.State = CustomerStaffState.LOCK_STAFF;
-                                                    DisplayStateUserOffice(CustomerStaffState.LOCK_STAFF);
+                                                    CustomerLoaded.State = CustomerStaffState.Blocked;
+                                                    DisplayStateUserOffice(CustomerStaffState.Blocked);
                                                     btnConfirmation.Text = ConstantsTranslatable.BtnConfirmationTextRemoveAccess;
                                                 }
                                             }
@@ -471,8 +456,8 @@ namespace Melveto.WCS.Package
                                             else
                                             {
 
-                                                CustomerLoaded.State = CustomerStaffState.LOCK_STAFF;
-                                                DisplayStateStaff(CustomerStaffState.LOCK_STAFF);
+                                                CustomerLoaded.State = CustomerStaffState.Blocked;
+                                                DisplayStateStaff(CustomerStaffState.Blocked);
                                                 btnConfirmation.Text = ConstantsTranslatable.BtnConfirmationTextRemoveAccess;
                                             }
                                             CustomerLoaded.SaveChanges(Globals.CurrentUserLogged.Username);
@@ -482,27 +467,27 @@ namespace Melveto.WCS.Package
                                         {
                                             // A card is still active, so the holder is locked. The
                                             // state is saved before the screen is updated.
-                                            CustomerLoaded.State = CustomerStaffState.LOCK_COSTUMER;
+                                            CustomerLoaded.State = CustomerStaffState.Blocked;
                                             CustomerLoaded.SaveChanges(Globals.CurrentUserLogged.Username);
                                             btnConfirmation.Visible = true;
                                             btnConfirmation.Image = Image.FromFile(Path.Combine(Application.StartupPath, "Icons\\BE_Checkout.png"));
 
                                             if (CustomerLoaded.IDType == 1)
                                             {
-                                                if (Globals.KeyLicence_Type == Licence_TypeVersion.CLASSIC_KEY)
+                                                if (Globals.KeyLicence_Type == Licence_TypeVersion.Unknown)
                                                 {
-                                                    DisplayStateCustomer(CustomerStaffState.LOCK_COSTUMER);
+                                                    DisplayStateCustomer(CustomerStaffState.Blocked);
                                                     btnConfirmation.Text = ConstantsTranslatable.BtnConfirmationTextCheckOut;
                                                 }
                                                 else
                                                 {
-                                                    DisplayStateUserOffice(CustomerStaffState.LOCK_COSTUMER);
+                                                    DisplayStateUserOffice(CustomerStaffState.Blocked);
                                                     btnConfirmation.Text = ConstantsTranslatable.BtnConfirmationTextRemoveAccess;
                                                 }
                                             }
                                             else
                                             {
-                                                DisplayStateStaff(CustomerStaffState.LOCK_COSTUMER);
+                                                DisplayStateStaff(CustomerStaffState.Blocked);
                                                 btnConfirmation.Text = ConstantsTranslatable.BtnConfirmationTextRemoveAccess;
                                             }
                                         }
@@ -513,15 +498,15 @@ namespace Melveto.WCS.Package
                                             // to its lock text.
                                             if (CustomerLoaded.IDType == 1)
                                             {
-                                                CustomerLoaded.State = CustomerStaffState.RESTITUTION;
-                                                if (Globals.KeyLicence_Type == Licence_TypeVersion.CLASSIC_KEY)
+                                                CustomerLoaded.State = CustomerStaffState.Archived;
+                                                if (Globals.KeyLicence_Type == Licence_TypeVersion.Unknown)
                                                 {
-                                                    DisplayStateCustomer(CustomerStaffState.RESTITUTION);
+                                                    DisplayStateCustomer(CustomerStaffState.Archived);
                                                     btnConfirmation.Text = MultiLang.ml.ml_string(763, "Torna alla Lista Clienti");
                                                 }
                                                 else
                                                 {
-                                                    DisplayStateUserOffice(CustomerStaffState.RESTITUTION);
+                                                    DisplayStateUserOffice(CustomerStaffState.Archived);
                                                     btnConfirmation.Text = MultiLang.ml.ml_string(766, "Torna alla Lista Utenti");
                                                 }
                                                 btnConfirmation.Visible = true;
@@ -532,8 +517,8 @@ namespace Melveto.WCS.Package
                                             }
                                             else
                                             {
-                                                CustomerLoaded.State = CustomerStaffState.RESTITUTION;
-                                                DisplayStateStaff(CustomerStaffState.RESTITUTION);
+                                                CustomerLoaded.State = CustomerStaffState.Archived;
+                                                DisplayStateStaff(CustomerStaffState.Archived);
                                                 btnConfirmation.Visible = true;
                                                 btnConfirmation.Text = MultiLang.ml.ml_string(767, "Torna alla Lista Personale");
                                                 btnConfirmation.Image = Image.FromFile(Path.Combine(Application.StartupPath, "Icons\\BE_Back.png"));

@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using BIG.Database.Classes;
 using BIG.Static;
 using BIG.Static.Enum;
-using BIG.Static.External;
 using DevExpress.Data;
 using DevExpress.Utils;
 using DevExpress.XtraBars;
@@ -20,11 +19,7 @@ using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 using DevExpress.XtraNavBar;
-using DevExpress.XtraReports.UI;
 using DevExpress.XtraEditors.Repository;
-using DevExpress.Internal;
-using WCSServicesNamespace;
-using Melveto.WCS.Gestori_BigDB;
 
 namespace Melveto.WCS.Package
 {
@@ -48,7 +43,7 @@ namespace Melveto.WCS.Package
                 // nothing to attach a card to.
                 if (CustomerLoaded.ID > 0)
                 {
-                    if (CustomerLoaded.State != CustomerStaffState.BLOCKED)
+                    if (CustomerLoaded.State != CustomerStaffState.Blocked)
                     {
                         if (CustomerLoaded.IDType == 1)
                         {
@@ -68,7 +63,7 @@ namespace Melveto.WCS.Package
                                     // by old cards), the request is refused even though only 4 are
                                     // valid.
                                     if (Globals.BigQuery.GetValidCardsNumberByIDCustomer(CustomerLoaded.ID) < Globals.MaxCardForCustomer &&
-                                        Globals.BigQuery.GetNewCardIDByIDCustomer(CustomerLoaded.ID) <= Globals.MaxCardForCustomer)
+                                        Globals.BigQuery.GetNewCardIDByIDCustomer(CustomerLoaded.ID, CardKind.RealCard) <= Globals.MaxCardForCustomer)
                                     {
                                         GridColumn colImgUser = new GridColumn();
                                         colImgUser.Caption = string.Empty;
@@ -92,10 +87,10 @@ namespace Melveto.WCS.Package
                                         // identification that is stored in CardIdentification
                                         // before saving. The click handler can then find the card
                                         // by Tag.
-                                        RepoBtn.Buttons[0].Image = GetCardStateImage(CardState.Ok, false, Globals.BigQuery.GetNewCardIDByIDCustomer(CustomerLoaded.ID), DateTime.Today.AddYears(10));
+                                        RepoBtn.Buttons[0].Image = GetCardStateImage(CardState.OK, false, Globals.BigQuery.GetNewCardIDByIDCustomer(CustomerLoaded.ID, CardKind.RealCard), DateTime.Today.AddYears(10));
 
                                         RepoBtn.Buttons[0].ImageLocation = ImageLocation.MiddleCenter;
-                                        RepoBtn.Buttons[0].Tag = Globals.BigQuery.GetNewCardIDByIDCustomer(CustomerLoaded.ID);
+                                        RepoBtn.Buttons[0].Tag = Globals.BigQuery.GetNewCardIDByIDCustomer(CustomerLoaded.ID, CardKind.RealCard);
 
                                         RepoBtn.ButtonClick += btnCardClick;
 
@@ -109,39 +104,39 @@ namespace Melveto.WCS.Package
                                         CardModel.IDCustomer = CustomerLoaded.ID;
 
                                         CardModel.IsValid = true;
-                                        CardModel.CardType = CardType.GUEST;
-                                        CardModel.CardNumber = Globals.BigQuery.GetNewCardNumberByCardType(CardType.GUEST);
+                                        CardModel.CardType = CardType.Guest;
+                                        CardModel.CardNumber = Globals.BigQuery.GetNewCardNumberByCardType(CardType.Guest);
 
                                         // A number of 0 means no numbers are left for the type,
                                         // and no card is saved. The message names the type of the
                                         // selected card.
                                         if (CardModel.CardNumber == 0)
                                         {
-                                            if (CardLoaded.CardType == CardType.GUEST)
+                                            if (CardLoaded.CardType == CardType.Guest)
                                             {
                                                 MessageBox.Show(MultiLang.ml.ml_string(1549, "Codici tessera esauriti per il tipo ") + MultiLang.ml.ml_string(1348, "Ospite"));
                                             }
-                                            else if (CardLoaded.CardType == CardType.SERVICE)
+                                            else if (CardLoaded.CardType == CardType.Service)
                                             {
                                                 MessageBox.Show(MultiLang.ml.ml_string(1549, "Codici tessera esauriti per il tipo ") + MultiLang.ml.ml_string(523, "Servizio"));
                                             }
-                                            else if (CardLoaded.CardType == CardType.MAINTENANCE)
+                                            else if (CardLoaded.CardType == CardType.Maintenance)
                                             {
                                                 MessageBox.Show(MultiLang.ml.ml_string(1549, "Codici tessera esauriti per il tipo ") + MultiLang.ml.ml_string(28, "Manutenzione"));
                                             }
-                                            else if (CardLoaded.CardType == CardType.INSTALLER)
+                                            else if (CardLoaded.CardType == CardType.Installer)
                                             {
                                                 MessageBox.Show(MultiLang.ml.ml_string(1549, "Codici tessera esauriti per il tipo ") + MultiLang.ml.ml_string(525, "Installatore"));
                                             }
-                                            else if (CardLoaded.CardType == CardType.SECURITY)
+                                            else if (CardLoaded.CardType == CardType.Security)
                                             {
                                                 MessageBox.Show(MultiLang.ml.ml_string(1549, "Codici tessera esauriti per il tipo ") + MultiLang.ml.ml_string(526, "Sicurezza"));
                                             }
-                                            else if (CardLoaded.CardType == CardType.ASSISTANCE)
+                                            else if (CardLoaded.CardType == CardType.Assistance)
                                             {
                                                 MessageBox.Show(MultiLang.ml.ml_string(1549, "Codici tessera esauriti per il tipo ") + MultiLang.ml.ml_string(1144, "Assistenza"));
                                             }
-                                            else if (CardLoaded.CardType == CardType.ADMINISTRATOR)
+                                            else if (CardLoaded.CardType == CardType.Administrator)
                                             {
                                                 MessageBox.Show(MultiLang.ml.ml_string(1549, "Codici tessera esauriti per il tipo ") + MultiLang.ml.ml_string(1145, "Amministratore"));
                                             }
@@ -167,7 +162,7 @@ namespace Melveto.WCS.Package
                                                 SelraLio ReservationLoaded = null;
 
                                                 //ricarico la prenotazione
-                                                if (Globals.BigQuery.GetReservationByID(Convert.ToInt32(grdRoomBookedView.GetRowCellValue(grdRoomBookedView.FocusedRowHandle, grdRoomBooked_Col_Guid)), ref ReservationLoaded))
+                                                if (Globals.BigQuery.GetReservationByID(Convert.ToInt32(grdRoomBookedView.GetRowCellValue(grdRoomBookedView.FocusedRowHandle, grdRoomBooked_Col_Guid)), out ReservationLoaded))
                                                 {
                                                     CardModel.IDReservation = ReservationLoaded.ID;
 
@@ -194,7 +189,7 @@ namespace Melveto.WCS.Package
                                                 btnConfirmation.Image = Image.FromFile(Path.Combine(System.Windows.Forms.Application.StartupPath, @"Icons\BE_Back.png"));
                                                 // This is set before SaveCustomerStaffDetails is
                                                 // called, so the LEAVED state is what gets saved.
-                                                CustomerLoaded.State = CustomerStaffState.LEAVED;
+                                                CustomerLoaded.State = CustomerStaffState.Archived;
                                             }
 
                                             CardModel.BusWritten = false;
@@ -247,10 +242,10 @@ namespace Melveto.WCS.Package
                                                 }
                                             }
 
-                                            CardModel.State = CardState.Ok;
+                                            CardModel.State = CardState.OK;
                                             // Taken before SaveChanges, so it matches the value
                                             // already placed on the grid button's Tag.
-                                            CardModel.CardIdentification = Globals.BigQuery.GetNewCardIDByIDCustomer(CustomerLoaded.ID);
+                                            CardModel.CardIdentification = Globals.BigQuery.GetNewCardIDByIDCustomer(CustomerLoaded.ID, CardKind.RealCard);
 
                                             // The card must be saved before accesses are copied or
                                             // added, because those calls use CardModel.ID.
@@ -286,10 +281,10 @@ namespace Melveto.WCS.Package
                                                     Globals.BigQuery.AddAutomaticRoomAccess(CustomerLoaded.ID, CardModel.ID, Globals.CurrentUserLogged.Username);
 
                                                 }
-                                                else if (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.MELVETO)
+                                                else if (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Unknown)
                                                 {
                                                     // aggiungere diritti di accesso verso ambienti che la tessera non possiede
-                                                    CardModel.AddMelvetoMissingEnvironmentsRelation(false, Globals.KeyLicence_Type== Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.MELVETO || CustomerLoaded.IDType != 1, "");
+                                                    CardModel.AddMelvetoMissingEnvironmentsRelation(false, Globals.KeyLicence_Type== Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Unknown || CustomerLoaded.IDType != 1, "");
                                                 }
                                             }
                                             else
@@ -358,7 +353,7 @@ namespace Melveto.WCS.Package
                                     // must be strictly below the maximum, and the next
                                     // identification must not exceed it.
                                     if (Globals.BigQuery.GetValidCardsNumberByIDCustomer(CustomerLoaded.ID) < Globals.MaxCardForCustomer &&
-                                        Globals.BigQuery.GetNewCardIDByIDCustomer(CustomerLoaded.ID) <= Globals.MaxCardForCustomer)
+                                        Globals.BigQuery.GetNewCardIDByIDCustomer(CustomerLoaded.ID, CardKind.RealCard) <= Globals.MaxCardForCustomer)
                                     {
                                         GridColumn colImgUser = new GridColumn();
                                         colImgUser.Caption = string.Empty;
@@ -376,10 +371,10 @@ namespace Melveto.WCS.Package
                                         RepoBtn.BorderStyle = BorderStyles.NoBorder;
                                         RepoBtn.Buttons[0].Caption = String.Empty;
 
-                                        RepoBtn.Buttons[0].Image = GetCardStateImage(CardState.Ok, false, Globals.BigQuery.GetNewCardIDByIDCustomer(CustomerLoaded.ID), DateTime.Today.AddYears(10));
+                                        RepoBtn.Buttons[0].Image = GetCardStateImage(CardState.OK, false, Globals.BigQuery.GetNewCardIDByIDCustomer(CustomerLoaded.ID, CardKind.RealCard), DateTime.Today.AddYears(10));
 
                                         RepoBtn.Buttons[0].ImageLocation = ImageLocation.MiddleCenter;
-                                        RepoBtn.Buttons[0].Tag = Globals.BigQuery.GetNewCardIDByIDCustomer(CustomerLoaded.ID);
+                                        RepoBtn.Buttons[0].Tag = Globals.BigQuery.GetNewCardIDByIDCustomer(CustomerLoaded.ID, CardKind.RealCard);
 
                                         RepoBtn.ButtonClick += btnCardClick;
 
@@ -397,7 +392,7 @@ namespace Melveto.WCS.Package
                                         CardModel.IDCustomer = CustomerLoaded.ID;
 
                                         CardModel.IsValid = true;
-                                        CardModel.CardType = CardType.SERVICE;
+                                        CardModel.CardType = CardType.Service;
 
                                         // More than one column means the customer already had
                                         // cards, so the new card takes the type of the selected
@@ -411,31 +406,31 @@ namespace Melveto.WCS.Package
 
                                         if (CardModel.CardNumber == 0)  // fallback numero tessera a zero quindi a codici esauriti
                                         {
-                                            if (CardLoaded.CardType == CardType.GUEST)
+                                            if (CardLoaded.CardType == CardType.Guest)
                                             {
                                                 MessageBox.Show(MultiLang.ml.ml_string(1549, "Codici tessera esauriti per il tipo ") + MultiLang.ml.ml_string(1348, "Ospite"));
                                             }
-                                            else if (CardLoaded.CardType == CardType.SERVICE)
+                                            else if (CardLoaded.CardType == CardType.Service)
                                             {
                                                 MessageBox.Show(MultiLang.ml.ml_string(1549, "Codici tessera esauriti per il tipo ") + MultiLang.ml.ml_string(523, "Servizio"));
                                             }
-                                            else if (CardLoaded.CardType == CardType.MAINTENANCE)
+                                            else if (CardLoaded.CardType == CardType.Maintenance)
                                             {
                                                 MessageBox.Show(MultiLang.ml.ml_string(1549, "Codici tessera esauriti per il tipo ") + MultiLang.ml.ml_string(28, "Manutenzione"));
                                             }
-                                            else if (CardLoaded.CardType == CardType.INSTALLER)
+                                            else if (CardLoaded.CardType == CardType.Installer)
                                             {
                                                 MessageBox.Show(MultiLang.ml.ml_string(1549, "Codici tessera esauriti per il tipo ") + MultiLang.ml.ml_string(525, "Installatore"));
                                             }
-                                            else if (CardLoaded.CardType == CardType.SECURITY)
+                                            else if (CardLoaded.CardType == CardType.Security)
                                             {
                                                 MessageBox.Show(MultiLang.ml.ml_string(1549, "Codici tessera esauriti per il tipo ") + MultiLang.ml.ml_string(526, "Sicurezza"));
                                             }
-                                            else if (CardLoaded.CardType == CardType.ASSISTANCE)
+                                            else if (CardLoaded.CardType == CardType.Assistance)
                                             {
                                                 MessageBox.Show(MultiLang.ml.ml_string(1549, "Codici tessera esauriti per il tipo ") + MultiLang.ml.ml_string(1144, "Assistenza"));
                                             }
-                                            else if (CardLoaded.CardType == CardType.ADMINISTRATOR)
+                                            else if (CardLoaded.CardType == CardType.Administrator)
                                             {
                                                 MessageBox.Show(MultiLang.ml.ml_string(1549, "Codici tessera esauriti per il tipo ") + MultiLang.ml.ml_string(1145, "Amministratore"));
                                             }
@@ -443,14 +438,14 @@ namespace Melveto.WCS.Package
                                             // When the numbers for the requested type are used up,
                                             // the card falls back to GUEST and takes a GUEST
                                             // number instead.
-                                            CardModel.CardType = CardType.GUEST;
+                                            CardModel.CardType = CardType.Guest;
                                             CardModel.CardNumber = Globals.BigQuery.GetNewCardNumberByCardType(CardModel.CardType);
                                         }
 
                                         // Only non-guest cards have the start time cut to
                                         // midnight, so the card is valid from the start of that
                                         // day.
-                                        if (CardModel.CardType != CardType.GUEST)
+                                        if (CardModel.CardType != CardType.Guest)
                                         {
                                             //sistemo la data carta alla data di oggi con ora zero
                                             CardModel.ValidFromDate = new DateTime(CardModel.ValidFromDate.Year, CardModel.ValidFromDate.Month, CardModel.ValidFromDate.Day, 0, 0, 0);
@@ -460,9 +455,9 @@ namespace Melveto.WCS.Package
                                         // whatever their type or source card.
                                         TimeSpan ts = new TimeSpan(23, 59, 0);
                                         CardModel.ExpirationDate = DateTime.Today.AddYears(10).Date + ts;
-                                        CardModel.State = CardState.Ok;
+                                        CardModel.State = CardState.OK;
                                         CardModel.BusWritten = false;
-                                        CardModel.CardIdentification = Globals.BigQuery.GetNewCardIDByIDCustomer(CustomerLoaded.ID);
+                                        CardModel.CardIdentification = Globals.BigQuery.GetNewCardIDByIDCustomer(CustomerLoaded.ID, CardKind.RealCard);
 
                                         if (CardLoaded != null && CardLoaded.ID > 0)
                                         {
@@ -596,14 +591,14 @@ namespace Melveto.WCS.Package
                 {
                     for (indexi = 0; indexi < _mDataSet.Tables[Globals.NameDataSetCommonAccessesCardList].Rows.Count; indexi++)
                     {
-                        if (Globals.BigQuery.GetCardEnvironmentByID(Convert.ToInt32(grdCommonAccessesView.GetRowCellValue(indexi, grdCommonAccesses_Col_Guid)), ref cardEnv))
+                        if (Globals.BigQuery.GetCardEnvironmentByID(Convert.ToInt32(grdCommonAccessesView.GetRowCellValue(indexi, grdCommonAccesses_Col_Guid)), out cardEnv))
                         {
 
                             //Melveto - serve il controllo per verificare che gli ambienti che non possono avere figli non abbiano già delle relazioni attive prima di proseguire con l'abilitazione del relativo record.
 
                             //21-11-204 modifying behavior to include children of out of service environment
                             toBeSaved = true;
-                            if (Globals.BigQuery.GetEnvironmentByID(cardEnv.IDEnvironment, ref Environment))
+                            if (Globals.BigQuery.GetEnvironmentByID(cardEnv.IDEnvironment, out Environment))
                             {
                                 toBeSaved = (Environment.TypeEnvironment != EnvironmentType.SERVICE) && (Environment.TypeEnvironment != EnvironmentType.OUTOFSERVICE);
                             }
@@ -611,7 +606,7 @@ namespace Melveto.WCS.Package
                             if (toBeSaved)
                             {
                                 // only parent environment
-                                toBeSaved = !Globals.BigQuery.GetEnvironmentsByWhereClause("ISNULL(ID_RELATED_ENVIRONMENT, -1) = " + Environment.ID.ToString(), ref childEnvironments);
+                                toBeSaved = !Globals.BigQuery.GetEnvironmentsByWhereClause("ISNULL(ID_RELATED_ENVIRONMENT, -1) = " + Environment.ID.ToString(), out childEnvironments);
                             }
 
                             if (toBeSaved)
@@ -685,7 +680,7 @@ namespace Melveto.WCS.Package
                 {
                     for (indexi = 0; indexi < _mDataSet.Tables[Globals.NameDataSetCommonAccessesCardList].Rows.Count; indexi++)
                     {
-                        if (Globals.BigQuery.GetCardEnvironmentByID(Convert.ToInt32(grdCommonAccessesView.GetRowCellValue(indexi, grdCommonAccesses_Col_Guid)), ref CardEnv))
+                        if (Globals.BigQuery.GetCardEnvironmentByID(Convert.ToInt32(grdCommonAccessesView.GetRowCellValue(indexi, grdCommonAccesses_Col_Guid)), out CardEnv))
                         {
                             CardEnv.IsValid = false;
 

@@ -107,7 +107,7 @@ namespace Melveto.WCS.Package
                     {
                         e.Allow = false;
                         e.Handled = true;
-                    } else if (Globals.BigQuery.GetReservationByID(Convert.ToInt32(xRoot.Attributes[0].Value), ref CurrentReservation))
+                    } else if (Globals.BigQuery.GetReservationByID(Convert.ToInt32(xRoot.Attributes[0].Value), out CurrentReservation))
                     {
                         // The previously selected appointment gets its saved label back before the
                         // reservation is changed.
@@ -116,17 +116,17 @@ namespace Melveto.WCS.Package
                             // l'ultim apuntamento cerca farlo tornare alla colorazione del poveretto...
                             CurrentSelectedApt.LabelKey = CurrentSelectedAptLabelID;
                         }
-                        if (CurrentReservation.State != ReservationState.archived)
+                        if (CurrentReservation.State != ReservationState.Archived)
                         {
                             // Because && binds tighter than ||, the date conditions apply only to
                             // executed reservations. An executed reservation may only move its
                             // end, with the start unchanged, and only to today or later.
                             // Provisional-temp, backup-checkout and confirmed-waiting reservations
                             // pass without any date condition.
-                            if (CurrentReservation.State == ReservationState.executed && DateTime.Compare(e.SourceAppointment.Start, NewAppointmentStart) == 0 && DateTime.Compare(e.SourceAppointment.End, NewAppointmentEnd) != 0 && (DateTime.Compare(DateTime.Today, NewAppointmentEnd) <= 0) || CurrentReservation.State == ReservationState.provisionalTemp || CurrentReservation.State == ReservationState.backupCheckOut || CurrentReservation.State == ReservationState.ConfirmedWaiting ) 
+                            if (CurrentReservation.State == ReservationState.Archived && DateTime.Compare(e.SourceAppointment.Start, NewAppointmentStart) == 0 && DateTime.Compare(e.SourceAppointment.End, NewAppointmentEnd) != 0 && (DateTime.Compare(DateTime.Today, NewAppointmentEnd) <= 0) || CurrentReservation.State == ReservationState.Temporary || CurrentReservation.State == ReservationState.Archived || CurrentReservation.State == ReservationState.Booked ) 
                             {
                                 BIGEnvironmentDB CurrentEnv = null;
-                                Globals.BigQuery.GetEnvironmentByID(CurrentReservation.IDEnvironment, ref CurrentEnv);
+                                Globals.BigQuery.GetEnvironmentByID(CurrentReservation.IDEnvironment, out CurrentEnv);
                                 bool updatedStartOrEndTime = false;
                                 // In day view the stored arrival and departure times of day are
                                 // reimposed, so only the dates change. Seconds are forced to 0 in
@@ -225,7 +225,7 @@ namespace Melveto.WCS.Package
                 if (CustomerLoaded == null || CustomerLoaded.ID != CurrentEnvCustomer.IDCustomer) 
                 {
                     if (CurrentEnvCustomer.IDCustomer > 0)
-                        Globals.BigQuery.GetCustomerStaffByID(CurrentEnvCustomer.IDCustomer, ref CustomerLoaded, false); // 23.02.04.1 - non mostrare l'errore se non trova cliente (servizi)
+                        Globals.BigQuery.GetCustomerStaffByID(CurrentEnvCustomer.IDCustomer, out CustomerLoaded, false); // 23.02.04.1 - non mostrare l'errore se non trova cliente (servizi)
                         
                 }
 
@@ -240,8 +240,8 @@ namespace Melveto.WCS.Package
 										        "SELECT CARD_ENVIRONMENT.*,TIME_SLOTS.KIND,TIME_SLOTS.IS_DEFAULT FROM CARD_ENVIRONMENT INNER JOIN CARDS ON CARD_ENVIRONMENT.ID_CARD=CARDS.ID INNER JOIN TIME_SLOTS ON CARD_ENVIRONMENT.ID_TIMESLOT=TIME_SLOTS.ID INNER JOIN ENVIRONMENT ON CARD_ENVIRONMENT.ID_ENVIRONMENT=ENVIRONMENT.ID" +
 										        " WHERE CARD_ENVIRONMENT.ID_ENVIRONMENT<>" + CurrentEnvCustomer.IDEnvironment + 
                                                 " AND CARDS.ID_CUSTOMER=" + CurrentEnvCustomer.IDCustomer + // Aggiunto controllo sul cliente
-                                                " AND CARD_ENVIRONMENT.VALID=1 AND CARDS.VALID=1 AND CARDS.BUS_WRITTEN=1 AND ENVIRONMENT.TYPE_ENVIRONMENT<>" + (int)TypeEnvironment.Common
-                                                , ref cardEnvs, false))
+                                                " AND CARD_ENVIRONMENT.VALID=1 AND CARDS.VALID=1 AND CARDS.BUS_WRITTEN=1 AND ENVIRONMENT.TYPE_ENVIRONMENT<>" + (int)EnvironmentType.CommonArea
+                                                , out cardEnvs, false))
                 {
                     List<BIGCardDB> cardsCollected = new List<BIGCardDB>(); // raccolgo i dati relativi alla card da limitare a quelli recuperati dalla lista cardEnvs precedentemente riempita                    
                     BIGCardDB TempCard = null;
@@ -255,9 +255,9 @@ namespace Melveto.WCS.Package
                         {
                             TempCard = cardsCollected[foundIndex];
                         }
-                        else if (Globals.BigQuery.GetCardByIDCard(cardEnvs[i].IDCard, ref TempCard))
+                        else if (Globals.BigQuery.GetCardByIDCard(cardEnvs[i].IDCard, out TempCard))
                             cardsCollected.Add(TempCard);
-                        if (TempCard != null && TempCard.State == CardState.valid)
+                        if (TempCard != null && TempCard.State == CardState.Valid)
                         {
                             WriteAccessOnTransponder(cardEnvs[i], TempCard, UpdateCommonAccessExpirationDate, false);
                         }
@@ -534,9 +534,9 @@ namespace Melveto.WCS.Package
             try
             {
                 // Availability is checked for the new period, excluding this reservation itself.
-                if (Globals.BigQuery.ReservationCanBeBooked(CurrentReservation.ArrivalDate, NewEndDateTime, CurrentReservation.IDEnvironment, CurrentReservation.ID, ReservationState.ConfirmedWaiting))
+                if (Globals.BigQuery.ReservationCanBeBooked(CurrentReservation.ArrivalDate, NewEndDateTime, CurrentReservation.IDEnvironment, CurrentReservation.ID, ReservationState.Booked))
                 {
-                    if (CurrentReservation.State != ReservationState.archived)
+                    if (CurrentReservation.State != ReservationState.Archived)
                     {
                         CurrentReservation.DepartureDate = NewEndDateTime;
 
@@ -550,7 +550,7 @@ namespace Melveto.WCS.Package
                             List<BIGCardDB> objCardList = null;
                             // Card save results are not checked. Cards are written again in the
                             // loop at line 573.
-                            if (Globals.BigQuery.GetCardsByIDReservation(CurrentReservation.ID, ref objCardList))
+                            if (Globals.BigQuery.GetCardsByIDReservation(CurrentReservation.ID, out objCardList))
                             {
                                 for (int i = 0; i < objCardList.Count(); i++)
                                 {
@@ -559,7 +559,7 @@ namespace Melveto.WCS.Package
                                 }
                             }
 
-                            if (CurrentReservation.State == ReservationState.executed || CurrentReservation.State == ReservationState.ConfirmedWaiting)
+                            if (CurrentReservation.State == ReservationState.Archived || CurrentReservation.State == ReservationState.Booked)
                             {
 
                                 // aggiorna azioni finali di accensione pre condizionamento
@@ -579,7 +579,7 @@ namespace Melveto.WCS.Package
                                 if (ExecutedUpdateOperation(CurrentSelectedApt, CurrentAptBeginOfOperation))
                                 {
                                     btnDeleteBookingOperations.Enabled = true;
-                                    if (CurrentReservation.State == ReservationState.provisionalTemp)
+                                    if (CurrentReservation.State == ReservationState.Temporary)
                                     {
                                         btnConfirmationBooking.Enabled = true;
                                     }
@@ -593,7 +593,7 @@ namespace Melveto.WCS.Package
                             // Provisional reservations are re-added to ObjTempAptPlanner,
                             // replacing any earlier entry, so that the list holds the updated
                             // dates.
-                            if (CurrentReservation.State == ReservationState.provisionalTemp)
+                            if (CurrentReservation.State == ReservationState.Temporary)
                             {
                                 int IndexTempApt = FindTempApt(CurrentReservation.ID);
                                 if (IndexTempApt > -1)
@@ -621,7 +621,7 @@ namespace Melveto.WCS.Package
                                     int IDReservation = Convert.ToInt32(xRoot.Attributes[0].Value);
 
                                     SelraLio ReservationApt = null;
-                                    if (Globals.BigQuery.GetReservationByID(IDReservation, ref ReservationApt))
+                                    if (Globals.BigQuery.GetReservationByID(IDReservation, out ReservationApt))
                                     {
                                         // A linked reservation takes the main departure. It is not
                                         // checked for availability first.
@@ -630,7 +630,7 @@ namespace Melveto.WCS.Package
                                         {
                                             // aggiorna eventuali transponder di questa prenotazione...
                                             List<BIGCardDB> objCardListApt = null;
-                                            if (Globals.BigQuery.GetCardsByIDReservation(ReservationApt.ID, ref objCardListApt))
+                                            if (Globals.BigQuery.GetCardsByIDReservation(ReservationApt.ID, out objCardListApt))
                                             {
                                                 for (int i = 0; i < objCardListApt.Count(); i++)
                                                 {
@@ -642,10 +642,10 @@ namespace Melveto.WCS.Package
                                             // Preconditioning for linked reservations runs only
                                             // when the main reservation is ConfirmedWaiting, not
                                             // when it is executed.
-                                            if (CurrentReservation.State == ReservationState.ConfirmedWaiting)
+                                            if (CurrentReservation.State == ReservationState.Booked)
                                             {
                                                 BIGEnvironmentDB AptEnv = null;
-                                                Globals.BigQuery.GetEnvironmentByID(ReservationApt.IDEnvironment, ref AptEnv);
+                                                Globals.BigQuery.GetEnvironmentByID(ReservationApt.IDEnvironment, out AptEnv);
 
                                                 // aggiorna azioni finali di accensione pre condizionamento
                                                 Globals.BigQuery.UpdatePreConditioningEndLogics(Globals.CurrentUserLogged.Username, AptEnv, ReservationApt.ID);
@@ -655,7 +655,7 @@ namespace Melveto.WCS.Package
                                             }
 
                                             PlannerStorage.Appointments[j].End = NewEndDateTime;
-                                            if (ReservationApt.State == ReservationState.provisionalTemp)
+                                            if (ReservationApt.State == ReservationState.Temporary)
                                             {
                                                 int IndexTempApt = FindTempApt(ReservationApt.ID);
                                                 if (IndexTempApt > -1)
@@ -672,7 +672,7 @@ namespace Melveto.WCS.Package
                             for (int k = 0; k < SecondaryBookingList.Count; k++)
                             {
                                 List<BIGCardDB> objCardList2 = null;
-                                if (Globals.BigQuery.GetCardsByIDReservation(SecondaryBookingList[k].ID, ref objCardList2))
+                                if (Globals.BigQuery.GetCardsByIDReservation(SecondaryBookingList[k].ID, out objCardList2))
                                 {
                                     for (int i = 0; i < objCardList2.Count(); i++)
                                     {

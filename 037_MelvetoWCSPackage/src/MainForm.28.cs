@@ -9,28 +9,22 @@ using System.Windows.Forms;
 using System.Xml;
 
 //BIG
-using BIGLogger;
 using BIG.Static;
-using BIG.Static.Default;
 using BIG.Database.Classes;
 using BIG.Static.Enum;
 
 //DEV EXPRESS
 using DevExpress.LookAndFeel;
 using DevExpress.XtraBars;
-using DevExpress.XtraBars.Navigation;
 using DevExpress.XtraBars.Ribbon;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
-using DevExpress.XtraEditors.DXErrorProvider;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraScheduler;
 using DevExpress.XtraScheduler.Drawing;
-using DevExpress.XtraPrinting.Native;
 
-using GreatisFormDesignerLib;
-using WCSComponents;
+using Melveto.WCSComponents;
 
 namespace Melveto.WCS.Package
 {
@@ -42,13 +36,13 @@ namespace Melveto.WCS.Package
 		private void SetCustomerToolbarLayout()
 		{
 			//Checkout
-			if (CustomerLoaded.State == CustomerStaffState.stOUT)
+			if (CustomerLoaded.State == CustomerStaffState.Archived)
 			{
 				this.btnConfirmation.Visible = true;
 				this.btnConfirmation.Text = ConstantsTranslatable.BtnConfirmationTextCheckOut;
 				this.btnConfirmation.Image = Image.FromFile(Path.Combine(Application.StartupPath, "Icons\\BE_Checkout.png"));
 
-				if (Convert.ToInt32(Globals.BigQuery.GetScalarRequestValue("COUNT(ID)", "ENVIRONMENT_CUSTOMERS", "ID_CUSTOMER=" + CustomerLoaded.ID + "AND STATE='" + EnumToString.ReservationStateAsString(ReservationState.stCheckOut) + "'")) > 0)
+				if (Convert.ToInt32(Globals.BigQuery.GetScalarRequestValue("COUNT(ID)", "ENVIRONMENT_CUSTOMERS", "ID_CUSTOMER=" + CustomerLoaded.ID + "AND STATE='" + EnumToString.ReservationStateAsString(ReservationState.Archived) + "'")) > 0)
 					this.btnCheckInRoom.Visible = true;
 				else
 					this.btnCheckInRoom.Visible = false;
@@ -63,9 +57,9 @@ namespace Melveto.WCS.Package
 			}
 
 			//Presnte senza Camera
-			if (CustomerLoaded.State == CustomerStaffState.stIN)
+			if (CustomerLoaded.State == CustomerStaffState.CheckIn)
 			{
-				if (Convert.ToInt32(Globals.BigQuery.GetScalarRequestValue("COUNT(ID)", "ENVIRONMENT_CUSTOMERS", "ID_CUSTOMER=" + CustomerLoaded.ID + "AND STATE='" + EnumToString.ReservationStateAsString(ReservationState.stCheckOut) + "'")) > 0)
+				if (Convert.ToInt32(Globals.BigQuery.GetScalarRequestValue("COUNT(ID)", "ENVIRONMENT_CUSTOMERS", "ID_CUSTOMER=" + CustomerLoaded.ID + "AND STATE='" + EnumToString.ReservationStateAsString(ReservationState.Archived) + "'")) > 0)
 					this.btnCheckInRoom.Visible = true;
 				else
 					this.btnCheckInRoom.Visible = false;
@@ -82,14 +76,14 @@ namespace Melveto.WCS.Package
 			}
 
 			//In loco con prenotazione
-			CustomerLoaded.State = CustomerStaffState.stLOC;
+			CustomerLoaded.State = CustomerStaffState.Blocked;
 
 			this.btnConfirmation.Text = ConstantsTranslatable.BtnConfirmationTextCheckIn;
 			this.btnConfirmation.Image = Image.FromFile(Path.Combine(Application.StartupPath, "Icons\\BE_Checkin.png"));
 			this.btnDeleteBooking.Visible = true;
 			this.btnBloc.Visible = false;
 
-			this.DisplayStateCustomer(CustomerStaffState.stLOC);
+			this.DisplayStateCustomer(CustomerStaffState.Blocked);
 			this.SaveCustomerStaffDetails();
 		}
 
@@ -129,11 +123,11 @@ namespace Melveto.WCS.Package
 					// ID is read from the first attribute of the root element.
 					if (int.TryParse(IDSuiteReservation, out intIDSuiteReservation) && intIDSuiteReservation > 0)
 					{
-						Globals.BigQuery.GetReservationByID(intIDSuiteReservation, ref CurrentReservation);
+						Globals.BigQuery.GetReservationByID(intIDSuiteReservation, out CurrentReservation);
 					}
 					else
 					{
-						Globals.BigQuery.GetReservationByID(Convert.ToInt32(Root.Attributes[0].Value), ref CurrentReservation);
+						Globals.BigQuery.GetReservationByID(Convert.ToInt32(Root.Attributes[0].Value), out CurrentReservation);
 
 						int CurrentEnvironment = 0;
 						if (Globals.PlannerView == PlannerView.agenda)
@@ -144,7 +138,7 @@ namespace Melveto.WCS.Package
 					if (CurrentReservation != null)
 					{
 						//se la prenotazione non è archiviata il flusso prosegue altrimenti viene bloccato
-						if (CurrentReservation.State != ReservationState.stArchived)
+						if (CurrentReservation.State != ReservationState.Archived)
 						{
 							Globals.frmMessageWaiting.DisplayFormShow(MultiLang.ml.ml_string(816, "Caricamento Dati Cliente/Utente"), ConstantsTranslatable.MessagePleaseWait);
 
@@ -158,8 +152,8 @@ namespace Melveto.WCS.Package
 							// shown from the temporary planner list instead of a stored customer.
 							if (IDCustomer != "#") // Customer reservation
 							{
-								Globals.BigQuery.GetCustomerStaffByID(Convert.ToInt32(IDCustomer), ref CustomerLoaded, false);
-								LoadlstSurname(CustomerStaffTypeID.ctCustomer, false);
+								Globals.BigQuery.GetCustomerStaffByID(Convert.ToInt32(IDCustomer), out CustomerLoaded, false);
+								LoadlstSurname(CustomerStaffTypeID.Customer, false);
 
 								this.AutoSearch = false;
 								this.ShowSurnameButtons(AutoSearch);
@@ -176,7 +170,7 @@ namespace Melveto.WCS.Package
 								{
 									CustomerLoaded = new BIGCustomerStaffDB(ref Globals.BigLogger, Globals.BigQuery.ConnectionString, Globals.TraceActive);
 									CustomerLoaded.ID = 0;
-									this.LoadlstSurname(CustomerStaffTypeID.ctCustomer, true);
+									this.LoadlstSurname(CustomerStaffTypeID.Customer, true);
 
 									lueSurname.Text = String.Empty;
 									txtSurname.Text = String.Empty;
@@ -186,7 +180,7 @@ namespace Melveto.WCS.Package
 								}
 								else
 								{
-									LoadlstSurname(CustomerStaffTypeID.ctCustomer, false);
+									LoadlstSurname(CustomerStaffTypeID.Customer, false);
 									btnOpenSearchRoom.Visible = true;
 									btnDeleteRowRoom.Visible = true;
 
@@ -213,7 +207,7 @@ namespace Melveto.WCS.Package
 									if (ObjTempAptPlanner[idx].IDSuiteReservation < 1)
 									{
 										BIGEnvironmentDB env = null;
-										Globals.BigQuery.GetEnvironmentByID(ObjTempAptPlanner[idx].IDEnvironment, ref env);
+										Globals.BigQuery.GetEnvironmentByID(ObjTempAptPlanner[idx].IDEnvironment, out env);
 										DataRow dr = _mDataSet.Tables[Globals.NameDataSetRoomBookedList].NewRow();
 										dr["Room"] = env.NRoom;
 
@@ -308,7 +302,7 @@ namespace Melveto.WCS.Package
 						// In week view the selected days are kept but the times are replaced by
 						// the default arrival and departure times, which must be in "H:MM" form
 						// with a colon.
-						if (Globals.PlannerView == PlannerView.week)
+						if (Globals.PlannerView == PlannerView.time)
 						{
 							startApp = new DateTime
 							(
@@ -442,7 +436,7 @@ namespace Melveto.WCS.Package
 				Application.DoEvents();
 
 				//se il precondizionamento esiste
-				if (Globals.BigQuery.GetReservationByID(CurrentReservation.ID, ref CurrentReservation))
+				if (Globals.BigQuery.GetReservationByID(CurrentReservation.ID, out CurrentReservation))
 				{
 					if (CurrentReservation.IDBigLogicPreconditioning > 0 || CurrentReservation.IDBigLogicPreconditioningEnd > 0)
 					{
@@ -569,7 +563,7 @@ namespace Melveto.WCS.Package
 							DateTime startMovedApt = DateTime.MinValue;
 							DateTime endMovedApt = DateTime.MaxValue;
 
-							if (Globals.PlannerView == PlannerView.week)
+							if (Globals.PlannerView == PlannerView.time)
 							{
 								// Week view reads the default times from the SETTINGS table each
 								// time, falling back to 11:00 and 9:30.
@@ -683,14 +677,14 @@ namespace Melveto.WCS.Package
 				}
 				else
 				{
-					Globals.BigQuery.GetReservationByID(Convert.ToInt32(Root.Attributes[0].Value), ref CurrentReservation);
+					Globals.BigQuery.GetReservationByID(Convert.ToInt32(Root.Attributes[0].Value), out CurrentReservation);
 
 					if (CurrentReservation != null)
 					{
 						string strIDSuiteReservation = Root.GetElementsByTagName("ID_SUITE_RESERVATION")[0].InnerText;
 						
 						// A checked in reservation may only be moved or have its end date changed.
-						if (CurrentReservation.State == ReservationState.stCheckIn) // Checkin, only move and end date changes allowed
+						if (CurrentReservation.State == ReservationState.CheckIn) // Checkin, only move and end date changes allowed
 						{
 							btnDeleteBookingOperations.Enabled = false;
 							btnPrevDayEnd.Enabled = true;
@@ -704,7 +698,7 @@ namespace Melveto.WCS.Package
 						}
 						else
 						{
-							Globals.BigQuery.GetEnvironmentByID(CurrentReservation.IDEnvironment, ref CurrentEnvironment);
+							Globals.BigQuery.GetEnvironmentByID(CurrentReservation.IDEnvironment, out CurrentEnvironment);
 
 							btnDeleteBookingOperations.Enabled = false;
 							btnPrevDayEnd.Enabled = true;
@@ -717,7 +711,7 @@ namespace Melveto.WCS.Package
 
 							// Confirmation is available only for reservations in the to be
 							// archived state.
-							if (CurrentReservation.State == ReservationState.stToBeArchived)
+							if (CurrentReservation.State == ReservationState.Archived)
 								btnConfirmationBooking.Enabled = true;
 							else
 								btnConfirmationBooking.Enabled = false;
@@ -728,9 +722,9 @@ namespace Melveto.WCS.Package
 						// currently in.
 						if (Convert.ToInt32(strIDSuiteReservation) < 1)
 						{
-							if (Globals.BigQuery.GetCustomerStaffSurnameAndStateByID(CurrentReservation.IDCustomer, ref LoggedSurname, ref LoggedState))
+							if (Globals.BigQuery.GetCustomerStaffSurnameAndStateByID(CurrentReservation.IDCustomer, out LoggedSurname, out LoggedState))
 							{
-								if (LoggedState == CustomerStaffState.stIN)
+								if (LoggedState == CustomerStaffState.CheckIn)
 									grpButtonPlanner.Enabled = false;
 								else
 									grpButtonPlanner.Enabled = true;

@@ -8,26 +8,15 @@ using DevExpress.XtraNavBar;
 using DevExpress.XtraGrid.Views.Layout;
 using DevExpress.XtraScheduler;
 using DevExpress.XtraEditors;
-using DevExpress.XtraPrinting;
 
-using Knx.Falcon;
-using Knx.Bus.Common;
 
 using BIG.Database;
 using BIG.Database.Classes;
 using BIG.Static;
 
-using Melveto.Logics;
-using Melveto.Logics.BIGServerR3;
-using Melveto.Logics.BIGServerR3.Devices;
-using Melveto.Logics.BIGServerR3.Cial;
 
 using Melveto.Classes;
-using Melveto.UI;
 using System.Collections.Generic;
-using Melveto.FakeAlarms;
-using DevExpress.XtraReports.UI;
-using DevExpress.XtraReports;
 using System.IO;
 
 using System.Drawing.Printing;
@@ -37,8 +26,8 @@ using System.Xml.Serialization;
 using System.Linq.Expressions;
 
 using Greatis.FormDesigner;
+using BIG.Static.Enum;
 
-using Metodos;
 
 namespace Melveto.WCS.Package
 {
@@ -54,12 +43,12 @@ namespace Melveto.WCS.Package
             if (SourceAppointment != null)
             {
                 BIGEnvironmentDB bigEnv = null;
-                Globals.BigQuery.GetEnvironmentByID(System.Convert.ToInt32(NewEnvironmentID), ref bigEnv);
+                Globals.BigQuery.GetEnvironmentByID(System.Convert.ToInt32(NewEnvironmentID), out bigEnv);
 
                 // The temporary-lock check on the target room is skipped only while the selected
                 // label is Intervention. The source room is always checked further down, whatever
                 // the label.
-                if (CurrentSelectedAptLabelID != (int)AptColors.Colors.Intervention)
+                if (CurrentSelectedAptLabelID != 4)
                 {
                     if (bigEnv.TemporarilyLockedUsername != "")
                     {
@@ -96,15 +85,15 @@ namespace Melveto.WCS.Package
 
                 // If the reservation can no longer be found, it is treated as deleted by someone
                 // else.
-                if (Globals.BigQuery.GetReservationByID(System.Convert.ToInt32(Root.Attributes[0].Value), ref bigRes))
+                if (Globals.BigQuery.GetReservationByID(System.Convert.ToInt32(Root.Attributes[0].Value), out bigRes))
                 {
                     // A checked-in reservation may change room only if its arrival day stays the
                     // same. Any other state may move freely in time.
-                    if ((bigRes.State != BIG.Static.Enum.ReservationState.checkedin) ||
-                        ((bigRes.State == BIG.Static.Enum.ReservationState.checkedin) && (bigRes.ArrivalDate.Date == Arrival.Date)))
+                    if ((bigRes.State != BIG.Static.Enum.ReservationState.CheckIn) ||
+                        ((bigRes.State == BIG.Static.Enum.ReservationState.CheckIn) && (bigRes.ArrivalDate.Date == Arrival.Date)))
                     {
                         BIGEnvironmentDB BigSourceEnv = null;
-                        Globals.BigQuery.GetEnvironmentByID(bigRes.IDEnvironment, ref BigSourceEnv);
+                        Globals.BigQuery.GetEnvironmentByID(bigRes.IDEnvironment, out BigSourceEnv);
 
                         if (BigSourceEnv.TemporarilyLockedUsername != "")
                         {
@@ -130,7 +119,7 @@ namespace Melveto.WCS.Package
                         {
                             // An archived reservation can no longer be moved. This branch reports
                             // it as archived by another user.
-                            if (bigRes.State != BIG.Static.Enum.ReservationState.archived)
+                            if (bigRes.State != BIG.Static.Enum.ReservationState.Archived)
                             {
                                 // The access-control edit writes the new room and dates into
                                 // bigRes. The appointment is then rebuilt from bigRes rather than
@@ -161,7 +150,7 @@ namespace Melveto.WCS.Package
                                 // Temporary reservations are kept in ObjTempAptPlanner. The stale
                                 // entry is replaced with the updated object so that later lookups
                                 // by ID see the new room and dates.
-                                if (bigRes.State == BIG.Static.Enum.ReservationState.temporary)
+                                if (bigRes.State == BIG.Static.Enum.ReservationState.Temporary)
                                 {
 
                                     int Index = this.FindTempApt(bigRes.ID);
@@ -191,7 +180,7 @@ namespace Melveto.WCS.Package
 
                                     if (!BigSourceEnv.SaveChanges(Globals.CurrentUserLogged.Username))
                                     {
-                                        Globals.BigQuery.GetEnvironmentByID(BigSourceEnv.ID, ref BigSourceEnv);
+                                        Globals.BigQuery.GetEnvironmentByID(BigSourceEnv.ID, out BigSourceEnv);
 
                                         BigSourceEnv.TemporarilyLockedUsername = Globals.CurrentUserLogged.Username;
                                         BigSourceEnv.TemporarilyLockedPCName = Environment.MachineName;
@@ -209,7 +198,7 @@ namespace Melveto.WCS.Package
                                 // When the booking leaves a suite, every room sub-reservation
                                 // linked to it is removed. Any preconditioning-end logic already
                                 // started is run first, so the room does not stay preconditioned.
-                                if (BigSourceEnv.TypeEnvironment == BIG.Static.Enum.EnvironmentType.RoomSuite)
+                                if (BigSourceEnv.TypeEnvironment == BIG.Static.Enum.EnvironmentType.Suite)
                                 {
                                     int IDResSource;
 
@@ -227,7 +216,7 @@ namespace Melveto.WCS.Package
                                         // overwritten by the next search.
                                         while (Index >= 0)
                                         {
-                                            if (Globals.BigQuery.GetReservationByID(IDResSource, ref bigConRes))
+                                            if (Globals.BigQuery.GetReservationByID(IDResSource, out bigConRes))
                                             {
                                                 if (bigConRes.IDBigLogicPreconditioningEnd > 0 && Globals.BigQuery.PreconditioningStartedForReservation(bigConRes))
                                                 {
@@ -263,10 +252,10 @@ namespace Melveto.WCS.Package
                                 // each room in it. Each one copies the suite's dates, customer,
                                 // auto check-in/out flags and state, and points back through
                                 // IDSuiteReservation.
-                                if (bigEnv.TypeEnvironment == BIG.Static.Enum.EnvironmentType.RoomSuite)
+                                if (bigEnv.TypeEnvironment == BIG.Static.Enum.EnvironmentType.Suite)
                                 {
                                     List<int> ListIDRoom = null;
-                                    if (Globals.BigQuery.GetRoomIDBySuiteID(bigEnv.ID, ref ListIDRoom))
+                                    if (Globals.BigQuery.GetRoomIDBySuiteID(bigEnv.ID, out ListIDRoom))
                                     {
                                         BIGEnvironmentDB RoomEnv = null;
 
@@ -291,14 +280,14 @@ namespace Melveto.WCS.Package
 
                                             newReservation.UserNameEdit = Globals.CurrentUserLogged.Username;
 
-                                            if (Globals.BigQuery.GetEnvironmentByID(ListIDRoom[idxRooms], ref RoomEnv))
+                                            if (Globals.BigQuery.GetEnvironmentByID(ListIDRoom[idxRooms], out RoomEnv))
                                             {
                                                 if (RoomEnv.PreConditioning)
                                                 {
                                                     // The start-of-preconditioning logic is set up only
                                                     // for confirmed or checked-in bookings. The end
                                                     // logic is updated for any state.
-                                                    if (newReservation.State == BIG.Static.Enum.ReservationState.confirmed || newReservation.State == BIG.Static.Enum.ReservationState.checkedin)
+                                                    if (newReservation.State == BIG.Static.Enum.ReservationState.Booked || newReservation.State == BIG.Static.Enum.ReservationState.CheckIn)
                                                     {
                                                         Globals.BigQuery.UpdatePreConditioningLogics(Globals.CurrentUserLogged.Username, RoomEnv, newReservation);
                                                     }
@@ -313,7 +302,7 @@ namespace Melveto.WCS.Package
                                                 // take effect.
                                                 Globals.BIGSrv3.Refresh("11111111-1111-1111-1111-111111111111", "RESERVED_DB_BIGLOGICS_REFRESH", "True", 0, "STRING", out requestId, BIGServer3.Priority.prLow, "");
 
-                                                if (newReservation.State == BIG.Static.Enum.ReservationState.confirmed || newReservation.State == BIG.Static.Enum.ReservationState.checkedin)
+                                                if (newReservation.State == BIG.Static.Enum.ReservationState.Booked || newReservation.State == BIG.Static.Enum.ReservationState.CheckIn)
                                                 {
                                                     Globals.BigQuery.CheckForPreconditioningExecution(ref Globals.BIGSrv3, newReservation, RoomEnv, 10);
                                                 }
@@ -411,13 +400,13 @@ namespace Melveto.WCS.Package
             {
                 if (UpdateCards)
                 {
-                    Reservation.State = BIG.Static.Enum.ReservationState.archived;
+                    Reservation.State = BIG.Static.Enum.ReservationState.Archived;
                     Reservation.DepartureDate = DateTime.Now;
 
                     Reservation.SaveChanges(Globals.CurrentUserLogged.Username, ref Globals.BIGSrv3);
                 }
 
-                if (Reservation.State == BIG.Static.Enum.ReservationState.archived)
+                if (Reservation.State == BIG.Static.Enum.ReservationState.Archived)
                 {
                     // The preconditioning-end logic takes precedence. The checkout scenario is not
                     // executed when an end logic exists.
@@ -509,7 +498,7 @@ namespace Melveto.WCS.Package
 
                 if (this.btnBloc.Text == ConstantsTranslatable.BtnBlocTextLock)
                 {
-                    Globals.BigQuery.GetCardsByIDCustomerStaff(CustomerLoaded.ID, ref cardList);
+                    Globals.BigQuery.GetCardsByIDCustomerStaff(CustomerLoaded.ID, out cardList);
                     for (i = 0; i < cardList.Count; i++)
                     {
                         // Blocking maps old to oldBlocked and official to blocked. Only official
@@ -521,7 +510,7 @@ namespace Melveto.WCS.Package
                         }
                         else if (cardList[i].State == BIG.Static.Enum.CardState.official)
                         {
-                            cardList[i].State = BIG.Static.Enum.CardState.blocked;
+                            cardList[i].State = BIG.Static.Enum.CardState.Blocked;
                             if (cardList[i].BusWritten)
                             {
                                 RemoveCardOnTransponder(cardList[i], false);
@@ -539,7 +528,7 @@ namespace Melveto.WCS.Package
 
                             List<BIGCardEnvironmentDB> cardEnvList = new List<BIGCardEnvironmentDB>();
 
-                            Globals.BigQuery.GetCardEnvironmentByWhereClause("ID_CARD=" + cardList[i].ID.ToString(), ref cardEnvList);
+                            Globals.BigQuery.GetCardEnvironmentByWhereClause("ID_CARD=" + cardList[i].ID.ToString(), out cardEnvList);
 
                             for (c = 0; c < cardEnvList.Count; c++)
                             {
@@ -564,23 +553,23 @@ namespace Melveto.WCS.Package
                     long requestId;
                     Globals.BIGSrv3.Refresh("11111111-1111-1111-1111-111111111111", "RESERVED_DB_ACCESSCONTROL_FAILEDOPERATION_INSERTED", Globals.CurrentFalconGatewayInstanceGuid, 0, "STRING", out requestId, BIGServer3.Priority.prLow, "srvWCSService");
 
-                    CustomerLoaded.State = BIG.Static.Enum.CustomerStaffState.blocked;
+                    CustomerLoaded.State = BIG.Static.Enum.CustomerStaffState.Blocked;
                     CustomerLoaded.SaveChanges(Globals.CurrentUserLogged.Username);
 
                     // The state shown depends on the customer type and licence. Hotel customers
                     // and office users have their own displays, and everything else is shown as
                     // staff.
-                    if ((CustomerLoaded.IDType == (int)BIGCustomerDB.CustomerType.customer) && (Globals.KeyLicence_Type == SentinelHardwarekey.Licence_TypeVersion.Hotel))
+                    if ((CustomerLoaded.IDType == (int)CustomerStaffTypeID.Customer) && (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Hotel))
                     {
-                        DisplayStateCustomer(BIG.Static.Enum.CustomerStaffState.blocked);
+                        DisplayStateCustomer(BIG.Static.Enum.CustomerStaffState.Blocked);
                     }
-                    else if ((CustomerLoaded.IDType == (int)BIGCustomerDB.CustomerType.customer) && (Globals.KeyLicence_Type == SentinelHardwarekey.Licence_TypeVersion.Office))
+                    else if ((CustomerLoaded.IDType == (int)CustomerStaffTypeID.Customer) && (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Office))
                     {
-                        DisplayStateUserOffice(BIG.Static.Enum.CustomerStaffState.blocked);
+                        DisplayStateUserOffice(BIG.Static.Enum.CustomerStaffState.Blocked);
                     }
                     else
                     {
-                        DisplayStateStaff(BIG.Static.Enum.CustomerStaffState.blocked);
+                        DisplayStateStaff(BIG.Static.Enum.CustomerStaffState.Blocked);
                     }
 
                     this.btnBloc.Text = ConstantsTranslatable.BtnBlocTextUnlock;
@@ -599,14 +588,14 @@ namespace Melveto.WCS.Package
                 }
                 else if (this.btnBloc.Text == ConstantsTranslatable.BtnBlocTextUnlock)
                 {
-                    Globals.BigQuery.GetCardsByIDCustomerStaff(CustomerLoaded.ID, ref cardList);
+                    Globals.BigQuery.GetCardsByIDCustomerStaff(CustomerLoaded.ID, out cardList);
                     for (i = 0; i < cardList.Count; i++)
                     {
                         if (cardList[i].State == BIG.Static.Enum.CardState.oldBlocked)
                         {
                             cardList[i].State = BIG.Static.Enum.CardState.old;
                         }
-                        else if (cardList[i].State == BIG.Static.Enum.CardState.blocked)
+                        else if (cardList[i].State == BIG.Static.Enum.CardState.Blocked)
                         {
                             cardList[i].State = BIG.Static.Enum.CardState.official;
                             if (cardList[i].BusWritten)
@@ -622,7 +611,7 @@ namespace Melveto.WCS.Package
 
                             List<BIGCardEnvironmentDB> cardEnvList = new List<BIGCardEnvironmentDB>();
 
-                            Globals.BigQuery.GetCardEnvironmentByWhereClause("ID_CARD=" + cardList[i].ID.ToString(), ref cardEnvList);
+                            Globals.BigQuery.GetCardEnvironmentByWhereClause("ID_CARD=" + cardList[i].ID.ToString(), out cardEnvList);
 
                             for (c = 0; c < cardEnvList.Count; c++)
                             {
@@ -647,23 +636,23 @@ namespace Melveto.WCS.Package
                     long requestId;
                     Globals.BIGSrv3.Refresh("11111111-1111-1111-1111-111111111111", "RESERVED_DB_ACCESSCONTROL_FAILEDOPERATION_INSERTED", Globals.CurrentFalconGatewayInstanceGuid, 0, "STRING", out requestId, BIGServer3.Priority.prLow, "srvWCSService");
 
-                    if ((CustomerLoaded.IDType == (int)BIGCustomerDB.CustomerType.customer) && (Globals.KeyLicence_Type == SentinelHardwarekey.Licence_TypeVersion.Hotel))
+                    if ((CustomerLoaded.IDType == (int)CustomerStaffTypeID.Customer) && (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Hotel))
                     {
                         // A hotel customer who still has a confirmed or checked-in reservation
                         // comes back as present. Otherwise the state depends on whether any card
                         // is written to the bus.
-                        int cnt = System.Convert.ToInt32(Globals.BigQuery.GetScalarRequestValue("COUNT(ID)", "ENVIRONMENT_CUSTOMERS", "ID_CUSTOMER=" + CustomerLoaded.ID.ToString() + "AND (STATE='" + BIG.Static.EnumToString.ReservationStateAsString(BIG.Static.Enum.ReservationState.confirmed) + "' OR STATE='" + BIG.Static.EnumToString.ReservationStateAsString(BIG.Static.Enum.ReservationState.checkedin) + "')"));
+                        int cnt = System.Convert.ToInt32(Globals.BigQuery.GetScalarRequestValue("COUNT(ID)", "ENVIRONMENT_CUSTOMERS", "ID_CUSTOMER=" + CustomerLoaded.ID.ToString() + "AND (STATE='" + BIG.Static.EnumToString.ReservationStateAsString(BIG.Static.Enum.ReservationState.Booked) + "' OR STATE='" + BIG.Static.EnumToString.ReservationStateAsString(BIG.Static.Enum.ReservationState.CheckIn) + "')"));
                         if (cnt > 0)
                         {
-                            CustomerLoaded.State = BIG.Static.Enum.CustomerStaffState.presentNotblocked;
+                            CustomerLoaded.State = BIG.Static.Enum.CustomerStaffState.CheckIn;
                             CustomerLoaded.SaveChanges(Globals.CurrentUserLogged.Username);
-                            DisplayStateCustomer(BIG.Static.Enum.CustomerStaffState.presentNotblocked);
+                            DisplayStateCustomer(BIG.Static.Enum.CustomerStaffState.CheckIn);
                         }
                         else
                         {
                             bool BusMemoryWritten = false;
                             cardList = new List<BIGCardDB>();
-                            Globals.BigQuery.GetCardsByIDCustomerStaff(CustomerLoaded.ID, ref cardList);
+                            Globals.BigQuery.GetCardsByIDCustomerStaff(CustomerLoaded.ID, out cardList);
 
                             for (int iCards = 0; iCards < cardList.Count; iCards++)
                             {
@@ -674,8 +663,8 @@ namespace Melveto.WCS.Package
                             }
                             if (BusMemoryWritten)
                             {
-                                CustomerLoaded.State = BIG.Static.Enum.CustomerStaffState.notPresentNotblocked;
-                                DisplayStateCustomer(BIG.Static.Enum.CustomerStaffState.notPresentNotblocked);
+                                CustomerLoaded.State = BIG.Static.Enum.CustomerStaffState.Active;
+                                DisplayStateCustomer(BIG.Static.Enum.CustomerStaffState.Active);
                             }
                             else
                             {
@@ -686,7 +675,7 @@ namespace Melveto.WCS.Package
                             CustomerLoaded.SaveChanges(Globals.CurrentUserLogged.Username);
                         }
                     }
-                    else if ((CustomerLoaded.IDType == (int)BIGCustomerDB.CustomerType.customer) && (Globals.KeyLicence_Type == SentinelHardwarekey.Licence_TypeVersion.Office))
+                    else if ((CustomerLoaded.IDType == (int)CustomerStaffTypeID.Customer) && (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Office))
                     {
 
                         CustomerLoaded.State = BIG.Static.Enum.CustomerStaffState.writtenbusmemory;
@@ -697,7 +686,7 @@ namespace Melveto.WCS.Package
                     {
                         bool BusMemoryWritten = false;
                         cardList = new List<BIGCardDB>();
-                        Globals.BigQuery.GetCardsByIDCustomerStaff(CustomerLoaded.ID, ref cardList);
+                        Globals.BigQuery.GetCardsByIDCustomerStaff(CustomerLoaded.ID, out cardList);
 
                         for (int iCards = 0; iCards < cardList.Count; iCards++)
                         {
@@ -738,10 +727,10 @@ namespace Melveto.WCS.Package
 
                     // On the delete path with an Office licence, the punctual reservations are
                     // deleted first, and logics are refreshed only when the lookup succeeds.
-                    if (Globals.KeyLicence_Type == SentinelHardwarekey.Licence_TypeVersion.Office)
+                    if (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Office)
                     {
                         List<SelraLio> ListReservation = new List<SelraLio>();
-                        if (Globals.BigQuery.GetReservationByIDCustomerAndState(CustomerLoaded.ID, BIG.Static.Enum.ReservationState.punctual, ref ListReservation))
+                        if (Globals.BigQuery.GetReservationByIDCustomerAndState(CustomerLoaded.ID, BIG.Static.Enum.ReservationState.Booked, out ListReservation))
                         {
                             for (int iRes = 0; iRes < ListReservation.Count; iRes++)
                             {

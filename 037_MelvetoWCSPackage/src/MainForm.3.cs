@@ -5,43 +5,26 @@ using System.Windows.Forms;
 using System.Threading;
 using System.Resources;
 using System.Reflection;
-using DevExpress.Data.Summary;
 using DevExpress.LookAndFeel;
 using DevExpress.Utils;
 using DevExpress.XtraBars;
-using DevExpress.XtraBars.Docking2010;
-using DevExpress.XtraBars.Docking2010.Views;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
-using DevExpress.XtraEditors.DXErrorProvider;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
-using DevExpress.XtraGrid.Views.Grid.EditForm.Helpers;
-using DevExpress.XtraGrid.Views.Layout.ViewInfo;
 using DevExpress.XtraNavBar;
-using DevExpress.XtraPdfViewer;
 using DevExpress.XtraScheduler;
-using DevExpress.XtraScheduler.Services;
-using DevExpress.XtraScheduler.Services.Implementation;
-using DevExpress.XtraScheduler.Native;
 using DevExpress.XtraTreeList;
 using DevExpress.XtraTreeList.Columns;
 using DevExpress.XtraTreeList.Nodes;
 using Melveto.Classes.SentinelHardwarekey;
-using Melveto.WCS.Package.Properties;
 using WCS.Globals;
-using WCS.Package;
-using Keyplastic.Box;
-using BIG.AccessControlGateways.Classes;
-using Melveto.PMS;
-using Melveto.WCS.Package.CircularReferenceProtection;
-using MelvetoSMSClasses;
 using WCS;
-using static Melveto.WCS.Package.WCSClassesShared;
 using BIG.Static.Enum;
+using BIG.Static;
 
 
 namespace Melveto.WCS.Package
@@ -155,7 +138,7 @@ namespace Melveto.WCS.Package
                             // from the SETTINGS table. The stored value is cast to
                             // Licence_HotelVersion, with 1 used when the row is absent. Every
                             // other case keeps the value already set.
-                            if (Globals.IsClient && Globals.KeyLicence_Type == Licence_TypeVersion.Licence_TypeVersion_UserMode)
+                            if (Globals.IsClient && Globals.KeyLicence_Type == Licence_TypeVersion.Unknown)
                                 Globals.KeyLicence_Hotel = (Licence_HotelVersion)BIG.Static.DB.GetDatabaseParameterAsInt(Globals.BigQuery.ConnectionString, "SETTINGS", new string[0], new string[0], "NAME", "HotelVersion", "VALUE", 1, true);
 
                             ConfigurationUtilities.LoadWindowIcons(this, ribbon, Globals.KeyLicence_Type, Globals.KeyLicence_Hotel, Globals.IsClient);
@@ -221,8 +204,8 @@ namespace Melveto.WCS.Package
                                     SetMasterGatewayStatus(false);
                                     SetWCPCardProgrammerGatewayStatus(Image.FromFile(Path.Combine(Application.StartupPath, @"Icons\SB_Cardreader_disconnected.png")), 23);
                                     SetCISADeamonStatus(CISADeamonStatus.DeamonNotRunnig);
-                                    SetAssaAbloyGatewayStatus(GatewayStatus.eNODATA);
-                                    SetSaltoGatewayStatus(GatewayStatus.eNODATA);
+                                    SetAssaAbloyGatewayStatus(GatewayStatus.Unknown);
+                                    SetSaltoGatewayStatus(GatewayStatus.Unknown);
                                     SetWCSServiceStatus(false);
                                     SetFalconGatewayStatus(Image.FromFile(Path.Combine(Application.StartupPath, @"Icons\SB_KNX_disconnected.png")), 28);
 
@@ -431,7 +414,7 @@ namespace Melveto.WCS.Package
                                     pnClearLeft.Visible = true;
                                     btnAllPlusRoom.Visible = false;
                                     btnAllMinusRoom.Visible = false;
-                                    ShowCardDetails(true);
+                                    ShowCardDetails(true, null);
 
                                     // Pulsanti del cliente
 
@@ -447,7 +430,7 @@ namespace Melveto.WCS.Package
                                     navBarGestioneZone.ScrollMode = NavBarScrollMode.Smooth;
 
                                     // Two tabs
-                                    if (Globals.KeyLicence_Type == Licence_TypeVersion.Licence_TypeVersion_OfficeMode)
+                                    if (Globals.KeyLicence_Type == Licence_TypeVersion.Office)
                                         OfficeVersionSettings();
                                     else
                                     {
@@ -479,7 +462,7 @@ namespace Melveto.WCS.Package
                                     ReloadWorkingHours();
 
                                     // Loads the saved environments treelist settings.
-                                    BIG.AccessControlGateways.Classes.ConfigurationUtilities.LoadSettingsTreeAreas(trlEnvironmentDailyPlanner);
+                                    ConfigurationUtilities.LoadSettingsTreeAreas(trlEnvironmentDailyPlanner);
                                     // The focus handler is attached only after the saved tree
                                     // settings are loaded.
                                     trlEnvironmentDailyPlanner.FocusedNodeChanged += new FocusedNodeChangedEventHandler(TrlEnvironmentDailyPlanner_FocusedNodeChanged);

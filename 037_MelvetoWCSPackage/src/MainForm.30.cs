@@ -6,21 +6,15 @@ using DevExpress.XtraBars;
 using BIG.Static;
 using BIGServer3;
 using BIG.Database.Classes;
-using Knx.Falcon;
 using System.Collections.Generic;
-using Knx.Falcon.Sdk;
 using DevExpress.Data;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraNavBar;
-using DevExpress.XtraReports;
-using MRG.Controls.UI;
 using System.IO.Ports;
 using DevExpress.XtraGrid.Views.Base;
-using DevExpress.XtraPrinting;
 using System.IO;
 using DevExpress.XtraEditors.Repository;
 using System.ServiceProcess;
-using Melveto.WCS.Package.Location;
 
 namespace Melveto.WCS.Package
 {
@@ -50,7 +44,7 @@ namespace Melveto.WCS.Package
                     {
                         // Recupera l'ambiente
                         BIGEnvironmentDB Env = null;
-                        Globals.BigQuery.GetEnvironmentByID(Reservation.IDEnvironment, ref Env);
+                        Globals.BigQuery.GetEnvironmentByID(Reservation.IDEnvironment, out Env);
 
                         if (Env != null)
                         {
@@ -64,7 +58,7 @@ namespace Melveto.WCS.Package
                                 if (CustomerLoaded.ID == CurrentCard.IDCustomer)
                                 {
                                     // ?Nuove
-                                    if (Globals.BigQuery.GetMinDepartureDateByIDCustomerAndIDEnvironmentAndIDCard(CustomerLoaded.ID, Reservation.IDEnvironment, Reservation.IDCard, ref DttmStart) == false)
+                                    if (Globals.BigQuery.GetMinDepartureDateByIDCustomerAndIDEnvironmentAndIDCard(CustomerLoaded.ID, Reservation.IDEnvironment, Reservation.IDCard, out DttmStart) == false)
                                     {
                                         if (CardLoaded != null)
                                             DttmStart = CardLoaded.ExpirationDate;
@@ -74,7 +68,7 @@ namespace Melveto.WCS.Package
                                 {
                                     // Non condividono lo stesso cliente allora eseguo un loading completo
                                     BIGCustomerStaffDB CardCustomer = null;
-                                    Globals.BigQuery.GetCustomerStaffByID(CurrentCard.IDCustomer, ref CardCustomer, false);
+                                    Globals.BigQuery.GetCustomerStaffByID(CurrentCard.IDCustomer, out CardCustomer, false);
 
                                     if (CardCustomer != null)
                                     {
@@ -82,7 +76,7 @@ namespace Melveto.WCS.Package
                                         // the card's own customer or staff record can be loaded.
                                         // If it cannot, DttmStart stays at the 1900 default, which
                                         // the 2005 check below then replaces.
-                                        if (Globals.BigQuery.GetMinDepartureDateByIDCustomerAndIDEnvironmentAndIDCard(CustomerLoaded.ID, Reservation.IDEnvironment, Reservation.IDCard, ref DttmStart) == false)
+                                        if (Globals.BigQuery.GetMinDepartureDateByIDCustomerAndIDEnvironmentAndIDCard(CustomerLoaded.ID, Reservation.IDEnvironment, Reservation.IDCard, out DttmStart) == false)
                                         {
                                             if (CardLoaded != null)
                                                 DttmStart = CardLoaded.ExpirationDate;
@@ -106,9 +100,9 @@ namespace Melveto.WCS.Package
                                 // at high priority. The same rule applies to every transponder
                                 // write and remove in this region.
                                 if (CurrentCard.CardType == BIG.Static.Enum.CardType.Mifare)
-                                    retVal = (WriteCardDataToTransponder(CurrentCard.CardNumber, DttmStart, ref Reservation, BIG.Static.Enum.FailedBusOperation_Priority.PrMedium, SendRefresh));
+                                    retVal = (WriteCardDataToTransponder(CurrentCard.CardNumber, DttmStart, ref Reservation, BIG.Static.Enum.FailedBusOperation_Priority.Medium, SendRefresh));
                                 else
-                                    retVal = (WriteCardDataToTransponder(CurrentCard.CardNumber, DttmStart, ref Reservation, BIG.Static.Enum.FailedBusOperation_Priority.PrHigh, SendRefresh));
+                                    retVal = (WriteCardDataToTransponder(CurrentCard.CardNumber, DttmStart, ref Reservation, BIG.Static.Enum.FailedBusOperation_Priority.High, SendRefresh));
                             }
                         }
 
@@ -116,7 +110,7 @@ namespace Melveto.WCS.Package
                         // date across the card's reservations, not this reservation's date. This
                         // branch also runs when the flag is set, even if the environment lookup
                         // returned nothing.
-                        if (UpdateCommonAccessExpirationDate || (Env != null && Env.TypeEnvironment == BIG.Static.Enum.EnvironmentType.Common))
+                        if (UpdateCommonAccessExpirationDate || (Env != null && Env.TypeEnvironment == BIG.Static.Enum.EnvironmentType.CommonArea))
                         {
                             // Controlla se Ã¨ un salone comune
                             DttmStart = CurrentCard.GetMaxDepartureDate(this.CustomerLoaded.IDType);
@@ -128,25 +122,25 @@ namespace Melveto.WCS.Package
                                 // Every card-environment row is read here, valid or not. The
                                 // IsValid check in the loop then keeps only the valid common
                                 // areas.
-                                if (Globals.BigQuery.GetCardEnvironmentByWhereClause("ID_CARD=" + CurrentCard.ID.ToString(), ref ListCardEnvironment))
+                                if (Globals.BigQuery.GetCardEnvironmentByWhereClause("ID_CARD=" + CurrentCard.ID.ToString(), out ListCardEnvironment))
                                 {
                                     for (int i = 0; i < ListCardEnvironment.Count; i++)
                                     {
                                         // Controlla se Ã¨ un salone comune
                                         BIGEnvironmentDB ObjEnv = null;
-                                        Globals.BigQuery.GetEnvironmentByID(ListCardEnvironment[i].IDEnvironment, ref ObjEnv);
+                                        Globals.BigQuery.GetEnvironmentByID(ListCardEnvironment[i].IDEnvironment, out ObjEnv);
 
                                         // ObjEnv is dereferenced without a null check. A
                                         // card-environment row whose environment no longer exists
                                         // throws, and the catch then returns false.
-                                        if (ListCardEnvironment[i].IsValid == true && ObjEnv.TypeEnvironment == BIG.Static.Enum.EnvironmentType.Common)
+                                        if (ListCardEnvironment[i].IsValid == true && ObjEnv.TypeEnvironment == BIG.Static.Enum.EnvironmentType.CommonArea)
                                         {
                                             BIGCardEnvironmentDB CardEnv = ListCardEnvironment[i];
 
                                             if (CurrentCard.CardType == BIG.Static.Enum.CardType.Mifare)
-                                                retVal = (WriteCardDataToTransponder(CurrentCard.CardNumber, DttmStart, ref CardEnv, BIG.Static.Enum.FailedBusOperation_Priority.PrMedium, false));
+                                                retVal = (WriteCardDataToTransponder(CurrentCard.CardNumber, DttmStart, ref CardEnv, BIG.Static.Enum.FailedBusOperation_Priority.Medium, false));
                                             else
-                                                retVal = (WriteCardDataToTransponder(CurrentCard.CardNumber, DttmStart, ref CardEnv, BIG.Static.Enum.FailedBusOperation_Priority.PrHigh, false));
+                                                retVal = (WriteCardDataToTransponder(CurrentCard.CardNumber, DttmStart, ref CardEnv, BIG.Static.Enum.FailedBusOperation_Priority.High, false));
                                         }
                                     }
 
@@ -162,9 +156,9 @@ namespace Melveto.WCS.Package
                             else
                             {
                                 if (CurrentCard.CardType == BIG.Static.Enum.CardType.Mifare)
-                                    retVal = (WriteCardDataToTransponder(CurrentCard.CardNumber, DttmStart, ref Reservation, BIG.Static.Enum.FailedBusOperation_Priority.PrMedium, SendRefresh));
+                                    retVal = (WriteCardDataToTransponder(CurrentCard.CardNumber, DttmStart, ref Reservation, BIG.Static.Enum.FailedBusOperation_Priority.Medium, SendRefresh));
                                 else
-                                    retVal = (WriteCardDataToTransponder(CurrentCard.CardNumber, DttmStart, ref Reservation, BIG.Static.Enum.FailedBusOperation_Priority.PrHigh, SendRefresh));
+                                    retVal = (WriteCardDataToTransponder(CurrentCard.CardNumber, DttmStart, ref Reservation, BIG.Static.Enum.FailedBusOperation_Priority.High, SendRefresh));
                             }
                         }
                     }
@@ -203,7 +197,7 @@ namespace Melveto.WCS.Package
             try
             {
                 BIGTimeSlotDB TimeSlotObj = null;
-                Globals.BigQuery.GetTimeSlotByID(IDTimeSlot, ref TimeSlotObj);
+                Globals.BigQuery.GetTimeSlotByID(IDTimeSlot, out TimeSlotObj);
 
                 if (TimeSlotObj.TimeSlot24 != null)
                 {
@@ -263,14 +257,14 @@ namespace Melveto.WCS.Package
                 List<BIGCardEnvironmentDB> ListCardEnvironment = null;
                 // Only valid card-environment rows are removed here. Each one is removed from its
                 // own environment's transponder.
-                if (Globals.BigQuery.GetCardEnvironmentByWhereClause("VALID=1 AND ID_CARD=" + CardToRemove.ID.ToString(), ref ListCardEnvironment))
+                if (Globals.BigQuery.GetCardEnvironmentByWhereClause("VALID=1 AND ID_CARD=" + CardToRemove.ID.ToString(), out ListCardEnvironment))
                 {
                     for (int i = 0; i < ListCardEnvironment.Count; i++)
                     {
                         if (CardToRemove.CardType == BIG.Static.Enum.CardType.Mifare)
-                            retVal = (Globals.RemoveCardDataFromTransponder(ListCardEnvironment[i].IDEnvironment, CardToRemove.CardNumber, BIG.Static.Enum.FailedBusOperation_Priority.PrMedium, false));
+                            retVal = (Globals.RemoveCardDataFromTransponder(ListCardEnvironment[i].IDEnvironment, CardToRemove.CardNumber, BIG.Static.Enum.FailedBusOperation_Priority.Medium, false));
                         else
-                            retVal = (Globals.RemoveCardDataFromTransponder(ListCardEnvironment[i].IDEnvironment, CardToRemove.CardNumber, BIG.Static.Enum.FailedBusOperation_Priority.PrHigh, false));
+                            retVal = (Globals.RemoveCardDataFromTransponder(ListCardEnvironment[i].IDEnvironment, CardToRemove.CardNumber, BIG.Static.Enum.FailedBusOperation_Priority.High, false));
 
                         // Lets the UI process messages between per-environment removals so the
                         // form stays responsive during long loops.
@@ -323,29 +317,29 @@ namespace Melveto.WCS.Package
                     if (CardEnvToRemove.IsValid == false)
                     {
                         if (CurrentCard.CardType == BIG.Static.Enum.CardType.Mifare)
-                            retVal = (Globals.RemoveCardDataFromTransponder(CardEnvToRemove.IDEnvironment, CurrentCard.CardNumber, BIG.Static.Enum.FailedBusOperation_Priority.PrMedium, SendRefresh));
+                            retVal = (Globals.RemoveCardDataFromTransponder(CardEnvToRemove.IDEnvironment, CurrentCard.CardNumber, BIG.Static.Enum.FailedBusOperation_Priority.Medium, SendRefresh));
                         else
-                            retVal = (Globals.RemoveCardDataFromTransponder(CardEnvToRemove.IDEnvironment, CurrentCard.CardNumber, BIG.Static.Enum.FailedBusOperation_Priority.PrHigh, SendRefresh));
+                            retVal = (Globals.RemoveCardDataFromTransponder(CardEnvToRemove.IDEnvironment, CurrentCard.CardNumber, BIG.Static.Enum.FailedBusOperation_Priority.High, SendRefresh));
 
                         // After the removal, the card's remaining common areas are rewritten with
                         // the new latest departure date, which may now be earlier.
                         if (UpdateCommonAccessExpirationDate)
                         {
-                            if (Globals.BigQuery.GetCardEnvironmentByWhereClause("ID_CARD=" + CurrentCard.ID.ToString(), ref ListCardEnvironment))
+                            if (Globals.BigQuery.GetCardEnvironmentByWhereClause("ID_CARD=" + CurrentCard.ID.ToString(), out ListCardEnvironment))
                             {
                                 for (int i = 0; i < ListCardEnvironment.Count; i++)
                                 {
                                     // Controlla se Ã¨ un salone comune
                                     BIGCardEnvironmentDB CardEnv = ListCardEnvironment[i];
                                     BIGEnvironmentDB ObjEnv = null;
-                                    Globals.BigQuery.GetEnvironmentByID(CardEnv.IDEnvironment, ref ObjEnv);
+                                    Globals.BigQuery.GetEnvironmentByID(CardEnv.IDEnvironment, out ObjEnv);
 
-                                    if (CardEnv.IsValid == true && ObjEnv.TypeEnvironment == BIG.Static.Enum.EnvironmentType.Common)
+                                    if (CardEnv.IsValid == true && ObjEnv.TypeEnvironment == BIG.Static.Enum.EnvironmentType.CommonArea)
                                     {
                                         if (CurrentCard.CardType == BIG.Static.Enum.CardType.Mifare)
-                                            retVal = (WriteCardDataToTransponder(CurrentCard.CardNumber, CurrentCard.GetMaxDepartureDate(this.CustomerLoaded.IDType), ref CardEnv, BIG.Static.Enum.FailedBusOperation_Priority.PrMedium, false));
+                                            retVal = (WriteCardDataToTransponder(CurrentCard.CardNumber, CurrentCard.GetMaxDepartureDate(this.CustomerLoaded.IDType), ref CardEnv, BIG.Static.Enum.FailedBusOperation_Priority.Medium, false));
                                         else
-                                            retVal = (WriteCardDataToTransponder(CurrentCard.CardNumber, CurrentCard.GetMaxDepartureDate(this.CustomerLoaded.IDType), ref CardEnv, BIG.Static.Enum.FailedBusOperation_Priority.PrHigh, false));
+                                            retVal = (WriteCardDataToTransponder(CurrentCard.CardNumber, CurrentCard.GetMaxDepartureDate(this.CustomerLoaded.IDType), ref CardEnv, BIG.Static.Enum.FailedBusOperation_Priority.High, false));
                                     }
                                 }
 
@@ -396,7 +390,7 @@ namespace Melveto.WCS.Package
             {
                 // Controlla l'ambiente
                 BIGEnvironmentDB EnvObj = null;
-                Globals.BigQuery.GetEnvironmentByID(Convert.ToInt32(ResourceID), ref EnvObj);
+                Globals.BigQuery.GetEnvironmentByID(Convert.ToInt32(ResourceID), out EnvObj);
 
                 // Non lockato
                 if (EnvObj.TemporarilyLockedUsername == "" || (EnvObj.TemporarilyLockedUsername == Globals.CurrentUserLogged.Username && EnvObj.TemporarilyLockedPCName == Environment.MachineName))
@@ -408,7 +402,7 @@ namespace Melveto.WCS.Package
                     NewTempReservation.DepartureDate = DepartureDate;
 
                     // Controlla se Ã¨ possibile eseguire l'operazione
-                    if (Globals.BigQuery.ReservationCanBeBooked(NewTempReservation.ArrivalDate, NewTempReservation.DepartureDate, EnvObj.ID, -1, BIG.Static.Enum.ReservationState.Free))
+                    if (Globals.BigQuery.ReservationCanBeBooked(NewTempReservation.ArrivalDate, NewTempReservation.DepartureDate, EnvObj.ID, -1, BIG.Static.Enum.ReservationState.Unknown))
                     {
                         // Lockato da me o vuoto, effettuo la prenotazione
                         EnvObj.TemporarilyLockedUsername = Globals.CurrentUserLogged.Username;
@@ -421,7 +415,7 @@ namespace Melveto.WCS.Package
                             NewTempReservation.AutoCheckOut = Convert.ToBoolean(BIG.Static.DB.GetDatabaseParameterAsInt(Globals.BigQuery.ConnectionString, "SETTINGS", new string[0], new string[0], "NAME", "AutoCheckOut", "VALUE", 0, true));
                             NewTempReservation.AutoCheckIn = Convert.ToBoolean(BIG.Static.DB.GetDatabaseParameterAsInt(Globals.BigQuery.ConnectionString, "SETTINGS", new string[0], new string[0], "NAME", "AutoCheckIn", "VALUE", 0, true));
                             NewTempReservation.IDEnvironment = EnvObj.ID;
-                            NewTempReservation.State = BIG.Static.Enum.ReservationState.Temporarily;
+                            NewTempReservation.State = BIG.Static.Enum.ReservationState.Temporary;
                             NewTempReservation.UserNameEdit = Globals.CurrentUserLogged.Username;
                             // The reservation is saved before the appointment XML is built,
                             // because the XML embeds its database ID.
@@ -484,7 +478,7 @@ namespace Melveto.WCS.Package
                             // Check se devo creare la reservation delle camere collegate
                             List<int> ListRoomID = null;
 
-                            if (EnvObj.TypeEnvironment == BIG.Static.Enum.EnvironmentType.ParkingControl && Globals.BigQuery.GetRoomIDBySuiteID(EnvObj.ID, ref ListRoomID))
+                            if (EnvObj.TypeEnvironment == BIG.Static.Enum.EnvironmentType.ParkingControl && Globals.BigQuery.GetRoomIDBySuiteID(EnvObj.ID, out ListRoomID))
                             {
                                 // Aggiorna anche le camere
                                 for (int i = 0; i < ListRoomID.Count; i++)
@@ -500,7 +494,7 @@ namespace Melveto.WCS.Package
                                     RoomTempReservation.IDSuiteReservation = NewTempReservation.ID;
                                     RoomTempReservation.AutoCheckOut = NewTempReservation.AutoCheckOut;
                                     RoomTempReservation.AutoCheckIn = NewTempReservation.AutoCheckIn;
-                                    RoomTempReservation.State = BIG.Static.Enum.ReservationState.Temporarily;
+                                    RoomTempReservation.State = BIG.Static.Enum.ReservationState.Temporary;
                                     RoomTempReservation.SaveChanges(Globals.CurrentUserLogged.Username, ref Globals.BIGSrv3);
                                     RoomTempReservation.UserNameEdit = Globals.CurrentUserLogged.Username;
 
@@ -544,7 +538,7 @@ namespace Melveto.WCS.Package
                             System.Windows.Forms.MessageBox.Show(MultiLang.ml.ml_string(849, "Un altro utente ha modificato questa stanza...verrà eseguito un aggiornamento completo del planner"));
 
                             // Aggiorno le risorse del planner
-                            Globals.frmMessageWaiting.DisplayFormShow(Localization.ConstantsTranslatable.MessageHeaderLoadingPlanner, Localization.ConstantsTranslatable.MessagePleaseWait);
+                            Globals.frmMessageWaiting.DisplayFormShow(ConstantsTranslatable.MessageHeaderLoadingPlanner, ConstantsTranslatable.MessagePleaseWait);
                             // The ribbon is disabled during the full reload so that no new planner
                             // actions start while resources and bookings are rebuilt.
                             this.ribbon.Enabled = false;

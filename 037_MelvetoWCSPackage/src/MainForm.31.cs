@@ -1,18 +1,13 @@
 using BIG.Database.Classes;
-using BIG.DataModule.Package;
-using BIG.NavigationBarModule.Package;
 using BIG.Static;
-using BIG.WCF.SDK;
-using BIGETS.Import;
+using BIG.ETS.Import;
 using DevExpress.Data;
-using DevExpress.Data.Filtering;
 using DevExpress.Utils.Menu;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
-using DevExpress.XtraPrinting;
 using MLRuntime;
 using System;
 using System.Collections.Generic;
@@ -25,10 +20,8 @@ using System.Media;
 using System.Runtime.Remoting.Metadata.W3cXsd2001;
 using System.ServiceProcess;
 using System.Windows.Forms;
-using WCF.SDK.Package;
-using WCS.FormModule.Package;
 using WCS.Globals;
-using static BIG.Static.Enum;
+using BIG.Static.Enum;
 
 namespace Melveto.WCS.Package
 {
@@ -230,7 +223,7 @@ namespace Melveto.WCS.Package
                     if (ObjectgrdRoomAssignedForState[e.RowHandle.ToString() + "/" + e.Column.VisibleIndex.ToString()] != null)
                     {
                         BIGEnvironmentDB env = (BIGEnvironmentDB)ObjectgrdRoomAssignedForState[e.RowHandle.ToString() + "/" + e.Column.VisibleIndex.ToString()];
-                        if (NowState(env.ID) == EnvironmentState.esttOutOfService)
+                        if (NowState(env.ID) == EnvironmentState.Maintenance)
                         {
                             e.Appearance.ForeColor = Color.Gray;
                             e.Appearance.BackColor = Color.White;
@@ -272,7 +265,7 @@ namespace Melveto.WCS.Package
                         {
                             if (fAddAssignedRoom.SelectedRoomAccesses.FindIndex(env => env.ID == roomAssigned[i].ID) < 0)
                             {
-                                Globals.BigQuery.GetReservationByCustomerIDAndEnvironmentID(CustomerLoaded.ID, roomAssigned[i].ID, ref roomReserved);
+                                Globals.BigQuery.GetReservationByCustomerIDAndEnvironmentID(CustomerLoaded.ID, roomAssigned[i].ID, out roomReserved);
                                 for (int j = 0; j<roomReserved.Count; j++)
                                 {
                                     roomReserved[j].Delete(Globals.CurrentUserLogged.Username);
@@ -525,7 +518,7 @@ namespace Melveto.WCS.Package
             List<SelraLio> roomReserved = default;
             try
             {
-                if (Globals.BigQuery.GetReservationByIDCustomer(CustomerLoaded.ID, ref roomReserved))
+                if (Globals.BigQuery.GetReservationByIDCustomer(CustomerLoaded.ID, out roomReserved))
                 {
                     List<string> InvisibleIdEnv = new List<string>();
                     if (Globals.InvisibleIdEnvs.Length > 0)
@@ -540,7 +533,7 @@ namespace Melveto.WCS.Package
                             if (roomReserved[r].State == ReservationState.rsViewed)
                             {
                               
-                                Globals.BigQuery.GetEnvironmentByID(roomReserved[r].IDEnvironment, ref env);
+                                Globals.BigQuery.GetEnvironmentByID(roomReserved[r].IDEnvironment, out env);
                                 if (env.NRoom != "")
                                 {
                                     dr["Col" + (colcount + 1).ToString()] = env.NRoom;
@@ -595,7 +588,7 @@ namespace Melveto.WCS.Package
                            "WHERE CUSTOMERS_STAFF.ID IN " +
                            "(SELECT CUSTOMERS_STAFF.ID " +
                            "FROM CUSTOMERS_STAFF LEFT JOIN ENVIRONMENT_CUSTOMERS ON CUSTOMERS_STAFF.ID=ENVIRONMENT_CUSTOMERS.ID_CUSTOMER" +
-                           " WHERE (STATE_PERSON='" + EnumToString.CustomerStaffStateAsString(CustomerStaffState.cssActive) + "' OR STATE_PERSON='" + EnumToString.CustomerStaffStateAsString(CustomerStaffState.cssBoarded) + "') AND CUSTOMERS_STAFF.ID_TYPE=" + ((int)CustomerStaffType.cstGuest).ToString() + " " + SearchSQLString;
+                           " WHERE (STATE_PERSON='" + EnumToString.CustomerStaffStateAsString(CustomerStaffState.Active) + "' OR STATE_PERSON='" + EnumToString.CustomerStaffStateAsString(CustomerStaffState.CheckIn) + "') AND CUSTOMERS_STAFF.ID_TYPE=" + ((int)CustomerStaffTypeID.Customer).ToString() + " " + SearchSQLString;
                 if (Globals.InvisibleIdEnvs.Length > 0)
                 {
                     SQLQuery = SQLQuery + " AND (ENVIRONMENT_CUSTOMERS.ID_ENVIRONMENT IS NULL OR ENVIRONMENT_CUSTOMERS.ID_ENVIRONMENT NOT IN (" + Globals.InvisibleIdEnvs + ")))";
@@ -608,7 +601,7 @@ namespace Melveto.WCS.Package
                 SQLQuery = SQLQuery + " GROUP BY [CUSTOMERS_STAFF].[ID],[CUSTOMERS_STAFF].[USERNAME],[EMAIL_OFFICE],[EMAIL],[EMAIL_2],id_Group,[CUSTOMERS_STAFF].[TIMESTAMP],[CUSTOMERS_STAFF].TITLE, [CUSTOMERS_STAFF].[id_creator_user],STATE_PERSON,[ID_TYPE],[PLATE3],[PLATE4],[SURNAME],[NAME],[CITY],[COMPANY_FUNCTION], [COMPANY_NAME],[OFFICE_NAME],[ASSIGNMENT],[RESERVED_AREA_ACCESS],[BIRTHPLACE],[DATE_OF_BIRTH],[CUSTOMERS_STAFF].[CREATION_DATE],[PLATE1],[PLATE2],[ID_PHOTO],PHONE_HOME, PHONE_OFFICE,[PASSWORD],[PASSWORD2],[ID_USER],[PROFESSIONAL_ORDER_1],[PROFESSIONAL_ORDER_1_CITY],[PROFESSIONAL_ORDER_2],[PROFESSIONAL_ORDER_2_CITY],[ACCREDITED_PROFESSIONAL],[TRUSTEE_REGISTER],[SPEAKER],[ASSEMBLY],[IDCOMPANY] ,MOBILE_PERSONAL,MOBILE_OFFICE" +
                            ";";
 
-                Globals.BigQuery.GetCustomerStaffByQuery(SQLQuery, ref listStaff, true);
+                Globals.BigQuery.GetCustomerStaffByQuery(SQLQuery, out listStaff, true);
             }
             catch (Exception ex)
             {

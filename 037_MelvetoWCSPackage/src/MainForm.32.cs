@@ -7,60 +7,35 @@ using System.Windows.Forms;
 
 using Microsoft.Win32;
 
-using AccessCardsDb;
 
 using BIG;
 using BIG.Static;
-using BIG.Static.Function;
-using BIG.GTWClasses;
 using BIG.Static.Enum;
-using BIG.Workstation;
-using BIG.Workstation.Pera;
-using BIG.Utility;
-using BIG.Database.System;
-using BIG.Database.Equipment;
-using BIG.Database.Equipment.SystemElement;
 using BIG.Database.Classes;
-using BIG.DB.OleDB;
-using BIG.Database.CommandTable;
-using BIG.Crypting;
-using BIG.Database.Enum;
-using BIG.MelvetoGroups;
 
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid;
-using DevExpress.XtraEditors.DXErrorProvider;
 using DevExpress.Utils;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
-using DevExpress.XtraReports.UI;
-using DevExpress.XtraPrinting;
-using DevExpress.XtraPrintingLinks;
 using DevExpress.XtraBars;
 using DevExpress.XtraBars.Ribbon;
 using DevExpress.XtraTreeList;
 using DevExpress.XtraScheduler;
-using DevExpress.Utils.Extensions;
 using DevExpress.Data;
-using DevExpress.Accessibility;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraEditors;
 using DevExpress.LookAndFeel;
 using DevExpress.XtraTreeList.Nodes;
-using DevExpress.XtraReports.UserDesigner;
-using DevExpress.XtraBars.Docking;
 
 using Greatis.FormDesigner;
-using Greatis.FormDesigner.Treasury;
 
 using SortOrder = System.Windows.Forms.SortOrder;
 using Application = System.Windows.Forms.Application;
 using WCSStyle = WCS.Globals.WCSStyle;
-using WCSForms;
 
-using WCSForms.Events;
 
 namespace Melveto.WCS.Package
 {
@@ -81,7 +56,7 @@ namespace Melveto.WCS.Package
                             "LEFT JOIN ENVIRONMENT_CUSTOMERS ON CUSTOMERS_STAFF.ID=ENVIRONMENT_CUSTOMERS.ID_CUSTOMER";
 
                 // Register State - Not Active Data
-                strSQL += " WHERE STATE_PERSON='" + EnumToString.CustomerStaffStateAsString(CustomerStaffState.NotActive_Enabled_Active) + "'";
+                strSQL += " WHERE STATE_PERSON='" + EnumToString.CustomerStaffStateAsString(CustomerStaffState.Active) + "'";
 
                 // Staff Type ID - Data
                 strSQL += " AND CUSTOMERS_STAFF.ID_TYPE=" + ((int)CustomerStaffTypeID.Staff).ToString();
@@ -104,7 +79,7 @@ namespace Melveto.WCS.Package
 
                 strSQL += ";";
 
-                Globals.BigQuery.GetCustomerStaffByQuery(strSQL, ref listStaff, true);
+                Globals.BigQuery.GetCustomerStaffByQuery(strSQL, out listStaff, true);
             }
             catch (Exception ex)
             {
@@ -383,7 +358,7 @@ namespace Melveto.WCS.Package
 
 
                     //CARICO DA DB L'ELEMENTO DELLA LISTA CHE L'UTENTE HA SELEZIONATO
-                    if (Globals.BigQuery.GetCustomerStaffByID(Convert.ToInt32(grdStaffActiveGridView.GetRowCellValue(info.RowHandle, grdStaffActiveList_Col_Guid)), ref CustomerLoaded, false))
+                    if (Globals.BigQuery.GetCustomerStaffByID(Convert.ToInt32(grdStaffActiveGridView.GetRowCellValue(info.RowHandle, grdStaffActiveList_Col_Guid)), out CustomerLoaded, false))
                     {
                         //MOSTRO ALL'UTENTE LA FINESTRA DI CARICAMENTO
                         Globals.frmMessageWaiting.DisplayFormShow(MultiLang.ml.ml_string(866, "Caricamento Dati Personale"), ConstantsTranslatable.MessagePleaseWait);
@@ -418,7 +393,7 @@ namespace Melveto.WCS.Package
                             btnConfirmation.Text = ConstantsTranslatable.BtnConfirmationTextRemoveAccess;
 
                             //PREDISPONGO LA VISUALIZZAZIONE IN BASE ALLA LICENZA ACQUISITA
-                            if (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.PRO)
+                            if (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Unknown)
                             {
                                 btnDeleteBooking.Visible = true;
                                 btnDeleteBooking.Text = ConstantsTranslatable.BtnWorkList;
@@ -430,7 +405,7 @@ namespace Melveto.WCS.Package
                             }
 
                             //SE LO STATO E' IN CANCELLAZIONE ABILITO IL BLOCCO
-                            if (CustomerLoaded.State == CustomerStaffState.NotActive_Disabled_Suspended)
+                            if (CustomerLoaded.State == CustomerStaffState.Archived)
                             {
                                 BtnLockSetValue(true, false);
                             }
@@ -488,7 +463,7 @@ namespace Melveto.WCS.Package
                     grdStaffNotActiveGridView.MouseDown -= new MouseEventHandler(grdStaffNotActiveGridView_MouseDown);
 
                     //CARICO DA DB L'ELEMENTO DELLA LISTA CHE L'UTENTE HA SELEZIONATO
-                    if (Globals.BigQuery.GetCustomerStaffByID(Convert.ToInt32(grdStaffNotActiveGridView.GetRowCellValue(info.RowHandle, grdStaffNotActiveList_Col_Guid)), ref CustomerLoaded, false))
+                    if (Globals.BigQuery.GetCustomerStaffByID(Convert.ToInt32(grdStaffNotActiveGridView.GetRowCellValue(info.RowHandle, grdStaffNotActiveList_Col_Guid)), out CustomerLoaded, false))
                     {
                         //MOSTRO ALL'UTENTE LA FINESTRA DI CARICAMENTO
                         Globals.frmMessageWaiting.DisplayFormShow(MultiLang.ml.ml_string(866, "Caricamento Dati Personale"), ConstantsTranslatable.MessagePleaseWait);
@@ -507,7 +482,7 @@ namespace Melveto.WCS.Package
                             _mDataSet.Tables[Globals.NameDataSetRoomBookedList].Rows.Clear();
 
                             //PREDISPONGO LA VISUALIZZAZIONE IN BASE ALLA LICENZA ACQUISITA
-                            if (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.PRO)
+                            if (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Unknown)
                             {
                                 this.LoadSettingsgrdRoomAssegned();
                                 this.LoadRoomAssigned();
@@ -548,7 +523,7 @@ namespace Melveto.WCS.Package
                             this.DisplayStateStaff(CustomerLoaded.State);
 
                             //PREDISPONGO LA VISUALIZZAZIONE IN BASE ALLA LICENZA ACQUISITA
-                            if (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.PRO)
+                            if (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Unknown)
                             {
                                 btnDeleteBooking.Visible = true;
                                 btnDeleteBooking.Text = ConstantsTranslatable.BtnWorkList;

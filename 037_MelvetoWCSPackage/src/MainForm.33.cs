@@ -8,43 +8,24 @@ using BIG.Database.Classes;
 using BIG.Static;
 using DevExpress.XtraBars;
 using DevExpress.XtraBars.Ribbon;
-using DevExpress.XtraBars.Ribbon.Gallery;
 using DevExpress.XtraEditors;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Views.Layout;
 using DevExpress.XtraNavBar;
-using DevExpress.XtraPrinting;
-using DevExpress.XtraReports.UI;
 using DevExpress.XtraScheduler;
 using DevExpress.XtraTreeList;
 using DevExpress.XtraTreeList.Columns;
 using DevExpress.XtraTreeList.Nodes;
-using Knx.Falcon;
 using Melveto.Classes;
 using Melveto.WCS;
-using BIG.Database.EventLogger;
-using Knx.Falcon.Design;
-using Melveto.WCS.MelvetoService;
 using BIG.Static.Enum;
-using MRG.Controls.UI;
 using System.Data.SqlTypes;
 using DevExpress.Utils;
 using DevExpress.XtraScheduler.Drawing;
 using BIG.Database;
-using BIG.Logger;
-using BIG.Static.CSV;
-using BIG.Static.Email;
-using Melveto.WCS.Ets;
-using Melveto.WCS.Json;
 using Melveto.WCS.Package;
-using Melveto.WCS.Printing;
-using Melveto.WCS.Services;
-using Melveto.WCS.Views;
-using Melveto.WCS.Zone;
-using Melveto.WCS.Zone.View;
-using Mutil = Melveto.WCS.QuestionStatistic.MessagesUtiles;
 
 
 namespace Melveto.WCS.Package
@@ -89,7 +70,7 @@ namespace Melveto.WCS.Package
                 // which list opens, users for PMISuites and bookings otherwise.
                 switch (Globals.KeyLicence_Type)
                 {
-                    case SentinelHardwarekey.Licence_TypeVersion.PMISuites:
+                    case Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Hotel:
                         btnNewCustomerWriteCard.Image =
                             Image.FromFile(Path.Combine(Application.StartupPath, "Icons\\BE_New_client.png"));
                         btnNewCustomerWriteCard.Text = MultiLang.ml.ml_string(379, "Nuovo Utente");
@@ -117,7 +98,7 @@ namespace Melveto.WCS.Package
 
                 switch (Globals.KeyLicence_Type)
                 {
-                    case SentinelHardwarekey.Licence_TypeVersion.PMI:
+                    case Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Hotel:
                         lblRoomBooked.Text = MultiLang.ml.ml_string(325, "Prenotazioni");
                         break;
                     default:
@@ -152,7 +133,7 @@ namespace Melveto.WCS.Package
                 // PMISuites opens on common areas, every other licence on rooms; the handler is
                 // called directly because setting Checked does not raise it when the tab is
                 // already checked.
-                if (Globals.KeyLicence_Type == SentinelHardwarekey.Licence_TypeVersion.PMISuites)
+                if (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Hotel)
                 {
                     btnTabAreeComuni.Checked = true;
                     btnTabAreeComuni_CheckedChanged(sender, e);
@@ -167,7 +148,7 @@ namespace Melveto.WCS.Package
                 pctBackGroundClientPanel.SendToBack();
                 ClearPlannerDataSetAndAppointment();
 
-                if (Globals.KeyLicence_Type == SentinelHardwarekey.Licence_TypeVersion.PMI)
+                if (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Hotel)
                 {
                     btnAllMinusRoom.Visible = true;
                     btnAllPlusRoom.Visible = true;
@@ -475,7 +456,7 @@ namespace Melveto.WCS.Package
                     }
 
                     pnClearLeft.Visible = false;
-                    if(Globals.KeyLicence_Type==SentinelHardwarekey.Licence_TypeVersion.PMISuites)
+                    if(Globals.KeyLicence_Type==Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Hotel)
                     {
                         ShowClientPanel();
                     }
@@ -524,7 +505,7 @@ namespace Melveto.WCS.Package
                 grpbtnGestioneZone.Size = new Size(grpbtnGestioneZone.Width, btnGestioneZone.Height);
                 grpListaEventi.Size = new Size(grpListaEventi.Width, btnListaEventi.Height);
                 Globals.DataChangeEventsDispatcherRoomDetails.Clear();
-                if (Globals.KeyLicence_Type == SentinelHardwarekey.Licence_TypeVersion.PMI)
+                if (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Hotel)
                 {
                     // If the tab is already checked, setting Checked would not raise its handler,
                     // so it is called directly; otherwise setting Checked raises it.

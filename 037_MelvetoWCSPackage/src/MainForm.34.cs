@@ -12,56 +12,30 @@ using DevExpress.XtraBars;
 using DevExpress.XtraBars.Ribbon;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.BandedGrid;
-using DevExpress.XtraGrid.Views.BandedGrid.ViewInfo;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Views.Layout;
-using DevExpress.XtraPrinting;
 using DevExpress.XtraScheduler;
 using DevExpress.XtraScheduler.Drawing;
 using DevExpress.XtraEditors;
-using DevExpress.XtraLayout;
 using DevExpress.Utils;
 
 using BIG.Static.Enum;
-using BIG.Server.Security;
 
 // UserControls
-using Melveto.WCS.Package.UserControls;
 // WCS
-using Melveto.WCS.Devices;
 
-using Melveto.WCS.Components;
 using System.Runtime.InteropServices;
-using Greatis.FormDesigner.LibraryClasses.Classes;
 using BIG.Database.Classes;
-using Melveto.WCS.Package.MultiLangUtility;
-using BIG.Database.Collections;
 using System.Data.SqlClient;
-using DevExpress.Pdf.Native;
-using Melveto.WCS.Package.FormDesigner;
-using DevExpress.XtraReports.Web.Extensions;
-using BIG.Server.Services;
-using BIGGateway.Classes;
-using BIGGateway.Classes.Static;
-using Melveto.WCS.Package.UserValues;
 using System.Linq;
 using BIG.Static;
-using Melveto.WCS.Package.Settings;
-using Melveto.WCS.Package.Items;
 using DevExpress.XtraEditors.Controls;
-using DevExpress.Xpo;
 using DevExpress.XtraEditors.Repository;
-using Knx.Falcon;
 using System.Management;
 using System.Xml.Linq;
-using DevExpress.XtraLayout.Utils;
-using DevExpress.Data.Filtering;
 using System.Diagnostics.Eventing.Reader;
 using System.Data.Common;
-using Melveto.WCS.Package.Iticket;
-using BIG.Server.Services.Classes;
-using BIG.Server.Services.ItemsClasses;
 using System.Numerics;
 
 namespace Melveto.WCS.Package
@@ -111,7 +85,7 @@ namespace Melveto.WCS.Package
                     // not covered by it.
                     tc.Selected = false;
                     e.DrawDefault();
-                    if (Globals.PlannerView == Globals.PlannerViewType.Week)
+                    if (Globals.PlannerView == PlannerView.time)
                     {
                         #region DisabilitaCelleFuoriOrario
                         if (Globals.PlannerShowbackgroundColorInCell)
@@ -284,7 +258,7 @@ namespace Melveto.WCS.Package
                     // Whichever surname editor is visible, lookup or text box, must not be empty.
                     if ((lueSurname.Visible && lueSurname.Text == "") || (txtSurname.Visible && txtSurname.Text == ""))
                     {
-                        MessageBox.Show(Melveto.WCS.Package.MultiLangUtility.MultiLang.ml.ml_string(856, "Inserire il cognome!!!"));
+                        MessageBox.Show(MultiLang.ml.ml_string(856, "Inserire il cognome!!!"));
                         _anotherFunctionRun = true;
                         if (lueSurname.Visible)
                         {
@@ -341,7 +315,7 @@ namespace Melveto.WCS.Package
             try
             {
                 // A locked customer cannot be checked in; staff must unlock it first.
-                if (CustomerLoaded.State != CustomerStaffState.Locked)
+                if (CustomerLoaded.State != CustomerStaffState.Blocked)
                 {
                     CheckInOut checkInOutfrm;
                     Boolean execCheckIn = false;
@@ -352,7 +326,7 @@ namespace Melveto.WCS.Package
                     // carry over.
                     _mDataSet.Tables[Globals.NameDataSetCheckInOutPopup].Clear();
                     #region create data and DataRow for checkInOutForm
-                    Globals.BigQuery.GetReservationByIDCustomerAndState(CustomerLoaded.ID, ReservationState.Confirmed, ref reservations);
+                    Globals.BigQuery.GetReservationByIDCustomerAndState(CustomerLoaded.ID, ReservationState.Booked, out reservations);
                     for (int i = 0; i < reservations.Count; i++)
                     {
                         // Only top-level bookings (no suite parent) qualify, in an environment not
@@ -367,7 +341,7 @@ namespace Melveto.WCS.Package
                             // the ones to skip, and only rows still at 1 are acted on afterwards.
                             dr["Check"] = 1;
                             dr["StateBooking"] = MultiLang.ml.ml_string(769, "da avviare");
-                            Globals.BigQuery.GetEnvironmentByID(reservations[i].IDEnvironment, ref env);
+                            Globals.BigQuery.GetEnvironmentByID(reservations[i].IDEnvironment, out env);
                             if (env != null)
                             {
                                 dr["NRoom"] = env.NRoom;
@@ -429,7 +403,7 @@ namespace Melveto.WCS.Package
                                             // Each booked-list row is reloaded from the database
                                             // just to compare its ID with the current booking, so
                                             // this costs one query per row.
-                                            if (Globals.BigQuery.GetReservationByID(Convert.ToInt32(currDataRowBooked["Guid"]), ref resChecked) && resChecked.ID == currReserv.ID)
+                                            if (Globals.BigQuery.GetReservationByID(Convert.ToInt32(currDataRowBooked["Guid"]), out resChecked) && resChecked.ID == currReserv.ID)
                                             {
                                                 Boolean bflag = false;
                                                 // Stops at the first grid row with the matching ID;
@@ -467,14 +441,14 @@ namespace Melveto.WCS.Package
                             // was actually checked in; if all were refused, nothing below runs.
                             if (execCheckIn)
                             {
-                                CustomerLoaded.State = CustomerStaffState.CheckinInProgress;
+                                CustomerLoaded.State = CustomerStaffState.CheckIn;
                                 CustomerLoaded.SaveChanges(Globals.CurrentUserLogged.Username);
-                                DisplayStateCustomer(CustomerStaffState.CheckinInProgress);
+                                DisplayStateCustomer(CustomerStaffState.CheckIn);
                                 #region "Open Check In Card View For Booking"
                                 List<BIGCardDB> cards = new List<BIGCardDB>();
                                 // The card query is keyed on the bookings just checked in, so
                                 // cards of untouched bookings are not picked up.
-                                if (Globals.BigQuery.GetCardsByWhereClause("ID_ENVIRONMENT_CUSTOMER IN (" + guidBookingtoExec + ")", ref cards))
+                                if (Globals.BigQuery.GetCardsByWhereClause("ID_ENVIRONMENT_CUSTOMER IN (" + guidBookingtoExec + ")", out cards))
                                 {
                                     /*** checks right and update state */
                                     CheckAndUpdateCardsStartValidityDate(ref cards);
@@ -488,7 +462,7 @@ namespace Melveto.WCS.Package
                                         // The check-in button stays visible only while the
                                         // customer still has confirmed bookings left, such as ones
                                         // with a later arrival date that were skipped above.
-                                        if (Convert.ToInt32(Globals.BigQuery.GetScalarRequestValue("COUNT(ID)", "ENVIRONMENT_CUSTOMERS", "ID_CUSTOMER=" + CustomerLoaded.ID + "AND STATE='" + EnumToString.ReservationStateAsString(ReservationState.Confirmed) + "'")) > 0)
+                                        if (Convert.ToInt32(Globals.BigQuery.GetScalarRequestValue("COUNT(ID)", "ENVIRONMENT_CUSTOMERS", "ID_CUSTOMER=" + CustomerLoaded.ID + "AND STATE='" + EnumToString.ReservationStateAsString(ReservationState.Booked) + "'")) > 0)
                                         {
                                             btnCheckInRoom.Visible = true;
                                         }
@@ -551,7 +525,7 @@ namespace Melveto.WCS.Package
                                 else
                                 {
                                     btnDeleteBooking.Visible = false;
-                                    if (CustomerLoaded != null && Convert.ToInt32(Globals.BigQuery.GetScalarRequestValue("COUNT(ID)", "ENVIRONMENT_CUSTOMERS", "ID_CUSTOMER=" + CustomerLoaded.ID + "AND STATE='" + EnumToString.ReservationStateAsString(ReservationState.Confirmed) + "'")) > 0)
+                                    if (CustomerLoaded != null && Convert.ToInt32(Globals.BigQuery.GetScalarRequestValue("COUNT(ID)", "ENVIRONMENT_CUSTOMERS", "ID_CUSTOMER=" + CustomerLoaded.ID + "AND STATE='" + EnumToString.ReservationStateAsString(ReservationState.Booked) + "'")) > 0)
                                     {
                                         btnCheckInRoom.Visible = true;
                                     }
@@ -597,7 +571,7 @@ namespace Melveto.WCS.Package
         /// </summary>
         private Boolean AnotherBookingCheckInInTheSameEnvironment(int ID_Enviroment)
         {
-            return Convert.ToInt32(Globals.BigQuery.GetScalarRequestValue("COUNT(ID)", "ENVIRONMENT_CUSTOMERS", "STATE='" + EnumToString.ReservationStateAsString(ReservationState.CheckedIn) + "' AND ID_ENVIRONMENT=" + ID_Enviroment )) > 0;
+            return Convert.ToInt32(Globals.BigQuery.GetScalarRequestValue("COUNT(ID)", "ENVIRONMENT_CUSTOMERS", "STATE='" + EnumToString.ReservationStateAsString(ReservationState.CheckIn) + "' AND ID_ENVIRONMENT=" + ID_Enviroment )) > 0;
         }
     }
 }

@@ -805,7 +805,7 @@ namespace Melveto.WCS.Package
         {
             try
             {
-                if (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.NOTHING)
+                if (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Unknown)
                 {
                     btnCISASettings.Visibility = DevExpress.XtraBars.BarItemVisibility.Never;
                 }

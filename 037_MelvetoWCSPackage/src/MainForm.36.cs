@@ -12,7 +12,6 @@ using BIG.Database.Classes;
 using BIG.Static;
 using BIG.Static.Enum;
 
-using WCS.Collections;
 using WCS.Globals;
 
 using DevExpress.XtraScheduler;
@@ -152,7 +151,7 @@ namespace Melveto.WCS.Package
                             long idEvent;
                             // The restart request is asynchronous. This method does not wait for
                             // the gateway to come back.
-                            Globals.CardProgrammerGateway.Write(out idEvent, "", "RESERVED_RESTART_SERVICE", "", BIG.Static.Enum.Priority.PriorityMin, BIG.Static.Enum.WriteCase.Asyncron, 0, "");
+                            Globals.CardProgrammerGateway.Write(out idEvent, "", "RESERVED_RESTART_SERVICE", "", BIG.Static.Enum.Priority.PriorityLow, BIG.Static.Enum.WriteCase.Write, 0, "");
                         }
                     }
                 }
@@ -184,7 +183,7 @@ namespace Melveto.WCS.Package
                     {
                         Globals.CISA_Zones = new List<BIGEnvironmentDB>();
                     }
-                    Globals.BigQuery.GetEnvironmentsByWhereClause("TYPE_ENVIRONMENT = " + 10.ToString(), ref Globals.CISA_Zones);
+                    Globals.BigQuery.GetEnvironmentsByWhereClause("TYPE_ENVIRONMENT = " + 10.ToString(), out Globals.CISA_Zones);
 
                     // Categorie >> TIPO = 11
                     if (Globals.CISA_Categories != null)
@@ -195,7 +194,7 @@ namespace Melveto.WCS.Package
                     {
                         Globals.CISA_Categories = new List<BIGEnvironmentDB>();
                     }
-                    Globals.BigQuery.GetEnvironmentsByWhereClause("TYPE_ENVIRONMENT = " + 11.ToString(), ref Globals.CISA_Categories);
+                    Globals.BigQuery.GetEnvironmentsByWhereClause("TYPE_ENVIRONMENT = " + 11.ToString(), out Globals.CISA_Categories);
                 }
                 catch (Exception ex)
                 {
@@ -393,7 +392,7 @@ namespace Melveto.WCS.Package
                 }
 
                 // Aggiorno lo stato del gateway
-                SetAssaAbloyGatewayStatus(GatewayStatus.Utilized);
+                SetAssaAbloyGatewayStatus(GatewayStatus.Connected);
                 // The button image is refreshed after the gateway status has been forced to
                 // Utilized.
                 SetButtonAssaAbloySettingsImage();
@@ -468,7 +467,7 @@ namespace Melveto.WCS.Package
                 }
 
                 // Aggiorno lo stato del gateway
-                SetSaltoGatewayStatus(GatewayStatus.Utilized);
+                SetSaltoGatewayStatus(GatewayStatus.Connected);
                 // The button image is refreshed after the gateway status has been forced to
                 // Utilized.
                 SetButtonSaltoSettingsImage();
@@ -573,7 +572,7 @@ namespace Melveto.WCS.Package
 
             // At most 400 rows are returned. The name filter below works only on those rows, so
             // matches outside the first 400 are not shown.
-            Globals.BigQuery.GetPresenceSHistoryByWhereClauseTop400(SQLWhere, EndPresenceDate, ref Presences);
+            Globals.BigQuery.GetPresenceSHistoryByWhereClauseTop400(SQLWhere, EndPresenceDate, out Presences);
             // An empty result is normalized to an empty list, so the grid binds to no rows instead
             // of to null.
             if (Presences == null)

@@ -1,5 +1,4 @@
 using BIG.Static;
-using BIG.Static.AccessControl;
 using BIG.Static.Enum;
 using BIG.Database.Classes;
 using MLRuntime;
@@ -12,6 +11,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
+using DevExpress.XtraEditors;
+using static BIG.Static.AccessControl;
 
 namespace Melveto.WCS.Package
 {
@@ -225,8 +226,8 @@ namespace Melveto.WCS.Package
 						BIGEnvironmentDB EnvironmentCISA = null;
 						for (i = 0; i < _mDataSet.Tables[Globals.NameDataSetRoomAccessesCardList].Rows.Count; i++)
 						{
-							Globals.BigQuery.GetCardEnvironmentByID(Convert.ToInt32(grdRoomCardView.GetRowCellValue(i, grdRoomCard_Col_Guid)), ref PlantCardCISA);
-							Globals.BigQuery.GetEnvironmentByID(PlantCardCISA.IDEnvironment, ref EnvironmentCISA);
+							Globals.BigQuery.GetCardEnvironmentByID(Convert.ToInt32(grdRoomCardView.GetRowCellValue(i, grdRoomCard_Col_Guid)), out PlantCardCISA);
+							Globals.BigQuery.GetEnvironmentByID(PlantCardCISA.IDEnvironment, out EnvironmentCISA);
 							if (EnvironmentCISA.TypeEnvironment == (BIG.Static.Enum.EnvironmentType)10)
 							{
 								PlantCardCISA.IsValid = false;
@@ -493,7 +494,7 @@ namespace Melveto.WCS.Package
                                         {
                                             System.Windows.Forms.MessageBox.Show(MultiLang.ml.ml_string(895, "Un altro utente ha modificato lo stesso account...verrà effettuato un aggiornamento dei datiEffettuare nuovamente la procedura di cambio password!"));
                                             List<BIGUserDB> lstUsers = null;
-                                            if (Globals.BigQuery.GetUserByWhereClause("ID=" + Globals.CurrentUserLogged.ID.ToString(), ref lstUsers, false))
+                                            if (Globals.BigQuery.GetUserByWhereClause("ID=" + Globals.CurrentUserLogged.ID.ToString(), out lstUsers, false))
                                                 Globals.CurrentUserLogged = lstUsers[0];
                                         }
                                         else
@@ -547,7 +548,7 @@ namespace Melveto.WCS.Package
         private void SetupClient()
         {
             BIGImageDB oImageDB = new BIGImageDB(ref Globals.BigLogger, Globals.BigQuery.ConnectionString, Globals.TraceActive);
-            Globals.BigQuery.GetImageByID(DB.GetDatabaseParameterAsInt(Globals.BigQuery.ConnectionString, "SETTINGS", new string[] { }, new string[] { }, "NAME", "BackGroundCustomerDetail", "VALUE", 0, true), ref oImageDB);
+            Globals.BigQuery.GetImageByID(DB.GetDatabaseParameterAsInt(Globals.BigQuery.ConnectionString, "SETTINGS", new string[] { }, new string[] { }, "NAME", "BackGroundCustomerDetail", "VALUE", 0, true), out oImageDB);
             if (oImageDB != null)
             {
                 pctPersonalImage.Image = oImageDB.Image;
@@ -557,7 +558,7 @@ namespace Melveto.WCS.Package
             Application.DoEvents();
 
             oImageDB = null;
-            Globals.BigQuery.GetImageByID(DB.GetDatabaseParameterAsInt(Globals.BigQuery.ConnectionString, "SETTINGS", new string[] { }, new string[] { }, "NAME", "MainFormTopRightIcon", "VALUE", 0, true), ref oImageDB);
+            Globals.BigQuery.GetImageByID(DB.GetDatabaseParameterAsInt(Globals.BigQuery.ConnectionString, "SETTINGS", new string[] { }, new string[] { }, "NAME", "MainFormTopRightIcon", "VALUE", 0, true), out oImageDB);
             if (oImageDB != null)
             {
                 if (oImageDB.Image != null)
@@ -586,7 +587,7 @@ namespace Melveto.WCS.Package
             Globals.DefaultDepartureTime = DB.GetDatabaseParameter(Globals.BigQuery.ConnectionString, "SETTINGS", new string[] { }, new string[] { }, "NAME", "DefaultDepartureTime", "VALUE", "9:30", true);
 
             Globals.Transponder = new BIGTransponder();
-            Globals.Transponder.ManufacturerSystem = ManufacturerSystem.ASSA_ABLOY_VINGCARD;
+            Globals.Transponder.ManufacturerSystem = ManufacturerSystem.AssaAbloy;
            
 
             // Bus Monitor 
@@ -645,21 +646,21 @@ namespace Melveto.WCS.Package
 
             // Recupero gateway di tipo FALCON(GW Interfaccia Stazione)
             List<BIGGatewayDB> lstGateways = null;
-            if (Globals.BigQuery.GetGatewaysByKind(GatewayKind.KNX_IP_Interface, ref lstGateways))
+            if (Globals.BigQuery.GetGatewaysByKind(GatewayKind.KNX, out lstGateways))
             {
                 Globals.CurrentFalconGatewayID = lstGateways[0].ID;
                 Globals.CurrentFalconGatewayDescription = lstGateways[0].Description;
                 Globals.CurrentFalconGatewayInstanceGuid = lstGateways[0].InstanceGUID;
             }
 
-            if (Globals.BigQuery.GetGatewaysByKind(GatewayKind.ASSA_ABLOY_VINGCARD_SSI_Applicazione, ref lstGateways))
+            if (Globals.BigQuery.GetGatewaysByKind(GatewayKind.AssaAbloy, out lstGateways))
             {
                 Globals.CurrentAssaAbloyVingCardGatewayID = lstGateways[0].ID;
                 Globals.CurrentAssaAbloyVingCardGatewayDescription = lstGateways[0].Description;
                 Globals.CurrentAssaAbloyVingCardGatewayInstanceGuid = lstGateways[0].InstanceGUID;
             }
 
-            if (Globals.BigQuery.GetGatewaysByKind(GatewayKind.SALTO_SERVICE_APP, ref lstGateways ))
+            if (Globals.BigQuery.GetGatewaysByKind(GatewayKind.Salto, out lstGateways ))
             {
                 Globals.CurrentSaltoGatewayID = lstGateways[0].ID;
                 Globals.CurrentSaltoGatewayDescription = lstGateways[0].Description;

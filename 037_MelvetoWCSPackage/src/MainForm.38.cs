@@ -5,14 +5,9 @@ using DevExpress.XtraNavBar;
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using Melveto.GrandHotel;
-using Melveto.WCS.Package.Common;
-using BIGDatabase;
-using BIGServer3EventSink;
-using BIGStatic;
+using BIG.Database;
+using BIG.Static;
 using Melveto.Classes;
-using Melveto.GrandHotel.Languages;
-using Melveto.WCS.Package.Management;
 namespace Melveto.WCS.Package
 {
     public partial class MainForm : RibbonForm
@@ -107,7 +102,7 @@ namespace Melveto.WCS.Package
             {
 
                 // la selezione è visibile solo nella versione in locale
-                if (Globals.KeyLicence_Type == SentinelHardwarekey.Licence_TypeVersion.Local && !Globals.IsClient)
+                if (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Unknown && !Globals.IsClient)
                     btnPMSConfiguration.Visibility = BarItemVisibility.Always;
                 else
                     btnPMSConfiguration.Visibility = BarItemVisibility.Never;

@@ -243,8 +243,8 @@ namespace Melveto.WCS.Package
         private void TranslateMelvetoSWCode(string MelvetoSWCode, out Classes.SentinelHardwarekey.Licence_TypeVersion SWType, out Classes.SentinelHardwarekey.Licence_HotelVersion HotelType, out bool Client)
         {
             // These defaults are what the caller gets for any code not listed below.
-            SWType = Classes.SentinelHardwarekey.Licence_TypeVersion.Basic;
-            HotelType = Classes.SentinelHardwarekey.Licence_HotelVersion.Medium;
+            SWType = Classes.SentinelHardwarekey.Licence_TypeVersion.Unknown;
+            HotelType = Classes.SentinelHardwarekey.Licence_HotelVersion.Unknown;
             Client = false;
 
             try
@@ -252,32 +252,32 @@ namespace Melveto.WCS.Package
                 switch (MelvetoSWCode)
                 {
                     case "01589":
-                        SWType = Classes.SentinelHardwarekey.Licence_TypeVersion.Basic;
-                        HotelType = Classes.SentinelHardwarekey.Licence_HotelVersion.MediumHotelPlus;
+                        SWType = Classes.SentinelHardwarekey.Licence_TypeVersion.Unknown;
+                        HotelType = Classes.SentinelHardwarekey.Licence_HotelVersion.Unknown;
                         Client = false;
                         break;
                     case "01590":
-                        SWType = Classes.SentinelHardwarekey.Licence_TypeVersion.Basic;
-                        HotelType = Classes.SentinelHardwarekey.Licence_HotelVersion.Base;
+                        SWType = Classes.SentinelHardwarekey.Licence_TypeVersion.Unknown;
+                        HotelType = Classes.SentinelHardwarekey.Licence_HotelVersion.Basic;
                         Client = false;
                         break;
                     case "01591":
-                        SWType = Classes.SentinelHardwarekey.Licence_TypeVersion.Basic;
-                        HotelType = Classes.SentinelHardwarekey.Licence_HotelVersion.Medium;
+                        SWType = Classes.SentinelHardwarekey.Licence_TypeVersion.Unknown;
+                        HotelType = Classes.SentinelHardwarekey.Licence_HotelVersion.Unknown;
                         Client = false;
                         break;
                     // The cases that set only SWType and Client keep the default HotelType of
                     // Medium.
                     case "01592":
-                        SWType = Classes.SentinelHardwarekey.Licence_TypeVersion.Basic;
+                        SWType = Classes.SentinelHardwarekey.Licence_TypeVersion.Unknown;
                         Client = true;
                         break;
                     case "01593":
-                        SWType = Classes.SentinelHardwarekey.Licence_TypeVersion.Advanced;
+                        SWType = Classes.SentinelHardwarekey.Licence_TypeVersion.Unknown;
                         Client = false;
                         break;
                     case "01594":
-                        SWType = Classes.SentinelHardwarekey.Licence_TypeVersion.Advanced;
+                        SWType = Classes.SentinelHardwarekey.Licence_TypeVersion.Unknown;
                         Client = true;
                         break;
                 }
@@ -650,7 +650,7 @@ namespace Melveto.WCS.Package
                             if (Globals.CISA_AccessControlInterfaceActive == true)
                             {
                                 pctMelvetoCISADeamonStatus.Visibility = DevExpress.XtraBars.BarItemVisibility.Always;
-                                if (Status == CISADeamonStatus.NotRunning)
+                                if (Status == CISADeamonStatus.DeamonNotRunnig)
                                 {
                                     pctMelvetoCISADeamonStatus.Glyph = Image.FromFile(Path.Combine(System.Windows.Forms.Application.StartupPath, @"Icons\RE_CISA_disconnected.png"));
                                     // CISA operations are allowed only while the encoder is

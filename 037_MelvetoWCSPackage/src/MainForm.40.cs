@@ -14,43 +14,23 @@ using BIG.Static.Enum;
 using Melveto.Classes;
 using DevExpress.Data;
 using DevExpress.Utils;
-using DevExpress.Utils.Controls;
 using DevExpress.Utils.Drawing;
-using DevExpress.Utils.Svg;
-using DevExpress.Utils.Text.Internal;
-using DevExpress.Utils.Win;
 using DevExpress.XtraBars;
-using DevExpress.XtraBars.Localization;
-using DevExpress.XtraBars.Navigation;
 using DevExpress.XtraBars.Ribbon;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
-using DevExpress.XtraEditors.Controls.Internal;
-using DevExpress.XtraEditors.DXErrorProvider;
 using DevExpress.XtraEditors.Popup;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Columns;
-using DevExpress.XtraGrid.Localization;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Grid;
-using DevExpress.XtraGrid.Views.Grid.Drawing;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 using DevExpress.XtraGrid.Views.Layout;
-using DevExpress.XtraPrinting;
-using DevExpress.XtraReports.UI;
 using DevExpress.XtraScheduler;
-using DevExpress.XtraScheduler.Native;
 using DevExpress.XtraTreeList;
-using DevExpress.XtraTreeList.Blending;
 using DevExpress.XtraTreeList.Columns;
-using DevExpress.XtraTreeList.Data;
-using DevExpress.XtraTreeList.Events;
-using DevExpress.XtraTreeList.Localization;
-using DevExpress.XtraTreeList.Menu;
 using DevExpress.XtraTreeList.Nodes;
 using DevExpress.XtraTreeList.Nodes.Operations;
-using DevExpress.XtraTreeList.ViewInfo;
-using IDevice = Knx.Falcon.IDevice;
 using System.Security.Cryptography;
 
 namespace Melveto.WCS.Package
@@ -257,7 +237,7 @@ namespace Melveto.WCS.Package
                 // otherwise supervision.
                 if (Globals.CurrentUserLogged.IsFunctionAllowed(Globals.ReceptionSection))
                 {
-                    if (Globals.KeyLicence_Type == SentinelHardwarekey.Licence_TypeVersion.HotelManagement)
+                    if (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Hotel)
                     {
                         // Uses the hotel-licence caption for the beds column. The two header
                         // labels copy the captions of columns 2 and 3, so they depend on the
@@ -311,7 +291,7 @@ namespace Melveto.WCS.Package
                     if ((int.TryParse(lueSurname.EditValue.ToString(), out intCountID) == true) && (intCountID > 0))
                     {
                         // Load data
-                        Globals.BigQuery.GetCustomerStaffByID(intCountID, ref CustomerLoaded);
+                        Globals.BigQuery.GetCustomerStaffByID(intCountID, out CustomerLoaded);
                         // Data mapping to field on form
                         txtTitle.Text = CustomerLoaded.Title;
                         txtName.Text = CustomerLoaded.Name;
@@ -446,13 +426,13 @@ namespace Melveto.WCS.Package
                             case DocumentType.IdentityCard:
                                 this.btnIdentityCard_ItemClick(sender, null);
                                 break;
-                            case DocumentType.DriverLicense:
+                            case DocumentType.DrivingLicence:
                                 this.btnDriverLicense_ItemClick(sender, null);
                                 break;
                             case DocumentType.Passport:
                                 this.btnPassport_ItemClick(sender, null);
                                 break;
-                            case DocumentType.OtherDocument:
+                            case DocumentType.Other:
                                 this.btnOtherDocument_ItemClick(sender, null);
                                 break;
                             default:
@@ -483,7 +463,7 @@ namespace Melveto.WCS.Package
                         }
                         else
                         {
-                            if (Globals.KeyLicence_Type == SentinelHardwarekey.Licence_TypeVersion.HotelManagement)
+                            if (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Hotel)
                             {
                                 // reload setting - Rooms Assigned
                                 LoadSettingsgrdRoomAssegned();
@@ -521,7 +501,7 @@ namespace Melveto.WCS.Package
                                 DataRow r = _mDataSet.Tables[Globals.NameDataSetRoomBookedList].Rows[i];
 
                                 // get reservation and check if it is checked-in
-                                if (Globals.BigQuery.GetReservationByID(Convert.ToInt32(r["Guid"]), ref ReservationLoader) && ReservationLoader.State == ReservationState.Checkedin)
+                                if (Globals.BigQuery.GetReservationByID(Convert.ToInt32(r["Guid"]), out ReservationLoader) && ReservationLoader.State == ReservationState.CheckIn)
                                 {
                                     // there is another customer checked-in
                                     boolNoOtherCustomerCheckedIn = false;
@@ -544,7 +524,7 @@ namespace Melveto.WCS.Package
                             }
                         }
                         // customer alloggiato
-                        else if (CustomerLoaded.State == CustomerStaffState.Checkedin)
+                        else if (CustomerLoaded.State == CustomerStaffState.CheckIn)
                         {
                             // get room assigned cards
                             int intInHouseCards = Convert.ToInt32(Globals.BigQuery.GetScalarRequestValue("COUNT(ID)", "ENVIRONMENT_CUSTOMERS", "ID_CUSTOMER=" + CustomerLoaded.ID + "AND STATE='" + EnumToString.ReservationStateAsString(ReservationState.Booked) + "'"));
@@ -569,7 +549,7 @@ namespace Melveto.WCS.Package
                             BtnLockSetValue(true, true);
                         }
                         // customer/staff locked
-                        else if (CustomerLoaded.State == CustomerStaffState.Locked)
+                        else if (CustomerLoaded.State == CustomerStaffState.Blocked)
                         {
                             if (CustomerLoaded.IDType == 1)
                             {
@@ -578,7 +558,7 @@ namespace Melveto.WCS.Package
                                 // A locked customer sees check-out under the hotel licence and
                                 // remove-access under any other licence. Both use the check-out
                                 // icon.
-                                if (Globals.KeyLicence_Type == SentinelHardwarekey.Licence_TypeVersion.HotelManagement)
+                                if (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Hotel)
                                 {
                                     btnConfirmation.Text = ConstantsTranslatable.BtnConfirmationTextCheckOut;
                                 }
@@ -609,7 +589,7 @@ namespace Melveto.WCS.Package
 
                                 // Locked staff get the work-list button only under the hotel
                                 // licence.
-                                if (Globals.KeyLicence_Type == SentinelHardwarekey.Licence_TypeVersion.HotelManagement)
+                                if (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Hotel)
                                 {
                                     btnDeleteBooking.Visible = true;
                                     btnDeleteBooking.Text = ConstantsTranslatable.BtnWorkList;
@@ -626,7 +606,7 @@ namespace Melveto.WCS.Package
                             BtnLockSetValue(true, false);
                         }
                         // customer/staff assegnato ma non alloggiato
-                        else if (CustomerLoaded.State == CustomerStaffState.Assigned)
+                        else if (CustomerLoaded.State == CustomerStaffState.Booked)
                         {
                             btnConfirmation.Visible = true;
 
@@ -634,7 +614,7 @@ namespace Melveto.WCS.Package
                             // button. For staff the confirmation button is hidden.
                             if (CustomerLoaded.IDType == 1)
                             {
-                                if (Globals.KeyLicence_Type == SentinelHardwarekey.Licence_TypeVersion.HotelManagement)
+                                if (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Hotel)
                                 {
                                     // tornare alla lista host
                                     btnConfirmation.Text = MultiLang.ml.ml_string(763, "Torna alla Lista Clienti");
@@ -655,7 +635,7 @@ namespace Melveto.WCS.Package
                             btnCheckInRoom.Visible = false;
                             btnBloc.Visible = false;
                         }
-                        else if (CustomerLoaded.State == CustomerStaffState.Expired)
+                        else if (CustomerLoaded.State == CustomerStaffState.Archived)
                         {
                             // boolean check if any card has been sent to BUS
                             bool boolCardBusWritten = false;
@@ -663,7 +643,7 @@ namespace Melveto.WCS.Package
                             // get customer cards
 
                             List<BIGCardDB> ListCustomerCards = new List<BIGCardDB>();
-                            Globals.BigQuery.GetCardsByIDCustomerStaff(CustomerLoaded.ID, ref ListCustomerCards);
+                            Globals.BigQuery.GetCardsByIDCustomerStaff(CustomerLoaded.ID, out ListCustomerCards);
                             // for each card of the customer
                             i = 0;
 
@@ -695,7 +675,7 @@ namespace Melveto.WCS.Package
 
                             BtnLockSetValue(true, true);
                         }
-                        else if (CustomerLoaded.State == CustomerStaffState.Free && CustomerLoaded.IDType == 1)
+                        else if (CustomerLoaded.State == CustomerStaffState.Unknown && CustomerLoaded.IDType == 1)
                         {
                             btnCheckInRoom.Visible = false;
 
@@ -715,7 +695,7 @@ namespace Melveto.WCS.Package
 
                             btnCheckInRoom.Visible=  false;
 
-                            if (Globals.KeyLicence_Type == SentinelHardwarekey.Licence_TypeVersion.HotelManagement)
+                            if (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Hotel)
                             {
                                 btnDeleteBooking.Visible = true;
                                 btnDeleteBooking.Text = ConstantsTranslatable.BtnWorkList;
@@ -733,11 +713,11 @@ namespace Melveto.WCS.Package
                         Application.DoEvents();
 
                         // if Occupano di customer check state
-                        if (CustomerLoaded.IDType == 1 && Globals.KeyLicence_Type == SentinelHardwarekey.Licence_TypeVersion.HotelManagement)
+                        if (CustomerLoaded.IDType == 1 && Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Hotel)
                         {
                             DisplayStateCustomer(CustomerLoaded.State);
                         }
-                        else if (CustomerLoaded.IDType == 1 && Globals.KeyLicence_Type == SentinelHardwarekey.Licence_TypeVersion.Office)
+                        else if (CustomerLoaded.IDType == 1 && Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Office)
                         {
                             DisplayStateUserOffice(CustomerLoaded.State);
                         }
@@ -767,7 +747,7 @@ namespace Melveto.WCS.Package
                             // load all staff
                             CustomerLoaded.IDType = 2; // staff
                             // Put title as staff associated
-                            if (Globals.KeyLicence_Type == SentinelHardwarekey.Licence_TypeVersion.HotelManagement)
+                            if (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Hotel)
                             {
                                 // reload setting - Rooms Assigned
                                 LoadSettingsgrdRoomAssegned();
@@ -910,7 +890,7 @@ namespace Melveto.WCS.Package
                     btnBloc.Text = ConstantsTranslatable.BtnBlocTextUnlock;
                     btnBloc.Image = Image.FromFile(Path.Combine(Application.StartupPath, @"Icons\BE_Unblock_client.png"));
                     // To show from hardware, otherwise nothing
-                    lblCISALockAccesses.Visible = CustomerLoaded.State == CustomerStaffState.Locked && Visible && Globals.ExistCISADevice;
+                    lblCISALockAccesses.Visible = CustomerLoaded.State == CustomerStaffState.Blocked && Visible && Globals.ExistCISADevice;
                 }
             }
             catch (Exception ex)

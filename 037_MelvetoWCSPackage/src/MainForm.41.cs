@@ -10,22 +10,12 @@ using System.ServiceProcess;
 using System.Security.Cryptography;
 using System.Drawing.Drawing2D;
 
-using Knx.Falcon;
-using Knx.Falcon.Sdk;
-using Knx.Falcon.Configuration;
 
 using BIG.Database.Classes;
 using BIG.Static;
-using BIG.Logics;
-using BIG.Finder;
 using BIG.Gateways.Classes;
-using BIG.Gateways.Wiegand;
-using BIG.ETSCommon;
 
-using DevExpress.XtraReports.Configuration;
-using DevExpress.XtraPrinting.Preview;
 
-using BIG.WcsFramework;
 
 namespace Melveto.WCS.Package {
 	public partial class MainForm : DevExpress.XtraBars.Ribbon.RibbonForm {
@@ -136,18 +126,18 @@ namespace Melveto.WCS.Package {
 		private void btnRewriteCard_Click(object sender, EventArgs e) {
 			try {
 				// Card operations are blocked while the holder is in the Cancelled state.
-				if (CustomerLoaded.State != BIG.Static.Enum.CustomerStaffState.Cancelled) {
+				if (CustomerLoaded.State != BIG.Static.Enum.CustomerStaffState.Archived) {
 					if (CardLoaded != null) {
 						if (CardLoaded.ID > 0) {
 							// The card is re-read from the database before writing. If another
 							// user has written or deleted it meanwhile, the surname list is
 							// reloaded instead of writing.
-							Globals.BigQuery.GetCardByIDCard(CardLoaded.ID, ref CardLoaded);
+							Globals.BigQuery.GetCardByIDCard(CardLoaded.ID, out CardLoaded);
 							if (CardLoaded.IsValid) {
 								if (CardLoaded.State == BIG.Static.Enum.CardState.Present) {
 									MessageBox.Show(MultiLang.ml.ml_string(859, "La tessera è già stata scritta da un altro utente.....verrà effettuato un aggiornamento..."));
-									if (CustomerLoaded.IDType == (int)BIG.Static.Enum.CustomerStaffTypeID.Cliente)
-										LoadlstSurname(BIG.Static.Enum.CustomerStaffTypeID.Cliente, false);
+									if (CustomerLoaded.IDType == (int)BIG.Static.Enum.CustomerStaffTypeID.Customer)
+										LoadlstSurname(BIG.Static.Enum.CustomerStaffTypeID.Customer, false);
 									else
 										LoadlstSurname(BIG.Static.Enum.CustomerStaffTypeID.Staff, false);
 								}
@@ -163,8 +153,8 @@ namespace Melveto.WCS.Package {
 							}
 							else {
 								MessageBox.Show(MultiLang.ml.ml_string(1135, "La card è stata eliminata da un altro utente!!!....Verrà effettuato un aggiornamento del dettaglio..."));
-								if (CustomerLoaded.IDType == (int)BIG.Static.Enum.CustomerStaffTypeID.Cliente)
-									LoadlstSurname(BIG.Static.Enum.CustomerStaffTypeID.Cliente, false);
+								if (CustomerLoaded.IDType == (int)BIG.Static.Enum.CustomerStaffTypeID.Customer)
+									LoadlstSurname(BIG.Static.Enum.CustomerStaffTypeID.Customer, false);
 								else
 									LoadlstSurname(BIG.Static.Enum.CustomerStaffTypeID.Staff, false);
 							}
@@ -253,7 +243,7 @@ namespace Melveto.WCS.Package {
 								// A row is deleted and queued for removal only when its customer
 								// record can still be loaded. Rows whose record is gone stay in
 								// the list.
-								if (Globals.BigQuery.GetCustomerStaffByID(listNotActiveCustomer[i].IDCustomer, ref cs, false)) {
+								if (Globals.BigQuery.GetCustomerStaffByID(listNotActiveCustomer[i].IDCustomer, out cs, false)) {
 									cs.Delete(Globals.CurrentUserLogged.Username);
 									rowRemove.Add(i);
 									Application.DoEvents();
@@ -322,7 +312,7 @@ namespace Melveto.WCS.Package {
 	
 
 		private void ExecBackup(object FileName) {
-			resultBackup = Globals.BigQuery.Backup((string)FileName, ref backupExceptionMessage);
+			resultBackup = Globals.BigQuery.Backup((string)FileName, out backupExceptionMessage);
 		}
 		
 		private void btnBackup_ItemClick(object sender, DevExpress.XtraBars.ItemClickEventArgs e) {
@@ -476,7 +466,7 @@ namespace Melveto.WCS.Package {
 									Directory.CreateDirectory(strTempPath);
 									File.Copy(OpenFileDialogRestore.FileName, strBackupPath);
 									backupOk = true;
-									Globals.BigQuery.GetSoftwareVersion(ref dbMajorReleaseVersion, ref dbMinorReleaseVersion);
+									Globals.BigQuery.GetSoftwareVersion(out dbMajorReleaseVersion, out dbMinorReleaseVersion);
 									messageError = "";
 									backupOk = DB.GetBackupFileVersion(strBackupPath, Globals.BigQuery.ConnectionString, out dbMajorReleaseVersionBackup, out dbMinorReleaseVersionBackup, out messageError);
 									Application.DoEvents();
@@ -560,7 +550,7 @@ namespace Melveto.WCS.Package {
 													// the stored key is emptied. With crypto the key is
 													// kept in encrypted form.
 													if (PlantsFunctions.Plants[PlantsFunctions.CurrentPlantIndex].IsDefault)
-														if (Globals.BigQuery.GetGatewayByKind(BIG.Static.Enum.GatewayKind.Request, ref gw)) {
+														if (Globals.BigQuery.GetGatewayByKind(BIG.Static.Enum.GatewayKind.Request, out gw)) {
 															PlantsFunctions.Plants[PlantsFunctions.CurrentPlantIndex].UseCrypto = gw.UseCryptography;
 															if (gw.UseCryptography == false) {
 																PlantsFunctions.Plants[PlantsFunctions.CurrentPlantIndex].CryptoKey = "";

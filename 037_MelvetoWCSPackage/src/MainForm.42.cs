@@ -12,36 +12,22 @@ using System.Xml.Linq;
 using BIG;
 using BIG.Database.Classes;
 using BIG.Static.Enum;
-using BIG.Static.Utility;
-using DevExpress.Accessibility;
 using DevExpress.LookAndFeel;
-using DevExpress.Schedule;
 using DevExpress.Utils;
 using DevExpress.XtraBars;
 using DevExpress.XtraBars.Alerter;
-using DevExpress.XtraBars.Docking2010;
-using DevExpress.XtraBars.Docking2010.Views;
-using DevExpress.XtraBars.Docking2010.Views.WindowsUI;
-using DevExpress.XtraBars.Docking2010.Views.Widget;
 using DevExpress.XtraBars.Ribbon;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Columns;
-using DevExpress.XtraGrid.Repository;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
-using DevExpress.XtraReports.UI;
 using DevExpress.XtraTreeList;
 using DevExpress.XtraTreeList.Nodes.Operations;
-using HardwareKeyUtilities;
-using MRG.Controls.UI;
 using MultiLang;
-using SkinWCS113;
-using WCSComponents;
-using BIGETSImport.classes;
+using Melveto.WCSComponents;
 using System.Xml.Serialization;
-using Knx.Falcon;
 using Melveto.WCS.Package.AnalyticDevice;
 namespace Melveto.WCS.Package
 {
@@ -63,7 +49,7 @@ namespace Melveto.WCS.Package
 				CardLoaded.CISANCopy = 1;
 				CardLoaded.NeedToRewrite = false;
 				CardLoaded.SaveChanges(Globals.CurrentUserLogged.Username);
-				if (Globals.BigQuery.GetCardEnvironmentByIDCard(CardLoaded.ID, ref TempListOfCardEnvironment))
+				if (Globals.BigQuery.GetCardEnvironmentByIDCard(CardLoaded.ID, out TempListOfCardEnvironment))
 				{
 					for (int i = 0; i < TempListOfCardEnvironment.Count(); i++)
 					{
@@ -146,7 +132,7 @@ namespace Melveto.WCS.Package
 						int IdLogic;
 						// Entries that do not parse as an int or have no matching logic are
 						// dequeued and dropped without any other trace.
-						if (int.TryParse(this._receivedMessages.Dequeue().ToString(), out IdLogic) && Globals.BigQuery.GetBIGLogicByID(IdLogic, ref TempBIGLogic, ref ex))
+						if (int.TryParse(this._receivedMessages.Dequeue().ToString(), out IdLogic) && Globals.BigQuery.GetBIGLogicByID(IdLogic, out TempBIGLogic, out ex))
 						{
 							Globals.BigLogger.Log(1, "AddNotificationAlarm: TempBIGLogic.kind = " + TempBIGLogic.Kind.ToString());
 							if (TempBIGLogic.Kind == BIGLogicKind.Trigger_Allarme)
@@ -169,7 +155,7 @@ namespace Melveto.WCS.Package
 									// and the title is then only the localized "ALLARME" text.
 									if (TempBIGLogic.IDEnvironment > 0)
 									{
-										if (Globals.BigQuery.GetEnvironmentByID(TempBIGLogic.IDEnvironment, ref TempBigEnvironment))
+										if (Globals.BigQuery.GetEnvironmentByID(TempBIGLogic.IDEnvironment, out TempBigEnvironment))
 										{
 											alarmLocation = " - " + TempBigEnvironment.EnvironmentDescription;
 										}
@@ -178,11 +164,11 @@ namespace Melveto.WCS.Package
 									BIGImageDB AlarmIcon = null;
 									if (TempBIGLogic.IDTypeAlarm > 0)
 									{
-										if (Globals.BigQuery.GetTypeAlarmByID(TempBIGLogic.IDTypeAlarm, ref TempBIGTypeAlarmDB))
+										if (Globals.BigQuery.GetTypeAlarmByID(TempBIGLogic.IDTypeAlarm, out TempBIGTypeAlarmDB))
 										{
 											if (TempBIGTypeAlarmDB.IDImageOn > 0)
 											{
-												Globals.BigQuery.GetImageByID(TempBIGTypeAlarmDB.IDImageOn, ref AlarmIcon);
+												Globals.BigQuery.GetImageByID(TempBIGTypeAlarmDB.IDImageOn, out AlarmIcon);
 											}
 										}
 									}
@@ -195,7 +181,7 @@ namespace Melveto.WCS.Package
 										" AND [STATE]<" + ((int)BIGLogicLogState.Attivato).ToString() + " ORDER BY [TimeStamp] DESC");
 									Globals.BigLogger.Log(1, "AddNotificationAlarm: TempBIGLogic.kind = " + TempBIGLogic.Kind.ToString() + " idLog:" + idLogicLogAsString);
 									int TempIdLog;
-									if (int.TryParse(idLogicLogAsString, out TempIdLog) && Globals.BigQuery.GetBIGLogicLogByID(TempIdLog, ref TmpGridRowTemp))
+									if (int.TryParse(idLogicLogAsString, out TempIdLog) && Globals.BigQuery.GetBIGLogicLogByID(TempIdLog, out TmpGridRowTemp))
 									{
 										Globals.BigLogger.Log(1, "AddNotificationAlarm: ImageOn = " + AlarmIcon?.ToString());
 										if (AlarmIcon != null)
@@ -212,7 +198,7 @@ namespace Melveto.WCS.Package
 										//Contiene l'audio da riprodurre
 										BIGNotificationDB TempNotification = null;
 										//Ricerca l'audio da riprodurre
-										if (Globals.BigQuery.GetFirstNotificationByObjectKindAndID(NotificationObjectKind.LogicAlarm, TempBIGLogic.ID, ref TempNotification))
+										if (Globals.BigQuery.GetFirstNotificationByObjectKindAndID(NotificationObjectKind.AlarmTrue, TempBIGLogic.ID, out TempNotification))
 										{
 											if (TempNotification.WithAudio == true)
 											{
@@ -233,7 +219,7 @@ namespace Melveto.WCS.Package
 													if (TempNotification != null)
 													{
 														BIGSoundDB AudioToRepeat = null;
-														if (Globals.BigQuery.GetSoundByID(TempNotification.AudioID, ref AudioToRepeat))
+														if (Globals.BigQuery.GetSoundByID(TempNotification.AudioID, out AudioToRepeat))
 														{
 															AlarmSoundNotification audioNotification = new AlarmSoundNotification(TempBIGLogic.IDTypeAlarm, TempNotification.AudioRepeatTimes,
 																							TempNotification.AudioRepeatSecondsInterval, AudioToRepeat.Audio);
@@ -256,7 +242,7 @@ namespace Melveto.WCS.Package
 											ArrayList Listdevices = (ArrayList)Globals.DataChangeDBDispatcher[TmpGridRowTemp.IDEnvironment];
 											if (Listdevices.Count > 0)
 											{
-												if (Globals.BigQuery.GetEnvironmentByID(TmpGridRowTemp.IDEnvironment, ref TempEnvironment))
+												if (Globals.BigQuery.GetEnvironmentByID(TmpGridRowTemp.IDEnvironment, out TempEnvironment))
 												{
 													for (i = 0; i < Listdevices.Count; i++)
 													{
@@ -296,7 +282,7 @@ namespace Melveto.WCS.Package
 													riga["Timestamp"] = TmpGridRowTemp.TimeStamp;
 													if (TmpGridRowTemp.IDEnvironment > 0)
 													{
-														if (Globals.BigQuery.GetEnvironmentByID(TmpGridRowTemp.IDEnvironment, ref TempBigEnvironment))
+														if (Globals.BigQuery.GetEnvironmentByID(TmpGridRowTemp.IDEnvironment, out TempBigEnvironment))
 														{
 															riga["Location"] = TempBigEnvironment.EnvironmentDescription;
 														}
@@ -351,7 +337,7 @@ namespace Melveto.WCS.Package
 				BIGLogicLogDB TempLogLogicDB = (BIGLogicLogDB)e.Info.Tag;
 				// The log row is read again from the database because another operator may have
 				// closed the alarm after the pop-up appeared.
-				Globals.BigQuery.GetBIGLogicLogByID(TempLogLogicDB.ID, ref TempLogLogicDB);
+				Globals.BigQuery.GetBIGLogicLogByID(TempLogLogicDB.ID, out TempLogLogicDB);
 				// Attivato marks the alarm as already handled. In that case a message is shown
 				// instead of the detail form.
 				if (TempLogLogicDB.State != BIGLogicLogState.Attivato)
@@ -370,7 +356,7 @@ namespace Melveto.WCS.Package
 						BIGEnvironmentDB TempEnvironment = null;
 						if (Listdevices.Count > 0)
 						{
-							if (Globals.BigQuery.GetEnvironmentByID(TempLogLogicDB.IDEnvironment, ref TempEnvironment))
+							if (Globals.BigQuery.GetEnvironmentByID(TempLogLogicDB.IDEnvironment, out TempEnvironment))
 							{
 								for (i = 0; i < Listdevices.Count; i++)
 								{
@@ -403,7 +389,7 @@ namespace Melveto.WCS.Package
 			{
 				e.AlertForm.Close();
 				BIGLogicLogDB TempLogLogicDB = (BIGLogicLogDB)e.Info.Tag;
-				Globals.BigQuery.GetBIGLogicLogByID(TempLogLogicDB.ID, ref TempLogLogicDB);
+				Globals.BigQuery.GetBIGLogicLogByID(TempLogLogicDB.ID, out TempLogLogicDB);
 				// Same flow as the button handler, reached by clicking the body of the alert.
 				if (TempLogLogicDB.State != BIGLogicLogState.Attivato)
 				{
@@ -419,7 +405,7 @@ namespace Melveto.WCS.Package
 						BIGEnvironmentDB TempEnvironment = null;
 						if (Listdevices.Count > 0)
 						{
-							if (Globals.BigQuery.GetEnvironmentByID(TempLogLogicDB.IDEnvironment, ref TempEnvironment))
+							if (Globals.BigQuery.GetEnvironmentByID(TempLogLogicDB.IDEnvironment, out TempEnvironment))
 							{
 								for (i = 0; i < Listdevices.Count; i++)
 								{

@@ -15,18 +15,14 @@ using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Card;
-using DevExpress.XtraReports.UI;
 using DevExpress.XtraTreeList;
 using DevExpress.XtraTreeList.Nodes;
 using DevExpress.XtraBars.Ribbon;
-using DevExpress.XtraBars.Helpers;
 using DevExpress.Data;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
-using Melveto.WCS.Package.Delegate;
 using BIG.Database.Classes;
 using WCS.Globals;
 using BIG.Static;
-using Knx.Falcon;
 using DevExpress.XtraScheduler;
 
 namespace Melveto.WCS.Package
@@ -34,31 +30,9 @@ namespace Melveto.WCS.Package
     public partial class MainForm : RibbonForm
     {
         #region VARIABLE
-        /// <summary>
-        /// Holds the table named by Globals.NameDataSetActiveAlarmMessageList. That table is both
-        /// the grid's data source and the lock object during reloads.
-        /// </summary>
-        private DataSet _mDataSet = null;
         #endregion
 
         #region DevExpress
-        private GridColumn grdActiveAlarmMessageList_Col_TypeAlarm;
-        private GridColumn grdActiveAlarmMessageList_Col_Guid;
-        private DevExpress.XtraGrid.GridControl grdGeneralGridControl;
-        private DevExpress.XtraGrid.Views.Grid.GridView grdCustomerActiveGridView;
-        private DevExpress.XtraGrid.Views.Grid.GridView grdCustomerNotActiveGridView;
-        private DevExpress.XtraGrid.Views.Grid.GridView grdCustomerCheckInGridView;
-        private DevExpress.XtraEditors.SimpleButton btnNewCustomerWriteCard;
-        private DevExpress.XtraGrid.Views.Grid.GridView grdStaffActiveGridView;
-        private DevExpress.XtraGrid.Views.Grid.GridView grdStaffNotActiveGridView;
-        private DevExpress.XtraGrid.Views.Grid.GridView grdStaffWorkGridView;
-        private DevExpress.XtraEditors.SimpleButton btnBacktoStaffDetail;
-        private DevExpress.XtraGrid.Views.Grid.GridView grdEventsListOpenDoorGridView;
-        private DevExpress.XtraGrid.Views.Grid.GridView grdEventsListLoginGridView;
-        private DevExpress.XtraGrid.Views.Grid.GridView grdEventsListCommandsGridView;
-        private DevExpress.XtraGrid.Views.Grid.GridView grdNotActiveAlarmMessageGridView;
-        private DevExpress.XtraGrid.Views.Grid.GridView grdActiveAlarmMessageGridView;
-        private DevExpress.Utils.ImageCollection grdActiveNotActiveIconImageCollection;
         #endregion
 
         #region METHODS
@@ -295,14 +269,14 @@ namespace Melveto.WCS.Package
                 if (Hit.RowHandle >= 0)
                 {
                     // If the log entry is not found, nothing opens.
-                    if (Globals.BigQuery.GetBIGLogicLogByID(Convert.ToInt32(grdActiveAlarmMessageGridView.GetRowCellValue(Hit.RowHandle, grdActiveAlarmMessageList_Col_Guid)), ref _BIGLogicLogDB))
+                    if (Globals.BigQuery.GetBIGLogicLogByID(Convert.ToInt32(grdActiveAlarmMessageGridView.GetRowCellValue(Hit.RowHandle, grdActiveAlarmMessageList_Col_Guid)), out _BIGLogicLogDB))
                     {
                         AlarmDetail _AlarmDetail = new AlarmDetail(_BIGLogicLogDB);
                         _AlarmDetail.ShowDialog();
 
                         // Only Reset and MacroOK change which alarms are active. Any other close
                         // leaves the list as it was.
-                        if (_AlarmDetail.ActionClosing == Enumeration.AlarmDetailAction.Reset || _AlarmDetail.ActionClosing == Enumeration.AlarmDetailAction.MacroOK)
+                        if (_AlarmDetail.ActionClosing == (int)Enumeration.AlarmDetailAction.Reset || _AlarmDetail.ActionClosing == (int)Enumeration.AlarmDetailAction.MacroOK)
                         {
                             //SE RESETTATO L'ALLARME O SE ESEGUITCA MACRO OK DEVO RICARICARE GLI ALLARMI
                             LoadActiveAlarmMessageList();
@@ -367,7 +341,7 @@ namespace Melveto.WCS.Package
 
                         _List_TypeAlarm = new List<BIGTypeAlarmDB>();
                         // An empty where clause requests every alarm type.
-                        Globals.BigQuery.GetTypeAlarmsByWhereClause("",ref _List_TypeAlarm);
+                        Globals.BigQuery.GetTypeAlarmsByWhereClause("",out _List_TypeAlarm);
 
                         // BeginUpdate and EndUpdate batch the editor and format-condition changes
                         // into one repaint.
@@ -393,7 +367,7 @@ namespace Melveto.WCS.Package
                         // image index.
                         for (int i = 0; i < _List_TypeAlarm.Count; i++)
                         {
-                            Globals.BigQuery.GetImageByID(_List_TypeAlarm[i].IDImageOn, ref _BIGImageDB);
+                            Globals.BigQuery.GetImageByID(_List_TypeAlarm[i].IDImageOn, out _BIGImageDB);
 
                             if (_BIGImageDB != null)
                             {
@@ -446,7 +420,7 @@ namespace Melveto.WCS.Package
                         }
                         str_SQL += " ORDER BY BIGLOGICS_LOG.TIMESTAMP DESC";
 
-                        Globals.BigQuery.GetBIGLogicLogByQuery(str_SQL, ref _List_BIGLogicLogDB);
+                        Globals.BigQuery.GetBIGLogicLogByQuery(str_SQL, out _List_BIGLogicLogDB);
 
                         for (int i = 0; i < _List_BIGLogicLogDB.Count; i++)
                         {
@@ -466,7 +440,7 @@ namespace Melveto.WCS.Package
                             // the cell stays empty.
                             if (_List_BIGLogicLogDB[i].IDEnvironment > 0)
                             {
-                                Globals.BigQuery.GetEnvironmentByID(_List_BIGLogicLogDB[i].IDEnvironment, ref _BIGEnvironmentDB);
+                                Globals.BigQuery.GetEnvironmentByID(_List_BIGLogicLogDB[i].IDEnvironment, out _BIGEnvironmentDB);
                                 _DataRow["Location"] = _BIGEnvironmentDB.EnvironmentDescription;
                             }
 

@@ -1,11 +1,6 @@
 using BIG;
-using BIG.BigGo;
-using BIG.BigPrefix;
 using BIG.Database.Classes;
 using BIG.Gateways.Classes;
-using BIG.Gateways.Static;
-using BIG.Services.FiscalPrinter;
-using BIGLogger;
 using DevExpress.Utils;
 using DevExpress.XtraBars;
 using DevExpress.XtraBars.Ribbon;
@@ -15,9 +10,7 @@ using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraNavBar;
 using DevExpress.XtraScheduler;
-using GESTIONE_GRUPPI_OPERATORI;
 using MultiLang;
-using MultiLang.FormMultiLang;
 using System;
 using System.Data;
 using System.Data.SqlClient;
@@ -28,40 +21,9 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using Melveto.Classes.SentinelHardwarekey;
-using Melveto.WCS.Package.Properties;
-using Melveto.WCS.Package.Reservations;
-using Melveto.WCS.Package.Rooms;
-using Melveto.WCS.Package.Visualtron;
-using Melveto.WCS.Package.Customers;
-using WCS.Classes.ETSPairing;
-using WCS.Classes.Hotel_Tourisim_Activities;
-using WCS.Classes.Hotel_Tourisim_AlertAdapter;
-using WCS.Classes.Impianti;
-using WCS.Classes.Report_Documents;
-using WCS.Classes.Room_Recharge;
-using WCS.Classes.Scontrino_Elettronico;
-using WCS.Classes.Shared;
-using WCS.Classes.TCPadminVClient;
-using WCS.Classes.WorkdayManager;
-using WCS.Gateway;
-using WCS.Gateway.Classes;
 using WCS.Properties;
-using WCSComponents;
-using WCSComponents.Classes;
-using WCSComponents.Classes.ServiceMessagesForms;
-using WCSComponents.Classes.Tourist_Tax;
-using WCSComponents.Hotel_Invoice_Managment;
-using WCSComponents.Lock_Systems;
-using WCSComponents.Smart_Home_Aliro;
-using WCSComponents.Methods;
-using WCSComponents.Realease_Notes;
-using WCSComponents.SharedClasses;
-using WCSComponents.SmartHome;
-using WCSComponents.Statistics_Workday_Restaurant;
-using WCSComponents.Visualtron;
-using WCSComponents.WebConfig;
-using WCS.Classes.Detrazioni;
-using WCSComponents.Coffee_Machine_Manager;
+using Melveto.WCSComponents;
+using BIG.Static.Enum;
 
 
 namespace Melveto.WCS.Package
@@ -157,7 +119,7 @@ namespace Melveto.WCS.Package
                     WriteValue = WriteValue + BIG.Static.Conversion.IntToHexString(BIG.Static.DB.GetDatabaseParameterAsInt(Globals.BigQuery.ConnectionString, "SETTINGS", new string[0], new string[0], "NAME", "CardAccessControlLowerKeyA", "VALUE", 0x0000AAAA, true), 4);
                     // Each write waits for its result; a failure is only logged, and the remaining
                     // writes still go out.
-                    if (!Globals.CardProgrammerGateway.WriteWaiting(out MessageID, "", "AC_KEYA", WriteValue, BIG.Static.Enum.Priority.Immediate, BIG.Static.Enum.WriteCase.Immediate, "").Result)
+                    if (!Globals.CardProgrammerGateway.WriteWaiting(out MessageID, "", "AC_KEYA", WriteValue, BIG.Static.Enum.Priority.PrioritySystem, BIG.Static.Enum.WriteCase.Write, "").Result)
                     {
                         Globals.BigLogger.LogWarning("Unable to write CARDPROGRAMMER_AC_KEYA!!!", null, null);
                     }
@@ -165,7 +127,7 @@ namespace Melveto.WCS.Package
                     {
                         Globals.BigLogger.LogAlways("Write CARDPROGRAMMER_AC_KEYA success, card programmer TCP connected!", null, null);
                     }
-                    if (!Globals.CardProgrammerGateway.WriteWaiting(out MessageID, "", "AC_CISA_ACTIVE", Globals.CISA_AccessControlInterfaceActive.ToString(), BIG.Static.Enum.Priority.Immediate, BIG.Static.Enum.WriteCase.Immediate, "").Result)
+                    if (!Globals.CardProgrammerGateway.WriteWaiting(out MessageID, "", "AC_CISA_ACTIVE", Globals.CISA_AccessControlInterfaceActive.ToString(), BIG.Static.Enum.Priority.PrioritySystem, BIG.Static.Enum.WriteCase.Write, "").Result)
                     {
                         Globals.BigLogger.LogWarning("Unable to write CARDPROGRAMMER_AC_CISA_ACTIVE!!!", null, null);
                     }
@@ -184,7 +146,7 @@ namespace Melveto.WCS.Package
                     WriteValue = WriteValue + BIG.Static.Conversion.IntToHexString(BIG.Static.DB.GetDatabaseParameterAsInt(Globals.BigQuery.ConnectionString, "SETTINGS", new string[0], new string[0], "NAME", "CISACardAccessControlLowerKeyA", "VALUE", 0x0000FFFF, true), 4);
                     // Sent after AC_CISA_ACTIVE, so the programmer already knows whether the CISA
                     // interface is active when these keys arrive.
-                    if (!Globals.CardProgrammerGateway.WriteWaiting(out MessageID, "", "AC_CISA_KEYS_AB", WriteValue, BIG.Static.Enum.Priority.Immediate, BIG.Static.Enum.WriteCase.Immediate, "").Result)
+                    if (!Globals.CardProgrammerGateway.WriteWaiting(out MessageID, "", "AC_CISA_KEYS_AB", WriteValue, BIG.Static.Enum.Priority.PrioritySystem, BIG.Static.Enum.WriteCase.Write, "").Result)
                     {
                         Globals.BigLogger.LogWarning("Unable to write CARDPROGRAMMER_AC_CISA_KEYS_AB!!!", null, null);
                     }
@@ -321,9 +283,9 @@ namespace Melveto.WCS.Package
                     _timerControlHardwareKeys.Start();
                     // On a mid-size hotel client the hotel version comes from the shared SETTINGS
                     // table rather than from the local key, with U4H as the fallback.
-                    if (Globals.IsClient && Globals.KeyLicence_Type == Licence_TypeVersion.WCSMidSizeHotel)
+                    if (Globals.IsClient && Globals.KeyLicence_Type == Licence_TypeVersion.Hotel)
                     {
-                        Globals.KeyLicence_Hotel = (Licence_HotelVersion)BIG.Static.DB.GetDatabaseParameterAsInt(Globals.BigQuery.ConnectionString, "SETTINGS", new string[0], new string[0], "NAME", "HotelVersion", "VALUE", (int)Licence_HotelVersion.U4H, true);
+                        Globals.KeyLicence_Hotel = (Licence_HotelVersion)BIG.Static.DB.GetDatabaseParameterAsInt(Globals.BigQuery.ConnectionString, "SETTINGS", new string[0], new string[0], "NAME", "HotelVersion", "VALUE", (int)Licence_HotelVersion.Unknown, true);
                     }
                     // Called on every successful cycle, so the connection row timestamp is
                     // refreshed at each tick.
@@ -368,8 +330,8 @@ namespace Melveto.WCS.Package
                     hkForm.Close();
                     hkForm.Dispose();
 
-                    Licence_TypeVersion licenceType = Licence_TypeVersion.KNX;
-                    Licence_HotelVersion licenceHotel = Licence_HotelVersion.None;
+                    Licence_TypeVersion licenceType = Licence_TypeVersion.Office;
+                    Licence_HotelVersion licenceHotel = Licence_HotelVersion.Unknown;
                     bool isClient = false;
                     uint maxGroupAddresses = 1;
                     uint maxRooms = 1;
@@ -456,8 +418,8 @@ namespace Melveto.WCS.Package
             bool retVal = false;
             try
             {
-                Licence_TypeVersion licenceType = Licence_TypeVersion.KNX;
-                Licence_HotelVersion licenceHotel = Licence_HotelVersion.None;
+                Licence_TypeVersion licenceType = Licence_TypeVersion.Office;
+                Licence_HotelVersion licenceHotel = Licence_HotelVersion.Unknown;
                 bool isClient = false;
                 uint maxGroupAddresses = 1;
                 uint maxRooms = 1;
@@ -527,7 +489,7 @@ namespace Melveto.WCS.Package
 
                     // For KNX a database check runs first; if it fails, all three timers stop and
                     // confirming the dialog closes the form.
-                    if (sft == Licence_TypeVersion.KNX)
+                    if (sft == Licence_TypeVersion.Office)
                     {
                         string message = string.Empty;
                         if (!BIG.Static.ConnectionString.CheckDBConnection(Globals.BigQuery.ConnectionString, out message))
@@ -672,7 +634,7 @@ namespace Melveto.WCS.Package
             }
             // Both excluded types are enum values rendered as integers, so the list stays NOT IN
             // (a,b).
-            string cmdStr = "SELECT COUNT(*) FROM ENVIRONMENT WHERE [TYPE_ENVIRONMENT] NOT IN (" + ((int)TEnvironment.Corridor).ToString() + "," + ((int)TEnvironment.Floor).ToString() + ")";
+            string cmdStr = "SELECT COUNT(*) FROM ENVIRONMENT WHERE [TYPE_ENVIRONMENT] NOT IN (" + ((int)EnvironmentType.CommonArea).ToString() + "," + ((int)EnvironmentType.TechnicalArea).ToString() + ")";
             DefinedRooms = Convert.ToInt32(Globals.BigQuery.GetScalarRequestValue(cmdStr));
             // Reaching the limit exactly is still accepted, e.g. 50 rooms with MaxRooms 50 returns
             // true.

@@ -19,49 +19,27 @@ namespace Melveto.WCS.Package;
 
 public partial class MainForm : RibbonForm
 {
-	private const int CUSTOM_BOX_WIDTH = 150;
 
-	private List<int> _listIndexSupervisioni;
 
-	private GroupControl grpPlanner;
 
-	private GroupControl grpGestioneZone;
 
-	private GroupControl grpVistaDettaglioCamera;
 
-	private XtraScrollableControl grpbtnGestioneZone;
 
-	private NavBarControl navLeftMenu;
 
-	private CheckButton btnTemperature;
 
-	private CheckButton btnFinestra;
 
-	private CheckButton btnPulizia;
 
-	private CheckButton btnPresenzaCamere;
 
-	private CheckButton btnRiepilogativaCamera;
 
-	private GroupControl grpCaselline;
 
-	private XtraScrollableControl scrlcGestioneZone;
 
-	private XtraScrollableControl scrlButtomTab;
 
-	private CheckButton btnTabAreeComuni;
 
-	private CheckButton btnTabCamere;
 
-	private CheckButton btnSortDescending;
 
-	private CheckButton btnExtended;
 
-	private PanelControl pnButtonFilterSort;
 
-	private NavBarControl navBarGestioneZone;
 
-	private RibbonControl ribbon;
 
 	private void ZonesManagementLoadingEnd()
 	{
@@ -176,7 +154,7 @@ public partial class MainForm : RibbonForm
 			// the tiles inside.
 			if (((CollectionBase)navBarGestioneZone.Groups).Count == 0)
 			{
-				if (Globals.BigQuery.GetAreasByWhereClause("PARENT_AREA IS NULL", ref areasList, false))
+				if (Globals.BigQuery.GetAreasByWhereClause("PARENT_AREA IS NULL", out areasList, false))
 				{
 					foreach (BIGAreaDB item in areasList)
 					{
@@ -285,7 +263,7 @@ public partial class MainForm : RibbonForm
 	private void AddNewChildAreaGroup(int ParentAreaID)
 	{
 		List<BIGAreaDB> childAreasList = null;
-		if (Globals.BigQuery.GetChildAreasByIDArea(ParentAreaID, ref childAreasList, false))
+		if (Globals.BigQuery.GetChildAreasByIDArea(ParentAreaID, out childAreasList, false))
 		{
 			foreach (BIGAreaDB item in childAreasList)
 			{
@@ -560,10 +538,10 @@ public partial class MainForm : RibbonForm
 				str = "DESC";
 			}
 			WCSZonesManagement.Instance.SetViewSortAsc(View, !btnSortDescending.Checked);
-			EnvironmentType environmentType = EnvironmentType.CustomEnvironment;
+			EnvironmentType environmentType = EnvironmentType.Customized;
 			if (View == ZonesManagementView.CustomEnvironment)
 			{
-				environmentType = EnvironmentType.CustomEnvironment;
+				environmentType = EnvironmentType.Customized;
 			}
 			else if (View == ZonesManagementView.TechnicalArea)
 			{
@@ -579,7 +557,7 @@ public partial class MainForm : RibbonForm
 				// used only when it is not empty, because an empty IN () would not be valid SQL.
 				text = $"ID NOT IN ({Globals.InvisibleIdEnvs}) AND " + text;
 			}
-			if (!Globals.BigQuery.GetEnvironmentsByWhereClause(text, ref environmentsList))
+			if (!Globals.BigQuery.GetEnvironmentsByWhereClause(text, out environmentsList))
 			{
 				return;
 			}
@@ -599,7 +577,7 @@ public partial class MainForm : RibbonForm
 				// The device gets the scroll control as its parent. The loop after this one
 				// collects the tiles back from that control to save them.
 				AnalyticDevice_Simple analyticDevice_Simple = new AnalyticDevice_Simple(item, scrlcGestioneZone, new Point(num, num2), btnExtended.Checked, num3);
-				((Control)analyticDevice_Simple).Click += GenericAnalyticDeviceRoom_Click;
+				analyticDevice_Simple.Click += GenericAnalyticDeviceRoom_Click;
 				num += num3;
 			}
 			// The view's save data is registered before its controls are added to it.
@@ -625,7 +603,7 @@ public partial class MainForm : RibbonForm
 				LoadZonesManagementGroupSpecialEnvironments(View);
 				return;
 			}
-			if (Globals.BigQuery.GetChildAreasByIDArea(-1, ref childAreasList, false))
+			if (Globals.BigQuery.GetChildAreasByIDArea(-1, out childAreasList, false))
 			{
 				foreach (BIGAreaDB item in childAreasList)
 				{
@@ -656,12 +634,12 @@ public partial class MainForm : RibbonForm
 			// walk into.
 			if (AreaID == -1)
 			{
-				if (Globals.BigQuery.GetEnvironmentsWithoutArea(btnSortDescending.Checked, ref EnvironmentsList))
+				if (Globals.BigQuery.GetEnvironmentsWithoutArea(btnSortDescending.Checked, out EnvironmentsList))
 				{
 					flag = true;
 				}
 			}
-			else if (Globals.BigQuery.GetEnvironmentsByIDArea(AreaID, btnSortDescending.Checked, ref EnvironmentsList))
+			else if (Globals.BigQuery.GetEnvironmentsByIDArea(AreaID, btnSortDescending.Checked, out EnvironmentsList))
 			{
 				flag = true;
 			}
@@ -671,7 +649,7 @@ public partial class MainForm : RibbonForm
 			}
 			// The area's own tiles are placed first, then each child area is loaded recursively
 			// into its own group.
-			if (AreaID != -1 && Globals.BigQuery.GetChildAreasByIDArea(AreaID, ref childAreasList, false))
+			if (AreaID != -1 && Globals.BigQuery.GetChildAreasByIDArea(AreaID, out childAreasList, false))
 			{
 				foreach (BIGAreaDB item in childAreasList)
 				{
@@ -736,7 +714,7 @@ public partial class MainForm : RibbonForm
 				flag = true;
 				if (View == ZonesManagementView.TemperatureRoom || View == ZonesManagementView.TemperatureCommonArea || View == ZonesManagementView.All)
 				{
-					Globals.BigQuery.GetThermostatDevicesByIdEnvironment(((BIGAbstractClassDB)item).ID, true, ref thermostatsList);
+					Globals.BigQuery.GetThermostatDevicesByIdEnvironment(((BIGAbstractClassDB)item).ID, true, out thermostatsList);
 					// An environment with no thermostats is still counted as one, so its tile has
 					// a width greater than zero.
 					if (thermostatsList.Count == 0)
@@ -775,33 +753,33 @@ public partial class MainForm : RibbonForm
 				case ZonesManagementView.TemperatureCommonArea:
 				{
 					AnalyticDevice_Thermostat analyticDevice_Thermostat = new AnalyticDevice_Thermostat(item, navBarGestioneZone.Groups[GroupID], new Point(num2, num3), thermostatsList, num8, btnExtended.Checked, num7);
-					((Control)analyticDevice_Thermostat).Click += GenericAnalyticDeviceRoom_Click;
+					analyticDevice_Thermostat.Click += GenericAnalyticDeviceRoom_Click;
 					break;
 				}
 				case ZonesManagementView.WindowRoom:
 				case ZonesManagementView.WindowCommonArea:
 				{
 					AnalyticDevice_Window analyticDevice_Window = new AnalyticDevice_Window(item, navBarGestioneZone.Groups[GroupID], new Point(num2, num3), btnExtended.Checked, num5);
-					((Control)analyticDevice_Window).Click += GenericAnalyticDeviceRoom_Click;
+					analyticDevice_Window.Click += GenericAnalyticDeviceRoom_Click;
 					break;
 				}
 				case ZonesManagementView.CleanRoom:
 				case ZonesManagementView.CleanCommonArea:
 				{
 					AnalyticDevice_Cleaning analyticDevice_Cleaning = new AnalyticDevice_Cleaning(item, navBarGestioneZone.Groups[GroupID], new Point(num2, num3), btnExtended.Checked, num5);
-					((Control)analyticDevice_Cleaning).Click += GenericAnalyticDeviceRoom_Click;
+					analyticDevice_Cleaning.Click += GenericAnalyticDeviceRoom_Click;
 					break;
 				}
 				case ZonesManagementView.Presence:
 				{
 					AnalyticDevice_Presence analyticDevice_Presence = new AnalyticDevice_Presence(item, navBarGestioneZone.Groups[GroupID], new Point(num2, num3), btnExtended.Checked);
-					((Control)analyticDevice_Presence).Click += GenericAnalyticDeviceRoom_Click;
+					analyticDevice_Presence.Click += GenericAnalyticDeviceRoom_Click;
 					break;
 				}
 				case ZonesManagementView.All:
 				{
 					AnalyticDevice_Summary analyticDevice_Summary = new AnalyticDevice_Summary(item, navBarGestioneZone.Groups[GroupID], new Point(num2, num3), thermostatsList, num8, btnExtended.Checked);
-					((Control)analyticDevice_Summary).Click += GenericAnalyticDeviceRoom_Click;
+					analyticDevice_Summary.Click += GenericAnalyticDeviceRoom_Click;
 					break;
 				}
 				}

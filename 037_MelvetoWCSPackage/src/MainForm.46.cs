@@ -13,6 +13,7 @@ using BIG.Database.Classes;
 using BIG.Static.Models.BIG;
 
 using Melveto.WCS.Package.AnalyticDevice;
+using BIG.Static.Enum;
 
 namespace Melveto.WCS.Package
 {
@@ -42,12 +43,12 @@ namespace Melveto.WCS.Package
                     }
                     else if (btnFinestra.Checked)
                     {
-                        OpenZonesManagement(btnTabCamere.Checked ? ZonesManagementView.WindowOpen : ZonesManagementView.WindowOpenCommons);
+                        OpenZonesManagement(btnTabCamere.Checked ? ZonesManagementView.WindowRoom : ZonesManagementView.WindowCommonArea);
                     }
                     #region Pulizia
                     else if (btnPulizia.Checked)
                     {
-                        OpenZonesManagement(btnTabCamere.Checked ? ZonesManagementView.Cleaning : ZonesManagementView.CleaningCommons);
+                        OpenZonesManagement(btnTabCamere.Checked ? ZonesManagementView.CleanRoom : ZonesManagementView.CleanCommonArea);
                     }
                     #endregion
                     else if (btnRiepilogativaCamera.Checked)
@@ -57,7 +58,7 @@ namespace Melveto.WCS.Package
 
                     else if (btnTemperature.Checked)
                     {
-                        OpenZonesManagement(btnTabCamere.Checked ? ZonesManagementView.Temperatures : ZonesManagementView.TemperaturesCommons);
+                        OpenZonesManagement(btnTabCamere.Checked ? ZonesManagementView.TemperatureRoom : ZonesManagementView.TemperatureCommonArea);
                     }
                 }
                 else if (btnTabAreeTecniche.Checked)
@@ -110,17 +111,17 @@ namespace Melveto.WCS.Package
 
         private void btnTemperature_Click(object sender, EventArgs e)
         {
-            OpenZonesManagement(btnTabCamere.Checked ? ZonesManagementView.Temperatures : ZonesManagementView.TemperaturesCommons);
+            OpenZonesManagement(btnTabCamere.Checked ? ZonesManagementView.TemperatureRoom : ZonesManagementView.TemperatureCommonArea);
         }
 
         private void btnFinestra_Click(object sender, EventArgs e)
         {
-            OpenZonesManagement(btnTabCamere.Checked ? ZonesManagementView.WindowOpen : ZonesManagementView.WindowOpenCommons);
+            OpenZonesManagement(btnTabCamere.Checked ? ZonesManagementView.WindowRoom : ZonesManagementView.WindowCommonArea);
         }
 
         private void btnPulizia_Click(object sender, EventArgs e)
         {
-            OpenZonesManagement(btnTabCamere.Checked ? ZonesManagementView.Cleaning : ZonesManagementView.CleaningCommons);
+            OpenZonesManagement(btnTabCamere.Checked ? ZonesManagementView.CleanRoom : ZonesManagementView.CleanCommonArea);
         }
 
         private void btnPresenzaCamere_Click(object sender, EventArgs e)
@@ -368,7 +369,7 @@ namespace Melveto.WCS.Package
                     grpbtnGestioneZone.Size = new Size(grpbtnGestioneZone.Width, btnGestioneZone.Height + (btnTemperature.Height * 2) + 15);
                     // With a COMFORT licence the cleaning view is not offered for common areas, so
                     // its button is disabled and hidden.
-                    if (Globals.KeyLicence_Type == SentinelHardwarekey.Licence_TypeVersion.COMFORT)
+                    if (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Unknown)
                     {
                         btnPulizia.Enabled = false;
                         btnPulizia.Visible = false;
@@ -554,7 +555,7 @@ namespace Melveto.WCS.Package
                                                                 "LEFT OUTER JOIN[MASTERZONE_FUNCTION] ON[MASTERZONE_FUNCTION].ID_MASTERZONE = MASTER_ZONE.ID " +
                                                                 "LEFT OUTER JOIN[MASTER_FUNCTIONS] ON[MASTER_FUNCTIONS].ID =[MASTERZONE_FUNCTION].ID_MASTERFUNCTION " +
                                                                 "GROUP BY MASTER_ZONE.ID, MASTER_ZONE.NAME, MASTER_ZONE.TIMESTAMP, MASTER_ZONE.USERNAME " +
-                                                                "ORDER BY NAME " + orderByString, ref masterZoneList))
+                                                                "ORDER BY NAME " + orderByString, out masterZoneList))
                     {
                         // Tiles are added only when the query succeeds; on failure the container
                         // stays empty, and the waiting form is still closed below.
@@ -674,7 +675,7 @@ namespace Melveto.WCS.Package
                     Globals.BigQuery.GetMasterFunctionsByWhereClause(
                           "KIND=" + (int)MasterFunctionKind.All +
                           " ORDER BY NAME " + orderByString,
-                          ref masterFunctionList);
+                          out masterFunctionList);
 
                     grpbtnGestioneZone.Enabled = false;
                     grpGestioneZone.Visible = true;

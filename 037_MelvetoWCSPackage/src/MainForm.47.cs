@@ -9,13 +9,6 @@ using BIG.Database.Classes;
 using BIG.Database.Classes.Web;
 using BIG.Static;
 using BIG.Static.Enum;
-using BIGETSImport.LogActivity;
-using BIGGatewaysClasses.Device;
-using BIGGatewaysClasses.Device.FWU;
-using BIGGatewaysClasses.Device.IPInterface;
-using BIGGatewaysClasses.KNX;
-using BIGServer3EventSink;
-using BIGServer3EventSink.BIGServer3EventArgs;
 using DevExpress.Skins;
 using DevExpress.XtraBars;
 using DevExpress.XtraBars.Ribbon;
@@ -24,12 +17,10 @@ using DevExpress.XtraScheduler;
 using DevExpress.XtraTreeList;
 using DevExpress.XtraTreeList.Nodes;
 using DevExpress.XtraTreeList.StyleFormatConditions;
-using DevExpress.XtraTreeList.Menu;
-using DevExpress.XtraTreeList.ViewInfo;
 using Greatis.FormDesigner;
 using MLRuntime;
 using WCS;
-using WCSComponents;
+using Melveto.WCSComponents;
 
 namespace Melveto.WCS.Package
 {

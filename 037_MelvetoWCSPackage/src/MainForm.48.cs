@@ -1,29 +1,16 @@
 using BIG.Database;
 using BIG.Database.Classes;
 using BIG.Database.WCS.DBClasses;
-using BIG.Gateways.Falcon;
 using BIG.Static;
 using BIG.Static.Enum;
-using BIGLogger;
-using DevExpress.Utils.Serializing;
 using DevExpress.XtraBars;
 using DevExpress.XtraBars.Ribbon;
-using DevExpress.XtraEditors.Internal;
-using DevExpress.XtraReports.UI;
-using Greatis.DesignerUtils;
-using Greatis.DesignerUtils.Interfaces;
-using Knx.Bus.Common.Configuration;
-using Knx.Falcon;
-using Knx.Falcon.Configuration;
-using Knx.Falcon.Discovery;
-using MRG.Controls.UI;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.ServiceProcess;
 using System.Windows.Forms;
-using Melveto.WCS.Package.GeneralUtils;
 
 namespace Melveto.WCS.Package
 {
@@ -60,7 +47,7 @@ namespace Melveto.WCS.Package
                 // Only the first custom interface found for the zone is used; any further rows for
                 // the same zone are ignored. A failed query is treated the same as "no interface"
                 // and sends the zone down the create path.
-                if (Globals.BigQuery.GetCustomInterfacesDBByWhereClauseAll(string.Format("[CUSTOM_INTERFACE].[ID_MASTERZONE] = {0}", SelectedMasterZone.ID), ref customInterfaces) && customInterfaces.Count > 0)
+                if (Globals.BigQuery.GetCustomInterfacesDBByWhereClauseAll(string.Format("[CUSTOM_INTERFACE].[ID_MASTERZONE] = {0}", SelectedMasterZone.ID), out customInterfaces) && customInterfaces.Count > 0)
                 {
                     customInterface = customInterfaces[0];
                     customInterface.SaveChanges("LoadMasterZone");
@@ -92,7 +79,7 @@ namespace Melveto.WCS.Package
                     Int32 i = 0;
                     var masterFunctions = new List<BIGMasterFunctionDB>();
 
-                    if (Globals.BigQuery.GetMasterFunctionsByIDMasterZone(SelectedMasterZone.ID, ref masterFunctions))
+                    if (Globals.BigQuery.GetMasterFunctionsByIDMasterZone(SelectedMasterZone.ID, out masterFunctions))
                         for (; i < masterFunctions.Count; i++)
                         {
                             // First pass: only functions with a device kind get a generic state
@@ -106,13 +93,13 @@ namespace Melveto.WCS.Package
                                 // position into left and top. Each widget row must be saved before
                                 // the next call is made, so that the following position is
                                 // computed past it.
-                                Globals.BigQuery.WCSGetWidgetPoint(customInterface.ID, this.scrlcVistaDettaglioCamera.Width, Size.Width, MelvetoWCS_WidgetKind.State, true, ref left, ref top);
+                                Globals.BigQuery.WCSGetWidgetPoint(customInterface.ID, this.scrlcVistaDettaglioCamera.Width, Size.Width, MelvetoWCS_WidgetKind.Address, true, out left, out top);
                                 Location = new Point(left, top);
                                 BIGDeviceKindDB deviceKindDeviceGateway = new BIGDeviceKindDB();
-                                Globals.BigQuery.GetDeviceKindByID(masterFunctions[i].IDDeviceKind, ref deviceKindDeviceGateway);
-                                BIGImageDB imageOffDeviceGateway = new BIGImageDB();
-                                Globals.BigQuery.GetImageByID(deviceKindDeviceGateway.IDImageOff, ref imageOffDeviceGateway);
-                                var stateBoxMasterUserControl = new WCSStateBoxMaster(Globals.BigLogger, Globals.BigQuery);
+                                Globals.BigQuery.GetDeviceKindByID(masterFunctions[i].IDDeviceKind, out deviceKindDeviceGateway);
+                                BIGImageDB imageOffDeviceGateway = new BIGImageDB(ref Globals.BigLogger, Globals.BigQuery.ConnectionString, Globals.TraceActive);
+                                Globals.BigQuery.GetImageByID(deviceKindDeviceGateway.IDImageOff, out imageOffDeviceGateway);
+                                var stateBoxMasterUserControl = new global::BIG.Database.WCS.DBClasses.WCSStateBoxMaster(Globals.BigLogger, Globals.BigQuery);
                                 stateBoxMasterUserControl.IDCustomInterface = customInterface.ID;
                                 stateBoxMasterUserControl.Visible = true;
                                 stateBoxMasterUserControl.Left = Location.X;
@@ -153,10 +140,10 @@ namespace Melveto.WCS.Package
                                 // CUSTOM_BOX_WIDTH rather than the fixed 180 px used by the other
                                 // kinds.
                                 Size = new Size(CUSTOM_BOX_WIDTH, 75);
-                                Globals.BigQuery.WCSGetWidgetPoint(customInterface.ID, this.scrlcVistaDettaglioCamera.Width, Size.Width, MelvetoWCS_WidgetKind.Temperature, true, ref left, ref top);
+                                Globals.BigQuery.WCSGetWidgetPoint(customInterface.ID, this.scrlcVistaDettaglioCamera.Width, Size.Width, MelvetoWCS_WidgetKind.Temperature, true, out left, out top);
                                 Location = new Point(left, top);
 
-                                var stateThermoBoxMasterUserControl = new WCSThermostatStateBoxMaster(Globals.BigLogger, Globals.BigQuery);
+                                var stateThermoBoxMasterUserControl = new global::BIG.Database.WCS.DBClasses.WCSThermostatStateBoxMaster(Globals.BigLogger, Globals.BigQuery);
                                 stateThermoBoxMasterUserControl.IDCustomInterface = customInterface.ID;
                                 stateThermoBoxMasterUserControl.Visible = true;
                                 stateThermoBoxMasterUserControl.Left = Location.X;
@@ -173,9 +160,9 @@ namespace Melveto.WCS.Package
                             {
                                 Size = new Size(180, 50);
 
-                                Globals.BigQuery.WCSGetWidgetPoint(customInterface.ID, this.scrlcVistaDettaglioCamera.Width, Size.Width, MelvetoWCS_WidgetKind.ManualAndAutomaticMode, true, ref left, ref top);
+                                Globals.BigQuery.WCSGetWidgetPoint(customInterface.ID, this.scrlcVistaDettaglioCamera.Width, Size.Width, MelvetoWCS_WidgetKind.ManualAndAutomaticMode, true, out left, out top);
                                 Location = new Point(left, top);
-                                var stateBoxDALIGatewayUserControl = new WCSDALIGatewayStateBoxMaster(Globals.BigLogger, Globals.BigQuery);
+                                var stateBoxDALIGatewayUserControl = new global::BIG.Database.WCS.DBClasses.WCSDALIGatewayStateBoxMaster(Globals.BigLogger, Globals.BigQuery);
                                 stateBoxDALIGatewayUserControl.IDCustomInterface = customInterface.ID;
                                 stateBoxDALIGatewayUserControl.Visible = true;
                                 stateBoxDALIGatewayUserControl.Left = Location.X;
@@ -187,7 +174,7 @@ namespace Melveto.WCS.Package
                                 // WCSDALIGatewayStateBoxMaster row type. Kind tells them apart,
                                 // and the restore branch loads them through separate queries, so
                                 // it must be set before saving.
-                                stateBoxDALIGatewayUserControl.Kind = WCSStateBoxKind.Gateway;
+                                stateBoxDALIGatewayUserControl.Kind = WCSStateBoxKind.DALI;
                                 stateBoxDALIGatewayUserControl.SaveChanges("");
 
                                 // The icon stays null if no channel is enabled or no enabled
@@ -196,7 +183,7 @@ namespace Melveto.WCS.Package
                                 BIGImageDB analyticDeviceOnImage = null;
 
                                 var masterFunctionObjects = new List<BIGMasterFunctionObjectDB>();
-                                if (Globals.BigQuery.GetMasterFunctionObjectsByIDMasterFunction(masterFunctions[i].ID, ref masterFunctionObjects))
+                                if (Globals.BigQuery.GetMasterFunctionObjectsByIDMasterFunction(masterFunctions[i].ID, out masterFunctionObjects))
                                 {
                                     // DALIGatewayChannel is a bit mask with one bit per channel,
                                     // and bit n maps to channel n. Only the first object of the
@@ -216,11 +203,11 @@ namespace Melveto.WCS.Package
                                             BIGDeviceKindDB deviceKindAnalyticDevice = new BIGDeviceKindDB();
                                             if
                                                 (
-                                                Globals.BigQuery.GetDALIGatewayChannelOnOffAddress(masterFunctionObjects[0].IDDevice, (MelvetoWCS_DALIGatewayChannel)n, ref channelOnOffAddress) &&
-                                                Globals.BigQuery.GetDeviceKindByID(channelOnOffAddress.IDDeviceKind, ref deviceKindAnalyticDevice)
+                                                Globals.BigQuery.GetDALIGatewayChannelOnOffAddress(masterFunctionObjects[0].IDDevice, (MelvetoWCS_DALIGatewayChannel)n, out channelOnOffAddress) &&
+                                                Globals.BigQuery.GetDeviceKindByID(channelOnOffAddress.IDDeviceKind, out deviceKindAnalyticDevice)
                                                 )
                                             {
-                                                Globals.BigQuery.GetImageByID(deviceKindAnalyticDevice.IDImageOff, ref analyticDeviceOnImage);
+                                                Globals.BigQuery.GetImageByID(deviceKindAnalyticDevice.IDImageOff, out analyticDeviceOnImage);
                                                 break;
                                             }
                                         }
@@ -237,12 +224,12 @@ namespace Melveto.WCS.Package
                             {
                                 Size = new Size(180, 50);
 
-                                Globals.BigQuery.WCSGetWidgetPoint(customInterface.ID, this.scrlcVistaDettaglioCamera.Width, Size.Width, MelvetoWCS_WidgetKind.ManualAndAutomaticMode, true, ref left, ref top);
+                                Globals.BigQuery.WCSGetWidgetPoint(customInterface.ID, this.scrlcVistaDettaglioCamera.Width, Size.Width, MelvetoWCS_WidgetKind.ManualAndAutomaticMode, true, out left, out top);
                                 Location = new Point(left, top);
                                 // Dimmers reuse the DALI gateway row type and the same icon
                                 // search. They resolve channel addresses through
                                 // GetDimmerChannelOnOffAddress instead of the gateway lookup.
-                                var stateBoxDimmerUserControl = new WCSDALIGatewayStateBoxMaster(Globals.BigLogger, Globals.BigQuery);
+                                var stateBoxDimmerUserControl = new global::BIG.Database.WCS.DBClasses.WCSDALIGatewayStateBoxMaster(Globals.BigLogger, Globals.BigQuery);
                                 stateBoxDimmerUserControl.IDCustomInterface = customInterface.ID;
                                 stateBoxDimmerUserControl.Visible = true;
                                 stateBoxDimmerUserControl.Left = Location.X;
@@ -256,7 +243,7 @@ namespace Melveto.WCS.Package
                                 BIGImageDB analyticDeviceOnImage = null;
 
                                 var masterFunctionObjects = new List<BIGMasterFunctionObjectDB>();
-                                if (Globals.BigQuery.GetMasterFunctionObjectsByIDMasterFunction(masterFunctions[i].ID, ref masterFunctionObjects))
+                                if (Globals.BigQuery.GetMasterFunctionObjectsByIDMasterFunction(masterFunctions[i].ID, out masterFunctionObjects))
                                 {
                                     var WCSDALIGatewayChannel = Conversion.ValueToBitArray(masterFunctionObjects[0].DALIGatewayChannel);
 
@@ -267,11 +254,11 @@ namespace Melveto.WCS.Package
                                             BIGDeviceKindDB deviceKindAnalyticDevice = new BIGDeviceKindDB();
                                             if
                                                 (
-                                                Globals.BigQuery.GetDimmerChannelOnOffAddress(masterFunctionObjects[0].IDDevice, (MelvetoWCS_DALIGatewayChannel)n, ref channelOnOffAddress) &&
-                                                Globals.BigQuery.GetDeviceKindByID(channelOnOffAddress.IDDeviceKind, ref deviceKindAnalyticDevice)
+                                                Globals.BigQuery.GetDimmerChannelOnOffAddress(masterFunctionObjects[0].IDDevice, (MelvetoWCS_DALIGatewayChannel)n, out channelOnOffAddress) &&
+                                                Globals.BigQuery.GetDeviceKindByID(channelOnOffAddress.IDDeviceKind, out deviceKindAnalyticDevice)
                                                 )
                                             {
-                                                Globals.BigQuery.GetImageByID(deviceKindAnalyticDevice.IDImageOff, ref analyticDeviceOnImage);
+                                                Globals.BigQuery.GetImageByID(deviceKindAnalyticDevice.IDImageOff, out analyticDeviceOnImage);
                                                 break;
                                             }
                                         }
@@ -286,9 +273,9 @@ namespace Melveto.WCS.Package
                             {
                                 Size = new Size(180, 50);
 
-                                Globals.BigQuery.WCSGetWidgetPoint(customInterface.ID, this.scrlcVistaDettaglioCamera.Width, Size.Width, MelvetoWCS_WidgetKind.BlindShutterActuator, true, ref left, ref top);
+                                Globals.BigQuery.WCSGetWidgetPoint(customInterface.ID, this.scrlcVistaDettaglioCamera.Width, Size.Width, MelvetoWCS_WidgetKind.BlindShutterActuator, true, out left, out top);
                                 Location = new Point(left, top);
-                                var stateBoxBlindShutterActuatorUserControl = new WCSBlindShutterActuatorStateBoxMaster(Globals.BigLogger, Globals.BigQuery);
+                                var stateBoxBlindShutterActuatorUserControl = new global::BIG.Database.WCS.DBClasses.WCSBlindShutterActuatorStateBoxMaster(Globals.BigLogger, Globals.BigQuery);
                                 stateBoxBlindShutterActuatorUserControl.IDCustomInterface = customInterface.ID;
                                 stateBoxBlindShutterActuatorUserControl.Visible = true;
                                 stateBoxBlindShutterActuatorUserControl.Left = Location.X;
@@ -300,12 +287,12 @@ namespace Melveto.WCS.Package
 
                                 // Blind actuators always use the named image "DE_Blinds_OFF.png"
                                 // instead of an icon taken from a device kind.
-                                BIGImageDB analyticDeviceOnImage = new BIGImageDB();
+                                BIGImageDB analyticDeviceOnImage = new BIGImageDB(ref Globals.BigLogger, Globals.BigQuery.ConnectionString, Globals.TraceActive);
 
                                 // If the image is not in the database yet, it is loaded from the
                                 // Icons folder under the application directory and saved. Later
                                 // lookups by name can then find it in the database.
-                                if (!Globals.BigQuery.GetImageByName("DE_Blinds_OFF.png", ref analyticDeviceOnImage))
+                                if (!Globals.BigQuery.GetImageByName("DE_Blinds_OFF.png", out analyticDeviceOnImage))
                                 {
                                     var analyticDeviceOnImagePath = Path.Combine(Application.StartupPath, @"Icons\DE_Blinds_OFF.png");
                                     analyticDeviceOnImage.LoadFromFile(analyticDeviceOnImagePath);
@@ -325,7 +312,7 @@ namespace Melveto.WCS.Package
                     // Restore path: the saved background image is used only when an ID is set and
                     // the lookup succeeds. Otherwise the panel falls back to white.
                     BIGImageDB imageOn = null;
-                    if (customInterface.IDBackgroundImage > 0 && Globals.BigQuery.GetImageByID(customInterface.IDBackgroundImage, ref imageOn))
+                    if (customInterface.IDBackgroundImage > 0 && Globals.BigQuery.GetImageByID(customInterface.IDBackgroundImage, out imageOn))
                     {
                         this.scrlcVistaDettaglioCamera.BackColor = Color.Transparent;
                         this.scrlcVistaDettaglioCamera.BackgroundImage = imageOn.Image;
@@ -339,8 +326,8 @@ namespace Melveto.WCS.Package
                     // widgets.
                     imageOn = null;
 
-                    var stateBoxMasters = new List<WCSStateBoxMaster>();
-                    if (Globals.BigQuery.WCSGetStateBoxMastersByIDMasterZone(SelectedMasterZone.ID, ref stateBoxMasters))
+                    var stateBoxMasters = new List<global::BIG.Database.WCS.DBClasses.WCSStateBoxMaster>();
+                    if (Globals.BigQuery.WCSGetStateBoxMastersByIDMasterZone(SelectedMasterZone.ID, out stateBoxMasters))
                         for (int i = 0; i < stateBoxMasters.Count; i++)
                         {
                             // Point and Size are structs, so their fields can be assigned one at a
@@ -360,14 +347,14 @@ namespace Melveto.WCS.Package
                             // Generic state widgets store their own IDImage when created, so the
                             // icon is taken from that stored ID rather than looked up again from
                             // the device kind.
-                            Globals.BigQuery.GetImageByID(stateBoxMasters[i].IDImage, ref analyticDeviceOnImage);
+                            Globals.BigQuery.GetImageByID(stateBoxMasters[i].IDImage, out analyticDeviceOnImage);
 
                             var masterFunctions = new List<BIGMasterFunctionDB>();
                             // The where clause is built from an integer ID, so it returns at most
                             // the one function with that ID. masterFunctions[0] is still read
                             // without a count check, so a saved widget whose function row is gone
                             // reaches the catch and stops loading the remaining widgets.
-                            if (Globals.BigQuery.GetMasterFunctionsByWhereClause("ID=" + stateBoxMasters[i].IDMasterFunction.ToString(), ref masterFunctions))
+                            if (Globals.BigQuery.GetMasterFunctionsByWhereClause("ID=" + stateBoxMasters[i].IDMasterFunction.ToString(), out masterFunctions))
                                 new AnalyticDevice.AnalyticDevice_StateBoxMaster(scrlcVistaDettaglioCamera, Location, Size, masterFunctions[0], masterFunctions[0].Name, designer1.Active, analyticDeviceOnImage, true, stateBoxMasters[i].ID);
                             #endregion
                             // Gives the UI a chance to draw each widget as it is restored.
@@ -375,10 +362,10 @@ namespace Melveto.WCS.Package
                         }
 
                     // Load widgets: termostato
-                    var stateBoxMastersThermo = new List<WCSThermostatStateBoxMaster>();
+                    var stateBoxMastersThermo = new List<global::BIG.Database.WCS.DBClasses.WCSThermostatStateBoxMaster>();
                     // Thermostat rows are stored in their own table and draw no icon, which
                     // matches the create path.
-                    if (Globals.BigQuery.WCSGetThermostatStateBoxMastersByIDMasterZone(SelectedMasterZone.ID, ref stateBoxMastersThermo))
+                    if (Globals.BigQuery.WCSGetThermostatStateBoxMastersByIDMasterZone(SelectedMasterZone.ID, out stateBoxMastersThermo))
                         for (int i = 0; i < stateBoxMastersThermo.Count; i++)
                         {
                             Location = new Point();
@@ -389,18 +376,18 @@ namespace Melveto.WCS.Package
                             Size.Width = stateBoxMastersThermo[i].Width;
                             #region Disegna Analytic device thermostat
                             var masterFunctionsThermo = new List<BIGMasterFunctionDB>();
-                            if (Globals.BigQuery.GetMasterFunctionsByWhereClause("ID=" + stateBoxMastersThermo[i].IDMasterFunction.ToString(), ref masterFunctionsThermo))
+                            if (Globals.BigQuery.GetMasterFunctionsByWhereClause("ID=" + stateBoxMastersThermo[i].IDMasterFunction.ToString(), out masterFunctionsThermo))
                                 new AnalyticDevice.AnalyticDevice_ThermostatStateBoxMaster(scrlcVistaDettaglioCamera, Location, Size, masterFunctionsThermo[0], masterFunctionsThermo[0].Name, designer1.Active, true, stateBoxMastersThermo[i].ID);
                             #endregion
                             Application.DoEvents();
                         }
 
                     //Load Widgets: Gateway
-                    var stateBoxMastersGateway = new List<WCSDALIGatewayStateBoxMaster>();
+                    var stateBoxMastersGateway = new List<global::BIG.Database.WCS.DBClasses.WCSDALIGatewayStateBoxMaster>();
                     // The gateway icon is not stored with the row. It is worked out again from the
                     // channel mask on every load, so changes to channels or device kinds show up
                     // without touching the saved layout.
-                    if (Globals.BigQuery.WCSGetDALIGatewayStateBoxMastersByIDMasterZone(SelectedMasterZone.ID, ref stateBoxMastersGateway))
+                    if (Globals.BigQuery.WCSGetDALIGatewayStateBoxMastersByIDMasterZone(SelectedMasterZone.ID, out stateBoxMastersGateway))
                         for (int i = 0; i < stateBoxMastersGateway.Count; i++)
                         {
                             Location = new Point();
@@ -413,10 +400,10 @@ namespace Melveto.WCS.Package
                             BIGImageDB analyticDeviceOnImage = null;
 
                             var masterFunctionsGateway = new List<BIGMasterFunctionDB>();
-                            if (Globals.BigQuery.GetMasterFunctionsByWhereClause("ID=" + stateBoxMastersGateway[i].IDMasterFunction.ToString(), ref masterFunctionsGateway))
+                            if (Globals.BigQuery.GetMasterFunctionsByWhereClause("ID=" + stateBoxMastersGateway[i].IDMasterFunction.ToString(), out masterFunctionsGateway))
                             {
                                 var masterFunctionObjects = new List<BIGMasterFunctionObjectDB>();
-                                if (Globals.BigQuery.GetMasterFunctionObjectsByIDMasterFunction(masterFunctionsGateway[0].ID, ref masterFunctionObjects))
+                                if (Globals.BigQuery.GetMasterFunctionObjectsByIDMasterFunction(masterFunctionsGateway[0].ID, out masterFunctionObjects))
                                 {
                                     var WCSDALIGatewayChannel = Conversion.ValueToBitArray(masterFunctionObjects[0].DALIGatewayChannel);
 
@@ -427,11 +414,11 @@ namespace Melveto.WCS.Package
                                             BIGDeviceKindDB deviceKindAnalyticDevice = new BIGDeviceKindDB();
                                             if
                                                 (
-                                                Globals.BigQuery.GetDALIGatewayChannelOnOffAddress(masterFunctionObjects[0].IDDevice, (MelvetoWCS_DALIGatewayChannel)n, ref channelOnOffAddress) &&
-                                                Globals.BigQuery.GetDeviceKindByID(channelOnOffAddress.IDDeviceKind, ref deviceKindAnalyticDevice)
+                                                Globals.BigQuery.GetDALIGatewayChannelOnOffAddress(masterFunctionObjects[0].IDDevice, (MelvetoWCS_DALIGatewayChannel)n, out channelOnOffAddress) &&
+                                                Globals.BigQuery.GetDeviceKindByID(channelOnOffAddress.IDDeviceKind, out deviceKindAnalyticDevice)
                                                 )
                                             {
-                                                Globals.BigQuery.GetImageByID(deviceKindAnalyticDevice.IDImageOff, ref analyticDeviceOnImage);
+                                                Globals.BigQuery.GetImageByID(deviceKindAnalyticDevice.IDImageOff, out analyticDeviceOnImage);
                                                 break;
                                             }
                                         }
@@ -444,10 +431,10 @@ namespace Melveto.WCS.Package
                         }
 
                     //Load Widgets: Dimmers
-                    var stateBoxMastersDALIDimmers = new List<WCSDALIGatewayStateBoxMaster>();
+                    var stateBoxMastersDALIDimmers = new List<global::BIG.Database.WCS.DBClasses.WCSDALIGatewayStateBoxMaster>();
                     // This query returns the rows saved with Kind set to Dimmer. The channel
                     // addresses are resolved through the dimmer lookup, as on creation.
-                    if (Globals.BigQuery.WCSGetDimmerStateBoxMastersByIDMasterZone(SelectedMasterZone.ID, ref stateBoxMastersDALIDimmers))
+                    if (Globals.BigQuery.WCSGetDimmerStateBoxMastersByIDMasterZone(SelectedMasterZone.ID, out stateBoxMastersDALIDimmers))
                         for (int i = 0; i < stateBoxMastersDALIDimmers.Count; i++)
                         {
                             Location = new Point();
@@ -460,10 +447,10 @@ namespace Melveto.WCS.Package
                             BIGImageDB analyticDeviceOnImage = null;
 
                             var masterFunctionsDALIDimmers = new List<BIGMasterFunctionDB>();
-                            if (Globals.BigQuery.GetMasterFunctionsByWhereClause("ID=" + stateBoxMastersDALIDimmers[i].IDMasterFunction.ToString(), ref masterFunctionsDALIDimmers))
+                            if (Globals.BigQuery.GetMasterFunctionsByWhereClause("ID=" + stateBoxMastersDALIDimmers[i].IDMasterFunction.ToString(), out masterFunctionsDALIDimmers))
                             {
                                 var masterFunctionObjects = new List<BIGMasterFunctionObjectDB>();
-                                if (Globals.BigQuery.GetMasterFunctionObjectsByIDMasterFunction(masterFunctionsDALIDimmers[0].ID, ref masterFunctionObjects))
+                                if (Globals.BigQuery.GetMasterFunctionObjectsByIDMasterFunction(masterFunctionsDALIDimmers[0].ID, out masterFunctionObjects))
                                 {
                                     var WCSDALIGatewayChannel = Conversion.ValueToBitArray(masterFunctionObjects[0].DALIGatewayChannel);
 
@@ -474,11 +461,11 @@ namespace Melveto.WCS.Package
                                             BIGDeviceKindDB deviceKindAnalyticDevice = new BIGDeviceKindDB();
                                             if
                                                 (
-                                                Globals.BigQuery.GetDimmerChannelOnOffAddress(masterFunctionObjects[0].IDDevice, (MelvetoWCS_DALIGatewayChannel)n, ref channelOnOffAddress) &&
-                                                Globals.BigQuery.GetDeviceKindByID(channelOnOffAddress.IDDeviceKind, ref deviceKindAnalyticDevice)
+                                                Globals.BigQuery.GetDimmerChannelOnOffAddress(masterFunctionObjects[0].IDDevice, (MelvetoWCS_DALIGatewayChannel)n, out channelOnOffAddress) &&
+                                                Globals.BigQuery.GetDeviceKindByID(channelOnOffAddress.IDDeviceKind, out deviceKindAnalyticDevice)
                                                 )
                                             {
-                                                Globals.BigQuery.GetImageByID(deviceKindAnalyticDevice.IDImageOff, ref analyticDeviceOnImage);
+                                                Globals.BigQuery.GetImageByID(deviceKindAnalyticDevice.IDImageOff, out analyticDeviceOnImage);
                                                 break;
                                             }
                                         }
@@ -491,8 +478,8 @@ namespace Melveto.WCS.Package
                         }
 
                     //Load Widgets: Blind/shutter
-                    var stateBoxMastersBlindShutterActuator = new List<WCSBlindShutterActuatorStateBoxMaster>();
-                    if (Globals.BigQuery.WCSGetBlindShutterActuatorStateBoxMastersByIDMasterZone(SelectedMasterZone.ID, ref stateBoxMastersBlindShutterActuator))
+                    var stateBoxMastersBlindShutterActuator = new List<global::BIG.Database.WCS.DBClasses.WCSBlindShutterActuatorStateBoxMaster>();
+                    if (Globals.BigQuery.WCSGetBlindShutterActuatorStateBoxMastersByIDMasterZone(SelectedMasterZone.ID, out stateBoxMastersBlindShutterActuator))
                         for (int i = 0; i < stateBoxMastersBlindShutterActuator.Count; i++)
                         {
                             Location = new Point();
@@ -505,12 +492,12 @@ namespace Melveto.WCS.Package
                             BIGImageDB analyticDeviceOnImage = null;
 
                             var masterFunctionsBlind = new List<BIGMasterFunctionDB>();
-                            if (Globals.BigQuery.GetMasterFunctionsByWhereClause("ID=" + stateBoxMastersBlindShutterActuator[i].IDMasterFunction.ToString(), ref masterFunctionsBlind))
+                            if (Globals.BigQuery.GetMasterFunctionsByWhereClause("ID=" + stateBoxMastersBlindShutterActuator[i].IDMasterFunction.ToString(), out masterFunctionsBlind))
                             {
                                 // analyticDeviceOnImage is null here, unlike in the create path.
                                 // If the name lookup fails without filling it in, LoadFromFile is
                                 // called on null and the catch ends the load.
-                                if (!Globals.BigQuery.GetImageByName("DE_Blinds_OFF.png", ref analyticDeviceOnImage))
+                                if (!Globals.BigQuery.GetImageByName("DE_Blinds_OFF.png", out analyticDeviceOnImage))
                                 {
                                     var analyticDeviceOnImagePath = Path.Combine(Application.StartupPath, @"Icons\DE_Blinds_OFF.png");
                                     analyticDeviceOnImage.LoadFromFile(analyticDeviceOnImagePath);

@@ -3,17 +3,12 @@ using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using System.Drawing;
-using Knx.Falcon;
-using Knx.Falcon.Sdk;
-using Knx.Falcon.XML;
-using BISConnectorSetting;
 using System.Runtime.Remoting.Metadata.W3cXsd2001;
 using System.Net.Sockets;
 using DevExpress.XtraBars.Ribbon;
-using BIGETSImport;
+using BIG.ETS.Import;
 using DevExpress.XtraTreeList.Nodes;
 using BIG.Static.Enum;
-using DevExpress.Accessibility;
 using System.Net.NetworkInformation;
 using System.Runtime.ConstrainedExecution;
 using System.Runtime.InteropServices;
@@ -21,13 +16,8 @@ using BIG.Database.Classes;
 using DevExpress.XtraBars;
 using BIG.Database.Classes.Web;
 using DevExpress.XtraGrid;
-using BIG.Static.Enum.Statistici;
 using DevExpress.XtraGrid.Views.Grid;
-using BIG.Static.Enum.Web;
-using ADODB;
-using BIG.Static.Class.ListaAllarmi;
 using DevExpress.XtraEditors;
-using BIG.Gateways.Classes.KNX;
 
 namespace Melveto.WCS.Package
 {
@@ -53,7 +43,7 @@ namespace Melveto.WCS.Package
                         // Member rooms sort with numeric room numbers first, then by the number
                         // left-padded with zeros to 25 characters, so "9" comes before "10". If
                         // the query fails, SuiteEnvironments stays null and no icon changes.
-                        if (Globals.BigQuery.GetEnvironmentsByQuery("SELECT ENVIRONMENT.* FROM ENVIRONMENT INNER JOIN ENVIRONMENT_SUITE ON ENVIRONMENT_SUITE.ROOM_ID=ENVIRONMENT.ID AND ENVIRONMENT_SUITE.SUITE_ID=" + XRoom.ID + " WHERE INSTANCEGUID='" + Globals.CurrentFalconGatewayInstanceGuid + "' AND TYPE_ENVIRONMENT=" + ((int)EnvironmentType.Room).ToString() + " ORDER BY ISNUMERIC(N_ROOM) DESC, LEFT('0000000000000000000000000', 25-LEN(N_ROOM))+N_ROOM;", ref SuiteEnvironments))
+                        if (Globals.BigQuery.GetEnvironmentsByQuery("SELECT ENVIRONMENT.* FROM ENVIRONMENT INNER JOIN ENVIRONMENT_SUITE ON ENVIRONMENT_SUITE.ROOM_ID=ENVIRONMENT.ID AND ENVIRONMENT_SUITE.SUITE_ID=" + XRoom.ID + " WHERE INSTANCEGUID='" + Globals.CurrentFalconGatewayInstanceGuid + "' AND TYPE_ENVIRONMENT=" + ((int)EnvironmentType.Room).ToString() + " ORDER BY ISNUMERIC(N_ROOM) DESC, LEFT('0000000000000000000000000', 25-LEN(N_ROOM))+N_ROOM;", out SuiteEnvironments))
                         {
                             for (int i = 0; i < SuiteEnvironments.Count; i++)
                             {
@@ -93,7 +83,7 @@ namespace Melveto.WCS.Package
                             {
                                 preConditioningActiveInRoom = true;
                             }
-                            if (SuiteEnvironments[i].BackGroundState == EnvironmentBackGroundState.ActiveEvents)
+                            if (SuiteEnvironments[i].BackGroundState == EnvironmentBackGroundState.Alarm)
                             {
                                 alarmRoomActive = true;
                                 if (SuiteEnvironments[i].TypeAlarm != null)
@@ -217,7 +207,7 @@ namespace Melveto.WCS.Package
                         #endregion
 
                         #region allarmi
-                        if (Environment.BackGroundState == EnvironmentBackGroundState.ActiveEvents)
+                        if (Environment.BackGroundState == EnvironmentBackGroundState.Alarm)
                         {
                             // An active event with no alarm type shows the alarm icon, matching
                             // the suite path, where a missing type counts as priority 2.
@@ -272,7 +262,7 @@ namespace Melveto.WCS.Package
                     else
                     {
                         List<BIGEnvironmentDB> SuiteEnvironments = new List<BIGEnvironmentDB>();
-                        if (Globals.BigQuery.GetEnvironmentsByQuery("SELECT ENVIRONMENT.* FROM ENVIRONMENT INNER JOIN ENVIRONMENT_SUITE ON ENVIRONMENT_SUITE.ROOM_ID=ENVIRONMENT.ID AND ENVIRONMENT_SUITE.SUITE_ID=" + XRoom.ID + " WHERE INSTANCEGUID='" + Globals.CurrentFalconGatewayInstanceGuid + "' AND TYPE_ENVIRONMENT=" + ((int)EnvironmentType.Room).ToString() + " ORDER BY ISNUMERIC(N_ROOM) DESC, LEFT('0000000000000000000000000', 25-LEN(N_ROOM))+N_ROOM;", ref SuiteEnvironments))
+                        if (Globals.BigQuery.GetEnvironmentsByQuery("SELECT ENVIRONMENT.* FROM ENVIRONMENT INNER JOIN ENVIRONMENT_SUITE ON ENVIRONMENT_SUITE.ROOM_ID=ENVIRONMENT.ID AND ENVIRONMENT_SUITE.SUITE_ID=" + XRoom.ID + " WHERE INSTANCEGUID='" + Globals.CurrentFalconGatewayInstanceGuid + "' AND TYPE_ENVIRONMENT=" + ((int)EnvironmentType.Room).ToString() + " ORDER BY ISNUMERIC(N_ROOM) DESC, LEFT('0000000000000000000000000', 25-LEN(N_ROOM))+N_ROOM;", out SuiteEnvironments))
                         {
                             for (int i = 0; i < SuiteEnvironments.Count; i++)
                             {
@@ -527,7 +517,7 @@ namespace Melveto.WCS.Package
             {
                 int width = scrlButtomTab.Size.Width;
                 int widthNew;
-                if (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.WCS_FA)
+                if (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Unknown)
                 {
                     widthNew = width / 6;
                 }
@@ -578,7 +568,7 @@ namespace Melveto.WCS.Package
                     _currentTypeEnvironment = EnvironmentType.MasterZone;
 
                     List<BIGCustomInterfaceDB> lstCIDB = null;
-                    if (Globals.BigQuery.GetCustomInterfacesDBByWhereClauseAll(string.Format("[CUSTOM_INTERFACE].[ID_MASTERZONE] = {0}", indexMasterZone), ref lstCIDB))
+                    if (Globals.BigQuery.GetCustomInterfacesDBByWhereClauseAll(string.Format("[CUSTOM_INTERFACE].[ID_MASTERZONE] = {0}", indexMasterZone), out lstCIDB))
                     {
                         // Only the first custom interface linked to the master zone is used. With
                         // none, _currentCustomInterface stays null.
@@ -589,7 +579,7 @@ namespace Melveto.WCS.Package
                     }
                     ChangeSupervisionView(SupervisionView.Base);
                     BIGMasterZoneDB masterZone = null;
-                    if (Globals.BigQuery.GetMasterZonesByID(indexMasterZone, ref masterZone))
+                    if (Globals.BigQuery.GetMasterZonesByID(indexMasterZone, out masterZone))
                     {
                         LoadMasterZone(masterZone);
                     }
@@ -603,7 +593,7 @@ namespace Melveto.WCS.Package
                     // assigned explicitly through this._currentEnvironment below.
                     BIGEnvironmentDB _currentEnvironment = null;
 
-                    if (Globals.BigQuery.GetEnvironmentByID(_listIndexSupervisioni[_currentIndexEnvironmentShown], ref _currentEnvironment))
+                    if (Globals.BigQuery.GetEnvironmentByID(_listIndexSupervisioni[_currentIndexEnvironmentShown], out _currentEnvironment))
                     {
                         // LoadCaselline stays true while the detail boxes are built and is reset
                         // after LoadCasellineDettaglio. An exception in between leaves it true,
@@ -614,7 +604,7 @@ namespace Melveto.WCS.Package
                         _currentTypeEnvironment = _currentEnvironment.TypeEnvironment;
 
                         List<BIGCustomInterfaceDB> lstTemplatesDB = null;
-                        if (Globals.BigQuery.GetCustomInterfacesDBByWhereClause("CUSTOM_INTERFACE.VIRTUAL = 1", ref lstTemplatesDB))
+                        if (Globals.BigQuery.GetCustomInterfacesDBByWhereClause("CUSTOM_INTERFACE.VIRTUAL = 1", out lstTemplatesDB))
                         {
                             // Finds the virtual template whose comma-separated AssociatedRooms
                             // contains this environment ID as a whole entry. For ID 12, the lists

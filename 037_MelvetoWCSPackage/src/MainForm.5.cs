@@ -7,30 +7,19 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using DevExpress.XtraScheduler;
-using DevExpress.XtraScheduler.Native;
 using DevExpress.Utils;
 using DevExpress.XtraEditors;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Views.Layout;
-using DevExpress.XtraReports.UI;
 using DevExpress.XtraGrid.Views.Base;
-using MRG.Controls.UI;
 using BIG.Database;
 using BIG.Database.Classes;
-using BIG.Database.Search;
 using BIG.ETS;
-using BIG.ServerClient;
 using BIG.Static;
 using BIG.Static.Enum;
-using BIG.Static.Model;
-using BIG.Static.Model.Gateways;
-using BIG.Static.Resources.Repository;
 using DevExpress.XtraNavBar;
-using instat;
 using System.Xml;
-using Greatis.FormDesigner.Code.Components.Designer;
-using Greatis.FormDesigner.Code.Components.Runtime;
 using MLRuntime;
 
 namespace Melveto.WCS.Package
@@ -66,7 +55,7 @@ namespace Melveto.WCS.Package
 
 					// An empty where clause asks for all environments. A false result skips the
 					// whole update for this tick.
-					if (Globals.BigQuery.GetEnvironmentsByWhereClause("", ref MonitoredDevice))
+					if (Globals.BigQuery.GetEnvironmentsByWhereClause("", out MonitoredDevice))
 					{
                         Application.DoEvents();
                         if ((Globals.DataChangeDBDispatcher != null))
@@ -184,7 +173,7 @@ namespace Melveto.WCS.Package
                     // Selects access-controlled environments that this card is not yet linked to.
                     // The NOT IN clause makes a second call for the same card add nothing for
                     // areas already linked.
-                    if (Globals.BigQuery.GetEnvironmentsByWhereClause("TYPE_ENVIRONMENT=" + ((int)BIGEnvironmentType.EnvironmentAccessControlled).ToString() + " AND ID NOT IN (SELECT ID_ENVIRONMENT FROM CARD_ENVIRONMENT WHERE ID_CARD=" + IDCard.ToString() + ")", ref  all_common_access))
+                    if (Globals.BigQuery.GetEnvironmentsByWhereClause("TYPE_ENVIRONMENT=" + ((int)EnvironmentType.AccessControl).ToString() + " AND ID NOT IN (SELECT ID_ENVIRONMENT FROM CARD_ENVIRONMENT WHERE ID_CARD=" + IDCard.ToString() + ")", out all_common_access))
                     {                       
                         for (int i = 0; i < all_common_access.Count; i++)
                         {
@@ -308,7 +297,7 @@ namespace Melveto.WCS.Package
 								{
 									Globals.CanElapsTimer = false;
 									BIGCardDB NewRoomCardDetail = null;
-									if (Globals.BigQuery.GetCardByCardNumber(LastReadedCard, ref NewRoomCardDetail))
+									if (Globals.BigQuery.GetCardByCardNumber(LastReadedCard, out NewRoomCardDetail))
 									{
 										// Only a card that is valid in the database goes to the
 										// details views. The else branch below handles invalid
@@ -322,7 +311,7 @@ namespace Melveto.WCS.Package
                                             // after the branch.
                                             if(c.ConfirmationResult == true)
                                             {
-                                                Globals.BigQuery.GetCustomerStaffByID(NewRoomCardDetail.IDCustomer, ref CustomerLoaded, false);												
+                                                Globals.BigQuery.GetCustomerStaffByID(NewRoomCardDetail.IDCustomer, out CustomerLoaded, false);												
                                                 // IDType 1 selects the guest screens under the
                                                 // reception right. Every other type goes to the
                                                 // staff screens under the administration right.
@@ -334,7 +323,7 @@ namespace Melveto.WCS.Package
                                                         // Under the PMS licence the grid lists bookings and
                                                         // allows searching and deleting rooms. Otherwise it
                                                         // shows validity only, and those buttons are hidden.
-                                                        if (Globals.KeyLicence_Type == Classes.SentinelHardwarekey.Licence_TypeVersion.PMS)
+                                                        if (Globals.KeyLicence_Type == Classes.SentinelHardwarekey.Licence_TypeVersion.Hotel)
                                                         {
                                                             lblRoomBooked.Text = MultiLang.ml.ml_string(325, "Prenotazioni");
                                                             btnOpenSearchRoom.Visible = true;
@@ -346,7 +335,7 @@ namespace Melveto.WCS.Package
                                                             btnOpenSearchRoom.Visible = false;
                                                             btnDeleteRowRoom.Visible = false;
                                                         }
-													    if (LoadlstSurname(CustomerStaffTypeID.Client, false))
+													    if (LoadlstSurname(CustomerStaffTypeID.Customer, false))
 													    {
                                                             btnNewCustomerWriteCard.Enabled = true;
                                                             btnNewCustomerWriteCard.Visible = true;
@@ -439,7 +428,7 @@ namespace Melveto.WCS.Package
 														btnConfirmation.Visible = true;
 														btnConfirmation.Image = System.Drawing.Image.FromFile(Path.Combine(Application.StartupPath, "Icons\\BE_Checkout.png"));
 														btnConfirmation.Text = ConstantsTranslatable.BtnConfirmationTextRemoveAccess;
-														if (Globals.KeyLicence_Type == Classes.SentinelHardwarekey.Licence_TypeVersion.PMS)
+														if (Globals.KeyLicence_Type == Classes.SentinelHardwarekey.Licence_TypeVersion.Hotel)
 														{
 															this.btnDeleteBooking.Visible = true;
 															this.btnDeleteBooking.Text = ConstantsTranslatable.BtnWorkList;
@@ -450,7 +439,7 @@ namespace Melveto.WCS.Package
 
 														// A dismissed staff member gets a different second
 														// lock value than an active one.
-														if (CustomerLoaded.State == CustomerStaffState.Dismissed)
+														if (CustomerLoaded.State == CustomerStaffState.Archived)
 															BtnLockSetValue(true, false);
 														else
 															BtnLockSetValue(true, true);
@@ -502,7 +491,7 @@ namespace Melveto.WCS.Package
 											// Without that licence nothing is shown.
 											if (Globals.CurrentUserLogged.IsFunctionAllowed(Globals.ReceptionSection))
 											{
-												if (Globals.KeyLicence_Type == Classes.SentinelHardwarekey.Licence_TypeVersion.PMS)
+												if (Globals.KeyLicence_Type == Classes.SentinelHardwarekey.Licence_TypeVersion.Hotel)
 												{
 														CheckInOut m = new CheckInOut(CheckInOutDefaultFormType.CardInsertedGoCheckInList, "");
 														m.ShowDialog();
@@ -573,7 +562,7 @@ namespace Melveto.WCS.Package
 										//Non vi è alcuna card. Vengo mandato per forza in Reception-> Check-In -> Inserimento Nuovo cliente con scrittura tessera
 										if (Globals.CurrentUserLogged.IsFunctionAllowed(Globals.ReceptionSection))
 										{
-                                            if (Globals.KeyLicence_Type == Classes.SentinelHardwarekey.Licence_TypeVersion.PMS)
+                                            if (Globals.KeyLicence_Type == Classes.SentinelHardwarekey.Licence_TypeVersion.Hotel)
                                             {
                                                 CheckInOut m = new CheckInOut(CheckInOutDefaultFormType.CardInsertedGoCheckInList, "");
                                                 m.ShowDialog();

@@ -1,31 +1,18 @@
 using BIG.Database.Classes;
-using ETSReader.ClassesV3;
 using System;
 using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 using DevExpress.XtraEditors;
-using ET.Forms;
-using ETSReader;
 using Greatis.FormDesigner;
-using Greatis.FormDesigner.Treasury;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraTab;
-using DevExpress.XtraTab.ViewInfo;
 using static System.Windows.Forms.VisualStyles.VisualStyleElement;
-using Knx.Bus.Common.Configurations;
 using DevExpress.Skins;
 using DevExpress.LookAndFeel;
-using Melveto.WCS.Package.Forms;
-using BIG.Common.Classes;
 using static System.Security.Cryptography.X509Certificates.X509Certificate2;
-using BIG.Database.Classes.Commons;
-using BIG.Common.Classes.GenericUtilities.Exceptions;
-using Melveto.WCS.V4;
-using DevExpress.XtraEditors.ButtonPanel;
-using Melveto.WCS.Package.Forms.CallbackSettingsForm;
 
 namespace Melveto.WCS.Package
 {

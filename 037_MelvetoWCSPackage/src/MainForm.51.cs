@@ -2,47 +2,25 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Drawing;
-using WCS.BCL.Logic;
-using WCS.BCL.Components;
 
 using BIG.Database.Classes;
-using BIG.Database.WCS.DBClasses.KnxObjects.DataClasses;
-using BIG.Database.WCS.DBClasses.KnxObjects.CollectionClasses;
-using BIG.Database.WCS.DBClasses.StoredProcedures;
-using BIG.Database.WCS.DBClasses.VirtualEntities;
 
 using BIG.Database.WCS.DBClasses;
 using BIG.Static;
 
-using BIGLogger.Classes;
 
 using Melveto.WCSComponents;
-using Melveto.WCSComponents.CustomToolbarItems;
-using Melveto.WCSComponents.PopupControlWindow;
-using Melveto.WCSComponents.WCSForms;
 
-using Knx.Falcon;
-using Knx.Falcon.KnxNetIP;
-using Knx.Bus.Common;
 
 using Greatis.FormDesigner;
-using Greatis.FormDesigner.Treasury.InterOperation;
-using Greatis.FormDesigner.Treasury.Shape;
 
 using DevExpress.XtraBars;
 using DevExpress.XtraBars.Ribbon;
 using DevExpress.XtraEditors;
-using DevExpress.XtraPrinting;
 using DevExpress.XtraScheduler;
 using DevExpress.XtraScheduler.Drawing;
-using DevExpress.XtraScheduler.Drawing.Internal;
 
-using MRG.Controls.UI;
-using WCS.BCL.Helpers;
 
-using WCS.BCL.Config;
-using WCS.BCL.Diagnostic;
-using WCS.BCL.Management;
 
 
 
@@ -138,26 +116,26 @@ namespace Melveto.WCS.Package
 
                 if (grpVistaDettaglioCamera.Tag.GetType() == typeof(BIGEnvironmentDB))
                 {
-                    List<WCSStateBox> WCSSB = null;
-                    List<WCSThermostatStateBox> WCSTB = null;
-                    List<WCSDALIGatewayStateBox> WCSDB = null;
-                    List<WCSDALIGatewayStateBox> WCSSSB = null;
-                    List<WCSBlindShutterActuatorStateBox> WCSBSB = null;
+                    List<global::BIG.Database.WCS.DBClasses.WCSStateBox> WCSSB = null;
+                    List<global::BIG.Database.WCS.DBClasses.WCSThermostatStateBox> WCSTB = null;
+                    List<global::BIG.Database.WCS.DBClasses.WCSDALIGatewayStateBox> WCSDB = null;
+                    List<global::BIG.Database.WCS.DBClasses.WCSDALIGatewayStateBox> WCSSSB = null;
+                    List<global::BIG.Database.WCS.DBClasses.WCSBlindShutterActuatorStateBox> WCSBSB = null;
 
                     BIGEnvironmentDB currEnv = (BIGEnvironmentDB)grpVistaDettaglioCamera.Tag;
 
                     //Ricerco per id Environment i vari state box faccio un ciclo su ognuno di essi
-                    Globals.BigQuery.WCSGetStateBoxesByIDEnvironment(currEnv.ID, false, ref WCSSB);
+                    Globals.BigQuery.WCSGetStateBoxesByIDEnvironment(currEnv.ID, false, out WCSSB);
 
-                    Globals.BigQuery.WCSGetThermostatStateBoxesByIDEnvironment(currEnv.ID, false, ref WCSTB);
+                    Globals.BigQuery.WCSGetThermostatStateBoxesByIDEnvironment(currEnv.ID, false, out WCSTB);
 
                     // The DALI gateway list and the dimmer list have the same element type but are
                     // filled by different queries.
-                    Globals.BigQuery.WCSGetDALIGatewayStateBoxesByIDEnvironment(currEnv.ID, false, ref WCSDB, true);
+                    Globals.BigQuery.WCSGetDALIGatewayStateBoxesByIDEnvironment(currEnv.ID, false, out WCSDB, true);
 
-                    Globals.BigQuery.WCSGetDimmerStateBoxesByIDEnvironment(currEnv.ID, false, ref WCSSSB);
+                    Globals.BigQuery.WCSGetDimmerStateBoxesByIDEnvironment(currEnv.ID, false, out WCSSSB);
 
-                    Globals.BigQuery.WCSGetBlindShutterActuatorStateBoxesByIDEnvironment(currEnv.ID, false, ref WCSBSB);
+                    Globals.BigQuery.WCSGetBlindShutterActuatorStateBoxesByIDEnvironment(currEnv.ID, false, out WCSBSB);
 
                     int index;
                     for (int i = 0; i < scrlcVistaDettaglioCamera.Controls.Count; i++)
@@ -173,7 +151,7 @@ namespace Melveto.WCS.Package
                             if (currentStateBox.IsDALIGateway || currentStateBox.IsDimmer)
                             {
                                 //Ricerco il dimmer dato lo stateBox
-                                index = WCSDB.FindIndex(delegate (WCSDALIGatewayStateBox sb) { return ((sb.ID == currentStateBox.ID) && (sb.StateBoxNum == 3)); });
+                                index = WCSDB.FindIndex(delegate (global::BIG.Database.WCS.DBClasses.WCSDALIGatewayStateBox sb) { return ((sb.ID == currentStateBox.ID) && (sb.StateBoxNum == 3)); });
                                 //Se lo trovo lo aggiorno
                                 if (index > -1)
                                 {
@@ -211,7 +189,7 @@ namespace Melveto.WCS.Package
                                     WCSDB[index].SaveChanges("");
                                 }
 
-                                index = WCSSSB.FindIndex(delegate (WCSDALIGatewayStateBox sb) { return ((sb.ID == currentStateBox.ID) && (sb.StateBoxNum == 5)); });
+                                index = WCSSSB.FindIndex(delegate (global::BIG.Database.WCS.DBClasses.WCSDALIGatewayStateBox sb) { return ((sb.ID == currentStateBox.ID) && (sb.StateBoxNum == 5)); });
                                 //Se lo trovo lo aggiorno
                                 if (index > -1)
                                 {
@@ -243,7 +221,7 @@ namespace Melveto.WCS.Package
                             else if (currentStateBox.IsBlindShutterActuator)
                             {
                                 //Ricerco il attuatore persiamiche dato lo stateBox
-                                index = WCSBSB.FindIndex(delegate (WCSBlindShutterActuatorStateBox sb) { return ((sb.ID == currentStateBox.ID) && (sb.StateBoxNum == 6)); });
+                                index = WCSBSB.FindIndex(delegate (global::BIG.Database.WCS.DBClasses.WCSBlindShutterActuatorStateBox sb) { return ((sb.ID == currentStateBox.ID) && (sb.StateBoxNum == 6)); });
                                 //Se lo trovo lo aggiorno
                                 if (index > -1)
                                 {
@@ -275,7 +253,7 @@ namespace Melveto.WCS.Package
                             else
                             {
                                 //Ricerco lo stato box
-                                index = WCSSB.FindIndex(delegate (WCSStateBox sb) { return ((sb.ID == currentStateBox.ID) && (sb.StateBoxNum == currentStateBox.StateBoxNumeration)); });
+                                index = WCSSB.FindIndex(delegate (global::BIG.Database.WCS.DBClasses.WCSStateBox sb) { return ((sb.ID == currentStateBox.ID) && (sb.StateBoxNum == currentStateBox.StateBoxNumeration)); });
                                 //Se lo trovo lo aggiorno
                                 if (index > -1)
                                 {
@@ -309,7 +287,7 @@ namespace Melveto.WCS.Package
                         {
                             // The lambda reads Controls[i] through the loop variable; FindIndex
                             // runs right away, so i still points at this control.
-                            index = WCSTB.FindIndex(delegate (WCSThermostatStateBox sb) { return ((sb.ID == ((ThermostatStateBox)scrlcVistaDettaglioCamera.Controls[i]).ID) && (sb.StateBoxNum == ((ThermostatStateBox)scrlcVistaDettaglioCamera.Controls[i]).StateBoxNumeration)); });
+                            index = WCSTB.FindIndex(delegate (global::BIG.Database.WCS.DBClasses.WCSThermostatStateBox sb) { return ((sb.ID == ((ThermostatStateBox)scrlcVistaDettaglioCamera.Controls[i]).ID) && (sb.StateBoxNum == ((ThermostatStateBox)scrlcVistaDettaglioCamera.Controls[i]).StateBoxNumeration)); });
 
                             //Se lo trovo lo aggiorno
                             if (index > -1)
@@ -354,7 +332,7 @@ namespace Melveto.WCS.Package
                         }
                         else if (scrlcVistaDettaglioCamera.Controls[i].GetType() == typeof(ThermostatStateBoxSemplified))
                         {
-                            index = WCSTB.FindIndex(delegate (WCSThermostatStateBox sb) { return ((sb.ID == ((ThermostatStateBoxSemplified)scrlcVistaDettaglioCamera.Controls[i]).ID) && (sb.StateBoxNum == ((ThermostatStateBoxSemplified)scrlcVistaDettaglioCamera.Controls[i]).StateBoxNumeration)); });
+                            index = WCSTB.FindIndex(delegate (global::BIG.Database.WCS.DBClasses.WCSThermostatStateBox sb) { return ((sb.ID == ((ThermostatStateBoxSemplified)scrlcVistaDettaglioCamera.Controls[i]).ID) && (sb.StateBoxNum == ((ThermostatStateBoxSemplified)scrlcVistaDettaglioCamera.Controls[i]).StateBoxNumeration)); });
 
                             //Se lo trovo lo aggiorno
                             if (index > -1)
@@ -397,21 +375,21 @@ namespace Melveto.WCS.Package
                 //Stesso procedimento di sopra ma per gli state box di Master
                 else
                 {
-                    List<WCSStateBoxMaster> WCSSB = null;
-                    List<WCSThermostatStateBoxMaster> WCSTB = null;
-                    List<WCSDALIGatewayStateBoxMaster> WCSGB = null;
-                    List<WCSBlindShutterActuatorStateBoxMaster> WCSBSB = null;
+                    List<global::BIG.Database.WCS.DBClasses.WCSStateBoxMaster> WCSSB = null;
+                    List<global::BIG.Database.WCS.DBClasses.WCSThermostatStateBoxMaster> WCSTB = null;
+                    List<global::BIG.Database.WCS.DBClasses.WCSDALIGatewayStateBoxMaster> WCSGB = null;
+                    List<global::BIG.Database.WCS.DBClasses.WCSBlindShutterActuatorStateBoxMaster> WCSBSB = null;
 
                     BIGMasterZoneDB currMasterZone = (BIGMasterZoneDB)grpVistaDettaglioCamera.Tag;
 
                     //Ricerco per id MasterZone i vari state box faccio un ciclo su ognuno di essi
-                    Globals.BigQuery.WCSGetStateBoxMastersByIDMasterZone(currMasterZone.ID, ref WCSSB);
+                    Globals.BigQuery.WCSGetStateBoxMastersByIDMasterZone(currMasterZone.ID, out WCSSB);
                     
-                    Globals.BigQuery.WCSGetThermostatStateBoxMastersByIDMasterZone(currMasterZone.ID, ref WCSTB);
+                    Globals.BigQuery.WCSGetThermostatStateBoxMastersByIDMasterZone(currMasterZone.ID, out WCSTB);
 
-                    Globals.BigQuery.WCSGetDALIGatewayStateBoxMastersByIDMasterZone(currMasterZone.ID, ref WCSGB);
+                    Globals.BigQuery.WCSGetDALIGatewayStateBoxMastersByIDMasterZone(currMasterZone.ID, out WCSGB);
 
-                    Globals.BigQuery.WCSGetBlindShutterActuatorStateBoxMastersByIDMasterZone(currMasterZone.ID, ref WCSBSB);
+                    Globals.BigQuery.WCSGetBlindShutterActuatorStateBoxMastersByIDMasterZone(currMasterZone.ID, out WCSBSB);
 
                     int index;
                     for (int i = 0; i < scrlcVistaDettaglioCamera.Controls.Count; i++)
@@ -423,7 +401,7 @@ namespace Melveto.WCS.Package
 
                             if (currentStateBox.IsDALIGateway || currentStateBox.IsDimmer)
                             {
-                                index = WCSGB.FindIndex(delegate (WCSDALIGatewayStateBoxMaster sb) { return ((sb.ID == currentStateBox.ID) && (sb.StateBoxNum == currentStateBox.StateBoxNumeration)); });
+                                index = WCSGB.FindIndex(delegate (global::BIG.Database.WCS.DBClasses.WCSDALIGatewayStateBoxMaster sb) { return ((sb.ID == currentStateBox.ID) && (sb.StateBoxNum == currentStateBox.StateBoxNumeration)); });
                                 //Se lo trovo lo aggiorno
                                 if (index > -1)
                                 {
@@ -455,7 +433,7 @@ namespace Melveto.WCS.Package
                             }
                             else if (currentStateBox.IsBlindShutterActuator)
                             {
-                                index = WCSBSB.FindIndex(delegate (WCSBlindShutterActuatorStateBoxMaster sb) { return ((sb.ID == currentStateBox.ID) && (sb.StateBoxNum == currentStateBox.StateBoxNumeration)); });
+                                index = WCSBSB.FindIndex(delegate (global::BIG.Database.WCS.DBClasses.WCSBlindShutterActuatorStateBoxMaster sb) { return ((sb.ID == currentStateBox.ID) && (sb.StateBoxNum == currentStateBox.StateBoxNumeration)); });
                                 //Se lo trovo lo aggiorno
                                 if (index > -1)
                                 {
@@ -486,7 +464,7 @@ namespace Melveto.WCS.Package
                             else
                             {
                                 //Ricerco lo stato box
-                                index = WCSSB.FindIndex(delegate (WCSStateBoxMaster sb) { return ((sb.ID == currentStateBox.ID) && (sb.StateBoxNum == currentStateBox.StateBoxNumeration)); });
+                                index = WCSSB.FindIndex(delegate (global::BIG.Database.WCS.DBClasses.WCSStateBoxMaster sb) { return ((sb.ID == currentStateBox.ID) && (sb.StateBoxNum == currentStateBox.StateBoxNumeration)); });
                                 //Se lo trovo lo aggiorno
                                 if (index > -1)
                                 {
@@ -516,7 +494,7 @@ namespace Melveto.WCS.Package
                         }
                         else if (scrlcVistaDettaglioCamera.Controls[i].GetType() == typeof(ThermostatStateBox))
                         {
-                            index = WCSTB.FindIndex(delegate (WCSThermostatStateBoxMaster sb) { return ((sb.ID == ((ThermostatStateBox)scrlcVistaDettaglioCamera.Controls[i]).ID) && (sb.StateBoxNum == ((ThermostatStateBox)scrlcVistaDettaglioCamera.Controls[i]).StateBoxNumeration)); });
+                            index = WCSTB.FindIndex(delegate (global::BIG.Database.WCS.DBClasses.WCSThermostatStateBoxMaster sb) { return ((sb.ID == ((ThermostatStateBox)scrlcVistaDettaglioCamera.Controls[i]).ID) && (sb.StateBoxNum == ((ThermostatStateBox)scrlcVistaDettaglioCamera.Controls[i]).StateBoxNumeration)); });
 
                             //Se lo trovo lo aggiorno
                             if (index > -1)
@@ -546,7 +524,7 @@ namespace Melveto.WCS.Package
                         }
                         else if (scrlcVistaDettaglioCamera.Controls[i].GetType() == typeof(ThermostatStateBoxSemplified))
                         {
-                            index = WCSTB.FindIndex(delegate (WCSThermostatStateBoxMaster sb) { return ((sb.ID == ((ThermostatStateBoxSemplified)scrlcVistaDettaglioCamera.Controls[i]).ID) && (sb.StateBoxNum == ((ThermostatStateBoxSemplified)scrlcVistaDettaglioCamera.Controls[i]).StateBoxNumeration)); });
+                            index = WCSTB.FindIndex(delegate (global::BIG.Database.WCS.DBClasses.WCSThermostatStateBoxMaster sb) { return ((sb.ID == ((ThermostatStateBoxSemplified)scrlcVistaDettaglioCamera.Controls[i]).ID) && (sb.StateBoxNum == ((ThermostatStateBoxSemplified)scrlcVistaDettaglioCamera.Controls[i]).StateBoxNumeration)); });
 
                             //Se lo trovo lo aggiorno
                             if (index > -1)

@@ -17,31 +17,9 @@ using DevExpress.XtraEditors.Repository;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading;
-using WCSAnalyticsFeatures;
 using System.Timers;
-using MRG.Controls.UI;
-using Melveto.WCS.Package.VDS;
-using Melveto.WCS.Package.Features;
-using Melveto.WCS.Package.Features.WCSReports;
-using Melveto.WCS.Package.Features.WCSReports.ConsuntiviEnergia;
-using Melveto.WCS.Package.Features.WCSReports.ConsuntiviEnergia.ReportsDataIntegrationTest;
-using Melveto.WCS.Features.Integrations.DataLake.Implementation.HTTP;
-using Melveto.WCS.Features.Integrations.DataLake.Implementation;
-using Melveto.WCS.Features.Integrations.DataLake.Implementation.HTTP.Models;
 using System.Net.WebSockets;
-using Melveto.WCS.Package.Features.Profilazione;
-using Melveto.WCS.Package.Services;
-using Knx.Bus.Common.GroupObjects;
-using WCSGuest;
-using Melveto.WCS.Features.Integrations.DataLake.DTO.Implementation;
-using Melveto.WCS.Features.Integrations.DataLake.DTO;
-using Melveto.WCS.Package.Features.FileManager;
-using Melveto.WCS.Package.Features.FileManager.Services;
 using DevExpress.XtraEditors;
-using Melveto.WCS.Package.Features.DetailedConsumptionMonitor.Services;
-using Melveto.WCS.Package.Features.DetailedConsumptionMonitor;
-using static Melveto.WCS.Package.ConsumptionDashboardSupervision;
-using Melveto.WCS.Package.Features.DetailedConsumptionMonitor.Supervision.Components;
 
 namespace Melveto.WCS.Package
 
@@ -72,7 +50,7 @@ namespace Melveto.WCS.Package
                 // Buildings show a taller zone button group sized for the zones button plus two
                 // rows of temperature-height buttons and 15 px spacing, and open every zone at
                 // once. Other environments fit one extra row with 10 px spacing.
-                if(_currentTypeEnvironment == EnvironmentType.Building)
+                if(_currentTypeEnvironment == EnvironmentType.etBuilding)
                 {
                     grpbtnGestioneZone.Size = new Size(grpbtnGestioneZone.Width, btnGestioneZone.Height + 2 * btnTemperature.Height + 15);
                     OpenZonesManagement(ZonesManagementView.All);
@@ -191,8 +169,8 @@ namespace Melveto.WCS.Package
                 // for this label. templateFunctions holds the ones that may not be picked.
                 List<BIGAddressFunctionDB>  functionsList                   = new List<BIGAddressFunctionDB>();
                 List<BIGAddressFunctionDB>  templateFunctions               = new List<BIGAddressFunctionDB>();
-                Globals.BigQuery.GetAddressFunction(100, ref functionsList);
-                Globals.BigQuery.GetWCSAddressFunctionByIdCustomInterface(_currentCustomInterface.ID, ref templateFunctions);
+                Globals.BigQuery.GetAddressFunction(100, out functionsList);
+                Globals.BigQuery.GetWCSAddressFunctionByIdCustomInterface(_currentCustomInterface.ID, out templateFunctions);
 
                 // Hidden functions count as taken, so they never appear as choices.
                 templateFunctions.AddRange(functionsList.Where(f => f.IsHidden));
@@ -325,7 +303,7 @@ namespace Melveto.WCS.Package
 
                     // Only cards already programmed, or written with errors, need to be physically
                     // rewritten to carry the new category.
-                    if(CardLoaded.State == CardState.Programmed || CardLoaded.State == CardState.WrittenWithErrors)
+                    if(CardLoaded.State == CardState.programmed || CardLoaded.State == CardState.WrittenWithErrors)
                     {
                         ShowCISARewriteCardMessage(CardLoaded, true);
 
@@ -362,7 +340,7 @@ namespace Melveto.WCS.Package
                         Globals.BigQuery.ExecuteNonQueryRequest("UPDATE CARD_ENVIRONMENT SET VALID=1 WHERE ID_CARD=" + CardLoaded.ID + " AND ID_ENVIRONMENT=" + Globals.CISA_Zones[cmbCISAZone.SelectedIndex - 1].ID,
                                                                 30);
 
-                    if(CardLoaded.State == CardState.Programmed || CardLoaded.State == CardState.WrittenWithErrors)
+                    if(CardLoaded.State == CardState.programmed || CardLoaded.State == CardState.WrittenWithErrors)
                     {
                         ShowCISARewriteCardMessage(CardLoaded, true);
 
@@ -383,7 +361,7 @@ namespace Melveto.WCS.Package
 
             // The first card-environment row is the one whose second time slot is edited and
             // shown. The new value is then copied to the card's other environments.
-            if(Globals.BigQuery.GetCardEnvironmentByIDCard(CardLoaded.ID, ref CISAData))
+            if(Globals.BigQuery.GetCardEnvironmentByIDCard(CardLoaded.ID, out CISAData))
             {
                 TimeSlotSetCISA            CISATimeSlotSet     = new TimeSlotSetCISA(CISAData[0].IDTimeSlot2);
                 CISATimeSlotSet.ShowDialog();
@@ -501,7 +479,7 @@ namespace Melveto.WCS.Package
                             long lastOperationTicks;
                             // The local PC name is requested from the gateway before the tree and
                             // scenarios are loaded.
-                            Globals.BIGSrv3.GetInfoFromGateway((int)BIGTypes.BIGInfoType.INFO_LOCAL_PC_NAME, Guid.Empty.ToString(), out lastOperationTicks);
+                            Globals.BIGSrv3.GetInfoFromGateway((int)BIGServer3.InfoCodesRequest.INFOCODE_LOCAL_PC_NAME, Guid.Empty.ToString(), out lastOperationTicks);
 
                             ChangeFormMessage(MultiLang.ml.ml_string(1133, "Caricamento dati..."));
                             // DoEvents lets the waiting message repaint before the long reload

@@ -10,50 +10,20 @@ using System.Windows.Forms;
 
 using DevExpress.Data;
 using DevExpress.LookAndFeel;
-using DevExpress.Printing;
 using DevExpress.Utils;
 using DevExpress.Utils.Menu;
 using DevExpress.XtraBars;
-using DevExpress.XtraBars.Docking;
-using DevExpress.XtraBars.Docking2010;
 using DevExpress.XtraBars.Ribbon;
 
 using BIG.ETS;
-using BIG.Localization;
-using BIG.PersonalServer.Common;
-using BIG.PersonalServer.Common.Actuators;
-using BIG.PersonalServer.Common.Actuators.Cisa;
-using BIG.PersonalServer.Common.Security;
-using BIG.PersonalServer.DBAccess;
-using BIG.PersonalServer.Engine;
-using BIG.PersonalServer.Engine.Actuators;
-using BIG.PersonalServer.Engine.Alarms;
-using BIG.PersonalServer.Engine.Security;
-using BIG.PersonalServer.BusinessLogic;
-using BIG.PersonalServer.BusinessLogic.Security;
-using BIG.PersonalServer.WebAccess;
 
-using BIG.PersonalServer.Package.Actuators;
 
 using Melveto;
 
-using BIG.PersonalServer.Service.Actuators;
-using BIG.PersonalServer.Service.Actuators.Cisa;
 
-using BIG.LocalizationAgent;
-using BIG.PersonalServer.Service.Interop;
-using BIG.LocalizationAgent.Controls;
 
-using Melveto.Common.Report;
 
-using Melveto.Common.ProcessOutcome;
 
-using Melveto.Common;
-using Melveto.Logger;
-using BIG.PersonalServer.Package.Common;
-using BIG.PersonalServer.Engine.Future;
-using BIG.PersonalServer.WebAccess.EntityApi;
-using BIG.PersonalServer.ClientService;
 
 namespace Melveto.WCS.Package {
     public partial class MainForm : RibbonForm

@@ -1,16 +1,12 @@
 using BIG.Database.Classes;
 using BIG.Database.WCS.DBClasses;
 using BIG.Shared.Classes;
-using BIG.Shared.Classes.WCSParam;
-using BIG.Shared.Enums;
-using BIG.Static.Classes;
 using BIG.Static.Enum;
 using DevExpress.Utils;
 using DevExpress.XtraBars;
 using DevExpress.XtraBars.Ribbon;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
-using DevExpress.XtraEditors.DXErrorProvider;
 using DevExpress.XtraEditors.Mask;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Columns;
@@ -24,30 +20,12 @@ using DevExpress.XtraTreeList;
 using DevExpress.XtraTreeList.Columns;
 using DevExpress.XtraTreeList.Nodes;
 using Greatis.FormDesigner;
-using Greatis.FormDesigner.Treasury.Common.ExternalControlCommand;
-using Greatis.FormDesigner.Treasury.Common.Mif;
-using Greatis.FormDesigner.Treasury.Common.Mif.DataReading;
-using Greatis.FormDesigner.Treasury.Common.Mif.DataWriting;
-using Greatis.FormDesigner.Treasury.Common.Mif.Locators;
-using Greatis.FormDesigner.Treasury.Core;
-using Knx.Bus.Common;
-using Knx.Falcon;
-using Knx.Falcon.Communication;
-using Knx.Falcon.Configuration;
-using Knx.Falcon.Sdk;
 using MLRuntime;
-using Org.Obeonetwork.Dsl.MLCardReaders;
 using System;
 using System.ServiceProcess;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using Melveto.WCSComponents;
-using Melveto.WCSComponents.LouverActuator;
-using Melveto.WCSComponents.LouverActuatorMaster;
-using Melveto.WCSStandardComponents.BlindShutterActuator;
-using Melveto.WCSStandardComponents.BlindShutterActuatorMaster;
-using WCSAddressManager;
-using MButtonState = Greatis.FormDesigner.Treasury.Common.ExternalControlCommand.MButtonState;
 
 namespace Melveto.WCS.Package {
     public partial class MainForm : RibbonForm {
@@ -157,6 +135,7 @@ namespace Melveto.WCS.Package {
                 return dateToCheck;
             }
         }
+
 
         #region ClassCustomTimeScaleClass
 

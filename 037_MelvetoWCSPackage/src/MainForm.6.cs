@@ -25,21 +25,12 @@ using DevExpress.XtraBars.Ribbon;
 using DevExpress.XtraScheduler;
 using DevExpress.XtraScheduler.Drawing;
 using DevExpress.LookAndFeel;
-using DevExpress.XtraScheduler.Xml;
 using DevExpress.XtraBars;
-using DevExpress.XtraScheduler.Native;
 using DevExpress.Utils;
-using DevExpress.XtraPrinting;
-using DevExpress.XtraReports.UI;
 
-using MRG.Controls.UI;
 using Melveto.WCSComponents;
 using Melveto.WCS.Package.AnalyticDevice;
 
-using Knx.Falcon;
-using Knx.Falcon.Sdk;
-using Knx.Bus.Common;
-using Knx.Bus.Common.Configuration;
 
 using BIG;
 using BIG.Static;
@@ -47,11 +38,6 @@ using BIG.Static.Enum;
 using BIG.Shared.Classes;
 using BIG.Database.Classes;
 using BIG.Gateways.Classes;
-using BIG.Gateways.Interfaces;
-using BIG.Gateways.Enum;
-using BIG.Database.Classes.Constants;
-using BIG.Shared.Enum;
-using BIG.ETSLibrary.KNXManagement;
 using Greatis.FormDesigner;
 
 namespace Melveto.WCS.Package
@@ -60,58 +46,18 @@ namespace Melveto.WCS.Package
     {
         #region Windows Form Designer generated code
 
-        private System.Data.DataSet _mDataSet;
-        private TelegramsHistory _frmTelegramsHistory;
 
-        //Form per la data di default nella creazione di una nuova prenotazione(creazione nuovo id attività p3)
-        private bool _ignoreInsertingCard;
-        private Image _alarmNotificationImage;
-        private bool _changeEvent;
-        private string _currentNavGroupActive;
-        private bool _stopMasterGatewayDisconnectionError;
-        //Boolean che mi serve per la selezione su Planner (in pratica mi permette di aggiornare la lista cameriere prima dell'effettiva apertura dell'editor)
-        private bool _anotherFunctionRun = false;
 
-        /// <summary>
-        /// Cliente caricato nella videata Cliente/ Soggiorno
-        /// </summary>
-        private BIGCustomerStaffDB CustomerLoaded;
 
-        /// <summary>
-        /// Card Caricato nella videata Anagrafica/Stanze
-        /// </summary>
-        private BIGCardDB CardLoaded;
 
-        /// <summary>
-        /// Lista clienti comprendente la tipologia stanza (per manipolazione in cliente/soggiorno)
-        /// </summary>
-        private List<BIGCustomerStaffDB> Customers;
 
-        /// <summary>
-        /// Stanza selezionata nel precedente caricamento del Planner (necessario, al cambio di ambiente, per ricaricare il planner con la stanza precedentemente selezionata)
-        /// </summary>
-        private int CurrentEnvironmentDailyPlanner;
 
         #endregion
 
         #region Refresh Interface
 
-        private DevExpress.XtraEditors.PanelControl clientPanel;
-        private DevExpress.XtraGrid.Views.Grid.GridView grdCustomerActiveGridView;
 
-        private DevExpress.XtraScheduler.SchedulerStorage PlannerStorage;
-        private DevExpress.XtraEditors.GroupControl grpPlanner;
-        private DevExpress.XtraEditors.PanelControl pnCustomerStaffDetails;
 
-        private NavBarControl navLeftMenu;
-        private NavBarGroup nvgReception;
-        private NavBarGroup nvgSupervisione;
-        private NavBarGroup nvgAmministrazione;
-        private NavBarGroup nvgAllarmiMessaggi;
-        private NavBarGroup nvgLogOut;
-        private DevExpress.XtraEditors.TextEdit txtSurname;
-        private PictureEdit pctBackGroundClientPanel;
-        private DevExpress.XtraBars.Ribbon.RibbonControl ribbon;
 
         #region Metodi accessibili dalle altre finestre per poter aggiornare l'interfaccia
 
@@ -532,11 +478,11 @@ namespace Melveto.WCS.Package
                             #region CLIENTE / STANZA
 
                             //a questo punto devo rileggere questa informazione nel database e ricaricarla
-                            Globals.BigQuery.GetCustomerStaffByID(IDCustomer, ref CustomerLoaded, false);
+                            Globals.BigQuery.GetCustomerStaffByID(IDCustomer, out CustomerLoaded, false);
 
                             // A checked-out customer no longer belongs in the active list, so the
                             // view switches to the not-active list.
-                            if (CustomerLoaded.State == CustomerStaffState.CHECKOUT)
+                            if (CustomerLoaded.State == CustomerStaffState.Archived)
                             {
                                 btnCustomerNotActiveList_Click(null, null);
                             }
@@ -617,7 +563,7 @@ namespace Melveto.WCS.Package
                             #region CLIENTE / STANZA
                             #region CLIENTE/SOGGIORNO
                             //a questo punto devo rileggere questa informazione nel database e ricaricarla
-                            Globals.BigQuery.GetCustomerStaffByID(IDCustomer, ref CustomerLoaded, false);
+                            Globals.BigQuery.GetCustomerStaffByID(IDCustomer, out CustomerLoaded, false);
 
                             DisplayStateCustomerUserStaff(CustomerLoaded);
                             SetCustomerToolbarLayout();
@@ -997,7 +943,7 @@ namespace Melveto.WCS.Package
                 // handled as selections.
                 _anotherFunctionRun = true;
 
-                if (Globals.BigQuery.GetCustomerStaffByWhereClause("CUSTOMERS_STAFF.ID_TYPE=" + ((int)TypePerson).ToString(), ref Customers, true))
+                if (Globals.BigQuery.GetCustomerStaffByWhereClause("CUSTOMERS_STAFF.ID_TYPE=" + ((int)TypePerson).ToString(), out Customers, true))
                 {
                     //Prima verifico che ci possono essere record la cui uscita è antecedente al check-out ... in sostanza bisogna recuperare
                     //i clienti giù in soggiorno
@@ -1085,7 +1031,6 @@ namespace Melveto.WCS.Package
         #endregion
 
         #region UpdatePlannerAndCustomerPanelAfterReservationAutoCheckIn
-        private WCSComponents.WCSLookUpEdit lueSurname;
 
         #endregion
 

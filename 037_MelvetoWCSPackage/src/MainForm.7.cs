@@ -1,70 +1,36 @@
 #region Using directive
 
 using BIG;
-using BIG.ActaDomotica;
-using BIG.Customer;
 using BIG.Database.Classes;
-using BIG.Interfaces;
-using BIG.Printer;
-using BIG.Secret;
-using BIG.Server.Databases.Queries;
-using BIG.ShiftEmployees;
 using BIG.Static;
-using BIG.Static.Const;
 using BIG.Static.Enum;
 using DevExpress.Utils;
-using DevExpress.Utils.Controls;
 using DevExpress.Utils.Menu;
-using DevExpress.Utils.Svg;
-using DevExpress.Utils.Win;
-using DevExpress.Utils.WXPaint;
 using DevExpress.XtraBars;
 using DevExpress.XtraBars.Alerter;
 using DevExpress.XtraBars.Ribbon;
-using DevExpress.XtraBars.Ribbon.Drawing;
-using DevExpress.XtraBars.Ribbon.ViewInfo;
-using DevExpress.XtraBars.ToastNotifications;
-using DevExpress.XtraBars.ToolbarForm;
 using DevExpress.XtraEditors;
-using DevExpress.XtraEditors.ButtonPanel;
-using DevExpress.XtraEditors.Camera;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraEditors.Drawing;
-using DevExpress.XtraEditors.DXErrorProvider;
-using DevExpress.XtraEditors.Filtering;
-using DevExpress.XtraEditors.Filtering.Templates;
-using DevExpress.XtraEditors.Helpers;
-using DevExpress.XtraEditors.HighlightedText;
 using DevExpress.XtraEditors.Registrator;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraEditors.ViewInfo;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Columns;
-using DevExpress.XtraGrid.Design;
-using DevExpress.XtraGrid.Drawing;
-using DevExpress.XtraGrid.Filter;
-using DevExpress.XtraGrid.Filter.QueryBuilder;
-using DevExpress.XtraGrid.Menu;
-using DevExpress.XtraGrid.Printing;
-using DevExpress.XtraGrid.Registrator;
-using DevExpress.XtraGrid.Repository;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 using DevExpress.XtraGrid.Views.Layout;
 using DevExpress.XtraNavBar;
 using DevExpress.XtraScheduler;
-using DevExpress.XtraScheduler.Commands;
 using DevExpress.XtraScheduler.Drawing;
 using DevExpress.XtraTreeList;
 using DevExpress.XtraTreeList.Columns;
 using Greatis.FormDesigner;
-using Microsoft.Win32.TaskScheduler;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Design;
 using System.Data.SqlTypes;
-using System.Deployment.Application;
 using System.Diagnostics.Eventing.Reader;
 using System.Drawing;
 using System.Linq;
@@ -75,58 +41,11 @@ using System.Security.Permissions;
 using System.Security.Principal;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using Melveto.BAL;
-using Melveto.BAL.BIGCalendar;
 using Melveto.Classes;
-using Melveto.Classes.BALLibrary;
-using Melveto.WCS.BAL;
-using Melveto.WCS.Calendar;
-using Melveto.WCS.Calendar.ViewInfo;
-using Melveto.WCS.Globals;
-using Melveto.WCS.localhost;
-using Melveto.WCS.Printing;
-using Melveto.WCS.RIB_Structured;
-using Melveto.WCS.RibbonForm;
-using Melveto.WCS.Wizard;
-using WCSComponents;
-using WinFormMessagProtocol;
+using Melveto.WCSComponents;
 using Licence_TypeVersion = Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion;
-using static BIG.Reservations.Classes.ReservationEducationType;
-using static DevExpress.XtraBars.ToolbarForm.ToolbarFormManager;
-using static DevExpress.XtraEditors.Controls.Localizer;
-using static DevExpress.XtraEditors.Controls.TextControllerBehaviour;
-using static DevExpress.XtraEditors.DXErrorProvider.ErrorProviderHelper;
-using static DevExpress.XtraEditors.DXErrorProvider.ErrorProviderHelperBase;
-using static DevExpress.XtraEditors.DXErrorProvider.ErrorProviderHelperConditional;
-using static DevExpress.XtraEditors.Filtering.FilterEditor;
-using static DevExpress.XtraEditors.Filtering.FilterEditorSkins;
-using static DevExpress.XtraEditors.Filtering.FilterEditorStyleSettings;
-using static DevExpress.XtraEditors.Frames.XtraMonthNavigatorRanges;
-using static DevExpress.XtraEditors.Helpers.PointerPressDetector;
-using static DevExpress.XtraEditors.HighlightedText.KeywordsHighlighter;
-using static DevExpress.XtraEditors.HighlightedText.KeywordsHighlighter.VisualSettings;
-using static DevExpress.XtraEditors.Registrator.RepositoryItemFactory;
 using static DevExpress.XtraEditors.Repository.PlatformIndependentImageFormat;
-using static DevExpress.XtraGrid.Design.GridReportDesignerForm;
-using static DevExpress.XtraGrid.Filter.QueryBuilder.IGridModelEvaluator;
-using static DevExpress.XtraGrid.GridControlUIManagerBase;
-using static DevExpress.XtraGrid.Printing.GridReportStrategy;
 using static DevExpress.XtraGrid.Views.Layout.LayoutView;
-using static DevExpress.XtraReports.Design.DefaultReportsStorage;
-using static DevExpress.XtraReports.Design.WinFormsDesignerLocalizer;
-using static DevExpress.XtraReports.UI.XRTableCell.XRTableCellConditionHighlightContext;
-using static DevExpress.XtraScheduler.Drawing.SchedulerColorTableFactory;
-using static DevExpress.XtraScheduler.SchedulerStatusItem;
-using static DevExpress.XtraTreeList.Menu.TreeListColumnChooser;
-using static Greatis.FormDesigner.FormDesignerArea;
-using static Microsoft.SqlServer.Management.Smo.AnyTextOptions;
-using static Microsoft.Win32.TaskScheduler.TaskVariables;
-using static Microsoft.Win32.TaskScheduler.TaskVariables.StandardVariable;
-using static Melveto.BAL.BIGCalendar.BIGArgsAndEnum;
-using static Melveto.Utility.GenericHelpers;
-using static Melveto.WCS.Globals.WcsGlobals;
-using static Melveto.WCS.RIB_Structured.RIB;
-using static WinFormMessagProtocol.WinFormMessagProtocol;
 
 #endregion
 
@@ -163,20 +82,20 @@ namespace Melveto.WCS.Package
                 this.grdRoomBookedView.OptionsView.RowAutoHeight = false;
                 this.grdRoomBookedView.RowHeight = 30;
 
-                this.grdRoomBookedView.Appearance.FocusedCell.ForeColor = WcsGlobals.WCSStyle.GeneralForeColor;
-                this.grdRoomBookedView.Appearance.FocusedCell.Font = WcsGlobals.WCSStyle.GeneralFont;
+                this.grdRoomBookedView.Appearance.FocusedCell.ForeColor = global::WCS.Globals.WCSStyle.GeneralForeColor;
+                this.grdRoomBookedView.Appearance.FocusedCell.Font = global::WCS.Globals.WCSStyle.GeneralFont;
 
-                this.grdRoomBookedView.Appearance.FocusedRow.ForeColor = WcsGlobals.WCSStyle.GeneralForeColor;
-                this.grdRoomBookedView.Appearance.FocusedRow.Font = WcsGlobals.WCSStyle.GeneralFont;
+                this.grdRoomBookedView.Appearance.FocusedRow.ForeColor = global::WCS.Globals.WCSStyle.GeneralForeColor;
+                this.grdRoomBookedView.Appearance.FocusedRow.Font = global::WCS.Globals.WCSStyle.GeneralFont;
 
-                this.grdRoomBookedView.Appearance.Row.ForeColor = WcsGlobals.WCSStyle.GeneralForeColor;
-                this.grdRoomBookedView.Appearance.Row.Font = WcsGlobals.WCSStyle.GeneralFont;
+                this.grdRoomBookedView.Appearance.Row.ForeColor = global::WCS.Globals.WCSStyle.GeneralForeColor;
+                this.grdRoomBookedView.Appearance.Row.Font = global::WCS.Globals.WCSStyle.GeneralFont;
 
-                this.grdRoomBookedView.Appearance.HeaderPanel.ForeColor = WcsGlobals.WCSStyle.GeneralForeColor;
-                this.grdRoomBookedView.Appearance.HeaderPanel.Font = WcsGlobals.WCSStyle.GeneralFont;
+                this.grdRoomBookedView.Appearance.HeaderPanel.ForeColor = global::WCS.Globals.WCSStyle.GeneralForeColor;
+                this.grdRoomBookedView.Appearance.HeaderPanel.Font = global::WCS.Globals.WCSStyle.GeneralFont;
 
-                this.grdRoomBookedView.Appearance.ViewCaption.ForeColor = WcsGlobals.WCSStyle.GeneralForeColor;
-                this.grdRoomBookedView.Appearance.ViewCaption.Font = WcsGlobals.WCSStyle.GeneralFont;
+                this.grdRoomBookedView.Appearance.ViewCaption.ForeColor = global::WCS.Globals.WCSStyle.GeneralForeColor;
+                this.grdRoomBookedView.Appearance.ViewCaption.Font = global::WCS.Globals.WCSStyle.GeneralFont;
 
                 this.grdRoomBookedView.OptionsSelection.EnableAppearanceHideSelection = false;
                 // Setting this to false lets the focused row move when the data updates, which can
@@ -211,7 +130,7 @@ namespace Melveto.WCS.Package
                 // 
                 // grdRoomBooked_Col_Room
                 // 
-                if (Globals.KeyLicence_Type != Licence_TypeVersion.StandardLicenseAccessControlKey)
+                if (Globals.KeyLicence_Type != Licence_TypeVersion.Unknown)
                 {
                     grdRoomBooked_Col_Room.Caption = "";
                     grdRoomBooked_Col_Room.ImageIndex = 5;
@@ -232,7 +151,7 @@ namespace Melveto.WCS.Package
                 // 
                 // grdRoomBooked_Col_ArrivalDate
                 // 
-                if (Globals.KeyLicence_Type == Licence_TypeVersion.StandardLicensePTM32Key)
+                if (Globals.KeyLicence_Type == Licence_TypeVersion.Unknown)
                 {
                     grdRoomBooked_Col_ArrivalDate.Caption = MultiLang.ml.ml_string(480, "Arrivo");
                 }
@@ -264,7 +183,7 @@ namespace Melveto.WCS.Package
                 // 
                 // grdRoomBooked_Col_DepartureDate
                 // 
-                if (Globals.KeyLicence_Type == Licence_TypeVersion.StandardLicensePTM32Key)
+                if (Globals.KeyLicence_Type == Licence_TypeVersion.Unknown)
                 {
                     grdRoomBooked_Col_DepartureDate.Caption = MultiLang.ml.ml_string(479, "Partenza");
                 }
@@ -296,7 +215,7 @@ namespace Melveto.WCS.Package
                 //
                 // grdRoomBooked_Col_AutomaticCheckIn
                 //
-                if (Globals.KeyLicence_Type == Licence_TypeVersion.StandardLicensePTM32Key)
+                if (Globals.KeyLicence_Type == Licence_TypeVersion.Unknown)
                 {
                     grdRoomBooked_Col_AutomaticCheckIn.Caption = "Auto Check In";
                 }
@@ -321,7 +240,7 @@ namespace Melveto.WCS.Package
                 //
                 // grdRoomBooked_Col_AutomaticCheckOut
                 //
-                if (Globals.KeyLicence_Type == Licence_TypeVersion.StandardLicensePTM32Key)
+                if (Globals.KeyLicence_Type == Licence_TypeVersion.Unknown)
                 {
                     grdRoomBooked_Col_AutomaticCheckOut.Caption = MultiLang.ml.ml_string(1576, "Auto Check Out");
                 }
@@ -382,7 +301,7 @@ namespace Melveto.WCS.Package
                 formcon1.Appearance.Options.UseBackColor = true;
                 formcon1.Column = grdRoomBooked_Col_StateBooking;
                 formcon1.Condition = DevExpress.XtraGrid.FormatConditionEnum.Equal;
-                formcon1.Value1 = ReservationState.WaitingForConfirmCustomer;
+                formcon1.Value1 = ReservationState.Temporary;
                 formcon1.ApplyToRow = true;
                 this.grdRoomBookedView.FormatConditions.AddRange(new DevExpress.XtraGrid.StyleFormatCondition[] {
             formcon1});
@@ -392,7 +311,7 @@ namespace Melveto.WCS.Package
                 formcon2.Appearance.Options.UseBackColor = true;
                 formcon2.Column = grdRoomBooked_Col_StateBooking;
                 formcon2.Condition = DevExpress.XtraGrid.FormatConditionEnum.Equal;
-                formcon2.Value1 = ReservationState.RelatedPresence;
+                formcon2.Value1 = ReservationState.CheckIn;
                 formcon2.ApplyToRow = true;
                 this.grdRoomBookedView.FormatConditions.AddRange(new DevExpress.XtraGrid.StyleFormatCondition[] {
             formcon2});
@@ -402,7 +321,7 @@ namespace Melveto.WCS.Package
                 formcon3.Appearance.Options.UseBackColor = true;
                 formcon3.Column = grdRoomBooked_Col_StateBooking;
                 formcon3.Condition = DevExpress.XtraGrid.FormatConditionEnum.Equal;
-                formcon3.Value1 = ReservationState.PartialPresent;
+                formcon3.Value1 = ReservationState.CheckIn;
                 formcon3.ApplyToRow = true;
                 this.grdRoomBookedView.FormatConditions.AddRange(new DevExpress.XtraGrid.StyleFormatCondition[] {
             formcon3});
@@ -455,37 +374,37 @@ namespace Melveto.WCS.Package
                     // reservation ID, so the "Guid" field must hold an integer. A value that
                     // cannot be converted throws and is caught and logged below, and nothing is
                     // saved.
-                    if (WcsGlobals.BigQuery.GetReservationByID(Convert.ToInt32(this.grdRoomBookedView.GetRowCellValue(this.grdRoomBookedView.FocusedRowHandle, this.grdRoomBooked_Col_Guid)), out reservation))
+                    if (Globals.BigQuery.GetReservationByID(Convert.ToInt32(this.grdRoomBookedView.GetRowCellValue(this.grdRoomBookedView.FocusedRowHandle, this.grdRoomBooked_Col_Guid)), out reservation))
                     {
                         string surname;
                         CustomerStaffState customerStaffState;
-                        WcsGlobals.BigQuery.GetCustomerStaffSurnameAndStateByID(reservation.IDCustomer, out surname, out customerStaffState);
+                        Globals.BigQuery.GetCustomerStaffSurnameAndStateByID(reservation.IDCustomer, out surname, out customerStaffState);
 
                         // When the customer's state is Inactive the change is not saved. The
                         // handler does not set e.Cancel, so the grid still shows the new tick even
                         // though the booking was not updated.
-                        if (customerStaffState != CustomerStaffState.Inactive)
+                        if (customerStaffState != CustomerStaffState.Archived)
                         {
                             // e.NewValue is the value being set. With ValueChecked = true and
                             // ValueUnchecked = false it converts straight to the flag that gets
                             // saved.
                             reservation.AutoCheckOut = Convert.ToBoolean(e.NewValue);
-                            reservation.SaveChanges(WcsGlobals.CurrentUserLogged.Username, ref WcsGlobals.BIGSrv3);
+                            reservation.SaveChanges(Globals.CurrentUserLogged.Username, ref Globals.BIGSrv3);
                         }
                     }
                 }
                 else if (this.grdRoomBookedView.FocusedColumn == this.grdRoomBooked_Col_AutomaticCheckIn)
                 {
-                    if (WcsGlobals.BigQuery.GetReservationByID(Convert.ToInt32(this.grdRoomBookedView.GetRowCellValue(this.grdRoomBookedView.FocusedRowHandle, this.grdRoomBooked_Col_Guid)), out reservation))
+                    if (Globals.BigQuery.GetReservationByID(Convert.ToInt32(this.grdRoomBookedView.GetRowCellValue(this.grdRoomBookedView.FocusedRowHandle, this.grdRoomBooked_Col_Guid)), out reservation))
                     {
                         string surname;
                         CustomerStaffState customerStaffState;
-                        WcsGlobals.BigQuery.GetCustomerStaffSurnameAndStateByID(reservation.IDCustomer, out surname, out customerStaffState);
+                        Globals.BigQuery.GetCustomerStaffSurnameAndStateByID(reservation.IDCustomer, out surname, out customerStaffState);
 
-                        if (customerStaffState != CustomerStaffState.Inactive)
+                        if (customerStaffState != CustomerStaffState.Archived)
                         {
                             reservation.AutoCheckIn = Convert.ToBoolean(e.NewValue);
-                            reservation.SaveChanges(WcsGlobals.CurrentUserLogged.Username, ref WcsGlobals.BIGSrv3);
+                            reservation.SaveChanges(Globals.CurrentUserLogged.Username, ref Globals.BIGSrv3);
                         }
 
                         // The check-in alert is refreshed whenever the reservation is found, even
@@ -530,15 +449,15 @@ namespace Melveto.WCS.Package
                         grdRoomBookedView.Appearance.FocusedRow.BackColor = Color.FromArgb(181, 195, 225);
                         grdRoomBookedView.Appearance.FocusedCell.BackColor = Color.FromArgb(181, 195, 225);
 
-                        if (state == ReservationState.WaitingForConfirmCustomer)
+                        if (state == ReservationState.Temporary)
                         {
                             this.btnDeleteRowRoom.Enabled = true;
                         }
-                        else if (state == ReservationState.RelatedPresence)
+                        else if (state == ReservationState.CheckIn)
                         {
                             this.btnDeleteRowRoom.Enabled = false;
                         }
-                        else if (state == ReservationState.PartialPresent)
+                        else if (state == ReservationState.CheckIn)
                         {
                             this.btnDeleteRowRoom.Enabled = true;
                         }
@@ -558,15 +477,15 @@ namespace Melveto.WCS.Package
                 }
                 else if (grdRoomBookedView.FocusedRowHandle > -1)
                 {
-                    if (state == ReservationState.WaitingForConfirmCustomer)
+                    if (state == ReservationState.Temporary)
                     {
                         this.btnDeleteRowRoom.Enabled = true;
                     }
-                    else if (state == ReservationState.RelatedPresence)
+                    else if (state == ReservationState.CheckIn)
                     {
                         this.btnDeleteRowRoom.Enabled = false;
                     }
-                    else if (state == ReservationState.PartialPresent)
+                    else if (state == ReservationState.CheckIn)
                     {
                         this.btnDeleteRowRoom.Enabled = true;
                     }

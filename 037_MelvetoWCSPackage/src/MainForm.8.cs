@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
+using BIG.Static.Enum;
 
 namespace Melveto.WCS.Package
 {
@@ -22,7 +23,7 @@ namespace Melveto.WCS.Package
                 // false afterwards so the next staff edit is checked.
                 if (!_anotherFunctionRun)
                 {
-                    if ((CustomerLoaded.State == BIG.Static.Enum.CustomerStaffState.CheckoutNotDone) || (CustomerLoaded.State == BIG.Static.Enum.CustomerStaffState.CheckinDone))
+                    if ((CustomerLoaded.State == BIG.Static.Enum.CustomerStaffState.CheckIn) || (CustomerLoaded.State == BIG.Static.Enum.CustomerStaffState.CheckIn))
                     {
                         DateTime orDate = new DateTime();
                         DateTime orTime = new DateTime();
@@ -31,7 +32,7 @@ namespace Melveto.WCS.Package
 
                         // If the reservation for the focused row's id is not found, nothing is
                         // validated or restored.
-                        if (Globals.BigQuery.GetReservationByID(Convert.ToInt32(grdRoomBookedView.GetFocusedRowCellValue(grdRoomBooked_Col_Guid)), ref rsvData))
+                        if (Globals.BigQuery.GetReservationByID(Convert.ToInt32(grdRoomBookedView.GetFocusedRowCellValue(grdRoomBooked_Col_Guid)), out rsvData))
                         {
                             orDate = Convert.ToDateTime(grdRoomBookedView.GetFocusedRowCellValue(grdRoomBooked_Col_ArrivalDate), BIG.Static.BIG.ITCultureInfo());
                             orTime = Convert.ToDateTime(grdRoomBookedView.GetFocusedRowCellValue(grdRoomBooked_Col_ArrivalTime), BIG.Static.BIG.ITCultureInfo());
@@ -53,7 +54,7 @@ namespace Melveto.WCS.Package
                             {
                                 BIG.Database.Classes.BIGEnvironmentDB envDB = null;
                                 // leggo l'ambiente
-                                if (Globals.BigQuery.GetEnvironmentByID(rsvData.IDEnvironment, ref envDB))
+                                if (Globals.BigQuery.GetEnvironmentByID(rsvData.IDEnvironment, out envDB))
                                 {
                                     // lo sposta in un altro periodo ???
                                     if (NewArrivalDate != rsvData.ArrivalDate)
@@ -211,7 +212,7 @@ namespace Melveto.WCS.Package
             try
             {
                 int currentCardNumber = Globals.BigQuery.GetValidCardsNumberByIDCustomer(CustomerLoaded.ID);
-                int cardId = Globals.BigQuery.GetNewCardIDByIDCustomer(CustomerLoaded.ID);
+                int cardId = Globals.BigQuery.GetNewCardIDByIDCustomer(CustomerLoaded.ID, CardKind.RealCard);
 
                 // Both the count of valid cards and the next card id must fit the limit. For
                 // example, with a limit of 3, two valid cards and a next id of 3 are allowed.

@@ -1,38 +1,19 @@
 using BIG.Database.Classes;
-using BIG.FormDesigner;
-using BIG.FormDesigner.Treasury;
-using BIG.Logics.Sql.Options;
 using BIG.Static;
-using BIG.Static.Const;
 using BIG.Static.Enum;
 using BIGServer3;
 using DevExpress.LookAndFeel;
 using DevExpress.Utils;
 using DevExpress.XtraBars.Alerter;
 using DevExpress.XtraBars.Ribbon;
-using DevExpress.XtraBars.TabFormControl;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
-using DevExpress.XtraEditors.DXErrorProvider;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 using DevExpress.XtraNavBar;
-using DevExpress.XtraPrinting;
-using DevExpress.XtraReports.UI;
 using DevExpress.XtraScheduler;
-using DevExpress.XtraScheduler.Reporting;
 using DevExpress.XtraTreeList;
-using Knx.Bus.Common;
-using Knx.Bus.Common.Addresses;
-using Knx.Bus.Common.Configuration;
-using Knx.Bus.Common.KnxThings;
-using Knx.Bus.Configuration;
-using Knx.Falcon;
-using Knx.Falcon.KnxNetIp;
-using Knx.Falcon.Sdk;
-using MRUserControl;
-using MyExceptionManager;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -46,15 +27,6 @@ using System.Security.Cryptography;
 using System.Threading;
 using System.Timers;
 using System.Windows.Forms;
-using Melveto.WCS.Configuration;
-using Melveto.WCS.Enums;
-using Melveto.WCS.KNX;
-using Melveto.WCS.KNX.KnxLibrary.Initialize;
-using Melveto.WCS.KNX.KnxLibrary.Subscriber;
-using Melveto.WCS.KNX.Parameters;
-using Melveto.WCS.License.LicenseLib002;
-using Melveto.WCS.Utility;
-using Melveto.WCS.WebService;
 
 namespace Melveto.WCS.Package
 {
@@ -81,7 +53,7 @@ namespace Melveto.WCS.Package
                     _mDataSet.Tables[Globals.NameDataSetRoomBookedList].NewRow();
                     SelraLio reservation = null;
                     if (Globals.BigQuery.GetReservationByID(Convert.ToInt32(grdRoomBookedView.GetRowCellValue(grdRoomBookedView.FocusedRowHandle, grdRoomCard_Col_Guid)),
-                    ref reservation))
+                    out reservation))
                     {
                         // Stays 0 unless some pre-conditioning end is actually executed.
                         int wait = 0;
@@ -102,7 +74,7 @@ namespace Melveto.WCS.Package
                         // Suite reservations point to the main one through ID_SUITE_RESERVATION.
                         // Each one also gets its pre-conditioning ended and is deleted further
                         // down.
-                        if (Globals.BigQuery.GetReservationByWhereClause("ID_SUITE_RESERVATION=" + reservation.ID, ref localReservations))
+                        if (Globals.BigQuery.GetReservationByWhereClause("ID_SUITE_RESERVATION=" + reservation.ID, out localReservations))
                         {
                             foreach (var item in localReservations)
                             {
@@ -170,7 +142,7 @@ namespace Melveto.WCS.Package
 
                         //CLAUSOLA AGGIUNTIVA
                         // CUSTOMER SELECTED HAS NO ACTIVE OR FUTURE BOOKING: ASK TO DELETE CARDS ON TRANSPONDERS IF CUSTOMER IS TRANSITIONING TO CHECKOUT, ASK ONLY TO RECONCILIATE CARDS ON PLATE OR GO BACK TO CUSTOMER LIST IF CUSTOMER WAS ALREADY ARCHIVED.
-                        if (CustomerLoaded.State == CustomerStaffState.BookedPresent || CustomerLoaded.State == CustomerStaffState.BookedFuture || CustomerLoaded.State == CustomerStaffState.PresentWithoutBooking)
+                        if (CustomerLoaded.State == CustomerStaffState.CheckIn || CustomerLoaded.State == CustomerStaffState.Booked || CustomerLoaded.State == CustomerStaffState.Active)
                         {
                             // Branch taken when the booked-room table has no rows, so the customer
                             // is left with no booking.
@@ -182,7 +154,7 @@ namespace Melveto.WCS.Package
                                 int i = 0;
 
                                 List<BIGCardDB> lstCard = null;
-                                if (Globals.BigQuery.GetCardsByIDCustomerStaff(CustomerLoaded.ID, ref lstCard))
+                                if (Globals.BigQuery.GetCardsByIDCustomerStaff(CustomerLoaded.ID, out lstCard))
                                 {
                                     if (MessageBox.Show(MultiLang.ml.ml_string(760, "E' stata cancellata l'unica prenotazione del cliente ") + CustomerLoaded.Surname + ". " +
                                                         MultiLang.ml.ml_string(761, "Premere SI' per spostare il cliente in Archivio eliminando le sue tessere. " +
@@ -222,8 +194,8 @@ namespace Melveto.WCS.Package
                                         // customer is archived and offered a way back to the list.
                                         if (writtenOnTransponder)
                                         {
-                                            CustomerLoaded.State = CustomerStaffState.Present;
-                                            DisplayStateCustomer(CustomerStaffState.Present);
+                                            CustomerLoaded.State = CustomerStaffState.CheckIn;
+                                            DisplayStateCustomer(CustomerStaffState.CheckIn);
                                             btnConfirmation.Visible = true;
                                             btnConfirmation.Text = ConstantsTranslatable.BtnConfirmationTextCheckOut;
                                             btnConfirmation.Image = Image.FromFile(Path.Combine(Application.StartupPath, @"Icons\BE_Checkout.png"));
@@ -275,7 +247,7 @@ namespace Melveto.WCS.Package
                                 // Other bookings remain, so only the cards tied to the removed
                                 // reservation's environment are updated.
                                 List<BIGCardDB> lstCard = new List<BIGCardDB>();
-                                Globals.BigQuery.GetCardsByIDCustomerStaff(CustomerLoaded.ID, ref lstCard);
+                                Globals.BigQuery.GetCardsByIDCustomerStaff(CustomerLoaded.ID, out lstCard);
                                 UpdateCardsAfterReservationRemovedOrCheckOut(ref lstCard, reservation.IDEnvironment);
                                 // While the customer still has a Booked reservation, checkout is
                                 // offered. Check-in is shown only if a Present reservation also
@@ -285,7 +257,7 @@ namespace Melveto.WCS.Package
                                     BIG.Static.EnumToString.ReservationStateAsString(ReservationState.Booked) + "'")) > 0)
                                     {
                                         if (Convert.ToInt32(Globals.BigQuery.GetScalarRequestValue("COUNT(ID)", "ENVIRONMENT_CUSTOMERS", "ID_CUSTOMER=" + CustomerLoaded.ID + "AND STATE='" +
-                                        BIG.Static.EnumToString.ReservationStateAsString(ReservationState.Present) + "'")) > 0)
+                                        BIG.Static.EnumToString.ReservationStateAsString(ReservationState.CheckIn) + "'")) > 0)
                                         {
                                             btnCheckInRoom.Visible = true;
                                         }

@@ -17,21 +17,12 @@ using System.Collections.Concurrent;
 using System.Security.Principal;
 using System.Linq;
 
-using System.Security.Cryptography.Xml;
 using System.Security.Cryptography;
 using System.Security.AccessControl;
 
 using Melveto.WCS.Package;
-using Melveto.WCS.Package.FunctionalArea_1_Configuration;
-using Melveto.WCS.Package.FunctionalArea_2_Achille;
-using Melveto.WCS.ComponentAccessControl.Cards;
-using Melveto.WCS.ComponentAccessControl.Readers;
 
 // MUP Managers
-using WCS.MUP.Common.Classes;
-using WCS.MUP.Package.ConfigLog;
-using WCS.MUP.Package.HotelProperty;
-using WCS.MUP.Package.ModuleVideoPhone;
 
 // DevExpress
 using DevExpress.XtraEditors;
@@ -40,23 +31,15 @@ using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Grid;
-using DevExpress.XtraWaitForm;
-using DevExpress.XtraRichEdit.Import.OpenXml;
 using DevExpress.Utils;
-using DevExpress.XtraEditors.DXErrorProvider;
-using DevExpress.XtraDataLayout;
 
 // Classes
 using BIG;
 using BIG.Static;
-using BIG.Card;
-using WCS.Alarm;
-using BIG.Database.Managers;
 using BIG.Database.Classes;
 
-using Melveto.WCS.ComponentAccessControl.Cards.Customer;
-using BIG_Alarm = BIG.Alarm;
 using MultiLang;
+using WCSStyle = global::WCS.Globals.WCSStyle;
 
 #endregion
 
@@ -596,7 +579,7 @@ namespace Melveto.WCS.Package
                     string el2 = e.Value2.ToString();
 
                     e.Handled = true;
-                    e.Result = Gateways.KNX.GroupAddressCompare(el1, el2);
+                    e.Result = global::BIG.Static.Gateways.KNX.GroupAddressCompare(el1, el2);
                 }
 
             }

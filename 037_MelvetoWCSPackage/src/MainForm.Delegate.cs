@@ -123,6 +123,13 @@ namespace Melveto.WCS.Package
 		SaltoDoorIDNotValid = 62,
 		SaltoDoorIDAlreadyExist = 63,
 		SaltoDoorNumberNotValid = 64,
-		SaltoDoorNumberAlreadyExist = 65
+		SaltoDoorNumberAlreadyExist = 65,
+		// Gap: the form types below are named by callers and held nowhere; they take the next free values.
+		CheckIn = 66,
+		CheckOut = 67,
+		CheckInOut = 68,
+		FirstConnectionMasterGateway = 69,
+		// RESERVED_CARD_DOWNLOAD_STATE values are added to BuildNewCard, so it stays the last one.
+		BuildNewCard = 70
 	}
 }

@@ -1,19 +1,8 @@
+using BIG.Database.Classes;
 namespace Melveto.WCS.Package
 {
     using System;
     using System.Data;
-    using Melveto.BIG.Database;
-    using Melveto.BIG.Database.Classes;
-    using Melveto.BIG.Log;
-    using Melveto.WCS.Components.Admin;
-    using Melveto.WCS.Components.Alarms;
-    using Melveto.WCS.Components.Customer;
-    using Melveto.WCS.Components.News;
-    using Melveto.WCS.Components.Reports;
-    using Melveto.WCS.Components.Settings;
-    using Melveto.WCS.Components.Staff;
-    using Melveto.WCS.Custom;
-    using Melveto.WCS.Globals;
     using Melveto.WCS.Package;
     using DevExpress.XtraGrid;
     using DevExpress.XtraGrid.Columns;
@@ -21,9 +10,7 @@ namespace Melveto.WCS.Package
     using DevExpress.XtraGrid.Views.Grid;
     using DevExpress.XtraGrid.Views.Grid.ViewInfo;
     using DevExpress.XtraGrid.Views.Layout;
-    using DevExpress.XtraGrid.Views.Layout.ViewInfo;
     using DevExpress.XtraNavBar;
-    using DevExpress.XtraNavBar.ViewInfo;
     using System.Collections.Generic;
     using System.Drawing;
     using System.Windows.Forms;
@@ -386,7 +373,7 @@ namespace Melveto.WCS.Package
                 {
                     BIGLogicLogDB mBIGLOGICS_LOGDB = default;
                     if (Globals.BigQuery.GetBIGLogicLogByID(Convert.ToInt32(grdNotActiveAlarmMessageGridView.GetRowCellValue(info.RowHandle, this.grdNotActiveAlarmMessageList_Col_Guid)),
-                        ref mBIGLOGICS_LOGDB))
+                        out mBIGLOGICS_LOGDB))
                     {
                         using (AlarmDetail frmAlarmDetail = new AlarmDetail(mBIGLOGICS_LOGDB, mBIGLOGICS_LOGDB.Notes))
                         {
@@ -422,12 +409,12 @@ namespace Melveto.WCS.Package
                 grdActiveNotActiveIconImageCollection.Images.Clear();
                 this.grdNotActiveAlarmMessageGridView.FormatConditions.Clear();
                 int i = 0;
-                if (Globals.BigQuery.GetTypeAlarmsByWhereClause("", ref rowsTypeAlarm))
+                if (Globals.BigQuery.GetTypeAlarmsByWhereClause("", out rowsTypeAlarm))
                 {
                     for (i = 0; i < rowsTypeAlarm.Count; i++)
                     {
                         BIGImageDB imgDB = default;
-                        if (Globals.BigQuery.GetImageByID(rowsTypeAlarm[i].IDImageOn, ref imgDB))
+                        if (Globals.BigQuery.GetImageByID(rowsTypeAlarm[i].IDImageOn, out imgDB))
                         {
                             if (imgDB.Image != null)
                             {
@@ -449,7 +436,7 @@ namespace Melveto.WCS.Package
                     + " BIGLOGICS_LOG.ID_BIGLOGIC=BIGLOGICS.ID "
                     + " WHERE STATE=2 "
                     + " AND BIGLOGICS_LOG.Description NOT LIKE '%(RESET)' "
-                    + " AND BIGLOGICS_LOG.KIND=" + BIGKindLogServer.ALARM_MESSAGE + " ";
+                    + " AND BIGLOGICS_LOG.KIND=" + (int)global::BIG.Static.Enum.BIGLogsType.Alarm + " ";
 
                 if (Globals.InvisibleIdEnvs.Length > 0)
                 {
@@ -458,7 +445,7 @@ namespace Melveto.WCS.Package
 
                 condition += " ORDER BY BIGLOGICS_LOG.TIMESTAMP DESC";
 
-                if (Globals.BigQuery.GetBIGLogicLogByQuery(condition, ref rowsAlarmLogByLocation))
+                if (Globals.BigQuery.GetBIGLogicLogByQuery(condition, out rowsAlarmLogByLocation))
                 {
                     for (i = 0; i < rowsAlarmLogByLocation.Count; i++)
                     {
@@ -470,7 +457,7 @@ namespace Melveto.WCS.Package
                         row[GeneralMessageListCols.Timestamp.ToString()] = rowsAlarmLogByLocation[i].TimeStamp;
                         // Carico il campo della posizione
                         BIGEnvironmentDB rowEnvironment = default;
-                        if (rowsAlarmLogByLocation[i].IDEnvironment > 0 && Globals.BigQuery.GetEnvironmentByID(rowsAlarmLogByLocation[i].IDEnvironment, ref rowEnvironment))
+                        if (rowsAlarmLogByLocation[i].IDEnvironment > 0 && Globals.BigQuery.GetEnvironmentByID(rowsAlarmLogByLocation[i].IDEnvironment, out rowEnvironment))
                         {
                             row[GeneralMessageListCols.Location.ToString()] = rowEnvironment.EnvironmentDescription;
                         }

@@ -4,7 +4,6 @@ namespace Melveto.WCS.Package
     using BIG.Database.Classes.Web;
     using BIG.Gateways.Classes;
     using BIG.Shared.Classes;
-    using BIG.Static.Classes;
     using BIG.Static.Enum;
     using BIG.Static.Models.BIG;
     using DevExpress.XtraEditors;
@@ -13,13 +12,10 @@ namespace Melveto.WCS.Package
     using DevExpress.XtraGrid.Columns;
     using DevExpress.XtraGrid.Views.Base;
     using DevExpress.XtraGrid.Views.Grid;
-    using DevExpress.XtraPrinting;
     using DevExpress.XtraScheduler;
     using DevExpress.XtraTreeList;
-    using Knx.Bus.Common.ExternalMessage;
     using Knx.Falcon;
     using Microsoft.Win32;
-    using MRG.Controls.UI;
     using System;
     using System.Collections;
     using System.Collections.Generic;
@@ -33,8 +29,6 @@ namespace Melveto.WCS.Package
     using System.Threading;
     using System.Timers;
     using System.Windows.Forms;
-    using Melveto.WCS.Package.DraggingArchivedRows;
-    using Melveto.WCS.Package.GridClasses;
     using Melveto.WCSComponents;
 
     /// <summary>
@@ -776,21 +770,6 @@ namespace Melveto.WCS.Package
         /// </summary>
         private BIGEnvironmentDB _currentEnvironment;
 
-        /// <summary>
-        /// Defines the WorkingHourRange
-        /// </summary>
-        private struct WorkingHourRange
-        {
-            /// <summary>
-            /// Gets or sets the end
-            /// </summary>
-            public DateTime end { get; set; }
-
-            /// <summary>
-            /// Gets or sets the start
-            /// </summary>
-            public DateTime start { get; set; }
-        }
 
         /// <summary>
         /// Defines the _currentCustomInterface

@@ -6,7 +6,6 @@ using BIG;
 using BIG.Database.Classes;
 using BIGServer3;
 using BIG.Static.Enum;
-using BIG.Static.Class;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraEditors;
 using System.Data;
@@ -14,23 +13,12 @@ using BIG.Static;
 using System.Xml;
 using System.IO;
 using DevExpress.XtraGrid.Columns;
-using HWKeyUtilities;
-using WCSComponents;
-using DevExpress.XtraReports.UI;
+using Melveto.WCSComponents;
 using System.Security.Cryptography;
-using DevExpress.Data.Filtering;
-using WCS.Package;
 using DevExpress.XtraBars;
-using BIGLogicalFunctionality.Logic;
-using Knx.Falcon.Configuration;
-using BIGETSImport;
-using BIG.Procedure;
-using BIGLogger;
+using BIG.ETS.Import;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 using DevExpress.Data;
-using BIGServer3EventSink;
-using DevExpress.Data.Filtering.Helpers;
-using IrisUtility;
 using MultiLang;
 
 namespace Melveto.WCS.Package
@@ -49,7 +37,7 @@ namespace Melveto.WCS.Package
             try
             {
                 // Verifico se la nuova data di inizio soggiorno da assegnare alla prenotazione non collida con altre prenotazioni
-                if (Globals.BigQuery.ReservationCanBeBooked(NewStartDateTime, CurrentReservation.DepartureDate, CurrentReservation.IDEnvironment, CurrentReservation.ID, ReservationState.Modify))
+                if (Globals.BigQuery.ReservationCanBeBooked(NewStartDateTime, CurrentReservation.DepartureDate, CurrentReservation.IDEnvironment, CurrentReservation.ID, ReservationState.Booked))
                 {
                     // State is read from the reservation loaded by the caller; a reservation
                     // archived meanwhile by another session is treated as gone and removed from
@@ -81,7 +69,7 @@ namespace Melveto.WCS.Package
                                 if (ExecutedUpdateOperation(CurrentSelectedApt, CurrentAptBeginOfOperation))
                                 {
                                     btnDeleteBookingOperations.Enabled = true;
-                                    if (CurrentReservation.State == ReservationState.TemporaryReservation)
+                                    if (CurrentReservation.State == ReservationState.Temporary)
                                     {
                                         btnConfirmationBooking.Enabled = true;
                                     }
@@ -91,7 +79,7 @@ namespace Melveto.WCS.Package
                                     btnDeleteBookingOperations.Enabled = false;
                                 }
                             }
-                            if (CurrentReservation.State == ReservationState.TemporaryReservation)
+                            if (CurrentReservation.State == ReservationState.Temporary)
                             {
                                 // Removing and re-adding keeps a single entry per temporary
                                 // reservation in ObjTempAptPlanner, with the current dates.
@@ -128,7 +116,7 @@ namespace Melveto.WCS.Package
                                     // XML must keep it first.
                                     int RoomReservationID = Convert.ToInt32(CurrentReservationDescriptionApt.Attributes[0].Value);
                                     SelraLio currentResDB = null;
-                                    if (Globals.BigQuery.GetReservationByID(RoomReservationID, ref currentResDB))
+                                    if (Globals.BigQuery.GetReservationByID(RoomReservationID, out currentResDB))
                                     {
                                         currentResDB.ArrivalDate = CurrentReservation.ArrivalDate;
                                         // If a suite room fails to save, it keeps its old dates in
@@ -143,7 +131,7 @@ namespace Melveto.WCS.Package
                                             PreconditioningOperationsOnReservationEdit(currentResDB, null, PreviousArrivalDate);
                                             PlannerStorage.Appointments[i].Start = currentResDB.ArrivalDate;
                                             PlannerStorage.Appointments[i].End = currentResDB.DepartureDate;
-                                            if (currentResDB.State == ReservationState.TemporaryReservation)
+                                            if (currentResDB.State == ReservationState.Temporary)
                                             {
                                                 int Index = FindTempApt(currentResDB.ID);
                                                 if (Index > -1)
@@ -161,7 +149,7 @@ namespace Melveto.WCS.Package
                             // Aggiorno la data di inizio validità delle credenziali di accesso collegate al cliente con la data
                             // di arrivo della prenotazione appena aggiornata
                             List<BIGCardDB> objCard = new List<BIGCardDB>();
-                            if (Globals.BigQuery.GetCardsByIDCustomerStaff(CustomerLoaded.ID, ref objCard))
+                            if (Globals.BigQuery.GetCardsByIDCustomerStaff(CustomerLoaded.ID, out objCard))
                             {
                                 for (int i = 0; i < objCard.Count; i++)
                                 {
@@ -199,7 +187,7 @@ namespace Melveto.WCS.Package
                             // Tells other processes that validated credentials may now be missing
                             // from the databases; it is sent once per move, after every room and
                             // card has been handled.
-                            Globals.BIGSrv3.Refresh("11111111-1111-1111-1111-111111111111", "RESERVED_DB_ACCESSCONTROL_FAILEDOPERATION_INSERTED", Globals.CurrentFalconGatewayInstanceGuid, 0, "STRING", out commandId, Priority.prLow, "srvWCSService");
+                            Globals.BIGSrv3.Refresh("11111111-1111-1111-1111-111111111111", "RESERVED_DB_ACCESSCONTROL_FAILEDOPERATION_INSERTED", Globals.CurrentFalconGatewayInstanceGuid, 0, "STRING", out commandId, BIGServer3.Priority.prLow, "srvWCSService");
 
                             objReservationForWriteSwitch.Clear();
                             objReservationForWriteSwitch = null;
@@ -235,7 +223,7 @@ namespace Melveto.WCS.Package
         {
             try
             {
-                if (Reservation.State == ReservationState.Active)
+                if (Reservation.State == ReservationState.CheckIn)
                 {
                     long commandid;
                     int timeoutsec = 0;
@@ -258,7 +246,7 @@ namespace Melveto.WCS.Package
                                 // pipe-separated in this order.
                                 Globals.BIGSrv3.Refresh("11111111-1111-1111-1111-111111111111", "RESERVED_REQUEST_EXECLOGIC",
                                     string.Format("{0}|{1}|{2}|{3}", Reservation.IDBigLogicPreconditioningEnd, true, Reservation.ID, Reservation.IDEnvironment),
-                                    0, "STRING", out commandid, Priority.prLow, "srvWCSService");
+                                    0, "STRING", out commandid, BIGServer3.Priority.prLow, "srvWCSService");
                                 // DoEvents keeps the form responsive between server requests. It
                                 // can also run other queued handlers before the next step.
                                 System.Windows.Forms.Application.DoEvents();
@@ -268,14 +256,14 @@ namespace Melveto.WCS.Package
 
                     if (Environment == null)
                     {
-                        Globals.BigQuery.GetEnvironmentByID(Reservation.IDEnvironment, ref Environment);
+                        Globals.BigQuery.GetEnvironmentByID(Reservation.IDEnvironment, out Environment);
                     }
 
                     // Logics are rebuilt from the new dates before the server is told to reload
                     // them; the two steps must stay in this order.
                     Globals.BigQuery.UpdatePreConditioningLogics(Globals.CurrentUserLogged.Username, Environment, Reservation.ID);
 
-                    Globals.BIGSrv3.Refresh("11111111-1111-1111-1111-111111111111", "RESERVED_DB_BIGLOGICS_REFRESH", "True", 0, "STRING", out commandid, Priority.prLow, "srvWCSService");
+                    Globals.BIGSrv3.Refresh("11111111-1111-1111-1111-111111111111", "RESERVED_DB_BIGLOGICS_REFRESH", "True", 0, "STRING", out commandid, BIGServer3.Priority.prLow, "srvWCSService");
                     System.Windows.Forms.Application.DoEvents();
 
                     Globals.BigQuery.CheckForPreconditioningExecution(ref Globals.BIGSrv3, Reservation, null, timeoutsec);
@@ -304,7 +292,7 @@ namespace Melveto.WCS.Package
                     if (CurrentSelectedAptLabelID != 4)
                     {
                         BIGEnvironmentDB CurrentEnv = null;
-                        Globals.BigQuery.GetEnvironmentByID(Convert.ToInt32(CurrentSelectedApt.ResourceId), ref CurrentEnv);
+                        Globals.BigQuery.GetEnvironmentByID(Convert.ToInt32(CurrentSelectedApt.ResourceId), out CurrentEnv);
 
                         // Any non-empty username means another user holds the room, so no edit is
                         // allowed.
@@ -320,13 +308,13 @@ namespace Melveto.WCS.Package
                     int ReservationID = Convert.ToInt32(doc.DocumentElement.Attributes[0].Value);
 
                     SelraLio CurrentReservation = null;
-                    if (Globals.BigQuery.GetReservationByID(ReservationID, ref CurrentReservation))
+                    if (Globals.BigQuery.GetReservationByID(ReservationID, out CurrentReservation))
                     {
                         BIGEnvironmentDB CurrentEnv = null;
-                        if (Globals.BigQuery.GetEnvironmentByID(CurrentReservation.IDEnvironment, ref CurrentEnv))
+                        if (Globals.BigQuery.GetEnvironmentByID(CurrentReservation.IDEnvironment, out CurrentEnv))
                         {
                             DateTime NewStartDateTime = DateTime.MinValue;
-                            if (Globals.PlannerView == PlannerViewEnum.Day)
+                            if (Globals.PlannerView == PlannerView.day)
                             {
                                 NewStartDateTime = CurrentSelectedApt.Start.AddDays(-1);
                             }
@@ -367,7 +355,7 @@ namespace Melveto.WCS.Package
 
                 if (CurrentSelectedApt != null)
                 {
-                    if (Globals.PlannerView == PlannerViewEnum.Day)
+                    if (Globals.PlannerView == PlannerView.day)
                     {
                         DateTime NewStartDateTime = CurrentSelectedApt.Start;
                         NewStartDateTime = NewStartDateTime.AddDays(1);
@@ -397,7 +385,7 @@ namespace Melveto.WCS.Package
                     if (CurrentSelectedAptLabelID != 4)
                     {
                         BIGEnvironmentDB CurrentEnv = null;
-                        Globals.BigQuery.GetEnvironmentByID(Convert.ToInt32(CurrentSelectedApt.ResourceId), ref CurrentEnv);
+                        Globals.BigQuery.GetEnvironmentByID(Convert.ToInt32(CurrentSelectedApt.ResourceId), out CurrentEnv);
 
                         if (CurrentEnv.TemporarilyLockedUsername != "")
                         {
@@ -411,13 +399,13 @@ namespace Melveto.WCS.Package
                     int ReservationID = Convert.ToInt32(doc.DocumentElement.Attributes[0].Value);
 
                     SelraLio CurrentReservation = null;
-                    if (Globals.BigQuery.GetReservationByID(ReservationID, ref CurrentReservation))
+                    if (Globals.BigQuery.GetReservationByID(ReservationID, out CurrentReservation))
                     {
                         BIGEnvironmentDB CurrentEnv = null;
-                        if (Globals.BigQuery.GetEnvironmentByID(CurrentReservation.IDEnvironment, ref CurrentEnv))
+                        if (Globals.BigQuery.GetEnvironmentByID(CurrentReservation.IDEnvironment, out CurrentEnv))
                         {
                             DateTime NewStartDateTime = DateTime.MinValue;
-                            if (Globals.PlannerView == PlannerViewEnum.Day)
+                            if (Globals.PlannerView == PlannerView.day)
                             {
                                 NewStartDateTime = CurrentSelectedApt.Start;
                                 NewStartDateTime = NewStartDateTime.AddDays(1);
@@ -458,7 +446,7 @@ namespace Melveto.WCS.Package
 
                 if (CurrentSelectedApt != null)
                 {
-                    if (Globals.PlannerView == PlannerViewEnum.Day)
+                    if (Globals.PlannerView == PlannerView.day)
                     {
                         DateTime NewStartDateTime = CurrentSelectedApt.End;
                         NewStartDateTime = NewStartDateTime.AddDays(-1);
@@ -487,7 +475,7 @@ namespace Melveto.WCS.Package
                     if (CurrentSelectedAptLabelID != 4)
                     {
                         BIGEnvironmentDB CurrentEnv = null;
-                        Globals.BigQuery.GetEnvironmentByID(Convert.ToInt32(CurrentSelectedApt.ResourceId), ref CurrentEnv);
+                        Globals.BigQuery.GetEnvironmentByID(Convert.ToInt32(CurrentSelectedApt.ResourceId), out CurrentEnv);
 
                         if (CurrentEnv.TemporarilyLockedUsername != "")
                         {
@@ -501,13 +489,13 @@ namespace Melveto.WCS.Package
                     int ReservationID = Convert.ToInt32(doc.DocumentElement.Attributes[0].Value);
 
                     SelraLio CurrentReservation = null;
-                    if (Globals.BigQuery.GetReservationByID(ReservationID, ref CurrentReservation))
+                    if (Globals.BigQuery.GetReservationByID(ReservationID, out CurrentReservation))
                     {
                         BIGEnvironmentDB CurrentEnv = null;
-                        if (Globals.BigQuery.GetEnvironmentByID(CurrentReservation.IDEnvironment, ref CurrentEnv))
+                        if (Globals.BigQuery.GetEnvironmentByID(CurrentReservation.IDEnvironment, out CurrentEnv))
                         {
                             DateTime NewStartDateTime = DateTime.MinValue;
-                            if (Globals.PlannerView == PlannerViewEnum.Day)
+                            if (Globals.PlannerView == PlannerView.day)
                             {
                                 NewStartDateTime = CurrentSelectedApt.End;
                                 NewStartDateTime = NewStartDateTime.AddDays(-1);
@@ -557,7 +545,7 @@ namespace Melveto.WCS.Package
                     SelraLio reservation = null;
                     // ResourceID, as returned by the lookup, is used here as a reservation ID and
                     // as the temporary appointment key.
-                    if (Globals.BigQuery.GetReservationByID(ResourceID, ref reservation))
+                    if (Globals.BigQuery.GetReservationByID(ResourceID, out reservation))
                     {
                         AggiornaStatoPlannerStanza(reservation.IDEnvironment);
                     }
@@ -604,7 +592,7 @@ namespace Melveto.WCS.Package
                 PlannerStorage.Appointments[AppointmentResourceIndex[i]].EndUpdate();
 
                 SelraLio reservation = null;
-                if (Globals.BigQuery.GetReservationByID(RoomReservationIDList[i], ref reservation))
+                if (Globals.BigQuery.GetReservationByID(RoomReservationIDList[i], out reservation))
                 {
                     AggiornaStatoPlannerStanza(reservation.IDEnvironment);
                 }
@@ -625,7 +613,7 @@ namespace Melveto.WCS.Package
                     if (CurrentSelectedAptLabelID != 4)
                     {
                         BIGEnvironmentDB CurrentEnv = null;
-                        Globals.BigQuery.GetEnvironmentByID(Convert.ToInt32(CurrentSelectedApt.ResourceId), ref CurrentEnv);
+                        Globals.BigQuery.GetEnvironmentByID(Convert.ToInt32(CurrentSelectedApt.ResourceId), out CurrentEnv);
 
                         if (CurrentEnv.TemporarilyLockedUsername != "")
                         {
@@ -639,12 +627,12 @@ namespace Melveto.WCS.Package
                     int ReservationID = Convert.ToInt32(doc.DocumentElement.Attributes[0].Value);
 
                     SelraLio CurrentReservation = null;
-                    if (Globals.BigQuery.GetReservationByID(ReservationID, ref CurrentReservation))
+                    if (Globals.BigQuery.GetReservationByID(ReservationID, out CurrentReservation))
                     {
                         BIGEnvironmentDB CurrentEnv = null;
-                        if (Globals.BigQuery.GetEnvironmentByID(CurrentReservation.IDEnvironment, ref CurrentEnv))
+                        if (Globals.BigQuery.GetEnvironmentByID(CurrentReservation.IDEnvironment, out CurrentEnv))
                         {
-                            if (Globals.PlannerView == PlannerViewEnum.Day)
+                            if (Globals.PlannerView == PlannerView.day)
                             {
                                 NewStartDateTime = CurrentSelectedApt.End.AddDays(1);
                             }
@@ -732,7 +720,7 @@ namespace Melveto.WCS.Package
                     CustomerLoaded = new BIGCustomerStaffDB(ref Globals.BigLogger, Globals.BigQuery.ConnectionString, Globals.TraceActive);
                     CustomerLoaded.ID = 0;
                     EmptyCustomerStaffFields(sender);
-                    LoadlstSurname(CustomerStaffTypeID.Person, true);
+                    LoadlstSurname(CustomerStaffTypeID.Customer, true);
                     btnOpenSearchRoom.Visible = true;
                     btnDeleteRowRoom.Visible = true;
                     lueSurname.Text = String.Empty;
@@ -761,7 +749,7 @@ namespace Melveto.WCS.Package
                     if (ObjTempAptPlanner[i].IDSuiteReservation < 1)
                     {
                         BIGEnvironmentDB CurrentEnv = null;
-                        Globals.BigQuery.GetEnvironmentByID(ObjTempAptPlanner[i].IDEnvironment, ref CurrentEnv);
+                        Globals.BigQuery.GetEnvironmentByID(ObjTempAptPlanner[i].IDEnvironment, out CurrentEnv);
 
                         DataRow RoomBookedDataRow = _mDataSet.Tables[Globals.NameDataSetRoomBookedList].NewRow();
                         RoomBookedDataRow["Room"] = CurrentEnv.NRoom;
@@ -806,9 +794,9 @@ namespace Melveto.WCS.Package
                         {
                             DataRow CurrRoomBooked = _mDataSet.Tables[Globals.NameDataSetRoomBookedList].Rows[i];
                             SelraLio CurrReservation = null;
-                            if (Globals.BigQuery.GetReservationByID(Convert.ToInt32(CurrRoomBooked["Guid"]), ref CurrReservation))
+                            if (Globals.BigQuery.GetReservationByID(Convert.ToInt32(CurrRoomBooked["Guid"]), out CurrReservation))
                             {
-                                if (CurrReservation.State == ReservationState.TemporaryReservation)
+                                if (CurrReservation.State == ReservationState.Temporary)
                                 {
                                     someTemporaryReservationFound = false;
                                 }

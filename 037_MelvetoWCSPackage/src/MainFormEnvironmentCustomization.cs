@@ -36,11 +36,11 @@ namespace Melveto.WCS.Package
             String strTextToolTip;
             int idStateBox =-1;
 
-            List<WCSStateBox> listSB;
-            List<WCSThermostatStateBox> listSBTermostato;
-            List<WCSDALIGatewayStateBox> listSBDALIGateway;
-            List<WCSDALIGatewayStateBox> listSBDimmer;
-            List<WCSBlindShutterActuatorStateBox> listSBBlindShutterActuator;
+            List<global::BIG.Database.WCS.DBClasses.WCSStateBox> listSB;
+            List<global::BIG.Database.WCS.DBClasses.WCSThermostatStateBox> listSBTermostato;
+            List<global::BIG.Database.WCS.DBClasses.WCSDALIGatewayStateBox> listSBDALIGateway;
+            List<global::BIG.Database.WCS.DBClasses.WCSDALIGatewayStateBox> listSBDimmer;
+            List<global::BIG.Database.WCS.DBClasses.WCSBlindShutterActuatorStateBox> listSBBlindShutterActuator;
             BIGAddressFunctionDB cAddressZ = null;
             BIGEnvironmentDB cEnvironment;
             MelvetoWCS_WidgetKind assetType;
@@ -61,11 +61,11 @@ namespace Melveto.WCS.Package
                 cEnvironment = (BIGEnvironmentDB)grpVistaDettaglioCamera.Tag;
                 // Each state-box kind is read once for the whole environment, so the per-control
                 // lookups below run in memory instead of querying once per widget.
-                Globals.BigQuery.WCSGetStateBoxesByIDEnvironment(cEnvironment.ID, false, ref listSB);
-                Globals.BigQuery.WCSGetThermostatStateBoxesByIDEnvironment(cEnvironment.ID, false, ref listSBTermostato);
-                Globals.BigQuery.WCSGetDALIGatewayStateBoxesByIDEnvironment(cEnvironment.ID, false, ref listSBDALIGateway, true);
-                Globals.BigQuery.WCSGetDimmerStateBoxesByIDEnvironment(cEnvironment.ID, false, ref listSBDimmer);
-                Globals.BigQuery.WCSGetBlindShutterActuatorStateBoxesByIDEnvironment(cEnvironment.ID, false, ref listSBBlindShutterActuator);
+                Globals.BigQuery.WCSGetStateBoxesByIDEnvironment(cEnvironment.ID, false, out listSB);
+                Globals.BigQuery.WCSGetThermostatStateBoxesByIDEnvironment(cEnvironment.ID, false, out listSBTermostato);
+                Globals.BigQuery.WCSGetDALIGatewayStateBoxesByIDEnvironment(cEnvironment.ID, false, out listSBDALIGateway, true);
+                Globals.BigQuery.WCSGetDimmerStateBoxesByIDEnvironment(cEnvironment.ID, false, out listSBDimmer);
+                Globals.BigQuery.WCSGetBlindShutterActuatorStateBoxesByIDEnvironment(cEnvironment.ID, false, out listSBBlindShutterActuator);
 
                 foreach (Control thisControl in scrlcVistaDettaglioCamera.Controls)
                 {
@@ -78,7 +78,7 @@ namespace Melveto.WCS.Package
                         // and VirtualStatebox.
                         IDFunction = -1; 
                         idStateBox =-1;
-                        assetType = MelvetoWCS_WidgetKind.VirtualStatebox;
+                        assetType = MelvetoWCS_WidgetKind.Address;
 
                         if (thisControl.GetType() == typeof(StateBox))
                         {
@@ -91,7 +91,7 @@ namespace Melveto.WCS.Package
                             // lists.
                             if (tmp.IsDALIGateway)
                             {
-                                assetType = MelvetoWCS_WidgetKind.Dimmer_DALIGateway;
+                                assetType = MelvetoWCS_WidgetKind.DALIGateway;
                                 // FindIndex returns -1 when the widget's DBID is not among this
                                 // environment's rows, and IDFunction then stays -1.
                                 CountIndex = listSBDALIGateway.FindIndex(stateBox => stateBox.ID == idStateBox);
@@ -102,7 +102,7 @@ namespace Melveto.WCS.Package
                             }
                             else if (tmp.IsDimmer)
                             {
-                                assetType = MelvetoWCS_WidgetKind.Dimmer_DALIGateway;
+                                assetType = MelvetoWCS_WidgetKind.DALIGateway;
                                 CountIndex = listSBDimmer.FindIndex(stateBox => stateBox.ID == idStateBox);
                                 if (CountIndex > -1)
                                 {
@@ -111,7 +111,7 @@ namespace Melveto.WCS.Package
                             }
                             else if (tmp.IsBlindShutterActuator)
                             {
-                                assetType = MelvetoWCS_WidgetKind.BlindShutter;
+                                assetType = MelvetoWCS_WidgetKind.BlindShutterActuator;
                                 CountIndex = listSBBlindShutterActuator.FindIndex(stateBox => stateBox.ID == idStateBox);
                                 if (CountIndex > -1)
                                 {
@@ -150,7 +150,7 @@ namespace Melveto.WCS.Package
                         // Only a positive function ID is looked up. When no function is found, the
                         // label is created with empty text so the operator can still click it and
                         // assign one.
-                        if (IDFunction > 0 && Globals.BigQuery.GetAddressFunctionByID(IDFunction, ref cAddressZ))
+                        if (IDFunction > 0 && Globals.BigQuery.GetAddressFunctionByID(IDFunction, out cAddressZ))
                             strTextToolTip = cAddressZ.Name;
 
                         // The name embeds the state-box ID, so ID 42 gives "lblSB42". Widgets
@@ -243,7 +243,7 @@ namespace Melveto.WCS.Package
 
                 // The configuration window opens only in the Customization view; in any other view
                 // this method does nothing.
-                if (_currentView == SupervisionView.Customization)
+                if (_currentView == SupervisionView.MoveStateboxes)
                 {
                     if (grpVistaDettaglioCamera.Tag.GetType() == typeof(BIGEnvironmentDB))
                     {
@@ -320,13 +320,13 @@ namespace Melveto.WCS.Package
                                 // A room change affects both the overall board and the room
                                 // temperature view, while a common area affects only its own
                                 // temperature view.
-                                if (myEnvi.TypeEnvironment == EnvironmentType.Stanza)
+                                if (myEnvi.TypeEnvironment == EnvironmentType.Room)
                                 {
                                     //Board has recalculated as both common areas and thermostat temperatures can change
                                     WCSZonesManagement.Instance.ClearViewSaveData(ZonesManagementView.All);
                                     WCSZonesManagement.Instance.ClearViewSaveData(ZonesManagementView.TemperatureRoom);
                                 }
-                                else if (myEnvi.TypeEnvironment == EnvironmentType.ZonaComune)
+                                else if (myEnvi.TypeEnvironment == EnvironmentType.CommonArea)
                                 {
                                     WCSZonesManagement.Instance.ClearViewSaveData(ZonesManagementView.TemperatureCommonArea);
                                 }
@@ -346,7 +346,7 @@ namespace Melveto.WCS.Package
                                     {
                                         for (int j = 0; j < ((ThermostatSummaryBox)sb).Thermostats.Count(); j++)
                                         {
-                                            if (Globals.BigQuery.GetDeviceByID(((ThermostatSummaryBox)sb).Thermostats[j].IDDevice, ref currentDevice))
+                                            if (Globals.BigQuery.GetDeviceByID(((ThermostatSummaryBox)sb).Thermostats[j].IDDevice, out currentDevice))
                                                 ((ThermostatSummaryBox)sb).Thermostats[j].ThermostatName = currentDevice.GetCustomDescription(((ThermostatSummaryBox)sb).Thermostats[j].CustomDescriptionKey);
                                         }
                                     }
@@ -364,7 +364,7 @@ namespace Melveto.WCS.Package
                                     {
                                         for (int j = 0; j < ((ThermostatSummaryBox)sb).Thermostats.Count(); j++)
                                         {
-                                            if (Globals.BigQuery.GetDeviceByID(((ThermostatSummaryBox)sb).Thermostats[j].IDDevice, ref currentDevice))
+                                            if (Globals.BigQuery.GetDeviceByID(((ThermostatSummaryBox)sb).Thermostats[j].IDDevice, out currentDevice))
                                                 ((ThermostatSummaryBox)sb).Thermostats[j].ThermostatName = currentDevice.GetCustomDescription(((ThermostatSummaryBox)sb).Thermostats[j].CustomDescriptionKey);
                                         }
                                     }
@@ -382,7 +382,7 @@ namespace Melveto.WCS.Package
                                     {
                                         for (int j = 0; j < ((ThermostatSummaryBox)sb).Thermostats.Count(); j++)
                                         {
-                                            if (Globals.BigQuery.GetDeviceByID(((ThermostatSummaryBox)sb).Thermostats[j].IDDevice, ref currentDevice))
+                                            if (Globals.BigQuery.GetDeviceByID(((ThermostatSummaryBox)sb).Thermostats[j].IDDevice, out currentDevice))
                                                 ((ThermostatSummaryBox)sb).Thermostats[j].ThermostatName = currentDevice.GetCustomDescription(((ThermostatSummaryBox)sb).Thermostats[j].CustomDescriptionKey);
                                         }
                                     }
@@ -518,13 +518,13 @@ namespace Melveto.WCS.Package
 
                         // Cached board views are cleared the same way as after a thermostat
                         // change, so they are rebuilt with the project data.
-                        if (myEnvi.TypeEnvironment == EnvironmentType.Stanza)
+                        if (myEnvi.TypeEnvironment == EnvironmentType.Room)
                         {
                             //Board has recalculated as both common areas and thermostat temperatures can change
                             WCSZonesManagement.Instance.ClearViewSaveData(ZonesManagementView.All);
                             WCSZonesManagement.Instance.ClearViewSaveData(ZonesManagementView.TemperatureRoom);
                         }
-                        else if (myEnvi.TypeEnvironment == EnvironmentType.ZonaComune)
+                        else if (myEnvi.TypeEnvironment == EnvironmentType.CommonArea)
                         {
                             WCSZonesManagement.Instance.ClearViewSaveData(ZonesManagementView.TemperatureCommonArea);
                         }

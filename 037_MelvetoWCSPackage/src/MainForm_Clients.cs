@@ -6,11 +6,9 @@ using System.Drawing;
 using System.IO;
 using System.Threading;
 using System.Windows.Forms;
-using BIGServer3EventSink;
 using DevExpress.XtraBars.Ribbon;
 using MultiLang;
 using Melveto.Classes;
-using Melveto.WCS.Package.GridClasses;
 using BIG.Static;
 using BIG.Static.Enum;
 using BIG.Database.Classes;
@@ -47,7 +45,7 @@ namespace Melveto.WCS.Package
                     // The short-circuit matters: when GetReservationByID fails, booking is never
                     // read and the row is kept. A booking with IDSuiteReservation above zero is a
                     // child of another booking and is never shown on its own.
-                    if (Globals.BigQuery.GetReservationByID(Convert.ToInt32(Row["Guid"]), ref booking) && (booking.State != ReservationState.Cancelled || booking.IDSuiteReservation > 0))
+                    if (Globals.BigQuery.GetReservationByID(Convert.ToInt32(Row["Guid"]), out booking) && (booking.State != ReservationState.Archived || booking.IDSuiteReservation > 0))
                     {
                         this._mDataSet.Tables[Globals.NameDataSetRoomBookedList].Rows[i].Delete();
                     }
@@ -58,7 +56,7 @@ namespace Melveto.WCS.Package
                     Application.DoEvents();
                 }
                 List<SelraLio> BookedList = default(List<SelraLio>);
-                if (Globals.BigQuery.GetReservationByIDCustomer(this.CustomerLoaded.ID, ref BookedList))
+                if (Globals.BigQuery.GetReservationByIDCustomer(this.CustomerLoaded.ID, out BookedList))
                 {
                     i = 0;
                     List<string> invisibleEnvs = new List<string>();
@@ -73,14 +71,14 @@ namespace Melveto.WCS.Package
                         // Bookings in Cancelling state, bookings in hidden environments and suite
                         // children are skipped completely. They get no grid row and are never
                         // offered for deletion.
-                        if (BookedList[i].State != ReservationState.Cancelling && (!invisibleEnvs.Contains(BookedList[i].IDEnvironment.ToString())) && BookedList[i].IDSuiteReservation < 1)
+                        if (BookedList[i].State != ReservationState.Archived && (!invisibleEnvs.Contains(BookedList[i].IDEnvironment.ToString())) && BookedList[i].IDSuiteReservation < 1)
                         {
                             DataRow TmpRow = this._mDataSet.Tables[Globals.NameDataSetRoomBookedList].NewRow();
                             // An IDEnvironment of 0 or below means the booking has no room, and
                             // the grid shows an empty room number.
                             if (BookedList[i].IDEnvironment > 0)
                             {
-                                Globals.BigQuery.GetEnvironmentByID(BookedList[i].IDEnvironment, ref envTmp);
+                                Globals.BigQuery.GetEnvironmentByID(BookedList[i].IDEnvironment, out envTmp);
                                 TmpRow["Room"] = envTmp.NRoom;
                             }
                             else
@@ -108,7 +106,7 @@ namespace Melveto.WCS.Package
                             if (!this.AutoSearch)
                             {
                                 //Se sono in Presence con data di arrivo passata chiedo l'eliminazione, se è passata anche la partenza la elimino
-                                if (BookedList[i].State == ReservationState.Presence)
+                                if (BookedList[i].State == ReservationState.CheckIn)
                                 {
                                     // The comparisons are against today's date at midnight.
                                     // Example: today is the 10th. An arrival on the 9th and a
@@ -149,7 +147,7 @@ namespace Melveto.WCS.Package
 
                                                     List<SelraLio> suiteBookings = null;
                                                     //Cerco le eventuali reservation associate
-                                                    if (Globals.BigQuery.GetReservationByWhereClause("ID_SUITE_RESERVATION=" + bookToCancel.ID.ToString(), ref suiteBookings))
+                                                    if (Globals.BigQuery.GetReservationByWhereClause("ID_SUITE_RESERVATION=" + bookToCancel.ID.ToString(), out suiteBookings))
                                                     {
                                                         for (int a = 0; a < suiteBookings.Count; a++)
                                                         {
@@ -200,7 +198,7 @@ namespace Melveto.WCS.Package
 
                                                     int t = 0;
                                                     List<BIGCardDB> cards = new List<BIGCardDB>();
-                                                    Globals.BigQuery.GetCardsByIDCustomerStaff(this.CustomerLoaded.ID, ref cards);
+                                                    Globals.BigQuery.GetCardsByIDCustomerStaff(this.CustomerLoaded.ID, out cards);
                                                     // This runs after the booking has been deleted, so
                                                     // CustomerHaveActiveBookingForThisEnvironment no
                                                     // longer counts it. It returns true only if some
@@ -208,7 +206,7 @@ namespace Melveto.WCS.Package
                                                     while (t < cards.Count)
                                                     {
                                                         List<BIGCardEnvironmentDB> CardEnvironmentList = new List<BIGCardEnvironmentDB>();
-                                                        Globals.BigQuery.GetCardEnvironmentByWhereClause("ID_CARD=" + cards[t].ID.ToString(), ref CardEnvironmentList);
+                                                        Globals.BigQuery.GetCardEnvironmentByWhereClause("ID_CARD=" + cards[t].ID.ToString(), out CardEnvironmentList);
                                                         int d = 0;
                                                         bool b = false;
                                                         while (d < CardEnvironmentList.Count)
@@ -234,12 +232,12 @@ namespace Melveto.WCS.Package
                                                             {
                                                                 BIGEnvironmentDB tmp = default(BIGEnvironmentDB);
 
-                                                                Globals.BigQuery.GetEnvironmentByID(CardEnvironmentList[d].IDEnvironment, ref tmp);
+                                                                Globals.BigQuery.GetEnvironmentByID(CardEnvironmentList[d].IDEnvironment, out tmp);
                                                                 // This records whether the card still holds a valid
                                                                 // permission for a public environment. A card with
                                                                 // such a permission is kept, even when its room
                                                                 // access is gone.
-                                                                if (tmp.TypeEnvironment == EnvironmentType.EnvironmentType_Public && CardEnvironmentList[d].IsValid == true)
+                                                                if (tmp.TypeEnvironment == EnvironmentType.CommonArea && CardEnvironmentList[d].IsValid == true)
                                                                 {
                                                                     b = true;
                                                                 }
@@ -274,9 +272,9 @@ namespace Melveto.WCS.Package
                                                     // still has a booking in Waiting state. Check-in is
                                                     // also offered when a booking in Presence state
                                                     // exists alongside it.
-                                                    if (CustomerLoaded != null && Convert.ToInt32(Globals.BigQuery.GetScalarRequestValue("COUNT(ID)", "ENVIRONMENT_CUSTOMERS", "ID_CUSTOMER=" + CustomerLoaded.ID.ToString() + "AND STATE='" + EnumToString.ReservationStateAsString(ReservationState.Waiting) + "'")) > 0)
+                                                    if (CustomerLoaded != null && Convert.ToInt32(Globals.BigQuery.GetScalarRequestValue("COUNT(ID)", "ENVIRONMENT_CUSTOMERS", "ID_CUSTOMER=" + CustomerLoaded.ID.ToString() + "AND STATE='" + EnumToString.ReservationStateAsString(ReservationState.Temporary) + "'")) > 0)
                                                     {
-                                                        if (Convert.ToInt32(Globals.BigQuery.GetScalarRequestValue("COUNT(ID)", "ENVIRONMENT_CUSTOMERS", "ID_CUSTOMER=" + CustomerLoaded.ID.ToString() + "AND STATE='" + EnumToString.ReservationStateAsString(ReservationState.Presence) + "'")) > 0)
+                                                        if (Convert.ToInt32(Globals.BigQuery.GetScalarRequestValue("COUNT(ID)", "ENVIRONMENT_CUSTOMERS", "ID_CUSTOMER=" + CustomerLoaded.ID.ToString() + "AND STATE='" + EnumToString.ReservationStateAsString(ReservationState.CheckIn) + "'")) > 0)
                                                         {
                                                             this.btnCheckInRoom.Visible = true;
                                                         }
@@ -344,7 +342,7 @@ namespace Melveto.WCS.Package
                             List<BIGCardDB> CardListTmp = default(List<BIGCardDB>);
                             // If the card lookup fails, the customer is archived with only an
                             // informational message. No card is deleted on that branch.
-                            if (Globals.BigQuery.GetCardsByIDCustomerStaff(this.CustomerLoaded.ID, ref CardListTmp))
+                            if (Globals.BigQuery.GetCardsByIDCustomerStaff(this.CustomerLoaded.ID, out CardListTmp))
                             {
                                 if (this.WCSMessageBox(MultiLang.ml.ml_string(760, "E' stata cancellata l'unica prenotazione del cliente ")
                                     + this.CustomerLoaded.Surname + ". "
@@ -382,8 +380,8 @@ namespace Melveto.WCS.Package
                                     }
                                     if (IsCardValid)
                                     {
-                                        this.CustomerLoaded.State = CustomerStaffState.UndefinedState;
-                                        DisplayStateCustomer(CustomerStaffState.UndefinedState);
+                                        this.CustomerLoaded.State = CustomerStaffState.Unknown;
+                                        DisplayStateCustomer(CustomerStaffState.Unknown);
                                         this.btnConfirmation.Visible = true;
                                         this.btnConfirmation.Text = ConstantsTranslatable.BtnConfirmationTextCheckOut;
                                         this.btnConfirmation.Image = Image.FromFile(Path.Combine(Application.StartupPath, "Icons\\BE_Checkout.png"));
@@ -424,7 +422,7 @@ namespace Melveto.WCS.Package
                                     "Informazione",
                                     MessageBoxButtons.OK,
                                     MessageBoxIcon.Warning);
-                                this.LoadlstSurname(CustomerStaffTypeID.CustomerStaffType_Customer, false);
+                                this.LoadlstSurname(CustomerStaffTypeID.Customer, false);
                             }
 
                             // Only a customer archived without the keep-cards choice sends the
@@ -458,7 +456,7 @@ namespace Melveto.WCS.Package
                 ShowSurnameButtons(AutoSearch);
                 this.pnCustomerStaffDetails.Visible = false;
                 this.grpGrid.CaptionImage = Image.FromFile(Path.Combine(Application.StartupPath, "Icons\\TP_Clientlist_active.png"));
-                if (Globals.KeyLicence_Type == SentinelHardwarekey.Licence_TypeVersion.IbridoAlbergo)
+                if (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Hotel)
                 {
                     this.grpGrid.Text = MultiLang.ml.ml_string(808, "Clienti Attivi");
                 }
@@ -525,7 +523,7 @@ namespace Melveto.WCS.Package
                 ShowSurnameButtons(AutoSearch);
                 this.pnCustomerStaffDetails.Visible = false;
                 this.grpGrid.CaptionImage = Image.FromFile(Path.Combine(Application.StartupPath, "Icons\\TP_Clientlist_archive.png"));
-                if (Globals.KeyLicence_Type == SentinelHardwarekey.Licence_TypeVersion.IbridoAlbergo)
+                if (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Hotel)
                 {
                     this.grpGrid.Text = MultiLang.ml.ml_string(822, "Archivio Clienti");
                 }

@@ -77,18 +77,18 @@ namespace Melveto.WCS.Package
                                 // DoEvents lets the status bar repaint while the loop is still
                                 // draining. It can also run other queued UI events from inside
                                 // this handler.
-                                Globals.MainForm.SetTextStatus(gatewayGUID + " " + address + " " + value + " " + BIG.Static.BIG.GetDateTimeWelbeRiaFormat(timeStamp).ToString());
+                                this.SetTextStatus(gatewayGUID + " " + address + " " + value + " " + BIG.Static.BIG.GetDateTimeWelbeRiaFormat(timeStamp).ToString());
                                 System.Windows.Forms.Application.DoEvents();
 
-                                Globals.MainForm.AddTelegram(gatewayGUID + " " + address + " " + value + " " + BIG.Static.BIG.GetDateTimeWelbeRiaFormat(timeStamp).ToString());
+                                this.AddTelegram(gatewayGUID + " " + address + " " + value + " " + BIG.Static.BIG.GetDateTimeWelbeRiaFormat(timeStamp).ToString());
 
                                 // Any telegram proves the bus link is up. This restores the
                                 // "connected" icon if the last gateway status was something other
                                 // than 26, but only after a real gateway status event has set
                                 // firstFalconGatewayStatusEventReceived.
-                                if (Globals.MainForm.pctFalconGatewayStatus != null && (previousFalconGatewayMessageID != 26 /*FALCON_CONNECTION_OK*/) && firstFalconGatewayStatusEventReceived)
+                                if (this.pctFalconGatewayStatus != null && (previousFalconGatewayMessageID != 26 /*FALCON_CONNECTION_OK*/) && firstFalconGatewayStatusEventReceived)
                                 {
-                                    Globals.MainForm.SetFalconGatewayStatus(Image.FromFile(System.IO.Path.Combine(Application.StartupPath, @"Icons\SB_KNX_connected.png")), 26);
+                                    this.SetFalconGatewayStatus(Image.FromFile(System.IO.Path.Combine(Application.StartupPath, @"Icons\SB_KNX_connected.png")), 26);
                                 }
 
                                 if (Globals.DataChangeCustomerListEventsDispatcher != null)
@@ -109,7 +109,7 @@ namespace Melveto.WCS.Package
                                                 // value throws and ends the whole drain loop through
                                                 // the outer catch.
                                                 if (list[index] != null)
-                                                    Globals.MainForm.UpdateCustomerPresence((int)list[index], System.Convert.ToInt32(value));
+                                                    this.UpdateCustomerPresence((int)list[index], System.Convert.ToInt32(value));
                                             }
                                         }
                                     }
@@ -154,7 +154,7 @@ namespace Melveto.WCS.Package
                                                     for (int i = 0; i < list.Count; i++)
                                                     {
                                                         if (list[i] != null)
-                                                            Globals.MainForm.UpdateCustomerPresence((int)list[i], BIG.Static.Conversion.GetBitFromBoolean(coalescedValue));
+                                                            this.UpdateCustomerPresence((int)list[i], BIG.Static.Conversion.GetBitFromBoolean(coalescedValue));
                                                     }
 
                                                     hw_addCustomerPresence = null;
@@ -469,7 +469,7 @@ namespace Melveto.WCS.Package
                             // pick a new one later.
                             Globals.AssaAbloy_AccessControlInterfaceActive = BIG.Static.DB.GetDatabaseParameterAsBool(Globals.BigQuery.ConnectionString, "SETTINGS", new string[0], new string[0], "NAME", "AssaAbloyActive", "VALUE", false, true);
 
-                            SetAssaAbloyGatewayStatus (BIG.Static.Enum.GatewayStatus.StatusNull);
+                            SetAssaAbloyGatewayStatus (BIG.Static.Enum.GatewayStatus.Unknown);
 
                             SetButtonAssaAbloySettingsImage();
 
@@ -485,7 +485,7 @@ namespace Melveto.WCS.Package
                             // This mirrors the Assa Abloy refresh for Salto.
                             Globals.Salto_AccessControlInterfaceActive = BIG.Static.DB.GetDatabaseParameterAsBool(Globals.BigQuery.ConnectionString, "SETTINGS", new string[0], new string[0], "NAME", "SaltoActive", "VALUE", false, true);
 
-                            SetSaltoGatewayStatus(BIG.Static.Enum.GatewayStatus.StatusNull);
+                            SetSaltoGatewayStatus(BIG.Static.Enum.GatewayStatus.Unknown);
 
                             SetButtonSaltoSettingsImage();
 
@@ -521,7 +521,7 @@ namespace Melveto.WCS.Package
                             // logged.
                             int pID = Convert.ToInt32 (Value);
 
-                            if (Globals.BigQuery.GetBIGLogicByID (pID, ref bigLogic, ref exp))
+                            if (Globals.BigQuery.GetBIGLogicByID (pID, out bigLogic, out exp))
                             {
                                 BIG.Database.Classes.BIGNotificationDB objNotification = null;
 
@@ -530,9 +530,9 @@ namespace Melveto.WCS.Package
                                 if (
                                     Globals.BigQuery.GetFirstNotificationByObjectKindAndID
                                     (
-                                        BIG.Static.Enum.NotificationObjectKind.BIGLogic,
+                                        BIG.Static.Enum.NotificationObjectKind.LogicTrue,
                                         bigLogic.ID,
-                                        ref objNotification
+                                        out objNotification
                                     ) &&
                                     objNotification != null &&
                                     objNotification.WithAudio &&
@@ -675,7 +675,7 @@ namespace Melveto.WCS.Package
 
             // The event is ignored until the form, server, logger and query are all set up, so
             // early events during startup are dropped.
-            if (Globals.MainForm != null && Globals.BIGSrv3 != null && Globals.BigLogger != null && Globals.BigQuery != null)
+            if (this != null && Globals.BIGSrv3 != null && Globals.BigLogger != null && Globals.BigQuery != null)
             {
                 try
                 {
@@ -691,18 +691,18 @@ namespace Melveto.WCS.Package
                     }
                     else
                     {
-                        if (Globals.BigQuery.GetGatewayByInstanceGUID(GatewayGUID, ref bGateway))
+                        if (Globals.BigQuery.GetGatewayByInstanceGUID(GatewayGUID, out bGateway))
                             gatewayKind = (int)bGateway.Kind;
                     }
 
-                    if (gatewayKind == (int)BIG.Static.Enum.GatewayKind.AssaAbloyVingCardOnline)
+                    if (gatewayKind == (int)BIG.Static.Enum.GatewayKind.AssaAbloy)
                     {
                         // The first Assa Abloy gateway is cached only if none is cached yet. If
                         // GetGatewaysByKind fails and leaves the list null, Clear throws and the
                         // rest of this event is skipped.
                         if (Globals.CurrentAssaAbloyVingCardGatewayInstanceGuid == "")
                         {
-                            if (Globals.BigQuery.GetGatewaysByKind(BIG.Static.Enum.GatewayKind.AssaAbloyVingCardOnline, ref assaAbloyGateways))
+                            if (Globals.BigQuery.GetGatewaysByKind(BIG.Static.Enum.GatewayKind.AssaAbloy, out assaAbloyGateways))
                             {
                                 Globals.CurrentAssaAbloyVingCardGatewayID = assaAbloyGateways[0].ID;
                                 Globals.CurrentAssaAbloyVingCardGatewayDescription = assaAbloyGateways[0].Description;
@@ -713,12 +713,12 @@ namespace Melveto.WCS.Package
                             assaAbloyGateways = null;
                         }
                     }
-                    if (gatewayKind == (int)BIG.Static.Enum.GatewayKind.SaltoVirtualNetwork)
+                    if (gatewayKind == (int)BIG.Static.Enum.GatewayKind.Salto)
                     {
                         // This is the same one-time caching for Salto.
                         if (Globals.CurrentSaltoGatewayInstanceGuid == "")
                         {
-                            if (Globals.BigQuery.GetGatewaysByKind(BIG.Static.Enum.GatewayKind.SaltoVirtualNetwork, ref saltoGateways))
+                            if (Globals.BigQuery.GetGatewaysByKind(BIG.Static.Enum.GatewayKind.Salto, out saltoGateways))
                             {
                                 Globals.CurrentSaltoGatewayID = saltoGateways[0].ID;
                                 Globals.CurrentSaltoGatewayDescription = saltoGateways[0].Description;
@@ -763,13 +763,13 @@ namespace Melveto.WCS.Package
                                         // OnEventAddressUpdated.
                                         firstFalconGatewayStatusEventReceived = true;
                                         break;
-                                    case (int)BIG.Static.Enum.GatewayKind.AssaAbloyVingCardOnline:
-                                        SetAssaAbloyGatewayStatus(BIG.Static.Enum.GatewayStatus.StatusNO);
+                                    case (int)BIG.Static.Enum.GatewayKind.AssaAbloy:
+                                        SetAssaAbloyGatewayStatus(BIG.Static.Enum.GatewayStatus.NotConnected);
                                         SetTextStatus(InfoDescription);
                                         break;
 
-                                    case (int)BIG.Static.Enum.GatewayKind.SaltoVirtualNetwork:
-                                        SetSaltoGatewayStatus(BIG.Static.Enum.GatewayStatus.StatusNO);
+                                    case (int)BIG.Static.Enum.GatewayKind.Salto:
+                                        SetSaltoGatewayStatus(BIG.Static.Enum.GatewayStatus.NotConnected);
                                         SetTextStatus(InfoDescription);
                                         break;
                                 }
@@ -787,15 +787,15 @@ namespace Melveto.WCS.Package
                                         SetTextStatus(InfoDescription);
                                         firstFalconGatewayStatusEventReceived = true;
                                         break;
-                                    case (int)BIG.Static.Enum.GatewayKind.AssaAbloyVingCardOnline:
+                                    case (int)BIG.Static.Enum.GatewayKind.AssaAbloy:
                                         Globals.BigLogger?.LogAlways("INFOCODE_ASSA_ABLOY_CONNECTION_OK", null, null);
-                                        SetAssaAbloyGatewayStatus(BIG.Static.Enum.GatewayStatus.StatusOK);
+                                        SetAssaAbloyGatewayStatus(BIG.Static.Enum.GatewayStatus.Connected);
                                         SetTextStatus(InfoDescription);
                                         break;
 
-                                    case (int)BIG.Static.Enum.GatewayKind.SaltoVirtualNetwork:
+                                    case (int)BIG.Static.Enum.GatewayKind.Salto:
                                         Globals.BigLogger?.LogAlways("INFOCODE_SALTO_CONNECTION_OK", null, null);
-                                        SetSaltoGatewayStatus(BIG.Static.Enum.GatewayStatus.StatusOK);
+                                        SetSaltoGatewayStatus(BIG.Static.Enum.GatewayStatus.Connected);
                                         SetTextStatus(InfoDescription);
                                         break;
                                 }
@@ -814,13 +814,13 @@ namespace Melveto.WCS.Package
                                         SetTextStatus(InfoDescription);
                                         firstFalconGatewayStatusEventReceived = true;
                                         break;
-                                    case (int)BIG.Static.Enum.GatewayKind.AssaAbloyVingCardOnline:
-                                        SetAssaAbloyGatewayStatus(BIG.Static.Enum.GatewayStatus.StatusOFF);
+                                    case (int)BIG.Static.Enum.GatewayKind.AssaAbloy:
+                                        SetAssaAbloyGatewayStatus(BIG.Static.Enum.GatewayStatus.NotConnected);
                                         SetTextStatus(InfoDescription);
                                         break;
 
-                                    case (int)BIG.Static.Enum.GatewayKind.SaltoVirtualNetwork:
-                                        SetSaltoGatewayStatus(BIG.Static.Enum.GatewayStatus.StatusOFF);
+                                    case (int)BIG.Static.Enum.GatewayKind.Salto:
+                                        SetSaltoGatewayStatus(BIG.Static.Enum.GatewayStatus.NotConnected);
                                         SetTextStatus(InfoDescription);
                                         break;
                                 }

@@ -140,7 +140,7 @@ namespace Melveto.WCS.Package
         }
         private void btnPreConditioningConfiguration_ItemClick(object sender, ItemClickEventArgs e)
         {
-            var authForm = new Melveto.WCS.Package.PreConditioningConfiguration();
+            var authForm = new BookedNonBookedManagement(this.Size);
             authForm.ShowDialog();
             authForm.Close();
             authForm.Dispose();
@@ -202,7 +202,7 @@ namespace Melveto.WCS.Package
             // the reservation id. Appointments that belong to a suite reservation
             // (IDSuiteReservation of 1 or more) cannot be moved to another resource. An unknown
             // reservation is allowed.
-            if (Globals.BigQuery.GetReservationByID(Convert.ToInt32(xRoot.Attributes[0].Value), ref res))
+            if (Globals.BigQuery.GetReservationByID(Convert.ToInt32(xRoot.Attributes[0].Value), out res))
             {
                 e.Allow = res.IDSuiteReservation < 1;
             }
@@ -250,12 +250,12 @@ namespace Melveto.WCS.Package
             xDoc.Load(new StringReader(e.SourceAppointment.Description));
             XmlElement xRoot = xDoc.DocumentElement;
             SelraLio reservation0 = null;
-            if (Globals.BigQuery.GetReservationByID(Convert.ToInt32(xRoot.Attributes[0].Value), ref reservation0))
+            if (Globals.BigQuery.GetReservationByID(Convert.ToInt32(xRoot.Attributes[0].Value), out reservation0))
             {
                 // A guaranteed reservation may be dragged only if its arrival stays the same: the
                 // same calendar date in view 0, the same exact date and time in the other views.
                 // Reservations in any other state may always be dragged.
-                e.Allow = (int)reservation0.State == (int)Enum.ReservationState.ReservationGuaranteed ?
+                e.Allow = (int)reservation0.State == (int)Enum.ReservationState.Booked ?
                     (int)Globals.PlannerView == 0 ? (reservation0.ArrivalDate.Date == e.EditedAppointment.Start.Date) : (reservation0.ArrivalDate == e.EditedAppointment.Start)
                     : true;
 
@@ -280,7 +280,7 @@ namespace Melveto.WCS.Package
             xDoc.Load(new StringReader(e.Appointment.Description));
             XmlElement xRoot = xDoc.DocumentElement;
             SelraLio res = null;
-            if (Globals.BigQuery.GetReservationByID(Convert.ToInt32(xRoot.Attributes[0].Value), ref res))
+            if (Globals.BigQuery.GetReservationByID(Convert.ToInt32(xRoot.Attributes[0].Value), out res))
             {
                 e.Allow = res.IDSuiteReservation < 1;
             }
@@ -299,7 +299,7 @@ namespace Melveto.WCS.Package
                 XmlElement xRoot = xDoc.DocumentElement;
                 SelraLio reservation = null;
                 if (Globals.BigQuery.GetReservationByID(Convert.ToInt32(xRoot.Attributes[0].Value),
-                    ref reservation))
+                    out reservation))
                 {
                     // Suite reservations are never resizable. The others can be resized unless the
                     // guest is already checked out. If the guest lookup fails, resizing is
@@ -309,9 +309,9 @@ namespace Melveto.WCS.Package
                         string surname = null;
                         Enum.CustomerStaffState state = default(Enum.CustomerStaffState);
                         if (Globals.BigQuery.GetCustomerStaffSurnameAndStateByID(reservation.IDCustomer,
-                            ref surname, ref state))
+                            out surname, out state))
                         {
-                            e.Allow = state != Enum.CustomerStaffState.CheckedOut;
+                            e.Allow = state != Enum.CustomerStaffState.Archived;
                         }
                         else
                             e.Allow = true;
@@ -717,7 +717,7 @@ namespace Melveto.WCS.Package
                 XmlElement xRoot = xDoc.DocumentElement;
                 SelraLio reservation = null;
                 if (Globals.BigQuery.GetReservationByID(
-                    Convert.ToInt32(xRoot.Attributes[0].Value), ref reservation))
+                    Convert.ToInt32(xRoot.Attributes[0].Value), out reservation))
                 {
                     e.End = reservation.DepartureDate;
                 }

@@ -347,7 +347,7 @@ public partial class MainForm : RibbonForm
 					// environment are relabelled; any other resource keeps its caption. A room
 					// "101" with description "Suite" becomes "101 - Suite" when descriptions are
 					// shown.
-					if (int.TryParse(PlannerStorage.Resources[i].Id.ToString(), out int intTmp) && intTmp > 0 && Globals.BigQuery.GetEnvironmentByID(intTmp, ref bigEnvironmentDBTmp))
+					if (int.TryParse(PlannerStorage.Resources[i].Id.ToString(), out int intTmp) && intTmp > 0 && Globals.BigQuery.GetEnvironmentByID(intTmp, out bigEnvironmentDBTmp))
 					{
 						string text = bigEnvironmentDBTmp.NRoom;
 						if (Globals.ShowRoomDescriptionOnPlanner && bigEnvironmentDBTmp.CustomDescription.Length > 0)
@@ -397,14 +397,14 @@ public partial class MainForm : RibbonForm
 			BIGImageDB bigImageDB = new BIGImageDB(ref Globals.BigLogger, Globals.BigQuery.ConnectionString, Globals.TraceActive);
 			// The id of the customer detail background image is a setting that defaults to 0. The
 			// picture is changed only when an image with that id is found.
-			if (Globals.BigQuery.GetImageByID(BIG.Static.DB.GetDatabaseParameterAsInt(Globals.BigQuery.ConnectionString, "SETTINGS", new string[0], new string[0], "NAME", "BackGroundCustomerDetail", "VALUE", 0, true), ref bigImageDB))
+			if (Globals.BigQuery.GetImageByID(BIG.Static.DB.GetDatabaseParameterAsInt(Globals.BigQuery.ConnectionString, "SETTINGS", new string[0], new string[0], "NAME", "BackGroundCustomerDetail", "VALUE", 0, true), out bigImageDB))
 			{
 				pctPersonalImage.Image = bigImageDB.Image;
 			}
 			bigImageDB = null;
 			// The top right icon is shown only when the image exists and actually has content; in
 			// every other case it is hidden.
-			if (Globals.BigQuery.GetImageByID(BIG.Static.DB.GetDatabaseParameterAsInt(Globals.BigQuery.ConnectionString, "SETTINGS", new string[0], new string[0], "NAME", "MainFormTopRightIcon", "VALUE", 0, true), ref bigImageDB))
+			if (Globals.BigQuery.GetImageByID(BIG.Static.DB.GetDatabaseParameterAsInt(Globals.BigQuery.ConnectionString, "SETTINGS", new string[0], new string[0], "NAME", "MainFormTopRightIcon", "VALUE", 0, true), out bigImageDB))
 			{
 				if (bigImageDB.Image != null)
 				{
@@ -558,7 +558,7 @@ public partial class MainForm : RibbonForm
 		try
 		{
 			ddbDocument.Text = ConstantsTranslatable.BtnPatente;
-			CustomerLoaded.DocumentType = DocumentType.DriverLicense;
+			CustomerLoaded.DocumentType = DocumentType.DrivingLicence;
 			if (CustomerLoaded.ID > 0 && !_anotherFunctionRun)
 			{
 				SaveCustomerStaffDetails();
@@ -575,7 +575,7 @@ public partial class MainForm : RibbonForm
 		try
 		{
 			ddbDocument.Text = ConstantsTranslatable.BtnAltro;
-			CustomerLoaded.DocumentType = DocumentType.Others;
+			CustomerLoaded.DocumentType = DocumentType.Other;
 			if (CustomerLoaded.ID > 0 && !_anotherFunctionRun)
 			{
 				SaveCustomerStaffDetails();

@@ -6,21 +6,13 @@ using DevExpress.XtraNavBar;
 using System.Linq;
 using System.Collections.Generic;
 using BIG.Database.Classes;
-using BIGETSGatewayClasses;
 using BIG.Static.Enum;
 using DevExpress.XtraEditors.Controls;
-using BIG.Protocols.Static.Enum;
-using Knx.Falcon.Sdk;
 using Melveto.Classes;
-using DevExpress.Data.Filtering;
 using DevExpress.XtraGrid.Columns;
-using DevExpress.XtraReports.UI;
 using DevExpress.XtraTreeList.Columns;
-using Melveto.WCS.Package.Classes;
-using BIG.Static.Classes;
 using DevExpress.XtraGrid;
-using BIGETSImport;
-using BIG.Static.Classes.Win32;
+using BIG.ETS.Import;
 
 namespace Melveto.WCS.Package
 {
@@ -42,14 +34,14 @@ namespace Melveto.WCS.Package
                     // The reservation ID is read from the focused row's Guid column. Nothing
                     // happens when no reservation is found for it.
                     if (Globals.BigQuery.GetReservationByID(Convert.ToInt32(
-                        grdRoomBookedView.GetRowCellValue(grdRoomBookedView.FocusedRowHandle, grdRoomBooked_Col_Guid)), ref reservDB))
+                        grdRoomBookedView.GetRowCellValue(grdRoomBookedView.FocusedRowHandle, grdRoomBooked_Col_Guid)), out reservDB))
                     {
                         string surname = null;
                         CustomerStaffState stateCustomer = default(CustomerStaffState);
-                        Globals.BigQuery.GetCustomerStaffSurnameAndStateByID(reservDB.IDCustomer, ref surname, ref stateCustomer);
+                        Globals.BigQuery.GetCustomerStaffSurnameAndStateByID(reservDB.IDCustomer, out surname, out stateCustomer);
                         // A customer in the RemovedNotRecuperable state gets no editing on any
                         // column.
-                        if (stateCustomer != CustomerStaffState.RemovedNotRecuperable)
+                        if (stateCustomer != CustomerStaffState.Archived)
                         {
                             //
                             //SE SELEZIONO ORA DI ARRIVO
@@ -58,7 +50,7 @@ namespace Melveto.WCS.Package
                             {
                                 // After check-out the arrival time is frozen, but the departure
                                 // time below is still editable.
-                                if (reservDB.State != ReservationState.CheckedOut)
+                                if (reservDB.State != ReservationState.Archived)
                                 {
                                     bool isToMidnight = false;
                                     // The dialog is seeded from the cell text "HH:mm", split at
@@ -112,7 +104,7 @@ namespace Melveto.WCS.Package
                                         // Under the ExtractHotel licence the reservation itself is
                                         // not rewritten or saved here. Only the cards below are
                                         // updated.
-                                        if (Globals.KeyLicence_Type != Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.ExtractHotel)
+                                        if (Globals.KeyLicence_Type != Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Hotel)
                                         {
                                             // Only the hour and minute change; the year, month,
                                             // day and seconds are kept.
@@ -128,7 +120,7 @@ namespace Melveto.WCS.Package
                                         // this reservation, so every card of that customer is
                                         // touched.
                                         List<BIGCardDB> cards = new List<BIGCardDB>();
-                                        if (Globals.BigQuery.GetCardsByIDCustomerStaff(CustomerLoaded.ID, ref cards))
+                                        if (Globals.BigQuery.GetCardsByIDCustomerStaff(CustomerLoaded.ID, out cards))
                                         {
                                             for (int i = 0; i < cards.Count; i++)
                                             {
@@ -160,7 +152,7 @@ namespace Melveto.WCS.Package
                                                     }
                                                     // A CISA rewrite check runs for each card whose
                                                     // start date changed.
-                                                    NeedToRewriteCISA(cards[i], lastIndexCardtabLoaded: 0, ignoreAnyPreviousAssignment:true);
+                                                    NeedToRewriteCISA(cards[i], 0, true);
                                                 }
                                             }
                                         }
@@ -240,7 +232,7 @@ namespace Melveto.WCS.Package
                                     // This branch applies without the ExtractHotel licence. The
                                     // reservation is saved, then every card of the loaded customer
                                     // gets the new expiry.
-                                    if (Globals.KeyLicence_Type != Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.ExtractHotel)
+                                    if (Globals.KeyLicence_Type != Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Hotel)
                                     {
                                         reservDB.DepartureDate = new DateTime(reservDB.DepartureDate.Year, reservDB.DepartureDate.Month, reservDB.DepartureDate.Day, hours,
                                             minutes, reservDB.DepartureDate.Second);
@@ -248,7 +240,7 @@ namespace Melveto.WCS.Package
                                         reservDB.SaveChanges(Globals.CurrentUserLogged.Username, ref Globals.BIGSrv3);
 
                                         List<BIGCardDB> cards = new List<BIGCardDB>();
-                                        if (Globals.BigQuery.GetCardsByIDCustomerStaff(CustomerLoaded.ID, ref cards))
+                                        if (Globals.BigQuery.GetCardsByIDCustomerStaff(CustomerLoaded.ID, out cards))
                                         {
                                             for (int i = 0; i < cards.Count; i++)
                                             {
@@ -274,7 +266,7 @@ namespace Melveto.WCS.Package
                                         // the new expiry, built from the already rolled date plus
                                         // the chosen time.
                                         List<BIGCardDB> cards = null;
-                                        if (Globals.BigQuery.GetCardsByIDReservation(reservDB.ID, ref cards))
+                                        if (Globals.BigQuery.GetCardsByIDReservation(reservDB.ID, out cards))
                                         {
                                             for (int i = 0; i < cards.Count(); i++)
                                             {
@@ -303,11 +295,11 @@ namespace Melveto.WCS.Package
                             //
                             //SE SELEZIONO DATA ARRIVO
                             //
-                            else if (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.ExtractHotel)
+                            else if (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Hotel)
                             {
                                 // Arrival dates are locked after check-out, while the departure
                                 // date can always be changed.
-                                if ((reservDB.State != ReservationState.CheckedOut) || grdRoomBookedView.FocusedColumn.FieldName == "DepartureDate")//La data di partenza la posso modificare sempre
+                                if ((reservDB.State != ReservationState.Archived) || grdRoomBookedView.FocusedColumn.FieldName == "DepartureDate")//La data di partenza la posso modificare sempre
                                 {
                                     if (grdRoomBookedView.FocusedColumn == grdRoomBooked_Col_ArrivalDate)
                                     {
@@ -332,7 +324,7 @@ namespace Melveto.WCS.Package
                                                     // If the environment cannot be loaded, nothing is
                                                     // changed, and because the dates are now valid the
                                                     // loop ends.
-                                                    if (Globals.BigQuery.GetEnvironmentByID(reservDB.IDEnvironment, ref env) == true)
+                                                    if (Globals.BigQuery.GetEnvironmentByID(reservDB.IDEnvironment, out env) == true)
                                                     {
                                                         if (Reservation_MoveArrivalDateTime(reservDB, env, NuovaDataArrivoTemp) == true)
                                                         {
@@ -387,14 +379,14 @@ namespace Melveto.WCS.Package
                                                 {
                                                     DateTime NuovaDataPartenzaTemp = new DateTime(dt.Year, dt.Month, dt.Day, reservDB.DepartureDate.Hour, reservDB.DepartureDate.Minute, reservDB.DepartureDate.Second);
                                                     BIGEnvironmentDB env = null;
-                                                    if (Globals.BigQuery.GetEnvironmentByID(reservDB.IDEnvironment, ref env) == true)
+                                                    if (Globals.BigQuery.GetEnvironmentByID(reservDB.IDEnvironment, out env) == true)
                                                     {
                                                         if (Reservation_MoveDepartureDateTime(reservDB, env, NuovaDataPartenzaTemp) == true)
                                                         {
                                                             // Cards are updated only after the helper accepted
                                                             // the move.
                                                             List<BIGCardDB> cards = new List<BIGCardDB>();
-                                                            if (Globals.BigQuery.GetCardsByIDCustomerStaff(CustomerLoaded.ID, ref cards))
+                                                            if (Globals.BigQuery.GetCardsByIDCustomerStaff(CustomerLoaded.ID, out cards))
                                                             {
                                                                 for (int i = 0; i < cards.Count; i++)
                                                                 {
@@ -473,7 +465,7 @@ namespace Melveto.WCS.Package
 
 
                                                 List<BIGCardDB> cards = new List<BIGCardDB>();
-                                                if (Globals.BigQuery.GetCardsByIDCustomerStaff(CustomerLoaded.ID, ref cards))
+                                                if (Globals.BigQuery.GetCardsByIDCustomerStaff(CustomerLoaded.ID, out cards))
                                                 {
                                                     for (int i = 0; i < cards.Count; i++)
                                                     {
@@ -493,7 +485,7 @@ namespace Melveto.WCS.Package
                                                                 txtStartValidityDateTimeCISA.Text = CardLoaded.ValidFromDate.Day.ToString("D2") + "/" + CardLoaded.ValidFromDate.Month.ToString("D2") + "/" + CardLoaded.ValidFromDate.Year.ToString("D2");
                                                                 txtStartValidityTimeCISA.Text = CardLoaded.ValidFromDate.Hour.ToString("D2") + ":" + CardLoaded.ValidFromDate.Minute.ToString("D2");
                                                             }
-                                                            NeedToRewriteCISA(cards[i], lastIndexCardtabLoaded: 0, ignoreAnyPreviousAssignment: true);
+                                                            NeedToRewriteCISA(cards[i], 0, true);
                                                         }
                                                     }
                                                 }
@@ -542,7 +534,7 @@ namespace Melveto.WCS.Package
 
                                                 //Riscrive cisa nel caso la carta avente data di inizio = data arrivo PLAN CISA
                                                 List<BIGCardDB> cards = new List<BIGCardDB>();
-                                                if (Globals.BigQuery.GetCardsByIDCustomerStaff(CustomerLoaded.ID, ref cards))
+                                                if (Globals.BigQuery.GetCardsByIDCustomerStaff(CustomerLoaded.ID, out cards))
                                                 {
                                                     for (int i = 0; i < cards.Count; i++)
                                                     {
@@ -551,7 +543,7 @@ namespace Melveto.WCS.Package
                                                         // transponder rewrite.
                                                         cards[i].ExpirationDate = reservDB.DepartureDate;
                                                         cards[i].SaveChanges(Globals.CurrentUserLogged.Username);
-                                                        NeedToRewriteCISA(cards[i], lastIndexCardtabLoaded: 0, ignoreAnyPreviousAssignment: true);
+                                                        NeedToRewriteCISA(cards[i], 0, true);
 
                                                         if (cards[i].State == CardState.Written && cards[i].BusWritten)
                                                         {

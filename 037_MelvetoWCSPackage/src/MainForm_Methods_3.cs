@@ -6,15 +6,12 @@ namespace Melveto.WCS.Package
     using System.Windows.Forms;
 
     using Melveto.Classes;
-    using Melveto.WCS.Package.Configurations;
     using Melveto.WCS.Package.AnalyticDevice;
-    using Melveto.WCS.Package.WCSReports;
 
     using BIG.Static;
     using BIG.Static.Enum;
     using BIG.Database.Classes;
     using BIG.Database.WCS.DBClasses;
-    using BIG.DB;
 
     using DevExpress.XtraEditors;
     using DevExpress.XtraEditors.Controls;
@@ -24,13 +21,10 @@ namespace Melveto.WCS.Package
     using DevExpress.XtraBars.Ribbon;
     using DevExpress.LookAndFeel;
     using Greatis.FormDesigner;
-    using DevExpress.XtraReports.UI;
     using DevExpress.XtraGrid;
     using Knx.Falcon;
     using DevExpress.XtraTab;
     using Knx.Falcon.Sdk;
-    using Melveto.WCS.Package.WCSKNX;
-    using HardwareKeyUtilities;
     using System.Xml.Linq;
     using System.Security.Cryptography;
 
@@ -81,7 +75,7 @@ namespace Melveto.WCS.Package
                 // panel's control collection.
                 LoadPlaceHolderStateboxes();
 
-                List<WCSStateBox> stateBoxSwitch = new List<WCSStateBox>();
+                List<global::BIG.Database.WCS.DBClasses.WCSStateBox> stateBoxSwitch = new List<global::BIG.Database.WCS.DBClasses.WCSStateBox>();
 
                 if (Globals.BigQuery.WCSGetStateBoxesByIDEnvironment(_currentEnvironment.ID, true, out stateBoxSwitch))
                 {
@@ -138,7 +132,7 @@ namespace Melveto.WCS.Package
                 // other type of stateboxes
                 stateBoxSwitch = null;
 
-                List<WCSDALIGatewayStateBox> casellineDALIGateway = new List<WCSDALIGatewayStateBox>();
+                List<global::BIG.Database.WCS.DBClasses.WCSDALIGatewayStateBox> casellineDALIGateway = new List<global::BIG.Database.WCS.DBClasses.WCSDALIGatewayStateBox>();
 
                 if (Globals.BigQuery.WCSGetDALIGatewayStateBoxesByIDEnvironment(_currentEnvironment.ID, true, out casellineDALIGateway, true))
                 {
@@ -256,7 +250,7 @@ namespace Melveto.WCS.Package
 
                 casellineDALIGateway = null;
 
-                List<WCSDimmerStateBox> casellineDimmer = new List<WCSDimmerStateBox>();
+                List<global::BIG.Database.WCS.DBClasses.WCSDALIGatewayStateBox> casellineDimmer = new List<global::BIG.Database.WCS.DBClasses.WCSDALIGatewayStateBox>();
 
                 if (Globals.BigQuery.WCSGetDimmerStateBoxesByIDEnvironment(_currentEnvironment.ID, true, out casellineDimmer))
                 {
@@ -391,7 +385,7 @@ namespace Melveto.WCS.Package
 
                 casellineDimmer = null;
 
-                List<WCSBlindShutterActuatorStateBox> casellineBlindShutterActuator = new List<WCSBlindShutterActuatorStateBox>();
+                List<global::BIG.Database.WCS.DBClasses.WCSBlindShutterActuatorStateBox> casellineBlindShutterActuator = new List<global::BIG.Database.WCS.DBClasses.WCSBlindShutterActuatorStateBox>();
 
                 if (Globals.BigQuery.WCSGetBlindShutterActuatorStateBoxesByIDEnvironment(_currentEnvironment.ID, true, out casellineBlindShutterActuator))
                 {
@@ -540,7 +534,7 @@ namespace Melveto.WCS.Package
 
                 casellineBlindShutterActuator = null;
 
-                List<WCSThermostatStateBox> listThermostatBoxes;
+                List<global::BIG.Database.WCS.DBClasses.WCSThermostatStateBox> listThermostatBoxes;
                 if (Globals.BigQuery.WCSGetThermostatStateBoxesByIDEnvironment(_currentEnvironment.ID, true, out listThermostatBoxes))
                 {
                     BIGDeviceDB deviceTemp = null;
@@ -651,7 +645,7 @@ namespace Melveto.WCS.Package
                 RefreshBUSStatusOfRoomDetail();
                 if (_currentEnvironment.TypeEnvironment == EnvironmentType.Beach ||
                     _currentEnvironment.TypeEnvironment == EnvironmentType.CommonArea ||
-                    _currentEnvironment.TypeEnvironment == EnvironmentType.Technical)
+                    _currentEnvironment.TypeEnvironment == EnvironmentType.TechnicalArea)
                 {
                     pcCleaning.Visible = false;
                     pcMinibar.Visible = false;
@@ -659,7 +653,7 @@ namespace Melveto.WCS.Package
                 }
 
                 // Licence type: expert, skip pictures for bottom right corner
-                if (Globals.KeyLicence_Type == SentinelHardwarekey.Licence_TypeVersion.Administrator)
+                if (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Unknown)
                 {
                     pcCleaning.Visible = false;
                     pcMinibar.Visible = false;
@@ -675,7 +669,7 @@ namespace Melveto.WCS.Package
 
         private void LoadPlaceHolderStateboxes()
         {
-            List<BIG.Database.WCS.DBClasses.WCSPlaceholderStateBox> placeholderStateBox;
+            List<global::BIG.Database.WCS.DBClasses.WCSPlaceholderStateBox> placeholderStateBox;
             try
             {
                 // Placeholders are shown only when a template is loaded. Their events let the
@@ -732,7 +726,7 @@ namespace Melveto.WCS.Package
                                 case EnvironmentType.CommonArea:
                                     this.btnTabAreeComuni.Checked = true;
                                     break;
-                                case EnvironmentType.Technical:
+                                case EnvironmentType.TechnicalArea:
                                     this.btnTabAreeTecniche.Checked = true;
                                     break;
                                 default:

@@ -85,14 +85,14 @@ namespace Melveto.WCS.Package
                     DateTime EndRange = dteEnd.DateTime.AddHours(Convert.ToInt32(speEndHour.Text)).AddMinutes(Convert.ToInt32(speEndMinutes.Text));
 
 
-                    if (Globals.BigQuery.ReservationCanBeBooked(StartRange, EndRange, CurrentEnvironment.ID, -1, BIG.Static.Enum.ReservationState.Blocked))
+                    if (Globals.BigQuery.ReservationCanBeBooked(StartRange, EndRange, CurrentEnvironment.ID, -1, BIG.Static.Enum.ReservationState.Maintenance))
                     {
                         MaintenancePeriod.Allday = false;
                         // Rebuilt from the same controls as StartRange and EndRange, so the saved
                         // period matches the one just checked.
                         MaintenancePeriod.ArrivalDate = dteStart.DateTime.AddHours(Convert.ToInt32(speStartHour.Text)).AddMinutes(Convert.ToInt32(speStartMinutes.Text));
                         MaintenancePeriod.DepartureDate = dteEnd.DateTime.AddHours(Convert.ToInt32(speEndHour.Text)).AddMinutes(Convert.ToInt32(speEndMinutes.Text));
-                        MaintenancePeriod.State = BIG.Static.Enum.ReservationState.Maintainance;
+                        MaintenancePeriod.State = BIG.Static.Enum.ReservationState.Maintenance;
                         
                         // The period is saved before it is appended, so if saving throws, nothing
                         // is added and the dialog stays open.

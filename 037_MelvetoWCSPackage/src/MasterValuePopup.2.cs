@@ -4,7 +4,6 @@ using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using BIG;
 using BIG.Database.Classes;
-using BIG.Database.Queries;
 using BIG.Static;
 using DevExpress.XtraBars;
 using DevExpress.XtraEditors;
@@ -14,11 +13,8 @@ using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraNavBar;
 using DevExpress.XtraScheduler;
 using DevExpress.XtraTreeList.Nodes;
-using Knx.Falcon.ApplicationData.EtsInterOp;
-using MRG.Controls.UI;
 using Melveto.Classes;
-using Melveto.GUI.Controls;
-using WCSComponents;
+using Melveto.WCSComponents;
 
 namespace Melveto.WCS.Package
 {
@@ -37,7 +33,7 @@ namespace Melveto.WCS.Package
 				SetSettingsLayout();
 				// This fills MasterDefaultValue with the stored defaults of this master function.
 				// Every lookup and neutral-zone calculation below reads this list.
-				Globals.BigQuery.GetMasterFunctionDefaultsByIDMasterFunction(mMasterFunction.ID, ref MasterDefaultValue);
+				Globals.BigQuery.GetMasterFunctionDefaultsByIDMasterFunction(mMasterFunction.ID, out MasterDefaultValue);
 				// The lock covers all reads of MasterDefaultValue and all appends to it while the
 				// popup loads.
 				lock (_popupLock)
@@ -355,10 +351,10 @@ namespace Melveto.WCS.Package
 					// Only the first linked object decides which device, and so which fan layout,
 					// is used.
 					List<BIGMasterFunctionObjectDB> masterObjects = new List<BIGMasterFunctionObjectDB>();
-					if (Globals.BigQuery.GetMasterFunctionObjectsByIDMasterFunction(mMasterFunction.ID, ref masterObjects))
+					if (Globals.BigQuery.GetMasterFunctionObjectsByIDMasterFunction(mMasterFunction.ID, out masterObjects))
 					{
 						BIGDeviceDB oBigDevice = null;
-						if (Globals.BigQuery.GetDeviceByID(masterObjects[0].IDDevice, ref oBigDevice))
+						if (Globals.BigQuery.GetDeviceByID(masterObjects[0].IDDevice, out oBigDevice))
 						{
 							BIGAddressDB oAddress = null;
 							// These three device types can carry two thermostats, so
@@ -369,17 +365,17 @@ namespace Melveto.WCS.Package
 								// A value of 0 looks only at the first thermostat's address.
 								if (masterObjects[0].DoubleThermostat == 0)
 								{
-									Globals.BigQuery.GetAddressByPropertyAndDeviceID("ThermostatPID_FanOutputProportionalSpeed", oBigDevice.ID, ref oAddress, true);
+									Globals.BigQuery.GetAddressByPropertyAndDeviceID("ThermostatPID_FanOutputProportionalSpeed", oBigDevice.ID, out oAddress, true);
 								}
 								else if (masterObjects[0].DoubleThermostat == 1)
 								{
 									// A value of 1 tries the first thermostat's address and falls
 									// back to the second thermostat's address when the first is
 									// absent.
-									Globals.BigQuery.GetAddressByPropertyAndDeviceID("ThermostatPID_FanOutputProportionalSpeed", oBigDevice.ID, ref oAddress, true);
+									Globals.BigQuery.GetAddressByPropertyAndDeviceID("ThermostatPID_FanOutputProportionalSpeed", oBigDevice.ID, out oAddress, true);
 									if (oAddress == null)
 									{
-										Globals.BigQuery.GetAddressByPropertyAndDeviceID("ThermostatPID_B_FanOutputProportionalSpeed", oBigDevice.ID, ref oAddress, true);
+										Globals.BigQuery.GetAddressByPropertyAndDeviceID("ThermostatPID_B_FanOutputProportionalSpeed", oBigDevice.ID, out oAddress, true);
 									}
 								}
 								else if (masterObjects[0].DoubleThermostat == 2)
@@ -387,12 +383,12 @@ namespace Melveto.WCS.Package
 									// A value of 2 looks only at the second thermostat's address.
 									// Any other value leaves oAddress null, which leads to the
 									// stepped fan layout.
-									Globals.BigQuery.GetAddressByPropertyAndDeviceID("ThermostatPID_B_FanOutputProportionalSpeed", oBigDevice.ID, ref oAddress, true);
+									Globals.BigQuery.GetAddressByPropertyAndDeviceID("ThermostatPID_B_FanOutputProportionalSpeed", oBigDevice.ID, out oAddress, true);
 								}
 							}
 							else
 							{
-								Globals.BigQuery.GetAddressByPropertyAndDeviceID("ThermostatPID_FanOutputProportionalSpeed", oBigDevice.ID, ref oAddress, true);
+								Globals.BigQuery.GetAddressByPropertyAndDeviceID("ThermostatPID_FanOutputProportionalSpeed", oBigDevice.ID, out oAddress, true);
 							}
 							// When forcing speed 0 is not allowed, radio item 1 of rdgA is greyed
 							// out. A stored selection of item 1 is then moved back to item 0
@@ -475,7 +471,7 @@ namespace Melveto.WCS.Package
 					}
 					// The checkout options exist only for the Business licence edition. For other
 					// editions, the combo and its label are hidden and nothing is stored.
-					if (Globals.KeyLicence_Type == SentinelHardwarekey.Licence_TypeVersion.Business)
+					if (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Office)
 					{
 						index = MasterDefaultValue.FindIndex((BIGMasterFunctionDefaultDB def) => def.Name == MelvetoWCS.DefaultCheckoutForceSpeed);
 						if (index > -1)
@@ -575,7 +571,7 @@ namespace Melveto.WCS.Package
 						newDefault.SaveChanges(Globals.CurrentUserLogged.Username);
 						MasterDefaultValue.Add(newDefault);
 					}
-					if (Globals.KeyLicence_Type == SentinelHardwarekey.Licence_TypeVersion.Business)
+					if (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Office)
 					{
 						index = MasterDefaultValue.FindIndex((BIGMasterFunctionDefaultDB def) => def.Name == MelvetoWCS.DefaultCheckoutDisabling);
 						if (index > -1)

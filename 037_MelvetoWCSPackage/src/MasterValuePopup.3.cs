@@ -5,10 +5,6 @@ using BIG.Database;
 using BIG.Database.Classes;
 using BIG.Static;
 using DevExpress.XtraBars.Ribbon;
-using Melveto.WCS.BigLibrary;
-using Melveto.WCS.ContextClasses;
-using Melveto.WCS.Misc.ScheduleClasses;
-using Melveto.WCS.WCSComponents;
 
 namespace Melveto.WCS.Package
 {
@@ -446,7 +442,7 @@ namespace Melveto.WCS.Package
                 {
                     // On invalid input the box is cleared and focus is returned, so the user must
                     // enter a number before leaving with a value.
-                    MessageBox.Show(Melveto.WCS.MultiLang.ml.ml_string(943, "Valore non Valido!!!"));
+                    MessageBox.Show(MultiLang.ml.ml_string(943, "Valore non Valido!!!"));
                     txtSetpointComfortWinterMaster.Text = string.Empty;
                     txtSetpointComfortWinterMaster.Focus();
                 }
@@ -496,7 +492,7 @@ namespace Melveto.WCS.Package
                 else
                 {
                     // Invalid input clears the box and pulls focus back.
-                    MessageBox.Show(Melveto.WCS.MultiLang.ml.ml_string(943, "Valore non Valido!!!"));
+                    MessageBox.Show(MultiLang.ml.ml_string(943, "Valore non Valido!!!"));
                     txtSetpointStandbyWinterMaster.Text = string.Empty;
                     txtSetpointStandbyWinterMaster.Focus();
                 }
@@ -546,7 +542,7 @@ namespace Melveto.WCS.Package
                 else
                 {
                     // Invalid input clears the box and pulls focus back.
-                    MessageBox.Show(Melveto.WCS.MultiLang.ml.ml_string(943, "Valore non Valido!!!"));
+                    MessageBox.Show(MultiLang.ml.ml_string(943, "Valore non Valido!!!"));
                     txtSetpointEconomyWinterMaster.Text = string.Empty;
                     txtSetpointEconomyWinterMaster.Focus();
                 }

@@ -563,7 +563,7 @@ namespace Melveto.WCS.Package
                     // The object list is filled by reference. If the lookup fails, nothing is sent
                     // and no device is changed.
                     MasterFunctionObject = new List<BIGMasterFunctionObjectDB>();
-                    if (Globals.BigQuery.GetMasterFunctionObjectsByIDMasterFunction(mMasterFunction.ID, ref MasterFunctionObject))
+                    if (Globals.BigQuery.GetMasterFunctionObjectsByIDMasterFunction(mMasterFunction.ID, out MasterFunctionObject))
                     {
                         // The request to the service is a single string: "ID|enabled|username".
                         // The enabled part is the pnDisableFancoil.Enabled state as "True" or
@@ -573,7 +573,7 @@ namespace Melveto.WCS.Package
                         {
                             // Devices that cannot be loaded are skipped silently, and the loop
                             // continues with the rest.
-                            if (Globals.BigQuery.GetDeviceByID(MasterFunctionObject[i].IDDevice, ref Device))
+                            if (Globals.BigQuery.GetDeviceByID(MasterFunctionObject[i].IDDevice, out Device))
                             {
                                 // Only devices flagged MasterManaged receive the checkout
                                 // settings. Other grouped devices keep their own values.

@@ -1,13 +1,11 @@
 #region Using directives
 
 using BIG.Database.Classes;
-using BIG.Database.Caches;
 using BIG.Database;
 using DevExpress.XtraEditors;
 using System.Windows.Forms;
 using BIG.Static;
 using DevExpress.Utils;
-using Melveto.WCS.Package.Setup;
 
 #endregion;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
 using BIG.Database.Classes;
-using BIG.Database.Queries;
 using BIG.Static.Enum;
 using DevExpress.XtraBars;
 using DevExpress.XtraBars.Ribbon;
@@ -12,12 +11,7 @@ using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraNavBar;
 using Greatis.FormDesigner;
-using ML;
 using MLRuntime;
-using Melveto.WCS.Classes.Collection;
-using Melveto.WCS.Classes.Database;
-using Melveto.WCS.InterforLicence;
-using ADODB;
 
 namespace Melveto.WCS.Package
 {

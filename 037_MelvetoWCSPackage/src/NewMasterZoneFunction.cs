@@ -13,7 +13,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using Melveto.WCS.Program;
 
 namespace Melveto.WCS.Package
 {
@@ -85,7 +84,7 @@ namespace Melveto.WCS.Package
             catch (Exception ex)
             {
                 Globals.BigLogger.Log(
-                        BIGLoggerCore.BIGLogger.LogLevel.LEVEL_ERROR,
+                        global::BIG.Shared.Classes.Logger.LogLevel.LEVEL_ERROR,
                         this.GetType().Name,
                         "rdgrp_SelectedIndexChanged",
                         ex.Message);
@@ -119,7 +118,7 @@ namespace Melveto.WCS.Package
             catch (Exception ex)
             {
                 Globals.BigLogger.Log(
-                        BIGLoggerCore.BIGLogger.LogLevel.LEVEL_ERROR,
+                        global::BIG.Shared.Classes.Logger.LogLevel.LEVEL_ERROR,
                         this.GetType().Name,
                         "NewMasterZoneFunction_Load",
                         ex.Message);
@@ -143,7 +142,7 @@ namespace Melveto.WCS.Package
 
                 // Keeps only SIMONVIS gateway kinds and drops those whose data format starts with
                 // "5.79".
-                if (Globals.BigQuery.GetDeviceKindByWhereClause("[GATEWAYDATAFORMAT] NOT LIKE '5.79%' AND GATEWAY_KIND=" + ((int)BIGGateway_kind.SIMONVIS).ToString(), ref _deviceKind))
+                if (Globals.BigQuery.GetDeviceKindByWhereClause("[GATEWAYDATAFORMAT] NOT LIKE '5.79%' AND GATEWAY_KIND=" + ((int)BIGGateway_kind.SIMONVIS).ToString(), out _deviceKind))
                 {
                     for (int i = 0; i < _deviceKind.Count; i++)
                     {
@@ -166,7 +165,7 @@ namespace Melveto.WCS.Package
             catch (Exception ex)
             {
                 Globals.BigLogger.Log(
-                        BIGLoggerCore.BIGLogger.LogLevel.LEVEL_ERROR,
+                        global::BIG.Shared.Classes.Logger.LogLevel.LEVEL_ERROR,
                         this.GetType().Name,
                         "LoadcboDeviceKind",
                         ex.Message);
@@ -235,7 +234,7 @@ namespace Melveto.WCS.Package
             catch (Exception ex)
             {
                 Globals.BigLogger.Log(
-                        BIGLoggerCore.BIGLogger.LogLevel.LEVEL_ERROR,
+                        global::BIG.Shared.Classes.Logger.LogLevel.LEVEL_ERROR,
                         this.GetType().Name,
                         "btnConfirmation_Click",
                         ex.Message);

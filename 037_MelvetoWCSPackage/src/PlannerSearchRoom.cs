@@ -2,7 +2,7 @@ using MultiLang;
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;
-using BIGDatabase;
+using BIG.Database;
 using System.Data.SqlClient;
 using MLRuntime;
 using DevExpress.XtraBars;
@@ -314,10 +314,10 @@ namespace Melveto.WCS.Package
                         dteArrival.DateTime.AddHours(Convert.ToInt32(speArrivalHour.Text))
                         .AddMinutes(Convert.ToInt32(speArrivalMinutes.Text))) +
                     ")) AND (" + 
-                    "STATE='" + BIG.Static.EnumToString.ReservationStateAsString(BIG.Static.Enum.ReservationState.CheckedIn) + "' OR " +
-                    "STATE='" + BIG.Static.EnumToString.ReservationStateAsString(BIG.Static.Enum.ReservationState.Confirmed) + "' OR "+
-                    "State='" + BIG.Static.EnumToString.ReservationStateAsString(BIG.Static.Enum.ReservationState.CheckedOut) + "' OR " +
-                    "State='" + BIG.Static.EnumToString.ReservationStateAsString(BIG.Static.Enum.ReservationState.Closed) + "'))";
+                    "STATE='" + BIG.Static.EnumToString.ReservationStateAsString(BIG.Static.Enum.ReservationState.CheckIn) + "' OR " +
+                    "STATE='" + BIG.Static.EnumToString.ReservationStateAsString(BIG.Static.Enum.ReservationState.Booked) + "' OR "+
+                    "State='" + BIG.Static.EnumToString.ReservationStateAsString(BIG.Static.Enum.ReservationState.Archived) + "' OR " +
+                    "State='" + BIG.Static.EnumToString.ReservationStateAsString(BIG.Static.Enum.ReservationState.Archived) + "'))";
 
                 // These hold the picked dates without the hours and minutes that the filter adds.
                 SelDateArrival = dteArrival.DateTime;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Security;
-using ADODB;
 
 namespace Melveto.WCS.Package
 {

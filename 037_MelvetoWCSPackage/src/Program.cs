@@ -9,6 +9,7 @@ using DevExpress.Skins;
 using DevExpress.UserSkins;
 using BIG;
 using MLRuntime;
+using Static = BIG.Static;
 
 namespace Melveto.WCS.Package
 {
@@ -181,7 +182,7 @@ namespace Melveto.WCS.Package
                     }
 
                     // Register the skin container assembly
-                    Assembly assembly = typeof(DevExpress.UserSkins.SkinWCS113).Assembly;
+                    Assembly assembly = typeof(DevExpress.UserSkins.SkinRALTEVO).Assembly;
                     // The skin assembly must be registered before any form that uses the skin is
                     // created.
                     DevExpress.Skins.SkinManager.Default.RegisterAssembly(assembly);

@@ -1,22 +1,14 @@
 using BIG.Database;
 using BIG.Database.Classes;
-using BIG.Database.Classes.DeviceConfiguration;
 using BIG.Database.WCS.DBClasses;
-using BIG.Goal;
 using DevExpress.Utils;
 using DevExpress.XtraBars.Ribbon;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraTreeList.Columns;
 using Greatis.FormDesigner;
-using Greatis.FormDesigner.Core;
-using Greatis.FormDesigner.Treasury;
-using Knx.Falcon;
-using Knx.Falcon.Configuration;
-using Knx.Falcon.Sdk;
 using System;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
-using Melveto.WCS.Logic.WCSServerItems;
 
 namespace Melveto.WCS.Package
 {
@@ -37,24 +29,24 @@ namespace Melveto.WCS.Package
             return System.Text.RegularExpressions.Regex.IsMatch(template.AssociatedRooms, String.Format(@"(^|,){0}($|,)", _idEnv));
         }//IsTemplateAssociatedWithCurrentEnvironment
 
-        private bool IsFocusedStateBox1(WCSStateBox stateBox)
+        private bool IsFocusedStateBox1(global::BIG.Database.WCS.DBClasses.WCSStateBox stateBox)
         {
             // Convert.ToInt32 turns a null focused cell (no row focused) into 0, so only a state
             // box with ID 0 would match then.
             return stateBox.ID == System.Convert.ToInt32(this.grdDatapointView.GetFocusedRowCellValue(this.grdDatapoint_Col_Guid));
         }//IsFocusedStateBox1
 
-        private bool IsFocusedStateBox2(WCSStateBox stateBox)
+        private bool IsFocusedStateBox2(global::BIG.Database.WCS.DBClasses.WCSStateBox stateBox)
         {
             return stateBox.ID == System.Convert.ToInt32(this.grdDatapointView.GetFocusedRowCellValue(this.grdDatapoint_Col_Guid));
         }//IsFocusedStateBox2
 
-        private bool IsFocusedStateBox3(WCSStateBox stateBox)
+        private bool IsFocusedStateBox3(global::BIG.Database.WCS.DBClasses.WCSStateBox stateBox)
         {
             return stateBox.ID == System.Convert.ToInt32(this.grdDatapointView.GetFocusedRowCellValue(this.grdDatapoint_Col_Guid));
         }//IsFocusedStateBox3
 
-        private bool HasFocusedCommandAddress(WCSStateBox stateBox)
+        private bool HasFocusedCommandAddress(global::BIG.Database.WCS.DBClasses.WCSStateBox stateBox)
         {
             // ToString throws when no row is focused or the command address cell is null. The
             // comparison is exact and case-sensitive.
@@ -68,7 +60,7 @@ namespace Melveto.WCS.Package
             return System.Text.RegularExpressions.Regex.IsMatch(template.AssociatedRooms, String.Format(@"(^|,){0}($|,)", _thisCustomInterface.IdEnvironment));
         }//IsTemplateAssociatedWithInterfaceEnvironment
 
-        private bool IsFocusedStateBox4(WCSStateBox stateBox)
+        private bool IsFocusedStateBox4(global::BIG.Database.WCS.DBClasses.WCSStateBox stateBox)
         {
             return stateBox.ID == System.Convert.ToInt32(this.grdDatapointView.GetFocusedRowCellValue(this.grdDatapoint_Col_Guid));
         }//IsFocusedStateBox4

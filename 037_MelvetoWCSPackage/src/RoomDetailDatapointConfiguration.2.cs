@@ -1,6 +1,5 @@
 using BIG.Database;
 using BIG.Database.WCS;
-using BIG.General.Classes;
 using BIG.Static.Enum;
 using DevExpress.Utils;
 using DevExpress.XtraEditors;
@@ -12,7 +11,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using Melveto.WCS.Configurators.Widget;
 using WCS.Globals;
 using BIG.Database.WCS.DBClasses;
 

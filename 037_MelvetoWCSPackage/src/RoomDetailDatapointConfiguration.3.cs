@@ -4,12 +4,9 @@ using System.ComponentModel;
 using System.Linq;
 using System.Drawing;
 using System.Windows.Forms;
-using BIG.Clients;
 using BIG.Database.WCS.DBClasses;
 using BIG.Static.Enum;
-using WCS.Controller;
 using WCS.Globals;
-using WCS.Controller.Classes;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraEditors.Controls;
 

@@ -6,13 +6,9 @@ using System.Windows.Forms;
 
 using BIGServer3;
 using BIG.Database.Classes;
-using BIG.Server.Tool;
-using BIGServer3.Exceptions;
 using BIG.Database.WCS.DBClasses;
-using BIG.Static.Gateways.UserInterface;
 using BIG.Static.Enum;
 
-using BIGServer3.ConfigurationFile;
 using WCS.Globals;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid;
@@ -23,7 +19,6 @@ using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraBars.Ribbon;
 using DevExpress.Utils;
-using BIG.Static.Enum.BuildingAutomation;
 using DevExpress.XtraEditors;
 using DevExpress.Skins;
 using System.Drawing;
@@ -50,7 +45,7 @@ namespace Melveto.WCS.Package
                         // The free spot is computed before this box is marked visible, so the
                         // lists passed in still show it as hidden. Moving the Visible assignment
                         // above this call changes what GetWCSWidgetPoint receives.
-                        System.Drawing.Point blindShutterActuatorStateBoxPoint = WCSStateBoxManager.GetWCSWidgetPoint(MelvetoWCS_WidgetKind.WCS_BlindShutterActuatorStateBox, _widgetContainerWidth, _stateBoxes, _thermostatStateBoxes, _daliGatewayStateBoxes, _blindShutterStateBoxes);
+                        System.Drawing.Point blindShutterActuatorStateBoxPoint = WCSStateBoxManager.GetWCSWidgetPoint(MelvetoWCS_WidgetKind.BlindShutterActuator, _widgetContainerWidth, _stateBoxes, _thermostatStateBoxes, _daliGatewayStateBoxes, _blindShutterStateBoxes);
 
                         _blindShutterStateBoxes[indexBlindShutterActuatorStateBox].Visible = true;
                         _blindShutterStateBoxes[indexBlindShutterActuatorStateBox].Left = blindShutterActuatorStateBoxPoint.X;
@@ -446,7 +441,7 @@ namespace Melveto.WCS.Package
                         // lists passed in still show it as hidden. All four widget lists are
                         // passed, so a single state box is placed among thermostats, DALI gateways
                         // and blind/shutter actuators too.
-                        System.Drawing.Point stateBoxPoint = WCSStateBoxManager.GetWCSWidgetPoint(MelvetoWCS_WidgetKind.WCS_SingleStateBox, _widgetContainerWidth, _stateBoxes, _thermostatStateBoxes, _daliGatewayStateBoxes, _blindShutterStateBoxes);
+                        System.Drawing.Point stateBoxPoint = WCSStateBoxManager.GetWCSWidgetPoint(MelvetoWCS_WidgetKind.Address, _widgetContainerWidth, _stateBoxes, _thermostatStateBoxes, _daliGatewayStateBoxes, _blindShutterStateBoxes);
 
                         _stateBoxes[indexStateBox].Visible = true;
                         _stateBoxes[indexStateBox].Left = stateBoxPoint.X;

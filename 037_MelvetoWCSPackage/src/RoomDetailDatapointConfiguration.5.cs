@@ -118,7 +118,7 @@ namespace Melveto.WCS.Package
                         // The click action can be edited only when the command address is found
                         // for this instance and is not read-only in the database. Otherwise the
                         // editor is cancelled without a message.
-                        if (Globals.BigQuery.GetAddressByInstanceGUIDAndAddress(_stateBoxes[position].AddressCommand, _stateBoxes[position].InstanceGuid, ref bigAddress))
+                        if (Globals.BigQuery.GetAddressByInstanceGUIDAndAddress(_stateBoxes[position].AddressCommand, _stateBoxes[position].InstanceGuid, out bigAddress))
                         {
                             if (!bigAddress.ReadOnly)
                             {

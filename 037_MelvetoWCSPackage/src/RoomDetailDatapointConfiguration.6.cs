@@ -1,17 +1,13 @@
 using BIG.Database.Classes;
-using BIGGatewaysClasses;
-using DevExpress.XtraBars.Navigation;
+using BIG.Gateways.Classes;
 using DevExpress.XtraEditors;
-using Knx.Falcon;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Linq;
-using BIG.Database.Classes.WCS;
 using DevExpress.XtraBars.Ribbon;
 using BIG.Database.WCS.DBClasses;
-using Melveto.WCS.Package.DatapointControls;
 using BIG.Static.Enum;
 using DevExpress.Utils;
 using BIG.Static;
@@ -45,35 +41,35 @@ namespace Melveto.WCS.Package
             bool isAnalyticDevice;
 
             int index1;
-            WCSStateBox testStateBox;
+            global::BIG.Database.WCS.DBClasses.WCSStateBox testStateBox;
             int positionXOfCalculatedStateBox = 0;
             int positionYOfCalculatedStateBox = 0;
             int already;
-            List<WCSStateBox> customStateBoxes = null;
+            List<global::BIG.Database.WCS.DBClasses.WCSStateBox> customStateBoxes = null;
 
             int j = 0;
             int index2;
-            WCSThermostatStateBox testThermostatStateBox;
+            global::BIG.Database.WCS.DBClasses.WCSThermostatStateBox testThermostatStateBox;
             List<int> sillymentAlreadyAddedDevices = new List<int>();
             List<BIGAddressDB> additionalAddresses;
             int positionXOfCalculatedThermostatStateBox = 0;
             int positionYOfCalculatedThermostatStateBox = 0;
             BIGDeviceDB testDevice = null;
             int d;
-            List<WCSThermostatStateBox> customThermostats = null;
+            List<global::BIG.Database.WCS.DBClasses.WCSThermostatStateBox> customThermostats = null;
 
             int k = 0;
             int index3;
-            WCSDALIGatewayStateBox testDALIGatewayStateBox;
-            List<WCSDALIGatewayStateBox> customDALIGateways = null;
+            global::BIG.Database.WCS.DBClasses.WCSDALIGatewayStateBox testDALIGatewayStateBox;
+            List<global::BIG.Database.WCS.DBClasses.WCSDALIGatewayStateBox> customDALIGateways = null;
 
             int pp = 0;
             int index4;
-            WCSBlindShutterActuatorStateBox testBlindShutterStateBox;
+            global::BIG.Database.WCS.DBClasses.WCSBlindShutterActuatorStateBox testBlindShutterStateBox;
             List<int> sillymentbsaAlreadyAddedDevices = new List<int>();
             List<BIGAddressDB> bsaAdditionalAddresses;
             int bsax;
-            List<WCSBlindShutterActuatorStateBox> customBlindShutterActuator = null;
+            List<global::BIG.Database.WCS.DBClasses.WCSBlindShutterActuatorStateBox> customBlindShutterActuator = null;
 
             bool foundOrCreated = false;
             long info;
@@ -98,7 +94,7 @@ namespace Melveto.WCS.Package
                     // name. Single quotes are doubled so a name like "Rock'n" stays inside the SQL
                     // literal. If the query fails, the duplicate check is skipped and saving
                     // continues.
-                    if (Globals.BigQuery.GetCustomInterfacesDBByWhereClause(string.Format("[CUSTOM_INTERFACE].[ID] != '{0}' AND [CUSTOM_INTERFACE].[VIRTUAL] = 1 AND [CUSTOM_INTERFACE].[TEMPLATE_DESCRIPTION] = '{1}'", _idCustomInterface, templateName.Trim().Replace("'", "''")), ref sameNameTemplates) && sameNameTemplates.Count > 0 && MessageBox.Show(MultiLang.ml.ml_string(10570, "Esiste già un Template con questo nome, assegnarne uno diverso!"), "Nome Template non valido", MessageBoxButtons.OK) == DialogResult.OK)
+                    if (Globals.BigQuery.GetCustomInterfacesDBByWhereClause(string.Format("[CUSTOM_INTERFACE].[ID] != '{0}' AND [CUSTOM_INTERFACE].[VIRTUAL] = 1 AND [CUSTOM_INTERFACE].[TEMPLATE_DESCRIPTION] = '{1}'", _idCustomInterface, templateName.Trim().Replace("'", "''")), out sameNameTemplates) && sameNameTemplates.Count > 0 && MessageBox.Show(MultiLang.ml.ml_string(10570, "Esiste già un Template con questo nome, assegnarne uno diverso!"), "Nome Template non valido", MessageBoxButtons.OK) == DialogResult.OK)
                     {
                         return;
                     }
@@ -107,7 +103,7 @@ namespace Melveto.WCS.Package
                     // later to detach templates and to clear templates on associated rooms. The
                     // Yes/No prompt only appears when an associated room is itself a template, and
                     // answering No cancels the whole save.
-                    if (Globals.BigQuery.GetCustomInterfacesDBByWhereClause(string.Format("CUSTOM_INTERFACE.ID != '{0}' AND CUSTOM_INTERFACE.VIRTUAL = 1", _idCustomInterface), ref templates) && _associatedEnvironmentsList.FindIndex((BIGEnvironmentDB env) =>
+                    if (Globals.BigQuery.GetCustomInterfacesDBByWhereClause(string.Format("CUSTOM_INTERFACE.ID != '{0}' AND CUSTOM_INTERFACE.VIRTUAL = 1", _idCustomInterface), out templates) && _associatedEnvironmentsList.FindIndex((BIGEnvironmentDB env) =>
                     {
                         return templates.FindIndex((BIGCustomInterfaceDB temp) => temp.IdEnvironment == env.ID) > -1;
                     }) > -1 && MessageBox.Show(MultiLang.ml.ml_string(10513, "Tra gli ambienti associati sono presenti uno o più Template, continuando perderai la loro configurazione e torneranno ad essere dei normali ambienti, sei sicuro?"), MultiLang.ml.ml_string(10514, "Alcuni ambienti associati sono Template!"), MessageBoxButtons.YesNo) == DialogResult.No)
@@ -238,7 +234,7 @@ namespace Melveto.WCS.Package
 
                         // The room widget is saved before any suite copy is made, so the suite
                         // copies take their values from the resized widget.
-                        _stateBoxes[index1].SaveChanges();
+                        _stateBoxes[index1].SaveChanges(Globals.CurrentUserLogged.Username);
 
                         for (already = 0; already <= suites.GetUpperBound(0); already++)
                         {
@@ -247,18 +243,18 @@ namespace Melveto.WCS.Package
                                 // When this lookup fails, nothing is created for that suite. The
                                 // thermostat, DALI and blind sections below have a fallback for
                                 // that case, but this section does not.
-                                if (Globals.BigQuery.WCSGetStateBoxesByIDEnvironment(Convert.ToInt32(suites[already]), false, ref customStateBoxes))
+                                if (Globals.BigQuery.WCSGetStateBoxesByIDEnvironment(Convert.ToInt32(suites[already]), false, out customStateBoxes))
                                 {
                                     // A suite widget counts as the same datapoint when both the
                                     // command address and the instance GUID match.
-                                    index2 = customStateBoxes.FindIndex((WCSStateBox stateBox) =>
+                                    index2 = customStateBoxes.FindIndex((global::BIG.Database.WCS.DBClasses.WCSStateBox stateBox) =>
                                     {
                                         return (stateBox.AddressCommand == _stateBoxes[index1].AddressCommand) && (stateBox.InstanceGuid == _stateBoxes[index1].InstanceGuid);
                                     });
 
                                     if (index2 < 0)
                                     {
-                                        testStateBox = new WCSStateBox(Globals.BigLogger, Globals.BigQuery);
+                                        testStateBox = new global::BIG.Database.WCS.DBClasses.WCSStateBox(Globals.BigLogger, Globals.BigQuery);
 
                                         // The new widget is placed in the suite's interface, using
                                         // the interface ID of the suite's first existing widget.
@@ -273,7 +269,7 @@ namespace Melveto.WCS.Package
                                         // Asks for a free spot in the suite's interface for a
                                         // 180-wide simple datapoint, so the copy does not overlap
                                         // the widgets already there.
-                                        Globals.BigQuery.WCSGetWidgetPoint(customStateBoxes[0].IDCustomInterface, MainForm.WCSMainForm.WidgetContainerWidth, 180, MelvetoWCS_WidgetKind.SimpleDatapoint, true, ref positionXOfCalculatedStateBox, ref positionYOfCalculatedStateBox);
+                                        Globals.BigQuery.WCSGetWidgetPoint(customStateBoxes[0].IDCustomInterface, MainForm.WCSMainForm.WidgetContainerWidth, 180, MelvetoWCS_WidgetKind.Address, true, out positionXOfCalculatedStateBox, out positionYOfCalculatedStateBox);
                                         testStateBox.Left = positionXOfCalculatedStateBox;
                                         testStateBox.Top = positionYOfCalculatedStateBox;
                                         // New suite copies always start at the default size of
@@ -291,7 +287,7 @@ namespace Melveto.WCS.Package
                                         testStateBox.IDImageOn = _stateBoxes[index1].IDImageOn;
                                         testStateBox.IDImageOff = _stateBoxes[index1].IDImageOff;
                                         testStateBox.OnClick = _stateBoxes[index1].OnClick;
-                                        testStateBox.SaveChanges();
+                                        testStateBox.SaveChanges(Globals.CurrentUserLogged.Username);
                                     }
                                     else
                                     {
@@ -308,7 +304,7 @@ namespace Melveto.WCS.Package
                                         {
                                             ((WCSRootStateBox)customStateBoxes[index2]).Function = -1;
                                         }
-                                        customStateBoxes[index2].SaveChanges();
+                                        customStateBoxes[index2].SaveChanges(Globals.CurrentUserLogged.Username);
                                     }
                                 }
 
@@ -335,7 +331,7 @@ namespace Melveto.WCS.Package
 
                         if (!sillymentAlreadyAddedDevices.Contains(_thermostatStateBoxes[j].IDDevice))
                         {
-                            if (Globals.BigQuery.GetDeviceByID(_thermostatStateBoxes[j].IDDevice, ref testDevice))
+                            if (Globals.BigQuery.GetDeviceByID(_thermostatStateBoxes[j].IDDevice, out testDevice))
                             {
                                 // The custom descriptions are written only for the thermostat
                                 // device type, and both indexes receive the widget's header text.
@@ -352,13 +348,13 @@ namespace Melveto.WCS.Package
                             // SaveChanges on the next lines.
                             if (_thermostatStateBoxes[j].ID < 1)
                             {
-                                Globals.BigQuery.GetAddressesByIDDevice(_thermostatStateBoxes[j].IDDevice, ref additionalAddresses);
+                                Globals.BigQuery.GetAddressesByIDDevice(_thermostatStateBoxes[j].IDDevice, out additionalAddresses);
                             }
 
                             sillymentAlreadyAddedDevices.Add(_thermostatStateBoxes[j].IDDevice);
                         }
 
-                        _thermostatStateBoxes[j].SaveChanges();
+                        _thermostatStateBoxes[j].SaveChanges(Globals.CurrentUserLogged.Username);
 
                         if (additionalAddresses != null)
                         {
@@ -387,9 +383,9 @@ namespace Melveto.WCS.Package
                         {
                             if (suites[already] != "")
                             {
-                                if (Globals.BigQuery.WCSGetThermostatStateBoxesByIDEnvironment(Convert.ToInt32(suites[already]), false, ref customThermostats))
+                                if (Globals.BigQuery.WCSGetThermostatStateBoxesByIDEnvironment(Convert.ToInt32(suites[already]), false, out customThermostats))
                                 {
-                                    index2 = customThermostats.FindIndex((WCSThermostatStateBox thermoBox) =>
+                                    index2 = customThermostats.FindIndex((global::BIG.Database.WCS.DBClasses.WCSThermostatStateBox thermoBox) =>
                                     {
                                         // A suite thermostat counts as the same widget when both
                                         // the device and the AB_Thermostat side match.
@@ -398,7 +394,7 @@ namespace Melveto.WCS.Package
 
                                     if (index2 < 0)
                                     {
-                                        testThermostatStateBox = new WCSThermostatStateBox(Globals.BigLogger, Globals.BigQuery);
+                                        testThermostatStateBox = new global::BIG.Database.WCS.DBClasses.WCSThermostatStateBox(Globals.BigLogger, Globals.BigQuery);
 
                                         // The new widget goes into the interface of the suite's
                                         // first existing thermostat widget.
@@ -412,7 +408,7 @@ namespace Melveto.WCS.Package
 
                                         // Finds a free spot in the suite for a 150-wide slim
                                         // thermostat. New copies are 150x75.
-                                        Globals.BigQuery.WCSGetWidgetPoint(testThermostatStateBox.IDCustomInterface, MainForm.WCSMainForm.WidgetContainerWidth, 150, MelvetoWCS_WidgetKind.ThermoTerminalSlim, true, ref positionXOfCalculatedThermostatStateBox, ref positionYOfCalculatedThermostatStateBox);
+                                        Globals.BigQuery.WCSGetWidgetPoint(testThermostatStateBox.IDCustomInterface, MainForm.WCSMainForm.WidgetContainerWidth, 150, MelvetoWCS_WidgetKind.Thermostat, true, out positionXOfCalculatedThermostatStateBox, out positionYOfCalculatedThermostatStateBox);
                                         testThermostatStateBox.Left = positionXOfCalculatedThermostatStateBox;
                                         testThermostatStateBox.Top = positionYOfCalculatedThermostatStateBox;
                                         testThermostatStateBox.Height = 75;
@@ -424,7 +420,7 @@ namespace Melveto.WCS.Package
                                         testThermostatStateBox.HeaderVisible = ((WCSRootStateBox)_thermostatStateBoxes[j]).HeaderVisible;
                                         testThermostatStateBox.AB_Thermostat = _thermostatStateBoxes[j].AB_Thermostat;
                                         testThermostatStateBox.Semplified = _thermostatStateBoxes[j].Semplified;
-                                        testThermostatStateBox.SaveChanges();
+                                        testThermostatStateBox.SaveChanges(Globals.CurrentUserLogged.Username);
                                     }
                                     else
                                     {
@@ -439,7 +435,7 @@ namespace Melveto.WCS.Package
                                         // the other device widgets, which copy only header and
                                         // visibility.
                                         customThermostats[index2].Semplified = _thermostatStateBoxes[j].Semplified;
-                                        customThermostats[index2].SaveChanges();
+                                        customThermostats[index2].SaveChanges(Globals.CurrentUserLogged.Username);
                                     }
                                 }
                                 else
@@ -451,7 +447,7 @@ namespace Melveto.WCS.Package
                                     // is why the ID is copied into IDCustomInterface first.
                                     if (int.TryParse(Globals.BigQuery.GetScalarRequestValue("SELECT ID FROM CUSTOM_INTERFACE WHERE ID_ENVIRONMENT=" + suites[already]), out positionYOfCalculatedStateBox))
                                     {
-                                        testThermostatStateBox = new WCSThermostatStateBox(Globals.BigLogger, Globals.BigQuery);
+                                        testThermostatStateBox = new global::BIG.Database.WCS.DBClasses.WCSThermostatStateBox(Globals.BigLogger, Globals.BigQuery);
 
                                         testThermostatStateBox.IDCustomInterface = positionYOfCalculatedStateBox;
                                         testThermostatStateBox.Visible = _thermostatStateBoxes[j].Visible;
@@ -461,7 +457,7 @@ namespace Melveto.WCS.Package
                                             testThermostatStateBox.Function = -1;
                                         }
 
-                                        Globals.BigQuery.WCSGetWidgetPoint(positionYOfCalculatedStateBox, MainForm.WCSMainForm.WidgetContainerWidth, 150, MelvetoWCS_WidgetKind.ThermoTerminalSlim, true, ref positionXOfCalculatedThermostatStateBox, ref positionYOfCalculatedThermostatStateBox);
+                                        Globals.BigQuery.WCSGetWidgetPoint(positionYOfCalculatedStateBox, MainForm.WCSMainForm.WidgetContainerWidth, 150, MelvetoWCS_WidgetKind.Thermostat, true, out positionXOfCalculatedThermostatStateBox, out positionYOfCalculatedThermostatStateBox);
                                         testThermostatStateBox.Left = positionXOfCalculatedThermostatStateBox;
                                         testThermostatStateBox.Top = positionYOfCalculatedThermostatStateBox;
                                         testThermostatStateBox.Height = 75;
@@ -473,7 +469,7 @@ namespace Melveto.WCS.Package
                                         testThermostatStateBox.HeaderVisible = ((WCSRootStateBox)_thermostatStateBoxes[j]).HeaderVisible;
                                         testThermostatStateBox.AB_Thermostat = _thermostatStateBoxes[j].AB_Thermostat;
                                         testThermostatStateBox.Semplified = _thermostatStateBoxes[j].Semplified;
-                                        testThermostatStateBox.SaveChanges();
+                                        testThermostatStateBox.SaveChanges(Globals.CurrentUserLogged.Username);
                                     }
                                 }
 
@@ -498,7 +494,7 @@ namespace Melveto.WCS.Package
                         // Each device is expanded only once, even if it has several widgets.
                         if (!sillymentAlreadyAddedDevices.Contains(_thermostatStateBoxes[d].IDDevice))
                         {
-                            Globals.BigQuery.GetAddressesByIDDevice(_thermostatStateBoxes[d].IDDevice, ref additionalAddresses);
+                            Globals.BigQuery.GetAddressesByIDDevice(_thermostatStateBoxes[d].IDDevice, out additionalAddresses);
 
                             sillymentAlreadyAddedDevices.Add(_thermostatStateBoxes[d].IDDevice);
                         }
@@ -554,13 +550,13 @@ namespace Melveto.WCS.Package
                         {
                             if (_daliGatewayStateBoxes[k].ID < 1)
                             {
-                                Globals.BigQuery.GetAddressesByIDDevice(_daliGatewayStateBoxes[k].IDDevice, ref additionalAddresses);
+                                Globals.BigQuery.GetAddressesByIDDevice(_daliGatewayStateBoxes[k].IDDevice, out additionalAddresses);
                             }
 
                             sillymentAlreadyAddedDevices.Add(_daliGatewayStateBoxes[k].IDDevice);
                         }
 
-                        _daliGatewayStateBoxes[k].SaveChanges();
+                        _daliGatewayStateBoxes[k].SaveChanges(Globals.CurrentUserLogged.Username);
 
                         if (additionalAddresses != null)
                         {
@@ -587,9 +583,9 @@ namespace Melveto.WCS.Package
                                 // The last argument is passed only here. If no DALI gateway
                                 // widgets are found, the suite is queried for dimmer widgets into
                                 // the same list before falling back to the interface lookup.
-                                if (Globals.BigQuery.WCSGetDALIGatewayStateBoxesByIDEnvironment(Convert.ToInt32(suites[already]), false, ref customDALIGateways, true))
+                                if (Globals.BigQuery.WCSGetDALIGatewayStateBoxesByIDEnvironment(Convert.ToInt32(suites[already]), false, out customDALIGateways, true))
                                 {
-                                    index3 = customDALIGateways.FindIndex((WCSDALIGatewayStateBox daliBox) =>
+                                    index3 = customDALIGateways.FindIndex((global::BIG.Database.WCS.DBClasses.WCSDALIGatewayStateBox daliBox) =>
                                     {
                                         // A suite widget counts as the same one when both the
                                         // device and the channel match.
@@ -598,7 +594,7 @@ namespace Melveto.WCS.Package
 
                                     if (index3 < 0)
                                     {
-                                        testDALIGatewayStateBox = new WCSDALIGatewayStateBox(Globals.BigLogger, Globals.BigQuery);
+                                        testDALIGatewayStateBox = new global::BIG.Database.WCS.DBClasses.WCSDALIGatewayStateBox(Globals.BigLogger, Globals.BigQuery);
 
                                         // The new widget goes into the interface of the suite's
                                         // first existing widget of this kind. New copies are
@@ -611,7 +607,7 @@ namespace Melveto.WCS.Package
                                             testDALIGatewayStateBox.Function = -1;
                                         }
 
-                                        Globals.BigQuery.WCSGetWidgetPoint(((WCSRootStateBox)customDALIGateways[0]).IDCustomInterface, MainForm.WCSMainForm.WidgetContainerWidth, 180, MelvetoWCS_WidgetKind.Dali, true, ref positionXOfCalculatedStateBox, ref positionYOfCalculatedStateBox);
+                                        Globals.BigQuery.WCSGetWidgetPoint(((WCSRootStateBox)customDALIGateways[0]).IDCustomInterface, MainForm.WCSMainForm.WidgetContainerWidth, 180, MelvetoWCS_WidgetKind.DALIGateway, true, out positionXOfCalculatedStateBox, out positionYOfCalculatedStateBox);
                                         testDALIGatewayStateBox.Left = positionXOfCalculatedStateBox;
                                         testDALIGatewayStateBox.Top = positionYOfCalculatedStateBox;
                                         testDALIGatewayStateBox.Height = 50;
@@ -622,7 +618,7 @@ namespace Melveto.WCS.Package
                                         testDALIGatewayStateBox.DeviceName = _daliGatewayStateBoxes[k].DeviceName;
                                         testDALIGatewayStateBox.HeaderVisible = ((WCSRootStateBox)_daliGatewayStateBoxes[k]).HeaderVisible;
                                         testDALIGatewayStateBox.Channel = _daliGatewayStateBoxes[k].Channel;
-                                        testDALIGatewayStateBox.SaveChanges();
+                                        testDALIGatewayStateBox.SaveChanges(Globals.CurrentUserLogged.Username);
                                     }
                                     else
                                     {
@@ -633,19 +629,19 @@ namespace Melveto.WCS.Package
                                         {
                                             ((WCSRootStateBox)customDALIGateways[index3]).Function = -1;
                                         }
-                                        customDALIGateways[index3].SaveChanges();
+                                        customDALIGateways[index3].SaveChanges(Globals.CurrentUserLogged.Username);
                                     }
                                 }
-                                else if (Globals.BigQuery.WCSGetDimmerStateBoxesByIDEnvironment(Convert.ToInt32(suites[already]), false, ref customDALIGateways))
+                                else if (Globals.BigQuery.WCSGetDimmerStateBoxesByIDEnvironment(Convert.ToInt32(suites[already]), false, out customDALIGateways))
                                 {
-                                    index3 = customDALIGateways.FindIndex((WCSDALIGatewayStateBox daliBox) =>
+                                    index3 = customDALIGateways.FindIndex((global::BIG.Database.WCS.DBClasses.WCSDALIGatewayStateBox daliBox) =>
                                     {
                                         return (daliBox.IDDevice == _daliGatewayStateBoxes[k].IDDevice) && (daliBox.Channel == _daliGatewayStateBoxes[k].Channel);
                                     });
 
                                     if (index3 < 0)
                                     {
-                                        testDALIGatewayStateBox = new WCSDALIGatewayStateBox(Globals.BigLogger, Globals.BigQuery);
+                                        testDALIGatewayStateBox = new global::BIG.Database.WCS.DBClasses.WCSDALIGatewayStateBox(Globals.BigLogger, Globals.BigQuery);
 
                                         testDALIGatewayStateBox.IDCustomInterface = ((WCSRootStateBox)customDALIGateways[0]).IDCustomInterface;
                                         testDALIGatewayStateBox.Visible = ((WCSRootStateBox)_daliGatewayStateBoxes[k]).Visible;
@@ -655,7 +651,7 @@ namespace Melveto.WCS.Package
                                             testDALIGatewayStateBox.Function = -1;
                                         }
 
-                                        Globals.BigQuery.WCSGetWidgetPoint(((WCSRootStateBox)customDALIGateways[0]).IDCustomInterface, MainForm.WCSMainForm.WidgetContainerWidth, 180, MelvetoWCS_WidgetKind.Dali, true, ref positionXOfCalculatedStateBox, ref positionYOfCalculatedStateBox);
+                                        Globals.BigQuery.WCSGetWidgetPoint(((WCSRootStateBox)customDALIGateways[0]).IDCustomInterface, MainForm.WCSMainForm.WidgetContainerWidth, 180, MelvetoWCS_WidgetKind.DALIGateway, true, out positionXOfCalculatedStateBox, out positionYOfCalculatedStateBox);
                                         testDALIGatewayStateBox.Left = positionXOfCalculatedStateBox;
                                         testDALIGatewayStateBox.Top = positionYOfCalculatedStateBox;
                                         testDALIGatewayStateBox.Height = 50;
@@ -666,7 +662,7 @@ namespace Melveto.WCS.Package
                                         testDALIGatewayStateBox.DeviceName = _daliGatewayStateBoxes[k].DeviceName;
                                         testDALIGatewayStateBox.HeaderVisible = ((WCSRootStateBox)_daliGatewayStateBoxes[k]).HeaderVisible;
                                         testDALIGatewayStateBox.Channel = _daliGatewayStateBoxes[k].Channel;
-                                        testDALIGatewayStateBox.SaveChanges();
+                                        testDALIGatewayStateBox.SaveChanges(Globals.CurrentUserLogged.Username);
                                     }
                                     else
                                     {
@@ -677,7 +673,7 @@ namespace Melveto.WCS.Package
                                         {
                                             ((WCSRootStateBox)customDALIGateways[index3]).Function = -1;
                                         }
-                                        customDALIGateways[index3].SaveChanges();
+                                        customDALIGateways[index3].SaveChanges(Globals.CurrentUserLogged.Username);
                                     }
                                 }
                                 else
@@ -686,7 +682,7 @@ namespace Melveto.WCS.Package
                                     // suite's interface ID is read, and x holds it.
                                     if (int.TryParse(Globals.BigQuery.GetScalarRequestValue("SELECT ID FROM CUSTOM_INTERFACE WHERE ID_ENVIRONMENT=" + suites[already]), out x))
                                     {
-                                        testDALIGatewayStateBox = new WCSDALIGatewayStateBox(Globals.BigLogger, Globals.BigQuery);
+                                        testDALIGatewayStateBox = new global::BIG.Database.WCS.DBClasses.WCSDALIGatewayStateBox(Globals.BigLogger, Globals.BigQuery);
                                         testDALIGatewayStateBox.IDCustomInterface = x;
                                         testDALIGatewayStateBox.Visible = ((WCSRootStateBox)_daliGatewayStateBoxes[k]).Visible;
 
@@ -695,7 +691,7 @@ namespace Melveto.WCS.Package
                                             testDALIGatewayStateBox.Function = -1;
                                         }
 
-                                        Globals.BigQuery.WCSGetWidgetPoint(x, MainForm.WCSMainForm.WidgetContainerWidth, 180, MelvetoWCS_WidgetKind.Dali, true, ref positionXOfCalculatedStateBox, ref positionYOfCalculatedStateBox);
+                                        Globals.BigQuery.WCSGetWidgetPoint(x, MainForm.WCSMainForm.WidgetContainerWidth, 180, MelvetoWCS_WidgetKind.DALIGateway, true, out positionXOfCalculatedStateBox, out positionYOfCalculatedStateBox);
                                         testDALIGatewayStateBox.Left = positionXOfCalculatedStateBox;
                                         testDALIGatewayStateBox.Top = positionYOfCalculatedStateBox;
                                         testDALIGatewayStateBox.Height = 50;
@@ -706,7 +702,7 @@ namespace Melveto.WCS.Package
                                         testDALIGatewayStateBox.DeviceName = _daliGatewayStateBoxes[k].DeviceName;
                                         testDALIGatewayStateBox.HeaderVisible = ((WCSRootStateBox)_daliGatewayStateBoxes[k]).HeaderVisible;
                                         testDALIGatewayStateBox.Channel = _daliGatewayStateBoxes[k].Channel;
-                                        testDALIGatewayStateBox.SaveChanges();
+                                        testDALIGatewayStateBox.SaveChanges(Globals.CurrentUserLogged.Username);
                                     }
                                 }
 
@@ -727,7 +723,7 @@ namespace Melveto.WCS.Package
 
                         if (!sillymentAlreadyAddedDevices.Contains(_daliGatewayStateBoxes[d].IDDevice))
                         {
-                            Globals.BigQuery.GetAddressesByIDDevice(_daliGatewayStateBoxes[d].IDDevice, ref additionalAddresses);
+                            Globals.BigQuery.GetAddressesByIDDevice(_daliGatewayStateBoxes[d].IDDevice, out additionalAddresses);
 
                             sillymentAlreadyAddedDevices.Add(_daliGatewayStateBoxes[d].IDDevice);
                         }
@@ -774,13 +770,13 @@ namespace Melveto.WCS.Package
                         {
                             if (_blindShutterStateBoxes[pp].ID < 1)
                             {
-                                Globals.BigQuery.GetAddressesByIDDevice(_blindShutterStateBoxes[pp].IDDevice, ref bsaAdditionalAddresses);
+                                Globals.BigQuery.GetAddressesByIDDevice(_blindShutterStateBoxes[pp].IDDevice, out bsaAdditionalAddresses);
                             }
 
                             sillymentbsaAlreadyAddedDevices.Add(_blindShutterStateBoxes[pp].IDDevice);
                         }
 
-                        _blindShutterStateBoxes[pp].SaveChanges();
+                        _blindShutterStateBoxes[pp].SaveChanges(Globals.CurrentUserLogged.Username);
 
                         if (bsaAdditionalAddresses != null)
                         {
@@ -802,9 +798,9 @@ namespace Melveto.WCS.Package
                         {
                             if (suites[already] != "")
                             {
-                                if (Globals.BigQuery.WCSGetBlindShutterActuatorStateBoxesByIDEnvironment(Convert.ToInt32(suites[already]), false, ref customBlindShutterActuator))
+                                if (Globals.BigQuery.WCSGetBlindShutterActuatorStateBoxesByIDEnvironment(Convert.ToInt32(suites[already]), false, out customBlindShutterActuator))
                                 {
-                                    index4 = customBlindShutterActuator.FindIndex((WCSBlindShutterActuatorStateBox blindBox) =>
+                                    index4 = customBlindShutterActuator.FindIndex((global::BIG.Database.WCS.DBClasses.WCSBlindShutterActuatorStateBox blindBox) =>
                                     {
                                         // A suite widget counts as the same one when both the
                                         // device and the output match.
@@ -813,7 +809,7 @@ namespace Melveto.WCS.Package
 
                                     if (index4 < 0)
                                     {
-                                        testBlindShutterStateBox = new WCSBlindShutterActuatorStateBox(Globals.BigLogger, Globals.BigQuery);
+                                        testBlindShutterStateBox = new global::BIG.Database.WCS.DBClasses.WCSBlindShutterActuatorStateBox(Globals.BigLogger, Globals.BigQuery);
 
                                         testBlindShutterStateBox.IDCustomInterface = ((WCSRootStateBox)customBlindShutterActuator[0]).IDCustomInterface;
                                         testBlindShutterStateBox.Visible = ((WCSRootStateBox)_blindShutterStateBoxes[pp]).Visible;
@@ -825,7 +821,7 @@ namespace Melveto.WCS.Package
 
                                         // Finds a free spot for a 180-wide blind widget. New
                                         // copies are 180x50.
-                                        Globals.BigQuery.WCSGetWidgetPoint(testBlindShutterStateBox.IDCustomInterface, MainForm.WCSMainForm.WidgetContainerWidth, 180, MelvetoWCS_WidgetKind.BlindShutter, true, ref widgetPositionX, ref widgetPositionY);
+                                        Globals.BigQuery.WCSGetWidgetPoint(testBlindShutterStateBox.IDCustomInterface, MainForm.WCSMainForm.WidgetContainerWidth, 180, MelvetoWCS_WidgetKind.BlindShutterActuator, true, out widgetPositionX, out widgetPositionY);
                                         testBlindShutterStateBox.Left = widgetPositionX;
                                         testBlindShutterStateBox.Top = widgetPositionY;
                                         testBlindShutterStateBox.Height = 50;
@@ -836,7 +832,7 @@ namespace Melveto.WCS.Package
                                         testBlindShutterStateBox.HeaderText = ((WCSRootStateBox)_blindShutterStateBoxes[pp]).HeaderText;
                                         testBlindShutterStateBox.HeaderVisible = ((WCSRootStateBox)_blindShutterStateBoxes[pp]).HeaderVisible;
                                         testBlindShutterStateBox.Output = _blindShutterStateBoxes[pp].Output;
-                                        testBlindShutterStateBox.SaveChanges();
+                                        testBlindShutterStateBox.SaveChanges(Globals.CurrentUserLogged.Username);
                                     }
                                     else
                                     {
@@ -847,7 +843,7 @@ namespace Melveto.WCS.Package
                                         {
                                             ((WCSRootStateBox)customBlindShutterActuator[index4]).Function = -1;
                                         }
-                                        customBlindShutterActuator[index4].SaveChanges();
+                                        customBlindShutterActuator[index4].SaveChanges(Globals.CurrentUserLogged.Username);
                                     }
                                 }
                                 else
@@ -856,7 +852,7 @@ namespace Melveto.WCS.Package
                                     // interface ID is read, and x holds it.
                                     if (int.TryParse(Globals.BigQuery.GetScalarRequestValue("SELECT ID FROM CUSTOM_INTERFACE WHERE ID_ENVIRONMENT=" + suites[already]), out x))
                                     {
-                                        testBlindShutterStateBox = new WCSBlindShutterActuatorStateBox(Globals.BigLogger, Globals.BigQuery);
+                                        testBlindShutterStateBox = new global::BIG.Database.WCS.DBClasses.WCSBlindShutterActuatorStateBox(Globals.BigLogger, Globals.BigQuery);
                                         testBlindShutterStateBox.IDCustomInterface = x;
                                         testBlindShutterStateBox.Visible = ((WCSRootStateBox)_blindShutterStateBoxes[pp]).Visible;
 
@@ -865,7 +861,7 @@ namespace Melveto.WCS.Package
                                             testBlindShutterStateBox.Function = -1;
                                         }
 
-                                        Globals.BigQuery.WCSGetWidgetPoint(x, MainForm.WCSMainForm.WidgetContainerWidth, 180, MelvetoWCS_WidgetKind.BlindShutter, true, ref widgetPositionX, ref widgetPositionY);
+                                        Globals.BigQuery.WCSGetWidgetPoint(x, MainForm.WCSMainForm.WidgetContainerWidth, 180, MelvetoWCS_WidgetKind.BlindShutterActuator, true, out widgetPositionX, out widgetPositionY);
                                         testBlindShutterStateBox.Left = widgetPositionX;
                                         testBlindShutterStateBox.Top = widgetPositionY;
                                         testBlindShutterStateBox.Height = 50;
@@ -876,7 +872,7 @@ namespace Melveto.WCS.Package
                                         testBlindShutterStateBox.HeaderText = ((WCSRootStateBox)_blindShutterStateBoxes[pp]).HeaderText;
                                         testBlindShutterStateBox.HeaderVisible = ((WCSRootStateBox)_blindShutterStateBoxes[pp]).HeaderVisible;
                                         testBlindShutterStateBox.Output = _blindShutterStateBoxes[pp].Output;
-                                        testBlindShutterStateBox.SaveChanges();
+                                        testBlindShutterStateBox.SaveChanges(Globals.CurrentUserLogged.Username);
                                     }
                                 }
 
@@ -897,7 +893,7 @@ namespace Melveto.WCS.Package
 
                         if (!sillymentbsaAlreadyAddedDevices.Contains(_blindShutterStateBoxes[bsax].IDDevice))
                         {
-                            Globals.BigQuery.GetAddressesByIDDevice(_blindShutterStateBoxes[bsax].IDDevice, ref bsaAdditionalAddresses);
+                            Globals.BigQuery.GetAddressesByIDDevice(_blindShutterStateBoxes[bsax].IDDevice, out bsaAdditionalAddresses);
 
                             sillymentbsaAlreadyAddedDevices.Add(_blindShutterStateBoxes[bsax].IDDevice);
                         }
@@ -1027,7 +1023,7 @@ namespace Melveto.WCS.Package
                     if (requiredNewAlarm == true)
                     {
                         //crea un nuovo allarme da avviare
-                        if (Globals.BigQuery.CreateAlarmForAlarmAddresses(Globals.CurrentUserLogged.Username, MultiLang.ml.ml_string(656, "Allarme "), Int32.MaxValue, ref foundOrCreated) == true)
+                        if (Globals.BigQuery.CreateAlarmForAlarmAddresses(Globals.CurrentUserLogged.Username, MultiLang.ml.ml_string(656, "Allarme "), Int32.MaxValue, out foundOrCreated) == true)
                         {
                             // The server is told to refresh only when an alarm was actually found
                             // or created.
@@ -1038,7 +1034,7 @@ namespace Melveto.WCS.Package
                                 Globals.BIGSrv3.Refresh("11111111-1111-1111-1111-111111111111",
                                     "RESERVED_DB_BIGLOGICS_REFRESH", "True",
                                     0, "STRING",
-                                    out info, Priority.prLow, "srvWCSService");
+                                    out info, BIGServer3.Priority.prLow, "srvWCSService");
 
                                 Application.DoEvents();
                             }
@@ -1086,7 +1082,7 @@ namespace Melveto.WCS.Package
                                     // and "3,7" becomes "3".
                                     templates[envIndex].AssociatedRooms = System.Text.RegularExpressions.Regex.Replace(templates[envIndex].AssociatedRooms, string.Format(",{0},", _thisCustomInterface.ID), ",");
                                     templates[envIndex].AssociatedRooms = System.Text.RegularExpressions.Regex.Replace(templates[envIndex].AssociatedRooms, string.Format("(^|,){0}($|,)", _thisCustomInterface.ID), "");
-                                    templates[envIndex].SaveChanges();
+                                    templates[envIndex].SaveChanges(Globals.CurrentUserLogged.Username);
                                 }
                             }
                             
@@ -1107,7 +1103,7 @@ namespace Melveto.WCS.Package
                                     templates[envIndex].Virtual = false;
                                     templates[envIndex].AssociatedRooms = "";
                                     templates[envIndex].TemplateDescription = "";
-                                    templates[envIndex].SaveChanges();
+                                    templates[envIndex].SaveChanges(Globals.CurrentUserLogged.Username);
                                 }
 
                                 envIndex = templates.FindIndex((BIGCustomInterfaceDB template) =>
@@ -1118,7 +1114,7 @@ namespace Melveto.WCS.Package
                                 {
                                     templates[envIndex].AssociatedRooms = System.Text.RegularExpressions.Regex.Replace(templates[envIndex].AssociatedRooms, string.Format(",{0},", associatedEnvironment.ID), ",");
                                     templates[envIndex].AssociatedRooms = System.Text.RegularExpressions.Regex.Replace(templates[envIndex].AssociatedRooms, string.Format("(^|,){0}($|,)", associatedEnvironment.ID), "");
-                                    templates[envIndex].SaveChanges();
+                                    templates[envIndex].SaveChanges(Globals.CurrentUserLogged.Username);
                                 }
                             }
                         }

@@ -6,14 +6,9 @@ using DevExpress.XtraBars;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Grid;
 using BIG.Database.Classes;
-using BIG.Database.Static;
-using BIG.Static.Constants;
 using DevExpress.XtraTab;
 using DevExpress.XtraEditors;
-using SharedLibrary.Buildings;
-using Melveto.WCS.Classes.CommandIconneText;
 using DevExpress.XtraBars.Ribbon;
-using Melveto.WCS.WebServices;
 
 
 namespace Melveto.WCS.Package

@@ -14,16 +14,8 @@ using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 using DevExpress.XtraTab;
-using Melveto.WCS.Properties;
-using Melveto.WCS.Supervisor;
 using BIG.Database.Classes;
-using BIG.Database.WCS.Classes;
 using BIG.Database.WCS.DBClasses;
-using BIG.Static.Common;
-using BIG.Static.Master;
-using BIG.Static.Supervisor.ModuleInterfaces;
-using BIG.Static.WCS;
-using BrinoFen.Web.BIGSupervisor;
 using Greatis.FormDesigner;
 using MLRuntime;
 using MultiLang;
@@ -82,7 +74,7 @@ namespace Melveto.WCS.Package
                                 // Single quotes are doubled so the values stay inside the SQL
                                 // string literals. Only the first returned row is queued for
                                 // deletion.
-                                if (Globals.BigQuery.GetAddressesByWhereClause("ADDRESS='" + _stateBoxes[_index].AddressCommand?.Replace("'", "''") + "' AND ADDRESSES.INSTANCEGUID='" + _stateBoxes[_index].InstanceGuid?.Replace("'", "''") + "'", ref _addresses))
+                                if (Globals.BigQuery.GetAddressesByWhereClause("ADDRESS='" + _stateBoxes[_index].AddressCommand?.Replace("'", "''") + "' AND ADDRESSES.INSTANCEGUID='" + _stateBoxes[_index].InstanceGuid?.Replace("'", "''") + "'", out _addresses))
                                 {
                                     _deletedAddress.Add(_addresses[0].ID);
                                     // An address that was added in this same edit is dropped from
@@ -132,7 +124,7 @@ namespace Melveto.WCS.Package
                         }
 
                         // recupero tutti gli elementi associati a questo thermostato
-                        List<WCSThermostatStateBox> _thermostatStateBoxFound = _thermostatStateBoxes.FindAll(thermostatStateBox => thermostatStateBox.IDDevice == _idDevice);
+                        List<global::BIG.Database.WCS.DBClasses.WCSThermostatStateBox> _thermostatStateBoxFound = _thermostatStateBoxes.FindAll(thermostatStateBox => thermostatStateBox.IDDevice == _idDevice);
 
                         try
                         {
@@ -173,7 +165,7 @@ namespace Melveto.WCS.Package
                         }
 
                         // recupero tutti gli elementi associati a questo gateway
-                        List<WCSDALIGatewayStateBox> _daliGatewayStateBoxFound = _daliGatewayStateBoxes.FindAll(daliGatewayStateBox => daliGatewayStateBox.IDDevice == _idDevice);
+                        List<global::BIG.Database.WCS.DBClasses.WCSDALIGatewayStateBox> _daliGatewayStateBoxFound = _daliGatewayStateBoxes.FindAll(daliGatewayStateBox => daliGatewayStateBox.IDDevice == _idDevice);
 
                         try
                         {
@@ -211,7 +203,7 @@ namespace Melveto.WCS.Package
                         }
 
                         // recupero tutti gli elementi associati a questo Blind Shutter Actuator
-                        List<WCSBlindShutterActuatorStateBox> _blindShutterActuatorStateBoxFound = _blindShutterStateBoxes.FindAll(blindShutterActuatorStateBox => blindShutterActuatorStateBox.IDDevice == _idDevice);
+                        List<global::BIG.Database.WCS.DBClasses.WCSBlindShutterActuatorStateBox> _blindShutterActuatorStateBoxFound = _blindShutterStateBoxes.FindAll(blindShutterActuatorStateBox => blindShutterActuatorStateBox.IDDevice == _idDevice);
 
                         try
                         {

@@ -9,50 +9,14 @@
  using DevExpress.XtraBars.Alerter;
  using DevExpress.XtraEditors;
  using DevExpress.XtraGrid;
- using DevExpress.XtraBars.ViewInfo;
  using DevExpress.XtraGrid.Columns;
  using DevExpress.XtraGrid.Views.Base;
  using DevExpress.XtraGrid.Views.Grid;
- using MRG.Controls.UI;
- using BIG.Hardware;
- using BIG.Device;
- using BIG.Protocol;
- using BIG.Performance;
- using BIG.Backup;
- using BIG.Gateway;
  using BIG.Database;
  using BIG.Database.Classes;
  using BIG.Database.WCS.DBClasses;
  using BIG.Static;
  using BIG.Static.Enum;
- using BIG.Static.GA;
- using BIG.Action.Lighting;
- using BIG.Action.Dimmer2Fold;
- using BIG.Action.ByMeDimmer;
- using BIG.Action.ByMeThermostat;
- using BIG.Action.ByMeCooling;
- using BIG.Action.ByMeBlindShutterActuator;
- using BIG.Action.RGBOutdoor;
- using BIG.Action.RGBStrip;
- using BIG.Action.Text.TempHum;
- using BIG.Action.Text.DualTemp;
- using BIG.Action.Text.MelvetoWeather;
- using BIG.Action.Text.RebusWeather;
- using BIG.Action.Text.Precipositivity;
- using BIG.Action.Text.Evolution;
- using BIG.Action.Audio;
- using BIG.Action.Video;
- using BIG.Action.CustomInterface;
- using BIG.Action.WCS;
- using BIG.Action.WCS.ByMeThermostat;
- using BIG.Action.WCS.ByMeDALIGateway;
- using BIG.Action.WCS.ByMeBlindShutterActuator;
- using BIG.Action.CustomInterface.AntintrusionCustomInterface;
- using BIG.LicenceSystem;
- using BIG.Server.WCS.Package;
- using BIG.Website;
- using BIG.WebPage;
- using BIG.WebPage.Classes;
  
  namespace Melveto.WCS.Package
  {
@@ -67,7 +31,7 @@
                  {
                      if (xtraTabControl1.SelectedTabPage != tabAssociatedEnvironments)
                      {
-                         DeviceFamily aDeviceFamily = DeviceFamily.Lighting;
+                         DeviceFamily aDeviceFamily = DeviceFamily.Dimmer;
  
                          if (xtraTabControl1.SelectedTabPage == tabThermostat)
                              aDeviceFamily = DeviceFamily.Thermostat;
@@ -88,7 +52,7 @@
                              {
                                  _addedThermostat.Add(Globals.SelectedDevice.ID);
  
-                                 WCSThermostatStateBox newThermostatStateBox = new WCSThermostatStateBox(Globals.BigLogger, Globals.BigQuery);
+                                 global::BIG.Database.WCS.DBClasses.WCSThermostatStateBox newThermostatStateBox = new global::BIG.Database.WCS.DBClasses.WCSThermostatStateBox(Globals.BigLogger, Globals.BigQuery);
                                  newThermostatStateBox.IDCustomInterface = _idCustomInterface;
                                  Point p = WCSStateBoxManager.GetWCSWidgetPoint(MelvetoWCS_WidgetKind.Thermostat, _widgetContainerWidth, _stateBoxes, _thermostatStateBoxes, _daliGatewayStateBoxes, _blindShutterStateBoxes);
                                  newThermostatStateBox.Visible = true;
@@ -124,7 +88,7 @@
                              {
                                  _addedThermostat.Add(Globals.SelectedDevice.ID);
                                  
-                                 WCSThermostatStateBox newThermostatStateBox = new WCSThermostatStateBox(Globals.BigLogger, Globals.BigQuery);
+                                 global::BIG.Database.WCS.DBClasses.WCSThermostatStateBox newThermostatStateBox = new global::BIG.Database.WCS.DBClasses.WCSThermostatStateBox(Globals.BigLogger, Globals.BigQuery);
                                  newThermostatStateBox.IDCustomInterface = _idCustomInterface;
                                  Point p = WCSStateBoxManager.GetWCSWidgetPoint(MelvetoWCS_WidgetKind.Thermostat, _widgetContainerWidth, _stateBoxes, _thermostatStateBoxes, _daliGatewayStateBoxes, _blindShutterStateBoxes);
                                  newThermostatStateBox.Visible = true;
@@ -163,7 +127,7 @@
                                  
                                  if (Globals.BigQuery.IsThermostatB_Active(Globals.SelectedDevice.ID))
                                  {
-                                     WCSThermostatStateBox newThermostatStateBoxB = new WCSThermostatStateBox(Globals.BigLogger, Globals.BigQuery);
+                                     global::BIG.Database.WCS.DBClasses.WCSThermostatStateBox newThermostatStateBoxB = new global::BIG.Database.WCS.DBClasses.WCSThermostatStateBox(Globals.BigLogger, Globals.BigQuery);
                                      newThermostatStateBoxB.IDCustomInterface = _idCustomInterface;
                                      Point pB = WCSStateBoxManager.GetWCSWidgetPoint(MelvetoWCS_WidgetKind.Thermostat, _widgetContainerWidth, _stateBoxes, _thermostatStateBoxes, _daliGatewayStateBoxes, _blindShutterStateBoxes);
                                      newThermostatStateBoxB.Visible = true;
@@ -210,7 +174,7 @@
                                          {
                                              Point p = WCSStateBoxManager.GetWCSWidgetPoint(MelvetoWCS_WidgetKind.DALIGateway, _widgetContainerWidth, _stateBoxes, _thermostatStateBoxes, _daliGatewayStateBoxes, _blindShutterStateBoxes);
  
-                                             WCSDALIGatewayStateBox newDALIGatewayStateBox = new WCSDALIGatewayStateBox(Globals.BigLogger, Globals.BigQuery);
+                                             global::BIG.Database.WCS.DBClasses.WCSDALIGatewayStateBox newDALIGatewayStateBox = new global::BIG.Database.WCS.DBClasses.WCSDALIGatewayStateBox(Globals.BigLogger, Globals.BigQuery);
                                              newDALIGatewayStateBox.IDCustomInterface = _idCustomInterface;
                                              newDALIGatewayStateBox.Visible = true;
                                              newDALIGatewayStateBox.Left = p.X;
@@ -270,7 +234,7 @@
                                  {
                                      Point p = WCSStateBoxManager.GetWCSWidgetPoint(MelvetoWCS_WidgetKind.DALIGateway, _widgetContainerWidth, _stateBoxes, _thermostatStateBoxes, _daliGatewayStateBoxes, _blindShutterStateBoxes);
  
-                                     WCSDALIGatewayStateBox newDimmerStateBox = new WCSDALIGatewayStateBox(Globals.BigLogger, Globals.BigQuery);
+                                     global::BIG.Database.WCS.DBClasses.WCSDALIGatewayStateBox newDimmerStateBox = new global::BIG.Database.WCS.DBClasses.WCSDALIGatewayStateBox(Globals.BigLogger, Globals.BigQuery);
                                      newDimmerStateBox.IDCustomInterface = _idCustomInterface;
                                      newDimmerStateBox.Visible = true;
                                      newDimmerStateBox.Left = p.X;
@@ -305,7 +269,7 @@
                                          {
                                              Point p = WCSStateBoxManager.GetWCSWidgetPoint(MelvetoWCS_WidgetKind.DALIGateway, _widgetContainerWidth, _stateBoxes, _thermostatStateBoxes, _daliGatewayStateBoxes, _blindShutterStateBoxes);
  
-                                             WCSDALIGatewayStateBox newDALIGatewayStateBox = new WCSDALIGatewayStateBox(Globals.BigLogger, Globals.BigQuery);
+                                             global::BIG.Database.WCS.DBClasses.WCSDALIGatewayStateBox newDALIGatewayStateBox = new global::BIG.Database.WCS.DBClasses.WCSDALIGatewayStateBox(Globals.BigLogger, Globals.BigQuery);
                                              newDALIGatewayStateBox.IDCustomInterface = _idCustomInterface;
                                              newDALIGatewayStateBox.Visible = true;
                                              newDALIGatewayStateBox.Left = p.X;
@@ -341,7 +305,7 @@
  
                                  Point p = WCSStateBoxManager.GetWCSWidgetPoint(MelvetoWCS_WidgetKind.BlindShutterActuator, _widgetContainerWidth, _stateBoxes, _thermostatStateBoxes, _daliGatewayStateBoxes, _blindShutterStateBoxes);
  
-                                 WCSBlindShutterActuatorStateBox newBlindShutterActuatorStateBox = new WCSBlindShutterActuatorStateBox(Globals.BigLogger, Globals.BigQuery);
+                                 global::BIG.Database.WCS.DBClasses.WCSBlindShutterActuatorStateBox newBlindShutterActuatorStateBox = new global::BIG.Database.WCS.DBClasses.WCSBlindShutterActuatorStateBox(Globals.BigLogger, Globals.BigQuery);
                                  newBlindShutterActuatorStateBox.IDCustomInterface = _idCustomInterface;
                                  newBlindShutterActuatorStateBox.Visible = true;
                                  newBlindShutterActuatorStateBox.Left = p.X;
@@ -371,7 +335,7 @@
                                      {
                                          Point p = WCSStateBoxManager.GetWCSWidgetPoint(MelvetoWCS_WidgetKind.BlindShutterActuator, _widgetContainerWidth, _stateBoxes, _thermostatStateBoxes, _daliGatewayStateBoxes, _blindShutterStateBoxes);
  
-                                         WCSBlindShutterActuatorStateBox newBlindShutterActuatorStateBox = new WCSBlindShutterActuatorStateBox(Globals.BigLogger, Globals.BigQuery);
+                                         global::BIG.Database.WCS.DBClasses.WCSBlindShutterActuatorStateBox newBlindShutterActuatorStateBox = new global::BIG.Database.WCS.DBClasses.WCSBlindShutterActuatorStateBox(Globals.BigLogger, Globals.BigQuery);
                                          newBlindShutterActuatorStateBox.IDCustomInterface = _idCustomInterface;
                                          newBlindShutterActuatorStateBox.Visible = true;
                                          newBlindShutterActuatorStateBox.Left = p.X;
@@ -436,7 +400,7 @@
                                      {
                                          Point p = WCSStateBoxManager.GetWCSWidgetPoint(MelvetoWCS_WidgetKind.BlindShutterActuator, _widgetContainerWidth, _stateBoxes, _thermostatStateBoxes, _daliGatewayStateBoxes, _blindShutterStateBoxes);
  
-                                         WCSBlindShutterActuatorStateBox newBlindShutterActuatorStateBox = new WCSBlindShutterActuatorStateBox(Globals.BigLogger, Globals.BigQuery);
+                                         global::BIG.Database.WCS.DBClasses.WCSBlindShutterActuatorStateBox newBlindShutterActuatorStateBox = new global::BIG.Database.WCS.DBClasses.WCSBlindShutterActuatorStateBox(Globals.BigLogger, Globals.BigQuery);
                                          newBlindShutterActuatorStateBox.IDCustomInterface = _idCustomInterface;
                                          newBlindShutterActuatorStateBox.Visible = true;
                                          newBlindShutterActuatorStateBox.Left = p.X;
@@ -491,9 +455,9 @@
  
                          _addedAddress.Add(Globals.SelectedAddress.ID);
  
-                         WCSStateBox newStateBox = new WCSStateBox(Globals.BigLogger, Globals.BigQuery);
+                         global::BIG.Database.WCS.DBClasses.WCSStateBox newStateBox = new global::BIG.Database.WCS.DBClasses.WCSStateBox(Globals.BigLogger, Globals.BigQuery);
                          newStateBox.IDCustomInterface = _idCustomInterface;
-                         Point p = WCSStateBoxManager.GetWCSWidgetPoint(MelvetoWCS_WidgetKind.StateBox, _widgetContainerWidth, _stateBoxes, _thermostatStateBoxes, _daliGatewayStateBoxes, _blindShutterStateBoxes);
+                         Point p = WCSStateBoxManager.GetWCSWidgetPoint(MelvetoWCS_WidgetKind.Address, _widgetContainerWidth, _stateBoxes, _thermostatStateBoxes, _daliGatewayStateBoxes, _blindShutterStateBoxes);
                          newStateBox.Visible = true;
                          newStateBox.Left = p.X;
                          newStateBox.Top = p.Y;

@@ -29,10 +29,10 @@ public partial class RoomDetailDatapointConfiguration : RibbonForm {
     private BIGCustomInterfaceDB _thisCustomInterface;
     private BIGCustomInterfaceDB _templateCustomInterface;
     private bool _isSuite;
-    private List<WCSStateBox> _stateBoxes;
-    private List<WCSThermostatStateBox> _thermostatStateBoxes;
-    private List<WCSDALIGatewayStateBox> _daliGatewayStateBoxes;
-    private List<WCSBlindShutterActuatorStateBox> _blindShutterStateBoxes;
+    private List<global::BIG.Database.WCS.DBClasses.WCSStateBox> _stateBoxes;
+    private List<global::BIG.Database.WCS.DBClasses.WCSThermostatStateBox> _thermostatStateBoxes;
+    private List<global::BIG.Database.WCS.DBClasses.WCSDALIGatewayStateBox> _daliGatewayStateBoxes;
+    private List<global::BIG.Database.WCS.DBClasses.WCSBlindShutterActuatorStateBox> _blindShutterStateBoxes;
     private List<BIGEnvironmentDB> _associatedEnvironmentsList;
     /// <summary>
     /// Ids added or removed during this session are tracked per device kind, kept apart from the
@@ -226,11 +226,11 @@ public partial class RoomDetailDatapointConfiguration : RibbonForm {
             ConfigurationUtilities.LoadWindowIcons(this, null, Globals.KeyLicence_Type, Globals.KeyLicence_Hotel, Globals.IsClient);
             // The four state-box lists are filled only for the Environment subject, and stay null
             // for any other subject.
-            Globals.BigQuery.WCSGetStateBoxesByIDEnvironment(ID, false, ref _stateBoxes);
-            Globals.BigQuery.WCSGetThermostatStateBoxesByIDEnvironment(ID, false, ref _thermostatStateBoxes);
-            Globals.BigQuery.WCSGetDALIGatewayStateBoxesByIDEnvironment(ID, false, ref _daliGatewayStateBoxes, false);
-            Globals.BigQuery.WCSGetBlindShutterActuatorStateBoxesByIDEnvironment(ID, false, ref _blindShutterStateBoxes);
-            if (Globals.BigQuery.GetEnvironmentByID(ID, ref thisEnvironment)) {
+            Globals.BigQuery.WCSGetStateBoxesByIDEnvironment(ID, false, out _stateBoxes);
+            Globals.BigQuery.WCSGetThermostatStateBoxesByIDEnvironment(ID, false, out _thermostatStateBoxes);
+            Globals.BigQuery.WCSGetDALIGatewayStateBoxesByIDEnvironment(ID, false, out _daliGatewayStateBoxes, false);
+            Globals.BigQuery.WCSGetBlindShutterActuatorStateBoxesByIDEnvironment(ID, false, out _blindShutterStateBoxes);
+            if (Globals.BigQuery.GetEnvironmentByID(ID, out thisEnvironment)) {
                 _environmentDescription = thisEnvironment.EnvironmentDescription;
             } else {
                 // An unknown room id leaves the description empty rather than failing.
@@ -243,7 +243,7 @@ public partial class RoomDetailDatapointConfiguration : RibbonForm {
                 // Only other template interfaces (VIRTUAL = 1) are searched, and this interface is
                 // excluded by its own id; Find returns the first template listing this room, or
                 // null if none does.
-                if (Globals.BigQuery.GetCustomInterfacesDBByWhereClause(string.Format("CUSTOM_INTERFACE.VIRTUAL = 1 AND CUSTOM_INTERFACE.ID != {0}", _idCustomInterface), ref templateCustomInterfaceList)) {
+                if (Globals.BigQuery.GetCustomInterfacesDBByWhereClause(string.Format("CUSTOM_INTERFACE.VIRTUAL = 1 AND CUSTOM_INTERFACE.ID != {0}", _idCustomInterface), out templateCustomInterfaceList)) {
                     _templateCustomInterface = templateCustomInterfaceList.Find(template => {
                         // The pattern matches the room id only as a whole entry of the
                         // comma-separated AssociatedRooms list, so with _idEnv 7 it matches
@@ -255,7 +255,7 @@ public partial class RoomDetailDatapointConfiguration : RibbonForm {
 
             // The sort by NRoom runs only when the query reports success; otherwise the list is
             // left as the query left it.
-            if (Globals.BigQuery.WCSGetAssociatedEnvironmentsByTemplate(_idCustomInterface, ref _associatedEnvironmentsList)) {
+            if (Globals.BigQuery.WCSGetAssociatedEnvironmentsByTemplate(_idCustomInterface, out _associatedEnvironmentsList)) {
                 // Rooms are listed in ascending NRoom order.
                 _associatedEnvironmentsList.Sort((envA, envB) => envA.NRoom.CompareTo(envB.NRoom));
             }

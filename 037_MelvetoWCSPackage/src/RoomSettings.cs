@@ -24,10 +24,6 @@ using BIG;
 using BIG.Static;
 using BIG.Database.Classes;
 using BIG.Database.Classes.Web;
-using Knx.Bus.Common.Addresses;
-using Knx.Falcon;
-using Knx.Falcon.Sdk;
-using BIGSystemDoorCardClasses;
 
 
 namespace Melveto.WCS.Package
@@ -859,7 +855,7 @@ namespace Melveto.WCS.Package
             // The check refuses a room that is a suite or that belongs to one. Because of the
             // short-circuit ||, the second query runs only when the first returns false. Both
             // queries fill the same list through ref, and only their boolean result is used here.
-            if (Globals.BigQuery.GetRoomIDBySuiteID(mEnvironment.ID, ref mListEnvironmentRooms) || Globals.BigQuery.GetSuiteIDByRoomID(mEnvironment.ID, ref mListEnvironmentRooms))
+            if (Globals.BigQuery.GetRoomIDBySuiteID(mEnvironment.ID, out mListEnvironmentRooms) || Globals.BigQuery.GetSuiteIDByRoomID(mEnvironment.ID, out mListEnvironmentRooms))
             {
               // Is suite or whith suite
               MessageBox.Show(ml.ml_string(10269, "Le suite e gli ambienti contenuti non possono avere orario di prenotazione limitato!"));
@@ -892,7 +888,7 @@ namespace Melveto.WCS.Package
         {
           BIGEnvironmentDB mEnvironment = (BIGEnvironmentDB)ObjectgrdRoomSettings[grdRoomSettingsView.GetFocusedRowCellValue(grdRoomSettings_Col_Guid)];
           // Rileggo il record aggiornato
-          Globals.BigQuery.GetEnvironmentByID(mEnvironment.ID, ref mEnvironment);
+          Globals.BigQuery.GetEnvironmentByID(mEnvironment.ID, out mEnvironment);
           // A room counts as locked when either the PC name or the username is non-empty. This is
           // the same rule the grid uses at load to pick the Blocked or Open icon.
           if (mEnvironment.TemporarilyLockedPCName != "" || mEnvironment.TemporarilyLockedUsername != "")
@@ -914,7 +910,7 @@ namespace Melveto.WCS.Package
               // sub-reservations that hang off this room's temporary reservations, and the
               // temporary reservations themselves. UNION also drops duplicate IDs. The list is
               // needed afterwards to remove the same reservations from the main form's memory.
-              myCommand.CommandText = "SELECT ID FROM ENVIRONMENT_CUSTOMERS WHERE ID_SUITE_RESERVATION IN (SELECT ID FROM ENVIRONMENT_CUSTOMERS WHERE ID_ENVIRONMENT=" + mEnvironment.ID.ToString() + " AND STATE='" + EnumToString.ReservationStateAsString(BIG.Static.Enum.ReservationState.Reserved_temporary) + "') UNION SELECT ID FROM ENVIRONMENT_CUSTOMERS WHERE ID_ENVIRONMENT=" + mEnvironment.ID.ToString() + " AND STATE='" + EnumToString.ReservationStateAsString(BIG.Static.Enum.ReservationState.Reserved_temporary) + "';";
+              myCommand.CommandText = "SELECT ID FROM ENVIRONMENT_CUSTOMERS WHERE ID_SUITE_RESERVATION IN (SELECT ID FROM ENVIRONMENT_CUSTOMERS WHERE ID_ENVIRONMENT=" + mEnvironment.ID.ToString() + " AND STATE='" + EnumToString.ReservationStateAsString(BIG.Static.Enum.ReservationState.Temporary) + "') UNION SELECT ID FROM ENVIRONMENT_CUSTOMERS WHERE ID_ENVIRONMENT=" + mEnvironment.ID.ToString() + " AND STATE='" + EnumToString.ReservationStateAsString(BIG.Static.Enum.ReservationState.Temporary) + "';";
               SqlDataReader myDataReader = myCommand.ExecuteReader();
               if (myDataReader.HasRows)
               {
@@ -928,10 +924,10 @@ namespace Melveto.WCS.Package
               // Child rows are deleted before their parent reservations because this subquery
               // finds them through the parents. If the parents were deleted first, the IN list
               // would come back empty and the suite sub-reservations would be left in the table.
-              myCommand.CommandText = "DELETE FROM ENVIRONMENT_CUSTOMERS WHERE ID_SUITE_RESERVATION IN (SELECT ID FROM ENVIRONMENT_CUSTOMERS WHERE ID_ENVIRONMENT=" + mEnvironment.ID.ToString() + " AND STATE='" + EnumToString.ReservationStateAsString(BIG.Static.Enum.ReservationState.Reserved_temporary) + "');";
+              myCommand.CommandText = "DELETE FROM ENVIRONMENT_CUSTOMERS WHERE ID_SUITE_RESERVATION IN (SELECT ID FROM ENVIRONMENT_CUSTOMERS WHERE ID_ENVIRONMENT=" + mEnvironment.ID.ToString() + " AND STATE='" + EnumToString.ReservationStateAsString(BIG.Static.Enum.ReservationState.Temporary) + "');";
               myCommand.ExecuteNonQuery();
               // Poi elimino le prenotazioni temporanee
-              myCommand.CommandText = "DELETE FROM ENVIRONMENT_CUSTOMERS WHERE ID_ENVIRONMENT=" + mEnvironment.ID.ToString() + " AND STATE='" + EnumToString.ReservationStateAsString(BIG.Static.Enum.ReservationState.Reserved_temporary) + "'";
+              myCommand.CommandText = "DELETE FROM ENVIRONMENT_CUSTOMERS WHERE ID_ENVIRONMENT=" + mEnvironment.ID.ToString() + " AND STATE='" + EnumToString.ReservationStateAsString(BIG.Static.Enum.ReservationState.Temporary) + "'";
               myCommand.ExecuteNonQuery();
               // The connection is closed before the in-memory cleanup. The removals below work
               // only from the IDs collected earlier, not from the database.
@@ -1380,7 +1376,7 @@ namespace Melveto.WCS.Package
       try
       {
         // Carico le camere sul DB
-        Globals.BigQuery.GetEnvironmentsByWhereClause("TYPE_ENVIRONMENT=" + ((int)BIG.Static.Enum.EnvironmentType.Room).ToString() + " OR TYPE_ENVIRONMENT=" + ((int)BIG.Static.Enum.EnvironmentType.Suite).ToString(), ref pEnvironments);
+        Globals.BigQuery.GetEnvironmentsByWhereClause("TYPE_ENVIRONMENT=" + ((int)BIG.Static.Enum.EnvironmentType.Room).ToString() + " OR TYPE_ENVIRONMENT=" + ((int)BIG.Static.Enum.EnvironmentType.Suite).ToString(), out pEnvironments);
 
         // Carico la griglia
         int i = 0;

@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using DevExpress.XtraBars;
 using DevExpress.XtraBars.Ribbon;
-using DevExpress.XtraBars.Ribbon.ViewInfo;
 using DevExpress.XtraEditors;
 using BIG;
 using BIGServer3;
@@ -165,7 +164,7 @@ namespace Melveto.WCS.Package
                 //CASE =	2   ->      ALWAYS 1 WHEN CHANGE THE STATUS TO CLEAN
                 //CASE =	3   ->      ALWAYS 1 WHEN CHANGE THE STATUS TO TO CLEAN
                 //CASE =	4   ->      ALWAYS 0 WHEN CHANGE THE STATUS TO TO CLEAN
-                if (BIG.Static.DB.GetDatabaseParameterAsBool(Globals.BigQuery.ConnectionString, "SETTINGS", new string[] { }, new string[] { }, "NAME", "CleanBus", "VALUE", false, true) && this.CurrentEnvironment.CleaningBusAction != BIG.Static.Enum.CleanBusAction.NotUsed)
+                if (BIG.Static.DB.GetDatabaseParameterAsBool(Globals.BigQuery.ConnectionString, "SETTINGS", new string[] { }, new string[] { }, "NAME", "CleanBus", "VALUE", false, true) && this.CurrentEnvironment.CleaningBusAction != BIG.Static.Enum.CleanBusAction.Unknown)
                 {
                     string BusValue = "";
                     // For each action this branch and the dirty one may leave BusValue empty. For
@@ -173,22 +172,22 @@ namespace Melveto.WCS.Package
                     // room, so the check below sends nothing.
                     if (this.CurrentEnvironment.IsClean) //ROOM IS CLEAN
                     {
-                        if (this.CurrentEnvironment.CleaningBusAction == BIG.Static.Enum.CleanBusAction.AlwaysOneWhenCleanAndAlwaysZeroWhenDirty || this.CurrentEnvironment.CleaningBusAction == BIG.Static.Enum.CleanBusAction.AlwaysZeroWhenCleanAndAlwaysOneWhenDirty)
+                        if (this.CurrentEnvironment.CleaningBusAction == BIG.Static.Enum.CleanBusAction.OneOK || this.CurrentEnvironment.CleaningBusAction == BIG.Static.Enum.CleanBusAction.ZeroNotOK_OneOK)
                         {
                             BusValue = "1";
                         }
-                        else if (this.CurrentEnvironment.CleaningBusAction == BIG.Static.Enum.CleanBusAction.AlwaysZeroWhenCleanAndAlwaysZeroWhenDirty || this.CurrentEnvironment.CleaningBusAction == BIG.Static.Enum.CleanBusAction.AlwaysOneWhenCleanAndAlwaysOneWhenDirty)
+                        else if (this.CurrentEnvironment.CleaningBusAction == BIG.Static.Enum.CleanBusAction.ZeroOK || this.CurrentEnvironment.CleaningBusAction == BIG.Static.Enum.CleanBusAction.ZeroOK_OneNotOK)
                         {
                             BusValue = "0";
                         }
                     }
                     else //ROOM IS DIRTY
                     {
-                        if (this.CurrentEnvironment.CleaningBusAction == BIG.Static.Enum.CleanBusAction.AlwaysZeroWhenCleanAndAlwaysOneWhenDirty)
+                        if (this.CurrentEnvironment.CleaningBusAction == BIG.Static.Enum.CleanBusAction.ZeroNotOK_OneOK)
                         {
                             BusValue = "0";
                         }
-                        else if (this.CurrentEnvironment.CleaningBusAction == BIG.Static.Enum.CleanBusAction.AlwaysOneWhenCleanAndAlwaysOneWhenDirty)
+                        else if (this.CurrentEnvironment.CleaningBusAction == BIG.Static.Enum.CleanBusAction.ZeroOK_OneNotOK)
                         {
                             BusValue = "1";
                         }
@@ -210,29 +209,29 @@ namespace Melveto.WCS.Package
                 //CASE =	2   -       ALWAYS 1 WHEN FRIGOBAR IS OK
                 //CASE =	3   -       ALWAYS 1 WHEN FRIGOBAR IS NOT OK
                 //CASE =	4   -       ALWAYS 0 WHEN FRIGOBAR IS NOT OK
-                if (BIG.Static.DB.GetDatabaseParameterAsBool(Globals.BigQuery.ConnectionString, "SETTINGS", new string[] { }, new string[] { }, "NAME", "FrigoBus", "VALUE", false, true) && this.CurrentEnvironment.MinibarBusAction != BIG.Static.Enum.CleanFrigobarBusAction.NotUsed)
+                if (BIG.Static.DB.GetDatabaseParameterAsBool(Globals.BigQuery.ConnectionString, "SETTINGS", new string[] { }, new string[] { }, "NAME", "FrigoBus", "VALUE", false, true) && this.CurrentEnvironment.MinibarBusAction != BIG.Static.Enum.CleanFrigobarBusAction.Unknown)
                 {
                     String BusValue = "";
                     // Same pattern as the cleaning bus, using the minibar action, instance and
                     // address. The FrigoBus setting is independent of CleanBus.
                     if (this.CurrentEnvironment.IsMinibarOK) //ROOM'S FRIGOBAR IS OK
                     {
-                        if (this.CurrentEnvironment.MinibarBusAction == BIG.Static.Enum.CleanFrigobarBusAction.AlwaysOneWhenFrigoBarOKAndAlwaysZeroWhenFrigoBarNotOK || this.CurrentEnvironment.MinibarBusAction == BIG.Static.Enum.CleanFrigobarBusAction.AlwaysZeroWhenFrigoBarOKAndAlwaysOneWhenFrigoBarNotOK)
+                        if (this.CurrentEnvironment.MinibarBusAction == BIG.Static.Enum.CleanFrigobarBusAction.OneOK || this.CurrentEnvironment.MinibarBusAction == BIG.Static.Enum.CleanFrigobarBusAction.ZeroNotOK_OneOK)
                         {
                             BusValue = "1";
                         }
-                        else if (this.CurrentEnvironment.MinibarBusAction == BIG.Static.Enum.CleanFrigobarBusAction.AlwaysZeroWhenFrigoBarOKAndAlwaysZeroWhenFrigoBarNotOK || this.CurrentEnvironment.MinibarBusAction == BIG.Static.Enum.CleanFrigobarBusAction.AlwaysOneWhenFrigoBarOKAndAlwaysOneWhenFrigoBarNotOK)
+                        else if (this.CurrentEnvironment.MinibarBusAction == BIG.Static.Enum.CleanFrigobarBusAction.ZeroOK || this.CurrentEnvironment.MinibarBusAction == BIG.Static.Enum.CleanFrigobarBusAction.ZeroOK_OneNotOK)
                         {
                             BusValue = "0";
                         }
                     }
                     else //ROOM'S FRIGOBAR IS NOT OK
                     {
-                        if (this.CurrentEnvironment.MinibarBusAction == BIG.Static.Enum.CleanFrigobarBusAction.AlwaysZeroWhenFrigoBarOKAndAlwaysOneWhenFrigoBarNotOK)
+                        if (this.CurrentEnvironment.MinibarBusAction == BIG.Static.Enum.CleanFrigobarBusAction.ZeroNotOK_OneOK)
                         {
                             BusValue = "0";
                         }
-                        else if (this.CurrentEnvironment.MinibarBusAction == BIG.Static.Enum.CleanFrigobarBusAction.AlwaysOneWhenFrigoBarOKAndAlwaysOneWhenFrigoBarNotOK)
+                        else if (this.CurrentEnvironment.MinibarBusAction == BIG.Static.Enum.CleanFrigobarBusAction.ZeroOK_OneNotOK)
                         {
                             BusValue = "1";
                         }

@@ -225,7 +225,7 @@ namespace Melveto.WCS.Package
                             // The command name is recovered from the stored value. If that lookup
                             // throws, the first method's name is shown, and with no methods the
                             // cell stays empty.
-                            dataRow["COMMAND"] = FoundAddress.GetMethodByValue(CurrentScenario.Commands(Index).Value).Name.ToString();
+                            dataRow["COMMAND"] = FoundAddress.GetMethodByValue(Convert.ToString(CurrentScenario.Commands(Index).Value)).Name.ToString();
                         }
                         catch
                         {
@@ -857,7 +857,7 @@ namespace Melveto.WCS.Package
                         }
                         NewCommand.Value = DefaultValue;
                     }
-                    NewCommand.OperationKind = BIG.Database.Classes.Enumerator.BigOperationKind.NoOperation;
+                    NewCommand.OperationKind = BIGServer3.OperationKind.okUndefined;
                     SaveCurrentScenario();
                     // Rebuilding the grid gives the new command its row and GUID.
                     LoadCommands();

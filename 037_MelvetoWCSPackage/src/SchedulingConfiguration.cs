@@ -13,7 +13,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
-using Melveto.BIG.WinUtility;
 
 namespace Melveto.WCS.Package
 {
@@ -95,7 +94,7 @@ namespace Melveto.WCS.Package
     public SchedulingConfiguration()
     {
       this.InitializeComponent();
-      ConfigurationUtilities.LoadWindowIcons((Form) this, (Form) null, Globals.KeyLicence_Type, Globals.KeyLicence_Hotel, Globals.IsClient);
+      ConfigurationUtilities.LoadWindowIcons(this, null, Globals.KeyLicence_Type, Globals.KeyLicence_Hotel, Globals.IsClient);
       // LanguageChanged is static, so the subscription is dropped in
       // SchedulingConfiguration_Disposed. Otherwise the static event would keep this form alive.
       MLRuntime.MLRuntime.LanguageChanged += new MLRuntime.MLRuntime.LanguageChangedDelegate(this.ml_UpdateControls);
@@ -135,7 +134,7 @@ namespace Melveto.WCS.Package
         this.allLogics.Clear();
         // Only non-deleted logics of the BIGLogic kind are loaded. The list itself is the grid's
         // data source, so later changes mutate it in place instead of reassigning it.
-        Globals.BigQuery.GetBIGLogicsByWhereClause("KIND = " + Convert.ToInt32((object) BIG.Static.Enum.BIGLogicKind.BIGLogic).ToString() + " AND DELETED = 'False'", ref this.allLogics, ref exception);
+        Globals.BigQuery.GetBIGLogicsByWhereClause("KIND = " + Convert.ToInt32((object) BIG.Static.Enum.BIGLogicKind.BIGLogic).ToString() + " AND DELETED = 'False'", out this.allLogics, out exception);
         // Numbering of new schedules continues after the loaded count. The counter starts at 1, so
         // with 3 logics loaded it becomes 4 and the next new one gets 4 in its name.
         this.NewSchedulationCount += this.allLogics.Count;
@@ -188,7 +187,7 @@ namespace Melveto.WCS.Package
           str = "ITA";
         // Only active calendars are listed: those for the chosen country code plus those with no
         // code. If the query fails, the method returns and leaves the combo empty.
-        if (!Globals.BigQuery.GetCalendarsByWhereClause("ACTIVE = 1 AND (COUNTRY_CODE = '" + str + "' OR COUNTRY_CODE IS NULL OR COUNTRY_CODE = '') ORDER BY NAME", ref this.CalendarList))
+        if (!Globals.BigQuery.GetCalendarsByWhereClause("ACTIVE = 1 AND (COUNTRY_CODE = '" + str + "' OR COUNTRY_CODE IS NULL OR COUNTRY_CODE = '') ORDER BY NAME", out this.CalendarList))
           return;
         for (int index = 0; index < this.CalendarList.Count; ++index)
           this.cboCalendar.Properties.Items.Add((object) this.CalendarList[index].Name);
@@ -321,7 +320,7 @@ namespace Melveto.WCS.Package
             this.txtName.Text = this.allLogics[index].Description;
             int num1 = 0;
             System.Collections.Generic.List<int> IDs = null;
-            if (Globals.BigQuery.GetScenarioIDsByIDLogic(this.allLogics[index].ID, true, ref IDs))
+            if (Globals.BigQuery.GetScenarioIDsByIDLogic(this.allLogics[index].ID, true, out IDs))
             {
               // Keys run from 1 to Count because combo index 0 is the placeholder. Only the first
               // linked scenario ID is compared. num1 stays 0, the placeholder, when the logic has
@@ -334,7 +333,7 @@ namespace Melveto.WCS.Package
             }
             this.cboScenario.SelectedIndex = num1;
             Exception exception = null;
-            if (Globals.BigQuery.GetBIGLogicScheduleByIDLogic(this.allLogics[index].ID, ref this.currentSchedule, ref exception))
+            if (Globals.BigQuery.GetBIGLogicScheduleByIDLogic(this.allLogics[index].ID, out this.currentSchedule, out exception))
             {
               this.ckMonday.Checked = this.currentSchedule.ActiveOnMonday;
               this.ckTuesday.Checked = this.currentSchedule.ActiveOnTuesday;
@@ -362,7 +361,7 @@ namespace Melveto.WCS.Package
               this.speMinutes6.Text = this.currentSchedule.SundayTime.Substring(this.currentSchedule.SundayTime.IndexOf(':') + 1);
               string str = "";
               System.Collections.Generic.List<BIG.Database.Classes.BIGCalendarDB> CalendarList = null;
-              if (Globals.BigQuery.GetCalendarsByIDBiglogic(this.allLogics[index].ID, ref CalendarList))
+              if (Globals.BigQuery.GetCalendarsByIDBiglogic(this.allLogics[index].ID, out CalendarList))
               {
                 for (int index1 = 0; index1 < CalendarList.Count; ++index1)
                 {
@@ -610,7 +609,7 @@ namespace Melveto.WCS.Package
           e.Cancel = true;
         }
         long instanceID;
-        Globals.BIGSrv3.Refresh("11111111-1111-1111-1111-111111111111", "RESERVED_DB_BIGLOGICS_REFRESH", "True", (object) 0, "STRING", out instanceID, BIGServer3.Priority.prLow, "srvWCSService");
+        Globals.BIGSrv3.Refresh("11111111-1111-1111-1111-111111111111", "RESERVED_DB_BIGLOGICS_REFRESH", "True", 0, "STRING", out instanceID, BIGServer3.Priority.prLow, "srvWCSService");
         Application.DoEvents();
       }
       catch (Exception ex)

@@ -11,7 +11,7 @@ namespace Melveto.WCS.Package
     {
         public SkinRegistration()
         {
-            SkinManager.Default.RegisterAssembly(typeof(DevExpress.UserSkins.SkinWCS113).Assembly);
+            SkinManager.Default.RegisterAssembly(typeof(DevExpress.UserSkins.SkinRALTEVO).Assembly);
         }
     }
 }

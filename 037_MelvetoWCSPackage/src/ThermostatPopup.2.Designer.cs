@@ -6,17 +6,12 @@ using System.Data.OleDb;
 using System.Windows.Forms;
 
 using DevExpress.XtraBars.Ribbon;
-using DevExpress.XtraBars.Navigation;
-using DevExpress.XtraPrinting;
-using DevExpress.Data.Filtering;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraEditors.Controls;
 
-using BIGServer3EventSinkLib;
-using BIGStatic;
-using BIGDatabase;
-using BIGETSImport;
-using BIGComponents;
+using BIG.Static;
+using BIG.Database;
+using BIG.ETS.Import;
 
 namespace Melveto.WCS.Package
 {

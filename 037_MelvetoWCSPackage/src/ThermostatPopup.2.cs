@@ -1,13 +1,11 @@
-using BIG.Log.Classes;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using BIG.Database.Classes;
 using BIG.Database.Classes.Web;
-using BIG.Database.DataModel;
 using DevExpress.XtraBars.Ribbon;
 using DevExpress.XtraEditors;
-using WCSComponents;
+using Melveto.WCSComponents;
 
 namespace Melveto.WCS.Package
 {
@@ -40,17 +38,17 @@ namespace Melveto.WCS.Package
                 // other value, null included, falls back to the unprefixed names.
                 if (mThermostatDevice.IDMelvetoDevice == Globals.IDMelvetoThermostatDevice)
                 {
-                    Globals.BigQuery.GetAddressByPropertyAndDeviceID("ThermostatPID_FanOutputProportionalSpeed", mThermostatDevice.ID, ref address, true);
+                    Globals.BigQuery.GetAddressByPropertyAndDeviceID("ThermostatPID_FanOutputProportionalSpeed", mThermostatDevice.ID, out address, true);
                 }
                 else
                 {
                     if (a_b_Thermostat == "B")
                     {
-                        Globals.BigQuery.GetAddressByPropertyAndDeviceID("ThermostatPID_B_FanOutputProportionalSpeed", mThermostatDevice.ID, ref address, true);
+                        Globals.BigQuery.GetAddressByPropertyAndDeviceID("ThermostatPID_B_FanOutputProportionalSpeed", mThermostatDevice.ID, out address, true);
                     }
                     else
                     {
-                        Globals.BigQuery.GetAddressByPropertyAndDeviceID("ThermostatPID_FanOutputProportionalSpeed", mThermostatDevice.ID, ref address, true);
+                        Globals.BigQuery.GetAddressByPropertyAndDeviceID("ThermostatPID_FanOutputProportionalSpeed", mThermostatDevice.ID, out address, true);
                     }
                 }
                 SetThermostatUnit();
@@ -84,17 +82,17 @@ namespace Melveto.WCS.Package
                     {
                         // This lookup reuses the same variable. The subscription key for the speed
                         // state has to be built above, before this call can overwrite the address.
-                        getAddress = Globals.BigQuery.GetAddressByPropertyAndDeviceID("ThermostatPID_FanInputForceMaxProportionalSpeed", mThermostatDevice.ID, ref address, true);
+                        getAddress = Globals.BigQuery.GetAddressByPropertyAndDeviceID("ThermostatPID_FanInputForceMaxProportionalSpeed", mThermostatDevice.ID, out address, true);
                     }
                     else
                     {
                         if (a_b_Thermostat == "B")
                         {
-                            getAddress = Globals.BigQuery.GetAddressByPropertyAndDeviceID("ThermostatPID_B_FanInputForceMaxProportionalSpeed", mThermostatDevice.ID, ref address, true);
+                            getAddress = Globals.BigQuery.GetAddressByPropertyAndDeviceID("ThermostatPID_B_FanInputForceMaxProportionalSpeed", mThermostatDevice.ID, out address, true);
                         }
                         else
                         {
-                            getAddress = Globals.BigQuery.GetAddressByPropertyAndDeviceID("ThermostatPID_FanInputForceMaxProportionalSpeed", mThermostatDevice.ID, ref address, true);
+                            getAddress = Globals.BigQuery.GetAddressByPropertyAndDeviceID("ThermostatPID_FanInputForceMaxProportionalSpeed", mThermostatDevice.ID, out address, true);
                         }
                     }
 

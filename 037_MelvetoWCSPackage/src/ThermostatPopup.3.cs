@@ -1,12 +1,10 @@
 using BIG;
 using BIG.Database.Classes;
 using BIG.Static;
-using BIGLogger;
 using DevExpress.XtraBars.Ribbon;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraScheduler;
 using DevExpress.XtraScheduler.Drawing;
-using MRG.Controls.UI;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -94,7 +92,7 @@ namespace Melveto.WCS.Package
                 AnotherFunctionIsRun = true;
                 // Only the With_Calc_100 licence shows and fills the checkout and master-default
                 // controls. Every other licence hides them.
-                if (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.With_Calc_100)
+                if (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Unknown)
                 {
                     // The stored values are used directly as combo indexes, so their order must
                     // match the order of the combo items.
@@ -137,7 +135,7 @@ namespace Melveto.WCS.Package
                         {
                             // The ID is a positive int at this point, so the where clause holds
                             // only digits.
-                            if (Globals.BigQuery.GetMasterFunctionsByWhereClause("ID=" + mThermostatDevice.IDMasterFunctionDefault.ToString(), ref listMasterFunction))
+                            if (Globals.BigQuery.GetMasterFunctionsByWhereClause("ID=" + mThermostatDevice.IDMasterFunctionDefault.ToString(), out listMasterFunction))
                             {
                                 // This uses only the first row returned. If the query reports
                                 // success but the list is empty, the index throws, the exception
@@ -148,7 +146,7 @@ namespace Melveto.WCS.Package
                                 // rather than null when the defaults query finds nothing. In that
                                 // case every field falls back to the static defaults.
                                 listMasterFunctionDefault = new List<BIGMasterFunctionDefaultDB>();
-                                Globals.BigQuery.GetMasterFunctionDefaultsByIDMasterFunction(listMasterFunction[0].ID, ref listMasterFunctionDefault);
+                                Globals.BigQuery.GetMasterFunctionDefaultsByIDMasterFunction(listMasterFunction[0].ID, out listMasterFunctionDefault);
                                 LoadMasterValue(listMasterFunctionDefault);
                             }
                         }

@@ -164,7 +164,7 @@ namespace Melveto.WCS.Package
                   {
                     // The value is parsed the same way, then passed through
                     // GetFahrenheitTemperature before formatting with one decimal.
-                    txtCurrentTemperature.Text = BIG.Static.BIG.GetFahrenheitTemperature(Convert.ToDouble(mCurrentTemperature.LastValue.Replace(".", CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator))).ToString("##.0");
+                    txtCurrentTemperature.Text = global::BIG.Static.BIG.GetFahrenheitTemperature(Convert.ToDouble(mCurrentTemperature.LastValue.Replace(".", CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator))).ToString("##.0");
                   }
                 }
                 else
@@ -296,7 +296,7 @@ namespace Melveto.WCS.Package
                   }
                   else
                   {
-                    txtCurrentSetpoint.Text = BIG.Static.BIG.GetFahrenheitTemperature(Convert.ToDouble(mCurrentSetpoint.LastValue.Replace(".", CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator))).ToString("##.0");
+                    txtCurrentSetpoint.Text = global::BIG.Static.BIG.GetFahrenheitTemperature(Convert.ToDouble(mCurrentSetpoint.LastValue.Replace(".", CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator))).ToString("##.0");
                   }
                 }
                 else

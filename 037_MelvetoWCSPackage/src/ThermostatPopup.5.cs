@@ -1,15 +1,11 @@
 using System;
 using BIGServer3;
-using MRG.Controls.UI;
 using DevExpress.XtraEditors;
-using DevExpress.XtraEditors.DXErrorProvider;
-using Knx.Falcon.Sdk;
 using DevExpress.XtraBars.Ribbon;
 using MultiLang;
 using System.Globalization;
 using System.Linq;
 using System.Threading;
-using Knx.Bus.Common;
 using BIG.Static;
 
 namespace Melveto.WCS.Package

@@ -4,13 +4,9 @@ using BIG;
 using BIG.Database;
 using BIG.Database.Classes;
 using BIG.Database.Classes.Web;
-using BIG.Database.Manager;
-using BIG.Database.Manager.Web;
 using BIG.Static;
-using BIGLogger;
 using DevExpress.XtraTreeList;
 using BIGServer3;
-using Com.Greatis.Automation.Ski;
 using System.Runtime.Remoting.Contexts;
 using MultiLang;
 using DevExpress.XtraEditors;
@@ -870,7 +866,7 @@ namespace Melveto.WCS.Package
                             MessageBox.Show(ml.ml_string(979, "Un altro utente ha modificato il dispositivo!!! Verrà effettuato un aggiornamento...."));
                             // The device is reloaded by ID through the ref parameter, replacing
                             // mThermostatDevice, before the window is refreshed.
-                            Globals.BigQuery.GetDeviceByID(mThermostatDevice.ID, ref mThermostatDevice);
+                            Globals.BigQuery.GetDeviceByID(mThermostatDevice.ID, out mThermostatDevice);
                             RefreshDatabaseSettings();
                         }
 

@@ -3,126 +3,18 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using DevExpress.XtraEditors;
 using BIG.Database.Classes;
-using BIX.Classi.Utility;
-using BusIntegrationServer;
-using BusIntegrationServer.Classes;
 using BIG.Database.Classes.Web;
 using Melveto.WCS.Package;
 using System.Xml.Serialization;
-using BIG.Database.ServerClasses;
 
 namespace Melveto.WCS.Package
 {
     public partial class ThermostatPopup : DevExpress.XtraBars.Ribbon.RibbonForm
         {
-        /// <summary>
-        /// The device record that the checkout options are saved to.
-        /// </summary>
-        private BIGDeviceDB mThermostatDevice;
-        /// <summary>
-        /// May be null when no address is configured. The max-speed write checks for that and
-        /// clears the box.
-        /// </summary>
-        private BIGCustomInterfaceAddress mProportional;
-        /// <summary>
-        /// May be null. The mid-season handler then sends nothing.
-        /// </summary>
-        private BIGCustomInterfaceAddress mMidSeasonCommand;
 
-        /// <summary>
-        /// While true, the change handlers that check it neither save nor write.
-        /// </summary>
-        private bool AnotherFunctionIsRun;
-        private ThermostatFancoilHandlingMode Fancoil;
-        /// <summary>
-        /// Suppresses only the no-address message. The invalid-value messages are not affected.
-        /// </summary>
-        private bool _ignoreMsgBox;
 
-        /// <summary>
-        /// When true, the season button keeps the neutral-zone caption and does not flip the season
-        /// flag.
-        /// </summary>
-        private bool neutralZone;
         #region Componenti e del Designer
 
-        private System.ComponentModel.IContainer components;
-        private DevExpress.XtraEditors.SimpleButton btnEsc;
-        private DevExpress.XtraNavBar.NavBarGroup nvgState;
-        private DevExpress.XtraNavBar.NavBarGroup nvgSettings;
-        private DevExpress.XtraNavBar.NavBarGroup nvgFancoil;
-        private DevExpress.XtraNavBar.NavBarGroup nvgDisable;
-        private DevExpress.XtraNavBar.NavBarGroup nvgRestoreDefaut;
-        private DevExpress.XtraEditors.LabelControl labelControl4;
-        private DevExpress.XtraEditors.LabelControl labelControl3;
-        private DevExpress.XtraEditors.LabelControl labelControl5;
-        private DevExpress.XtraEditors.LabelControl labelControl6;
-        private DevExpress.XtraEditors.ComboBoxEdit cboThermostatMode;
-        private DevExpress.XtraEditors.LabelControl labelControl11;
-        private DevExpress.XtraEditors.LabelControl labelControl12;
-        private DevExpress.XtraEditors.TextEdit txtSetpointEconomy;
-        private DevExpress.XtraEditors.LabelControl labelControl7;
-        private DevExpress.XtraEditors.LabelControl labelControl8;
-        private DevExpress.XtraEditors.LabelControl labelControl15;
-        private DevExpress.XtraEditors.LabelControl labelControl16;
-        private DevExpress.XtraEditors.ComboBoxEdit cboSummerWinter;
-        private DevExpress.XtraEditors.RadioGroup rdgProportionalFancoil;
-        private DevExpress.XtraEditors.TextEdit txtProporzionaMaxSpeed;
-        private DevExpress.XtraEditors.CheckEdit ckDisableManualFancoil;
-        private DevExpress.XtraEditors.CheckEdit ckDisableManualTemperature;
-        private DevExpress.XtraEditors.CheckEdit ckDisableFancoil3;
-        private DevExpress.XtraEditors.CheckEdit ckDisableFancoil2;
-        private DevExpress.XtraEditors.CheckEdit ckDisableFancoil1;
-        private DevExpress.XtraEditors.CheckEdit ckAbleToManageThermostatWithMaster;
-        private DevExpress.XtraEditors.CheckEdit ckResetSetpointOnCheckOutMasterDefault;
-        private DevExpress.XtraEditors.LabelControl labelControl19;
-        private DevExpress.XtraEditors.LabelControl labelControl21;
-        private DevExpress.XtraEditors.LabelControl labelControl22;
-        private DevExpress.XtraEditors.LabelControl labelControl25;
-        private DevExpress.XtraEditors.LabelControl labelControl26;
-        private DevExpress.XtraEditors.LabelControl labelControl18;
-        private DevExpress.XtraEditors.LabelControl labelControl29;
-        private DevExpress.XtraEditors.ComboBoxEdit cboCheckoutDisabling;
-        private DevExpress.XtraEditors.LabelControl labelControl30;
-        private DevExpress.XtraEditors.ComboBoxEdit cboCheckoutForceSpeed;
-        private DevExpress.XtraEditors.RadioGroup rdgThreeSpeedFancoil;
-        private DevExpress.XtraEditors.LabelControl labelControl31;
-        private DevExpress.XtraEditors.LabelControl labelControl33;
-        private DevExpress.XtraEditors.SimpleButton btnChangeSeasonSettings;
-        private DevExpress.XtraEditors.LabelControl labelControl34;
-        private DevExpress.XtraEditors.LabelControl labelControl35;
-        private DevExpress.XtraEditors.LabelControl labelControl20;
-        private DevExpress.XtraEditors.LabelControl labelControl36;
-        private DevExpress.XtraEditors.LabelControl labelControl37;
-        private DevExpress.XtraEditors.LabelControl labelControl40;
-        private DevExpress.XtraEditors.LabelControl labelControl41;
-        private DevExpress.XtraEditors.CheckEdit ckResetModeOnCheckOutMasterDefault;
-        private DevExpress.XtraEditors.LabelControl lblHumidity;
-        private DevExpress.XtraEditors.LabelControl labelControl9;
-        private DevExpress.XtraEditors.LabelControl labelControl10;
-        private DevExpress.XtraEditors.LabelControl labelControl27;
-        private DevExpress.XtraEditors.LabelControl labelControl28;
-        private DevExpress.XtraEditors.LabelControl labelControl1;
-        private DevExpress.XtraEditors.LabelControl labelControl2;
-        private DevExpress.XtraEditors.LabelControl labelControl13;
-        private DevExpress.XtraEditors.LabelControl labelControl14;
-        private DevExpress.XtraEditors.LabelControl labelControl24;
-        private DevExpress.XtraEditors.LabelControl lblUnit28;
-        private DevExpress.XtraEditors.LabelControl labelControl32;
-        private DevExpress.XtraEditors.LabelControl lblUnit24;
-        private DevExpress.XtraEditors.LabelControl labelControl39;
-        private DevExpress.XtraEditors.LabelControl lblUnit29;
-        private DevExpress.XtraEditors.LabelControl labelControl43;
-        private DevExpress.XtraEditors.LabelControl lblUnit25;
-        private DevExpress.XtraEditors.LabelControl labelControl45;
-        private DevExpress.XtraEditors.LabelControl lblUnit30;
-        private DevExpress.XtraEditors.LabelControl labelControl47;
-        private DevExpress.XtraEditors.LabelControl lblUnit26;
-        private DevExpress.XtraEditors.LabelControl labelControl49;
-        private DevExpress.XtraEditors.LabelControl lblUnit31;
-        private DevExpress.XtraEditors.LabelControl labelControl51;
-        private DevExpress.XtraEditors.LabelControl lblUnit27;
-        private RadioGroup rdgMidSeason;
 
         #endregion
 
@@ -185,10 +77,6 @@ namespace Melveto.WCS.Package
             }
         }
 
-        /// <summary>
-        /// False at start, so the first click outside neutral zone selects winter.
-        /// </summary>
-        private volatile bool currentSeasonSettings_Heating = false;
         /// <summary>
         /// Switches which season's setpoints are shown. In neutral zone the caption is fixed and
         /// the flag is not changed. Otherwise the flag flips, and the caption names the season just

@@ -6,15 +6,8 @@ using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraBars.Ribbon;
 
-using Knx.Falcon;
-using Knx.Falcon.Sdk;
 
-using Melveto.WCS.Devices.Common;
-using Melveto.WCS.Devices.Interface.Function;
 
-using Melveto.WCS.Components;
-using Melveto.WCS.Packages.Thermostat.Manager;
-using Melveto.WCS.Packages.ControlProcess;
 using MLRuntime;
 
 namespace Melveto.WCS.Package

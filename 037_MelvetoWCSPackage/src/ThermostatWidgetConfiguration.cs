@@ -2,17 +2,13 @@ namespace Melveto.WCS.Package
 {
   using BIG.Database.Classes;
   using BIG.Database.Classes.Web;
-  using BIG.Database.Classes.Web.Request;
   using DevExpress.XtraBars;
   using DevExpress.XtraBars.Ribbon;
   using DevExpress.XtraEditors;
   using DevExpress.XtraEditors.Controls;
-  using DevExpress.XtraLayout;
   using DevExpress.XtraNavBar;
-  using DevExpress.XtraSchedulerTimeline;
   using DevExpress.XtraTreeList.Columns;
   using MultiLang;
-  using MLRuntime;
   using System;
   using System.Collections.Generic;
   using System.ComponentModel;

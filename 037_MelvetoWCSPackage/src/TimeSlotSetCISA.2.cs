@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using BIG.Database.Classes;
-using BIG.GestLog;
 using DevExpress.Utils;
 using DevExpress.XtraBars;
 using DevExpress.XtraEditors;
@@ -258,15 +257,5 @@ namespace Melveto.WCS.Package {
             this.Close();
         }
         
-        protected override void Dispose(bool disposing)
-        {
-            // components is created only when the designer adds components that need it, so it can
-            // be null here.
-            if (disposing && (components != null))
-            {
-                components.Dispose();
-            }
-            base.Dispose(disposing);
-        }
     }
 }

@@ -196,7 +196,7 @@ namespace Melveto.WCS.Package
                 // An ID of 1 is never looked up. It always falls through to creating and saving a
                 // new schedule, just as a failed lookup does.
                 if (IDTimeSlot != 1)
-                    bFind = Globals.BigQuery.GetTimeSlotByID(IDTimeSlot, ref CurrentTimeSlot);
+                    bFind = Globals.BigQuery.GetTimeSlotByID(IDTimeSlot, out CurrentTimeSlot);
                 if(!bFind)
                 {
                     CurrentTimeSlot = new BIGTimeSlotDB(ref Globals.BigLogger, Globals.BigQuery.ConnectionString, true);

@@ -123,7 +123,7 @@ namespace Melveto.WCS.Package
             }
             catch (Exception ex)
             {
-                Globals.BigLogger.Log(BIGLogger.BIGLoggingSource.CS_LOCAL_APPLICATION, this.GetType().Name, "UsersManager_Load", ex.Message);
+                Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "UsersManager_Load", ex.Message);
                 if (Globals.DEBUG) MessageBox.Show(ex.Message);
             }
         }
@@ -134,13 +134,13 @@ namespace Melveto.WCS.Package
             {
                 this.allUsers.Clear();
                 int Version = 0; //1=CatturaAlberghi; 2=Domotica
-                if (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Domotica)
+                if (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Office)
                 {
                     Version = 2;
                 }
-                else if (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Alberghi)
+                else if (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Hotel)
                 {
-                    if (Globals.KeyLicence_Hotel == Melveto.Classes.SentinelHardwarekey.Licence_HotelVersion.Catena || Globals.KeyLicence_Hotel == Melveto.Classes.SentinelHardwarekey.Licence_HotelVersion.Classico || Globals.KeyLicence_Hotel == Melveto.Classes.SentinelHardwarekey.Licence_HotelVersion.Plus)
+                    if (Globals.KeyLicence_Hotel == Melveto.Classes.SentinelHardwarekey.Licence_HotelVersion.Top || Globals.KeyLicence_Hotel == Melveto.Classes.SentinelHardwarekey.Licence_HotelVersion.Basic || Globals.KeyLicence_Hotel == Melveto.Classes.SentinelHardwarekey.Licence_HotelVersion.Top)
                     {
                         Version = 1; //Solo Cattura Alberghi
                     }
@@ -149,12 +149,12 @@ namespace Melveto.WCS.Package
                         Version = 2; //Cattura Alberghi e Domotica
                     }
                 }
-                Globals.BigQuery.GetBIGUsersByQuery("SELECT * FROM USERS INNER JOIN LEVELS_PROTECTION ON USERS.ID_LEVEL_PROTECTION = LEVELS_PROTECTION.ID WHERE USERS.USERNAME!='System' AND (LEVELS_PROTECTION.LEVEL_PROTECTION >= (SELECT LEVEL_PROTECTION FROM LEVELS_PROTECTION WHERE ID=" + Globals.CurrentUserLogged.IDLevelProtection.ToString() + ")) AND (LEVELS_PROTECTION.VERSION = 0 OR LEVELS_PROTECTION.VERSION = " + Version.ToString() + ") AND USERS.DELETED = 0;", ref this.allUsers);
+                Globals.BigQuery.GetBIGUsersByQuery("SELECT * FROM USERS INNER JOIN LEVELS_PROTECTION ON USERS.ID_LEVEL_PROTECTION = LEVELS_PROTECTION.ID WHERE USERS.USERNAME!='System' AND (LEVELS_PROTECTION.LEVEL_PROTECTION >= (SELECT LEVEL_PROTECTION FROM LEVELS_PROTECTION WHERE ID=" + Globals.CurrentUserLogged.IDLevelProtection.ToString() + ")) AND (LEVELS_PROTECTION.VERSION = 0 OR LEVELS_PROTECTION.VERSION = " + Version.ToString() + ") AND USERS.DELETED = 0;", out this.allUsers);
                 this.grdUsersControl.DataSource = this.allUsers;
             }
             catch (Exception ex)
             {
-                Globals.BigLogger.Log(BIGLogger.BIGLoggingSource.CS_LOCAL_APPLICATION, this.GetType().Name, "LoadUsers", ex.Message);
+                Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "LoadUsers", ex.Message);
                 if (Globals.DEBUG) MessageBox.Show(ex.Message);
             }
         }
@@ -297,7 +297,7 @@ namespace Melveto.WCS.Package
             }
             catch (Exception ex)
             {
-                Globals.BigLogger.Log(BIGLogger.BIGLoggingSource.CS_LOCAL_APPLICATION, this.GetType().Name, "grdUsersView_FocusedRowChanged", ex.Message);
+                Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "grdUsersView_FocusedRowChanged", ex.Message);
                 if (Globals.DEBUG) MessageBox.Show(ex.Message);
             }
         }
@@ -376,7 +376,7 @@ namespace Melveto.WCS.Package
             }
             catch (Exception ex)
             {
-                Globals.BigLogger.Log(BIGLogger.BIGLoggingSource.CS_LOCAL_APPLICATION, this.GetType().Name, "grdUsersView_ShowingEditor", ex.Message);
+                Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "grdUsersView_ShowingEditor", ex.Message);
                 if (Globals.DEBUG) MessageBox.Show(ex.Message);
             }
         }
@@ -389,9 +389,9 @@ namespace Melveto.WCS.Package
                 this.functionDB.Clear();
 
                 int Version = 0; //1=CatturaAlberghi; 2=Domotica
-                if (Globals.KeyLicence_Hotel == Melveto.Classes.SentinelHardwarekey.Licence_HotelVersion.Catena || Globals.KeyLicence_Hotel == Melveto.Classes.SentinelHardwarekey.Licence_HotelVersion.Classico || Globals.KeyLicence_Hotel == Melveto.Classes.SentinelHardwarekey.Licence_HotelVersion.Plus)
+                if (Globals.KeyLicence_Hotel == Melveto.Classes.SentinelHardwarekey.Licence_HotelVersion.Top || Globals.KeyLicence_Hotel == Melveto.Classes.SentinelHardwarekey.Licence_HotelVersion.Basic || Globals.KeyLicence_Hotel == Melveto.Classes.SentinelHardwarekey.Licence_HotelVersion.Top)
                 {
-                    if (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Alberghi)
+                    if (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Hotel)
                     {
                         Version = 1; //Solo Cattura Alberghi
                     }
@@ -407,7 +407,7 @@ namespace Melveto.WCS.Package
 
                 List<BIG.Database.Classes.BIGLevelsProtectionDB> protectionsList = null;
 
-                if (Globals.BigQuery.GetLevelsProtectionByQuery("SELECT * FROM Levels_Protection WHERE VERSION=0 OR VERSION=" + Version.ToString() + " ORDER BY LEVEL_PROTECTION", ref protectionsList))
+                if (Globals.BigQuery.GetLevelsProtectionByQuery("SELECT * FROM Levels_Protection WHERE VERSION=0 OR VERSION=" + Version.ToString() + " ORDER BY LEVEL_PROTECTION", out protectionsList))
                 {
                     int grdUserLevelColIndex = 2;
                     for (int i = 0; i < protectionsList.Count; i++)
@@ -437,12 +437,12 @@ namespace Melveto.WCS.Package
                     }
                 }
 
-                if (Globals.BigQuery.GetFunctionByQuery("SELECT * FROM Functions WHERE Kind=0", ref this.functionDB))
+                if (Globals.BigQuery.GetFunctionByQuery("SELECT * FROM Functions WHERE Kind=0", out this.functionDB))
                 {
                     for (int i = 0; i < this.functionDB.Count; i++)
                     {
                         bool AddFunction = false;
-                        if (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Domotica && System.Convert.ToInt32(this.functionDB[i].ID) == 7)
+                        if (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Office && System.Convert.ToInt32(this.functionDB[i].ID) == 7)
                             AddFunction = true;
 
                         if (AddFunction == false)
@@ -465,14 +465,14 @@ namespace Melveto.WCS.Package
                             f.Level4 = false;
                             f.Level5 = false;
 
-                            if (Globals.KeyLicence_Hotel == Melveto.Classes.SentinelHardwarekey.Licence_HotelVersion.Domotica_KNX || Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Domotica)
+                            if (Globals.KeyLicence_Hotel == Melveto.Classes.SentinelHardwarekey.Licence_HotelVersion.Unknown || Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Office)
                             {
                                 f.Level6 = false;
                                 f.Level7 = false;
                             }
 
                             List<BIG.Database.Classes.BIGLevelsProtectionDB> levelsDB = null;
-                            if (Globals.BigQuery.GetLevelsProtectionByQuery("SELECT Levels_Protection.* FROM Levels_Functions,Levels_Protection WHERE ID_FUNCTION=" + this.functionDB[i].ID.ToString() + " AND ID_LEVEL=LEVELS_PROTECTION.ID AND VERSION=" + Version.ToString() + ";", ref levelsDB))
+                            if (Globals.BigQuery.GetLevelsProtectionByQuery("SELECT Levels_Protection.* FROM Levels_Functions,Levels_Protection WHERE ID_FUNCTION=" + this.functionDB[i].ID.ToString() + " AND ID_LEVEL=LEVELS_PROTECTION.ID AND VERSION=" + Version.ToString() + ";", out levelsDB))
                             {
                                 for (int j = 0; j < levelsDB.Count; j++)
                                 {
@@ -490,7 +490,7 @@ namespace Melveto.WCS.Package
             }
             catch (Exception ex)
             {
-                Globals.BigLogger.Log(BIGLogger.BIGLoggingSource.CS_LOCAL_APPLICATION, this.GetType().Name, "LoadUsersLevels", ex.Message);
+                Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "LoadUsersLevels", ex.Message);
                 if (Globals.DEBUG) MessageBox.Show(ex.Message);
             }
         }
@@ -508,7 +508,7 @@ namespace Melveto.WCS.Package
                         if (!System.Convert.ToBoolean(e.OldValue))
                         {
                             BIG.Database.Classes.BIGLevelFunctionDB lfDB = null;
-                            if (Globals.BigQuery.GetLevelFunctionByIDLevelAndIDFunction(System.Convert.ToInt32(this.grdUsersLevelView.FocusedColumn.Tag), this.allFunctions[indexFunction].ID, ref lfDB))
+                            if (Globals.BigQuery.GetLevelFunctionByIDLevelAndIDFunction(System.Convert.ToInt32(this.grdUsersLevelView.FocusedColumn.Tag), this.allFunctions[indexFunction].ID, out lfDB))
                             {
                                 MessageBox.Show(MultiLang.ml.ml_string(992, System.Convert.ToString((object)"Il permesso era già stato aggiunto da un altro utente")));
                                 return;
@@ -524,7 +524,7 @@ namespace Melveto.WCS.Package
                         else
                         {
                             BIG.Database.Classes.BIGLevelFunctionDB lfDB = null;
-                            if (Globals.BigQuery.GetLevelFunctionByIDLevelAndIDFunction(System.Convert.ToInt32(this.grdUsersLevelView.FocusedColumn.Tag), this.allFunctions[indexFunction].ID, ref lfDB))
+                            if (Globals.BigQuery.GetLevelFunctionByIDLevelAndIDFunction(System.Convert.ToInt32(this.grdUsersLevelView.FocusedColumn.Tag), this.allFunctions[indexFunction].ID, out lfDB))
                             {
                                 lfDB.Delete(Globals.CurrentUserLogged.Username);
                             }
@@ -544,7 +544,7 @@ namespace Melveto.WCS.Package
             }
             catch (Exception ex)
             {
-                Globals.BigLogger.Log(BIGLogger.BIGLoggingSource.CS_LOCAL_APPLICATION, this.GetType().Name, "ckAllowFunction_EditValueChanging", ex.Message);
+                Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "ckAllowFunction_EditValueChanging", ex.Message);
                 if (Globals.DEBUG) MessageBox.Show(ex.Message);
             }
 
@@ -669,7 +669,7 @@ namespace Melveto.WCS.Package
 
                 this.grdUsersLevelView.Columns.AddRange(new DevExpress.XtraGrid.Columns.GridColumn[] { this.grdUsersLevel_Col_Guid, this.grdUsersLevel_Col_Function, this.grdUsersLevel_Col_Level1, this.grdUsersLevel_Col_Level2, this.grdUsersLevel_Col_Level3, this.grdUsersLevel_Col_Level4, this.grdUsersLevel_Col_Level5 });
 
-                if (Globals.KeyLicence_Hotel == Melveto.Classes.SentinelHardwarekey.Licence_HotelVersion.Domotica_KNX || Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Domotica)
+                if (Globals.KeyLicence_Hotel == Melveto.Classes.SentinelHardwarekey.Licence_HotelVersion.Unknown || Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Office)
                 {
                     //colonna livello 6 permesso
                     this.grdUsersLevel_Col_Level6.Caption = string.Empty;
@@ -696,7 +696,7 @@ namespace Melveto.WCS.Package
             }
             catch (Exception ex)
             {
-                Globals.BigLogger.Log(BIGLogger.BIGLoggingSource.CS_LOCAL_APPLICATION, this.GetType().Name, "LoadSettingsgrdUsersLevel", ex.Message);
+                Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "LoadSettingsgrdUsersLevel", ex.Message);
                 if (Globals.DEBUG) MessageBox.Show(ex.Message);
             }
         }
@@ -707,9 +707,9 @@ namespace Melveto.WCS.Package
             {
                 List<WCSComboItem<int>> dataCbo = new List<WCSComboItem<int>>();
                 int Version = 0; //1=CatturaAlberghi; 2=Domotica
-                if (Globals.KeyLicence_Hotel == Melveto.Classes.SentinelHardwarekey.Licence_HotelVersion.Catena || Globals.KeyLicence_Hotel == Melveto.Classes.SentinelHardwarekey.Licence_HotelVersion.Classico || Globals.KeyLicence_Hotel == Melveto.Classes.SentinelHardwarekey.Licence_HotelVersion.Plus)
+                if (Globals.KeyLicence_Hotel == Melveto.Classes.SentinelHardwarekey.Licence_HotelVersion.Top || Globals.KeyLicence_Hotel == Melveto.Classes.SentinelHardwarekey.Licence_HotelVersion.Basic || Globals.KeyLicence_Hotel == Melveto.Classes.SentinelHardwarekey.Licence_HotelVersion.Top)
                 {
-                    if (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Alberghi)
+                    if (Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Hotel)
                     {
                         Version = 1; //Solo Cattura Alberghi
                     }
@@ -725,7 +725,7 @@ namespace Melveto.WCS.Package
                 List<BIG.Database.Classes.BIGLevelsProtectionDB> protectionsList = null;
                 if (Globals.BigQuery.GetLevelsProtectionByQuery("SELECT * FROM Levels_Protection WHERE (VERSION=0 OR VERSION=" + Version.ToString()
                     + ") AND LEVEL_PROTECTION>=(SELECT LEVEL_PROTECTION FROM Levels_Protection WHERE ID=" + Globals.CurrentUserLogged.IDLevelProtection.ToString()
-                    + ") ORDER BY LEVEL_PROTECTION", ref protectionsList))
+                    + ") ORDER BY LEVEL_PROTECTION", out protectionsList))
                 {
                     for (int i = 0; i < protectionsList.Count; i++)
                     {
@@ -751,7 +751,7 @@ namespace Melveto.WCS.Package
             }
             catch (Exception ex)
             {
-                Globals.BigLogger.Log(BIGLogger.BIGLoggingSource.CS_LOCAL_APPLICATION, this.GetType().Name, "LoadcboLevel", ex.Message);
+                Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "LoadcboLevel", ex.Message);
                 if (Globals.DEBUG) MessageBox.Show(ex.Message);
             }
         }
@@ -769,7 +769,7 @@ namespace Melveto.WCS.Package
             {
                 string filterLevel = string.Empty;
                 //Se la licenza è 7 Domotic KNX aggiunge il filtro per inserire gli utenti con livello 7
-                if (Globals.KeyLicence_Hotel == Melveto.Classes.SentinelHardwarekey.Licence_HotelVersion.Domotica_KNX || Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Domotica)
+                if (Globals.KeyLicence_Hotel == Melveto.Classes.SentinelHardwarekey.Licence_HotelVersion.Unknown || Globals.KeyLicence_Type == Melveto.Classes.SentinelHardwarekey.Licence_TypeVersion.Office)
                     filterLevel = "LEVEL_PROTECTION=7 AND Version=2";
                 else
                     filterLevel = "LEVEL_PROTECTION=5 AND Version=1";
@@ -801,7 +801,7 @@ namespace Melveto.WCS.Package
             }
             catch (Exception ex)
             {
-                Globals.BigLogger.Log(BIGLogger.BIGLoggingSource.CS_LOCAL_APPLICATION, this.GetType().Name, "btnNewUser_Click", ex.Message);
+                Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "btnNewUser_Click", ex.Message);
                 if (Globals.DEBUG) MessageBox.Show(ex.Message);
             }
         }
@@ -827,7 +827,7 @@ namespace Melveto.WCS.Package
             }
             catch (Exception ex)
             {
-                Globals.BigLogger.Log(BIGLogger.BIGLoggingSource.CS_LOCAL_APPLICATION, this.GetType().Name, "btnDeleteUser_Click", ex.Message);
+                Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "btnDeleteUser_Click", ex.Message);
                 if (Globals.DEBUG) MessageBox.Show(ex.Message);
             }
         }
@@ -877,7 +877,7 @@ namespace Melveto.WCS.Package
             }
             catch (Exception ex)
             {
-                Globals.BigLogger.Log(BIGLogger.BIGLoggingSource.CS_LOCAL_APPLICATION, this.GetType().Name, "btnChangePassword_Click", ex.Message);
+                Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "btnChangePassword_Click", ex.Message);
                 if (Globals.DEBUG) MessageBox.Show(ex.Message);
             }
         }
@@ -923,7 +923,7 @@ namespace Melveto.WCS.Package
             }
             catch (Exception ex)
             {
-                Globals.BigLogger.Log(BIGLogger.BIGLoggingSource.CS_LOCAL_APPLICATION, this.GetType().Name, "btnDeleteUser_Click", ex.Message);
+                Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "btnDeleteUser_Click", ex.Message);
                 if (Globals.DEBUG) MessageBox.Show(ex.Message);
             }
         }

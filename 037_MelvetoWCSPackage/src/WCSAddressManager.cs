@@ -100,7 +100,7 @@ namespace Melveto.WCS.Package
             bool res = false;
 
             // Channel A properties carry no B_ marker in their names; AandB checks both lists.
-            if (AB == BIG.Static.Enum.ThermostatAB.AandB || AB == BIG.Static.Enum.ThermostatAB.A)
+            if (AB == BIG.Static.Enum.ThermostatAB.AB || AB == BIG.Static.Enum.ThermostatAB.A)
             {
                 res = res ||
                     MelvetoProperty == "ThermostatPID_FanOutputProportionalSpeed" ||
@@ -110,7 +110,7 @@ namespace Melveto.WCS.Package
             }
 
             // res is already true if channel A matched, so this block only adds channel B names.
-            if (AB == BIG.Static.Enum.ThermostatAB.AandB || AB == BIG.Static.Enum.ThermostatAB.B)
+            if (AB == BIG.Static.Enum.ThermostatAB.AB || AB == BIG.Static.Enum.ThermostatAB.B)
             {
                 res = res ||
                     MelvetoProperty == "ThermostatPID_B_FanOutputProportionalSpeed" ||

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Data.SqlClient;
 
-using WCSComponents;
+using Melveto.WCSComponents;
 using BIG.Static.Enum;
 using BIG.Static;
 using BIGServer3;
@@ -13,7 +13,7 @@ using BIG.Database.Classes.Web;
 
 namespace Melveto.WCS.Package
 {
-    public static class WCSDeviceManager
+    public static partial class WCSDeviceManager
     {
         /// <summary>
         /// Adds every address bound to the device to the environment, with its widget property
@@ -33,7 +33,7 @@ namespace Melveto.WCS.Package
             {
                 // When the device is not found, nothing is added and the method still returns
                 // true.
-                if (Globals.BigQuery.GetDeviceByID(DeviceID, ref _Device))
+                if (Globals.BigQuery.GetDeviceByID(DeviceID, out _Device))
                 {
                     // Thermostat is the default kind, so a model outside the three listed below is
                     // mapped with the thermostat property names.
@@ -49,10 +49,10 @@ namespace Melveto.WCS.Package
                     }
                     else if (_Device.IDMelvetoDevice == Globals.IDMelvetoByMeBlindShutterActuator)
                     {
-                        _WidgetKind = MelvetoWCS_WidgetKind.BSA;
+                        _WidgetKind = MelvetoWCS_WidgetKind.BlindShutterActuator;
                     }
 
-                    if (Globals.BigQuery.GetAddressDeviceByDeviceID(DeviceID, ref _AddressDevices))
+                    if (Globals.BigQuery.GetAddressDeviceByDeviceID(DeviceID, out _AddressDevices))
                     {
                         foreach (BIGAddressDeviceDB _AddressDevice in _AddressDevices)
                         {
@@ -65,7 +65,7 @@ namespace Melveto.WCS.Package
                             // The state box needs the full address row, but the link row only
                             // carries its ID. An address that cannot be loaded is still inserted
                             // into the environment and simply gets no state box.
-                            if (Globals.BigQuery.GetAddressByID(_AddressDevice.IDAddress, ref _Address))
+                            if (Globals.BigQuery.GetAddressByID(_AddressDevice.IDAddress, out _Address))
                             {
                                 WCSStateBoxManager.AddAddressStateboxToEnvironment(EnvironmentID, _Address);
                             }
@@ -101,7 +101,7 @@ namespace Melveto.WCS.Package
             {
                 // Both the device and the address must exist. Otherwise nothing is written, yet
                 // the method still returns true.
-                if (Globals.BigQuery.GetDeviceByID(DeviceID, ref _Device) && Globals.BigQuery.GetAddressByID(AddressID, ref _Address))
+                if (Globals.BigQuery.GetDeviceByID(DeviceID, out _Device) && Globals.BigQuery.GetAddressByID(AddressID, out _Address))
                 {
                     // Thermostat is the default kind, as in AddDeviceAddressesToEnvironment.
                     _WidgetKind = MelvetoWCS_WidgetKind.Thermostat;
@@ -116,7 +116,7 @@ namespace Melveto.WCS.Package
                     }
                     else if (_Device.IDMelvetoDevice == Globals.IDMelvetoByMeBlindShutterActuator)
                     {
-                        _WidgetKind = MelvetoWCS_WidgetKind.BSA;
+                        _WidgetKind = MelvetoWCS_WidgetKind.BlindShutterActuator;
                     }
 
                     // Only these three models get the address's device kind copied from the
@@ -203,7 +203,7 @@ namespace Melveto.WCS.Package
                     // State boxes are added for both the device and the address in each of the
                     // device's environments. The device box is added here because the device may
                     // have had no addresses before.
-                    if (Globals.BigQuery.GetEnvironmentsByIDDevice(DeviceID, ref _Environments))
+                    if (Globals.BigQuery.GetEnvironmentsByIDDevice(DeviceID, out _Environments))
                     {
                         foreach (BIGEnvironmentDB _Environment in _Environments)
                         {
@@ -346,7 +346,7 @@ namespace Melveto.WCS.Package
                 // The return value is ignored, so an address failure does not stop the device
                 // state box or the sub environments.
                 AddDeviceAddressesToEnvironment(DeviceID, IDEnvironment);
-                if (Globals.BigQuery.GetDeviceByID(DeviceID, ref _Device))
+                if (Globals.BigQuery.GetDeviceByID(DeviceID, out _Device))
                 {
                     WCSStateBoxManager.AddDeviceStateBoxToEnvironment(IDEnvironment, _Device);
                 }
@@ -354,7 +354,7 @@ namespace Melveto.WCS.Package
                 List<int> SubEnvironmentIDs = null;
 
                 // if the environment is a suite, add the device (and its addresses) to all the sub environments
-                if (Globals.BigQuery.GetSuiteIDByRoomID(IDEnvironment, ref SubEnvironmentIDs) && SubEnvironmentIDs != null && SubEnvironmentIDs.Count > 0)
+                if (Globals.BigQuery.GetSuiteIDByRoomID(IDEnvironment, out SubEnvironmentIDs) && SubEnvironmentIDs != null && SubEnvironmentIDs.Count > 0)
                 {
                     for (int i = 0; i < SubEnvironmentIDs.Count; i++)
                     {
@@ -426,8 +426,8 @@ namespace Melveto.WCS.Package
             try
             {
                 Device.Description = NewDescription;
-                Device.SetCustomDescription(LanguageCode.English, Device.Description);
-                Device.SetCustomDescription(LanguageCode.Italian, Device.Description);
+                Device.SetCustomDescription((int)LanguageCode.English, Device.Description);
+                Device.SetCustomDescription((int)LanguageCode.Italian, Device.Description);
                 Device.SaveChanges(Globals.CurrentUserLogged.Username);
 
                 WCSStateBoxManager.UpdateDeviceStateBoxHeaderText(Device);
@@ -454,7 +454,7 @@ namespace Melveto.WCS.Package
 
             try
             {
-                if (Globals.BigQuery.GetAddressesByIDDevice(IDDevice, ref _Addresses))
+                if (Globals.BigQuery.GetAddressesByIDDevice(IDDevice, out _Addresses))
                 {
                     // Logic conditions refer to an address as "<InstanceGUID>_<Address>", so the
                     // list is built in that form for the IN clauses.
@@ -483,7 +483,7 @@ namespace Melveto.WCS.Package
 
                             BIGTreeNodeDB treeNodeToDelete = null;
 
-                            if (Globals.BigQuery.GetTreeNodeByHandleInstanceGUIParentTreeNodeID(addressDoorID, Globals.CurrentAssaAbloyVingCardGatewayInstanceGuid, -1, ref treeNodeToDelete))
+                            if (Globals.BigQuery.GetTreeNodeByHandleInstanceGUIParentTreeNodeID(addressDoorID, Globals.CurrentAssaAbloyVingCardGatewayInstanceGuid, -1, out treeNodeToDelete))
                             {
                                 treeNodeToDelete.Delete("UpdateAssaAbloyAddresses");
                             }
@@ -563,7 +563,7 @@ WHERE [BIGLOGICS].ID IN ({biglogicOperatorsForDevice})", 30);
             try
             {
                 // retrieve all AssaAbloy devices
-                if (Globals.BigQuery.GetDevicesByWhereClause($"ID_MELVETO_DEVICE = {Globals.IDAssaAbloyLock}", ref AssaAbloyDevices))
+                if (Globals.BigQuery.GetDevicesByWhereClause($"ID_MELVETO_DEVICE = {Globals.IDAssaAbloyLock}", out AssaAbloyDevices))
                 {
                     // if the device's PhysicalAddress (Door ID) changed, we need to delete the lock states (check passed/check failed addresses)
                     if (IDDevicesAssaAbloyDoorIDChanged?.Count > 0)
@@ -573,7 +573,7 @@ WHERE [BIGLOGICS].ID IN ({biglogicOperatorsForDevice})", 30);
                             if (IDDevicesAssaAbloyDoorIDChanged.Contains(AssaAbloyDevice.ID))
                             {
                                 List<BIGAddressDB> _Addresses = null;
-                                if (Globals.BigQuery.GetAddressesByIDDevice(AssaAbloyDevice.ID, ref _Addresses))
+                                if (Globals.BigQuery.GetAddressesByIDDevice(AssaAbloyDevice.ID, out _Addresses))
                                 {
                                     foreach (BIGAddressDB _Address in _Addresses)
                                     {
@@ -589,7 +589,7 @@ WHERE [BIGLOGICS].ID IN ({biglogicOperatorsForDevice})", 30);
 
                                                 BIGTreeNodeDB treeNodeToDelete = null;
 
-                                                if (Globals.BigQuery.GetTreeNodeByHandleInstanceGUIParentTreeNodeID(oldAddressDoorID, AssaAbloyDevice.InstanceGUID, -1, ref treeNodeToDelete))
+                                                if (Globals.BigQuery.GetTreeNodeByHandleInstanceGUIParentTreeNodeID(oldAddressDoorID, AssaAbloyDevice.InstanceGUID, -1, out treeNodeToDelete))
                                                 {
                                                     treeNodeToDelete.Delete("UpdateAssaAbloyAddresses");
                                                 }
@@ -652,16 +652,16 @@ WHERE [BIGLOGICS].ID IN ({biglogicOperatorsForDevice})", 30);
             try
             {
                 // The clause starts with AND, so it is appended to the query's own WHERE.
-                if (Globals.BigQuery.GetCustomInterfaceByWhereClause(" AND [CUSTOM_INTERFACE].[ID_MASTERZONE] <= 0", ref _CustomInterfaces, ref exc))
+                if (Globals.BigQuery.GetCustomInterfaceByWhereClause(" AND [CUSTOM_INTERFACE].[ID_MASTERZONE] <= 0", out _CustomInterfaces, out exc))
                 {
                     foreach (BIGCustomInterface _CustomInterface in _CustomInterfaces)
                     {
                         foreach (BIGDeviceDB _Device in AssaAbloyDevices)
                         {
                             // Only the existence of the link matters. The loaded row is not used.
-                            if (Globals.BigQuery.GetEnvironmentDeviceByEnvironmentIDAndDeviceID(_CustomInterface.IDEnvironment, _Device.ID, ref _EnvironmentDevice))
+                            if (Globals.BigQuery.GetEnvironmentDeviceByEnvironmentIDAndDeviceID(_CustomInterface.IDEnvironment, _Device.ID, out _EnvironmentDevice))
                             {
-                                if (Globals.BigQuery.GetAddressesByIDDevice(_Device.ID, ref _Addresses))
+                                if (Globals.BigQuery.GetAddressesByIDDevice(_Device.ID, out _Addresses))
                                 {
                                     foreach (BIGAddressDB _Address in _Addresses)
                                     {
@@ -693,7 +693,7 @@ WHERE [BIGLOGICS].ID IN ({biglogicOperatorsForDevice})", 30);
 
             try
             {
-                if (Globals.BigQuery.GetAddressesByIDDevice(IDDevice, ref _Addresses))
+                if (Globals.BigQuery.GetAddressesByIDDevice(IDDevice, out _Addresses))
                 {
                     // Conditions refer to addresses as "<InstanceGUID>_<Address>".
                     string addressList = string.Join(",", _Addresses.Select(item => $"'{BIG.Static.Conversion.StrToSQL(item.InstanceGUID)}_{BIG.Static.Conversion.StrToSQL(item.Address)}'"));
@@ -717,7 +717,7 @@ WHERE [BIGLOGICS].ID IN ({biglogicOperatorsForDevice})", 30);
 
                             BIGTreeNodeDB treeNodeToDelete = null;
 
-                            if (Globals.BigQuery.GetTreeNodeByHandleInstanceGUIParentTreeNodeID(addressDoorID, Globals.CurrentSaltoGatewayInstanceGuid, -1, ref treeNodeToDelete))
+                            if (Globals.BigQuery.GetTreeNodeByHandleInstanceGUIParentTreeNodeID(addressDoorID, Globals.CurrentSaltoGatewayInstanceGuid, -1, out treeNodeToDelete))
                             {
                                 treeNodeToDelete.Delete("UpdateSaltoAddresses");
                             }
@@ -790,7 +790,7 @@ WHERE [BIGLOGICS].ID IN ({biglogicOperatorsForDevice})", 30);
             try
             {
                 // retrieve all Salto devices
-                if (Globals.BigQuery.GetDevicesByWhereClause($"ID_MELVETO_DEVICE = {Globals.IDSaltoLock}", ref SaltoDevices))
+                if (Globals.BigQuery.GetDevicesByWhereClause($"ID_MELVETO_DEVICE = {Globals.IDSaltoLock}", out SaltoDevices))
                 {
                     // if the device's PhysicalAddress (DoorExtID) changed, we need to delete the lock states (check passed/check failed addresses)
                     if (IDDevicesSaltoDoorExtIDChanged?.Count > 0)
@@ -800,7 +800,7 @@ WHERE [BIGLOGICS].ID IN ({biglogicOperatorsForDevice})", 30);
                             if (IDDevicesSaltoDoorExtIDChanged.Contains(SaltoDevice.ID))
                             {
                                 List<BIGAddressDB> _Addresses = null;
-                                if (Globals.BigQuery.GetAddressesByIDDevice(SaltoDevice.ID, ref _Addresses))
+                                if (Globals.BigQuery.GetAddressesByIDDevice(SaltoDevice.ID, out _Addresses))
                                 {
                                     foreach (BIGAddressDB _Address in _Addresses)
                                     {
@@ -815,7 +815,7 @@ WHERE [BIGLOGICS].ID IN ({biglogicOperatorsForDevice})", 30);
 
                                                 BIGTreeNodeDB treeNodeToDelete = null;
 
-                                                if (Globals.BigQuery.GetTreeNodeByHandleInstanceGUIParentTreeNodeID(oldAddressDoorID, SaltoDevice.InstanceGUID, -1, ref treeNodeToDelete))
+                                                if (Globals.BigQuery.GetTreeNodeByHandleInstanceGUIParentTreeNodeID(oldAddressDoorID, SaltoDevice.InstanceGUID, -1, out treeNodeToDelete))
                                                 {
                                                     treeNodeToDelete.Delete("UpdateSaltoAddresses");
                                                 }
@@ -872,15 +872,15 @@ WHERE [BIGLOGICS].ID IN ({biglogicOperatorsForDevice})", 30);
 
             try
             {
-                if (Globals.BigQuery.GetCustomInterfaceByWhereClause(" AND [CUSTOM_INTERFACE].[ID_MASTERZONE] <= 0", ref _CustomInterfaces, ref exc))
+                if (Globals.BigQuery.GetCustomInterfaceByWhereClause(" AND [CUSTOM_INTERFACE].[ID_MASTERZONE] <= 0", out _CustomInterfaces, out exc))
                 {
                     foreach (BIGCustomInterface _CustomInterface in _CustomInterfaces)
                     {
                         foreach (BIGDeviceDB _Device in SaltoDevices)
                         {
-                            if (Globals.BigQuery.GetEnvironmentDeviceByEnvironmentIDAndDeviceID(_CustomInterface.IDEnvironment, _Device.ID, ref _EnvironmentDevice))
+                            if (Globals.BigQuery.GetEnvironmentDeviceByEnvironmentIDAndDeviceID(_CustomInterface.IDEnvironment, _Device.ID, out _EnvironmentDevice))
                             {
-                                if (Globals.BigQuery.GetAddressesByIDDevice(_Device.ID, ref _Addresses))
+                                if (Globals.BigQuery.GetAddressesByIDDevice(_Device.ID, out _Addresses))
                                 {
                                     foreach (BIGAddressDB _Address in _Addresses)
                                     {
@@ -914,7 +914,7 @@ WHERE [BIGLOGICS].ID IN ({biglogicOperatorsForDevice})", 30);
 
             try
             {
-                if (Globals.BigQuery.GetDeviceByID(DeviceID, ref _Device))
+                if (Globals.BigQuery.GetDeviceByID(DeviceID, out _Device))
                 {
                     WCSStateBoxManager.DeleteDeviceStateboxes(_Device.ID, -1);
                     // This call already removes the device's environment address rows, so the next
@@ -978,7 +978,7 @@ WHERE [BIGLOGICS].ID IN ({biglogicOperatorsForDevice})", 30);
 
                 List<BIGEnvironmentAddressDB> EnvironmentAddresses = null;
                 // query the addresses to see which ones to delete, some of the device addresses might belong to the same environment or to another environment
-                if (Globals.BigQuery.GetEnvironmentAddressByQuery(AddressQuery, ref EnvironmentAddresses))
+                if (Globals.BigQuery.GetEnvironmentAddressByQuery(AddressQuery, out EnvironmentAddresses))
                 {
                     // The state box is removed before the row, for that exact environment only.
                     foreach (BIGEnvironmentAddressDB _EnvironmentAddress in EnvironmentAddresses)
@@ -1284,7 +1284,7 @@ WHERE [BIGLOGICS].ID IN ({biglogicOperatorsForDevice})", 30);
                             break;
                     }
                 }
-                else if (WidgetKind == MelvetoWCS_WidgetKind.BSA)
+                else if (WidgetKind == MelvetoWCS_WidgetKind.BlindShutterActuator)
                 {
                     switch (PropertyID)
                     {
@@ -1333,21 +1333,21 @@ WHERE [BIGLOGICS].ID IN ({biglogicOperatorsForDevice})", 30);
             {
                 Globals.IDUnknownDevice = Globals.BigQuery.IDUnknownDevice;
 
-                Globals.IDMelvetoReaderDevice = Globals.BigQuery.IDKnowDevice("MELVETO", DeviceFamily.AccessControl, ManufacturerSystem.Melveto, 14457);
-                Globals.IDMelvetoReaderTouchDevice = Globals.BigQuery.IDKnowDevice("MELVETO", DeviceFamily.AccessControl, ManufacturerSystem.Melveto, 21457);
-                Globals.IDMelvetoHolderDevice = Globals.BigQuery.IDKnowDevice("MELVETO", DeviceFamily.Holders, ManufacturerSystem.Melveto, 14453);
-                Globals.IDMelvetoHolderStandAloneDevice = Globals.BigQuery.IDKnowDevice("MELVETO", DeviceFamily.Holders, ManufacturerSystem.Melveto, 20468);
+                Globals.IDMelvetoReaderDevice = Globals.BigQuery.IDKnowDevice("MELVETO", DeviceFamily.CardReader, ManufacturerSystem.Melveto, 14457);
+                Globals.IDMelvetoReaderTouchDevice = Globals.BigQuery.IDKnowDevice("MELVETO", DeviceFamily.CardReader, ManufacturerSystem.Melveto, 21457);
+                Globals.IDMelvetoHolderDevice = Globals.BigQuery.IDKnowDevice("MELVETO", DeviceFamily.CardHolder, ManufacturerSystem.Melveto, 14453);
+                Globals.IDMelvetoHolderStandAloneDevice = Globals.BigQuery.IDKnowDevice("MELVETO", DeviceFamily.CardHolder, ManufacturerSystem.Melveto, 20468);
 
-                Globals.IDMelvetoThermostatDevice = Globals.BigQuery.IDKnowDevice("MELVETO", DeviceFamily.Thermostats, ManufacturerSystem.Melveto, 14451);
-                Globals.IDMelvetoDoubleThermostatDevice = Globals.BigQuery.IDKnowDevice("MELVETO", DeviceFamily.Thermostats, ManufacturerSystem.Melveto, 14430);
-                Globals.IDMelvetoThermostatTouchDevice = Globals.BigQuery.IDKnowDevice("MELVETO", DeviceFamily.Thermostats, ManufacturerSystem.Melveto, 2952);
-                Globals.IDMelvetoThermostatTouchDevice21814 = Globals.BigQuery.IDKnowDevice("MELVETO", DeviceFamily.Thermostats, ManufacturerSystem.Melveto, 21814);
-                Globals.IDMelvetoThermostatDevice02972 = Globals.BigQuery.IDKnowDevice("MELVETO", DeviceFamily.Thermostats, ManufacturerSystem.Melveto, 2972);
-                Globals.IDMelvetoByMeThermostat = Globals.BigQuery.IDKnowDevice("MELVETO", DeviceFamily.Thermostats, ManufacturerSystem.ByMe, 999999);
+                Globals.IDMelvetoThermostatDevice = Globals.BigQuery.IDKnowDevice("MELVETO", DeviceFamily.Thermostat, ManufacturerSystem.Melveto, 14451);
+                Globals.IDMelvetoDoubleThermostatDevice = Globals.BigQuery.IDKnowDevice("MELVETO", DeviceFamily.Thermostat, ManufacturerSystem.Melveto, 14430);
+                Globals.IDMelvetoThermostatTouchDevice = Globals.BigQuery.IDKnowDevice("MELVETO", DeviceFamily.Thermostat, ManufacturerSystem.Melveto, 2952);
+                Globals.IDMelvetoThermostatTouchDevice21814 = Globals.BigQuery.IDKnowDevice("MELVETO", DeviceFamily.Thermostat, ManufacturerSystem.Melveto, 21814);
+                Globals.IDMelvetoThermostatDevice02972 = Globals.BigQuery.IDKnowDevice("MELVETO", DeviceFamily.Thermostat, ManufacturerSystem.Melveto, 2972);
+                Globals.IDMelvetoByMeThermostat = Globals.BigQuery.IDKnowDevice("MELVETO", DeviceFamily.Thermostat, ManufacturerSystem.Melveto_ByMe, 999999);
 
                 Globals.IDMelvetoDALIGatewayDevice = Globals.BigQuery.IDKnowDevice("MELVETO", DeviceFamily.Dimmer, ManufacturerSystem.Melveto, 40984);
                 Globals.IDMelvetoDimmer2Fold = Globals.BigQuery.IDKnowDevice("MELVETO", DeviceFamily.Dimmer, ManufacturerSystem.Melveto, 1538);
-                Globals.IDMelvetoByMeDimmer = Globals.BigQuery.IDKnowDevice("MELVETO", DeviceFamily.Dimmer, ManufacturerSystem.ByMe, 999999);
+                Globals.IDMelvetoByMeDimmer = Globals.BigQuery.IDKnowDevice("MELVETO", DeviceFamily.Dimmer, ManufacturerSystem.Melveto_ByMe, 999999);
 
                 Globals.IDMelvetoBlindShutterActuatorDevice = Globals.BigQuery.IDKnowDevice("MELVETO", DeviceFamily.BlindShutterActuator, ManufacturerSystem.Melveto, 41081);
                 Globals.IDMelvetoBlindShutterActuator2Device = Globals.BigQuery.IDKnowDevice("MELVETO", DeviceFamily.BlindShutterActuator, ManufacturerSystem.Melveto, 1524);
@@ -1359,15 +1359,15 @@ WHERE [BIGLOGICS].ID IN ({biglogicOperatorsForDevice})", 30);
                 Globals.IDMelvetoBlindShutterActuator6ButtonsDevice = Globals.BigQuery.IDKnowDevice("MELVETO", DeviceFamily.BlindShutterActuator, ManufacturerSystem.Melveto, 1587, 16);
                 Globals.IDMelvetoBlindShutterActuator6ButtonsDeviceV2 = Globals.BigQuery.IDKnowDevice("MELVETO", DeviceFamily.BlindShutterActuator, ManufacturerSystem.Melveto, 1587, 32);
                 Globals.IDMelvetoBlindShutterActuator6ButtonsDeviceV3 = Globals.BigQuery.IDKnowDevice("MELVETO", DeviceFamily.BlindShutterActuator, ManufacturerSystem.Melveto, 1587, short.MaxValue);
-                Globals.IDMelvetoByMeBlindShutterActuator = Globals.BigQuery.IDKnowDevice("MELVETO", DeviceFamily.BlindShutterActuator, ManufacturerSystem.ByMe, 999999);
+                Globals.IDMelvetoByMeBlindShutterActuator = Globals.BigQuery.IDKnowDevice("MELVETO", DeviceFamily.BlindShutterActuator, ManufacturerSystem.Melveto_ByMe, 999999);
 
-                Globals.IDMelvetoTactilkeypad6Buttons = Globals.BigQuery.IDKnowDevice("MELVETO", DeviceFamily.Buttons, ManufacturerSystem.Melveto, 21860);
-                Globals.IDMelvetoTactilkeypad4Buttons = Globals.BigQuery.IDKnowDevice("MELVETO", DeviceFamily.Buttons, ManufacturerSystem.Melveto, 21840);
+                Globals.IDMelvetoTactilkeypad6Buttons = Globals.BigQuery.IDKnowDevice("MELVETO", DeviceFamily.Keypad, ManufacturerSystem.Melveto, 21860);
+                Globals.IDMelvetoTactilkeypad4Buttons = Globals.BigQuery.IDKnowDevice("MELVETO", DeviceFamily.Keypad, ManufacturerSystem.Melveto, 21840);
 
                 // Third-party locks are looked up with model number 0.
-                Globals.IDCISALock = Globals.BigQuery.IDKnowDevice("CISA", DeviceFamily.AccessControlThirdParty, ManufacturerSystem.Cisa, 0);
-                Globals.IDAssaAbloyLock = Globals.BigQuery.IDKnowDevice("ASSA ABLOY", DeviceFamily.AccessControlThirdParty, ManufacturerSystem.AssaAbloy, 0);
-                Globals.IDSaltoLock = Globals.BigQuery.IDKnowDevice("SALTO", DeviceFamily.AccessControlThirdParty, ManufacturerSystem.Salto, 0);
+                Globals.IDCISALock = Globals.BigQuery.IDKnowDevice("CISA", DeviceFamily.Lock, ManufacturerSystem.CISA, 0);
+                Globals.IDAssaAbloyLock = Globals.BigQuery.IDKnowDevice("ASSA ABLOY", DeviceFamily.Lock, ManufacturerSystem.AssaAbloy, 0);
+                Globals.IDSaltoLock = Globals.BigQuery.IDKnowDevice("SALTO", DeviceFamily.Lock, ManufacturerSystem.Salto, 0);
 
                 Result = true;
             }

@@ -11,7 +11,6 @@ using BIG.Database.Classes;
 using BIG.Database;
 using BIG.Static;
 using BIG.Static.Enum;
-using BIG.Database.Queries;
 using BIG.Shared.Classes;
 
 namespace Melveto.WCS.Package
@@ -31,19 +30,19 @@ namespace Melveto.WCS.Package
             {
                 switch (WidgetKind)
                 {
-                    case MelvetoWCS_WidgetKind.StateBox:
+                    case MelvetoWCS_WidgetKind.Address:
                         returnValue = "WCS_STATEBOX";
                         break;
 
-                    case MelvetoWCS_WidgetKind.ThermostatStateBox:
+                    case MelvetoWCS_WidgetKind.Thermostat:
                         returnValue = "WCS_THERMOSTAT_STATEBOX";
                         break;
 
-                    case MelvetoWCS_WidgetKind.DALIGatewayStateBox:
+                    case MelvetoWCS_WidgetKind.DALIGateway:
                         returnValue = "WCS_DALIGATEWAY_STATEBOX";
                         break;
 
-                    case MelvetoWCS_WidgetKind.BlindShutterActuatorStateBox:
+                    case MelvetoWCS_WidgetKind.BlindShutterActuator:
                         returnValue = "WCS_BLINDSHUTTERACTUATOR_STATEBOX";
                         break;
                 }
@@ -78,11 +77,11 @@ namespace Melveto.WCS.Package
                     Convert.ToInt32(Globals.BigQuery.GetScalarRequestValue("COUNT(*)", "WCS_STATEBOX",
                     $"ADDRESS_COMMAND='{EscapeSqlString(Address.Address)}' AND INSTANCEGUID='{EscapeSqlString(Address.InstanceGUID)}' AND ID_CUSTOM_INTERFACE={IDCustomInterface}")) == 0)
                 {
-                    WCSStateBox StateBox = new WCSStateBox(Globals.BigLogger, Globals.BigQuery);
+                    global::BIG.Database.WCS.DBClasses.WCSStateBox StateBox = new global::BIG.Database.WCS.DBClasses.WCSStateBox(Globals.BigLogger, Globals.BigQuery);
                     // The width 180 passed here must equal the Width set below, or the widget can
                     // overflow the row that was computed.
                     Globals.BigQuery.WCSGetWidgetPoint(IDCustomInterface, WidgetContainerWidth,
-                        180, MelvetoWCS_WidgetKind.StateBox, true, out int Left, out int Top);
+                        180, MelvetoWCS_WidgetKind.Address, true, out int Left, out int Top);
 
                     StateBox.IDCustomInterface = IDCustomInterface;
                     // The widget follows the address's Displayed flag, so hidden addresses still
@@ -132,7 +131,7 @@ namespace Melveto.WCS.Package
                         }
                         StateBox.OnClick = MethodToCall;
                     }
-                    StateBox.SaveChanges();
+                    StateBox.SaveChanges(Globals.CurrentUserLogged.Username);
                 }
             }
             catch (Exception ex)
@@ -241,11 +240,11 @@ namespace Melveto.WCS.Package
                 // has just saved a row for the same device and page.
                 if (AB == ThermostatAB.B || Convert.ToInt32(count) == 0)
                 {
-                    WCSThermostatStateBox ThermostatStateBox = new WCSThermostatStateBox(Globals.BigLogger, Globals.BigQuery);
+                    global::BIG.Database.WCS.DBClasses.WCSThermostatStateBox ThermostatStateBox = new global::BIG.Database.WCS.DBClasses.WCSThermostatStateBox(Globals.BigLogger, Globals.BigQuery);
                     // The position is computed with the non-simplified width 150 even when the
                     // widget becomes 380 wide below.
                     Globals.BigQuery.WCSGetWidgetPoint(IDCustomInterface, MainForm.WCSMainForm.WidgetContainerWidth, 150, 
-                        MelvetoWCS_WidgetKind.ThermostatStateBox, true, out int Left, out int Top);
+                        MelvetoWCS_WidgetKind.Thermostat, true, out int Left, out int Top);
                     ThermostatStateBox.Left = Left;
                     ThermostatStateBox.Top = Top;
 
@@ -288,7 +287,7 @@ namespace Melveto.WCS.Package
                     ThermostatStateBox.OnCommand = DB.GetSettingAsInt(Globals.BigQuery.ConnectionString, "WidgetSemplifiedOnCommand", 1, true);
                     ThermostatStateBox.OffCommand = DB.GetSettingAsInt(Globals.BigQuery.ConnectionString, "WidgetSemplifiedOffCommand", 4, true);
 
-                    ThermostatStateBox.SaveChanges();
+                    ThermostatStateBox.SaveChanges(Globals.CurrentUserLogged.Username);
 
                     // A is saved before B is added, so B's position is computed with A already on
                     // the page and the two do not overlap.
@@ -297,7 +296,7 @@ namespace Melveto.WCS.Package
                         AddThermostatStateBoxToCustomInterface(Device, IDCustomInterface, ThermostatAB.B);
                     }
 
-                    ThermostatStateBox.SaveChanges();
+                    ThermostatStateBox.SaveChanges(Globals.CurrentUserLogged.Username);
 
                     returnValue = true;
                 }
@@ -333,12 +332,12 @@ namespace Melveto.WCS.Package
                     BitArray daliChannelActive;
                     if (IsDALI)
                     {
-                        StateBoxDALIKind = WCSStateBoxKind.DALIGateway;
+                        StateBoxDALIKind = WCSStateBoxKind.DALI;
                         daliChannelActive = Globals.BigQuery.GetDALIGatewayActiveChannel(Device.ID);
                     }
                     else
                     {
-                        StateBoxDALIKind = WCSStateBoxKind.Dimmer2Fold;
+                        StateBoxDALIKind = WCSStateBoxKind.Dimmer;
                         daliChannelActive = Globals.BigQuery.GetDimmerActiveChannel(Device.ID);
                     }
                     // One widget per channel bit reported by the device, with the channel index
@@ -367,8 +366,8 @@ namespace Melveto.WCS.Package
                             // The position is computed per channel after the previous channel was
                             // saved.
                             Globals.BigQuery.WCSGetWidgetPoint(IDCustomInterface, MainForm.WCSMainForm.WidgetContainerWidth, 180,
-                                MelvetoWCS_WidgetKind.DALIGatewayStateBox, true, out int Left, out int Top);
-                            WCSDALIGatewayStateBox DALIGatewayStateBox = new WCSDALIGatewayStateBox(Globals.BigLogger, Globals.BigQuery);
+                                MelvetoWCS_WidgetKind.DALIGateway, true, out int Left, out int Top);
+                            global::BIG.Database.WCS.DBClasses.WCSDALIGatewayStateBox DALIGatewayStateBox = new global::BIG.Database.WCS.DBClasses.WCSDALIGatewayStateBox(Globals.BigLogger, Globals.BigQuery);
                             DALIGatewayStateBox.IDCustomInterface = IDCustomInterface;
                             DALIGatewayStateBox.Visible = true;
                             DALIGatewayStateBox.Left = Left;
@@ -384,7 +383,7 @@ namespace Melveto.WCS.Package
                             // for example "<desc> Canale A".
                             DALIGatewayStateBox.HeaderText = Device.GetCustomDescription(1, $"{MultiLang.ml.ml_string(1390, " Canale")} {(MelvetoWCS_DALIGatewayChannel)channelIndex}");
 
-                            DALIGatewayStateBox.SaveChanges();
+                            DALIGatewayStateBox.SaveChanges(Globals.CurrentUserLogged.Username);
                         }
                     }
                 }
@@ -421,7 +420,7 @@ namespace Melveto.WCS.Package
                 if (Convert.ToInt32(count) == 0)
                 {
                     Globals.BigQuery.WCSGetWidgetPoint(IDCustomInterface, MainForm.WCSMainForm.WidgetContainerWidth, 180,
-                        MelvetoWCS_WidgetKind.BlindShutterActuatorStateBox, true, out int Left, out int Top);
+                        MelvetoWCS_WidgetKind.BlindShutterActuator, true, out int Left, out int Top);
                     // In multi-channel mode this call creates nothing itself. It recurses once per
                     // active output with MultipleChannels false.
                     if (MultipleChannels)
@@ -437,7 +436,7 @@ namespace Melveto.WCS.Package
                     }
                     else
                     {
-                        WCSBlindShutterActuatorStateBox BSAStateBox = new WCSBlindShutterActuatorStateBox(Globals.BigLogger, Globals.BigQuery);
+                        global::BIG.Database.WCS.DBClasses.WCSBlindShutterActuatorStateBox BSAStateBox = new global::BIG.Database.WCS.DBClasses.WCSBlindShutterActuatorStateBox(Globals.BigLogger, Globals.BigQuery);
                         BSAStateBox.IDCustomInterface = IDCustomInterface;
                         BSAStateBox.Visible = true;
                         BSAStateBox.Left = Left;
@@ -458,7 +457,7 @@ namespace Melveto.WCS.Package
                         // when headers are rebuilt.
                         BSAStateBox.Output = (int)Output;
 
-                        BSAStateBox.SaveChanges();
+                        BSAStateBox.SaveChanges(Globals.CurrentUserLogged.Username);
                     }
                 }
             }
@@ -624,9 +623,9 @@ namespace Melveto.WCS.Package
             try
             {
                 if (Globals.BigQuery.WCSGetThermostatStateBoxesByWhereClause(
-                    $"WCS_THERMOSTAT_STATEBOX.ID_DEVICE = {Device.ID}", false, out List<WCSThermostatStateBox> thermostatsStateBoxesList))
+                    $"WCS_THERMOSTAT_STATEBOX.ID_DEVICE = {Device.ID}", false, out List<global::BIG.Database.WCS.DBClasses.WCSThermostatStateBox> thermostatsStateBoxesList))
                 {
-                    foreach (WCSThermostatStateBox thermostatStateBox in thermostatsStateBoxesList)
+                    foreach (global::BIG.Database.WCS.DBClasses.WCSThermostatStateBox thermostatStateBox in thermostatsStateBoxesList)
                     {
                         thermostatStateBox.DeviceName = Device.Description;
 
@@ -665,9 +664,9 @@ namespace Melveto.WCS.Package
             try
             {
                 if (Globals.BigQuery.WCSGetDALIGatewayStateBoxesByWhereClause(
-                    $"WCS_DALIGATEWAY_STATEBOX.ID_DEVICE = {Device.ID}", false, out List<WCSDALIGatewayStateBox> daliGatewayStateBoxesList, false))
+                    $"WCS_DALIGATEWAY_STATEBOX.ID_DEVICE = {Device.ID}", false, out List<global::BIG.Database.WCS.DBClasses.WCSDALIGatewayStateBox> daliGatewayStateBoxesList, false))
                 {
-                    foreach (WCSDALIGatewayStateBox daliGatewayStateBox in daliGatewayStateBoxesList)
+                    foreach (global::BIG.Database.WCS.DBClasses.WCSDALIGatewayStateBox daliGatewayStateBox in daliGatewayStateBoxesList)
                     {
                         daliGatewayStateBox.DeviceName = Device.Description;
 
@@ -697,9 +696,9 @@ namespace Melveto.WCS.Package
             {
                 if (Globals.BigQuery.WCSGetBlindShutterActuatorStateBoxesByWhereClause(
                     $"[WCS_BLINDSHUTTERACTUATOR_STATEBOX].[ID_DEVICE] = {Device.ID}",
-                    false, out List<WCSBlindShutterActuatorStateBox> blindShutterActuatorStateBoxesList))
+                    false, out List<global::BIG.Database.WCS.DBClasses.WCSBlindShutterActuatorStateBox> blindShutterActuatorStateBoxesList))
                 {
-                    foreach (WCSBlindShutterActuatorStateBox blindShutterActuatorStateBox in blindShutterActuatorStateBoxesList)
+                    foreach (global::BIG.Database.WCS.DBClasses.WCSBlindShutterActuatorStateBox blindShutterActuatorStateBox in blindShutterActuatorStateBoxesList)
                     {
                         blindShutterActuatorStateBox.DeviceName = Device.Description;
 
@@ -845,9 +844,9 @@ namespace Melveto.WCS.Package
                 Globals.BigQuery.GetAddressesByIDEnvironment(EnvironmentID, out addressesList);
 
                 //For each StateBox, find the existing address and reset its nama and image
-                if (Globals.BigQuery.WCSGetStateBoxesByIDEnvironment(EnvironmentID, false, out List<WCSStateBox> stateBoxesList))
+                if (Globals.BigQuery.WCSGetStateBoxesByIDEnvironment(EnvironmentID, false, out List<global::BIG.Database.WCS.DBClasses.WCSStateBox> stateBoxesList))
                 {
-                    foreach (WCSStateBox stateBox in stateBoxesList)
+                    foreach (global::BIG.Database.WCS.DBClasses.WCSStateBox stateBox in stateBoxesList)
                     {
                         int addressIndex = addressesList.FindIndex(address => address.Address == stateBox.AddressCommand &&
                                 address.InstanceGUID == stateBox.InstanceGuid);
@@ -881,7 +880,7 @@ namespace Melveto.WCS.Package
                                     }
                                 }
 
-                                stateBox.SaveChanges();
+                                stateBox.SaveChanges(Globals.CurrentUserLogged.Username);
                             }
                         }
                     }
@@ -913,9 +912,9 @@ namespace Melveto.WCS.Package
             {
                 //for each thermostat in state box list, change the name, remove the duplicate AB
                 if (Globals.BigQuery.WCSGetThermostatStateBoxesByIDEnvironment(EnvironmentID,
-                    false, out List <WCSThermostatStateBox> thermostatStateBoxesList))
+                    false, out List <global::BIG.Database.WCS.DBClasses.WCSThermostatStateBox> thermostatStateBoxesList))
                 {
-                    foreach (WCSThermostatStateBox thermostatStateBox in thermostatStateBoxesList)
+                    foreach (global::BIG.Database.WCS.DBClasses.WCSThermostatStateBox thermostatStateBox in thermostatStateBoxesList)
                     {
                         int deviceIndex = DevicesList.FindIndex(dev => dev.ID == thermostatStateBox.IDDevice);
 
@@ -946,7 +945,7 @@ namespace Melveto.WCS.Package
                                     thermostatStateBox.HeaderText = DevicesList[deviceIndex].GetCustomDescription(2, " B");
                                 }
                             }
-                            thermostatStateBox.SaveChanges();
+                            thermostatStateBox.SaveChanges(Globals.CurrentUserLogged.Username);
                         }
                     }
                 }
@@ -977,9 +976,9 @@ namespace Melveto.WCS.Package
             {
                 //for each DALIGateway in state box list, change the name, remove the duplicate AB
                 if (Globals.BigQuery.WCSGetDALIGatewayStateBoxesByIDEnvironment(EnvironmentID,
-                    false, out List<WCSDALIGatewayStateBox> daliGatewayStateBoxesList, true))
+                    false, out List<global::BIG.Database.WCS.DBClasses.WCSDALIGatewayStateBox> daliGatewayStateBoxesList, true))
                 {
-                    foreach (WCSDALIGatewayStateBox daliGatewayStateBox in daliGatewayStateBoxesList)
+                    foreach (global::BIG.Database.WCS.DBClasses.WCSDALIGatewayStateBox daliGatewayStateBox in daliGatewayStateBoxesList)
                     {
                         int deviceIndex = DevicesList.FindIndex(dev => dev.ID == daliGatewayStateBox.IDDevice);
 
@@ -1025,13 +1024,13 @@ namespace Melveto.WCS.Package
                                          daliGatewayStateBox.HeaderText = DevicesList[deviceIndex].GetCustomDescription(8, $"{MultiLang.ml.ml_string(1390, " Canale")} H");
                                         break;
                                     // The All channel uses description index 9 and the label "AH".
-                                    case (int)MelvetoWCS_DALIGatewayChannel.All:
+                                    case (int)MelvetoWCS_DALIGatewayChannel.AH:
                                         daliGatewayStateBox.HeaderText = DevicesList[deviceIndex].GetCustomDescription(9, $"{MultiLang.ml.ml_string(1390, " Canale")} AH");
                                         break;
                                 }
                             }
 
-                            daliGatewayStateBox.SaveChanges();
+                            daliGatewayStateBox.SaveChanges(Globals.CurrentUserLogged.Username);
                         }
                     }
                 }
@@ -1062,9 +1061,9 @@ namespace Melveto.WCS.Package
             {
                 //for each Dimmer in state box list, change the name
                 if (Globals.BigQuery.WCSGetDimmerStateBoxesByIDEnvironment(EnvironmentID,
-                    false, out List<WCSDALIGatewayStateBox> dimmmerStateBoxesList))
+                    false, out List<global::BIG.Database.WCS.DBClasses.WCSDALIGatewayStateBox> dimmmerStateBoxesList))
                 {
-                    foreach (WCSDALIGatewayStateBox dimmerStateBox in dimmmerStateBoxesList)
+                    foreach (global::BIG.Database.WCS.DBClasses.WCSDALIGatewayStateBox dimmerStateBox in dimmmerStateBoxesList)
                     {
                         int deviceIndex = DevicesList.FindIndex(dev => dev.ID == dimmerStateBox.IDDevice);
 
@@ -1094,7 +1093,7 @@ namespace Melveto.WCS.Package
                                 }
                             }
 
-                            dimmerStateBox.SaveChanges();
+                            dimmerStateBox.SaveChanges(Globals.CurrentUserLogged.Username);
                         }
                     }
                 }
@@ -1125,9 +1124,9 @@ namespace Melveto.WCS.Package
             {
                 //for each BlindShutterActuator in state box list, change the name
                 if (Globals.BigQuery.WCSGetBlindShutterActuatorStateBoxesByIDEnvironment(EnvironmentID,
-                    false, out List<WCSBlindShutterActuatorStateBox> bsaStateBoxesList))
+                    false, out List<global::BIG.Database.WCS.DBClasses.WCSBlindShutterActuatorStateBox> bsaStateBoxesList))
                 {
-                    foreach (WCSBlindShutterActuatorStateBox blindShutterActuatorStateBox in bsaStateBoxesList)
+                    foreach (global::BIG.Database.WCS.DBClasses.WCSBlindShutterActuatorStateBox blindShutterActuatorStateBox in bsaStateBoxesList)
                     {
                         int deviceIndex = DevicesList.FindIndex(dev => dev.ID == blindShutterActuatorStateBox.IDDevice);
 
@@ -1183,7 +1182,7 @@ namespace Melveto.WCS.Package
                                 }
                             }
 
-                            blindShutterActuatorStateBox.SaveChanges();
+                            blindShutterActuatorStateBox.SaveChanges(Globals.CurrentUserLogged.Username);
                         }
                     }
                 }
@@ -1204,10 +1203,10 @@ namespace Melveto.WCS.Package
             try
             {
                 // The same refresh is run for each widget table.
-                UpdateStateBoxesHeaderTextByFunction(MelvetoWCS_WidgetKind.StateBox);
-                UpdateStateBoxesHeaderTextByFunction(MelvetoWCS_WidgetKind.DALIGatewayStateBox);
-                UpdateStateBoxesHeaderTextByFunction(MelvetoWCS_WidgetKind.BlindShutterActuatorStateBox);
-                UpdateStateBoxesHeaderTextByFunction(MelvetoWCS_WidgetKind.ThermostatStateBox);
+                UpdateStateBoxesHeaderTextByFunction(MelvetoWCS_WidgetKind.Address);
+                UpdateStateBoxesHeaderTextByFunction(MelvetoWCS_WidgetKind.DALIGateway);
+                UpdateStateBoxesHeaderTextByFunction(MelvetoWCS_WidgetKind.BlindShutterActuator);
+                UpdateStateBoxesHeaderTextByFunction(MelvetoWCS_WidgetKind.Thermostat);
                 returnValue = true;
             }
             catch (Exception ex)
@@ -1226,13 +1225,13 @@ namespace Melveto.WCS.Package
             {
                 switch (WidgetKind)
                 {
-                    case MelvetoWCS_WidgetKind.StateBox:
+                    case MelvetoWCS_WidgetKind.Address:
                         // Only widgets whose header differs from their function's name are loaded,
                         // so widgets already in step are not saved again.
                         if (Globals.BigQuery.WCSGetStateBoxesByWhereClause("[WCS_STATEBOX].[HEADER_TEXT] != [ADDRESS_FUNCTION].[NAME]",
-                            false, out List<WCSStateBox> stateBoxesList))
+                            false, out List<global::BIG.Database.WCS.DBClasses.WCSStateBox> stateBoxesList))
                         {
-                            foreach (WCSStateBox stateBox in stateBoxesList)
+                            foreach (global::BIG.Database.WCS.DBClasses.WCSStateBox stateBox in stateBoxesList)
                             {
                                 stateBox.HeaderText = stateBox.FunctionName;
                                 stateBox.SaveChanges("WCSStateBoxManager");
@@ -1240,11 +1239,11 @@ namespace Melveto.WCS.Package
                         }
                         break;
 
-                    case MelvetoWCS_WidgetKind.ThermostatStateBox:
+                    case MelvetoWCS_WidgetKind.Thermostat:
                         if (Globals.BigQuery.WCSGetThermostatStateBoxesByWhereClause("[WCS_THERMOSTAT_STATEBOX].[HEADER_TEXT] != [ADDRESS_FUNCTION].[NAME]",
-                            false, out List<WCSThermostatStateBox> thermostatStateBoxesList))
+                            false, out List<global::BIG.Database.WCS.DBClasses.WCSThermostatStateBox> thermostatStateBoxesList))
                         {
-                            foreach (WCSThermostatStateBox thermostatStateBox in thermostatStateBoxesList)
+                            foreach (global::BIG.Database.WCS.DBClasses.WCSThermostatStateBox thermostatStateBox in thermostatStateBoxesList)
                             {
                                 thermostatStateBox.HeaderText = thermostatStateBox.FunctionName;
                                 thermostatStateBox.SaveChanges("WCSStateBoxManager");
@@ -1252,11 +1251,11 @@ namespace Melveto.WCS.Package
                         }
                         break;
 
-                    case MelvetoWCS_WidgetKind.DALIGatewayStateBox:
+                    case MelvetoWCS_WidgetKind.DALIGateway:
                         if (Globals.BigQuery.WCSGetDALIGatewayStateBoxesByWhereClause("[WCS_DALIGATEWAY_STATEBOX].[HEADER_TEXT] != [ADDRESS_FUNCTION].[NAME]",
-                            false, out List<WCSDALIGatewayStateBox> daliGatewayStateBoxesList, true))
+                            false, out List<global::BIG.Database.WCS.DBClasses.WCSDALIGatewayStateBox> daliGatewayStateBoxesList, true))
                         {
-                            foreach (WCSDALIGatewayStateBox daliGatewayStateBox in daliGatewayStateBoxesList)
+                            foreach (global::BIG.Database.WCS.DBClasses.WCSDALIGatewayStateBox daliGatewayStateBox in daliGatewayStateBoxesList)
                             {
                                 daliGatewayStateBox.HeaderText = daliGatewayStateBox.FunctionName;
                                 daliGatewayStateBox.SaveChanges("WCSStateBoxManager");
@@ -1264,11 +1263,11 @@ namespace Melveto.WCS.Package
                         }
                         break;
 
-                    case MelvetoWCS_WidgetKind.BlindShutterActuatorStateBox:
+                    case MelvetoWCS_WidgetKind.BlindShutterActuator:
                         if (Globals.BigQuery.WCSGetBlindShutterActuatorStateBoxesByWhereClause("[WCS_BLINDSHUTTERACTUATOR_STATEBOX].[HEADER_TEXT] != [ADDRESS_FUNCTION].[NAME]",
-                            false, out List<WCSBlindShutterActuatorStateBox> blindSHutterActuatorStateBoxesList))
+                            false, out List<global::BIG.Database.WCS.DBClasses.WCSBlindShutterActuatorStateBox> blindSHutterActuatorStateBoxesList))
                         {
-                            foreach (WCSBlindShutterActuatorStateBox blindShutterActuatorStateBox in blindSHutterActuatorStateBoxesList)
+                            foreach (global::BIG.Database.WCS.DBClasses.WCSBlindShutterActuatorStateBox blindShutterActuatorStateBox in blindSHutterActuatorStateBoxesList)
                             {
                                 blindShutterActuatorStateBox.HeaderText = blindShutterActuatorStateBox.FunctionName;
                                 blindShutterActuatorStateBox.SaveChanges("WCSStateBoxManager");
@@ -1496,10 +1495,10 @@ namespace Melveto.WCS.Package
             {
                 // Each table is restored before the headers are refreshed, so the refresh sees the
                 // real function ids.
-                SaveFunctionChange(MelvetoWCS_WidgetKind.StateBox);
-                SaveFunctionChange(MelvetoWCS_WidgetKind.DALIGatewayStateBox);
-                SaveFunctionChange(MelvetoWCS_WidgetKind.BlindShutterActuatorStateBox);
-                SaveFunctionChange(MelvetoWCS_WidgetKind.ThermostatStateBox);
+                SaveFunctionChange(MelvetoWCS_WidgetKind.Address);
+                SaveFunctionChange(MelvetoWCS_WidgetKind.DALIGateway);
+                SaveFunctionChange(MelvetoWCS_WidgetKind.BlindShutterActuator);
+                SaveFunctionChange(MelvetoWCS_WidgetKind.Thermostat);
                 UpdateAllStateBoxesHeaderTextByFunction();
                 returnValue = true;
             }
@@ -1618,9 +1617,9 @@ namespace Melveto.WCS.Package
             try
             {
                 if (!Globals.BigQuery.WCSGetStateBoxesByIDEnvironment(template.IdEnvironment,
-                    true, out List<WCSStateBox> templateStateBoxes))
+                    true, out List<global::BIG.Database.WCS.DBClasses.WCSStateBox> templateStateBoxes))
                 {
-                    templateStateBoxes = new List<WCSStateBox>();
+                    templateStateBoxes = new List<global::BIG.Database.WCS.DBClasses.WCSStateBox>();
                 }
                 // Both lists are sorted by Function ascending so the loop below can walk them
                 // together like a merge. Unassigned (-1) template widgets sort first. The
@@ -1628,9 +1627,9 @@ namespace Melveto.WCS.Package
                 templateStateBoxes.Sort((a, b) => a.Function - b.Function);
 
                 if (!Globals.BigQuery.WCSGetStateBoxesByIDEnvironment(associatedEnvironment.IdEnvironment,
-                    false, out List<WCSStateBox> associatedStateboxes))
+                    false, out List<global::BIG.Database.WCS.DBClasses.WCSStateBox> associatedStateboxes))
                 {
-                    associatedStateboxes = new List<WCSStateBox>();
+                    associatedStateboxes = new List<global::BIG.Database.WCS.DBClasses.WCSStateBox>();
                 }
                 associatedStateboxes.Sort((a, b) => a.Function - b.Function);
 
@@ -1772,14 +1771,14 @@ namespace Melveto.WCS.Package
             try
             {
                 if (!Globals.BigQuery.WCSGetThermostatStateBoxesByIDEnvironment(template.IdEnvironment,
-                    true, out List<WCSThermostatStateBox> templateThermostatStateBoxes))
+                    true, out List<global::BIG.Database.WCS.DBClasses.WCSThermostatStateBox> templateThermostatStateBoxes))
                 {
-                    templateThermostatStateBoxes = new List<WCSThermostatStateBox>();
+                    templateThermostatStateBoxes = new List<global::BIG.Database.WCS.DBClasses.WCSThermostatStateBox>();
                 }
                 if (!Globals.BigQuery.WCSGetThermostatStateBoxesByIDEnvironment(associatedEnvironment.IdEnvironment,
-                    false, out List<WCSThermostatStateBox> associatedThermostatStateBoxes))
+                    false, out List<global::BIG.Database.WCS.DBClasses.WCSThermostatStateBox> associatedThermostatStateBoxes))
                 {
-                    associatedThermostatStateBoxes = new List<WCSThermostatStateBox>();
+                    associatedThermostatStateBoxes = new List<global::BIG.Database.WCS.DBClasses.WCSThermostatStateBox>();
                 }
                 // Same merge walk as CopyStateBoxes: both lists are sorted by Function before the
                 // shared cursor runs over them.
@@ -1898,14 +1897,14 @@ namespace Melveto.WCS.Package
             try
             {
                 if (!Globals.BigQuery.WCSGetDALIGatewayStateBoxesByIDEnvironment(template.IdEnvironment,
-                    true, out List<WCSDALIGatewayStateBox> templateDaliStateBoxes, false))
+                    true, out List<global::BIG.Database.WCS.DBClasses.WCSDALIGatewayStateBox> templateDaliStateBoxes, false))
                 {
-                    templateDaliStateBoxes = new List<WCSDALIGatewayStateBox>();
+                    templateDaliStateBoxes = new List<global::BIG.Database.WCS.DBClasses.WCSDALIGatewayStateBox>();
                 }
                 if (!Globals.BigQuery.WCSGetDALIGatewayStateBoxesByIDEnvironment(associatedEnvironment.IdEnvironment,
-                    false, out List<WCSDALIGatewayStateBox> associatedDaliStateBoxes, false))
+                    false, out List<global::BIG.Database.WCS.DBClasses.WCSDALIGatewayStateBox> associatedDaliStateBoxes, false))
                 {
-                    associatedDaliStateBoxes = new List<WCSDALIGatewayStateBox>();
+                    associatedDaliStateBoxes = new List<global::BIG.Database.WCS.DBClasses.WCSDALIGatewayStateBox>();
                 }
                 // Same sorted merge walk as CopyStateBoxes, here over DALI gateway and dimmer
                 // widgets, which share one table.
@@ -2016,14 +2015,14 @@ namespace Melveto.WCS.Package
             try
             {
                 if (!Globals.BigQuery.WCSGetBlindShutterActuatorStateBoxesByIDEnvironment(template.IdEnvironment,
-                    true, out List<WCSBlindShutterActuatorStateBox> templateBlindShutterActuatorStateBoxes))
+                    true, out List<global::BIG.Database.WCS.DBClasses.WCSBlindShutterActuatorStateBox> templateBlindShutterActuatorStateBoxes))
                 {
-                    templateBlindShutterActuatorStateBoxes = new List<WCSBlindShutterActuatorStateBox>();
+                    templateBlindShutterActuatorStateBoxes = new List<global::BIG.Database.WCS.DBClasses.WCSBlindShutterActuatorStateBox>();
                 }
                 if (!Globals.BigQuery.WCSGetBlindShutterActuatorStateBoxesByIDEnvironment(associatedEnvironment.IdEnvironment,
-                    false, out List<WCSBlindShutterActuatorStateBox> associatedBlindShutterActuatorStateBoxes))
+                    false, out List<global::BIG.Database.WCS.DBClasses.WCSBlindShutterActuatorStateBox> associatedBlindShutterActuatorStateBoxes))
                 {
-                    associatedBlindShutterActuatorStateBoxes = new List<WCSBlindShutterActuatorStateBox>();
+                    associatedBlindShutterActuatorStateBoxes = new List<global::BIG.Database.WCS.DBClasses.WCSBlindShutterActuatorStateBox>();
                 }
                 // Same sorted merge walk as CopyStateBoxes, for blind/shutter actuator widgets.
                 templateBlindShutterActuatorStateBoxes.Sort((a, b) => a.Function - b.Function);
@@ -2140,10 +2139,10 @@ namespace Melveto.WCS.Package
         /// <param name="BlindShutterActuatorStateBoxesList"></param>
         /// <returns></returns>
         public static Point GetWCSWidgetPoint(MelvetoWCS_WidgetKind Kind, int ContainerWidth,
-            List<WCSStateBox> StateBoxesList,
-            List<WCSThermostatStateBox> ThermostatStateBoxesList,
-            List<WCSDALIGatewayStateBox> DaliGatewayStateBoxesList,
-            List<WCSBlindShutterActuatorStateBox> BlindShutterActuatorStateBoxesList)
+            List<global::BIG.Database.WCS.DBClasses.WCSStateBox> StateBoxesList,
+            List<global::BIG.Database.WCS.DBClasses.WCSThermostatStateBox> ThermostatStateBoxesList,
+            List<global::BIG.Database.WCS.DBClasses.WCSDALIGatewayStateBox> DaliGatewayStateBoxesList,
+            List<global::BIG.Database.WCS.DBClasses.WCSBlindShutterActuatorStateBox> BlindShutterActuatorStateBoxesList)
         {
             // Gap in pixels kept between widgets and from the container edge.
             int defaultOffset = 4;
@@ -2159,8 +2158,8 @@ namespace Melveto.WCS.Package
 
             // Kind of the widget currently counted as last. The lists are scanned in a fixed
             // order, so when Tops are equal a later list takes over from an earlier one.
-            MelvetoWCS_WidgetKind KindKind = MelvetoWCS_WidgetKind.StateBox;
-            foreach (WCSStateBox stateBox in StateBoxesList)
+            MelvetoWCS_WidgetKind KindKind = MelvetoWCS_WidgetKind.Address;
+            foreach (global::BIG.Database.WCS.DBClasses.WCSStateBox stateBox in StateBoxesList)
             {
                 if (stateBox.Visible)
                 {
@@ -2188,7 +2187,7 @@ namespace Melveto.WCS.Package
                 }
             }
 
-            foreach (WCSThermostatStateBox stateBox in ThermostatStateBoxesList)
+            foreach (global::BIG.Database.WCS.DBClasses.WCSThermostatStateBox stateBox in ThermostatStateBoxesList)
             {
                 if (stateBox.Visible)
                 {
@@ -2197,10 +2196,10 @@ namespace Melveto.WCS.Package
                         // Moving to a new kind on the same row resets maxLeft. The placement
                         // therefore follows the last widget of the latest kind scanned on that
                         // row, not the overall rightmost one.
-                        if (KindKind != MelvetoWCS_WidgetKind.ThermostatStateBox ||
+                        if (KindKind != MelvetoWCS_WidgetKind.Thermostat ||
                             stateBox.Top > maxTop)
                         {
-                            KindKind = MelvetoWCS_WidgetKind.ThermostatStateBox;
+                            KindKind = MelvetoWCS_WidgetKind.Thermostat;
                             maxLeft = 0;
                         }
 
@@ -2216,16 +2215,16 @@ namespace Melveto.WCS.Package
                     }
                 }
             }
-            foreach (WCSDALIGatewayStateBox stateBox in DaliGatewayStateBoxesList)
+            foreach (global::BIG.Database.WCS.DBClasses.WCSDALIGatewayStateBox stateBox in DaliGatewayStateBoxesList)
             {
                 if (stateBox.Visible)
                 {
                     if (stateBox.Top >= maxTop)
                     {
-                        if (KindKind != MelvetoWCS_WidgetKind.DALIGatewayStateBox ||
+                        if (KindKind != MelvetoWCS_WidgetKind.DALIGateway ||
                             stateBox.Top > maxTop)
                         {
-                            KindKind = MelvetoWCS_WidgetKind.DALIGatewayStateBox;
+                            KindKind = MelvetoWCS_WidgetKind.DALIGateway;
                             maxLeft = 0;
                         }
 
@@ -2240,16 +2239,16 @@ namespace Melveto.WCS.Package
                     }
                 }
             }
-            foreach (WCSBlindShutterActuatorStateBox stateBox in BlindShutterActuatorStateBoxesList)
+            foreach (global::BIG.Database.WCS.DBClasses.WCSBlindShutterActuatorStateBox stateBox in BlindShutterActuatorStateBoxesList)
             {
                 if (stateBox.Visible)
                 {
                     if (stateBox.Top >= maxTop)
                     {
-                        if (KindKind != MelvetoWCS_WidgetKind.BlindShutterActuatorStateBox ||
+                        if (KindKind != MelvetoWCS_WidgetKind.BlindShutterActuator ||
                             stateBox.Top > maxTop)
                         {
-                            KindKind = MelvetoWCS_WidgetKind.BlindShutterActuatorStateBox;
+                            KindKind = MelvetoWCS_WidgetKind.BlindShutterActuator;
                             maxLeft = 0;
                         }
 
@@ -2270,12 +2269,12 @@ namespace Melveto.WCS.Package
             int newWidgetWidth = 0;
             switch (Kind)
 			{
-                case MelvetoWCS_WidgetKind.StateBox:
-                case MelvetoWCS_WidgetKind.DALIGatewayStateBox:
-                case MelvetoWCS_WidgetKind.BlindShutterActuatorStateBox:
+                case MelvetoWCS_WidgetKind.Address:
+                case MelvetoWCS_WidgetKind.DALIGateway:
+                case MelvetoWCS_WidgetKind.BlindShutterActuator:
                     newWidgetWidth = 180;
                     break;
-                case MelvetoWCS_WidgetKind.ThermostatStateBox:
+                case MelvetoWCS_WidgetKind.Thermostat:
                     newWidgetWidth = 150;
                     break;
             }

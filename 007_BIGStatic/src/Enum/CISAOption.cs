@@ -11,6 +11,10 @@ namespace BIG.Static.Enum
     {
         privacy = 1,
         office = 2,
-        history = 3
+        history = 3,
+        // Names used by the WCS console (037), new values after the last one.
+        EnableHotelService = 10,
+        GetRightsOverNoOfUnlockings = 11,
+        IssueOfLightingTropCommands = 12
     }
 }

@@ -38,5 +38,8 @@ public enum CustomerStaffState
     // Names used by the PMS interface (016): a new customer, a customer in hotel, a booked customer.
     created = Active,
     enabled = CheckIn,
-    waitingcheckin = Booked
+    waitingcheckin = Booked,
+    // Names used by the WCS console (037), new values after the last one.
+    noWrittenbusmemory = 27,
+    writtenbusmemory = 28
 }

@@ -167,6 +167,9 @@ namespace BIG.Static.Enum
         dfRM = 2701,
         ToiletteExit = 2702,
         daHalfBuildingBlock = 2703,
-        daUnknown = Unknown
+        daUnknown = Unknown,
+        // Names used by the WCS console (037), new values after the last one.
+        Ambiental = 2708,
+        CUSTOM_DEVICE = 2709
     }
 }

@@ -859,7 +859,9 @@ namespace BIG.Static.Enum
         rsBooked = Booked,
         rsCheckIn = CheckIn,
         rsInCheckIn = CheckingIn,
-        ReservationStateOnAir = CheckIn
+        ReservationStateOnAir = CheckIn,
+        // Names used by the WCS console (037), new values after the last one.
+        rsViewed = 41
     }
 
     [ComVisible(true)]
@@ -1225,7 +1227,9 @@ namespace BIG.Static.Enum
     {
         A = 0,
         B = 1,
-        AB  = 2
+        AB  = 2,
+        // Names used by the WCS console (037), new values after the last one.
+        Only = 5
     }
 
     [ComVisible(true)]
@@ -1244,7 +1248,10 @@ namespace BIG.Static.Enum
         Sumemr = 9,
         // Names used by the PMS interface (022).
         LowMode = Economy,
-        Antifreeze = Protection
+        Antifreeze = Protection,
+        // Names used by the WCS console (037), new values after the last one.
+        ThermostatMode_Manual_Temporized = 14,
+        ThermostatMode_Modal_Off = 15
     }
 
     [ComVisible(true)]
@@ -1504,7 +1511,19 @@ namespace BIG.Static.Enum
         Dali = 6,
         Actuator = 7,
         ShutterActuatorState = 8,
-        State = 9
+        State = 9,
+        // Names used by the WCS console (037), new values after the last one.
+        Custom = 32,
+        Dimmer = 33,
+        Dimmer2Fold = 34,
+        DisplayWidget = 35,
+        ManualAndAutomaticMode = 36,
+        MasterDeviceKindNoOID = 37,
+        MasterDimmer = 38,
+        MasterGroupware = 39,
+        StateBoxMaster = 40,
+        Temperature = 41,
+        wTemperature = 42
     }
 
     public enum WCSStateBoxKind
@@ -1515,7 +1534,9 @@ namespace BIG.Static.Enum
         DALI_CHANNEL_LIGHTS = 3,
         States_NA = 4,
         Regular = 5,
-        Light = 6
+        Light = 6,
+        // Names used by the WCS console (037), new values after the last one.
+        Test = 9
     }
 
     [ComVisible(true)]

@@ -123,7 +123,39 @@ namespace BIG.Static.Enum
         Invalid = NotValid,
         // Names used by the access manager and its PMS interfaces (027).
         AllowedToWrite = Registered,
-        PendindDeletion = BlockedNotRegistered
+        PendindDeletion = BlockedNotRegistered,
+        // Names used by the WCS console (037), new values after the last one.
+        ACTIVE = 192,
+        AccessBlock = 193,
+        Active = 194,
+        C_NOT_READ_BLACKLIST = 195,
+        C_READ_BLACKLIST_NOT_RELEASED = 196,
+        C_READ_BLACKLIST_REALEASED = 197,
+        CardStateBooked = 198,
+        CardStateCancelled = 199,
+        Damaged = 200,
+        Disabled = 201,
+        DisabledTemporarily = 202,
+        Empty = 203,
+        Inactivated = 204,
+        Inactive = 205,
+        Initialized = 206,
+        JustRemoved = 207,
+        Lost = 208,
+        NewTOWrite = 209,
+        NotInitialized = 210,
+        Present = 211,
+        READY = 212,
+        Replaced = 213,
+        Shortfall = 214,
+        Unactivated = 215,
+        UpdateNeeded = 216,
+        Updated = 217,
+        Written = 218,
+        WrittenWithErrors = 219,
+        official = 220,
+        old = 221,
+        oldBlocked = 222
     }
     /// <summary>
     /// Aliases share values: Service, SaflokSystem6000_Guest and SaltoIS_Guest are all 1, so
@@ -295,7 +327,12 @@ namespace BIG.Static.Enum
         MELVETOCardStandAloneHolder3 = 2703,
         MELVETOCardStandAloneHolder4 = 2704,
         MELVETOCardStandAloneHolder5 = 2705,
-        MELVETOStandAloneHolderVirtualKey = 2706
+        MELVETOStandAloneHolderVirtualKey = 2706,
+        // Names used by the WCS console (037), new values after the last one.
+        Duplicated = 2715,
+        Generic = 2716,
+        Mifare = 2717,
+        ctCUSTOMER = 2718
     }
     [ComVisible(true)]
     public enum CardTypeRanges

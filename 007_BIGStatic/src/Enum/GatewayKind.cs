@@ -125,6 +125,8 @@ namespace BIG.Static.Enum
         gkGSMGateway = GSM,
         gkGSMGateway_v2 = Telegram,
         gkAccessControlServer = 2701,
-        gkAccessControlServerMAC = 2702
+        gkAccessControlServerMAC = 2702,
+        // Names used by the WCS console (037), new values after the last one.
+        Request = 2707
     }
 }

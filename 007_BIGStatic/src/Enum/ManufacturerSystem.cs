@@ -271,6 +271,9 @@ namespace BIG.Static.Enum
         mmFantoniLine = 2716,
         mmDahuaSIP = 2717,
         mmDahuaTR1 = 2718,
-        mmShelly = 2719
+        mmShelly = 2719,
+        // Names used by the WCS console (037), new values after the last one.
+        BlueEvo = 2724,
+        MelvetoTouchPoint = 2725
     }
 }

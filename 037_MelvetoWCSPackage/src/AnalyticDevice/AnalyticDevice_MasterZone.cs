@@ -63,7 +63,7 @@ namespace Melveto.WCS.Package.AnalyticDevice
 
                 // Registers under each master function ID, not the zone ID, so a change in any
                 // function of the zone reaches this tile.
-                if (Globals.BigQuery.GetMasterFunctionIDsByIDMasterZone(mMasterZone.ID, ref mfIDs))
+                if (Globals.BigQuery.GetMasterFunctionIDsByIDMasterZone(mMasterZone.ID, out mfIDs))
                 { 
                    // When the query returns false, nothing is registered and the running text
                    // keeps its initial value.

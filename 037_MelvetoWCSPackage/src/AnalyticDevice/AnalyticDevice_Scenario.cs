@@ -247,7 +247,7 @@ namespace Melveto.WCS.Package.AnalyticDevice
                     {
                         switch (Environment.BackGroundState)
                         {
-                            case EnvironmentBackGroundState.NoActivity:
+                            case EnvironmentBackGroundState.NoBooking:
                                 SimpleBox.BoxColor = Globals.BackGroundColorNoBooking;
                                 SimpleBox.ImageTopHeaderIconDX = null;
                                 break;
@@ -266,7 +266,7 @@ namespace Melveto.WCS.Package.AnalyticDevice
                                 BIGImageDB alarmImg = null;
                                 // The corner icon is replaced only when the image lookup succeeds;
                                 // otherwise the previous icon stays.
-                                if (Environment.TypeAlarm != null && Globals.BigQuery.GetImageByID(Environment.TypeAlarm.IDImageOn, ref alarmImg))
+                                if (Environment.TypeAlarm != null && Globals.BigQuery.GetImageByID(Environment.TypeAlarm.IDImageOn, out alarmImg))
                                 {
                                     this.SimpleBox.ImageTopHeaderIconDX = alarmImg.Image;
                                 }
@@ -297,7 +297,7 @@ namespace Melveto.WCS.Package.AnalyticDevice
                         {
                             BIGImageDB alarmImg = null;
                             // Update CornerIcon:
-                            if (Environment.TypeAlarm != null && Globals.BigQuery.GetImageByID(Environment.TypeAlarm.IDImageOn, ref alarmImg))
+                            if (Environment.TypeAlarm != null && Globals.BigQuery.GetImageByID(Environment.TypeAlarm.IDImageOn, out alarmImg))
                             {
                                 this.SimpleBox.ImageTopHeaderIconDX = alarmImg.Image;
                             }
@@ -311,7 +311,7 @@ namespace Melveto.WCS.Package.AnalyticDevice
                     // First refresh with no baseline: paint the current state in full.
                     switch (Environment.BackGroundState)
                     {
-                        case EnvironmentBackGroundState.NoActivity:
+                        case EnvironmentBackGroundState.NoBooking:
                             SimpleBox.BoxColor = Globals.BackGroundColorNoBooking;
                             SimpleBox.ImageTopHeaderIconDX = null;
                             break;
@@ -326,7 +326,7 @@ namespace Melveto.WCS.Package.AnalyticDevice
                             }
 
                             BIGImageDB alarmImg = null;
-                            if (Environment.TypeAlarm != null && Globals.BigQuery.GetImageByID(Environment.TypeAlarm.IDImageOn, ref alarmImg))
+                            if (Environment.TypeAlarm != null && Globals.BigQuery.GetImageByID(Environment.TypeAlarm.IDImageOn, out alarmImg))
                             {
                                 this.SimpleBox.ImageTopHeaderIconDX = alarmImg.Image;
                             }

@@ -2,12 +2,11 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using BIG.Database.Classes;
-using BIG.Database.WCS.Classes;
 using BIG.Static.Enum;
 using BIGServer3;
-using BIGServer3.EventSink;
 using DevExpress.XtraTreeList.Nodes;
 using Melveto.WCSComponents;
+using zIWCS = Melveto.WCS.Package;
 
 namespace Melveto.WCS.Package.AnalyticDevice
 {
@@ -232,7 +231,7 @@ namespace Melveto.WCS.Package.AnalyticDevice
                 {
                     // Users without the master-control permission get the access-denied dialog
                     // instead of any device dialog.
-                    Melveto.WCSComponents.CheckInOut _CheckInOut = new Melveto.WCSComponents.CheckInOut(Melveto.WCSComponents.CheckInOutDefaultFormType.AccessDenied, "");
+                    CheckInOut _CheckInOut = new CheckInOut(CheckInOutDefaultFormType.AccessDenied, "");
                     _CheckInOut.ShowDialog();
                     _CheckInOut.Close();
                     _CheckInOut.Dispose();

@@ -3,7 +3,6 @@ using System;
 using System.Windows.Forms;
 using BWS = Melveto.WCSComponents;
 using System.Collections.Generic;
-using LogicaControlli;
 
 namespace Melveto.WCS.Package.AnalyticDevice
 {

@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using BIG.Database.Classes;
-using BIG.Database.WCS.Classes;
 using BIG.Static.Enum;
 using BIGServer3;
-using BIGServer3.EventSink;
 using DevExpress.XtraTreeList.Nodes;
 using Melveto.WCSComponents;
 

@@ -362,7 +362,7 @@ namespace Melveto.WCS.Package.AnalyticDevice
                     if (_mThermostatDevice.IDMelvetoDevice == Globals.IDMelvetoByMeThermostat && mSummerWinterState.LastValue == "0")
                     {
                         //ByMe non ha single A & B devices ma un'unica device
-                        if (mThermostatModeState.LastValue == ((int)ThermostatMode.ThermostatMode_Confort).ToString()) //mode state = confort
+                        if (mThermostatModeState.LastValue == ((int)ThermostatMode.Comfort).ToString()) //mode state = confort
                         {
                             //setso modal off
                             Value = ((int)ThermostatMode.ThermostatMode_Modal_Off).ToString();
@@ -370,7 +370,7 @@ namespace Melveto.WCS.Package.AnalyticDevice
                         else
                         {
                             //setto confort
-                            Value = ((int)ThermostatMode.ThermostatMode_Confort).ToString();
+                            Value = ((int)ThermostatMode.Comfort).ToString();
                         }
                     }
                     else
@@ -429,7 +429,7 @@ namespace Melveto.WCS.Package.AnalyticDevice
 
                 for (int i = 0; i < PropertyIdentificationList.Count; i++)
                 {
-                    if (Globals.BigQuery.GetWCSAddressesByPropertyIdentification(PropertyIdentificationList[i], ThermostatDevice.ID, -1, ref mBIGCustomInterfaceAddressArray))
+                    if (Globals.BigQuery.GetWCSAddressesByPropertyIdentification(PropertyIdentificationList[i], ThermostatDevice.ID, -1, out mBIGCustomInterfaceAddressArray))
                     {
                         for (int intCounter = 0; intCounter < mBIGCustomInterfaceAddressArray.Count; intCounter++)
                         {
@@ -523,7 +523,7 @@ namespace Melveto.WCS.Package.AnalyticDevice
                                         // Non-ByMe devices with a proportional output always use
                                         // the proportional slider. ByMe uses it only when
                                         // configured as proportional rather than three-speed.
-                                        _mThermostatStateBoxSemplified.FanProportional = (!(_mThermostatDevice.IDMelvetoDevice == Globals.IDMelvetoByMeThermostat)) || (_mThermostatDevice.IDMelvetoDevice == Globals.IDMelvetoByMeThermostat && _mThermostatDevice.Proportional3Speed == ThermostatProportional3Speed.Proportional3Speed_PROPORTIONAL);
+                                        _mThermostatStateBoxSemplified.FanProportional = (!(_mThermostatDevice.IDMelvetoDevice == Globals.IDMelvetoByMeThermostat)) || (_mThermostatDevice.IDMelvetoDevice == Globals.IDMelvetoByMeThermostat && _mThermostatDevice.Proportional3Speed == ThermostatProportional3Speed.Proportional);
                                     }
                                     loadFlag = true;
                                     break;
@@ -563,7 +563,7 @@ namespace Melveto.WCS.Package.AnalyticDevice
                                 {
                                     Globals.DataChangeEventsDispatcherRoomDetailsGeneralStatus.Add((mBIGCustomInterfaceAddressArray[intCounter].InstanceGUID + "_" + mBIGCustomInterfaceAddressArray[intCounter].Address), dRefreshSepoint);
                                 }
-                                else if (WCSAddressManager.AddressIsThermostatFanOutputSpeed(mBIGCustomInterfaceAddressArray[intCounter].MelvetoProperty, ThermostatAB.ThermostatAB_A))
+                                else if (WCSAddressManager.AddressIsThermostatFanOutputSpeed(mBIGCustomInterfaceAddressArray[intCounter].MelvetoProperty, ThermostatAB.A))
                                 {
                                     Globals.DataChangeEventsDispatcherRoomDetailsGeneralStatus.Add((mBIGCustomInterfaceAddressArray[intCounter].InstanceGUID + "_" + mBIGCustomInterfaceAddressArray[intCounter].Address), dRefreshFanSpeed);
                                 }
@@ -600,7 +600,7 @@ namespace Melveto.WCS.Package.AnalyticDevice
 
                 for (int i = 0; i < PropertyIdentificationList.Count; i++)
                 {
-                    if (Globals.BigQuery.GetWCSAddressesByPropertyIdentification(PropertyIdentificationList[i], ThermostatDevice.ID, -1, ref mBIGCustomInterfaceAddressArray))
+                    if (Globals.BigQuery.GetWCSAddressesByPropertyIdentification(PropertyIdentificationList[i], ThermostatDevice.ID, -1, out mBIGCustomInterfaceAddressArray))
                     {
                         for (int intCounter = 0; intCounter < mBIGCustomInterfaceAddressArray.Count; intCounter++)
                         {
@@ -688,7 +688,7 @@ namespace Melveto.WCS.Package.AnalyticDevice
                                     mFanOutputProportionalSpeed = mBIGCustomInterfaceAddressArray[intCounter];
                                     if (mWidgetOriginal == false)
                                     {
-                                        _mThermostatStateBoxSemplified.FanProportional = (_mThermostatDevice.IDMelvetoDevice != Globals.IDMelvetoByMeThermostat) || (_mThermostatDevice.IDMelvetoDevice == Globals.IDMelvetoByMeThermostat && _mThermostatDevice.Proportional3Speed == ThermostatProportional3Speed.Proportional3Speed_PROPORTIONAL);
+                                        _mThermostatStateBoxSemplified.FanProportional = (_mThermostatDevice.IDMelvetoDevice != Globals.IDMelvetoByMeThermostat) || (_mThermostatDevice.IDMelvetoDevice == Globals.IDMelvetoByMeThermostat && _mThermostatDevice.Proportional3Speed == ThermostatProportional3Speed.Proportional);
                                     }
                                     loadFlag = true;
                                     break;
@@ -722,7 +722,7 @@ namespace Melveto.WCS.Package.AnalyticDevice
                                 {
                                     Globals.DataChangeEventsDispatcherRoomDetailsGeneralStatus.Add((mBIGCustomInterfaceAddressArray[intCounter].InstanceGUID + "_" + mBIGCustomInterfaceAddressArray[intCounter].Address), dRefreshSepoint);
                                 }
-                                else if (WCSAddressManager.AddressIsThermostatFanOutputSpeed(mBIGCustomInterfaceAddressArray[intCounter].MelvetoProperty, ThermostatAB.ThermostatAB_B))
+                                else if (WCSAddressManager.AddressIsThermostatFanOutputSpeed(mBIGCustomInterfaceAddressArray[intCounter].MelvetoProperty, ThermostatAB.B))
                                 {
                                     Globals.DataChangeEventsDispatcherRoomDetailsGeneralStatus.Add((mBIGCustomInterfaceAddressArray[intCounter].InstanceGUID + "_" + mBIGCustomInterfaceAddressArray[intCounter].Address), dRefreshFanSpeed);
                                 }
@@ -1014,19 +1014,19 @@ namespace Melveto.WCS.Package.AnalyticDevice
                         {
                             switch (CurrentThermostatMode)
                             {
-                                case ThermostatMode.ThermostatMode_Confort:
+                                case ThermostatMode.Comfort:
                                     AddressToWrite = mSetpointComfortSummer;
                                     CanCreateMessage = true;
                                     break;
-                                case ThermostatMode.ThermostatMode_Standby:
+                                case ThermostatMode.Standby:
                                     AddressToWrite = mSetpointStandbySummer;
                                     CanCreateMessage = true;
                                     break;
-                                case ThermostatMode.ThermostatMode_Economy:
+                                case ThermostatMode.Economy:
                                     AddressToWrite = mSetpointEconomySummer;
                                     CanCreateMessage = true;
                                     break;
-                                case ThermostatMode.ThermostatMode_Protect:
+                                case ThermostatMode.Protection:
                                     AddressToWrite = mSetpointProtectionSummer;
                                     CanCreateMessage = true;
                                     break;
@@ -1036,19 +1036,19 @@ namespace Melveto.WCS.Package.AnalyticDevice
                         {
                             switch (CurrentThermostatMode)
                             {
-                                case ThermostatMode.ThermostatMode_Confort:
+                                case ThermostatMode.Comfort:
                                     AddressToWrite = mSetpointComfortWinter;
                                     CanCreateMessage = true;
                                     break;
-                                case ThermostatMode.ThermostatMode_Standby:
+                                case ThermostatMode.Standby:
                                     AddressToWrite = mSetpointStandbyWinter;
                                     CanCreateMessage = true;
                                     break;
-                                case ThermostatMode.ThermostatMode_Economy:
+                                case ThermostatMode.Economy:
                                     AddressToWrite = mSetpointEconomyWinter;
                                     CanCreateMessage = true;
                                     break;
-                                case ThermostatMode.ThermostatMode_Protect:
+                                case ThermostatMode.Protection:
                                     AddressToWrite = mSetpointProtectionWinter;
                                     CanCreateMessage = true;
                                     break;
@@ -1288,7 +1288,7 @@ namespace Melveto.WCS.Package.AnalyticDevice
                     mFanOutputProportionalSpeed.LastValue = FanSpeedStringValue;
                 }
 
-                if (_mThermostatDevice.IDMelvetoDevice == Globals.IDMelvetoByMeThermostat && _mThermostatDevice.Proportional3Speed == ThermostatProportional3Speed.Proportional3Speed_TRIONE)
+                if (_mThermostatDevice.IDMelvetoDevice == Globals.IDMelvetoByMeThermostat && _mThermostatDevice.Proportional3Speed == ThermostatProportional3Speed.Speed3)
                 {
                     // ByMe in three-speed mode receives the slider position 0–3 as a percentage.
                     // For example, 2 becomes 66, sent as "66.0".
@@ -1530,7 +1530,7 @@ namespace Melveto.WCS.Package.AnalyticDevice
                 if (Globals.CurrentUserLogged.IsFunctionAllowed(Globals.ControlDevices))
                 {
                     //Apro widget extended per thermostat
-                    ThermostatPopup frmPopup = new ThermostatPopup(_a_b_Thermostat, mEnviroment, ref _mThermostatDevice);
+                    ThermostatPopup frmPopup = new ThermostatPopup(_a_b_Thermostat, (BIGEnvironmentDB)mEnviroment, ref _mThermostatDevice);
                     frmPopup.ShowDialog();
                     frmPopup.Close();
                     frmPopup.Dispose();
@@ -1555,7 +1555,7 @@ namespace Melveto.WCS.Package.AnalyticDevice
             {
                 if (Globals.CurrentUserLogged.IsFunctionAllowed(Globals.ControlDevices))
                 {
-                    ThermostatWidgetConfiguration frmSettings = new ThermostatWidgetConfiguration(_a_b_Thermostat, mEnviroment, ref _mThermostatDevice);
+                    ThermostatWidgetConfiguration frmSettings = new ThermostatWidgetConfiguration(_a_b_Thermostat, (BIGEnvironmentDB)mEnviroment, ref _mThermostatDevice);
 
                     frmSettings.Shown += FrmThermostatWidgetConfiguration_Shown;
                     frmSettings.ShowDialog(_mThermostatStateBoxSemplified);
@@ -1660,7 +1660,7 @@ namespace Melveto.WCS.Package.AnalyticDevice
                             HasFan = true;
                             if (!String.IsNullOrEmpty(mFanOutputProportionalSpeed?.LastValue))
                             {
-                                if (_mThermostatDevice.IDMelvetoDevice == Globals.IDMelvetoByMeThermostat && _mThermostatDevice.Proportional3Speed == ThermostatProportional3Speed.Proportional3Speed_TRIONE)
+                                if (_mThermostatDevice.IDMelvetoDevice == Globals.IDMelvetoByMeThermostat && _mThermostatDevice.Proportional3Speed == ThermostatProportional3Speed.Speed3)
                                 {
                                     //Melveto thermostat feedback can be in 0, 33, 67, 100
                                     if (mFanOutputProportionalSpeed.LastValue == "0")
@@ -1878,7 +1878,7 @@ namespace Melveto.WCS.Package.AnalyticDevice
 
                     switch (ThermostatModeValue)
                     {
-                        case ((int)ThermostatMode.ThermostatMode_Confort):
+                        case ((int)ThermostatMode.Comfort):
                             if (mWidgetOriginal)
                             {
                                 _mThermostatStateBox.PathNameBottomRightIcon = Path.Combine(Application.StartupPath, Path.Combine("Icons", "CCF2_Comfort.png"));
@@ -1891,7 +1891,7 @@ namespace Melveto.WCS.Package.AnalyticDevice
                                 _mThermostatStateBoxSemplified.CurrentMode = ml.ml_string(10384, "Modalità Comfort");
                             }
                             break;
-                        case ((int)ThermostatMode.ThermostatMode_Standby):
+                        case ((int)ThermostatMode.Standby):
                             if (mWidgetOriginal)
                             {
                                 _mThermostatStateBox.PathNameBottomRightIcon = Path.Combine(Application.StartupPath, Path.Combine("Icons", "CCF2_Standby.png"));
@@ -1904,7 +1904,7 @@ namespace Melveto.WCS.Package.AnalyticDevice
                                 _mThermostatStateBoxSemplified.CurrentMode = ml.ml_string(10385, "Modalità Standby");
                             }
                             break;
-                        case ((int)ThermostatMode.ThermostatMode_Economy):
+                        case ((int)ThermostatMode.Economy):
                             if (mWidgetOriginal)
                             {
                                 _mThermostatStateBox.PathNameBottomRightIcon = Path.Combine(Application.StartupPath, Path.Combine("Icons", "CCF2_Economy.png"));
@@ -1917,7 +1917,7 @@ namespace Melveto.WCS.Package.AnalyticDevice
                                 _mThermostatStateBoxSemplified.CurrentMode = ml.ml_string(10386, "Modalità Economy");
                             }
                             break;
-                        case ((int)ThermostatMode.ThermostatMode_Protect):
+                        case ((int)ThermostatMode.Protection):
                             if (mWidgetOriginal)
                             {
                                 if (isWinter)
@@ -1956,7 +1956,7 @@ namespace Melveto.WCS.Package.AnalyticDevice
                                 _mThermostatStateBox.PathNameIcon = Path.Combine(Application.StartupPath, Path.Combine("Icons", "DE_Clima_OFF_OFF.png"));
                             }
                             break;
-                        case ((int)ThermostatMode.ThermostatMode_Auto):
+                        case ((int)ThermostatMode.Auto):
                             if (!mWidgetOriginal)
                             {
                                 _mThermostatStateBoxSemplified.ThermostatModeImage = Image.FromFile(Path.Combine(Application.StartupPath, Path.Combine("Icons", "CCF3_Auto.png")));
@@ -2004,7 +2004,7 @@ namespace Melveto.WCS.Package.AnalyticDevice
                         {
                             // The full layout shows the manual icon only when the thermostat is
                             // also in comfort mode.
-                            if (AutomaticManualState() && mThermostatModeState?.LastValue == ((int)ThermostatMode.ThermostatMode_Confort).ToString())
+                            if (AutomaticManualState() && mThermostatModeState?.LastValue == ((int)ThermostatMode.Comfort).ToString())
                             {
                                 _mThermostatStateBox.PathNameTopRightIcon = Path.Combine(Application.StartupPath, Path.Combine("Icons", "CCF2_manual.png"));
                             }

@@ -312,7 +312,7 @@ namespace Melveto.WCS.Package.AnalyticDevice
 								}
 								// The alarm icon is set only when the image lookup succeeds.
 								// Otherwise ImageTopHeaderIconDX stays null.
-								if (Environment.TypeAlarm != null && Globals.BigQuery.GetImageByID(Environment.TypeAlarm.IDImageOn, ref ImgTopHeaderIcon) == true)
+								if (Environment.TypeAlarm != null && Globals.BigQuery.GetImageByID(Environment.TypeAlarm.IDImageOn, out ImgTopHeaderIcon) == true)
 								{
 									ImageTopHeaderIconDX = ImgTopHeaderIcon.Image;
 								}
@@ -329,7 +329,7 @@ namespace Melveto.WCS.Package.AnalyticDevice
 									BottomHeaderText = Environment.CustomerStaff.Surname;
 								}
 								break;
-							case EnvironmentBackGroundState.NoBookingInMaintenance:
+							case EnvironmentBackGroundState.Maintenance:
 								BoxColor = Globals.BackGroundColorMaintenance;
 								ThermostatHeaderColor = Globals.BackGroundColorThermostatMaintenance;
 								if (StaffRoom(Environment) == true && RelatedEnvironment.TypeEnvironment != EnvironmentType.Reception)
@@ -349,7 +349,7 @@ namespace Melveto.WCS.Package.AnalyticDevice
 									// The state is changed on the object itself. Since it is
 									// stored as RelatedEnvironment at the end, the next call
 									// compares against NoBookingInMaintenance.
-									Environment.BackGroundState = EnvironmentBackGroundState.NoBookingInMaintenance;
+									Environment.BackGroundState = EnvironmentBackGroundState.Maintenance;
 									BottomHeaderText = staffSurname;
 									
 								}
@@ -383,7 +383,7 @@ namespace Melveto.WCS.Package.AnalyticDevice
 										ThermostatHeaderColor = Globals.BackGroundColorThermostatMaintenance;
 										// Staff present in a checked-in room turns it into
 										// maintenance, except at reception.
-										Environment.BackGroundState = EnvironmentBackGroundState.NoBookingInMaintenance;
+										Environment.BackGroundState = EnvironmentBackGroundState.Maintenance;
 										BottomHeaderText = staffSurname;
 									}
 									else
@@ -426,7 +426,7 @@ namespace Melveto.WCS.Package.AnalyticDevice
 							ThermostatHeaderColor = Globals.BackGroundColorThermostatAlarmLevelMin;
 						}
 						
-						if (Environment.TypeAlarm != null && Globals.BigQuery.GetImageByID(Environment.TypeAlarm.IDImageOn, ref ImgTopHeaderIcon) == true)
+						if (Environment.TypeAlarm != null && Globals.BigQuery.GetImageByID(Environment.TypeAlarm.IDImageOn, out ImgTopHeaderIcon) == true)
 						{
 							ImageTopHeaderIconDX = ImgTopHeaderIcon.Image;
 						}						
@@ -445,7 +445,7 @@ namespace Melveto.WCS.Package.AnalyticDevice
 					{
 						switch (Environment.BackGroundState)
 						{
-							case EnvironmentBackGroundState.NoBookingInMaintenance:
+							case EnvironmentBackGroundState.Maintenance:
 								if (StaffRoom(Environment) == true && RelatedEnvironment.TypeEnvironment != EnvironmentType.Reception)
 								{
 									BottomHeaderText = staffSurname;
@@ -460,7 +460,7 @@ namespace Melveto.WCS.Package.AnalyticDevice
 								{
 									BoxColor = Globals.BackGroundColorMaintenance;
 									ThermostatHeaderColor = Globals.BackGroundColorThermostatMaintenance;                                   
-									Environment.BackGroundState = EnvironmentBackGroundState.NoBookingInMaintenance;
+									Environment.BackGroundState = EnvironmentBackGroundState.Maintenance;
 									BottomHeaderText = staffSurname;
 								}
 								else
@@ -491,7 +491,7 @@ namespace Melveto.WCS.Package.AnalyticDevice
 									{
 										BoxColor = Globals.BackGroundColorMaintenance;
 										ThermostatHeaderColor = Globals.BackGroundColorThermostatMaintenance;
-										Environment.BackGroundState = EnvironmentBackGroundState.NoBookingInMaintenance;
+										Environment.BackGroundState = EnvironmentBackGroundState.Maintenance;
 										BottomHeaderText = staffSurname;
 									}
 									else
@@ -547,13 +547,13 @@ namespace Melveto.WCS.Package.AnalyticDevice
 							}
 							// The alarm icon goes into the top header output even though a
 							// separately named local is used for the lookup.
-							if (Environment.TypeAlarm != null && Globals.BigQuery.GetImageByID(Environment.TypeAlarm.IDImageOn, ref ImgBottomHeaderIcon) == true)
+							if (Environment.TypeAlarm != null && Globals.BigQuery.GetImageByID(Environment.TypeAlarm.IDImageOn, out ImgBottomHeaderIcon) == true)
 							{
 								ImageTopHeaderIconDX = ImgBottomHeaderIcon.Image;
 							}
 							ImgBottomHeaderIcon = null;
 							break;
-						case EnvironmentBackGroundState.NoBookingInMaintenance:
+						case EnvironmentBackGroundState.Maintenance:
 							BoxColor = Globals.BackGroundColorMaintenance;
 							ThermostatHeaderColor = Globals.BackGroundColorThermostatMaintenance;
 							if (StaffRoom(Environment) == true && Environment.TypeEnvironment != EnvironmentType.Reception)
@@ -570,7 +570,7 @@ namespace Melveto.WCS.Package.AnalyticDevice
 							{
 								BoxColor = Globals.BackGroundColorMaintenance;
 								ThermostatHeaderColor = Globals.BackGroundColorThermostatMaintenance;
-								Environment.BackGroundState = EnvironmentBackGroundState.NoBookingInMaintenance;
+								Environment.BackGroundState = EnvironmentBackGroundState.Maintenance;
 								BottomHeaderText = staffSurname;
 							}
 							else
@@ -609,7 +609,7 @@ namespace Melveto.WCS.Package.AnalyticDevice
 							{
 								BoxColor = Globals.BackGroundColorMaintenance;
 								ThermostatHeaderColor = Globals.BackGroundColorThermostatMaintenance;
-								Environment.BackGroundState = EnvironmentBackGroundState.NoBookingInMaintenance;
+								Environment.BackGroundState = EnvironmentBackGroundState.Maintenance;
 								BottomHeaderText = staffSurname;
 							}
 							break;

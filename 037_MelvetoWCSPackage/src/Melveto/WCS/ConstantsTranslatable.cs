@@ -3,7 +3,7 @@ namespace Melveto.WCS
     /// <summary>
     /// Stringhe Multilinguaggio
     /// </summary>
-    class ConstantsTranslatable
+    partial class ConstantsTranslatable
     {
         #region Pulsanti Configurazione Masterapp
         /// <summary>
