@@ -272,6 +272,25 @@ namespace Melveto.WCSComponents
             set { dbID = value; }
         }
 
+        /// <summary>
+        /// The same database id as DBID, under the name the layout code uses.
+        /// </summary>
+        public int ID
+        {
+            get { return dbID; }
+            set { dbID = value; }
+        }
+
+        private int mStateBoxNumeration;
+        /// <summary>
+        /// Number of the box among the boxes of its kind (the StateBoxNum of its row).
+        /// </summary>
+        public int StateBoxNumeration
+        {
+            get { return mStateBoxNumeration; }
+            set { mStateBoxNumeration = value; }
+        }
+
         //-------------------------parametri del pannellino di stato -----------------	
 
         public Color BackColorLabelArea

@@ -940,6 +940,23 @@ namespace Melveto.WCSComponents
             }
 
         }
+        /// <summary>
+        /// The state box's database id, held in DeviceID, under the name the layout code uses.
+        /// </summary>
+        public int ID
+        {
+            get { return _deviceID; }
+            set { _deviceID = value; }
+        }
+        private int _stateBoxNumeration;
+        /// <summary>
+        /// Number of the box among the boxes of its kind (the StateBoxNum of its row).
+        /// </summary>
+        public int StateBoxNumeration
+        {
+            get { return _stateBoxNumeration; }
+            set { _stateBoxNumeration = value; }
+        }
         public string Header
         {
             get { return _lblHeader.Text; }

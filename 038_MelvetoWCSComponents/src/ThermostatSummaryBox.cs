@@ -13,7 +13,7 @@ namespace Melveto.WCSComponents
     /// band with BottomHeaderText and ImageBottomHeaderIcon. With lateral icons the rightmost
     /// LateralIconsWidth pixels are left to the derived box (SummaryBox draws its window icons there).
     /// </summary>
-    public class ThermostatSummaryBox : UserControl
+    public class ThermostatSummaryBox : ZonesManagementBox
     {
         public const int HeaderHeight = 20;
         public const int AddictionalHeaderHeight = 11;
@@ -25,10 +25,6 @@ namespace Melveto.WCSComponents
         public const int HeaderIconHeight = 15;
         public const int RowIconSize = 16;
 
-        /// <summary>
-        /// Selects the layout with or without the additional header line; ShowNameLabel changes it.
-        /// </summary>
-        protected bool _topLeftAddictionalHeaderVisible = true;
         private readonly bool mLateralIcons;
         private readonly ThermostatArea[] mThermostats;
 
@@ -80,10 +76,12 @@ namespace Melveto.WCSComponents
             set { if (mCustomBoxWidth != value) { mCustomBoxWidth = value; ResizeBox(); Invalidate(); } }
         }
 
-        public bool ShowNameLabel
+        /// <summary>
+        /// Number of thermostat rows; the zones view works out the tile width from it.
+        /// </summary>
+        public int NumberOfthermostat
         {
-            get { return _topLeftAddictionalHeaderVisible; }
-            set { if (_topLeftAddictionalHeaderVisible != value) { _topLeftAddictionalHeaderVisible = value; ResizeBox(); Invalidate(); } }
+            get { return mThermostats.Length; }
         }
 
         public string TopLeftHeaderText
@@ -201,6 +199,9 @@ namespace Melveto.WCSComponents
 
         protected override void OnPaint(PaintEventArgs e)
         {
+            // ShowNameLabel (ZonesManagementBox) only repaints, so the height follows the layout
+            // here, as MasterScenarioBox does.
+            ResizeBox();
             base.OnPaint(e);
             e.Graphics.SmoothingMode = SmoothingMode.HighQuality;
             ExtendedGraphics eg = new ExtendedGraphics(e.Graphics);

@@ -733,8 +733,39 @@ namespace DevExpress.XtraEditors
     public class LookUpEdit : LookUpEditBase
     {
         string autoSearchText = "";
-        public LookUpEdit() { MaskBox.KeyPress += (s, e) => { if (!char.IsControl(e.KeyChar)) { autoSearchText += e.KeyChar; ProcessPopupAutoSearchValue(!IsPopupOpen); e.Handled = true; } }; }
+        public LookUpEdit()
+        {
+            MaskBox.KeyPress += (s, e) => { if (!char.IsControl(e.KeyChar)) { autoSearchText += e.KeyChar; ProcessPopupAutoSearchValue(!IsPopupOpen); e.Handled = true; } };
+            MaskBox.KeyDown += (s, e) => { if (e.KeyCode == Keys.Enter && !IsPopupOpen) ProcessNewValueText(); };
+            MaskBox.Leave += (s, e) => ProcessNewValueText();
+        }
         public override string EditorTypeName { get { return "LookUpEdit"; } }
+        /// <summary>Raised when the text typed into a Standard-style editor matches no row, on Enter or on leaving the editor;
+        /// DisplayValue is the typed text. The handler may add the row and select it.</summary>
+        public event ProcessNewValueEventHandler ProcessNewValue
+        {
+            add { ((RepositoryItemLookUpEditBase)base.Properties).ProcessNewValue += value; }
+            remove { ((RepositoryItemLookUpEditBase)base.Properties).ProcessNewValue -= value; }
+        }
+        /// <summary>Whether typed text may be a new value (Standard text style): it is then kept as it grows, for ProcessNewValue.</summary>
+        bool TakesNewValues { get { return ((RepositoryItemLookUpEditBase)base.Properties).TextEditStyle == TextEditStyles.Standard; } }
+        /// <summary>Hands typed text that starts no row's display text to ProcessNewValue, once, then forgets it.</summary>
+        void ProcessNewValueText()
+        {
+            string text = autoSearchText;
+            autoSearchText = "";
+            if (text.Length == 0 || !TakesNewValues || FindRow(text) >= 0) return;
+            ((RepositoryItemLookUpEditBase)base.Properties).RaiseProcessNewValue(this, new ProcessNewValueEventArgs(text));
+        }
+        /// <summary>Index of the first row whose display text starts with the text, or -1.</summary>
+        int FindRow(string text)
+        {
+            var p = (RepositoryItemLookUpEditBase)base.Properties;
+            var a = p.Accessor;
+            for (int i = 0; i < a.Count; i++)
+                if (p.GetRowDisplayText(a, i).StartsWith(text, StringComparison.CurrentCultureIgnoreCase)) return i;
+            return -1;
+        }
         public new RepositoryItemLookUpEdit Properties { get { return base.Properties as RepositoryItemLookUpEdit; } }
         /// <summary>Index in the data source of the selected row; setting it selects that row.</summary>
         public int ItemIndex
@@ -744,19 +775,17 @@ namespace DevExpress.XtraEditors
         }
         protected override PopupBaseForm CreatePopupForm() { return new PopupLookUpEditForm(this); }
         /// <summary>Applies the typed search text: finds the first row whose display text starts with it. With acceptValue the row
-        /// becomes the edit value; otherwise only the open popup's selection moves to it. The search text is then cleared when accepted.</summary>
+        /// becomes the edit value; otherwise only the open popup's selection moves to it. The search text is then cleared when accepted,
+        /// unless the editor takes new values (then Enter or leaving the editor ends it).</summary>
         public void ProcessPopupAutoSearchValue(bool acceptValue)
         {
             if (autoSearchText.Length == 0) return;
             var p = (RepositoryItemLookUpEditBase)base.Properties;
-            var a = p.Accessor;
-            int found = -1;
-            for (int i = 0; i < a.Count; i++)
-                if (p.GetRowDisplayText(a, i).StartsWith(autoSearchText, StringComparison.CurrentCultureIgnoreCase)) { found = i; break; }
-            if (found < 0) { autoSearchText = ""; return; }
+            int found = FindRow(autoSearchText);
+            if (found < 0) { if (!acceptValue || !TakesNewValues) autoSearchText = ""; return; }
             var form = PopupForm as PopupLookUpEditForm;
             if (form != null && IsPopupOpen) form.SelectedIndex = found;
-            if (acceptValue) { EditValue = p.GetKeyValue(found); autoSearchText = ""; }
+            if (acceptValue) { EditValue = p.GetKeyValue(found); if (!TakesNewValues) autoSearchText = ""; }
         }
         protected override void DoClosePopup(PopupCloseMode closeMode) { base.DoClosePopup(closeMode); autoSearchText = ""; }
     }
@@ -1315,9 +1344,19 @@ namespace DevExpress.XtraEditors
     /// <summary>Form with the suite's look and feel.</summary>
     public class XtraForm : Form
     {
-        public XtraForm() { }
+        public XtraForm() { IconOptions = new FormIconOptions(this); }
         public FormBorderEffect FormBorderEffect { get; set; }
         public AppearanceObject Appearance { get; } = new AppearanceObject();
+        public FormIconOptions IconOptions { get; private set; }
+    }
+
+    /// <summary>The form's icon and whether the caption shows it; both go straight to the form.</summary>
+    public class FormIconOptions
+    {
+        readonly Form form;
+        internal FormIconOptions(Form form) { this.form = form; }
+        public Icon Icon { get { return form.Icon; } set { form.Icon = value; } }
+        public bool ShowIcon { get { return form.ShowIcon; } set { form.ShowIcon = value; } }
     }
 
 

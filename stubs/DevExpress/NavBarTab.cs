@@ -371,8 +371,11 @@ namespace DevExpress.XtraTab
         readonly XtraTabPageCollection pages;
         XtraTabPage lastPage;
         bool syncing;
-        public XtraTabControl() { pages = new XtraTabPageCollection(this); }
+        readonly AppearanceObject appearance = new AppearanceObject();
+        public XtraTabControl() { pages = new XtraTabPageCollection(this); appearance.Changed += (s, e) => appearance.ApplyTo(this); }
         public event TabPageChangedEventHandler SelectedPageChanged;
+        /// <summary>Font and colors of the control and its pages (hides the Windows Forms tab style of the same name).</summary>
+        public new AppearanceObject Appearance { get { return appearance; } }
         public new XtraTabPageCollection TabPages { get { return pages; } }
         public PageAppearance AppearancePage { get; } = new PageAppearance();
         public XtraTabPage SelectedTabPage

@@ -419,6 +419,7 @@ namespace DevExpress.XtraEditors.Repository
         public string DisplayMember { get { return displayMember; } set { displayMember = value ?? ""; OnPropertiesChanged(); } }
         public string ValueMember { get { return valueMember; } set { valueMember = value ?? ""; OnPropertiesChanged(); } }
         public event ProcessNewValueEventHandler ProcessNewValue;
+        internal bool RaiseProcessNewValue(object sender, ProcessNewValueEventArgs e) { if (ProcessNewValue != null) ProcessNewValue(sender, e); return e.Handled; }
         internal DevExpress.Data.ListAccessor Accessor { get { return DevExpress.Data.ListAccessor.Create(dataSource, null); } }
 
         /// <summary>Index in the data source of the row whose ValueMember equals the value; with no ValueMember the row itself is the value.</summary>
@@ -625,7 +626,7 @@ namespace DevExpress.XtraEditors.Repository
         PictureSizeMode sizeMode;
         public PictureSizeMode SizeMode { get { return sizeMode; } set { sizeMode = value; OnPropertiesChanged(); } }
         public bool ShowMenu { get; set; } = true;
-        public float ZoomAccelerationFactor { get; set; } = 1;
+        public double ZoomAccelerationFactor { get; set; } = 1;
         public string NullText { get; set; } = "";
         public override void Assign(RepositoryItem item)
         {
