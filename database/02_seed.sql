@@ -103,3 +103,14 @@ INSERT INTO [dbo].[TIME_SLOTS] ([ID], [KIND], [IS_DEFAULT], [ID_24TIMESLOT], [US
 GO
 SET IDENTITY_INSERT [dbo].[TIME_SLOTS] OFF
 GO
+
+-- Device kind 12: the WCS service (024 WCSService.DelayedServiceStart) and the console (037 MainForm) read
+-- SELECT STATES FROM DEVICE_KINDS WHERE ID = 12 before BIGServer3.UpdateDB and call tmp.Length on it, so the
+-- row must exist (with no row the read gives null and the start fails). Its STATES say whether the device
+-- kinds' states were already brought in: empty (as on a fresh install) asks UpdateDB(ForceUpdate: true).
+SET IDENTITY_INSERT [dbo].[DEVICE_KINDS] ON
+GO
+INSERT INTO [dbo].[DEVICE_KINDS] ([ID], [STATES]) VALUES (12, N'')
+GO
+SET IDENTITY_INSERT [dbo].[DEVICE_KINDS] OFF
+GO

@@ -131,6 +131,16 @@ namespace BIG.Database
         Data.Running = Conversion.GetBoolFromObjectValue(Reader["RUNNING"].ToString());
       }
 
+      // Queries that list the columns themselves may leave these two out.
+      if (HasColumn(Reader, "ID_MASTERFUNCTIONDEFAULT") && !System.DBNull.Value.Equals(Reader["ID_MASTERFUNCTIONDEFAULT"]))
+      {
+        Data.IDMasterFunctionDefault = Convert.ToInt32(Reader["ID_MASTERFUNCTIONDEFAULT"]);
+      }
+      if (HasColumn(Reader, "SHOW_ON_TOOLBAR") && !System.DBNull.Value.Equals(Reader["SHOW_ON_TOOLBAR"]))
+      {
+        Data.ShowOnToolBar = Convert.ToInt32(Reader["SHOW_ON_TOOLBAR"]);
+      }
+
       // Must stay the last step, after all properties are filled from the row.
       Data.UpdatePreviousValues();
 

@@ -23,25 +23,7 @@ namespace BIG.Database
         /// </summary>
         public bool CloneAccessBetweenCard(BIGCardDB CardSource, BIGCardDB CardDestination, string Username, ref BIGServer BIGServer, ref List<string> InstanceGUIDs, bool WriteToTransponders)
         {
-            bool result = true;
-            try
-            {
-                List<BIGCardEnvironmentDB> accesses = null;
-                if (!GetCardEnvironmentByIDCard(CardSource.ID, out accesses) || accesses == null) return true;
-                foreach (BIGCardEnvironmentDB access in accesses)
-                {
-                    access.ID = -1;
-                    access.TimeStamp = DateTime.MinValue;
-                    access.IDCard = CardDestination.ID;
-                    result &= AccessControl_AddAccess(Username, System.Environment.MachineName, true, access, CardDestination, ref InstanceGUIDs, false, WriteToTransponders);
-                }
-            }
-            catch (Exception ex)
-            {
-                if (_bigLogger != null) _bigLogger.Log(99, GetType().Name, "CloneAccessBetweenCard", ex.Message);
-                result = false;
-            }
-            return result;
+            return CloneAccessBetweenCard(CardSource, CardDestination, Username, "", ref BIGServer, ref InstanceGUIDs, WriteToTransponders);
         }
 
         /// <summary>

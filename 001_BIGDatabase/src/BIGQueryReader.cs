@@ -279,6 +279,9 @@ namespace BIG.Database
             if (!DBNull.Value.Equals(Reader["COLUMN"]))
                 pub.Column = Convert.ToInt32(Reader["COLUMN"]);
 
+            if (HasColumn(Reader, "HIDDEN") && !DBNull.Value.Equals(Reader["HIDDEN"]))
+                pub.IsHidden = BIG.Static.Conversion.GetBoolFromObjectValue(Reader["HIDDEN"].ToString());
+
             pub.UpdatePreviousValues();
 
             return pub;

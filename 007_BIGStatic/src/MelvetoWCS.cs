@@ -32,7 +32,7 @@ namespace BIG.Static
 
         public const int DefaultValueAutomaticForceSpeed = 0;
         public const int DefaultValueAutomaticProportionalForceSpeed = 0;
-        public const bool DefaultValueCheckoutDisabling = false;
+        public const int DefaultValueCheckoutDisabling = 0;
         public const int DefaultValueCheckoutForceSpeed = 0;
         public const bool DefaultValueDisableManualSpeed = false;
         public const bool DefaultValueDisableManualTemperature = false;

@@ -63,6 +63,11 @@ namespace BIG.Database.Classes
             get { return column; }
             set { column = value; }
         }
+        /// <summary>
+        /// The function is hidden: it is never offered as a choice (column HIDDEN, read by
+        /// AddressFunctionData; false when the row has none).
+        /// </summary>
+        public bool IsHidden { get; set; }
         public BIGAddressFunctionDB()
             : base()
         {

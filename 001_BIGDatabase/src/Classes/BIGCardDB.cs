@@ -17,6 +17,17 @@ namespace BIG.Database.Classes
     [ClassInterface(ClassInterfaceType.None), ComVisible(true)]
     public class BIGCardDB : BIGAbstractClassDB, IBIGCardDB
     {
+        /// <summary>
+        /// The CISA options a card can carry, stored as their number in CISAOptions; the same
+        /// numbers as BIG.Static.Enum.CISAOption (override privacy = privacy, offline storage =
+        /// office).
+        /// </summary>
+        public enum CISAOptionType
+        {
+            OVERRIDEPRIVACY = (int)global::BIG.Static.Enum.CISAOption.privacy,
+            OFFLINESTORAGE = (int)global::BIG.Static.Enum.CISAOption.office
+        }
+
         public BIGServer bigsrv3;
 
         /// <summary>

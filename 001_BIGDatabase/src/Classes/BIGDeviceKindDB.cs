@@ -92,6 +92,13 @@ namespace BIG.Database.Classes
             throw new ArgumentException("Object is not a BIGDeviceKindDB");
       }
 
+        /// <summary>
+        /// An empty device kind with no connection, for callers that fill it with GetDeviceKindByID.
+        /// </summary>
+        public BIGDeviceKindDB() : base()
+        {
+        }
+
         [Obsolete("This constructor is obsolete, suggested use of (Logger, BIGQuery, CurrentUserLanguage)")]
         public BIGDeviceKindDB(ref BIG.Shared.Classes.Logger BIGLogger, string DBConnectionString, string CurrentUserLanguage, bool TraceActive) : base(ref BIGLogger, DBConnectionString, TraceActive)
         {

@@ -17,7 +17,7 @@ namespace BIG.Database.Classes
     /// </summary>
     [ClassInterface(ClassInterfaceType.None)]
     [ComVisible(true)]
-    public class BIGEnvironmentDB : BIGAbstractClassDB, IBIGEnvironmentDB
+    public partial class BIGEnvironmentDB : BIGAbstractClassDB, IBIGEnvironmentDB
     {
         /// <summary>
         /// Instance of the presence counter addresses, the same one the access manager writes.

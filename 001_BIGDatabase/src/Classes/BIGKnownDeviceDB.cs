@@ -74,6 +74,12 @@ namespace BIG.Database.Classes
         {
         }
 
+        /// <summary>
+        /// The id devices carry for this known device (DEVICES.ID_MELVETO_DEVICE): the known
+        /// device's own ID.
+        /// </summary>
+        public int IDMelvetoDevice { get { return ID; } }
+
         public BIGKnownDeviceDB(global::BIG.Shared.Classes.Logger Logger, BIGQuery BIGQuery, SqlDataReader Reader) : base(Logger, BIGQuery, Reader)
         {
         }

@@ -23,6 +23,8 @@ namespace BIG.Database.Classes
         private int idDeviceKind = 0;
         private bool neutralArea = false;
         private bool running = false;
+        private int idMasterFunctionDefault = 0;
+        private int showOnToolBar = 1;
 
         //properties
 
@@ -43,6 +45,18 @@ namespace BIG.Database.Classes
 
         public bool Running { get => running; set => running = value; }
 
+        /// <summary>
+        /// The default master function of this one (0 = none), as BIGDeviceDB has it; column
+        /// ID_MASTERFUNCTIONDEFAULT.
+        /// </summary>
+        public int IDMasterFunctionDefault { get => idMasterFunctionDefault; set => idMasterFunctionDefault = value; }
+
+        /// <summary>
+        /// 1 = the function is shown on the console's toolbar, 0 = hidden; column SHOW_ON_TOOLBAR
+        /// (a row without a value counts as shown).
+        /// </summary>
+        public int ShowOnToolBar { get => showOnToolBar; set => showOnToolBar = value; }
+
         //Previous values
         private string previous_name = "";
         private int previous_timing = 0;
@@ -54,6 +68,8 @@ namespace BIG.Database.Classes
         private int previous_idDeviceKind = 0;
         private bool previous_neutralArea = false;
         private bool previous_running = false;
+        private int previous_idMasterFunctionDefault = 0;
+        private int previous_showOnToolBar = 1;
 
         /// <summary>
         /// Constructor
@@ -83,6 +99,8 @@ namespace BIG.Database.Classes
             previous_idDeviceKind = idDeviceKind;
             previous_neutralArea = neutralArea;
             previous_running = running;
+            previous_idMasterFunctionDefault = idMasterFunctionDefault;
+            previous_showOnToolBar = showOnToolBar;
         }
 
         /// <summary>
@@ -100,6 +118,8 @@ namespace BIG.Database.Classes
             if (previous_idDeviceKind != idDeviceKind) AddDifferenceToTraceNote("IDDEVICEKIND", previous_idDeviceKind, idDeviceKind, ref toret);
             if (previous_neutralArea != neutralArea) AddDifferenceToTraceNote("NEUTRAL_AREA", previous_neutralArea, neutralArea, ref toret);
             if (previous_running != running) AddDifferenceToTraceNote("RUNNING", previous_running, running, ref toret);
+            if (previous_idMasterFunctionDefault != idMasterFunctionDefault) AddDifferenceToTraceNote("ID_MASTERFUNCTIONDEFAULT", previous_idMasterFunctionDefault, idMasterFunctionDefault, ref toret);
+            if (previous_showOnToolBar != showOnToolBar) AddDifferenceToTraceNote("SHOW_ON_TOOLBAR", previous_showOnToolBar, showOnToolBar, ref toret);
 
             return toret;
         }
@@ -136,6 +156,7 @@ namespace BIG.Database.Classes
                 cmd.Parameters.AddWithValue("@USERNAME", CurrentUsernameEdit ?? "");
                 conn.Open();
 
+                bool isNew = fi == -1;
                 // An fi of -1 marks a record not yet in the table; the insert replaces it with the
                 // new identity value.
                 if (fi == -1)
@@ -175,6 +196,18 @@ namespace BIG.Database.Classes
                     }
                     else
                         toret = true;
+                }
+
+                // The default function and the toolbar flag go in their own statement, after the
+                // row is inserted or updated.
+                if (toret && (isNew || previous_idMasterFunctionDefault != idMasterFunctionDefault || previous_showOnToolBar != showOnToolBar))
+                {
+                    cmd.Parameters.Clear();
+                    cmd.CommandText = "UPDATE MASTER_FUNCTIONS SET ID_MASTERFUNCTIONDEFAULT=@ID_MASTERFUNCTIONDEFAULT, SHOW_ON_TOOLBAR=@SHOW_ON_TOOLBAR WHERE ID=@ID";
+                    cmd.Parameters.AddWithValue("@ID_MASTERFUNCTIONDEFAULT", idMasterFunctionDefault);
+                    cmd.Parameters.AddWithValue("@SHOW_ON_TOOLBAR", showOnToolBar);
+                    cmd.Parameters.AddWithValue("@ID", fi);
+                    cmd.ExecuteNonQuery();
                 }
 
                 // This also runs after an update that matched no row, so the values left unsaved

@@ -73,6 +73,11 @@ namespace BIG.Database.WCS.DBClasses
         }
 
         //***********************************************************
+        /// <summary>
+        /// 6 for a blind shutter actuator box (see WCSRootStateBox.StateBoxNum).
+        /// </summary>
+        public override int StateBoxNum { get { return 6; } }
+
         public WCSBlindShutterActuatorStateBox(Logger BIGLogger, BIGQuery BIGQuery)
             : base(BIGLogger, BIGQuery)
         {

@@ -36,6 +36,11 @@ namespace BIG.Database.WCS.DBClasses
             set { _channel = value; }
         }
         //***********************************************************
+        /// <summary>
+        /// 5 for a dimmer box, 3 for a DALI gateway box (see WCSRootStateBox.StateBoxNum).
+        /// </summary>
+        public override int StateBoxNum { get { return _kind == WCSStateBoxKind.Dimmer ? 5 : 3; } }
+
         public WCSStateBoxKind Kind
         {
             get { return _kind; }

@@ -30,6 +30,14 @@ namespace BIG.Database.WCS.DBClasses
         protected string _functionName = "", _previous_functionName = "";
 
         //***********************************************************
+        /// <summary>
+        /// Number of the kind of state box, matched with the StateBoxNumeration of the widget on
+        /// the console's room view when the layout is saved: 0 for the boxes whose widgets carry no
+        /// number; the DALI gateway (3), dimmer (5) and blind shutter actuator (6) boxes override
+        /// it with the numbers the console looks them up by.
+        /// </summary>
+        public virtual int StateBoxNum { get { return 0; } }
+
         public int IDCustomInterface
         {
             get { return _idCustomInterface; }

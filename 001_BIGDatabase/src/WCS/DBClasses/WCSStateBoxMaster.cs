@@ -14,6 +14,12 @@ namespace BIG.Database.WCS.DBClasses
     /// </summary>
     public class WCSStateBoxMaster : BIGAbstractClassDB
     {
+        /// <summary>
+        /// Number of the kind of state box, matched with the StateBoxNumeration of the widget on
+        /// the console's zone view when the layout is saved; the master boxes' widgets carry none (0).
+        /// </summary>
+        public int StateBoxNum { get { return 0; } }
+
         public int IDCustomInterface { get { return _idCustomInterface; } set { _idCustomInterface = value; } }
         /// <summary>
         /// -1 means the box is not yet tied to a custom interface. SaveChanges writes this value as

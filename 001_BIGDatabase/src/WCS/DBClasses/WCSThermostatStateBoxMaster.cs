@@ -34,6 +34,12 @@ namespace BIG.Database.WCS.DBClasses
         private int _previous_idMasterFunction = -1;
 
         /// <summary>
+        /// Number of the kind of state box, matched with the StateBoxNumeration of the widget on
+        /// the console's zone view when the layout is saved; the master boxes' widgets carry none (0).
+        /// </summary>
+        public int StateBoxNum { get { return 0; } }
+
+        /// <summary>
         /// Gets or sets the Id of the CustomInterface style record
         /// </summary>
         public int IDCustomInterface 
