@@ -280,7 +280,7 @@ namespace BIG.Database
                 pub.Column = Convert.ToInt32(Reader["COLUMN"]);
 
             if (HasColumn(Reader, "HIDDEN") && !DBNull.Value.Equals(Reader["HIDDEN"]))
-                pub.IsHidden = BIG.Static.Conversion.GetBoolFromObjectValue(Reader["HIDDEN"].ToString());
+                pub.IsHidden = global::BIG.Static.Conversion.GetBoolFromObjectValue(Reader["HIDDEN"].ToString());
 
             pub.UpdatePreviousValues();
 

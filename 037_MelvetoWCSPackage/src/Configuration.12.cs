@@ -125,7 +125,7 @@ namespace Melveto.WCS.Package
 								loc_objBIGDevice.IDMelvetoDevice == Globals.IDMelvetoThermostatTouchDevice21814 ||
 								loc_objBIGDevice.IDMelvetoDevice == Globals.IDMelvetoThermostatDevice02972)
 							{
-								{var withBlock = Globals.WCSDataLayer.ExecuteQuery<BIGMasterFunctionDB>(string.Concat("SELECT t2.* FROM MASTERFUNCTION_OBJECTS t1 INNER JOIN MASTERFUNCTION t2 ON t1.ID_MASTERFUNCTION = t2.ID WHERE t1.ID_DEVICE=", loc_objBIGDevice.ID));
+								{var withBlock = Globals.WCSDataLayer.ExecuteQuery<BIGMasterFunctionDB>(string.Concat("SELECT t2.* FROM MASTERFUNCTION_OBJECTS t1 INNER JOIN MASTER_FUNCTIONS t2 ON t1.ID_MASTERFUNCTION = t2.ID WHERE t1.ID_DEVICE=", loc_objBIGDevice.ID));
 									// Only a device linked to exactly three master functions is
 									// handled; any other count moves only the first link. Which
 									// row is third depends on the order the query returns.

@@ -535,8 +535,8 @@ namespace Melveto.WCS.Package
             Globals.BIGSrv3.SpecialFunction("ISVIMAR", "True", "", "", "", out R);
             Globals.BIGSrv3.UpdateDB(true);
             Globals.BigQuery.UpdateDB();
-            UpdateDB.UpdateVersionTable();
-            UpdateDB.UpdateDataBaseData(Globals.BIGSrv3.DBVersion(), true);
+            new UpdateDB(Globals.BigLogger, Globals.BigQuery).UpdateVersionTable();
+            new UpdateDB(Globals.BigLogger, Globals.BigQuery).UpdateDataBaseData(Globals.BIGSrv3.DBVersion(), true);
             Globals.BigQuery.LoadKnownDevice(true, false);
             lblDBVersion.Text = Globals.BIGSrv3.DBVersion().ToString();
             MessageBox.Show(MultiLang.ml.ml_string(1245, "Database AGGIORNATO!!!"));

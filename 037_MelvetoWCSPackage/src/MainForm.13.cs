@@ -239,7 +239,7 @@ namespace Melveto.WCS.Package
                 List<BIGCardDB> CardsByIDReservationDifferent = new List<BIGCardDB>();
 
                 //OTTENGO TUTTE LE CARD DELLA PRENOTAZIONE DIVERSA E TUTTE LE CARD DELLA PRENOTAZIONE UGUALE
-                Globals.BigQuery.GetCardsByDifferentIDReservation(CurrentReservation.ID, CurrentReservation.IDCustomer, ref CardsByIDReservationDifferent);
+                Globals.BigQuery.GetCardsByDifferentIDReservation(CurrentReservation.ID, CurrentReservation.IDCustomer, out CardsByIDReservationDifferent);
 
                 //CON LE CARD DIVERSE CE NE SARANNO SICURAMENTE DELLE RELAZIONI CON LE CAMERE ASSOCIATE ALLA VECCHIA RESERVATIONS
                 if ((CardsByIDReservationDifferent != null) && (CardsByIDReservationDifferent.Count > 0))

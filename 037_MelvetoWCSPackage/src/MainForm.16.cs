@@ -688,7 +688,7 @@ namespace Melveto.WCS.Package
 				// the column that has moved into its place.
 				for (int count = 0; count < grdCustomerCardView.Columns.Count;)
 				{
-					Globals.BigQuery.GetCardByCardIdentificationAndIDCustomerStaff(Convert.ToInt32(((DevExpress.XtraEditors.Repository.RepositoryItemButtonEdit)grdCustomerCardView.Columns[count].ColumnEdit).Buttons[0].Tag), CustomerLoaded.ID, ref cardData);
+					Globals.BigQuery.GetCardByCardIdentificationAndIDCustomerStaff(Convert.ToInt32(((DevExpress.XtraEditors.Repository.RepositoryItemButtonEdit)grdCustomerCardView.Columns[count].ColumnEdit).Buttons[0].Tag), CustomerLoaded.ID, out cardData);
 					if (cardData != null)
 					{
 						((DevExpress.XtraEditors.Repository.RepositoryItemButtonEdit)grdCustomerCardView.Columns[count].ColumnEdit).Buttons[0].Image = GetCardStateImage(cardData.State, cardData.BusWritten, cardData.CardIdentification, cardData.ExpirationDate);

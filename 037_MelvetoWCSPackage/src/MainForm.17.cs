@@ -98,7 +98,7 @@ namespace Melveto.WCS.Package
             {
                 // CardLoaded is passed by ref and may come back null or with ID 0. That is treated
                 // below as the card having been deleted by someone else.
-                Globals.BigQuery.GetCardByCardIdentificationAndIDCustomerStaff(CardIdentification, CustomerLoaded.ID, ref CardLoaded);
+                Globals.BigQuery.GetCardByCardIdentificationAndIDCustomerStaff(CardIdentification, CustomerLoaded.ID, out CardLoaded);
 
                 if (CardLoaded != null && CardLoaded.ID > 0)
                 {

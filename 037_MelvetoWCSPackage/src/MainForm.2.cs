@@ -238,8 +238,8 @@ namespace Melveto.WCS.Package
             Globals.BigQuery.LoadKnownDevice(true, false);
 
 
-            UpdateDB.UpdateVersionTable();
-            UpdateDB.UpdateDataBaseData(Globals.BIGSrv3.DBVersion(), tmp.Length == 0);
+            new UpdateDB(Globals.BigLogger, Globals.BigQuery).UpdateVersionTable();
+            new UpdateDB(Globals.BigLogger, Globals.BigQuery).UpdateDataBaseData(Globals.BIGSrv3.DBVersion(), tmp.Length == 0);
 
 
             // The CISA, AssaAbloy and Salto objects are checked only after the database update.

@@ -337,8 +337,8 @@ namespace Melveto.WCS.Package
                                 // device type, and both indexes receive the widget's header text.
                                 if (testDevice.IDMelvetoDevice == Globals.IDMelvetoThermostatDevice)
                                 {
-                                    testDevice.SetCustomDescription(BIG.Static.Enum.BIGDevice_CustomDescriptionIndex.Light, ((WCSRootStateBox)_thermostatStateBoxes[j]).HeaderText);
-                                    testDevice.SetCustomDescription(BIG.Static.Enum.BIGDevice_CustomDescriptionIndex.Despair, ((WCSRootStateBox)_thermostatStateBoxes[j]).HeaderText);
+                                    testDevice.SetCustomDescription((int)BIG.Static.Enum.BIGDevice_CustomDescriptionIndex.Light, ((WCSRootStateBox)_thermostatStateBoxes[j]).HeaderText);
+                                    testDevice.SetCustomDescription((int)BIG.Static.Enum.BIGDevice_CustomDescriptionIndex.Despair, ((WCSRootStateBox)_thermostatStateBoxes[j]).HeaderText);
                                     testDevice.SaveChanges(Globals.CurrentUserLogged.Username);
                                 }
                             }
