@@ -7,8 +7,10 @@
   (blank.png, 1x1 transparent; blank.ico, 1x1).
 - Forms/<Form>.resx, one per class the designer code opens with new ComponentResourceManager(typeof(X)):
   only the keys the code unboxes into a value type ((Color), (bool), (int), enums, Padding...), each with
-  the "not set" value of its type, so that building the form does not fail; every other key is left
-  out (GetObject/GetString give null, ApplyResources leaves the designer defaults).
+  the "not set" value of its type, and the strings the code adds as list items (Items.AddRange(new object[]
+  { GetString(...) })) as empty strings, so that building the form does not fail and the lists keep their
+  length (the code sets their texts by index); every other key is left out (GetObject/GetString give null,
+  ApplyResources leaves the designer defaults).
 Run from this folder: python3 make_resources.py
 """
 import os, re, struct, zlib, html
@@ -101,6 +103,8 @@ def main():
     forms = {}
     crm = re.compile(r'(\w+)\s*=\s*new\s+(?:System\.ComponentModel\.)?ComponentResourceManager\(\s*typeof\(\s*([\w.]+)\s*\)\s*\)')
     cast = re.compile(r'\(\s*\(?\s*(?:global::)?([\w.]+)\s*\)\s*\(?\s*(\w+)\.GetObject\(\s*"([^"]+)"')
+    items = re.compile(r'Items\.AddRange\(\s*new\s+object\[\]\s*\{(.*?)\}\s*\)', re.S)
+    getstring = re.compile(r'(\w+)\.GetString\(\s*"([^"]+)"')
     for f, t in texts.items():
         managers = {m.group(1): m.group(2) for m in crm.finditer(t)}
         for var, cls in managers.items():
@@ -117,6 +121,15 @@ def main():
             if typ not in VALUE_TYPES:
                 raise SystemExit(f'unknown value type {typ} for {key} in {f}')
             forms[full][key] = VALUE_TYPES[typ]
+        for block in items.finditer(t):
+            for m in getstring.finditer(block.group(1)):
+                var, key = m.group(1), m.group(2)
+                if var not in managers:
+                    continue
+                cls = managers[var]
+                short = cls.split('.')[-1]
+                full = cls if '.' in cls else namespaces.get(short, 'Melveto.WCS.Package') + '.' + short
+                forms[full][key] = ('', '')
     os.makedirs(os.path.join(HERE, 'Forms'), exist_ok=True)
     for full, keys in sorted(forms.items()):
         write(os.path.join(HERE, 'Forms', full + '.resx'),

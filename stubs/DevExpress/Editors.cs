@@ -1150,8 +1150,10 @@ namespace DevExpress.XtraEditors
 
     /// <summary>Slider drawn by hand: a track and a thumb for Value between Properties.Minimum and Maximum; dragging,
     /// the wheel and the Move* methods change the value.</summary>
-    public class TrackBarControl : BaseEdit
+    public class TrackBarControl : BaseEdit, ISupportInitialize
     {
+        public void BeginInit() { }
+        public void EndInit() { }
         readonly ToolTip valueTip = new ToolTip();
         bool dragging;
         public TrackBarControl()
@@ -1238,8 +1240,10 @@ namespace DevExpress.XtraEditors
         protected override void Dispose(bool disposing) { if (disposing) valueTip.Dispose(); base.Dispose(disposing); }
     }
 
-    public class ListBoxControl : BaseStyleControl
+    public class ListBoxControl : BaseStyleControl, ISupportInitialize
     {
+        public void BeginInit() { }
+        public void EndInit() { }
         readonly ListBox box = new ListBox();
         public ListBoxControl() { box.Dock = DockStyle.Fill; box.IntegralHeight = false; Controls.Add(box); box.SelectedIndexChanged += (s, e) => OnSelectedIndexChanged(e); box.DoubleClick += (s, e) => OnDoubleClick(e); box.Click += (s, e) => OnClick(e); }
         public ListBox.ObjectCollection Items { get { return box.Items; } }
@@ -1380,8 +1384,10 @@ namespace DevExpress.XtraEditors
     }
 
     /// <summary>Two panels with a movable splitter, laid out by a Windows Forms SplitContainer.</summary>
-    public class SplitContainerControl : BaseStyleControl
+    public class SplitContainerControl : BaseStyleControl, ISupportInitialize
     {
+        public void BeginInit() { }
+        public void EndInit() { }
         readonly SplitContainer split = new SplitContainer();
         readonly SplitGroupPanel panel1 = new SplitGroupPanel(), panel2 = new SplitGroupPanel();
         public SplitContainerControl()

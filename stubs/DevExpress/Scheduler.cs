@@ -817,8 +817,10 @@ namespace DevExpress.XtraScheduler
     }
 
     /// <summary>Month calendar bound to a scheduler: picking a date moves the scheduler there.</summary>
-    public class DateNavigator : Control
+    public class DateNavigator : Control, ISupportInitialize
     {
+        public void BeginInit() { }
+        public void EndInit() { }
         readonly MonthCalendar calendar = new MonthCalendar { Dock = DockStyle.Fill, MaxSelectionCount = 1 };
         SchedulerControl scheduler;
         public DateNavigator()
