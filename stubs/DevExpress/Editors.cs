@@ -340,7 +340,7 @@ namespace DevExpress.XtraEditors
 
         public override string Text
         {
-            get { return Properties.GetDisplayText(editValue); }
+            get { return Properties.GetDisplayText(editValue) ?? ""; }
             set { EditValue = value; }
         }
 

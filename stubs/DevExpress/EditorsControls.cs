@@ -48,7 +48,9 @@ namespace DevExpress.XtraEditors.Controls
     public class EditorButtonCollection : CollectionBase
     {
         internal event EventHandler CollectionChanged;
-        public EditorButton this[int index] { get { return (EditorButton)List[index]; } }
+        /// <summary>The item's default buttons: they stay implicit (the editor draws them) until code reaches for one by index, as Buttons[0] of a fresh item is its default button.</summary>
+        internal Func<EditorButton[]> Defaults;
+        public EditorButton this[int index] { get { if (List.Count == 0 && Defaults != null) AddRange(Defaults()); return (EditorButton)List[index]; } }
         public int Add(EditorButton button) { button.Collection = this; return List.Add(button); }
         public void AddRange(EditorButton[] buttons) { foreach (var b in buttons) Add(b); }
         public int IndexOf(EditorButton button) { return List.IndexOf(button); }

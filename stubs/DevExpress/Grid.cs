@@ -294,8 +294,9 @@ namespace DevExpress.XtraGrid
         {
             dc.HeaderText = c.OptionsColumn.ShowCaption ? c.GetCaption() : "";
             dc.Name = c.Name;
-            if (c.Width > 0) dc.Width = c.Width;
             if (c.MinWidth > 2) dc.MinimumWidth = c.MinWidth;
+            else if (c.Width > 0 && c.Width < dc.MinimumWidth) dc.MinimumWidth = Math.Max(2, c.Width);
+            if (c.Width > 0) dc.Width = Math.Max(c.Width, dc.MinimumWidth);
             dc.FillWeight = Math.Max(1, c.Width);
             dc.Resizable = c.OptionsColumn.FixedWidth || !c.OptionsColumn.AllowSize ? DataGridViewTriState.False : DataGridViewTriState.True;
             dc.SortMode = DataGridViewColumnSortMode.NotSortable;

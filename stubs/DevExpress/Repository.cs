@@ -294,7 +294,8 @@ namespace DevExpress.XtraEditors.Repository
     {
         readonly EditorButtonCollection buttons = new EditorButtonCollection();
         TextEditStyles textEditStyle;
-        public RepositoryItemButtonEdit() { buttons.CollectionChanged += (s, e) => OnPropertiesChanged(); }
+        public RepositoryItemButtonEdit() { buttons.CollectionChanged += (s, e) => OnPropertiesChanged(); buttons.Defaults = DefaultButtons; }
+        internal virtual EditorButton[] DefaultButtons() { return new[] { new EditorButton(ButtonPredefines.Ellipsis) }; }
         public override string EditorTypeName { get { return "ButtonEdit"; } }
         public EditorButtonCollection Buttons { get { return buttons; } }
         public TextEditStyles TextEditStyle { get { return textEditStyle; } set { textEditStyle = value; OnPropertiesChanged(); } }
@@ -320,6 +321,7 @@ namespace DevExpress.XtraEditors.Repository
 
     public class RepositoryItemPopupBase : RepositoryItemButtonEdit
     {
+        internal override EditorButton[] DefaultButtons() { return new[] { new EditorButton(ButtonPredefines.Combo) }; }
         public ShowDropDown ShowDropDown { get; set; } = ShowDropDown.SingleClick;
         public bool ShowPopupShadow { get; set; } = true;
         public PopupWidthMode PopupWidthMode { get; set; }
@@ -494,6 +496,7 @@ namespace DevExpress.XtraEditors.Repository
 
     public class RepositoryItemSpinEdit : RepositoryItemButtonEdit
     {
+        internal override EditorButton[] DefaultButtons() { return new[] { new EditorButton(ButtonPredefines.SpinDown), new EditorButton(ButtonPredefines.SpinUp) }; }
         decimal minValue, maxValue;
         public override string EditorTypeName { get { return "SpinEdit"; } }
         public decimal MinValue { get { return minValue; } set { minValue = value; OnPropertiesChanged(); } }

@@ -116,19 +116,21 @@ namespace BIG.Tests
         {
             Logger logger = new Logger(Path.GetTempPath(), "FIASCheckInTests", 0);
             BIGQuery query = new BIGQuery(ref logger, TestDatabase.ConnectionString);
+            // A room and a reservation of this run: the database may hold earlier runs' rows.
+            string number = new Random().Next(1000, 6999).ToString(), code = new Random().Next(10000000, 99999999).ToString();
             BIGEnvironmentDB room = new BIGEnvironmentDB(logger, query);
-            room.NRoom = "7101";
+            room.NRoom = number;
             room.TypeEnvironment = EnvironmentType.Room;
             string error;
             Assert.True(room.SaveChanges("tests", out error), error);
 
-            string record = "GI|RN7101|G#71001|GNRossi|GFMario|GA" + DateTime.Today.ToString("yyMMdd") + "|GD" + DateTime.Today.AddDays(2).ToString("yyMMdd")
+            string record = "GI|RN" + number + "|G#" + code + "|GNRossi|GFMario|GA" + DateTime.Today.ToString("yyMMdd") + "|GD" + DateTime.Today.AddDays(2).ToString("yyMMdd")
                 + "|DA" + DateTime.Now.ToString("yyMMdd") + "|TI" + DateTime.Now.ToString("HHmmss") + "|";
             CheckInThroughFIAS(record);
 
             Assert.True(string.IsNullOrEmpty(Scalar("SELECT EXCEPTION_MESSAGE FROM PMS_RAW_REQUESTS WHERE REQUEST=@REQUEST", new SqlParameter("@REQUEST", record)) as string));
             // The room is booked for the guest, checked in.
-            object reservation = Scalar("SELECT ID FROM ENVIRONMENT_CUSTOMERS WHERE RESERVATION_CODE='71001' AND ID_ENVIRONMENT=@ROOM", new SqlParameter("@ROOM", room.ID));
+            object reservation = Scalar("SELECT ID FROM ENVIRONMENT_CUSTOMERS WHERE RESERVATION_CODE=@CODE AND ID_ENVIRONMENT=@ROOM", new SqlParameter("@CODE", code), new SqlParameter("@ROOM", room.ID));
             Assert.NotNull(reservation);
             Assert.Equal(EnumToString.ReservationStateAsString(ReservationState.CheckIn), Scalar("SELECT STATE FROM ENVIRONMENT_CUSTOMERS WHERE ID=@ID", new SqlParameter("@ID", reservation)));
             object customer = Scalar("SELECT ID_CUSTOMER FROM ENVIRONMENT_CUSTOMERS WHERE ID=@ID", new SqlParameter("@ID", reservation));
