@@ -1,0 +1,114 @@
+using System;
+using System.Data.SqlClient;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using BIG.Database;
+using BIG.Database.Classes;
+using BIG.Shared.Classes;
+using Melveto.WCS.Package;
+using Xunit;
+
+namespace BIG.Tests
+{
+    // What the console's job tests share. The console's screens are reached only behind its hardware-key
+    // check (kept in force), so a test fills the Globals that the main window's load and the login fill
+    // (the logger, the BIGQuery on the plant's connection string, the known-device IDs, the BIGServer3
+    // stand-in connected and logged in, the logged user) and then opens the screen itself, on the display
+    // of the test run (xvfb-run).
+    static class ConsoleJobs
+    {
+        static Timer watchdog;
+
+        public static void LogIn()
+        {
+            string cn = TestDatabase.ConnectionString;
+            if (Globals.BigLogger == null)
+                Globals.BigLogger = new Logger(Path.GetTempPath(), "ConsoleJobs", 0);
+            Globals.BigQuery = new BIGQuery(ref Globals.BigLogger, cn, false);
+            Globals.BigQuery.LoadKnownDevice(true, false);
+            WCSDeviceManager.LoadKnowDevicesID();
+            Globals.BIGSrv3.DBConnectionString = cn;
+            Globals.BIGSrv3.ConnectToMasterGateway();
+            Assert.True(Globals.BIGSrv3.Login("Administrator", "Administrator", "1040", Environment.MachineName));
+            BIGUserDB user;
+            Assert.True(Globals.BigQuery.GetBIGUserByUserName("Administrator", out user) && user != null);
+            Globals.CurrentUserLogged = user;
+
+            // A modal window that no test step answers would wait for ever: closed after 30 s, so
+            // that the test fails on what it expected instead of hanging the run.
+            if (watchdog != null)
+                watchdog.Dispose();
+            DateTime since = DateTime.MaxValue;
+            watchdog = new Timer { Interval = 1000 };
+            watchdog.Tick += (s, e) =>
+            {
+                Form modal = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal);
+                if (modal == null) { since = DateTime.MaxValue; return; }
+                if (since == DateTime.MaxValue) since = DateTime.Now;
+                else if ((DateTime.Now - since).TotalSeconds > 30) { since = DateTime.MaxValue; modal.Close(); }
+            };
+            watchdog.Start();
+        }
+
+        public static T Find<T>(Control form, string name) where T : Control
+        {
+            return (T)form.Controls.Find(name, true).Single();
+        }
+
+        // Calls a private handler of the form, as its control's event would.
+        public static void Raise(object form, string handler, object sender = null, EventArgs args = null)
+        {
+            form.GetType().GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
+                .Invoke(form, new object[] { sender, args ?? EventArgs.Empty });
+        }
+
+        // Runs action while a modal window of the form's code is open, and hands the first open form that
+        // matches to handle (a WinForms timer, so it runs inside the modal loop).
+        public static void WhileModal(Func<Form, bool> match, Action<Form> handle, Action action)
+        {
+            using (Timer timer = new Timer { Interval = 200 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    Form open = Application.OpenForms.Cast<Form>().FirstOrDefault(match);
+                    if (open != null) { timer.Stop(); handle(open); }
+                };
+                timer.Start();
+                action();
+            }
+        }
+
+        // The text of the console's own message box (MessageBoxForm) that action opens; the box is closed.
+        public static string MessageOf(Action action)
+        {
+            string message = null;
+            WhileModal(f => f.GetType().Name == "MessageBoxForm", box =>
+            {
+                FieldInfo text = box.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
+                message = text != null ? (string)text.GetValue(box) : box.Text;
+                box.Close();
+            }, action);
+            return message;
+        }
+
+        public static object Scalar(string sql, params object[] values)
+        {
+            using (SqlConnection connection = new SqlConnection(TestDatabase.ConnectionString))
+            using (SqlCommand command = new SqlCommand(sql, connection))
+            {
+                for (int i = 0; i < values.Length; i++)
+                    command.Parameters.AddWithValue("@p" + i, values[i]);
+                connection.Open();
+                return command.ExecuteScalar();
+            }
+        }
+
+        // Inserts a row and gives its identity.
+        public static int Insert(string sql, params object[] values)
+        {
+            return Convert.ToInt32(Scalar(sql + "; SELECT CAST(SCOPE_IDENTITY() AS INT)", values));
+        }
+    }
+}
