@@ -15,7 +15,7 @@ namespace BIG.Static
     /// XOR. Keys are the texts the callers pass; the cipher key and IV are derived from that text
     /// (SHA-256 / MD5 of its UTF-8 bytes, or RFC 2898), so the same text and key always give the
     /// same ciphertext - the callers look up encrypted columns by equality. Plain text is UTF-8;
-    /// ciphertext is Base64 (hex for Hexadecimal and HexNumberExchange1).
+    /// ciphertext is Base64 (hex for Hexadecimal, HexNumberExchange1 and Password).
     /// </summary>
     public static partial class Cryptography
     {
@@ -163,7 +163,6 @@ namespace BIG.Static
                     return AlgorithmFamily.Rijndael;
                 case CryptographyAlgorithm.Rfc2898:
                 case CryptographyAlgorithm.RFC2898:
-                case CryptographyAlgorithm.Password:
                     return AlgorithmFamily.Rfc2898;
                 case CryptographyAlgorithm.TripleDES:
                 case CryptographyAlgorithm.TRIPLEDES:
@@ -180,6 +179,9 @@ namespace BIG.Static
                     return AlgorithmFamily.Xor;
                 case CryptographyAlgorithm.Hexadecimal:
                 case CryptographyAlgorithm.HexNumberExchange1:
+                // Password: its caller (KNXConfiguration) keeps the ciphertext in a "Key='value';"
+                // parameter string split on '=', so it must be free of Base64 padding.
+                case CryptographyAlgorithm.Password:
                     return AlgorithmFamily.XorHex;
                 default:
                     // AES, AES256, AESManaged, AES_256_CBC, Aes256CBC, AES_EAX, eAES, CNG,

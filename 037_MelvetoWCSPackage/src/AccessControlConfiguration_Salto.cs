@@ -133,13 +133,15 @@ namespace Melveto.WCS.Package
 			   string[] alarmGroup = _startingSaltoAlarms.Split('|');
 			   // Each assignment that changes a box raises chkAlarmSetting_CheckedChanged, which
 			   // saves the partly loaded combination. With two or more stored True values, an
-			   // intermediate string differs from _startingSaltoAlarms and sets _somethingChanged.
+			   // intermediate string differs from _startingSaltoAlarms and sets _somethingChanged,
+			   // so the flag is cleared after the loads to count only the user's own edits.
 			   chkAlarmDoorOpen.Checked = bool.Parse(alarmGroup[0]);
 			   chkAlarmDoorOpenGuest.Checked = bool.Parse(alarmGroup[1]);
 			   chkAlarmDoorOpenStaff.Checked = bool.Parse(alarmGroup[2]);
 			   chkAlarmDoorOpenTooLong.Checked = bool.Parse(alarmGroup[3]);
 			   chkAlarmLowBattery.Checked = bool.Parse(alarmGroup[4]);
 			   chkAlarmLostCommunication.Checked = bool.Parse(alarmGroup[5]);
+			   _somethingChanged = false;
 			   
 			   //Read the date and the time of the last event on the table EVENT_SALTO
 				string lastDateTime = Globals.BigQuery.GetScalarRequestValue("SELECT TOP 1 [TIMESTAMP] FROM [SALTO_EVENT] ORDER BY [TIMESTAMP] DESC");

@@ -482,7 +482,7 @@ namespace Melveto.WCS.Package
                     ipDevices.Add(new IPDevice(ipAddrNet, "", ""));
                     cmbIPDevice.Properties.Items.Add(ipAddrNet);
                     cmbIPDevice.SelectedIndex = ipDevices.Count - 1;
-
+                    txtIPPort.Text = PortNet;
                 }
 
                 chkIPNAT.Checked = ckeckedNat;

@@ -377,6 +377,8 @@ namespace DevExpress.XtraGrid
         {
             var v = View;
             if (v == null) return;
+            // A cell made current by the grid itself (rows loaded, focus set from code) opens no editor.
+            if (syncing) { e.Cancel = true; return; }
             var c = ColumnAt(e.ColumnIndex);
             if (c != null && v.FocusedColumn != c) v.SetFocus(e.RowIndex, c, true);
             e.Cancel = !v.RaiseShowingEditor();
@@ -912,7 +914,8 @@ namespace DevExpress.XtraGrid.Views.Base
         internal object GetListSourceValue(int listIndex, GridColumn column)
         {
             if (column == null) return null;
-            if (column.IsUnbound)
+            // A column whose field the data source holds reads that field, whatever its UnboundType.
+            if (column.IsUnbound && Accessor.Find(column.FieldName) == null)
             {
                 object v;
                 column.UnboundValues.TryGetValue(listIndex, out v);
@@ -969,7 +972,7 @@ namespace DevExpress.XtraGrid.Views.Base
             int i = GetDataSourceRowIndex(rowHandle);
             if (i < 0 || column == null) return;
             if (byUser && CellValueChanging != null) CellValueChanging(this, new CellValueChangedEventArgs(rowHandle, column, value));
-            if (column.IsUnbound)
+            if (column.IsUnbound && Accessor.Find(column.FieldName) == null)
             {
                 column.UnboundValues[i] = value;
                 if (CustomUnboundColumnData != null) CustomUnboundColumnData(this, new CustomColumnDataEventArgs(column, i, Accessor.List[i], value, false));

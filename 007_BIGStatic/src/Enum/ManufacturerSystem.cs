@@ -274,6 +274,7 @@ namespace BIG.Static.Enum
         mmShelly = 2719,
         // Names used by the WCS console (037), new values after the last one.
         BlueEvo = 2724,
-        MelvetoTouchPoint = 2725
+        // The card counters (037) ask GetCardsSummary for it: the seven card ranges of BTT_Faktor.
+        MelvetoTouchPoint = BTT_Faktor
     }
 }

@@ -1,0 +1,253 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using BIG.Database.Classes;
+using BIG.Static.Enum;
+using DevExpress.XtraGrid.Views.Grid;
+using Melveto.WCS.Package;
+using Xunit;
+
+namespace BIG.Tests
+{
+    // Hotel jobs of the WCS console (037): booked / non-booked room management, the planner's room
+    // search, card activation, the environment card codes download and the card counters. Each test
+    // logs in as the main window would (ConsoleJobs.LogIn), writes its own rows, opens the console's
+    // form and drives it through its own buttons and handlers.
+    public class HotelJobsTests
+    {
+        static string Unique(string prefix)
+        {
+            return prefix + Guid.NewGuid().ToString("N").Substring(0, 8).ToUpper();
+        }
+
+        static BIGEnvironmentDB NewRoom(string nRoom, string c1 = null)
+        {
+            BIGEnvironmentDB room = new BIGEnvironmentDB(Globals.BigLogger, Globals.BigQuery);
+            room.NRoom = nRoom;
+            room.EnvironmentDescription = "Room " + nRoom;
+            room.TypeEnvironment = EnvironmentType.Room;
+            if (c1 != null)
+                room.C1 = c1;
+            string error;
+            Assert.True(room.SaveChanges("Administrator", out error), error);
+            return room;
+        }
+
+        static int RowOf(GridView view, string field, object value)
+        {
+            for (int i = 0; i < view.RowCount; i++)
+                if (Equals(Convert.ToString(view.GetRowCellValue(i, field)), Convert.ToString(value)))
+                    return i;
+            return -1;
+        }
+
+        [Fact]
+        public void BookedNonBookedManagementShowsTheRoomWrittenAndSavesItsLeadTime()
+        {
+            ConsoleJobs.LogIn();
+            // A room whose thermostats are to start 45 minutes before a reservation begins.
+            BIGEnvironmentDB room = new BIGEnvironmentDB(Globals.BigLogger, Globals.BigQuery);
+            room.NRoom = Unique("B");
+            room.EnvironmentDescription = "Room " + room.NRoom;
+            room.TypeEnvironment = EnvironmentType.Room;
+            room.PreConditioning = true;
+            room.PreConditioning_Activation = PreConditioningActivation.BeforeReservationStart;
+            room.PreConditioning_Minutes = 45;
+            string error;
+            Assert.True(room.SaveChanges("Administrator", out error), error);
+
+            using (BookedNonBookedManagement form = new BookedNonBookedManagement(new System.Drawing.Size(1024, 768)))
+            {
+                form.Show();
+                Application.DoEvents();
+                // The load shows the waiting form and leaves its closing to the main window.
+                Globals.frmMessageWaiting.Hide();
+                DevExpress.XtraGrid.GridControl grid = ConsoleJobs.Find<DevExpress.XtraGrid.GridControl>(form, "grdPreConditioningControl");
+                GridView view = (GridView)grid.MainView;
+                int row = RowOf(view, "NRoom", room.NRoom);
+                Assert.True(row >= 0, "room " + room.NRoom + " not in the grid of " + view.RowCount + " rows");
+                Assert.Equal(room.ID, Convert.ToInt32(view.GetRowCellValue(row, "ID")));
+                Assert.Equal("Room " + room.NRoom, view.GetRowCellValue(row, "EnvironmentDescription"));
+                Assert.Equal(true, view.GetRowCellValue(row, "PreConditioning"));
+                Assert.Equal(PreConditioningActivation.BeforeReservationStart, view.GetRowCellValue(row, "PreConditioning_Activation"));
+                Assert.Equal(45, view.GetRowCellValue(row, "PreConditioning_Minutes"));
+
+                // The operator types a new lead time in the room's row: it is saved at once, and a
+                // value past the day's limit is stored as 1425 minutes.
+                view.FocusedRowHandle = row;
+                DevExpress.XtraEditors.SpinEdit minutes = new DevExpress.XtraEditors.SpinEdit();
+                minutes.Value = 30;
+                ConsoleJobs.Raise(form, "PreConditioning_spnMinutes_EditValueChanged", minutes);
+                Assert.Equal(30, Convert.ToInt32(ConsoleJobs.Scalar("SELECT PRECONDITIONING_MINUTES FROM ENVIRONMENT WHERE ID=@p0", room.ID)));
+                Assert.Equal(30, view.GetRowCellValue(row, "PreConditioning_Minutes"));
+                minutes.Value = 1500;
+                ConsoleJobs.Raise(form, "PreConditioning_spnMinutes_EditValueChanged", minutes);
+                Assert.Equal(1425, Convert.ToInt32(ConsoleJobs.Scalar("SELECT PRECONDITIONING_MINUTES FROM ENVIRONMENT WHERE ID=@p0", room.ID)));
+                form.Close();
+            }
+        }
+
+        [Fact]
+        public void PlannerSearchRoomLeavesOutTheRoomBookedOnTheDatesAndRejectsADepartureBeforeArrival()
+        {
+            ConsoleJobs.LogIn();
+            // Two rooms of the same class; one is booked for the night searched.
+            string c1 = Unique("Class ");
+            BIGEnvironmentDB free = NewRoom(Unique("F"), c1);
+            BIGEnvironmentDB booked = NewRoom(Unique("K"), c1);
+            DateTime arrival = DateTime.Today.AddDays(10);
+            ConsoleJobs.Insert("INSERT INTO ENVIRONMENT_CUSTOMERS (ID_ENVIRONMENT, DATE_ARRIVAL, DATE_DEPARTURE, STATE, RESERVATION_CODE) VALUES (@p0, @p1, @p2, @p3, @p4)",
+                booked.ID, arrival.AddHours(14), arrival.AddDays(2).AddHours(10),
+                BIG.Static.EnumToString.ReservationStateAsString(ReservationState.Booked), Unique("R"));
+
+            using (PlannerSearchRoom form = new PlannerSearchRoom(Globals.BigQuery.ConnectionString))
+            {
+                form.Show();
+                Application.DoEvents();
+                DevExpress.XtraEditors.ComboBoxEdit classes = ConsoleJobs.Find<DevExpress.XtraEditors.ComboBoxEdit>(form, "cboC1");
+                int item = classes.Properties.Items.IndexOf(c1);
+                Assert.True(item > 0, "class " + c1 + " not offered");
+                classes.SelectedIndex = item;
+                DevExpress.XtraEditors.DateEdit from = ConsoleJobs.Find<DevExpress.XtraEditors.DateEdit>(form, "dteArrival");
+                DevExpress.XtraEditors.DateEdit to = ConsoleJobs.Find<DevExpress.XtraEditors.DateEdit>(form, "dteDeparture");
+                DevExpress.XtraEditors.SimpleButton search = ConsoleJobs.Find<DevExpress.XtraEditors.SimpleButton>(form, "btnSearch");
+
+                // A departure before the arrival gets the form's own message and no search.
+                from.DateTime = arrival.AddDays(1);
+                to.DateTime = arrival;
+                Assert.Equal("ATTENZIONE!!! Data di Partenza MAGGIORE della Data di Arrivo", ConsoleJobs.MessageOf(() => search.PerformClick()));
+                Assert.Equal("", form.SQLStr);
+
+                from.DateTime = arrival.AddDays(1);
+                to.DateTime = arrival.AddDays(2);
+                search.PerformClick();
+                Assert.True(form.Confirmation);
+                Assert.Equal(arrival.AddDays(1), form.SelDateArrival);
+
+                // The planner lists the rooms of the search's condition (MainForm's
+                // LoadRoomPlannerAndPlannerResources): the free room only.
+                List<BIGEnvironmentDB> rooms;
+                Assert.True(Globals.BigQuery.GetEnvironmentsByWhereClause("(TYPE_ENVIRONMENT=3 OR TYPE_ENVIRONMENT=5) AND (" + form.SQLStr + ") ORDER BY N_ROOM", out rooms));
+                Assert.Equal(new[] { free.ID }, rooms.Select(r => r.ID).ToArray());
+            }
+        }
+
+        [Fact]
+        public void ActivationCardPopupGoesOnWithTheCardWriteOnlyWhenConfirmed()
+        {
+            ConsoleJobs.LogIn();
+            // The main window opens it modally for an archived holder and writes the card only
+            // when CaseBtnClick is 2.
+            using (ActivationCardPopup popup = new ActivationCardPopup())
+            {
+                ConsoleJobs.WhileModal(f => f is ActivationCardPopup, f => f.Controls.OfType<Button>().Single(b => b.Text == "OK").PerformClick(),
+                    () => popup.ShowDialog());
+                Assert.Equal(2, popup.CaseBtnClick);
+            }
+            using (ActivationCardPopup popup = new ActivationCardPopup())
+            {
+                ConsoleJobs.WhileModal(f => f is ActivationCardPopup, f => f.Close(), () => popup.ShowDialog());
+                Assert.Equal(0, popup.CaseBtnClick);
+            }
+        }
+
+        [Fact]
+        public void EnvironmentCardCodeDownloadQueuesTheRoomsValidCardsForTheCheckedReader()
+        {
+            ConsoleJobs.LogIn();
+            // A room with a Dahua card reader and a valid card written to the bus.
+            BIGEnvironmentDB room = NewRoom(Unique("D"));
+            int model = ConsoleJobs.Insert("INSERT INTO KNOWN_DEVICES (MANUFACTURER, DEVICE_FAMILY, MANUFACTURER_SYSTEM, DEVICE_TYPE, DEVICE_DESCRIPTION, VENDOR) VALUES (@p0, @p1, @p2, @p3, @p4, @p5)",
+                "DAHUA", (int)DeviceFamily.CardReader, (int)ManufacturerSystem.Dahua, new Random().Next(100000, 900000), "Card reader", "DAHUA");
+            string instance = "{" + Guid.NewGuid().ToString().ToUpper() + "}";
+            int reader = ConsoleJobs.Insert("INSERT INTO DEVICES (ID_MELVETO_DEVICE, DESCRIPTION, INSTANCEGUID, PHYSICAL_ADDRESS) VALUES (@p0, @p1, @p2, @p3)",
+                model, "Reader " + room.NRoom, instance, "1.1.9");
+            ConsoleJobs.Insert("INSERT INTO ENVIRONMENT_DEVICES (ID_DEVICE, ID_ENVIRONMENT) VALUES (@p0, @p1)", reader, room.ID);
+            long number = new Random().Next(100000, 999999);
+            int card = ConsoleJobs.Insert("INSERT INTO CARDS (CARD_NUMBER, STATE, VALID, BUS_WRITTEN, EXPIRATION_DATE, MANUFACTURER_SYSTEM) VALUES (@p0, @p1, 1, 1, @p2, @p3)",
+                number, (int)CardState.Registered, DateTime.Today.AddDays(3), (int)ManufacturerSystem.Dahua);
+            ConsoleJobs.Insert("INSERT INTO CARD_ENVIRONMENT (ID_CARD, ID_ENVIRONMENT, VALID) VALUES (@p0, @p1, 1)", card, room.ID);
+
+            using (EnvironmentCardCodeDownload form = new EnvironmentCardCodeDownload())
+            {
+                form.Show();
+                Application.DoEvents();
+                DevExpress.XtraTreeList.TreeList tree = ConsoleJobs.Find<DevExpress.XtraTreeList.TreeList>(form, "trlRoomArea");
+                DevExpress.XtraTreeList.Nodes.TreeListNode roomNode = Flatten(tree.Nodes).Single(n => n.Tag is BIGEnvironmentDB && ((BIGEnvironmentDB)n.Tag).ID == room.ID);
+                // The operator ticks the room: its reader is ticked with it.
+                roomNode.Checked = true;
+                ConsoleJobs.Raise(form, "trlRoomArea_AfterCheckNode", tree, new DevExpress.XtraTreeList.NodeEventArgs(roomNode));
+                DevExpress.XtraTreeList.Nodes.TreeListNode readerNode = Assert.Single(Flatten(roomNode.Nodes));
+                Assert.Equal(reader, ((BIGDeviceDB)readerNode.Tag).ID);
+                Assert.True(readerNode.Checked);
+                ConsoleJobs.Find<DevExpress.XtraEditors.SimpleButton>(form, "btnOk").PerformClick();
+            }
+            Globals.frmMessageWaiting.Hide();
+            // The card's code is queued for the reader, to be sent by the service.
+            Assert.Equal(number, Convert.ToInt64(ConsoleJobs.Scalar("SELECT VALUE FROM FAILED_BUS_OPERATION WHERE ADDRESS=@p0 AND INSTANCEGUID=@p1", "DAHUA/" + reader + "/2", instance)));
+        }
+
+        static IEnumerable<DevExpress.XtraTreeList.Nodes.TreeListNode> Flatten(IEnumerable<DevExpress.XtraTreeList.Nodes.TreeListNode> nodes)
+        {
+            foreach (DevExpress.XtraTreeList.Nodes.TreeListNode node in nodes)
+            {
+                yield return node;
+                foreach (DevExpress.XtraTreeList.Nodes.TreeListNode child in Flatten(node.Nodes))
+                    yield return child;
+            }
+        }
+
+        static int[] Counters(out int used)
+        {
+            using (CardsSummaryCounter form = new CardsSummaryCounter())
+            {
+                form.Show();
+                Application.DoEvents();
+                GridView view = (GridView)ConsoleJobs.Find<DevExpress.XtraGrid.GridControl>(form, "grdSummaryControl").MainView;
+                Assert.True(view.RowCount > 0, "no card ranges shown");
+                // The first range holds card numbers 1 to 999000.
+                used = Convert.ToInt32(view.GetRowCellValue(0, "Used"));
+                int[] counts = new[] { "Active", "Registered", "NotRegistered", "Blocked" }.Select(f => Convert.ToInt32(view.GetRowCellValue(0, f))).ToArray();
+                form.Close();
+                return counts;
+            }
+        }
+
+        [Fact]
+        public void CardsSummaryCounterCountsTheCardsWrittenAndDeletesOldInactivatedOnes()
+        {
+            ConsoleJobs.LogIn();
+            int usedBefore;
+            int[] before = Counters(out usedBefore);
+            Random random = new Random();
+            string insert = "INSERT INTO CARDS (CARD_NUMBER, STATE, BUS_WRITTEN, LOST, CARD_TYPE, MANUFACTURER_SYSTEM, [TIMESTAMP]) VALUES (@p0, @p1, @p2, 0, @p3, @p4, @p5)";
+            int system = (int)ManufacturerSystem.MelvetoTouchPoint;
+            ConsoleJobs.Insert(insert, random.Next(1, 999000), (int)CardState.Registered, true, (int)CardType.Guest, system, DateTime.Now);
+            ConsoleJobs.Insert(insert, random.Next(1, 999000), (int)CardState.Registered, false, (int)CardType.Guest, system, DateTime.Now);
+            ConsoleJobs.Insert(insert, random.Next(1, 999000), (int)CardState.NotRegistered, false, (int)CardType.Guest, system, DateTime.Now);
+            ConsoleJobs.Insert(insert, random.Next(1, 999000), (int)CardState.BlockedRegistered, true, (int)CardType.Guest, system, DateTime.Now);
+            int old = ConsoleJobs.Insert(insert, random.Next(1, 999000), (int)CardState.Inactivated, false, (int)CardType.Guest, system, DateTime.Now.AddDays(-30));
+            int recent = ConsoleJobs.Insert(insert, random.Next(1, 999000), (int)CardState.Inactivated, false, (int)CardType.Guest, system, DateTime.Now.AddDays(-1));
+
+            int usedAfter;
+            int[] after = Counters(out usedAfter);
+            Assert.Equal(usedBefore + 6, usedAfter);
+            Assert.Equal(before.Select(c => c + 1).ToArray(), after);
+
+            // Inactivated cards older than the days chosen are deleted once the operator confirms.
+            using (CardsSummaryCounter form = new CardsSummaryCounter())
+            {
+                form.Show();
+                Application.DoEvents();
+                ConsoleJobs.Find<DevExpress.XtraEditors.SpinEdit>(form, "txtDelete").Value = 7;
+                ConsoleJobs.WhileModal(f => f is CheckInOut && f.Text == "RequestUnregisteredCardsDelete", f => f.Controls.OfType<Button>().Single(b => b.Text == "OK").PerformClick(),
+                    () => ConsoleJobs.WhileModal(f => f is CheckInOut && f.Text == "UnregisteredCardsDeleted", f => f.Close(),
+                        () => ConsoleJobs.Find<DevExpress.XtraEditors.SimpleButton>(form, "btnDelete").PerformClick()));
+                form.Close();
+            }
+            Assert.Equal(0, Convert.ToInt32(ConsoleJobs.Scalar("SELECT COUNT(*) FROM CARDS WHERE ID=@p0", old)));
+            Assert.Equal(1, Convert.ToInt32(ConsoleJobs.Scalar("SELECT COUNT(*) FROM CARDS WHERE ID=@p0", recent)));
+        }
+    }
+}
