@@ -129,3 +129,28 @@ INSERT INTO [dbo].[KNOWN_DEVICES] ([MANUFACTURER], [VENDOR], [DEVICE_FAMILY], [M
 GO
 INSERT INTO [dbo].[KNOWN_DEVICES] ([MANUFACTURER], [VENDOR], [DEVICE_FAMILY], [MANUFACTURER_SYSTEM], [DEVICE_TYPE], [DEVICE_DESCRIPTION], [USERDEFINED]) VALUES (N'MELVETO', N'MELVETO', 16, 1000, 40984, N'DALI gateway', 0)
 GO
+
+-- The rights catalogue: one FUNCTIONS row (KIND 0) per right the console checks through
+-- IsFunctionAllowed (the names of Globals' literal properties); UsersManager lists them in its rights
+-- tab and grants them to protection levels through LEVELS_FUNCTIONS.
+INSERT INTO [dbo].[FUNCTIONS] ([NAME], [DESCRIPTION], [DESCRIPTION_1033], [KIND]) VALUES (N'UsersManager', N'UsersManager', N'UsersManager', 0)
+INSERT INTO [dbo].[FUNCTIONS] ([NAME], [DESCRIPTION], [DESCRIPTION_1033], [KIND]) VALUES (N'ChangePassword', N'ChangePassword', N'ChangePassword', 0)
+INSERT INTO [dbo].[FUNCTIONS] ([NAME], [DESCRIPTION], [DESCRIPTION_1033], [KIND]) VALUES (N'BusConnectionParameters', N'BusConnectionParameters', N'BusConnectionParameters', 0)
+INSERT INTO [dbo].[FUNCTIONS] ([NAME], [DESCRIPTION], [DESCRIPTION_1033], [KIND]) VALUES (N'RoomSettings', N'RoomSettings', N'RoomSettings', 0)
+INSERT INTO [dbo].[FUNCTIONS] ([NAME], [DESCRIPTION], [DESCRIPTION_1033], [KIND]) VALUES (N'GeneralSettings', N'GeneralSettings', N'GeneralSettings', 0)
+INSERT INTO [dbo].[FUNCTIONS] ([NAME], [DESCRIPTION], [DESCRIPTION_1033], [KIND]) VALUES (N'GeneralSettingsCustomization', N'GeneralSettingsCustomization', N'GeneralSettingsCustomization', 0)
+INSERT INTO [dbo].[FUNCTIONS] ([NAME], [DESCRIPTION], [DESCRIPTION_1033], [KIND]) VALUES (N'BackupRestore', N'BackupRestore', N'BackupRestore', 0)
+INSERT INTO [dbo].[FUNCTIONS] ([NAME], [DESCRIPTION], [DESCRIPTION_1033], [KIND]) VALUES (N'ETSConfiguration', N'ETSConfiguration', N'ETSConfiguration', 0)
+INSERT INTO [dbo].[FUNCTIONS] ([NAME], [DESCRIPTION], [DESCRIPTION_1033], [KIND]) VALUES (N'ScenarioConfiguration', N'ScenarioConfiguration', N'ScenarioConfiguration', 0)
+INSERT INTO [dbo].[FUNCTIONS] ([NAME], [DESCRIPTION], [DESCRIPTION_1033], [KIND]) VALUES (N'SchedulingConfiguration', N'SchedulingConfiguration', N'SchedulingConfiguration', 0)
+INSERT INTO [dbo].[FUNCTIONS] ([NAME], [DESCRIPTION], [DESCRIPTION_1033], [KIND]) VALUES (N'ScenariosActivation', N'ScenariosActivation', N'ScenariosActivation', 0)
+INSERT INTO [dbo].[FUNCTIONS] ([NAME], [DESCRIPTION], [DESCRIPTION_1033], [KIND]) VALUES (N'ViewCustomization', N'ViewCustomization', N'ViewCustomization', 0)
+INSERT INTO [dbo].[FUNCTIONS] ([NAME], [DESCRIPTION], [DESCRIPTION_1033], [KIND]) VALUES (N'ViewConfiguration', N'ViewConfiguration', N'ViewConfiguration', 0)
+INSERT INTO [dbo].[FUNCTIONS] ([NAME], [DESCRIPTION], [DESCRIPTION_1033], [KIND]) VALUES (N'ControlDevices', N'ControlDevices', N'ControlDevices', 0)
+INSERT INTO [dbo].[FUNCTIONS] ([NAME], [DESCRIPTION], [DESCRIPTION_1033], [KIND]) VALUES (N'EventsLists', N'EventsLists', N'EventsLists', 0)
+INSERT INTO [dbo].[FUNCTIONS] ([NAME], [DESCRIPTION], [DESCRIPTION_1033], [KIND]) VALUES (N'AlarmLists', N'AlarmLists', N'AlarmLists', 0)
+INSERT INTO [dbo].[FUNCTIONS] ([NAME], [DESCRIPTION], [DESCRIPTION_1033], [KIND]) VALUES (N'AdministrationSection', N'AdministrationSection', N'AdministrationSection', 0)
+INSERT INTO [dbo].[FUNCTIONS] ([NAME], [DESCRIPTION], [DESCRIPTION_1033], [KIND]) VALUES (N'ReceptionSection', N'ReceptionSection', N'ReceptionSection', 0)
+INSERT INTO [dbo].[FUNCTIONS] ([NAME], [DESCRIPTION], [DESCRIPTION_1033], [KIND]) VALUES (N'AlarmsResolution', N'AlarmsResolution', N'AlarmsResolution', 0)
+INSERT INTO [dbo].[FUNCTIONS] ([NAME], [DESCRIPTION], [DESCRIPTION_1033], [KIND]) VALUES (N'ControlMaster', N'ControlMaster', N'ControlMaster', 0)
+GO

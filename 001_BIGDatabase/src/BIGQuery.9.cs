@@ -263,6 +263,7 @@ namespace BIG.Database
             if (!DBNull.Value.Equals(Reader["SURNAME"])) { bigUserDB.Surname = Conversion.SQLToStr(Convert.ToString(Reader["SURNAME"])); }
             if (!DBNull.Value.Equals(Reader["NAME"])) { bigUserDB.Name = Conversion.SQLToStr(Convert.ToString(Reader["NAME"])); }
             if (!DBNull.Value.Equals(Reader["USERN"])) { bigUserDB.UserNameEdit = Convert.ToString(Reader["USERN"]); }
+            bigUserDB.DefaultLanguage = BIG.Static.DB.GetDatabaseParameter(_connectionString, "SETTINGS", new string[] { "ID_USER" }, new string[] { bigUserDB.ID.ToString() }, "NAME", "DefaultLanguage", "VALUE", "it");
             // User dates are converted with BIGCultureInfo, while every other record in this class
             // uses ITCultureInfo.
             if (!DBNull.Value.Equals(Reader["TIMESTAMP"])) { bigUserDB.TimeStamp = Convert.ToDateTime(Reader["TIMESTAMP"], BIG.Static.BIG.BIGCultureInfo()); }

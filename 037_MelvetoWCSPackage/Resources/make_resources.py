@@ -8,8 +8,9 @@
 - Forms/<Form>.resx, one per class the designer code opens with new ComponentResourceManager(typeof(X)):
   only the keys the code unboxes into a value type ((Color), (bool), (int), enums, Padding...), each with
   the "not set" value of its type, and the strings the code adds as list items (Items.AddRange(new object[]
-  { GetString(...) })) as empty strings, so that building the form does not fail and the lists keep their
-  length (the code sets their texts by index); every other key is left out (GetObject/GetString give null,
+  { GetString(...) })) as empty strings (but the alarm levels, ITEM_TEXTS), so that building the form does not fail and the lists keep their
+  length (the code sets their texts by index), and for an image collection (ImageStream) the number of
+  images the code names, which the DevExpress stand-in fills with blank images; every other key is left out (GetObject/GetString give null,
   ApplyResources leaves the designer defaults).
 Run from this folder: python3 make_resources.py
 """
@@ -72,6 +73,13 @@ VALUE_TYPES = {
     'ColumnSortOrder': ('DevExpress.Data.ColumnSortOrder, ' + DX, 'None'),
 }
 REFERENCE_TYPES = {'Font', 'Image', 'Icon', 'Bitmap', 'object', 'string', 'ImageCollectionStreamer'}
+# List items whose text the code reads back as a value: the alarm levels (AlarmTypeConfiguration
+# selects the item Priority.ToString() and stores Convert.ToInt32(SelectedItem)).
+ITEM_TEXTS = {'cboLevel.Properties.Items': '1', 'cboLevel.Properties.Items1': '2',
+              'cboLevel.Properties.Items2': '3', 'cboLevel.Properties.Items3': '4'}
+# The season lists (ThermostatWidgetConfiguration, ThermostatPopup, MasterValuePopup) show the state
+# by index: two empty items cannot be told apart. Their texts as the forms' ml_UpdateControls give them.
+SEASON_TEXTS = {'cboSummerWinter.Properties.Items': 'CONDIZIONAMENTO', 'cboSummerWinter.Properties.Items1': 'RISCALDAMENTO'}
 
 def main():
     write(os.path.join(HERE, 'WCS.MultiLang.resx'),
@@ -101,7 +109,7 @@ def main():
             for c in re.finditer(r'\bclass\s+(\w+)', t[m.end():]):
                 namespaces.setdefault(c.group(1), ns)
     forms = {}
-    crm = re.compile(r'(\w+)\s*=\s*new\s+(?:System\.ComponentModel\.)?ComponentResourceManager\(\s*typeof\(\s*([\w.]+)\s*\)\s*\)')
+    crm = re.compile(r'(\w+)\s*=\s*new\s+(?:System\.ComponentModel\.)?ComponentResourceManager\(\s*typeof\s*\(\s*(?:global::)?([\w.]+)\s*\)\s*\)')
     cast = re.compile(r'\(\s*\(?\s*(?:global::)?([\w.]+)\s*\)\s*\(?\s*(\w+)\.GetObject\(\s*"([^"]+)"')
     items = re.compile(r'Items\.AddRange\(\s*new\s+object\[\]\s*\{(.*?)\}\s*\)', re.S)
     getstring = re.compile(r'(\w+)\.GetString\(\s*"([^"]+)"')
@@ -113,11 +121,18 @@ def main():
             forms.setdefault(full, {})
         for m in cast.finditer(t):
             typ, var, key = m.group(1).split('.')[-1], m.group(2), m.group(3)
-            if var not in managers or typ in REFERENCE_TYPES:
+            if var not in managers or (typ in REFERENCE_TYPES and typ != 'ImageCollectionStreamer'):
                 continue
             cls = managers[var]
             short = cls.split('.')[-1]
             full = cls if '.' in cls else namespaces.get(short, 'Melveto.WCS.Package') + '.' + short
+            if typ == 'ImageCollectionStreamer':
+                # an image collection: as many blank images as the code names (Images.SetKeyName(i, ...))
+                collection = key[:-len('.ImageStream')].split('.')[-1]
+                names = [int(i) for i in re.findall(r'\b' + re.escape(collection) + r'\.Images\.SetKeyName\(\s*(\d+)', t)]
+                if names:
+                    forms[full][key] = ('DevExpress.Utils.ImageCollectionStreamer, ' + DX, str(max(names) + 1))
+                continue
             if typ not in VALUE_TYPES:
                 raise SystemExit(f'unknown value type {typ} for {key} in {f}')
             forms[full][key] = VALUE_TYPES[typ]
@@ -129,7 +144,7 @@ def main():
                 cls = managers[var]
                 short = cls.split('.')[-1]
                 full = cls if '.' in cls else namespaces.get(short, 'Melveto.WCS.Package') + '.' + short
-                forms[full][key] = ('', '')
+                forms[full][key] = ('', ITEM_TEXTS.get(key, '') if short == 'AlarmTypeConfiguration' else SEASON_TEXTS.get(key, ''))
     os.makedirs(os.path.join(HERE, 'Forms'), exist_ok=True)
     for full, keys in sorted(forms.items()):
         write(os.path.join(HERE, 'Forms', full + '.resx'),

@@ -52,7 +52,7 @@ namespace Melveto.WCS.Package
             _lstLogics.Items.Clear();
             List<BIGLogicDB> logics;
             Exception ex;
-            if (Globals.BigQuery.GetBIGLogicsByWhereClause("1=1 ORDER BY DESCRIPTION", out logics, out ex))
+            if (Globals.BigQuery.GetBIGLogicsByWhereClause("1=1", out logics, out ex))
                 foreach (BIGLogicDB logic in logics)
                     _lstLogics.Items.Add(logic);
             else if (ex != null)

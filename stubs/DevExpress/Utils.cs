@@ -261,11 +261,33 @@ namespace DevExpress.Utils
         }
     }
 
-    /// <summary>Serialized contents of an ImageCollection (designer resources).</summary>
+    /// <summary>Serialized contents of an ImageCollection (designer resources). Given as a resource text
+    /// (a number), it holds that many blank images.</summary>
     [Serializable]
+    [TypeConverter(typeof(ImageCollectionStreamerConverter))]
     public class ImageCollectionStreamer
     {
         public List<Image> Images { get; } = new List<Image>();
+    }
+
+    /// <summary>Reads an ImageCollectionStreamer from a resource text: the number of its (blank) images.</summary>
+    public class ImageCollectionStreamerConverter : TypeConverter
+    {
+        public override bool CanConvertFrom(ITypeDescriptorContext context, Type sourceType)
+        {
+            return sourceType == typeof(string) || base.CanConvertFrom(context, sourceType);
+        }
+
+        public override object ConvertFrom(ITypeDescriptorContext context, System.Globalization.CultureInfo culture, object value)
+        {
+            string text = value as string;
+            if (text == null)
+                return base.ConvertFrom(context, culture, value);
+            var streamer = new ImageCollectionStreamer();
+            for (int i = text.Trim().Length == 0 ? 0 : int.Parse(text, System.Globalization.CultureInfo.InvariantCulture); i > 0; i--)
+                streamer.Images.Add(new Bitmap(16, 16));
+            return streamer;
+        }
     }
 
     /// <summary>Object whose change notifications can be held back between BeginUpdate and EndUpdate.</summary>

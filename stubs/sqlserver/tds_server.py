@@ -150,7 +150,9 @@ def register_decl(decl):
     if decl.upper() in _CONVERTERS:
         return
     tt = TT.from_decl(decl)
-    sqlite3.register_converter(decl, lambda raw, tt=tt: DV(tt, raw))
+    # sqlite3 hands a zero-length value to no converter (it reads as NULL): text columns read as they are.
+    if tt.kind != 'str':
+        sqlite3.register_converter(decl, lambda raw, tt=tt: DV(tt, raw))
     _CONVERTERS.add(decl.upper())
 
 

@@ -1,0 +1,479 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+using BIG.Database.Classes;
+using BIG.Static;
+using BIG.Static.Enum;
+using DevExpress.XtraEditors;
+using Melveto.WCS.Package;
+using Xunit;
+
+namespace BIG.Tests
+{
+    // Supervision jobs of the WCS console (037): the popups of a room's devices and of groups of
+    // them (master functions), which send values through the BIGServer3 stand-in and show the values
+    // it reports; the room state; the alarms and their sound. The popups are opened as the room
+    // view's boxes open them on a click (the boxes themselves can't be built here: see the report).
+    public class SupervisionJobsTests : IDisposable
+    {
+        // The thermostat popup sets its thread's culture to the user's language: put back for the
+        // tests that follow on this thread.
+        readonly CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+        readonly CultureInfo uiCulture = Thread.CurrentThread.CurrentUICulture;
+
+        public void Dispose()
+        {
+            Thread.CurrentThread.CurrentCulture = culture;
+            Thread.CurrentThread.CurrentUICulture = uiCulture;
+        }
+
+        static BIGEnvironmentDB NewRoom(string prefix)
+        {
+            BIGEnvironmentDB room = new BIGEnvironmentDB(Globals.BigLogger, Globals.BigQuery);
+            room.NRoom = prefix + Guid.NewGuid().ToString("N").Substring(0, 8);
+            room.EnvironmentDescription = "Room " + room.NRoom;
+            room.TypeEnvironment = EnvironmentType.Room;
+            string error;
+            Assert.True(room.SaveChanges("Administrator", out error), error);
+            return room;
+        }
+
+        // A device of a known model in the room, with one group address per property, given as
+        // (property number, group address, the model's name of the property) triples; its ID.
+        static int NewDevice(BIGEnvironmentDB room, int known, out string instance, params object[] properties)
+        {
+            instance = "{" + Guid.NewGuid().ToString().ToUpper() + "}";
+            int device = ConsoleJobs.Insert("INSERT INTO DEVICES (ID_MELVETO_DEVICE, DESCRIPTION, INSTANCEGUID) VALUES (@p0, @p1, @p2)", known, "Device " + room.NRoom, instance);
+            for (int i = 0; i < properties.Length; i += 3)
+            {
+                int kind = ConsoleJobs.Insert("INSERT INTO DEVICE_KINDS (NAME, HILEVELDATAFORMAT) VALUES (@p0, @p1)", properties[i + 2], "DPT5.001");
+                ConsoleJobs.Insert("INSERT INTO MELVETO_DEVICE_DEVICE_KIND (DESCRIPTION, ID_DEVICE_KIND, ID_MELVETO_DEVICE, PROPERTY_IDENTIFICATION, FROMDATABANK) VALUES (@p0, @p1, @p2, @p3, 1)", properties[i + 2], kind, known, properties[i]);
+                int address = ConsoleJobs.Insert("INSERT INTO ADDRESSES (ADDRESS, INSTANCEGUID, NAME, ID_DEVICE_KIND, ACTIVE, DELETED) VALUES (@p0, @p1, @p2, @p3, 1, 0)", properties[i + 1], instance, properties[i + 2], kind);
+                ConsoleJobs.Insert("INSERT INTO ADDRESSES_DEVICES (ID_ADDRESS, ID_DEVICE, PROPERTY_IDENTIFICATION, SEND_FLAG) VALUES (@p0, @p1, @p2, 1)", address, device, properties[i]);
+            }
+            ConsoleJobs.Insert("INSERT INTO ENVIRONMENT_DEVICES (ID_DEVICE, ID_ENVIRONMENT) VALUES (@p0, @p1)", device, room.ID);
+            return device;
+        }
+
+        static BIGDeviceDB Device(int id)
+        {
+            BIGDeviceDB device;
+            Assert.True(Globals.BigQuery.GetDeviceByID(id, out device));
+            return device;
+        }
+
+        // A group (master function) of the given devices, each on the given channel/output.
+        static BIGMasterFunctionDB NewGroup(MasterFunctionKind kind, int doubleThermostat, int daliChannel, int blindOutputs, params int[] devices)
+        {
+            int id = ConsoleJobs.Insert("INSERT INTO MASTER_FUNCTIONS (NAME, KIND, NEUTRAL_AREA) VALUES (@p0, @p1, 0)", "Group " + Guid.NewGuid().ToString("N").Substring(0, 8), (int)kind);
+            foreach (int device in devices)
+                ConsoleJobs.Insert("INSERT INTO MASTERFUNCTION_OBJECTS (ID_MASTERFUNCTION, ID_DEVICE, DOUBLE_THERMOSTAT, DALIGATEWAY_CHANNEL, BLINDSHUTTERACTUATOR_OUTPUT) VALUES (@p0, @p1, @p2, @p3, @p4)",
+                    id, device, doubleThermostat, daliChannel, blindOutputs);
+            BIGMasterFunctionDB group;
+            Assert.True(Globals.BigQuery.GetMasterFunctionsByID(id, out group));
+            return group;
+        }
+
+        static void Wait(Func<bool> done, Action step = null)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (!done() && watch.ElapsedMilliseconds < 10000)
+            {
+                if (step != null) step();
+                Application.DoEvents();
+                Thread.Sleep(20);
+            }
+        }
+
+        // The value the server holds for the address once what was sent has reached it.
+        static string ServerValue(string instance, string address)
+        {
+            string value = null;
+            Wait(() => Globals.BIGSrv3.GetAddressValue(instance, address, out value));
+            return value;
+        }
+
+        // What the server acknowledged (address=value) of the operations asked while action ran,
+        // once one starting with expected is among them.
+        static List<string> Acknowledged(string expected, Action action)
+        {
+            List<string> acknowledged = new List<string>();
+            BIGServer3.IBIGServer3Events_EventOperationResultEventHandler result =
+                (message, res, operation, guid, address, value, code, text) => { lock (acknowledged) acknowledged.Add(address + "=" + value); };
+            Globals.BIGSrv3.EventOperationResult += result;
+            try
+            {
+                action();
+                Wait(() => { lock (acknowledged) return acknowledged.Any(a => a.StartsWith(expected)); });
+            }
+            finally
+            {
+                Globals.BIGSrv3.EventOperationResult -= result;
+            }
+            lock (acknowledged)
+                return new List<string>(acknowledged);
+        }
+
+        // The popup shown modal as the box's click shows it, worked while open, then closed.
+        static void ShowDialog(Form popup, Action<Form> work)
+        {
+            ConsoleJobs.WhileModal(f => f == popup, f => { work(f); f.Close(); }, () => popup.ShowDialog());
+        }
+
+        // The operator types a value in a field and leaves it.
+        static void Enter(Form form, string field, string text, string next)
+        {
+            Control box = ConsoleJobs.Find<Control>(form, field);
+            form.ActiveControl = box;
+            box.Text = text;
+            form.ActiveControl = ConsoleJobs.Find<Control>(form, next);
+            Application.DoEvents();
+        }
+
+        [Fact]
+        public void AThermostatSetpointSetInThePopupReachesTheServer()
+        {
+            ConsoleJobs.LogIn();
+            BIGEnvironmentDB room = NewRoom("T");
+            string instance;
+            NewDevice(room, Globals.IDMelvetoThermostatDevice, out instance, 7, "3/1/10", "ThermostatPID_SetpointConfortWinter");
+
+            // The room's thermostat as the room view finds it.
+            List<BIGDeviceDB> thermostats;
+            Assert.True(Globals.BigQuery.GetDevicesByIDEnvironmentAndDeviceFamily(room.ID, DeviceFamily.Thermostat, out thermostats));
+            BIGDeviceDB thermostat = Assert.Single(thermostats);
+            using (ThermostatPopup popup = new ThermostatPopup("", room, ref thermostat))
+            {
+                popup.Show();
+                Application.DoEvents();
+                // Typed in the popup's language.
+                Enter(popup, "txtSetpointComfort", 21.5.ToString(CultureInfo.CurrentCulture), "txtSetpointStandby");
+                Assert.Equal("21.5", ServerValue(instance, "3/1/10"));
+                popup.Close();
+            }
+        }
+
+        [Fact]
+        public void ASetpointThePopupCannotSendGetsItsMessage()
+        {
+            ConsoleJobs.LogIn();
+            BIGEnvironmentDB room = NewRoom("E");
+            string instance;
+            // The thermostat has a comfort setpoint address and no standby one.
+            BIGDeviceDB thermostat = Device(NewDevice(room, Globals.IDMelvetoThermostatDevice, out instance, 7, "3/4/10", "ThermostatPID_SetpointConfortWinter"));
+            using (ThermostatPopup popup = new ThermostatPopup("", room, ref thermostat))
+            {
+                popup.Show();
+                Application.DoEvents();
+                Control comfort = ConsoleJobs.Find<Control>(popup, "txtSetpointComfort");
+                Control standby = ConsoleJobs.Find<Control>(popup, "txtSetpointStandby");
+                popup.ActiveControl = comfort;
+                comfort.Text = "warm";
+                Assert.Contains("non corretto", ConsoleJobs.MessageOf(() => popup.ActiveControl = standby));
+                Assert.Equal("", comfort.Text);
+                standby.Text = 18.ToString(CultureInfo.CurrentCulture);
+                Assert.Contains("non esiste un indirizzo", ConsoleJobs.MessageOf(() => popup.ActiveControl = comfort));
+                string value;
+                Assert.False(Globals.BIGSrv3.GetAddressValue(instance, "3/4/10", out value));
+                popup.Close();
+            }
+        }
+
+        [Fact]
+        public void ATemperatureTheServerReportsShowsInTheThermostatPopup()
+        {
+            ConsoleJobs.LogIn();
+            // As the main window's load: the server passes on updates of addresses outside the
+            // user's tree too (the addresses this test writes came after the login).
+            Globals.BIGSrv3.UpdateNotTreeAddresses = true;
+            BIGEnvironmentDB room = NewRoom("R");
+            string instance;
+            BIGDeviceDB thermostat = Device(NewDevice(room, Globals.IDMelvetoThermostatDevice, out instance, 1, "3/2/1", "ThermostatPID_ActualTemperature"));
+            // The main window, not shown (its load stops at the hardware-key check): its handler of
+            // the server's "address updated" event takes the server's updates to the open popups.
+            using (MainForm main = new MainForm())
+            using (ThermostatPopup popup = new ThermostatPopup("", room, ref thermostat))
+            {
+                popup.Show();
+                Application.DoEvents();
+                // The thermostat reports 22.5 °C.
+                long id;
+                Globals.BIGSrv3.Refresh(instance, "3/2/1", "22.5", 0, "DPT9.001", out id, BIGServer3.Priority.prLow, "");
+                MethodInfo updated = typeof(MainForm).GetMethod("BigSrv3EventSink_OnEventAddressUpdated", BindingFlags.Instance | BindingFlags.NonPublic);
+                Control current = ConsoleJobs.Find<Control>(popup, "txtCurrentTemperature");
+                Wait(() => current.Text != "", () => updated.Invoke(main, null));
+                Assert.Equal(22.5, double.Parse(current.Text, CultureInfo.CurrentCulture));
+                popup.Close();
+            }
+        }
+
+        [Fact]
+        public void ABlindCommandFromItsPopupReachesTheServer()
+        {
+            ConsoleJobs.LogIn();
+            BIGEnvironmentDB room = NewRoom("B");
+            string instance;
+            int id = NewDevice(room, Globals.IDMelvetoBlindShutterActuatorDevice, out instance,
+                1, "4/1/1", "BlindShutterPID_OutputA_MoveUpDown", 2, "4/1/2", "BlindShutterPID_OutputA_MoveToPositionHeight");
+            MelvetoWCS_BlindShutterActuatorOutput output = MelvetoWCS_BlindShutterActuatorOutput.A;
+            BIGAddressDB upDown, height;
+            Assert.True(Globals.BigQuery.GetBlindShutterActuatorChannelMoveUpDownAddress(id, output, out upDown));
+            Assert.True(Globals.BigQuery.GetBlindShutterActuatorChannelMoveToPositionHeightAddress(id, output, out height));
+
+            // What the blind's box hands its popup on a click.
+            using (BlindShutterActuatorPopup popup = new BlindShutterActuatorPopup("Blind " + room.NRoom))
+            {
+                popup.Device = Device(id);
+                popup.Output = output;
+                popup.HeightAddress = height;
+                popup.UpDownAddress = upDown;
+                ShowDialog(popup, open =>
+                {
+                    ConsoleJobs.Find<SimpleButton>(open, "btnDown").PerformClick();
+                    TrackBarControl bar = ConsoleJobs.Find<TrackBarControl>(open, "trackBarHeight");
+                    bar.EditValue = 40;
+                    ConsoleJobs.Raise(open, "trackBarHeight_MouseUp", bar, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
+                });
+            }
+            Assert.Equal("1", ServerValue(instance, "4/1/1"));
+            Assert.Equal("40", ServerValue(instance, "4/1/2"));
+        }
+
+        [Fact]
+        public void AGroupOfBlindsSentDownFromItsPopupIsQueuedForTheServiceForEachBlind()
+        {
+            ConsoleJobs.LogIn();
+            string[] addresses = { "4/2/1", "4/3/1" };
+            int[] devices = addresses.Select(address =>
+            {
+                string instance;
+                return NewDevice(NewRoom("H"), Globals.IDMelvetoBlindShutterActuatorDevice, out instance, 1, address, "BlindShutterPID_OutputA_MoveUpDown");
+            }).ToArray();
+            // Output A: bit 0 of the group objects' outputs.
+            BIGMasterFunctionDB group = NewGroup(MasterFunctionKind.All, -1, -1, 1, devices);
+
+            // What the group's box opens on a click.
+            List<string> acknowledged = Acknowledged("RESERVED_DB_OTHER_FAILEDOPERATION_INSERTED=", () =>
+            {
+                using (BlindShutterActuatorPopup popup = new BlindShutterActuatorPopup(ref group))
+                {
+                    Assert.False(popup.ClosedOnConstructor);
+                    ShowDialog(popup, open => ConsoleJobs.Find<SimpleButton>(open, "btnDown").PerformClick());
+                }
+            });
+            Assert.Contains(acknowledged, a => a.StartsWith("RESERVED_DB_OTHER_FAILEDOPERATION_INSERTED="));
+            foreach (string address in addresses)
+                Assert.Equal("1", Convert.ToString(ConsoleJobs.Scalar("SELECT VALUE FROM FAILED_BUS_OPERATION WHERE ID_MASTERFUNCTION = @p0 AND ADDRESS = @p1", group.ID, address)));
+        }
+
+        [Fact]
+        public void ADALIChannelSwitchedAndDimmedInItsPopupReachesTheServer()
+        {
+            ConsoleJobs.LogIn();
+            BIGEnvironmentDB room = NewRoom("D");
+            string instance;
+            int id = NewDevice(room, Globals.IDMelvetoDALIGatewayDevice, out instance,
+                1, "5/1/1", "DALIGatewayPID_ChannelA_OnOff", 2, "5/1/2", "DALIGatewayPID_ChannelA_SetBrightnessValue");
+            MelvetoWCS_DALIGatewayChannel channel = MelvetoWCS_DALIGatewayChannel.A;
+            BIGAddressDB onOff, brightness;
+            Assert.True(Globals.BigQuery.GetDALIGatewayChannelOnOffAddress(id, channel, out onOff));
+            Assert.True(Globals.BigQuery.GetDALIGatewayChannelSetBrightnessValueAddress(id, channel, out brightness));
+
+            // What the channel's box hands its popup on a click.
+            using (DALIGatewayPopup popup = new DALIGatewayPopup("DALI " + room.NRoom))
+            {
+                popup.Channel = channel;
+                popup.OnOffCommand = Globals.BigQuery.Address2Address(instance, onOff.Address, Globals.BIGSrv3.CurrentUserLogged.UserCultureName);
+                popup.SetBrightnessValue = brightness;
+                ShowDialog(popup, open =>
+                {
+                    open.Controls.OfType<Button>().Single(b => b.Text == "ON").PerformClick();
+                    TrackBar bar = open.Controls.OfType<TrackBar>().Single();
+                    bar.Value = 70;
+                    typeof(Control).GetMethod("OnMouseUp", BindingFlags.Instance | BindingFlags.NonPublic)
+                        .Invoke(bar, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0) });
+                });
+            }
+            Assert.Equal("1", ServerValue(instance, "5/1/1"));
+            Assert.Equal("70", ServerValue(instance, "5/1/2"));
+        }
+
+        [Fact]
+        public void AGroupOfDALIChannelsSwitchedOnInItsPopupReachesTheServerForEachChannel()
+        {
+            ConsoleJobs.LogIn();
+            string[] instances = new string[2];
+            int[] devices = new int[2];
+            for (int i = 0; i < 2; i++)
+                devices[i] = NewDevice(NewRoom("G"), Globals.IDMelvetoDALIGatewayDevice, out instances[i], 1, "5/2/1", "DALIGatewayPID_ChannelA_OnOff");
+            BIGMasterFunctionDB group = NewGroup(MasterFunctionKind.All, -1, (int)MelvetoWCS_DALIGatewayChannel.A, -1, devices);
+
+            // What the group's box opens on a click.
+            using (DALIGatewayPopup popup = new DALIGatewayPopup(ref group))
+                ShowDialog(popup, open => open.Controls.OfType<Button>().Single(b => b.Text == "ON").PerformClick());
+            Assert.Equal("1", ServerValue(instances[0], "5/2/1"));
+            Assert.Equal("1", ServerValue(instances[1], "5/2/1"));
+        }
+
+        [Fact]
+        public void TheMasterValuePopupSavesTheGroupSetpointAndAsksTheServiceToRunIt()
+        {
+            ConsoleJobs.LogIn();
+            // A group of a room's thermostat.
+            string instance;
+            int thermostat = NewDevice(NewRoom("M"), Globals.IDMelvetoThermostatDevice, out instance, 7, "3/3/10", "ThermostatPID_SetpointConfortWinter");
+            BIGMasterFunctionDB group = NewGroup(MasterFunctionKind.Thermostat, 0, -1, -1, thermostat);
+
+            string expected = "RESERVED_WCS_MASTERFUNCTION_EXECUTE=" + group.ID + "|";
+            List<string> acknowledged = Acknowledged(expected, () =>
+            {
+                using (MasterValuePopup popup = new MasterValuePopup(ref group))
+                {
+                    popup.Show();
+                    Application.DoEvents();
+                    Enter(popup, "txtSetpointComfortWinterMaster", 23.5.ToString(CultureInfo.CurrentCulture), "txtSetpointStandbyWinterMaster");
+                    ConsoleJobs.Find<SimpleButton>(popup, "btnExecute").PerformClick();
+                }
+            });
+            Assert.EndsWith("|Administrator", Assert.Single(acknowledged, a => a.StartsWith(expected)));
+            Assert.Equal("23.5", ConsoleJobs.Scalar("SELECT DEFAULTVALUE FROM MASTERFUNCTION_DEFAULTS WHERE ID_MASTERFUNCTION = @p0 AND NAME = @p1", group.ID, MelvetoWCS.DefaultSetpointComfortWinter));
+        }
+
+        [Fact]
+        public void TheRoomStateSetInItsFormIsThereWhenItIsOpenedAgain()
+        {
+            ConsoleJobs.LogIn();
+            BIGEnvironmentDB room = NewRoom("S");
+            using (RoomState form = new RoomState(room))
+            {
+                form.Show();
+                Application.DoEvents();
+                ConsoleJobs.Find<CheckButton>(form, "btnRoomToClean").Checked = true;
+                ConsoleJobs.Find<CheckButton>(form, "btnFrigobarToControl").Checked = true;
+                ConsoleJobs.Find<Control>(form, "mmeNotesForStaff").Text = "Change the towels";
+                ConsoleJobs.Find<SimpleButton>(form, "btnOk").PerformClick();
+            }
+            BIGEnvironmentDB again;
+            Assert.True(Globals.BigQuery.GetEnvironmentByID(room.ID, out again));
+            using (RoomState form = new RoomState(again))
+            {
+                form.Show();
+                Application.DoEvents();
+                Assert.True(ConsoleJobs.Find<CheckButton>(form, "btnRoomToClean").Checked);
+                Assert.False(ConsoleJobs.Find<CheckButton>(form, "btnRoomOK").Checked);
+                Assert.True(ConsoleJobs.Find<CheckButton>(form, "btnFrigobarToControl").Checked);
+                Assert.Equal("Change the towels", ConsoleJobs.Find<Control>(form, "mmeNotesForStaff").Text);
+                form.Close();
+            }
+        }
+
+        // An alarm of a rule of its own type, raised in the room; the ID of its row.
+        static int NewAlarm(BIGEnvironmentDB room, out int rule)
+        {
+            int type = ConsoleJobs.Insert("INSERT INTO TYPE_ALARM (DESCRIPTION, MESSAGE, MESSAGE_SOLUTION, LEVEL) VALUES (@p0, @p1, @p2, 1)", "Flood", "Water on the floor", "Close the main valve");
+            rule = ConsoleJobs.Insert("INSERT INTO BIGLOGICS (DESCRIPTION, ID_TYPEALARM, ACTIVE, DELETED) VALUES (@p0, @p1, 1, 0)", "Flood " + room.NRoom, type);
+            return ConsoleJobs.Insert("INSERT INTO BIGLOGICS_LOG (DESCRIPTION, ID_BIGLOGIC, ID_ENVIRONMENT, ID_TYPEALARM, STATE, TIMESTAMP) VALUES (@p0, @p1, @p2, @p3, 0, GETDATE())",
+                "Flood in " + room.NRoom, rule, room.ID, type);
+        }
+
+        [Fact]
+        public void AnAlarmWrittenToTheDatabaseShowsInItsDetailAndIsPostponedWithANote()
+        {
+            ConsoleJobs.LogIn();
+            BIGEnvironmentDB room = NewRoom("A");
+            int rule;
+            BIGLogicLogDB alarm;
+            Assert.True(Globals.BigQuery.GetBIGLogicLogByID(NewAlarm(room, out rule), out alarm));
+            using (AlarmDetail form = new AlarmDetail(alarm))
+            {
+                form.Show();
+                Application.DoEvents();
+                Assert.Equal("Flood in " + room.NRoom, form.Text);
+                Assert.Equal("Water on the floor", ConsoleJobs.Find<Control>(form, "lblMessage").Text);
+                Assert.Equal("Close the main valve", ConsoleJobs.Find<Control>(form, "lblMessageSolution").Text);
+                Assert.Equal("Room " + room.NRoom, ConsoleJobs.Find<Control>(form, "lblEnvironment").Text);
+                ConsoleJobs.Find<Control>(form, "txtNote").Text = "Plumber called";
+                ConsoleJobs.Find<SimpleButton>(form, "btnReminderLater").PerformClick();
+                Assert.Equal(1, form.ActionClosing);
+            }
+            Assert.Equal((long)BIGLogicLogState.Seem, Convert.ToInt64(ConsoleJobs.Scalar("SELECT STATE FROM BIGLOGICS_LOG WHERE ID = @p0", alarm.ID)));
+            Assert.Equal("Plumber called", ConsoleJobs.Scalar("SELECT NOTES FROM BIGLOGICS_LOG WHERE ID = @p0", alarm.ID));
+        }
+
+        // A WAV of a few silent samples, as the sounds table holds them.
+        static MemoryStream SilentWav()
+        {
+            MemoryStream wav = new MemoryStream();
+            BinaryWriter w = new BinaryWriter(wav);
+            w.Write(Encoding.ASCII.GetBytes("RIFF")); w.Write(36 + 16); w.Write(Encoding.ASCII.GetBytes("WAVEfmt "));
+            w.Write(16); w.Write((short)1); w.Write((short)1); w.Write(8000); w.Write(16000); w.Write((short)2); w.Write((short)16);
+            w.Write(Encoding.ASCII.GetBytes("data")); w.Write(16); w.Write(new byte[16]);
+            wav.Position = 0;
+            return wav;
+        }
+
+        [Fact]
+        public void ResolvingAnAlarmInItsDetailTellsTheServiceAndStopsItsSound()
+        {
+            ConsoleJobs.LogIn();
+            BIGEnvironmentDB room = NewRoom("L");
+            int rule;
+            BIGLogicLogDB alarm;
+            Assert.True(Globals.BigQuery.GetBIGLogicLogByID(NewAlarm(room, out rule), out alarm));
+            // The rule's notification has a sound, which is playing (repeating, a pause of an hour).
+            int notification = ConsoleJobs.Insert("INSERT INTO NOTIFICATIONS (NAME, WITHAUDIO, SYSTEMDEFINED) VALUES (@p0, 1, 0)", "Sound " + room.NRoom);
+            ConsoleJobs.Insert("INSERT INTO NOTIFICATION_RELATIONS (ID_NOTIFICATION, OBJECTID, OBJECTKIND) VALUES (@p0, @p1, @p2)", notification, rule, (int)NotificationObjectKind.LogicTrue);
+            List<int> ended = new List<int>();
+            AlarmSoundNotification sound = new AlarmSoundNotification(alarm.IDTypeAlarm, 1000, 3600, SilentWav());
+            sound.OnEndRepeat += type => { lock (ended) ended.Add(type); };
+            if (Globals.AlarmAudio == null)
+                Globals.AlarmAudio = new System.Collections.Hashtable();
+            Globals.AlarmAudio[alarm.IDTypeAlarm] = sound;
+            try
+            {
+                string expected = "RESERVED_ALARM_SOLVED=" + alarm.ID + "|" + rule + "|Administrator|Valve closed|";
+                List<string> acknowledged = Acknowledged(expected, () =>
+                {
+                    using (AlarmDetail form = new AlarmDetail(alarm))
+                    {
+                        form.Show();
+                        Application.DoEvents();
+                        ConsoleJobs.Find<Control>(form, "txtNote").Text = "Valve closed";
+                        ConsoleJobs.Find<SimpleButton>(form, "btnResolveAlarm").PerformClick();
+                        Assert.Equal(2, form.ActionClosing);
+                    }
+                });
+                Assert.Contains(acknowledged, a => a.StartsWith(expected));
+                lock (ended)
+                    Assert.Equal(new[] { alarm.IDTypeAlarm }, ended);
+            }
+            finally
+            {
+                sound.DetachAllAlarm();
+                Globals.AlarmAudio.Remove(alarm.IDTypeAlarm);
+            }
+        }
+
+        [Fact]
+        public void AnAlarmOfARuleNoLongerThereIsArchivedWithTheFormsMessage()
+        {
+            ConsoleJobs.LogIn();
+            BIGEnvironmentDB room = NewRoom("X");
+            int rule;
+            BIGLogicLogDB alarm;
+            Assert.True(Globals.BigQuery.GetBIGLogicLogByID(NewAlarm(room, out rule), out alarm));
+            ConsoleJobs.Scalar("DELETE FROM BIGLOGICS WHERE ID = @p0", rule);
+            AlarmDetail form = new AlarmDetail(alarm);
+            Assert.Contains("eliminata", ConsoleJobs.MessageOf(() => form.Show()));
+            Assert.Equal(3, form.ActionClosing);
+            Assert.Equal((long)BIGLogicLogState.Solved, Convert.ToInt64(ConsoleJobs.Scalar("SELECT STATE FROM BIGLOGICS_LOG WHERE ID = @p0", alarm.ID)));
+        }
+    }
+}
