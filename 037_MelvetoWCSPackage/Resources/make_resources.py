@@ -5,6 +5,8 @@
   (MultiLang.ml.ml_string and the DORVADEX.MultiLang properties) fall back to the text in the code.
 - WCS.Properties.Resources.resx: the two members WCS.Properties.Resources reads, as blank images
   (blank.png, 1x1 transparent; blank.ico, 1x1).
+- Icons.txt: the names of the images the code loads from the Icons folder beside the program; the build
+  copies blank.png there under each name.
 - Forms/<Form>.resx, one per class the designer code opens with new ComponentResourceManager(typeof(X)):
   only the keys the code unboxes into a value type ((Color), (bool), (int), enums, Padding...), each with
   the "not set" value of its type, and the strings the code adds as list items (Items.AddRange(new object[]
@@ -151,6 +153,20 @@ def main():
               f'{full}: the designer resources are not in the repository; only the keys the code unboxes into a value type, each with its "not set" value.',
               [(k, v[0], v[1]) for k, v in sorted(keys.items())])
     print(len(forms), 'form resource files,', sum(len(k) for k in forms.values()), 'keys')
+
+    # Icons.txt: the file names the code loads from the Icons folder beside the program
+    # (Image.FromFile(StartupPath + "Icons\\<name>")); the build copies blank.png there under each.
+    icons = {}
+    for root in (SRC, os.path.join(HERE, '..', '..', '038_MelvetoWCSComponents')):
+        for folder, _, names in os.walk(root):
+            for n in names:
+                if n.endswith('.cs'):
+                    t = open(os.path.join(folder, n), encoding='utf-8', errors='replace').read()
+                    for m in re.finditer(r'(?:Icons(?:\\\\|\\|/)|"Icons"\s*,\s*")([\w.\-]+\.(?:png|PNG))"', t):
+                        icons.setdefault(m.group(1).lower(), m.group(1))
+    with open(os.path.join(HERE, 'Icons.txt'), 'w', newline='\n') as f:
+        f.write(''.join(n + '\n' for _, n in sorted(icons.items())))
+    print(len(icons), 'icons')
 
 if __name__ == '__main__':
     main()
