@@ -223,6 +223,7 @@ public partial class ConfigurationTemplateFunctions : DevExpress.XtraBars.Ribbon
             Globals.BigQuery.WCSGetAddressFunctionRelationsOnCustomInterface(_selectedTemplate, out _addressFunctionRelations);
 
             grdAddressesView.Columns.Clear();
+            grdAddressFunction_Cols_Addresses.Clear();
             // Funzioni indirizzo
             int i = 4;
             // Visible indexes 0 to 3 belong to the fixed room and ID columns, so function columns

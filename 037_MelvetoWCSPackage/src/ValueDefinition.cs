@@ -72,7 +72,7 @@ namespace Melveto.WCS.Package
                 {
                     switch (mOperand.Kind)
                     {
-                        case BIGLogicOperandKind.bolkAddress:
+                        case BIGLogicOperandKind.DeviceValue:
                             if (mOperand.Address.StatesCount > 0)
                             {
                                 // Several states are offered as radio choices. A single changeable
@@ -119,7 +119,7 @@ namespace Melveto.WCS.Package
 
                             }
                             break;
-                        case BIGLogicOperandKind.bolkAddressState:
+                        case BIGLogicOperandKind.DeviceState:
                             txtValue.Visible = true;
                             this.Size = new System.Drawing.Size(this.Size.Width, 146);
 
@@ -157,10 +157,10 @@ namespace Melveto.WCS.Package
 
                     // Only address operands can yield an address-state result. Every other kind,
                     // and a null operand, yields a number.
-                    if (mOperand.Kind == BIGLogicOperandKind.bolkAddress)
+                    if (mOperand.Kind == BIGLogicOperandKind.DeviceValue)
                     {
                         ResultOperand = new Operand();
-                        ResultOperand.Kind = BIGLogicOperandKind.bolkAddressState;
+                        ResultOperand.Kind = BIGLogicOperandKind.DeviceState;
                         ResultOperand.Address = mOperand.Address;
 
 
