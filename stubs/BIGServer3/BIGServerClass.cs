@@ -661,11 +661,15 @@ namespace BIGServer3
                 using (SqlConnection cnn = OpenDatabase())
                 {
                     foreach (DataRow r in Db.Query(cnn, "SELECT * FROM SCENARIOS ORDER BY NAME").Rows)
-                        loaded.Add(new ScenarioClass(this, Db.Int(r, "ID", 0), Db.Str(r, "NAME", "")));
+                    {
+                        ScenarioClass s = new ScenarioClass(this, Db.Int(r, "ID", 0), Db.Str(r, "NAME", ""));
+                        s.ReadCommands(Db.Str(r, "TXT", ""));
+                        loaded.Add(s);
+                    }
                 }
                 lock (_lock)
                 {
-                    // Commands of scenarios already loaded stay with them.
+                    // Commands of scenarios already loaded stay with them (as they are, saved or not).
                     foreach (ScenarioClass s in loaded)
                     {
                         ScenarioClass known = _scenarios.FirstOrDefault(k => k.DBID == s.DBID);

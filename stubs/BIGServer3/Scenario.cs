@@ -1,6 +1,7 @@
 // Stands in for the BIGServer3 COM server's scenario objects (ScenarioClass,
 // ScenarioCommandClass): a scenario of the SCENARIOS table with its list of timed write commands,
-// which Execute sends through the server. The commands are kept in memory.
+// which Execute sends through the server. Save keeps the commands in the row's TXT, one tab-separated
+// line each (instance, address, address name, operation kind, timing, value), read back on load.
 namespace BIGServer3
 {
     using System;
@@ -34,6 +35,30 @@ namespace BIGServer3
 
         internal List<ScenarioCommandClass> CommandList { get { return _commands; } }
 
+        /// <summary>The commands as they are kept in TXT.</summary>
+        internal string CommandsText()
+        {
+            return string.Join("\n", _commands.Select(c => string.Join("\t", c.InstanceGUID, c.Address, c.AddressName, (int)c.OperationKind, c.Timing, Convert.ToString(c.Value, System.Globalization.CultureInfo.InvariantCulture))));
+        }
+
+        /// <summary>Reads the commands back from TXT.</summary>
+        internal void ReadCommands(string Text)
+        {
+            foreach (string line in (Text ?? "").Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                string[] f = line.Split('\t');
+                if (f.Length < 6)
+                    continue;
+                ScenarioCommandClass c = (ScenarioCommandClass)NewCommand();
+                c.InstanceGUID = f[0];
+                c.Address = f[1];
+                c.AddressName = f[2];
+                c.OperationKind = (OperationKind)int.Parse(f[3]);
+                c.Timing = int.Parse(f[4]);
+                c.Value = f[5];
+            }
+        }
+
         public int DBID { get; private set; }
         public string Name { get; set; }
         public int CommandsCount { get { return _commands.Count; } }
@@ -55,7 +80,7 @@ namespace BIGServer3
         /// <summary>The commands live with the scenario object; there is nothing more to load.</summary>
         public bool LoadCommands() { return true; }
 
-        /// <summary>Stores the scenario's name in SCENARIOS, adding the row on its first save.</summary>
+        /// <summary>Stores the scenario's name and commands in SCENARIOS, adding the row on its first save.</summary>
         public bool Save(out int ErrCode)
         {
             try
@@ -65,15 +90,16 @@ namespace BIGServer3
                 {
                     cmd.Parameters.AddWithValue("@NAME", Name ?? "");
                     cmd.Parameters.AddWithValue("@USERNAME", _server.UserName);
+                    cmd.Parameters.AddWithValue("@TXT", CommandsText());
                     if (DBID <= 0)
                     {
-                        cmd.CommandText = "SET NOCOUNT ON; INSERT INTO SCENARIOS (NAME,DESCRIPTION,TXT,USERNAME,TIMESTAMP,Running,Synchronized) VALUES (@NAME,'','',@USERNAME,GETDATE(),0,0); SELECT SCOPE_IDENTITY();";
+                        cmd.CommandText = "SET NOCOUNT ON; INSERT INTO SCENARIOS (NAME,DESCRIPTION,TXT,USERNAME,TIMESTAMP,Running,Synchronized) VALUES (@NAME,'',@TXT,@USERNAME,GETDATE(),0,0); SELECT SCOPE_IDENTITY();";
                         DBID = Convert.ToInt32(cmd.ExecuteScalar());
                         ErrCode = (int)ErrorCodes.SavedAsNew;
                     }
                     else
                     {
-                        cmd.CommandText = "UPDATE SCENARIOS SET NAME=@NAME, USERNAME=@USERNAME, TIMESTAMP=GETDATE() WHERE ID=@ID";
+                        cmd.CommandText = "UPDATE SCENARIOS SET NAME=@NAME, TXT=@TXT, USERNAME=@USERNAME, TIMESTAMP=GETDATE() WHERE ID=@ID";
                         cmd.Parameters.AddWithValue("@ID", DBID);
                         cmd.ExecuteNonQuery();
                         ErrCode = (int)ErrorCodes.NoError;
