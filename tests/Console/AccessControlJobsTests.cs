@@ -143,8 +143,6 @@ namespace BIG.Tests
                 Assert.Equal(port, ConsoleJobs.Find<TextEdit>(form, "txtSaltoPort").Text);
                 form.Close();
             }
-            // The plant goes back to no Salto interface for the other tests.
-            BIG.Static.DB.SetSetting(TestDatabase.ConnectionString, "SaltoActive", "False");
         }
 
         // Salto events and default alarms: an event switched on (and its alarm) in the events grid and
@@ -282,8 +280,6 @@ namespace BIG.Tests
                 Assert.Equal("secret", ConsoleJobs.Find<TextEdit>(form, "txtPassword").Text);
                 form.Close();
             }
-            // The plant goes back to no Assa Abloy interface for the other tests.
-            BIG.Static.DB.SetSetting(TestDatabase.ConnectionString, "AssaAbloyActive", "False");
         }
 
         // CISA: the plant's card programmer is a card programmer gateway on this machine (no USB

@@ -49,8 +49,6 @@ namespace BIG.Tests
         {
             if (Globals.CurrentFalconGatewayInstanceGuid != Gateway)
                 Globals.CurrentFalconGatewayInstanceGuid = Gateway;
-            // A plant with no door-lock interface: the bus addresses stand at the top of the trees.
-            Globals.AssaAbloy_AccessControlInterfaceActive = Globals.Salto_AccessControlInterfaceActive = false;
             int kind = ConsoleJobs.Insert("INSERT INTO DEVICE_KINDS (NAME, HILEVELDATAFORMAT, GATEWAYDATAFORMAT) VALUES (@p0, 'DPT1.001', 'DPT1.001')", Unique("Switch"));
             int address = ConsoleJobs.Insert("INSERT INTO ADDRESSES (INSTANCEGUID, NAME, ID_DEVICE_KIND, DELETED, ISVARIABLE, ACTIVE) VALUES (@p0, @p1, @p2, 0, 0, 1)", Gateway, Unique("Light"), kind);
             int middle = address / 256 % 8, sub = address % 256;

@@ -35,10 +35,9 @@ namespace BIG.Tests
             BIGUserDB user;
             Assert.True(Globals.BigQuery.GetBIGUserByUserName("Administrator", out user) && user != null);
             Globals.CurrentUserLogged = user;
-            // The door-lock interfaces of the plant, as the main window's load reads them.
-            Globals.AssaAbloy_AccessControlInterfaceActive = BIG.Static.DB.GetDatabaseParameterAsBool(cn, "SETTINGS", new string[0], new string[0], "NAME", "AssaAbloyActive", "VALUE", false, true);
-            Globals.Salto_AccessControlInterfaceActive = BIG.Static.DB.GetDatabaseParameterAsBool(cn, "SETTINGS", new string[0], new string[0], "NAME", "SaltoActive", "VALUE", false, true);
-            Globals.CISA_AccessControlInterfaceActive = BIG.Static.DB.GetDatabaseParameterAsBool(cn, "SETTINGS", new string[0], new string[0], "NAME", "CISAActive", "VALUE", false, true);
+            // The test plant has no door-lock interface (the main window's load reads them from SETTINGS,
+            // which the access-control tests switch): a test that needs one switches it on itself.
+            Globals.AssaAbloy_AccessControlInterfaceActive = Globals.Salto_AccessControlInterfaceActive = Globals.CISA_AccessControlInterfaceActive = false;
 
             // A modal window that no test step answers would wait for ever: closed after 30 s, so
             // that the test fails on what it expected instead of hanging the run.
