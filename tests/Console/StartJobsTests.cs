@@ -421,6 +421,33 @@ namespace BIG.Tests
             });
         }
 
+        // The database mode: the Data Link dialog edits the plant's connection string, saved in
+        // WCSPlants.config (a plant that is not the default one: the service's registry is left alone);
+        // Cancel keeps the one there.
+        [Fact]
+        public void TheConnectionStringEditedInDBConnectionSettingsIsSavedForThePlant()
+        {
+            ConsoleJobs.LogIn();
+            OnPlantOfItsOwn(dir =>
+            {
+                Set(Plants[0], "IsDefault", false);
+                string edited = TestDatabase.ConnectionString + "Application Name=WCS;";
+                foreach (bool ok in new[] { true, false })
+                    using (DBConnectionSettings form = new DBConnectionSettings(1))
+                    {
+                        DialogResult result = DialogResult.None;
+                        ConsoleJobs.WhileModal(f => f.Text == "Data Link Properties", link =>
+                        {
+                            link.Controls.Find("txtConnectionString", true)[0].Text = ok ? edited : "Data Source=nowhere";
+                            link.DialogResult = ok ? DialogResult.OK : DialogResult.Cancel;
+                        }, () => result = form.ShowDialog());
+                        Assert.Equal(ok ? DialogResult.OK : DialogResult.Cancel, result);
+                    }
+                Assert.Equal(edited, Get(Plants[0], "ConnectionString"));
+                Assert.Contains("<ConnectionString>" + edited + "</ConnectionString>", File.ReadAllText(Path.Combine(dir, "WCSPlants.config")));
+            });
+        }
+
         [Fact]
         public void TheCryptographySavedInCryptographySettingsIsReadBackFromWCSPlantsConfig()
         {
