@@ -260,6 +260,9 @@ namespace DevExpress.XtraGrid
                 Grid.ReadOnly = !v.OptionsBehavior.Editable || v.OptionsBehavior.ReadOnly;
                 Grid.AllowUserToResizeColumns = gv == null || gv.OptionsCustomization.AllowColumnResizing;
                 Grid.ScrollBars = gv == null ? ScrollBars.Both : (gv.HorzScrollVisibility == ScrollVisibility.Never ? (gv.VertScrollVisibility == ScrollVisibility.Never ? ScrollBars.None : ScrollBars.Vertical) : (gv.VertScrollVisibility == ScrollVisibility.Never ? ScrollBars.Horizontal : ScrollBars.Both));
+                // Columns that fill the width scroll only vertically (as ColumnAutoWidth does); a horizontal
+                // bar coming and going with the vertical one would lay the grid out again without end.
+                if (Grid.AutoSizeColumnsMode == DataGridViewAutoSizeColumnsMode.Fill) Grid.ScrollBars &= ~ScrollBars.Horizontal;
                 var rowApp = v.AppearanceFor("Row");
                 if (rowApp.Options.UseFont && rowApp.IsFontSet) Grid.DefaultCellStyle.Font = rowApp.Font;
                 var headApp = v.AppearanceFor("HeaderPanel");

@@ -23,6 +23,8 @@ namespace BIG.Tests
 
         public static void LogIn()
         {
+            // Server events an earlier window still has queued are handled before the session is set up.
+            Application.DoEvents();
             string cn = TestDatabase.ConnectionString;
             if (Globals.BigLogger == null)
                 Globals.BigLogger = new Logger(Path.GetTempPath(), "ConsoleJobs", 0);
@@ -47,7 +49,7 @@ namespace BIG.Tests
             watchdog = new Timer { Interval = 1000 };
             watchdog.Tick += (s, e) =>
             {
-                Form modal = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal);
+                Form modal = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
                 if (modal == null) { since = DateTime.MaxValue; return; }
                 if (since == DateTime.MaxValue) since = DateTime.Now;
                 else if ((DateTime.Now - since).TotalSeconds > 30) { since = DateTime.MaxValue; modal.Close(); }
@@ -75,7 +77,8 @@ namespace BIG.Tests
             {
                 timer.Tick += (s, e) =>
                 {
-                    Form open = Application.OpenForms.Cast<Form>().FirstOrDefault(match);
+                    // A dialog answered earlier is hidden but can stay among the open forms.
+                    Form open = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && match(f));
                     if (open != null) { timer.Stop(); handle(open); }
                 };
                 timer.Start();

@@ -95,6 +95,17 @@ namespace BIG.Tests
             }, action);
         }
 
+        // Opens the configuration; with more than one bus gateway in the plant it first asks which one:
+        // the one it shows.
+        static void Open(Configuration form)
+        {
+            ConsoleJobs.WhileModal(f => f is GatewaySelection, gateways => gateways.Controls.OfType<Button>().Single(b => b.Text == "OK").PerformClick(), () =>
+            {
+                form.Show();
+                Application.DoEvents();
+            });
+        }
+
         // Without the hardware key no room is licensed: the configuration then stays open on closing
         // and says so (the rooms were saved as they were edited).
         static void CloseConfiguration(Configuration form)
@@ -441,8 +452,7 @@ namespace BIG.Tests
 
             using (Configuration form = new Configuration(new System.Drawing.Size(1024, 768)))
             {
-                form.Show();
-                Application.DoEvents();
+                Open(form);
                 Globals.frmMessageWaiting.Hide();
                 Answer(name, () => ConsoleJobs.Raise(form, "btnNewEnvironment_ItemClick", null, new DevExpress.XtraBars.ItemClickEventArgs(null, null)));
                 TreeList environments = Field<TreeList>(form, "trlAmbienti");
@@ -462,8 +472,7 @@ namespace BIG.Tests
             }
             using (Configuration form = new Configuration(new System.Drawing.Size(1024, 768)))
             {
-                form.Show();
-                Application.DoEvents();
+                Open(form);
                 Globals.frmMessageWaiting.Hide();
                 TreeList environments = Field<TreeList>(form, "trlAmbienti");
                 BIGEnvironmentDB shown = Nodes(environments.Nodes).Select(n => n.Tag).OfType<BIGEnvironmentDB>().SingleOrDefault(e => e.ID == id);
@@ -536,8 +545,7 @@ namespace BIG.Tests
             string name = Unique("Zone ");
             using (Configuration form = new Configuration(new System.Drawing.Size(1024, 768)))
             {
-                form.Show();
-                Application.DoEvents();
+                Open(form);
                 Globals.frmMessageWaiting.Hide();
                 // Under the master zones' root of the areas tree.
                 TreeList areas = Field<TreeList>(form, "trlAree");
@@ -557,8 +565,7 @@ namespace BIG.Tests
             Assert.Equal(1, Convert.ToInt32(ConsoleJobs.Scalar("SELECT COUNT(*) FROM MASTER_ZONE WHERE NAME=@p0", name)));
             using (Configuration form = new Configuration(new System.Drawing.Size(1024, 768)))
             {
-                form.Show();
-                Application.DoEvents();
+                Open(form);
                 Globals.frmMessageWaiting.Hide();
                 TreeList areas = Field<TreeList>(form, "trlAree");
                 Assert.Contains(name, Nodes(areas.Nodes).Select(n => n.Tag).OfType<BIGMasterZoneDB>().Select(z => z.Name));
