@@ -163,7 +163,8 @@ def main():
                 if n.endswith('.cs'):
                     t = open(os.path.join(folder, n), encoding='utf-8', errors='replace').read()
                     for m in re.finditer(r'(?:Icons(?:\\\\|\\|/)|"Icons"\s*,\s*")([\w.\-]+\.(?:png|PNG))"', t):
-                        icons.setdefault(m.group(1).lower(), m.group(1))
+                        # Each spelling the code uses: the names beside the program are case-sensitive here.
+                        icons.setdefault((m.group(1).lower(), m.group(1)), m.group(1))
     with open(os.path.join(HERE, 'Icons.txt'), 'w', newline='\n') as f:
         f.write(''.join(n + '\n' for _, n in sorted(icons.items())))
     print(len(icons), 'icons')

@@ -47,14 +47,22 @@ namespace Melveto.WCS.Package
                     {
                         if (item.DALIGatewayChannel < 0)
                             continue;
-                        MelvetoWCS_DALIGatewayChannel channel = (MelvetoWCS_DALIGatewayChannel)item.DALIGatewayChannel;
-                        BIGAddressDB address;
-                        if (Globals.BigQuery.GetDALIGatewayChannelOnOffAddress(item.IDDevice, channel, out address) ||
-                            Globals.BigQuery.GetDimmerChannelOnOffAddress(item.IDDevice, channel, out address))
-                            _masterOnOff.Add(address);
-                        if (Globals.BigQuery.GetDALIGatewayChannelSetBrightnessValueAddress(item.IDDevice, channel, out address) ||
-                            Globals.BigQuery.GetDimmerChannelSetBrightnessValueAddress(item.IDDevice, channel, out address))
-                            _masterBrightness.Add(address);
+                        // The object names its channels as a bit mask (bit n: channel n), as the
+                        // configuration saves it and the master zone view reads it.
+                        System.Collections.BitArray mask = BIG.Static.Conversion.ValueToBitArray(item.DALIGatewayChannel);
+                        for (int n = 0; n < mask.Count; n++)
+                        {
+                            if (!mask[n])
+                                continue;
+                            MelvetoWCS_DALIGatewayChannel channel = (MelvetoWCS_DALIGatewayChannel)n;
+                            BIGAddressDB address;
+                            if (Globals.BigQuery.GetDALIGatewayChannelOnOffAddress(item.IDDevice, channel, out address) ||
+                                Globals.BigQuery.GetDimmerChannelOnOffAddress(item.IDDevice, channel, out address))
+                                _masterOnOff.Add(address);
+                            if (Globals.BigQuery.GetDALIGatewayChannelSetBrightnessValueAddress(item.IDDevice, channel, out address) ||
+                                Globals.BigQuery.GetDimmerChannelSetBrightnessValueAddress(item.IDDevice, channel, out address))
+                                _masterBrightness.Add(address);
+                        }
                     }
                 }
             }

@@ -366,6 +366,11 @@ namespace BIGServer3
 
         public virtual bool Write(object InstanceGUID, object Address, object Value, int Time, out long MessageID, object StateAddress_InstanceGUID, object StateAddress_Address, object StateValue, bool Evaluate, Priority Priority, WriteCase WriteCase)
         {
+            // An evaluated "VALUE NOT" (the switch of a boolean address) sends the opposite of the
+            // value the state address holds: 0 when it is on, 1 otherwise.
+            string state;
+            if (Evaluate && Convert.ToString(Value) == "VALUE NOT")
+                Value = GetAddressValue(Convert.ToString(StateAddress_InstanceGUID), Convert.ToString(StateAddress_Address), out state) && state == "1" ? "0" : "1";
             return WriteFrom(Convert.ToString(InstanceGUID), Convert.ToString(Address), Convert.ToString(Value, CultureInfo.InvariantCulture), Time, out MessageID, Priority, WriteCase, _guid);
         }
 

@@ -906,7 +906,7 @@ def _stmt_end(toks, i):
     n = len(toks)
     first = toks[i].u
     depth = case = 0
-    seen_set = seen_values = False
+    seen_set = seen_values = seen_update = False
     seen_select = first == 'SELECT'
     if first == 'ALTER' and i + 1 < n and toks[i + 1].is_('DATABASE'):
         j = i
@@ -943,7 +943,7 @@ def _stmt_end(toks, i):
                         seen_select = True
                     else:
                         return j
-                elif u == 'SET' and first in ('UPDATE', 'ALTER') and not seen_set:
+                elif u == 'SET' and (first in ('UPDATE', 'ALTER') or seen_update) and not seen_set:
                     seen_set = True
                 elif u in ('DROP', 'ALTER') and first == 'ALTER' and prev not in ('', ')'):
                     pass
@@ -952,7 +952,7 @@ def _stmt_end(toks, i):
                     pass
                 elif u in ('INSERT', 'UPDATE', 'DELETE') and first in ('WITH', 'CREATE', 'MERGE') or \
                         u == 'DELETE' and prev == 'ON' or u == 'UPDATE' and prev == 'ON':
-                    pass
+                    seen_update = seen_update or u == 'UPDATE' and first == 'WITH'
                 else:
                     return j
             elif u == 'VALUES' and depth == 0:

@@ -1,5 +1,6 @@
 using System;
 using System.Data.SqlClient;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -55,6 +56,21 @@ namespace BIG.Tests
                 else if ((DateTime.Now - since).TotalSeconds > 30) { since = DateTime.MaxValue; modal.Close(); }
             };
             watchdog.Start();
+        }
+
+        // The room view's boxes load their images from the Icons beside the running program
+        // (Application.StartupPath), which under dotnet test is the test host's folder: the console's
+        // icons (its build output: Icons/ and the "Icons\\name" files) are put there, as an installation
+        // puts them beside the console. Copied by cp: MONO_IOMAP would turn a managed path's backslash
+        // into a folder.
+        public static void Icons()
+        {
+            string root = AppDomain.CurrentDomain.BaseDirectory;
+            while (!Directory.Exists(Path.Combine(root, "037_MelvetoWCSPackage")))
+                root = Path.GetDirectoryName(root);
+            string console = Path.Combine(root, "037_MelvetoWCSPackage", "bin", "Debug");
+            using (Process cp = Process.Start(new ProcessStartInfo("sh", "-c \"cp -rn '" + console + "'/Icons* '" + Application.StartupPath + "'\"") { UseShellExecute = false }))
+                cp.WaitForExit();
         }
 
         public static T Find<T>(Control form, string name) where T : Control
