@@ -115,6 +115,16 @@ GO
 SET IDENTITY_INSERT [dbo].[DEVICE_KINDS] OFF
 GO
 
+-- Device kind 6: the window contact. The console's roles of the rooms' addresses (001 BIGQuery
+-- UpdatePropertyIdentificationInEnvironmentAddresses) give an address of kind 6 the role WindowOpen, and the
+-- main window's load reads the open value from the states of the kind named 'Contatto' ("APERTO=1" gives 1).
+SET IDENTITY_INSERT [dbo].[DEVICE_KINDS] ON
+GO
+INSERT INTO [dbo].[DEVICE_KINDS] ([ID], [NAME], [STATES], [HILEVELDATAFORMAT]) VALUES (6, N'Contatto', N'CHIUSO=0|APERTO=1', N'DPT1.009')
+GO
+SET IDENTITY_INSERT [dbo].[DEVICE_KINDS] OFF
+GO
+
 -- Known devices: the models the console looks up at start (037 WCSDeviceManager.LoadKnowDevicesID: maker,
 -- family, system 1000 = Melveto or 43 = Melveto_ByMe, model number) and the unknown device, ID 4 (the ID
 -- BIGQuery.IDKnowDevice gives when no entry matches).

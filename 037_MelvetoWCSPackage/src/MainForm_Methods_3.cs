@@ -398,12 +398,14 @@ namespace Melveto.WCS.Package
                     if (!Globals.BigQuery.GetImageByName("DE_Blinds_ON.png", out imageOn))
                     {
                         string filename = System.IO.Path.Combine(Application.StartupPath, @"Icons\DE_Blinds_ON.png");
+                        imageOn = new BIGImageDB(ref Globals.BigLogger, Globals.BigQuery.ConnectionString, Globals.TraceActive) { Name = "DE_Blinds_ON.png", Format = "png" };
                         imageOn.LoadFromFile(filename);
                         imageOn.SaveChanges("Administrator");
                     }
                     if (!Globals.BigQuery.GetImageByName("DE_Blinds_OFF.png", out imageOff))
                     {
                         string filename = System.IO.Path.Combine(Application.StartupPath, @"Icons\DE_Blinds_OFF.png");
+                        imageOff = new BIGImageDB(ref Globals.BigLogger, Globals.BigQuery.ConnectionString, Globals.TraceActive) { Name = "DE_Blinds_OFF.png", Format = "png" };
                         imageOff.LoadFromFile(filename);
                         imageOff.SaveChanges("Administrator");
                     }

@@ -313,7 +313,8 @@ namespace BIG.Tests
             int[] devices = new int[2];
             for (int i = 0; i < 2; i++)
                 devices[i] = NewDevice(NewRoom("G"), Globals.IDMelvetoDALIGatewayDevice, out instances[i], 1, "5/2/1", "DALIGatewayPID_ChannelA_OnOff");
-            BIGMasterFunctionDB group = NewGroup(MasterFunctionKind.All, -1, (int)MelvetoWCS_DALIGatewayChannel.A, -1, devices);
+            // The group's objects name their channels as a bit mask, as the configuration saves them.
+            BIGMasterFunctionDB group = NewGroup(MasterFunctionKind.All, -1, 1 << (int)MelvetoWCS_DALIGatewayChannel.A, -1, devices);
 
             // What the group's box opens on a click.
             using (DALIGatewayPopup popup = new DALIGatewayPopup(ref group))

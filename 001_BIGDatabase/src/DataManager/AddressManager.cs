@@ -96,7 +96,7 @@ namespace BIG.Database.DataManager
             lock (sync)
             {
                 return addresses.Values.Where(a => a != null &&
-                    (a.MelvetoProperty == Property && (IDDevice <= 0 || a.IDDeviceKind == IDDevice) ||
+                    (a.MelvetoProperty == Property && (IDDevice <= 0 || a.IDDeviceKind == IDDevice) && (IDEnvironment <= 0 || a.NRoom == IDEnvironment.ToString()) ||
                      a.DeviceRoomProperty.Any(p => p.property == Property && (IDDevice <= 0 || p.idDevice == IDDevice) && (IDEnvironment <= 0 || p.idRoom == IDEnvironment))))
                     .ToList();
             }

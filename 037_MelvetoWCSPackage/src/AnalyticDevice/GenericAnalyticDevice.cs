@@ -284,11 +284,10 @@ namespace Melveto.WCS.Package.AnalyticDevice
 				// compared below is the current one.
 				Environment.RefreshEnvironmentStatus(ref Globals.BigQuery);
 				ShowPrecond = Environment.PreConditioningInProgress;
+				ShowRoomToClean = !Environment.IsCleanAndMinibarOK;
 
 				if (RelatedEnvironment != null)
 				{
-					ShowRoomToClean = !Environment.IsCleanAndMinibarOK;
-
 					// The full colour recalculation runs only when the state differs from the one
 					// applied last time. An unchanged state takes the branches below, which mostly
 					// update only the header text and so leave the colours at their maintenance
