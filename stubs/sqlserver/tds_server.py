@@ -1824,7 +1824,21 @@ class Rewriter:
         self.p_top(L)
         self.p_funcs(L)
         self.p_literals(L)
+        self.p_unions(L)
         return L
+
+    def p_unions(self, L):
+        """'(SELECT ..) UNION (SELECT ..)': SQLite takes the members of a compound select without brackets."""
+        for x in L:
+            if isinstance(x, G):
+                self.p_unions(x)
+        compound = lambda y: y is None or isinstance(y, Tok) and y.is_('UNION', 'ALL', 'EXCEPT', 'INTERSECT')
+        for i in range(len(L) - 1, -1, -1):
+            x, before, after = L[i], L[i - 1] if i else None, L[i + 1] if i + 1 < len(L) else None
+            if isinstance(x, G) and x and isinstance(x[0], Tok) and x[0].is_('SELECT') and \
+                    compound(before) and compound(after) and (before or after) is not None:
+                x[0].sp = True
+                L[i:i + 1] = list(x)
 
 
 def update_from(L):
