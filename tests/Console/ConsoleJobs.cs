@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using BIG.Database;
 using BIG.Database.Classes;
 using BIG.Shared.Classes;
+using BIG.Static.Enum;
 using Melveto.WCS.Package;
 using Xunit;
 
@@ -71,6 +72,41 @@ namespace BIG.Tests
             string console = Path.Combine(root, "037_MelvetoWCSPackage", "bin", "Debug");
             using (Process cp = Process.Start(new ProcessStartInfo("sh", "-c \"cp -rn '" + console + "'/Icons* '" + Application.StartupPath + "'\"") { UseShellExecute = false }))
                 cp.WaitForExit();
+        }
+
+        // A room of the plant, saved as the configuration saves it.
+        public static BIGEnvironmentDB NewRoom(string prefix)
+        {
+            BIGEnvironmentDB room = new BIGEnvironmentDB(Globals.BigLogger, Globals.BigQuery);
+            room.NRoom = prefix + Guid.NewGuid().ToString("N").Substring(0, 8);
+            room.EnvironmentDescription = "Room " + room.NRoom;
+            room.TypeEnvironment = EnvironmentType.Room;
+            string error;
+            Assert.True(room.SaveChanges("Administrator", out error), error);
+            return room;
+        }
+
+        public static T Field<T>(object form, string name)
+        {
+            return (T)form.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(form);
+        }
+
+        // The operator's click on a control.
+        public static void Click(Control control)
+        {
+            typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { EventArgs.Empty });
+        }
+
+        // Pumps the window messages (and step) until done, for 10 s at most.
+        public static void Wait(Func<bool> done, Action step = null)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (!done() && watch.ElapsedMilliseconds < 10000)
+            {
+                if (step != null) step();
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(20);
+            }
         }
 
         public static T Find<T>(Control form, string name) where T : Control

@@ -43,11 +43,6 @@ namespace BIG.Tests
             Globals.CurrentFalconGatewayInstanceGuid = gates[0].InstanceGUID;
         }
 
-        static T Field<T>(object form, string name)
-        {
-            return (T)form.GetType().GetField(name, Private).GetValue(form);
-        }
-
         // Answers the file dialog (Mono's own) that a step opens with the given path.
         static void WhileChoosing(FileDialog dialog, string path, Action action)
         {
@@ -75,10 +70,10 @@ namespace BIG.Tests
         static void WithKNXConfiguration(Action<KNXConfiguration> handle)
         {
             bool opened = false;
-            ConsoleJobs.WhileModal(f => f is KNXConfiguration && f.Visible && !Field<bool>(f, "AnotherFunctionIsRun")
+            ConsoleJobs.WhileModal(f => f is KNXConfiguration && f.Visible && !ConsoleJobs.Field<bool>(f, "AnotherFunctionIsRun")
                 && ConsoleJobs.Find<LookUpEdit>(f, "cmbKind").Properties.DataSource != null,
                 f => { opened = true; handle((KNXConfiguration)f); },
-                () => Field<DevExpress.XtraBars.BarItem>(MainForm.WCSMainForm, "btnConnectionParameter").PerformClick());
+                () => ConsoleJobs.Field<DevExpress.XtraBars.BarItem>(MainForm.WCSMainForm, "btnConnectionParameter").PerformClick());
             Assert.True(opened);
         }
 
@@ -178,7 +173,7 @@ namespace BIG.Tests
                 Assert.Equal("Alcune directory dei files da importare non sono ancora state definite...",
                     ConsoleJobs.MessageOf(() => ConsoleJobs.Find<SimpleButton>(form, "btnImports").PerformClick()));
 
-                WhileChoosing(Field<OpenFileDialog>(form, "OpenETSFileDialog"), project,
+                WhileChoosing(ConsoleJobs.Field<OpenFileDialog>(form, "OpenETSFileDialog"), project,
                     () => ConsoleJobs.Find<SimpleButton>(form, "btnFileExportETS4").PerformClick());
                 Assert.Equal(project, ConsoleJobs.Find<LabelControl>(form, "lblFileNameETS4Export").Text);
 
@@ -250,25 +245,25 @@ namespace BIG.Tests
             MainForm main = MainForm.WCSMainForm;
             Globals.LocalPcName = Environment.MachineName;
             foreach (string timer in new[] { "_timerControlAlarmActive", "_timerRefreshEventsList", "_timerDataChangeDB" })
-                if (Field<object>(main, timer) == null)
+                if (ConsoleJobs.Field<object>(main, timer) == null)
                     typeof(MainForm).GetField(timer, Private).SetValue(main, new Timer { Interval = 10000 });
-            if (Field<object>(main, "_timerControlHardwareKeys") == null)
+            if (ConsoleJobs.Field<object>(main, "_timerControlHardwareKeys") == null)
                 typeof(MainForm).GetField("_timerControlHardwareKeys", Private).SetValue(main, new System.Timers.Timer(60000));
 
             Assert.True(DB.SetDatabaseParameter(cn, "SETTINGS", none, none, "NAME", "KNXSystemJobsMarker", "VALUE", marker));
             string result = null;
-            WhileChoosing(Field<SaveFileDialog>(main, "SaveFileDialogBackup"), file,
-                () => result = ConsoleJobs.MessageOf(() => Field<DevExpress.XtraBars.BarItem>(main, "btnBackup").PerformClick()));
+            WhileChoosing(ConsoleJobs.Field<SaveFileDialog>(main, "SaveFileDialogBackup"), file,
+                () => result = ConsoleJobs.MessageOf(() => ConsoleJobs.Field<DevExpress.XtraBars.BarItem>(main, "btnBackup").PerformClick()));
             foreach (string timer in new[] { "_timerControlAlarmActive", "_timerRefreshEventsList", "_timerDataChangeDB" })
-                Field<Timer>(main, timer).Stop();
-            Field<System.Timers.Timer>(main, "_timerControlHardwareKeys").Stop();
+                ConsoleJobs.Field<Timer>(main, timer).Stop();
+            ConsoleJobs.Field<System.Timers.Timer>(main, "_timerControlHardwareKeys").Stop();
             Assert.Equal("Backup completato correttamente.", result);
             Assert.True(File.Exists(file));
 
             // The console hands a restore to WCS Service; with no service connected it says so.
             Assert.False(Globals.BIGSrv3.IsWelbeRiaClientConnectedByTag("srvWCSService"));
             Assert.Equal("Collegamento con WCS Service assente.",
-                ConsoleJobs.MessageOf(() => Field<DevExpress.XtraBars.BarItem>(main, "btnRestore").PerformClick()));
+                ConsoleJobs.MessageOf(() => ConsoleJobs.Field<DevExpress.XtraBars.BarItem>(main, "btnRestore").PerformClick()));
 
             // The restore as WCS Service runs it on the console's request (WCSBackupManager, 014;
             // the service passes WCS=true, which only copies its own key's connection string into

@@ -37,17 +37,6 @@ namespace BIG.Tests
             return prefix + Guid.NewGuid().ToString("N").Substring(0, 8);
         }
 
-        static BIGEnvironmentDB NewRoom(string prefix)
-        {
-            BIGEnvironmentDB room = new BIGEnvironmentDB(Globals.BigLogger, Globals.BigQuery);
-            room.NRoom = Unique(prefix);
-            room.EnvironmentDescription = "Room " + room.NRoom;
-            room.TypeEnvironment = EnvironmentType.Room;
-            string error;
-            Assert.True(room.SaveChanges("Administrator", out error), error);
-            return room;
-        }
-
         // A device of a known model in the room, with one group address per property, given as
         // (property number, group address, the model's name of the property) triples; its ID.
         static int NewDevice(BIGEnvironmentDB room, int known, out string instance, params object[] properties)
@@ -81,32 +70,11 @@ namespace BIG.Tests
             return (string)ConsoleJobs.Scalar("SELECT NAME FROM MASTER_FUNCTIONS WHERE ID = @p0", group);
         }
 
-        static T Field<T>(MainForm main, string name)
-        {
-            return (T)typeof(MainForm).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(main);
-        }
-
-        // The operator's click on a box of the view.
-        static void Click(Control box)
-        {
-            typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(box, new object[] { EventArgs.Empty });
-        }
-
-        static void Wait(Func<bool> done)
-        {
-            Stopwatch watch = Stopwatch.StartNew();
-            while (!done() && watch.ElapsedMilliseconds < 10000)
-            {
-                Application.DoEvents();
-                Thread.Sleep(20);
-            }
-        }
-
         // The value the server holds for the address once what was sent has reached it.
         static string ServerValue(string instance, string address)
         {
             string value = null;
-            Wait(() => Globals.BIGSrv3.GetAddressValue(instance, address, out value));
+            ConsoleJobs.Wait(() => Globals.BIGSrv3.GetAddressValue(instance, address, out value));
             return value;
         }
 
@@ -121,7 +89,7 @@ namespace BIG.Tests
             try
             {
                 action();
-                Wait(() => { lock (acknowledged) return acknowledged.Any(a => a.StartsWith(expected)); });
+                ConsoleJobs.Wait(() => { lock (acknowledged) return acknowledged.Any(a => a.StartsWith(expected)); });
             }
             finally
             {
@@ -147,10 +115,10 @@ namespace BIG.Tests
             // The views built once are kept for the whole program: dropped first, as the
             // configuration's save drops them when the plant changes.
             main.ClearSupervisione();
-            Click(Field<CheckButton>(main, "btnTabMasterZone"));
+            ConsoleJobs.Click(ConsoleJobs.Field<CheckButton>(main, "btnTabMasterZone"));
             Application.DoEvents();
-            Control tile = Field<Control>(main, "scrlcGestioneZone").Controls.Find("masterzone" + name, false).Single();
-            Click(tile);
+            Control tile = ConsoleJobs.Field<Control>(main, "scrlcGestioneZone").Controls.Find("masterzone" + name, false).Single();
+            ConsoleJobs.Click(tile);
             Application.DoEvents();
         }
 
@@ -162,12 +130,12 @@ namespace BIG.Tests
             // A group of a room's thermostat and a group of the first channel of two rooms' DALI
             // gateways, both in a master zone.
             string thermostatInstance;
-            int thermostat = NewDevice(NewRoom("MT"), Globals.IDMelvetoThermostatDevice, out thermostatInstance, 7, "3/5/10", "ThermostatPID_SetpointConfortWinter");
+            int thermostat = NewDevice(ConsoleJobs.NewRoom("MT"), Globals.IDMelvetoThermostatDevice, out thermostatInstance, 7, "3/5/10", "ThermostatPID_SetpointConfortWinter");
             int thermostats = NewGroup(MasterFunctionKind.Thermostat, Globals.IDMelvetoThermostatDevice, 0, -1, thermostat);
             string[] daliInstances = new string[2];
             int[] gateways = new int[2];
             for (int i = 0; i < 2; i++)
-                gateways[i] = NewDevice(NewRoom("MD"), Globals.IDMelvetoDALIGatewayDevice, out daliInstances[i], 1, "5/5/1", "DALIGatewayPID_ChannelA_OnOff");
+                gateways[i] = NewDevice(ConsoleJobs.NewRoom("MD"), Globals.IDMelvetoDALIGatewayDevice, out daliInstances[i], 1, "5/5/1", "DALIGatewayPID_ChannelA_OnOff");
             int lights = NewGroup(MasterFunctionKind.All, Globals.IDMelvetoDALIGatewayDevice, -1, 1 << (int)MelvetoWCS_DALIGatewayChannel.A, gateways);
             string zone = Unique("Zone ");
             int zoneID = ConsoleJobs.Insert("INSERT INTO MASTER_ZONE (NAME) VALUES (@p0)", zone);
@@ -177,7 +145,7 @@ namespace BIG.Tests
             using (MainForm main = new MainForm())
             {
                 OpenMasterZone(main, zone);
-                Control view = Field<Control>(main, "scrlcVistaDettaglioCamera");
+                Control view = ConsoleJobs.Field<Control>(main, "scrlcVistaDettaglioCamera");
                 ThermostatStateBox thermostatBox = view.Controls.OfType<ThermostatStateBox>().Single();
                 Assert.Equal(Name(thermostats), thermostatBox.Header);
                 StateBox lightsBox = view.Controls.OfType<StateBox>().Single();
@@ -191,7 +159,7 @@ namespace BIG.Tests
                         Enter(popup, "txtSetpointComfortWinterMaster", 22.5.ToString(CultureInfo.CurrentCulture), "txtSetpointStandbyWinterMaster");
                         ConsoleJobs.Find<SimpleButton>(popup, "btnExecute").PerformClick();
                         popup.Close();
-                    }, () => Click(thermostatBox)));
+                    }, () => ConsoleJobs.Click(thermostatBox)));
                 Assert.EndsWith("|Administrator", Assert.Single(acknowledged, a => a.StartsWith(expected)));
                 Assert.Equal("22.5", ConsoleJobs.Scalar("SELECT DEFAULTVALUE FROM MASTERFUNCTION_DEFAULTS WHERE ID_MASTERFUNCTION = @p0 AND NAME = @p1", thermostats, MelvetoWCS.DefaultSetpointComfortWinter));
 
@@ -200,14 +168,14 @@ namespace BIG.Tests
                 {
                     popup.Controls.OfType<Button>().Single(b => b.Text == "ON").PerformClick();
                     popup.Close();
-                }, () => Click(lightsBox));
+                }, () => ConsoleJobs.Click(lightsBox));
                 Assert.Equal("1", ServerValue(daliInstances[0], "5/5/1"));
                 Assert.Equal("1", ServerValue(daliInstances[1], "5/5/1"));
 
                 // Opened again (the master zones tab's path of the room detail), the zone shows the
                 // boxes it saved the first time.
                 typeof(MainForm).GetField("_currentIndexEnvironmentShown", BindingFlags.Instance | BindingFlags.NonPublic)
-                    .SetValue(main, Field<List<int>>(main, "_listIndexSupervisioni").IndexOf(zoneID));
+                    .SetValue(main, ConsoleJobs.Field<List<int>>(main, "_listIndexSupervisioni").IndexOf(zoneID));
                 typeof(MainForm).GetMethod("LoadSupervisionAtCurrentIndex", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(main, null);
                 ThermostatStateBox again = Assert.Single(view.Controls.OfType<ThermostatStateBox>(), box => box.Header == Name(thermostats));
                 Assert.NotSame(thermostatBox, again);
@@ -220,7 +188,7 @@ namespace BIG.Tests
                 Assert.True(Globals.BigQuery.GetBIGUserByUserName(user, out logged));
                 Globals.CurrentUserLogged = logged;
                 string opened = null;
-                ConsoleJobs.WhileModal(f => f is CheckInOut || f is MasterValuePopup, f => { opened = f.GetType().Name; f.Close(); }, () => Click(again));
+                ConsoleJobs.WhileModal(f => f is CheckInOut || f is MasterValuePopup, f => { opened = f.GetType().Name; f.Close(); }, () => ConsoleJobs.Click(again));
                 Assert.Equal("CheckInOut", opened);
             }
         }
@@ -231,7 +199,7 @@ namespace BIG.Tests
             main.ClearSupervisione();
             ConsoleJobs.Raise(main, "btnRiepilogativaCamera_Click");
             Application.DoEvents();
-            Click(Field<Control>(main, "navBarGestioneZone").Controls.Find(room.ID.ToString(), true).Single());
+            ConsoleJobs.Click(ConsoleJobs.Field<Control>(main, "navBarGestioneZone").Controls.Find(room.ID.ToString(), true).Single());
             Application.DoEvents();
         }
 
@@ -242,8 +210,8 @@ namespace BIG.Tests
             ConsoleJobs.Icons();
             // A room whose view has the box of a light, given a function: the template of a room
             // that has no light yet.
-            BIGEnvironmentDB template = NewRoom("PT");
-            BIGEnvironmentDB room = NewRoom("PR");
+            BIGEnvironmentDB template = ConsoleJobs.NewRoom("PT");
+            BIGEnvironmentDB room = ConsoleJobs.NewRoom("PR");
             int kind = ConsoleJobs.Insert("INSERT INTO DEVICE_KINDS (NAME, HILEVELDATAFORMAT, DEFAULTCLICKACTION) VALUES (@p0, @p1, @p2)", "Light", "DPT1.001", "");
             string instance = "{" + Guid.NewGuid().ToString().ToUpper() + "}";
             foreach (string group in new[] { "1/6/1", "1/6/2" })
@@ -259,7 +227,7 @@ namespace BIG.Tests
             {
                 // The template room's view, made when it is first shown.
                 OpenRoom(main, template);
-                BIGCustomInterfaceDB templateView = Field<BIGCustomInterfaceDB>(main, "_currentCustomInterface");
+                BIGCustomInterfaceDB templateView = ConsoleJobs.Field<BIGCustomInterfaceDB>(main, "_currentCustomInterface");
                 Assert.True(WCSStateBoxManager.UpdateStateBoxFunction(MelvetoWCS_WidgetKind.Address,
                     Convert.ToInt32(ConsoleJobs.Scalar("SELECT ID FROM WCS_STATEBOX WHERE ID_CUSTOM_INTERFACE = @p0 AND ADDRESS_COMMAND = @p1", templateView.ID, "1/6/1")), functionID));
                 templateView.Virtual = true;
@@ -269,7 +237,7 @@ namespace BIG.Tests
 
                 // The room shows the template's light as a placeholder named by its function.
                 OpenRoom(main, room);
-                Control view = Field<Control>(main, "scrlcVistaDettaglioCamera");
+                Control view = ConsoleJobs.Field<Control>(main, "scrlcVistaDettaglioCamera");
                 PlaceholderStateBox placeholder = Assert.Single(view.Controls.OfType<PlaceholderStateBox>(), box => box.Header == function);
 
                 // Its click opens the assignment of the template's functions to the room's addresses.
@@ -279,12 +247,12 @@ namespace BIG.Tests
                 {
                     assigning = ((ConfigurationTemplateFunctions)form).SelectedTemplate;
                     ConsoleJobs.Find<SimpleButton>(form, "btnEsc").PerformClick();
-                }, () => Click(placeholder));
+                }, () => ConsoleJobs.Click(placeholder));
                 Assert.Equal(templateView.ID, assigning);
 
                 // The box of the light the template gave no function opens the template itself.
-                Click(Assert.Single(view.Controls.OfType<PlaceholderStateBox>(), box => box.Header == ""));
-                Assert.Equal(template.ID, Field<BIGEnvironmentDB>(main, "_currentEnvironment").ID);
+                ConsoleJobs.Click(Assert.Single(view.Controls.OfType<PlaceholderStateBox>(), box => box.Header == ""));
+                Assert.Equal(template.ID, ConsoleJobs.Field<BIGEnvironmentDB>(main, "_currentEnvironment").ID);
             }
         }
     }

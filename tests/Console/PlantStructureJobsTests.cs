@@ -20,11 +20,6 @@ namespace BIG.Tests
     // database and read back by a new instance of the screen.
     public class PlantStructureJobsTests
     {
-        static T Field<T>(object form, string name)
-        {
-            return (T)form.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(form);
-        }
-
         // The row handle of the grid row whose field holds value.
         static int RowOf(GridView view, string field, object value)
         {
@@ -72,17 +67,6 @@ namespace BIG.Tests
                 box.DialogResult = DialogResult.OK;
             }, action);
             return message;
-        }
-
-        static BIGEnvironmentDB NewRoom(string prefix)
-        {
-            BIGEnvironmentDB room = new BIGEnvironmentDB(Globals.BigLogger, Globals.BigQuery);
-            room.NRoom = Unique(prefix);
-            room.EnvironmentDescription = "Room " + room.NRoom;
-            room.TypeEnvironment = EnvironmentType.Room;
-            string error;
-            Assert.True(room.SaveChanges("Administrator", out error), error);
-            return room;
         }
 
         // Answers the console's input box with value.
@@ -193,7 +177,7 @@ namespace BIG.Tests
             {
                 form.Show();
                 Application.DoEvents();
-                GridView devices = Field<GridView>(form, "grdDeviceGridView");
+                GridView devices = ConsoleJobs.Field<GridView>(form, "grdDeviceGridView");
                 Assert.Equal("ACME", devices.GetRowCellValue(RowOf(devices, "ID", id), "Manufacturer"));
                 form.Close();
             }
@@ -210,13 +194,13 @@ namespace BIG.Tests
             {
                 form.Show();
                 Application.DoEvents();
-                GridView view = Field<GridView>(form, "grdDeviceKindsView");
+                GridView view = ConsoleJobs.Field<GridView>(form, "grdDeviceKindsView");
                 view.FocusedRowHandle = RowOf(view, "ID", kind);
                 Assert.True(view.FocusedRowHandle >= 0);
                 // The shown check, unticked, is saved at once.
                 ConsoleJobs.Raise(form, "ckDisplayed_EditValueChanging", null, new ChangingEventArgs(true, false));
                 // The click-action cell opens the action picker instead of an editor.
-                view.FocusedColumn = Field<GridColumn>(form, "grdDeviceKinds_Col_DefaultClickAction");
+                view.FocusedColumn = ConsoleJobs.Field<GridColumn>(form, "grdDeviceKinds_Col_DefaultClickAction");
                 ConsoleJobs.WhileModal(f => f is ClickActionPopup, popup =>
                 {
                     ListBox list = popup.Controls.OfType<ListBox>().Single();
@@ -232,7 +216,7 @@ namespace BIG.Tests
             {
                 form.Show();
                 Application.DoEvents();
-                GridView view = Field<GridView>(form, "grdDeviceKindsView");
+                GridView view = ConsoleJobs.Field<GridView>(form, "grdDeviceKindsView");
                 int row = RowOf(view, "ID", kind);
                 Assert.Equal(false, view.GetRowCellValue(row, "Displayed"));
                 Assert.Equal("Close", view.GetRowCellValue(row, "DefaultClickAction_Language"));
@@ -253,14 +237,14 @@ namespace BIG.Tests
                 {
                     form.Show();
                     Application.DoEvents();
-                    GridView view = Field<GridView>(form, "grdAddressesObjectsView");
+                    GridView view = ConsoleJobs.Field<GridView>(form, "grdAddressesObjectsView");
                     Assert.Equal(1, view.RowCount);
                     Assert.Equal("1/2/3 Light", view.GetRowCellValue(0, "ADDRESS"));
                     view.FocusedRowHandle = 0;
                     // Periodic reading ticked starts at 10 s, then the interval is typed; read at service start ticked.
                     form.ckReadInterval_EditValueChanging(null, new ChangingEventArgs(false, true));
                     Assert.Equal(10, Convert.ToInt32(ConsoleJobs.Scalar("SELECT READINTERVAL FROM ADDRESSES WHERE ID=@p0", address)));
-                    view.SetRowCellValue(0, Field<GridColumn>(form, "grdAddressesObjects_Col_ReadIntervalValue"), 30);
+                    view.SetRowCellValue(0, ConsoleJobs.Field<GridColumn>(form, "grdAddressesObjects_Col_ReadIntervalValue"), 30);
                     form.ckServiceRead_EditValueChanging(null, new ChangingEventArgs(false, true));
                     form.Close();
                 }
@@ -270,7 +254,7 @@ namespace BIG.Tests
                 {
                     form.Show();
                     Application.DoEvents();
-                    GridView view = Field<GridView>(form, "grdAddressesObjectsView");
+                    GridView view = ConsoleJobs.Field<GridView>(form, "grdAddressesObjectsView");
                     Assert.Equal(true, view.GetRowCellValue(0, "READINTERVAL"));
                     Assert.Equal(30, Convert.ToInt32(view.GetRowCellValue(0, "READINTERVALVALUE")));
                     Assert.Equal(true, view.GetRowCellValue(0, "SERVICEREAD"));
@@ -304,7 +288,7 @@ namespace BIG.Tests
                 {
                     form.Show();
                     Application.DoEvents();
-                    GridView view = Field<GridView>(form, "grdORConditionsView");
+                    GridView view = ConsoleJobs.Field<GridView>(form, "grdORConditionsView");
                     ConsoleJobs.Raise(form, "btnAddConditionOR_Click");
                     view.FocusedRowHandle = 0;
                     // A row without operator nor operands is not saved.
@@ -313,7 +297,7 @@ namespace BIG.Tests
                     // First operand: the address picked in the address tree (right-click menu of the cell).
                     typeof(CommandsConfiguration).GetField("CurrentgrdSelected", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(form, "OR");
                     FieldInfo column = typeof(CommandsConfiguration).GetField("CurrentColSelected", BindingFlags.Instance | BindingFlags.NonPublic);
-                    column.SetValue(form, Field<GridColumn>(form, "grdORConditions_Col_DeviceValue1"));
+                    column.SetValue(form, ConsoleJobs.Field<GridColumn>(form, "grdORConditions_Col_DeviceValue1"));
                     ConsoleJobs.WhileModal(f => f is AddressSelection, picker =>
                     {
                         TreeList tree = picker.Controls.OfType<TreeList>().Single();
@@ -326,11 +310,11 @@ namespace BIG.Tests
                     }, () => ConsoleJobs.Raise(form, "btnInsertAddress_ItemClick", null, new DevExpress.XtraBars.ItemClickEventArgs(null, null)));
                     Assert.Equal("1/1/7 Hall light", view.GetRowCellValue(0, "DeviceValue1"));
                     // Operator "=".
-                    GridColumn op = Field<GridColumn>(form, "grdORConditions_Col_Operator");
+                    GridColumn op = ConsoleJobs.Field<GridColumn>(form, "grdORConditions_Col_Operator");
                     ConsoleJobs.Raise(form, "grdORConditionsView_CellValueChanging", view, new DevExpress.XtraGrid.Views.Base.CellValueChangedEventArgs(0, op, "2"));
                     view.SetRowCellValue(0, op, "2");
                     // Second operand: the state chosen in the value dialog among the address's states.
-                    column.SetValue(form, Field<GridColumn>(form, "grdORConditions_Col_DeviceValue2"));
+                    column.SetValue(form, ConsoleJobs.Field<GridColumn>(form, "grdORConditions_Col_DeviceValue2"));
                     ConsoleJobs.WhileModal(f => f is ValueDefinition, dialog =>
                     {
                         RadioGroup states = ConsoleJobs.Find<RadioGroup>(dialog, "rdGroup");
@@ -353,7 +337,7 @@ namespace BIG.Tests
             {
                 form.Show();
                 Application.DoEvents();
-                GridView view = Field<GridView>(form, "grdORConditionsView");
+                GridView view = ConsoleJobs.Field<GridView>(form, "grdORConditionsView");
                 Assert.Equal(1, view.RowCount);
                 Assert.Equal("1/1/7 Hall light", view.GetRowCellValue(0, "DeviceValue1"));
                 Assert.Equal("2", Convert.ToString(view.GetRowCellValue(0, "Operator")));
@@ -366,7 +350,7 @@ namespace BIG.Tests
         public void ARoomsBedsAndClassificationSetInRoomSettingsAreReadBack()
         {
             ConsoleJobs.LogIn();
-            BIGEnvironmentDB room = NewRoom("R");
+            BIGEnvironmentDB room = ConsoleJobs.NewRoom("R");
             string category = Unique("Sea view ");
 
             using (RoomSettings form = new RoomSettings())
@@ -375,13 +359,13 @@ namespace BIG.Tests
                 Application.DoEvents();
                 // A new value of the first classification list.
                 Answer(category, () => ConsoleJobs.Raise(form, "btnAddC1_Click"));
-                Assert.Contains(category, Field<ListBoxControl>(form, "lstC1").Items.Cast<object>().Select(Convert.ToString));
+                Assert.Contains(category, ConsoleJobs.Field<ListBoxControl>(form, "lstC1").Items.Cast<object>().Select(Convert.ToString));
                 // The room's beds and classification, typed in its row.
-                GridView view = Field<GridView>(form, "grdRoomSettingsView");
+                GridView view = ConsoleJobs.Field<GridView>(form, "grdRoomSettingsView");
                 view.FocusedRowHandle = RowOf(view, "Room", room.NRoom);
                 Assert.True(view.FocusedRowHandle >= 0);
-                view.SetRowCellValue(view.FocusedRowHandle, Field<GridColumn>(form, "grdRoomSettings_Col_Beds"), "3");
-                view.SetRowCellValue(view.FocusedRowHandle, Field<GridColumn>(form, "grdRoomSettings_Col_C1"), category);
+                view.SetRowCellValue(view.FocusedRowHandle, ConsoleJobs.Field<GridColumn>(form, "grdRoomSettings_Col_Beds"), "3");
+                view.SetRowCellValue(view.FocusedRowHandle, ConsoleJobs.Field<GridColumn>(form, "grdRoomSettings_Col_C1"), category);
                 // Leaving saves the lists.
                 ConsoleJobs.Raise(form, "btnEsc_Click");
                 Assert.False(form.Visible);
@@ -392,8 +376,8 @@ namespace BIG.Tests
             {
                 form.Show();
                 Application.DoEvents();
-                Assert.Contains(category, Field<ListBoxControl>(form, "lstC1").Items.Cast<object>().Select(Convert.ToString));
-                GridView view = Field<GridView>(form, "grdRoomSettingsView");
+                Assert.Contains(category, ConsoleJobs.Field<ListBoxControl>(form, "lstC1").Items.Cast<object>().Select(Convert.ToString));
+                GridView view = ConsoleJobs.Field<GridView>(form, "grdRoomSettingsView");
                 int row = RowOf(view, "Room", room.NRoom);
                 Assert.Equal("3", view.GetRowCellValue(row, "Beds"));
                 Assert.Equal(category, view.GetRowCellValue(row, "C1"));
@@ -405,7 +389,7 @@ namespace BIG.Tests
         public void ARoomsCleaningBusActionSetInCleaningFrigobarConfigurationIsReadBack()
         {
             ConsoleJobs.LogIn();
-            BIGEnvironmentDB room = NewRoom("C");
+            BIGEnvironmentDB room = ConsoleJobs.NewRoom("C");
             bool cleanBus;
 
             using (CleaningFrigobarConfiguration form = new CleaningFrigobarConfiguration())
@@ -445,7 +429,7 @@ namespace BIG.Tests
         {
             ConsoleJobs.LogIn();
             WithPlant();
-            BIGEnvironmentDB other = NewRoom("N");
+            BIGEnvironmentDB other = ConsoleJobs.NewRoom("N");
             string name = Unique("Env ");
             string number = Unique("E");
             int id;
@@ -455,12 +439,12 @@ namespace BIG.Tests
                 Open(form);
                 Globals.frmMessageWaiting.Hide();
                 Answer(name, () => ConsoleJobs.Raise(form, "btnNewEnvironment_ItemClick", null, new DevExpress.XtraBars.ItemClickEventArgs(null, null)));
-                TreeList environments = Field<TreeList>(form, "trlAmbienti");
+                TreeList environments = ConsoleJobs.Field<TreeList>(form, "trlAmbienti");
                 BIGEnvironmentDB created = (BIGEnvironmentDB)environments.FocusedNode.Tag;
                 id = created.ID;
                 Assert.Equal(name, ConsoleJobs.Scalar("SELECT DESCRIPTION_ENVIRONMENT FROM ENVIRONMENT WHERE ID=@p0", id));
                 // Its number, typed in the details.
-                TextEdit txtNumber = Field<TextEdit>(form, "txtEnvironmentNumber");
+                TextEdit txtNumber = ConsoleJobs.Field<TextEdit>(form, "txtEnvironmentNumber");
                 txtNumber.Text = number;
                 Assert.Equal(number, ConsoleJobs.Scalar("SELECT N_ROOM FROM ENVIRONMENT WHERE ID=@p0", id));
                 // Another room's number is refused when the field is left, and the number is cleared.
@@ -474,7 +458,7 @@ namespace BIG.Tests
             {
                 Open(form);
                 Globals.frmMessageWaiting.Hide();
-                TreeList environments = Field<TreeList>(form, "trlAmbienti");
+                TreeList environments = ConsoleJobs.Field<TreeList>(form, "trlAmbienti");
                 BIGEnvironmentDB shown = Nodes(environments.Nodes).Select(n => n.Tag).OfType<BIGEnvironmentDB>().SingleOrDefault(e => e.ID == id);
                 Assert.NotNull(shown);
                 Assert.Equal(number, shown.NRoom);
@@ -499,9 +483,9 @@ namespace BIG.Tests
                     {
                         form.Show();
                         Application.DoEvents();
-                        CheckEdit send = Field<CheckEdit>(form, "ckSendDateTime");
-                        SpinEdit hour = Field<SpinEdit>(form, "txtTimingUpdateDateTimeHour");
-                        SpinEdit minute = Field<SpinEdit>(form, "txtTimingUpdateDateTimeMinute");
+                        CheckEdit send = ConsoleJobs.Field<CheckEdit>(form, "ckSendDateTime");
+                        SpinEdit hour = ConsoleJobs.Field<SpinEdit>(form, "txtTimingUpdateDateTimeHour");
+                        SpinEdit minute = ConsoleJobs.Field<SpinEdit>(form, "txtTimingUpdateDateTimeMinute");
                         Assert.False(send.Checked);
                         send.Checked = true;
                         Assert.True(hour.Enabled);
@@ -523,9 +507,9 @@ namespace BIG.Tests
                     {
                         form.Show();
                         Application.DoEvents();
-                        Assert.True(Field<CheckEdit>(form, "ckSendDateTime").Checked);
-                        Assert.Equal("1", Field<SpinEdit>(form, "txtTimingUpdateDateTimeHour").Text);
-                        Assert.Equal("30", Field<SpinEdit>(form, "txtTimingUpdateDateTimeMinute").Text);
+                        Assert.True(ConsoleJobs.Field<CheckEdit>(form, "ckSendDateTime").Checked);
+                        Assert.Equal("1", ConsoleJobs.Field<SpinEdit>(form, "txtTimingUpdateDateTimeHour").Text);
+                        Assert.Equal("30", ConsoleJobs.Field<SpinEdit>(form, "txtTimingUpdateDateTimeMinute").Text);
                         form.Close();
                     }
                 });
@@ -548,7 +532,7 @@ namespace BIG.Tests
                 Open(form);
                 Globals.frmMessageWaiting.Hide();
                 // Under the master zones' root of the areas tree.
-                TreeList areas = Field<TreeList>(form, "trlAree");
+                TreeList areas = ConsoleJobs.Field<TreeList>(form, "trlAree");
                 areas.FocusedNode = Nodes(areas.Nodes).Single(n => Equals(n.Tag, "RootMasterZone"));
                 string empty = null;
                 ConsoleJobs.WhileModal(f => f is NewMasterZoneFunction, dialog =>
@@ -567,7 +551,7 @@ namespace BIG.Tests
             {
                 Open(form);
                 Globals.frmMessageWaiting.Hide();
-                TreeList areas = Field<TreeList>(form, "trlAree");
+                TreeList areas = ConsoleJobs.Field<TreeList>(form, "trlAree");
                 Assert.Contains(name, Nodes(areas.Nodes).Select(n => n.Tag).OfType<BIGMasterZoneDB>().Select(z => z.Name));
                 CloseConfiguration(form);
             }
@@ -577,8 +561,8 @@ namespace BIG.Tests
         public void ARoomMadeATemplateOfAnotherInRoomDetailDatapointConfigurationIsReadBackAndAnEmptyTemplateNameGetsTheFormsMessage()
         {
             ConsoleJobs.LogIn();
-            BIGEnvironmentDB room = NewRoom("D");
-            BIGEnvironmentDB follower = NewRoom("F");
+            BIGEnvironmentDB room = ConsoleJobs.NewRoom("D");
+            BIGEnvironmentDB follower = ConsoleJobs.NewRoom("F");
             // The room's detail view, as the main window finds it.
             object found = ConsoleJobs.Scalar("SELECT ID FROM CUSTOM_INTERFACE WHERE ID_ENVIRONMENT=@p0", room.ID);
             int view = found is int ? (int)found : ConsoleJobs.Insert("INSERT INTO CUSTOM_INTERFACE (ID_ENVIRONMENT, VIRTUAL) VALUES (@p0, 0)", room.ID);
@@ -588,20 +572,20 @@ namespace BIG.Tests
             {
                 form.Show();
                 Application.DoEvents();
-                CheckEdit isTemplate = Field<CheckEdit>(form, "chkIsTemplate");
-                TextEdit description = Field<TextEdit>(form, "txtTemplateDescription");
+                CheckEdit isTemplate = ConsoleJobs.Field<CheckEdit>(form, "chkIsTemplate");
+                TextEdit description = ConsoleJobs.Field<TextEdit>(form, "txtTemplateDescription");
                 Assert.False(isTemplate.Checked, "template already");
                 isTemplate.Checked = true;
                 Assert.Equal("T_" + room.EnvironmentDescription, description.Text);
                 // A template needs a name.
                 description.Text = "";
-                SimpleButton confirm = Field<SimpleButton>(form, "btnConfirmation");
+                SimpleButton confirm = ConsoleJobs.Field<SimpleButton>(form, "btnConfirmation");
                 Assert.Equal("Non è stato assegnato nessun nome al Template!", Acknowledged(confirm.PerformClick));
                 Assert.False(form.Confirmation, "confirmed");
                 description.Text = template;
                 // The room it is the template of, picked among the rooms in the room/area picker.
-                GridView associated = Field<GridView>(form, "grdAssociatedEnvironmentsView");
-                associated.FocusedColumn = Field<GridColumn>(form, "grdAssociatedEnvironments_Col_EnvironmentDescription");
+                GridView associated = ConsoleJobs.Field<GridView>(form, "grdAssociatedEnvironmentsView");
+                associated.FocusedColumn = ConsoleJobs.Field<GridColumn>(form, "grdAssociatedEnvironments_Col_EnvironmentDescription");
                 ConsoleJobs.WhileModal(f => f is AddRoomArea, picker =>
                 {
                     TreeList rooms = ConsoleJobs.Find<TreeList>(picker, "trlRoomArea");
@@ -621,9 +605,9 @@ namespace BIG.Tests
             {
                 form.Show();
                 Application.DoEvents();
-                Assert.True(Field<CheckEdit>(form, "chkIsTemplate").Checked);
-                Assert.Equal(template, Field<TextEdit>(form, "txtTemplateDescription").Text);
-                GridView associated = Field<GridView>(form, "grdAssociatedEnvironmentsView");
+                Assert.True(ConsoleJobs.Field<CheckEdit>(form, "chkIsTemplate").Checked);
+                Assert.Equal(template, ConsoleJobs.Field<TextEdit>(form, "txtTemplateDescription").Text);
+                GridView associated = ConsoleJobs.Field<GridView>(form, "grdAssociatedEnvironmentsView");
                 Assert.Equal(1, associated.RowCount);
                 Assert.Equal(follower.ID, Convert.ToInt32(associated.GetRowCellValue(0, "ID")));
                 form.Close();
@@ -635,7 +619,7 @@ namespace BIG.Tests
         {
             ConsoleJobs.LogIn();
             // A thermostat of a room, shown in the room's view.
-            BIGEnvironmentDB room = NewRoom("T");
+            BIGEnvironmentDB room = ConsoleJobs.NewRoom("T");
             int view = ConsoleJobs.Insert("INSERT INTO CUSTOM_INTERFACE (ID_ENVIRONMENT, VIRTUAL) VALUES (@p0, 0)", room.ID);
             int model = Convert.ToInt32(ConsoleJobs.Scalar("SELECT MIN(ID) FROM KNOWN_DEVICES WHERE DEVICE_FAMILY=@p0", (int)DeviceFamily.Thermostat));
             int device = ConsoleJobs.Insert("INSERT INTO DEVICES (ID_MELVETO_DEVICE, DESCRIPTION, INSTANCEGUID, MASTER_MANAGED) VALUES (@p0, @p1, @p2, 0)", model, "Thermostat " + room.NRoom, Globals.CurrentFalconGatewayInstanceGuid ?? "");
@@ -646,12 +630,12 @@ namespace BIG.Tests
             {
                 form.Show();
                 Application.DoEvents();
-                GridView grid = Field<GridView>(form, "grdThermostatsView");
-                GridColumn id = Field<GridColumn>(form, "grdThermostats_Col_IDDevice");
+                GridView grid = ConsoleJobs.Field<GridView>(form, "grdThermostatsView");
+                GridColumn id = ConsoleJobs.Field<GridColumn>(form, "grdThermostats_Col_IDDevice");
                 grid.FocusedRowHandle = Enumerable.Range(0, grid.RowCount).Single(r => Convert.ToInt32(grid.GetRowCellValue(r, id)) == device);
                 // Ticked in the row, saved at once.
                 ConsoleJobs.Raise(form, "ChkMasterManaged_EditValueChanging", null, new ChangingEventArgs(false, true));
-                Assert.Equal(true, grid.GetRowCellValue(grid.FocusedRowHandle, Field<GridColumn>(form, "grdThermostats_Col_MasterManaged")));
+                Assert.Equal(true, grid.GetRowCellValue(grid.FocusedRowHandle, ConsoleJobs.Field<GridColumn>(form, "grdThermostats_Col_MasterManaged")));
                 form.Close();
             }
             Assert.Equal(true, ConsoleJobs.Scalar("SELECT MASTER_MANAGED FROM DEVICES WHERE ID=@p0", device));
@@ -659,10 +643,10 @@ namespace BIG.Tests
             {
                 form.Show();
                 Application.DoEvents();
-                GridView grid = Field<GridView>(form, "grdThermostatsView");
-                GridColumn id = Field<GridColumn>(form, "grdThermostats_Col_IDDevice");
+                GridView grid = ConsoleJobs.Field<GridView>(form, "grdThermostatsView");
+                GridColumn id = ConsoleJobs.Field<GridColumn>(form, "grdThermostats_Col_IDDevice");
                 int row = Enumerable.Range(0, grid.RowCount).Single(r => Convert.ToInt32(grid.GetRowCellValue(r, id)) == device);
-                Assert.Equal(true, grid.GetRowCellValue(row, Field<GridColumn>(form, "grdThermostats_Col_MasterManaged")));
+                Assert.Equal(true, grid.GetRowCellValue(row, ConsoleJobs.Field<GridColumn>(form, "grdThermostats_Col_MasterManaged")));
                 form.Close();
             }
         }
@@ -678,7 +662,7 @@ namespace BIG.Tests
             Property(model, "ThermostatPID_SummerWinter", command, kind);
             Property(model, "ThermostatPID_SummerWinterState", state, kind);
             // A room's thermostat: its season command on 3/2/1, the season state on 3/2/2 (last seen: heating).
-            BIGEnvironmentDB room = NewRoom("W");
+            BIGEnvironmentDB room = ConsoleJobs.NewRoom("W");
             string instance = "{" + Guid.NewGuid().ToString().ToUpper() + "}";
             const string address = "INSERT INTO ADDRESSES (ADDRESS, INSTANCEGUID, NAME, ID_DEVICE_KIND, DELETED, ISVARIABLE, LASTVALUE) VALUES (@p0, @p1, @p2, @p3, 0, 0, @p4)";
             int commandAddress = ConsoleJobs.Insert(address, "3/2/1", instance, "Season", kind, DBNull.Value);
@@ -700,7 +684,7 @@ namespace BIG.Tests
             {
                 form.Show();
                 Application.DoEvents();
-                ComboBoxEdit season = Field<ComboBoxEdit>(form, "cboSummerWinter");
+                ComboBoxEdit season = ConsoleJobs.Field<ComboBoxEdit>(form, "cboSummerWinter");
                 Assert.Equal(1, season.SelectedIndex);
                 season.SelectedIndex = 0;
                 // The server sets the value as the bus echoes it.
@@ -716,7 +700,7 @@ namespace BIG.Tests
             {
                 form.Show();
                 Application.DoEvents();
-                ComboBoxEdit season = Field<ComboBoxEdit>(form, "cboSummerWinter");
+                ComboBoxEdit season = ConsoleJobs.Field<ComboBoxEdit>(form, "cboSummerWinter");
                 Assert.Equal(1, season.SelectedIndex);
                 Assert.Equal("Impossibile inviare il valore di settaggio poichè non esiste un indirizzo associato a questo settaggio!!!",
                     ConsoleJobs.MessageOf(() => season.SelectedIndex = 0));
@@ -761,8 +745,8 @@ namespace BIG.Tests
             // A template room and a room that follows it, each with a thermostat in its view; the
             // template's thermostat has a function.
             int function = ConsoleJobs.Insert("INSERT INTO ADDRESS_FUNCTION (NAME, ID_CATEGORY, HIDDEN) VALUES (@p0, 100, 0)", Unique("Bedroom "));
-            BIGEnvironmentDB template = NewRoom("P");
-            BIGEnvironmentDB follower = NewRoom("Q");
+            BIGEnvironmentDB template = ConsoleJobs.NewRoom("P");
+            BIGEnvironmentDB follower = ConsoleJobs.NewRoom("Q");
             const string view = "INSERT INTO CUSTOM_INTERFACE (ID_ENVIRONMENT, VIRTUAL, TEMPLATE_DESCRIPTION, ASSOCIATED_ROOMS) VALUES (@p0, @p1, @p2, @p3)";
             int templateView = ConsoleJobs.Insert(view, template.ID, true, Unique("Template "), follower.ID.ToString());
             int followerView = ConsoleJobs.Insert(view, follower.ID, false, "", "");
@@ -777,7 +761,7 @@ namespace BIG.Tests
                 form.Show();
                 Application.DoEvents();
                 Globals.frmMessageWaiting.Hide();
-                GridView thermostats = Field<GridView>(form, "grdThermostatsView");
+                GridView thermostats = ConsoleJobs.Field<GridView>(form, "grdThermostatsView");
                 thermostats.FocusedRowHandle = RowOf(thermostats, "IdStateBox", followerWidget);
                 Assert.True(thermostats.FocusedRowHandle >= 0);
                 // The function picked in the row's list (one of its template's).
@@ -792,7 +776,7 @@ namespace BIG.Tests
                 form.Show();
                 Application.DoEvents();
                 Globals.frmMessageWaiting.Hide();
-                GridView thermostats = Field<GridView>(form, "grdThermostatsView");
+                GridView thermostats = ConsoleJobs.Field<GridView>(form, "grdThermostatsView");
                 Assert.Equal(function, Convert.ToInt32(thermostats.GetRowCellValue(RowOf(thermostats, "IdStateBox", followerWidget), "IdFunction")));
                 form.Close();
             }
@@ -804,9 +788,9 @@ namespace BIG.Tests
             ConsoleJobs.LogIn();
             // A template room whose light widget has a function, and two rooms that follow it.
             int function = ConsoleJobs.Insert("INSERT INTO ADDRESS_FUNCTION (NAME, ID_CATEGORY, HIDDEN) VALUES (@p0, 100, 0)", Unique("Entrance light "));
-            BIGEnvironmentDB template = NewRoom("P");
-            BIGEnvironmentDB first = NewRoom("R");
-            BIGEnvironmentDB second = NewRoom("S");
+            BIGEnvironmentDB template = ConsoleJobs.NewRoom("P");
+            BIGEnvironmentDB first = ConsoleJobs.NewRoom("R");
+            BIGEnvironmentDB second = ConsoleJobs.NewRoom("S");
             const string view = "INSERT INTO CUSTOM_INTERFACE (ID_ENVIRONMENT, VIRTUAL, TEMPLATE_DESCRIPTION, ASSOCIATED_ROOMS) VALUES (@p0, @p1, @p2, @p3)";
             int templateView = ConsoleJobs.Insert(view, template.ID, true, Unique("Template "), first.ID + "," + second.ID);
             const string widget = "INSERT INTO WCS_STATEBOX (ID_CUSTOM_INTERFACE, [FUNCTION], VISIBLE, ADDRESS_COMMAND) VALUES (@p0, @p1, 1, '')";
@@ -830,7 +814,7 @@ namespace BIG.Tests
                     Application.DoEvents();
                     Globals.frmMessageWaiting.Hide();
                     // Both rooms selected, the function's command cell of the first one clicked.
-                    GridView rooms = Field<GridView>(form, "grdAddressesView");
+                    GridView rooms = ConsoleJobs.Field<GridView>(form, "grdAddressesView");
                     int[] rows = views.Select(v => RowOf(rooms, "ID_CI", v)).OrderBy(r => r).ToArray();
                     rooms.FocusedRowHandle = rows[0];
                     rooms.SelectRow(rows[1]);
@@ -857,7 +841,7 @@ namespace BIG.Tests
                 form.Show();
                 Application.DoEvents();
                 Globals.frmMessageWaiting.Hide();
-                GridView rooms = Field<GridView>(form, "grdAddressesView");
+                GridView rooms = ConsoleJobs.Field<GridView>(form, "grdAddressesView");
                 Assert.Equal(saved, views.Select(v => Convert.ToString(rooms.GetRowCellValue(RowOf(rooms, "ID_CI", v), column))));
                 form.Close();
             }
@@ -887,10 +871,10 @@ namespace BIG.Tests
                     device = Convert.ToInt32(ConsoleJobs.Scalar("SELECT MAX(ID) FROM DEVICES WHERE INSTANCEGUID=@p0", instance));
                     Assert.Equal(Globals.IDMelvetoByMeThermostat, Convert.ToInt32(ConsoleJobs.Scalar("SELECT ID_MELVETO_DEVICE FROM DEVICES WHERE ID=@p0", device)));
                     // The new one is listed; its neutral zone ticked there is saved at once.
-                    GridView thermostats = Field<GridView>(form, "grdByMeThermostatView");
+                    GridView thermostats = ConsoleJobs.Field<GridView>(form, "grdByMeThermostatView");
                     thermostats.FocusedRowHandle = RowOf(thermostats, "Id", device);
                     Assert.True(thermostats.FocusedRowHandle >= 0);
-                    Assert.Equal("Nuovo", thermostats.GetRowCellValue(thermostats.FocusedRowHandle, Field<GridColumn>(form, "grdByMeThermostats_Col_DeviceDescription")));
+                    Assert.Equal("Nuovo", thermostats.GetRowCellValue(thermostats.FocusedRowHandle, ConsoleJobs.Field<GridColumn>(form, "grdByMeThermostats_Col_DeviceDescription")));
                     ConsoleJobs.Raise(form, "GrdByMeThermostats_chkNeutralZone_EditValueChanging", null, new ChangingEventArgs(false, true));
                     form.Close();
                 }
@@ -901,7 +885,7 @@ namespace BIG.Tests
                 form.Show();
                 Application.DoEvents();
                 Globals.frmMessageWaiting.Hide();
-                GridView thermostats = Field<GridView>(form, "grdByMeThermostatView");
+                GridView thermostats = ConsoleJobs.Field<GridView>(form, "grdByMeThermostatView");
                 Assert.Equal(true, thermostats.GetRowCellValue(RowOf(thermostats, "Id", device), "NeutralZone"));
                 form.Close();
             }

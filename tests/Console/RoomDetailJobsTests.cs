@@ -28,17 +28,6 @@ namespace BIG.Tests
             Thread.CurrentThread.CurrentUICulture = uiCulture;
         }
 
-        static BIGEnvironmentDB NewRoom(string prefix)
-        {
-            BIGEnvironmentDB room = new BIGEnvironmentDB(Globals.BigLogger, Globals.BigQuery);
-            room.NRoom = prefix + Guid.NewGuid().ToString("N").Substring(0, 6);
-            room.EnvironmentDescription = "Room " + room.NRoom;
-            room.TypeEnvironment = EnvironmentType.Room;
-            string error;
-            Assert.True(room.SaveChanges("Administrator", out error), error);
-            return room;
-        }
-
         // A device of a known model in the room, with one group address per property, given as
         // (property number, group address, the model's name of the property) triples; its ID.
         static int NewDevice(BIGEnvironmentDB room, int known, out string instance, params object[] properties)
@@ -80,27 +69,6 @@ namespace BIG.Tests
             return instance;
         }
 
-        static T Field<T>(object form, string name)
-        {
-            return (T)form.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
-        }
-
-        static void Click(Control control)
-        {
-            typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { EventArgs.Empty });
-        }
-
-        static void Wait(Func<bool> done, Action step = null)
-        {
-            Stopwatch watch = Stopwatch.StartNew();
-            while (!done() && watch.ElapsedMilliseconds < 10000)
-            {
-                if (step != null) step();
-                Application.DoEvents();
-                Thread.Sleep(20);
-            }
-        }
-
         // The room opened as the operator opens it: the zones view (all rooms), then a click on the
         // room's tile. The room detail panel with the room's boxes.
         static Control OpenRoom(MainForm main, BIGEnvironmentDB room)
@@ -111,11 +79,11 @@ namespace BIG.Tests
             Configured(main);
             ConsoleJobs.Raise(main, "btnRiepilogativaCamera_Click");
             Application.DoEvents();
-            Control tile = Field<Control>(main, "navBarGestioneZone").Controls.Find(room.ID.ToString(), true).Single();
-            Click(tile);
+            Control tile = ConsoleJobs.Field<Control>(main, "navBarGestioneZone").Controls.Find(room.ID.ToString(), true).Single();
+            ConsoleJobs.Click(tile);
             Application.DoEvents();
-            Control detail = Field<Control>(main, "scrlcVistaDettaglioCamera");
-            Assert.Equal(room.CustomDescription, Field<Control>(main, "grpVistaDettaglioCamera").Text);
+            Control detail = ConsoleJobs.Field<Control>(main, "scrlcVistaDettaglioCamera");
+            Assert.Equal(room.CustomDescription, ConsoleJobs.Field<Control>(main, "grpVistaDettaglioCamera").Text);
             return detail;
         }
 
@@ -126,14 +94,14 @@ namespace BIG.Tests
             long id;
             Globals.BIGSrv3.Refresh(instance, address, value, 0, format, out id, BIGServer3.Priority.prLow, "");
             MethodInfo updated = typeof(MainForm).GetMethod("BigSrv3EventSink_OnEventAddressUpdated", BindingFlags.Instance | BindingFlags.NonPublic);
-            Wait(shown, () => updated.Invoke(main, null));
+            ConsoleJobs.Wait(shown, () => updated.Invoke(main, null));
         }
 
         // The value the server holds for the address once it is the expected one (or after 10 s).
         static string ServerValue(string instance, string address, string expected)
         {
             string value = null;
-            Wait(() => Globals.BIGSrv3.GetAddressValue(instance, address, out value) && value == expected);
+            ConsoleJobs.Wait(() => Globals.BIGSrv3.GetAddressValue(instance, address, out value) && value == expected);
             return value;
         }
 
@@ -143,7 +111,7 @@ namespace BIG.Tests
             ConsoleJobs.LogIn();
             ConsoleJobs.Icons();
             Globals.BIGSrv3.UpdateNotTreeAddresses = true;
-            BIGEnvironmentDB room = NewRoom("W");
+            BIGEnvironmentDB room = ConsoleJobs.NewRoom("W");
             string instance = NewLight(room);
 
             using (MainForm main = new MainForm())
@@ -153,7 +121,7 @@ namespace BIG.Tests
                 Assert.Equal("Light " + room.NRoom, box.Header);
                 Report(main, instance, "1/1/1", "1", "BOOLEAN", () => box.State != "?");
                 Assert.Equal("On", box.State);
-                Click(box);
+                ConsoleJobs.Click(box);
                 Assert.Equal("0", ServerValue(instance, "1/1/1", "0"));
             }
         }
@@ -164,7 +132,7 @@ namespace BIG.Tests
             ConsoleJobs.LogIn();
             ConsoleJobs.Icons();
             Globals.BIGSrv3.UpdateNotTreeAddresses = true;
-            BIGEnvironmentDB room = NewRoom("U");
+            BIGEnvironmentDB room = ConsoleJobs.NewRoom("U");
             string instance;
             int thermostat = NewDevice(room, Globals.IDMelvetoThermostatDevice, out instance,
                 1, "3/5/1", "ThermostatPID_ActualTemperature", 2, "3/5/2", "ThermostatPID_ActualSetpoint");
@@ -182,10 +150,10 @@ namespace BIG.Tests
                 int device = 0, environment = 0;
                 ConsoleJobs.WhileModal(f => f is ThermostatPopup, popup =>
                 {
-                    device = Field<BIGDeviceDB>(popup, "mThermostatDevice").ID;
-                    environment = Field<BIGEnvironmentDB>(popup, "mEnvironment").ID;
+                    device = ConsoleJobs.Field<BIGDeviceDB>(popup, "mThermostatDevice").ID;
+                    environment = ConsoleJobs.Field<BIGEnvironmentDB>(popup, "mEnvironment").ID;
                     popup.Close();
-                }, () => Click(Field<Button>(box, "_btnExtendMode")));
+                }, () => ConsoleJobs.Click(ConsoleJobs.Field<Button>(box, "_btnExtendMode")));
                 Assert.Equal(thermostat, device);
                 Assert.Equal(room.ID, environment);
             }
@@ -197,7 +165,7 @@ namespace BIG.Tests
             ConsoleJobs.LogIn();
             ConsoleJobs.Icons();
             Globals.BIGSrv3.UpdateNotTreeAddresses = true;
-            BIGEnvironmentDB room = NewRoom("Y");
+            BIGEnvironmentDB room = ConsoleJobs.NewRoom("Y");
             string blind, dali;
             NewDevice(room, Globals.IDMelvetoBlindShutterActuatorDevice, out blind,
                 1, "4/5/1", "BlindShutterPID_OutputA_MoveUpDown", 2, "4/5/2", "BlindShutterPID_OutputA_MoveToPositionHeight", 3, "4/5/3", "BlindShutterPID_OutputA_StatusHeight");
@@ -215,9 +183,9 @@ namespace BIG.Tests
                 Assert.Equal("On", daliBox.State);
 
                 // Each box opens its device's popup, whose buttons work that device's channel.
-                ConsoleJobs.WhileModal(f => f is BlindShutterActuatorPopup, popup => { ConsoleJobs.Find<DevExpress.XtraEditors.SimpleButton>(popup, "btnDown").PerformClick(); popup.Close(); }, () => Click(blindBox));
+                ConsoleJobs.WhileModal(f => f is BlindShutterActuatorPopup, popup => { ConsoleJobs.Find<DevExpress.XtraEditors.SimpleButton>(popup, "btnDown").PerformClick(); popup.Close(); }, () => ConsoleJobs.Click(blindBox));
                 Assert.Equal("1", ServerValue(blind, "4/5/1", "1"));
-                ConsoleJobs.WhileModal(f => f is DALIGatewayPopup, popup => { popup.Controls.OfType<Button>().Single(b => b.Text == "ON").PerformClick(); popup.Close(); }, () => Click(daliBox));
+                ConsoleJobs.WhileModal(f => f is DALIGatewayPopup, popup => { popup.Controls.OfType<Button>().Single(b => b.Text == "ON").PerformClick(); popup.Close(); }, () => ConsoleJobs.Click(daliBox));
                 Assert.Equal("1", ServerValue(dali, "5/5/1", "1"));
             }
         }
@@ -228,7 +196,7 @@ namespace BIG.Tests
             ConsoleJobs.LogIn();
             ConsoleJobs.Icons();
             Globals.BIGSrv3.UpdateNotTreeAddresses = true;
-            BIGEnvironmentDB room = NewRoom("N");
+            BIGEnvironmentDB room = ConsoleJobs.NewRoom("N");
             string instance = NewLight(room);
             // A user of a level of its own, with no functions allowed.
             string name = "viewer" + room.NRoom;
@@ -244,7 +212,7 @@ namespace BIG.Tests
                     StateBox box = detail.Controls.OfType<StateBox>().Single();
                     Report(main, instance, "1/1/1", "1", "BOOLEAN", () => box.State != "?");
                     string denied = null;
-                    ConsoleJobs.WhileModal(f => f is CheckInOut, form => { denied = Field<CheckInOutDefaultFormType>(form, "_formType").ToString(); form.Close(); }, () => Click(box));
+                    ConsoleJobs.WhileModal(f => f is CheckInOut, form => { denied = ConsoleJobs.Field<CheckInOutDefaultFormType>(form, "_formType").ToString(); form.Close(); }, () => ConsoleJobs.Click(box));
                     Assert.Equal("AccessDenied", denied);
                     Thread.Sleep(300);
                     Application.DoEvents();

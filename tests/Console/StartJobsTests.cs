@@ -36,11 +36,6 @@ namespace BIG.Tests
 
         static void Set(object o, string property, object value) { o.GetType().GetProperty(property).SetValue(o, value); }
 
-        static T Field<T>(object form, string name)
-        {
-            return (T)form.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
-        }
-
         static void Show(Form form)
         {
             form.Show();
@@ -112,8 +107,8 @@ namespace BIG.Tests
                 {
                     Show(form);
                     Button[] buttons = form.Controls.OfType<Button>().ToArray();
-                    ListBox plants = Field<ListBox>(form, "_lstPlants");
-                    PropertyGrid details = Field<PropertyGrid>(form, "_prgPlant");
+                    ListBox plants = ConsoleJobs.Field<ListBox>(form, "_lstPlants");
+                    PropertyGrid details = ConsoleJobs.Field<PropertyGrid>(form, "_prgPlant");
                     Assert.Equal("Default", Get(details.SelectedObject, "Name"));
 
                     // The plant in use cannot be removed.
@@ -126,7 +121,7 @@ namespace BIG.Tests
                     Assert.Equal("New plant", Get(plant, "Name"));
                     System.ComponentModel.TypeDescriptor.GetProperties(plant)["Name"].SetValue(plant, name);
                     System.ComponentModel.TypeDescriptor.GetProperties(plant)["Port"].SetValue(plant, 4322);
-                    Assert.Equal(1, Field<ListBox>(form, "_lstCardProgrammers").Items.Count);
+                    Assert.Equal(1, ConsoleJobs.Field<ListBox>(form, "_lstCardProgrammers").Items.Count);
 
                     buttons.Single(b => b.Text == "OK").PerformClick();
                     Assert.Equal(DialogResult.OK, form.DialogResult);
@@ -151,8 +146,8 @@ namespace BIG.Tests
             using (Login form = new Login())
             {
                 Show(form);
-                TextBox username = Field<TextBox>(form, "_txtUsername");
-                TextBox password = Field<TextBox>(form, "_txtPassword");
+                TextBox username = ConsoleJobs.Field<TextBox>(form, "_txtUsername");
+                TextBox password = ConsoleJobs.Field<TextBox>(form, "_txtPassword");
                 Button ok = form.Controls.OfType<Button>().Single(b => b.Text == "OK");
 
                 username.Text = user.Username;
@@ -161,7 +156,7 @@ namespace BIG.Tests
                 Assert.True(form.Confirmation);
                 Assert.False(form.DataCorrect);
                 // The form's own error text (ConstantsTranslatable.MessageHeaderError).
-                Assert.Equal(Package.GetType("Melveto.WCS.ConstantsTranslatable").GetProperty("MessageHeaderError").GetValue(null), Field<Label>(form, "_lblResult").Text);
+                Assert.Equal(Package.GetType("Melveto.WCS.ConstantsTranslatable").GetProperty("MessageHeaderError").GetValue(null), ConsoleJobs.Field<Label>(form, "_lblResult").Text);
                 Assert.Equal("", password.Text);
 
                 password.Text = "secret";
@@ -204,7 +199,7 @@ namespace BIG.Tests
 
                 // A user's surname and level changed in the grid.
                 int id = listed.ID;
-                GridView users = Field<GridView>(form, "grdUsersView");
+                GridView users = ConsoleJobs.Field<GridView>(form, "grdUsersView");
                 int row = users.LocateByValue("Username", listed.Username);
                 Assert.True(row >= 0);
                 users.FocusedRowHandle = row;
@@ -218,7 +213,7 @@ namespace BIG.Tests
                 Assert.True(visibility.Enabled);
                 ConsoleJobs.WhileModal(f => f is EnvironmentVisibility, box =>
                 {
-                    CheckedListBox rooms = Field<CheckedListBox>(box, "_lstEnvironments");
+                    CheckedListBox rooms = ConsoleJobs.Field<CheckedListBox>(box, "_lstEnvironments");
                     rooms.SetItemChecked(rooms.Items.IndexOf(room.NRoom + " - " + room.EnvironmentDescription), false);
                     box.Controls.OfType<Button>().Single(b => b.Text == "OK").PerformClick();
                 }, () => visibility.PerformClick());
@@ -256,7 +251,7 @@ namespace BIG.Tests
                 using (UsersManager form = new UsersManager())
                 {
                     Show(form);
-                    GridView rights = Field<GridView>(form, "grdUsersLevelView");
+                    GridView rights = ConsoleJobs.Field<GridView>(form, "grdUsersLevelView");
                     rights.FocusedRowHandle = rights.LocateByValue("ID", function);
                     // The administrators' column cannot be changed.
                     rights.FocusedColumn = rights.Columns["Level1"];
@@ -276,7 +271,7 @@ namespace BIG.Tests
                 using (UsersManager form = new UsersManager())
                 {
                     Show(form);
-                    GridView rights = Field<GridView>(form, "grdUsersLevelView");
+                    GridView rights = ConsoleJobs.Field<GridView>(form, "grdUsersLevelView");
                     int row = rights.LocateByValue("ID", function);
                     Assert.Equal(true, rights.GetRowCellValue(row, "Level6"));
                     Assert.Equal(false, rights.GetRowCellValue(row, "Level7"));
@@ -359,7 +354,7 @@ namespace BIG.Tests
                         node.ParentNode.Expanded = true;
                         Application.DoEvents();
                         // Clicks on the texts in the tree: the group of the rooms, then the room.
-                        TreeView view = Field<TreeView>(tree, "View");
+                        TreeView view = ConsoleJobs.Field<TreeView>(tree, "View");
                         Action<DevExpress.XtraTreeList.Nodes.TreeListNode> click = n =>
                         {
                             System.Drawing.Rectangle bounds = ((TreeNode)n.GetType().GetField("View", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(n)).Bounds;

@@ -34,17 +34,6 @@ namespace BIG.Tests
             Thread.CurrentThread.CurrentUICulture = uiCulture;
         }
 
-        static BIGEnvironmentDB NewRoom(string prefix)
-        {
-            BIGEnvironmentDB room = new BIGEnvironmentDB(Globals.BigLogger, Globals.BigQuery);
-            room.NRoom = prefix + Guid.NewGuid().ToString("N").Substring(0, 8);
-            room.EnvironmentDescription = "Room " + room.NRoom;
-            room.TypeEnvironment = EnvironmentType.Room;
-            string error;
-            Assert.True(room.SaveChanges("Administrator", out error), error);
-            return room;
-        }
-
         // A device of a known model in the room, with one group address per property, given as
         // (property number, group address, the model's name of the property) triples; its ID.
         static int NewDevice(BIGEnvironmentDB room, int known, out string instance, params object[] properties)
@@ -81,22 +70,11 @@ namespace BIG.Tests
             return group;
         }
 
-        static void Wait(Func<bool> done, Action step = null)
-        {
-            Stopwatch watch = Stopwatch.StartNew();
-            while (!done() && watch.ElapsedMilliseconds < 10000)
-            {
-                if (step != null) step();
-                Application.DoEvents();
-                Thread.Sleep(20);
-            }
-        }
-
         // The value the server holds for the address once what was sent has reached it.
         static string ServerValue(string instance, string address)
         {
             string value = null;
-            Wait(() => Globals.BIGSrv3.GetAddressValue(instance, address, out value));
+            ConsoleJobs.Wait(() => Globals.BIGSrv3.GetAddressValue(instance, address, out value));
             return value;
         }
 
@@ -111,7 +89,7 @@ namespace BIG.Tests
             try
             {
                 action();
-                Wait(() => { lock (acknowledged) return acknowledged.Any(a => a.StartsWith(expected)); });
+                ConsoleJobs.Wait(() => { lock (acknowledged) return acknowledged.Any(a => a.StartsWith(expected)); });
             }
             finally
             {
@@ -141,7 +119,7 @@ namespace BIG.Tests
         public void AThermostatSetpointSetInThePopupReachesTheServer()
         {
             ConsoleJobs.LogIn();
-            BIGEnvironmentDB room = NewRoom("T");
+            BIGEnvironmentDB room = ConsoleJobs.NewRoom("T");
             string instance;
             NewDevice(room, Globals.IDMelvetoThermostatDevice, out instance, 7, "3/1/10", "ThermostatPID_SetpointConfortWinter");
 
@@ -164,7 +142,7 @@ namespace BIG.Tests
         public void ASetpointThePopupCannotSendGetsItsMessage()
         {
             ConsoleJobs.LogIn();
-            BIGEnvironmentDB room = NewRoom("E");
+            BIGEnvironmentDB room = ConsoleJobs.NewRoom("E");
             string instance;
             // The thermostat has a comfort setpoint address and no standby one.
             BIGDeviceDB thermostat = Device(NewDevice(room, Globals.IDMelvetoThermostatDevice, out instance, 7, "3/4/10", "ThermostatPID_SetpointConfortWinter"));
@@ -193,7 +171,7 @@ namespace BIG.Tests
             // As the main window's load: the server passes on updates of addresses outside the
             // user's tree too (the addresses this test writes came after the login).
             Globals.BIGSrv3.UpdateNotTreeAddresses = true;
-            BIGEnvironmentDB room = NewRoom("R");
+            BIGEnvironmentDB room = ConsoleJobs.NewRoom("R");
             string instance;
             BIGDeviceDB thermostat = Device(NewDevice(room, Globals.IDMelvetoThermostatDevice, out instance, 1, "3/2/1", "ThermostatPID_ActualTemperature"));
             // The main window, not shown (its load stops at the hardware-key check): its handler of
@@ -208,7 +186,7 @@ namespace BIG.Tests
                 Globals.BIGSrv3.Refresh(instance, "3/2/1", "22.5", 0, "DPT9.001", out id, BIGServer3.Priority.prLow, "");
                 MethodInfo updated = typeof(MainForm).GetMethod("BigSrv3EventSink_OnEventAddressUpdated", BindingFlags.Instance | BindingFlags.NonPublic);
                 Control current = ConsoleJobs.Find<Control>(popup, "txtCurrentTemperature");
-                Wait(() => current.Text != "", () => updated.Invoke(main, null));
+                ConsoleJobs.Wait(() => current.Text != "", () => updated.Invoke(main, null));
                 Assert.Equal(22.5, double.Parse(current.Text, CultureInfo.CurrentCulture));
                 popup.Close();
             }
@@ -218,7 +196,7 @@ namespace BIG.Tests
         public void ABlindCommandFromItsPopupReachesTheServer()
         {
             ConsoleJobs.LogIn();
-            BIGEnvironmentDB room = NewRoom("B");
+            BIGEnvironmentDB room = ConsoleJobs.NewRoom("B");
             string instance;
             int id = NewDevice(room, Globals.IDMelvetoBlindShutterActuatorDevice, out instance,
                 1, "4/1/1", "BlindShutterPID_OutputA_MoveUpDown", 2, "4/1/2", "BlindShutterPID_OutputA_MoveToPositionHeight");
@@ -254,7 +232,7 @@ namespace BIG.Tests
             int[] devices = addresses.Select(address =>
             {
                 string instance;
-                return NewDevice(NewRoom("H"), Globals.IDMelvetoBlindShutterActuatorDevice, out instance, 1, address, "BlindShutterPID_OutputA_MoveUpDown");
+                return NewDevice(ConsoleJobs.NewRoom("H"), Globals.IDMelvetoBlindShutterActuatorDevice, out instance, 1, address, "BlindShutterPID_OutputA_MoveUpDown");
             }).ToArray();
             // Output A: bit 0 of the group objects' outputs.
             BIGMasterFunctionDB group = NewGroup(MasterFunctionKind.All, -1, -1, 1, devices);
@@ -277,7 +255,7 @@ namespace BIG.Tests
         public void ADALIChannelSwitchedAndDimmedInItsPopupReachesTheServer()
         {
             ConsoleJobs.LogIn();
-            BIGEnvironmentDB room = NewRoom("D");
+            BIGEnvironmentDB room = ConsoleJobs.NewRoom("D");
             string instance;
             int id = NewDevice(room, Globals.IDMelvetoDALIGatewayDevice, out instance,
                 1, "5/1/1", "DALIGatewayPID_ChannelA_OnOff", 2, "5/1/2", "DALIGatewayPID_ChannelA_SetBrightnessValue");
@@ -312,7 +290,7 @@ namespace BIG.Tests
             string[] instances = new string[2];
             int[] devices = new int[2];
             for (int i = 0; i < 2; i++)
-                devices[i] = NewDevice(NewRoom("G"), Globals.IDMelvetoDALIGatewayDevice, out instances[i], 1, "5/2/1", "DALIGatewayPID_ChannelA_OnOff");
+                devices[i] = NewDevice(ConsoleJobs.NewRoom("G"), Globals.IDMelvetoDALIGatewayDevice, out instances[i], 1, "5/2/1", "DALIGatewayPID_ChannelA_OnOff");
             // The group's objects name their channels as a bit mask, as the configuration saves them.
             BIGMasterFunctionDB group = NewGroup(MasterFunctionKind.All, -1, 1 << (int)MelvetoWCS_DALIGatewayChannel.A, -1, devices);
 
@@ -329,7 +307,7 @@ namespace BIG.Tests
             ConsoleJobs.LogIn();
             // A group of a room's thermostat.
             string instance;
-            int thermostat = NewDevice(NewRoom("M"), Globals.IDMelvetoThermostatDevice, out instance, 7, "3/3/10", "ThermostatPID_SetpointConfortWinter");
+            int thermostat = NewDevice(ConsoleJobs.NewRoom("M"), Globals.IDMelvetoThermostatDevice, out instance, 7, "3/3/10", "ThermostatPID_SetpointConfortWinter");
             BIGMasterFunctionDB group = NewGroup(MasterFunctionKind.Thermostat, 0, -1, -1, thermostat);
 
             string expected = "RESERVED_WCS_MASTERFUNCTION_EXECUTE=" + group.ID + "|";
@@ -351,7 +329,7 @@ namespace BIG.Tests
         public void TheRoomStateSetInItsFormIsThereWhenItIsOpenedAgain()
         {
             ConsoleJobs.LogIn();
-            BIGEnvironmentDB room = NewRoom("S");
+            BIGEnvironmentDB room = ConsoleJobs.NewRoom("S");
             using (RoomState form = new RoomState(room))
             {
                 form.Show();
@@ -388,7 +366,7 @@ namespace BIG.Tests
         public void AnAlarmWrittenToTheDatabaseShowsInItsDetailAndIsPostponedWithANote()
         {
             ConsoleJobs.LogIn();
-            BIGEnvironmentDB room = NewRoom("A");
+            BIGEnvironmentDB room = ConsoleJobs.NewRoom("A");
             int rule;
             BIGLogicLogDB alarm;
             Assert.True(Globals.BigQuery.GetBIGLogicLogByID(NewAlarm(room, out rule), out alarm));
@@ -424,7 +402,7 @@ namespace BIG.Tests
         public void ResolvingAnAlarmInItsDetailTellsTheServiceAndStopsItsSound()
         {
             ConsoleJobs.LogIn();
-            BIGEnvironmentDB room = NewRoom("L");
+            BIGEnvironmentDB room = ConsoleJobs.NewRoom("L");
             int rule;
             BIGLogicLogDB alarm;
             Assert.True(Globals.BigQuery.GetBIGLogicLogByID(NewAlarm(room, out rule), out alarm));
@@ -466,7 +444,7 @@ namespace BIG.Tests
         public void AnAlarmOfARuleNoLongerThereIsArchivedWithTheFormsMessage()
         {
             ConsoleJobs.LogIn();
-            BIGEnvironmentDB room = NewRoom("X");
+            BIGEnvironmentDB room = ConsoleJobs.NewRoom("X");
             int rule;
             BIGLogicLogDB alarm;
             Assert.True(Globals.BigQuery.GetBIGLogicLogByID(NewAlarm(room, out rule), out alarm));

@@ -20,17 +20,6 @@ namespace BIG.Tests
     // test runs its own handlers, as its buttons do.
     public class ZonesViewJobsTests
     {
-        static BIGEnvironmentDB NewRoom(string prefix)
-        {
-            BIGEnvironmentDB room = new BIGEnvironmentDB(Globals.BigLogger, Globals.BigQuery);
-            room.NRoom = prefix + Guid.NewGuid().ToString("N").Substring(0, 8);
-            room.EnvironmentDescription = "Room " + room.NRoom;
-            room.TypeEnvironment = EnvironmentType.Room;
-            string error;
-            Assert.True(room.SaveChanges("Administrator", out error), error);
-            return room;
-        }
-
         // A device of a known model, with one group address per property, given as (property
         // number, group address, the model's name of the property, its device kind: 0 for one of its
         // own) rows, put in the room as the configuration puts it (its addresses become the room's);
@@ -67,19 +56,14 @@ namespace BIG.Tests
         {
             MainForm main = new MainForm();
             main.ClearSupervisione();
-            Field<CheckButton>(main, "btnTabCamere").Checked = true;
+            ConsoleJobs.Field<CheckButton>(main, "btnTabCamere").Checked = true;
             return main;
-        }
-
-        static T Field<T>(MainForm main, string name)
-        {
-            return (T)typeof(MainForm).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(main);
         }
 
         // The room's tile in the area group of the view on show.
         static T Tile<T>(MainForm main, string group, BIGEnvironmentDB room) where T : Control
         {
-            NavBarGroup navGroup = Field<NavBarControl>(main, "navBarGestioneZone").Groups[group];
+            NavBarGroup navGroup = ConsoleJobs.Field<NavBarControl>(main, "navBarGestioneZone").Groups[group];
             Assert.NotNull(navGroup.ControlContainer);
             return (T)navGroup.ControlContainer.Controls.Cast<Control>().Single(c => c.Name == room.ID.ToString());
         }
@@ -90,24 +74,13 @@ namespace BIG.Tests
             typeof(MainForm).GetMethod("BigSrv3EventSink_OnEventAddressUpdated", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(main, null);
         }
 
-        static void Wait(Func<bool> done, Action step = null)
-        {
-            Stopwatch watch = Stopwatch.StartNew();
-            while (!done() && watch.ElapsedMilliseconds < 10000)
-            {
-                if (step != null) step();
-                Application.DoEvents();
-                Thread.Sleep(20);
-            }
-        }
-
         [Fact]
         public void TheTemperatureViewShowsTheTemperatureTheServerReportsForARoomsThermostat()
         {
             ConsoleJobs.LogIn();
             ConsoleJobs.Icons();
             Globals.BIGSrv3.UpdateNotTreeAddresses = true;
-            BIGEnvironmentDB room = NewRoom("T");
+            BIGEnvironmentDB room = ConsoleJobs.NewRoom("T");
             string instance;
             NewDevice(room, Globals.IDMelvetoThermostatDevice, out instance, (1, "3/6/1", "ThermostatPID_ActualTemperature", 0));
             LoadRoomsAddresses();
@@ -119,7 +92,7 @@ namespace BIG.Tests
                 Assert.Equal("", tile.Thermostats[0].Temperature);
                 long id;
                 Globals.BIGSrv3.Refresh(instance, "3/6/1", "22.5", 0, "DPT9.001", out id, BIGServer3.Priority.prLow, "");
-                Wait(() => tile.Thermostats[0].Temperature != "", () => ServerUpdates(main));
+                ConsoleJobs.Wait(() => tile.Thermostats[0].Temperature != "", () => ServerUpdates(main));
                 Assert.Equal(22.5.ToString("##.0"), tile.Thermostats[0].Temperature);
             }
         }
@@ -135,7 +108,7 @@ namespace BIG.Tests
             Globals.BIGSrv3.UpdateNotTreeAddresses = true;
             // As the main window's load reads it from the window contact's kind.
             Globals.WindowsOpenValue = 1;
-            BIGEnvironmentDB open = NewRoom("W"), shut = NewRoom("W");
+            BIGEnvironmentDB open = ConsoleJobs.NewRoom("W"), shut = ConsoleJobs.NewRoom("W");
             string openInstance, shutInstance;
             // A contact of a model the console does not know.
             int unknown = Globals.BigQuery.IDKnowDevice("Unknown", DeviceFamily.Unknown, ManufacturerSystem.Undefined);
@@ -151,7 +124,7 @@ namespace BIG.Tests
                 long id;
                 Globals.BIGSrv3.Refresh(shutInstance, "1/7/1", "0", 0, "DPT1.009", out id, BIGServer3.Priority.prLow, "");
                 Globals.BIGSrv3.Refresh(openInstance, "1/7/1", "1", 0, "DPT1.009", out id, BIGServer3.Priority.prLow, "");
-                Wait(() => openTile.ImageIconState != null, () => ServerUpdates(main));
+                ConsoleJobs.Wait(() => openTile.ImageIconState != null, () => ServerUpdates(main));
                 Assert.NotNull(openTile.ImageIconState);
                 Assert.Null(shutTile.ImageIconState);
             }
@@ -162,7 +135,7 @@ namespace BIG.Tests
         {
             ConsoleJobs.LogIn();
             ConsoleJobs.Icons();
-            BIGEnvironmentDB dirty = NewRoom("C"), clean = NewRoom("C");
+            BIGEnvironmentDB dirty = ConsoleJobs.NewRoom("C"), clean = ConsoleJobs.NewRoom("C");
             string error;
             dirty.IsClean = false;
             dirty.IsMinibarOK = true;
@@ -188,7 +161,7 @@ namespace BIG.Tests
             ConsoleJobs.LogIn();
             ConsoleJobs.Icons();
             Globals.BIGSrv3.UpdateNotTreeAddresses = true;
-            BIGEnvironmentDB occupied = NewRoom("P"), empty = NewRoom("P");
+            BIGEnvironmentDB occupied = ConsoleJobs.NewRoom("P"), empty = ConsoleJobs.NewRoom("P");
             string occupiedInstance, emptyInstance;
             NewDevice(occupied, Globals.IDMelvetoHolderDevice, out occupiedInstance, (1, "6/1/1", "HolderPID_AccessType1", 0));
             NewDevice(empty, Globals.IDMelvetoHolderDevice, out emptyInstance, (1, "6/1/1", "HolderPID_AccessType1", 0));
@@ -203,7 +176,7 @@ namespace BIG.Tests
                 long id;
                 Globals.BIGSrv3.Refresh(emptyInstance, "6/1/1", "0", 0, "DPT1.001", out id, BIGServer3.Priority.prLow, "");
                 Globals.BIGSrv3.Refresh(occupiedInstance, "6/1/1", "1", 0, "DPT1.001", out id, BIGServer3.Priority.prLow, "");
-                Wait(() => occupiedTile.ImageIconState != null, () => ServerUpdates(main));
+                ConsoleJobs.Wait(() => occupiedTile.ImageIconState != null, () => ServerUpdates(main));
                 Assert.NotNull(occupiedTile.ImageIconState);
                 Assert.Null(emptyTile.ImageIconState);
             }
@@ -214,16 +187,16 @@ namespace BIG.Tests
         {
             ConsoleJobs.LogIn();
             ConsoleJobs.Icons();
-            BIGEnvironmentDB first = NewRoom("K"), second = NewRoom("K");
+            BIGEnvironmentDB first = ConsoleJobs.NewRoom("K"), second = ConsoleJobs.NewRoom("K");
             using (MainForm main = NewMainForm())
             {
                 // The second room's tile in the summary view, which the rooms tab opens.
                 SummaryBox tile = Tile<SummaryBox>(main, "groupWithoutArea", second);
-                Wait(() => Globals.WaitingRefresh == 0);
-                typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(tile, new object[] { EventArgs.Empty });
-                Assert.Equal(second.ID, Field<BIGEnvironmentDB>(main, "_currentEnvironment").ID);
-                Assert.Equal(second.ID, ((BIGEnvironmentDB)Field<Control>(main, "grpVistaDettaglioCamera").Tag).ID);
-                Assert.True(Field<CheckButton>(main, "btnDettaglioZona").Checked);
+                ConsoleJobs.Wait(() => Globals.WaitingRefresh == 0);
+                ConsoleJobs.Click(tile);
+                Assert.Equal(second.ID, ConsoleJobs.Field<BIGEnvironmentDB>(main, "_currentEnvironment").ID);
+                Assert.Equal(second.ID, ((BIGEnvironmentDB)ConsoleJobs.Field<Control>(main, "grpVistaDettaglioCamera").Tag).ID);
+                Assert.True(ConsoleJobs.Field<CheckButton>(main, "btnDettaglioZona").Checked);
             }
         }
 
@@ -238,13 +211,13 @@ namespace BIG.Tests
             Assert.True(area.SaveChanges("Administrator", out error), error);
             BIGEnvironmentAreaDB inArea = new BIGEnvironmentAreaDB(ref Globals.BigLogger, Globals.BigQuery.ConnectionString, false);
             inArea.IDArea = area.ID;
-            BIGEnvironmentDB room = NewRoom("A");
+            BIGEnvironmentDB room = ConsoleJobs.NewRoom("A");
             inArea.IDEnvironment = room.ID;
             Assert.True(inArea.SaveChanges("Administrator", out error), error);
             using (MainForm main = NewMainForm())
             {
                 // The area has its group in the summary view, with the room's tile.
-                NavBarGroup group = Field<NavBarControl>(main, "navBarGestioneZone").Groups["groupArea" + area.ID];
+                NavBarGroup group = ConsoleJobs.Field<NavBarControl>(main, "navBarGestioneZone").Groups["groupArea" + area.ID];
                 Assert.Equal(area.CustomAreaDescription, group.Caption);
                 Tile<SummaryBox>(main, "groupArea" + area.ID, room);
                 Assert.True(group.Expanded);
