@@ -52,20 +52,10 @@ namespace BIG.Tests
             return Globals.BIGSrv3.GetAddressValue("00000000-0000-0000-0000-000000000000", address, out value) ? value : null;
         }
 
-        static readonly string Root = FindRoot();
-
-        static string FindRoot()
-        {
-            string dir = AppDomain.CurrentDomain.BaseDirectory;
-            while (dir != null && !Directory.Exists(Path.Combine(dir, "stubs", "VingCard")))
-                dir = Path.GetDirectoryName(dir);
-            return dir ?? "/work/main";
-        }
-
         // Starts a stand-in script (stubs/…); its stderr lines are kept in log.
         static Process StandIn(string script, string arguments, System.Text.StringBuilder log)
         {
-            ProcessStartInfo info = new ProcessStartInfo("python3", Path.Combine(Root, script) + " " + arguments) { UseShellExecute = false, RedirectStandardError = true };
+            ProcessStartInfo info = new ProcessStartInfo("python3", Path.Combine(ConsoleJobs.Root, script) + " " + arguments) { UseShellExecute = false, RedirectStandardError = true };
             Process process = Process.Start(info);
             process.ErrorDataReceived += (s, e) => { if (e.Data != null) lock (log) log.AppendLine(e.Data); };
             process.BeginErrorReadLine();

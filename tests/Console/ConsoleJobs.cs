@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Diagnostics;
 using System.IO;
@@ -22,6 +23,17 @@ namespace BIG.Tests
     static class ConsoleJobs
     {
         static Timer watchdog;
+
+        // The repository's root folder, above the tests' build output.
+        public static readonly string Root = FindRoot();
+
+        static string FindRoot()
+        {
+            string dir = AppDomain.CurrentDomain.BaseDirectory;
+            while (dir != null && !Directory.Exists(Path.Combine(dir, "037_MelvetoWCSPackage")))
+                dir = Path.GetDirectoryName(dir);
+            return dir;
+        }
 
         public static void LogIn()
         {
@@ -66,10 +78,7 @@ namespace BIG.Tests
         // into a folder.
         public static void Icons()
         {
-            string root = AppDomain.CurrentDomain.BaseDirectory;
-            while (!Directory.Exists(Path.Combine(root, "037_MelvetoWCSPackage")))
-                root = Path.GetDirectoryName(root);
-            string console = Path.Combine(root, "037_MelvetoWCSPackage", "bin", "Debug");
+            string console = Path.Combine(Root, "037_MelvetoWCSPackage", "bin", "Debug");
             using (Process cp = Process.Start(new ProcessStartInfo("sh", "-c \"cp -rn '" + console + "'/Icons* '" + Application.StartupPath + "'\"") { UseShellExecute = false }))
                 cp.WaitForExit();
         }
@@ -107,6 +116,62 @@ namespace BIG.Tests
                 Application.DoEvents();
                 System.Threading.Thread.Sleep(20);
             }
+        }
+
+        // A device of a known model in the room, with one group address per property, given as
+        // (property number, group address, the model's name of the property) triples; its ID.
+        public static int NewDevice(BIGEnvironmentDB room, int known, out string instance, params object[] properties)
+        {
+            instance = "{" + Guid.NewGuid().ToString().ToUpper() + "}";
+            int device = Insert("INSERT INTO DEVICES (ID_MELVETO_DEVICE, DESCRIPTION, INSTANCEGUID) VALUES (@p0, @p1, @p2)", known, "Device " + room.NRoom, instance);
+            for (int i = 0; i < properties.Length; i += 3)
+            {
+                int kind = Insert("INSERT INTO DEVICE_KINDS (NAME, HILEVELDATAFORMAT) VALUES (@p0, @p1)", properties[i + 2], "DPT5.001");
+                Insert("INSERT INTO MELVETO_DEVICE_DEVICE_KIND (DESCRIPTION, ID_DEVICE_KIND, ID_MELVETO_DEVICE, PROPERTY_IDENTIFICATION, FROMDATABANK) VALUES (@p0, @p1, @p2, @p3, 1)", properties[i + 2], kind, known, properties[i]);
+                int address = Insert("INSERT INTO ADDRESSES (ADDRESS, INSTANCEGUID, NAME, ID_DEVICE_KIND, ACTIVE, DELETED) VALUES (@p0, @p1, @p2, @p3, 1, 0)", properties[i + 1], instance, properties[i + 2], kind);
+                Insert("INSERT INTO ADDRESSES_DEVICES (ID_ADDRESS, ID_DEVICE, PROPERTY_IDENTIFICATION, SEND_FLAG) VALUES (@p0, @p1, @p2, 1)", address, device, properties[i]);
+            }
+            Insert("INSERT INTO ENVIRONMENT_DEVICES (ID_DEVICE, ID_ENVIRONMENT) VALUES (@p0, @p1)", device, room.ID);
+            return device;
+        }
+
+        // The value the server holds for the address once what was sent has reached it.
+        public static string ServerValue(string instance, string address)
+        {
+            string value = null;
+            Wait(() => Globals.BIGSrv3.GetAddressValue(instance, address, out value));
+            return value;
+        }
+
+        // What the server acknowledged (address=value) of the operations asked while action ran,
+        // once one starting with expected is among them.
+        public static List<string> Acknowledged(string expected, Action action)
+        {
+            List<string> acknowledged = new List<string>();
+            BIGServer3.IBIGServer3Events_EventOperationResultEventHandler result =
+                (message, res, operation, guid, address, value, code, text) => { lock (acknowledged) acknowledged.Add(address + "=" + value); };
+            Globals.BIGSrv3.EventOperationResult += result;
+            try
+            {
+                action();
+                Wait(() => { lock (acknowledged) return acknowledged.Any(a => a.StartsWith(expected)); });
+            }
+            finally
+            {
+                Globals.BIGSrv3.EventOperationResult -= result;
+            }
+            lock (acknowledged)
+                return new List<string>(acknowledged);
+        }
+
+        // The operator types a value in a field and leaves it.
+        public static void Enter(Form form, string field, string text, string next)
+        {
+            Control box = Find<Control>(form, field);
+            form.ActiveControl = box;
+            box.Text = text;
+            form.ActiveControl = Find<Control>(form, next);
+            Application.DoEvents();
         }
 
         public static T Find<T>(Control form, string name) where T : Control

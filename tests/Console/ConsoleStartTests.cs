@@ -15,16 +15,6 @@ namespace BIG.Tests
     // stand-in), logs "KO - …" and keeps the MissingHardwareKey dialog open over the main window.
     public class ConsoleStartTests
     {
-        static readonly string Root = FindRoot();
-
-        static string FindRoot()
-        {
-            string dir = AppDomain.CurrentDomain.BaseDirectory;
-            while (dir != null && !Directory.Exists(Path.Combine(dir, "037_MelvetoWCSPackage")))
-                dir = Path.GetDirectoryName(dir);
-            return dir;
-        }
-
         static void CopyFolder(string from, string to)
         {
             Directory.CreateDirectory(to);
@@ -59,7 +49,7 @@ namespace BIG.Tests
             try
             {
                 string bin = AppDomain.CurrentDomain.BaseDirectory;
-                CopyFolder(Path.Combine(Root, "037_MelvetoWCSPackage", "bin", "Debug"), work);
+                CopyFolder(Path.Combine(ConsoleJobs.Root, "037_MelvetoWCSPackage", "bin", "Debug"), work);
                 File.Copy(Path.Combine(bin, "BIGServer3.dll"), Path.Combine(work, "BIGServer3.dll"), true);
                 File.Copy(Path.Combine(bin, "regedit.exe"), Path.Combine(root, "regedit.exe"));
                 File.WriteAllText(Path.Combine(root, "plant.reg"),

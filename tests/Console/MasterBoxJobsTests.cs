@@ -36,23 +36,6 @@ namespace BIG.Tests
             return prefix + Guid.NewGuid().ToString("N").Substring(0, 8);
         }
 
-        // A device of a known model in the room, with one group address per property, given as
-        // (property number, group address, the model's name of the property) triples; its ID.
-        static int NewDevice(BIGEnvironmentDB room, int known, out string instance, params object[] properties)
-        {
-            instance = "{" + Guid.NewGuid().ToString().ToUpper() + "}";
-            int device = ConsoleJobs.Insert("INSERT INTO DEVICES (ID_MELVETO_DEVICE, DESCRIPTION, INSTANCEGUID) VALUES (@p0, @p1, @p2)", known, "Device " + room.NRoom, instance);
-            for (int i = 0; i < properties.Length; i += 3)
-            {
-                int kind = ConsoleJobs.Insert("INSERT INTO DEVICE_KINDS (NAME, HILEVELDATAFORMAT) VALUES (@p0, @p1)", properties[i + 2], "DPT5.001");
-                ConsoleJobs.Insert("INSERT INTO MELVETO_DEVICE_DEVICE_KIND (DESCRIPTION, ID_DEVICE_KIND, ID_MELVETO_DEVICE, PROPERTY_IDENTIFICATION, FROMDATABANK) VALUES (@p0, @p1, @p2, @p3, 1)", properties[i + 2], kind, known, properties[i]);
-                int address = ConsoleJobs.Insert("INSERT INTO ADDRESSES (ADDRESS, INSTANCEGUID, NAME, ID_DEVICE_KIND, ACTIVE, DELETED) VALUES (@p0, @p1, @p2, @p3, 1, 0)", properties[i + 1], instance, properties[i + 2], kind);
-                ConsoleJobs.Insert("INSERT INTO ADDRESSES_DEVICES (ID_ADDRESS, ID_DEVICE, PROPERTY_IDENTIFICATION, SEND_FLAG) VALUES (@p0, @p1, @p2, 1)", address, device, properties[i]);
-            }
-            ConsoleJobs.Insert("INSERT INTO ENVIRONMENT_DEVICES (ID_DEVICE, ID_ENVIRONMENT) VALUES (@p0, @p1)", device, room.ID);
-            return device;
-        }
-
         // A group (master function) of devices of one model, with their DALI channels as the
         // configuration saves them (a mask, bit n: channel n); its ID.
         static int NewGroup(MasterFunctionKind kind, int known, int doubleThermostat, int daliChannel, params int[] devices)
@@ -67,45 +50,6 @@ namespace BIG.Tests
         static string Name(int group)
         {
             return (string)ConsoleJobs.Scalar("SELECT NAME FROM MASTER_FUNCTIONS WHERE ID = @p0", group);
-        }
-
-        // The value the server holds for the address once what was sent has reached it.
-        static string ServerValue(string instance, string address)
-        {
-            string value = null;
-            ConsoleJobs.Wait(() => Globals.BIGSrv3.GetAddressValue(instance, address, out value));
-            return value;
-        }
-
-        // What the server acknowledged (address=value) while action ran, once one starting with
-        // expected is among them.
-        static List<string> Acknowledged(string expected, Action action)
-        {
-            List<string> acknowledged = new List<string>();
-            BIGServer3.IBIGServer3Events_EventOperationResultEventHandler result =
-                (message, res, operation, guid, address, value, code, text) => { lock (acknowledged) acknowledged.Add(address + "=" + value); };
-            Globals.BIGSrv3.EventOperationResult += result;
-            try
-            {
-                action();
-                ConsoleJobs.Wait(() => { lock (acknowledged) return acknowledged.Any(a => a.StartsWith(expected)); });
-            }
-            finally
-            {
-                Globals.BIGSrv3.EventOperationResult -= result;
-            }
-            lock (acknowledged)
-                return new List<string>(acknowledged);
-        }
-
-        // The operator types a value in a field and leaves it.
-        static void Enter(Form form, string field, string text, string next)
-        {
-            Control box = ConsoleJobs.Find<Control>(form, field);
-            form.ActiveControl = box;
-            box.Text = text;
-            form.ActiveControl = ConsoleJobs.Find<Control>(form, next);
-            Application.DoEvents();
         }
 
         // The master zones tab of the zones view, and a click on the zone's tile.
@@ -129,12 +73,12 @@ namespace BIG.Tests
             // A group of a room's thermostat and a group of the first channel of two rooms' DALI
             // gateways, both in a master zone.
             string thermostatInstance;
-            int thermostat = NewDevice(ConsoleJobs.NewRoom("MT"), Globals.IDMelvetoThermostatDevice, out thermostatInstance, 7, "3/5/10", "ThermostatPID_SetpointConfortWinter");
+            int thermostat = ConsoleJobs.NewDevice(ConsoleJobs.NewRoom("MT"), Globals.IDMelvetoThermostatDevice, out thermostatInstance, 7, "3/5/10", "ThermostatPID_SetpointConfortWinter");
             int thermostats = NewGroup(MasterFunctionKind.Thermostat, Globals.IDMelvetoThermostatDevice, 0, -1, thermostat);
             string[] daliInstances = new string[2];
             int[] gateways = new int[2];
             for (int i = 0; i < 2; i++)
-                gateways[i] = NewDevice(ConsoleJobs.NewRoom("MD"), Globals.IDMelvetoDALIGatewayDevice, out daliInstances[i], 1, "5/5/1", "DALIGatewayPID_ChannelA_OnOff");
+                gateways[i] = ConsoleJobs.NewDevice(ConsoleJobs.NewRoom("MD"), Globals.IDMelvetoDALIGatewayDevice, out daliInstances[i], 1, "5/5/1", "DALIGatewayPID_ChannelA_OnOff");
             int lights = NewGroup(MasterFunctionKind.All, Globals.IDMelvetoDALIGatewayDevice, -1, 1 << (int)MelvetoWCS_DALIGatewayChannel.A, gateways);
             string zone = Unique("Zone ");
             int zoneID = ConsoleJobs.Insert("INSERT INTO MASTER_ZONE (NAME) VALUES (@p0)", zone);
@@ -152,10 +96,10 @@ namespace BIG.Tests
 
                 // The thermostats' box opens the group's setpoints; the group is run by the service.
                 string expected = "RESERVED_WCS_MASTERFUNCTION_EXECUTE=" + thermostats + "|";
-                List<string> acknowledged = Acknowledged(expected, () =>
+                List<string> acknowledged = ConsoleJobs.Acknowledged(expected, () =>
                     ConsoleJobs.WhileModal(f => f is MasterValuePopup, popup =>
                     {
-                        Enter(popup, "txtSetpointComfortWinterMaster", 22.5.ToString(CultureInfo.CurrentCulture), "txtSetpointStandbyWinterMaster");
+                        ConsoleJobs.Enter(popup, "txtSetpointComfortWinterMaster", 22.5.ToString(CultureInfo.CurrentCulture), "txtSetpointStandbyWinterMaster");
                         ConsoleJobs.Find<SimpleButton>(popup, "btnExecute").PerformClick();
                         popup.Close();
                     }, () => ConsoleJobs.Click(thermostatBox)));
@@ -168,8 +112,8 @@ namespace BIG.Tests
                     popup.Controls.OfType<Button>().Single(b => b.Text == "ON").PerformClick();
                     popup.Close();
                 }, () => ConsoleJobs.Click(lightsBox));
-                Assert.Equal("1", ServerValue(daliInstances[0], "5/5/1"));
-                Assert.Equal("1", ServerValue(daliInstances[1], "5/5/1"));
+                Assert.Equal("1", ConsoleJobs.ServerValue(daliInstances[0], "5/5/1"));
+                Assert.Equal("1", ConsoleJobs.ServerValue(daliInstances[1], "5/5/1"));
 
                 // Opened again (the master zones tab's path of the room detail), the zone shows the
                 // boxes it saved the first time.

@@ -33,23 +33,6 @@ namespace BIG.Tests
             Thread.CurrentThread.CurrentUICulture = uiCulture;
         }
 
-        // A device of a known model in the room, with one group address per property, given as
-        // (property number, group address, the model's name of the property) triples; its ID.
-        static int NewDevice(BIGEnvironmentDB room, int known, out string instance, params object[] properties)
-        {
-            instance = "{" + Guid.NewGuid().ToString().ToUpper() + "}";
-            int device = ConsoleJobs.Insert("INSERT INTO DEVICES (ID_MELVETO_DEVICE, DESCRIPTION, INSTANCEGUID) VALUES (@p0, @p1, @p2)", known, "Device " + room.NRoom, instance);
-            for (int i = 0; i < properties.Length; i += 3)
-            {
-                int kind = ConsoleJobs.Insert("INSERT INTO DEVICE_KINDS (NAME, HILEVELDATAFORMAT) VALUES (@p0, @p1)", properties[i + 2], "DPT5.001");
-                ConsoleJobs.Insert("INSERT INTO MELVETO_DEVICE_DEVICE_KIND (DESCRIPTION, ID_DEVICE_KIND, ID_MELVETO_DEVICE, PROPERTY_IDENTIFICATION, FROMDATABANK) VALUES (@p0, @p1, @p2, @p3, 1)", properties[i + 2], kind, known, properties[i]);
-                int address = ConsoleJobs.Insert("INSERT INTO ADDRESSES (ADDRESS, INSTANCEGUID, NAME, ID_DEVICE_KIND, ACTIVE, DELETED) VALUES (@p0, @p1, @p2, @p3, 1, 0)", properties[i + 1], instance, properties[i + 2], kind);
-                ConsoleJobs.Insert("INSERT INTO ADDRESSES_DEVICES (ID_ADDRESS, ID_DEVICE, PROPERTY_IDENTIFICATION, SEND_FLAG) VALUES (@p0, @p1, @p2, 1)", address, device, properties[i]);
-            }
-            ConsoleJobs.Insert("INSERT INTO ENVIRONMENT_DEVICES (ID_DEVICE, ID_ENVIRONMENT) VALUES (@p0, @p1)", device, room.ID);
-            return device;
-        }
-
         static BIGDeviceDB Device(int id)
         {
             BIGDeviceDB device;
@@ -69,49 +52,10 @@ namespace BIG.Tests
             return group;
         }
 
-        // The value the server holds for the address once what was sent has reached it.
-        static string ServerValue(string instance, string address)
-        {
-            string value = null;
-            ConsoleJobs.Wait(() => Globals.BIGSrv3.GetAddressValue(instance, address, out value));
-            return value;
-        }
-
-        // What the server acknowledged (address=value) of the operations asked while action ran,
-        // once one starting with expected is among them.
-        static List<string> Acknowledged(string expected, Action action)
-        {
-            List<string> acknowledged = new List<string>();
-            BIGServer3.IBIGServer3Events_EventOperationResultEventHandler result =
-                (message, res, operation, guid, address, value, code, text) => { lock (acknowledged) acknowledged.Add(address + "=" + value); };
-            Globals.BIGSrv3.EventOperationResult += result;
-            try
-            {
-                action();
-                ConsoleJobs.Wait(() => { lock (acknowledged) return acknowledged.Any(a => a.StartsWith(expected)); });
-            }
-            finally
-            {
-                Globals.BIGSrv3.EventOperationResult -= result;
-            }
-            lock (acknowledged)
-                return new List<string>(acknowledged);
-        }
-
         // The popup shown modal as the box's click shows it, worked while open, then closed.
         static void ShowDialog(Form popup, Action<Form> work)
         {
             ConsoleJobs.WhileModal(f => f == popup, f => { work(f); f.Close(); }, () => popup.ShowDialog());
-        }
-
-        // The operator types a value in a field and leaves it.
-        static void Enter(Form form, string field, string text, string next)
-        {
-            Control box = ConsoleJobs.Find<Control>(form, field);
-            form.ActiveControl = box;
-            box.Text = text;
-            form.ActiveControl = ConsoleJobs.Find<Control>(form, next);
-            Application.DoEvents();
         }
 
         [Fact]
@@ -120,7 +64,7 @@ namespace BIG.Tests
             ConsoleJobs.LogIn();
             BIGEnvironmentDB room = ConsoleJobs.NewRoom("T");
             string instance;
-            NewDevice(room, Globals.IDMelvetoThermostatDevice, out instance, 7, "3/1/10", "ThermostatPID_SetpointConfortWinter");
+            ConsoleJobs.NewDevice(room, Globals.IDMelvetoThermostatDevice, out instance, 7, "3/1/10", "ThermostatPID_SetpointConfortWinter");
 
             // The room's thermostat as the room view finds it.
             List<BIGDeviceDB> thermostats;
@@ -131,8 +75,8 @@ namespace BIG.Tests
                 popup.Show();
                 Application.DoEvents();
                 // Typed in the popup's language.
-                Enter(popup, "txtSetpointComfort", 21.5.ToString(CultureInfo.CurrentCulture), "txtSetpointStandby");
-                Assert.Equal("21.5", ServerValue(instance, "3/1/10"));
+                ConsoleJobs.Enter(popup, "txtSetpointComfort", 21.5.ToString(CultureInfo.CurrentCulture), "txtSetpointStandby");
+                Assert.Equal("21.5", ConsoleJobs.ServerValue(instance, "3/1/10"));
                 popup.Close();
             }
         }
@@ -144,7 +88,7 @@ namespace BIG.Tests
             BIGEnvironmentDB room = ConsoleJobs.NewRoom("E");
             string instance;
             // The thermostat has a comfort setpoint address and no standby one.
-            BIGDeviceDB thermostat = Device(NewDevice(room, Globals.IDMelvetoThermostatDevice, out instance, 7, "3/4/10", "ThermostatPID_SetpointConfortWinter"));
+            BIGDeviceDB thermostat = Device(ConsoleJobs.NewDevice(room, Globals.IDMelvetoThermostatDevice, out instance, 7, "3/4/10", "ThermostatPID_SetpointConfortWinter"));
             using (ThermostatPopup popup = new ThermostatPopup("", room, ref thermostat))
             {
                 popup.Show();
@@ -172,7 +116,7 @@ namespace BIG.Tests
             Globals.BIGSrv3.UpdateNotTreeAddresses = true;
             BIGEnvironmentDB room = ConsoleJobs.NewRoom("R");
             string instance;
-            BIGDeviceDB thermostat = Device(NewDevice(room, Globals.IDMelvetoThermostatDevice, out instance, 1, "3/2/1", "ThermostatPID_ActualTemperature"));
+            BIGDeviceDB thermostat = Device(ConsoleJobs.NewDevice(room, Globals.IDMelvetoThermostatDevice, out instance, 1, "3/2/1", "ThermostatPID_ActualTemperature"));
             // The main window, not shown (its load stops at the hardware-key check): its handler of
             // the server's "address updated" event takes the server's updates to the open popups.
             using (MainForm main = new MainForm())
@@ -197,7 +141,7 @@ namespace BIG.Tests
             ConsoleJobs.LogIn();
             BIGEnvironmentDB room = ConsoleJobs.NewRoom("B");
             string instance;
-            int id = NewDevice(room, Globals.IDMelvetoBlindShutterActuatorDevice, out instance,
+            int id = ConsoleJobs.NewDevice(room, Globals.IDMelvetoBlindShutterActuatorDevice, out instance,
                 1, "4/1/1", "BlindShutterPID_OutputA_MoveUpDown", 2, "4/1/2", "BlindShutterPID_OutputA_MoveToPositionHeight");
             MelvetoWCS_BlindShutterActuatorOutput output = MelvetoWCS_BlindShutterActuatorOutput.A;
             BIGAddressDB upDown, height;
@@ -219,8 +163,8 @@ namespace BIG.Tests
                     ConsoleJobs.Raise(open, "trackBarHeight_MouseUp", bar, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
                 });
             }
-            Assert.Equal("1", ServerValue(instance, "4/1/1"));
-            Assert.Equal("40", ServerValue(instance, "4/1/2"));
+            Assert.Equal("1", ConsoleJobs.ServerValue(instance, "4/1/1"));
+            Assert.Equal("40", ConsoleJobs.ServerValue(instance, "4/1/2"));
         }
 
         [Fact]
@@ -231,13 +175,13 @@ namespace BIG.Tests
             int[] devices = addresses.Select(address =>
             {
                 string instance;
-                return NewDevice(ConsoleJobs.NewRoom("H"), Globals.IDMelvetoBlindShutterActuatorDevice, out instance, 1, address, "BlindShutterPID_OutputA_MoveUpDown");
+                return ConsoleJobs.NewDevice(ConsoleJobs.NewRoom("H"), Globals.IDMelvetoBlindShutterActuatorDevice, out instance, 1, address, "BlindShutterPID_OutputA_MoveUpDown");
             }).ToArray();
             // Output A: bit 0 of the group objects' outputs.
             BIGMasterFunctionDB group = NewGroup(MasterFunctionKind.All, -1, -1, 1, devices);
 
             // What the group's box opens on a click.
-            List<string> acknowledged = Acknowledged("RESERVED_DB_OTHER_FAILEDOPERATION_INSERTED=", () =>
+            List<string> acknowledged = ConsoleJobs.Acknowledged("RESERVED_DB_OTHER_FAILEDOPERATION_INSERTED=", () =>
             {
                 using (BlindShutterActuatorPopup popup = new BlindShutterActuatorPopup(ref group))
                 {
@@ -256,7 +200,7 @@ namespace BIG.Tests
             ConsoleJobs.LogIn();
             BIGEnvironmentDB room = ConsoleJobs.NewRoom("D");
             string instance;
-            int id = NewDevice(room, Globals.IDMelvetoDALIGatewayDevice, out instance,
+            int id = ConsoleJobs.NewDevice(room, Globals.IDMelvetoDALIGatewayDevice, out instance,
                 1, "5/1/1", "DALIGatewayPID_ChannelA_OnOff", 2, "5/1/2", "DALIGatewayPID_ChannelA_SetBrightnessValue");
             MelvetoWCS_DALIGatewayChannel channel = MelvetoWCS_DALIGatewayChannel.A;
             BIGAddressDB onOff, brightness;
@@ -278,8 +222,8 @@ namespace BIG.Tests
                         .Invoke(bar, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0) });
                 });
             }
-            Assert.Equal("1", ServerValue(instance, "5/1/1"));
-            Assert.Equal("70", ServerValue(instance, "5/1/2"));
+            Assert.Equal("1", ConsoleJobs.ServerValue(instance, "5/1/1"));
+            Assert.Equal("70", ConsoleJobs.ServerValue(instance, "5/1/2"));
         }
 
         [Fact]
@@ -289,15 +233,15 @@ namespace BIG.Tests
             string[] instances = new string[2];
             int[] devices = new int[2];
             for (int i = 0; i < 2; i++)
-                devices[i] = NewDevice(ConsoleJobs.NewRoom("G"), Globals.IDMelvetoDALIGatewayDevice, out instances[i], 1, "5/2/1", "DALIGatewayPID_ChannelA_OnOff");
+                devices[i] = ConsoleJobs.NewDevice(ConsoleJobs.NewRoom("G"), Globals.IDMelvetoDALIGatewayDevice, out instances[i], 1, "5/2/1", "DALIGatewayPID_ChannelA_OnOff");
             // The group's objects name their channels as a bit mask, as the configuration saves them.
             BIGMasterFunctionDB group = NewGroup(MasterFunctionKind.All, -1, 1 << (int)MelvetoWCS_DALIGatewayChannel.A, -1, devices);
 
             // What the group's box opens on a click.
             using (DALIGatewayPopup popup = new DALIGatewayPopup(ref group))
                 ShowDialog(popup, open => open.Controls.OfType<Button>().Single(b => b.Text == "ON").PerformClick());
-            Assert.Equal("1", ServerValue(instances[0], "5/2/1"));
-            Assert.Equal("1", ServerValue(instances[1], "5/2/1"));
+            Assert.Equal("1", ConsoleJobs.ServerValue(instances[0], "5/2/1"));
+            Assert.Equal("1", ConsoleJobs.ServerValue(instances[1], "5/2/1"));
         }
 
         [Fact]
@@ -306,17 +250,17 @@ namespace BIG.Tests
             ConsoleJobs.LogIn();
             // A group of a room's thermostat.
             string instance;
-            int thermostat = NewDevice(ConsoleJobs.NewRoom("M"), Globals.IDMelvetoThermostatDevice, out instance, 7, "3/3/10", "ThermostatPID_SetpointConfortWinter");
+            int thermostat = ConsoleJobs.NewDevice(ConsoleJobs.NewRoom("M"), Globals.IDMelvetoThermostatDevice, out instance, 7, "3/3/10", "ThermostatPID_SetpointConfortWinter");
             BIGMasterFunctionDB group = NewGroup(MasterFunctionKind.Thermostat, 0, -1, -1, thermostat);
 
             string expected = "RESERVED_WCS_MASTERFUNCTION_EXECUTE=" + group.ID + "|";
-            List<string> acknowledged = Acknowledged(expected, () =>
+            List<string> acknowledged = ConsoleJobs.Acknowledged(expected, () =>
             {
                 using (MasterValuePopup popup = new MasterValuePopup(ref group))
                 {
                     popup.Show();
                     Application.DoEvents();
-                    Enter(popup, "txtSetpointComfortWinterMaster", 23.5.ToString(CultureInfo.CurrentCulture), "txtSetpointStandbyWinterMaster");
+                    ConsoleJobs.Enter(popup, "txtSetpointComfortWinterMaster", 23.5.ToString(CultureInfo.CurrentCulture), "txtSetpointStandbyWinterMaster");
                     ConsoleJobs.Find<SimpleButton>(popup, "btnExecute").PerformClick();
                 }
             });
@@ -417,7 +361,7 @@ namespace BIG.Tests
             try
             {
                 string expected = "RESERVED_ALARM_SOLVED=" + alarm.ID + "|" + rule + "|Administrator|Valve closed|";
-                List<string> acknowledged = Acknowledged(expected, () =>
+                List<string> acknowledged = ConsoleJobs.Acknowledged(expected, () =>
                 {
                     using (AlarmDetail form = new AlarmDetail(alarm))
                     {
