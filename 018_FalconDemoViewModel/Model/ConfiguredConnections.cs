@@ -57,7 +57,7 @@ namespace FalconDemo.Model
 
         /// <summary>
         /// Reads a connection text: "Tunneling,IPAddress=…,IPPort=…,UseNat=…",
-        /// "Routing,MulticastAddress=…,Port=…,KnxAddr=…" or "USB,Index=…".
+        /// "Routing,MulticastAddress=…,Port=…,KnxAddr=…" or "USB,Index=…,KnxAddr=…".
         /// </summary>
         private static ConnectorParameters Parse(string text)
         {
@@ -86,6 +86,8 @@ namespace FalconDemo.Model
                     UsbConnectorParameters usb = new UsbConnectorParameters();
                     if (values.TryGetValue("Index", out value))
                         usb.DeviceIndex = int.Parse(value, CultureInfo.InvariantCulture);
+                    if (values.TryGetValue("KnxAddr", out value))
+                        usb.PreferredAddressToOpen = new IndividualAddress(value);
                     return usb;
                 default:
                     return null;

@@ -22,7 +22,7 @@ namespace Knx.Bus.Common.Configuration
     /// <summary>
     /// Base of all connection parameters. ToString gives the connection text that the KNX gateway
     /// reads back ("Tunneling,IPAddress=…,IPPort=…,UseNat=…", "Routing,MulticastAddress=…,Port=…,KnxAddr=…",
-    /// "USB,Index=…").
+    /// "USB,Index=…" with ",KnxAddr=…" when a preferred address is set).
     /// </summary>
     public abstract class ConnectorParameters
     {
@@ -169,6 +169,8 @@ namespace Knx.Bus.Common.Configuration
 
         public override string ToString()
         {
+            if (PreferredAddressToOpen.HasValue)
+                return string.Format(CultureInfo.InvariantCulture, "USB,Index={0},KnxAddr={1}", DeviceIndex, PreferredAddressToOpen.Value);
             return string.Format(CultureInfo.InvariantCulture, "USB,Index={0}", DeviceIndex);
         }
     }
