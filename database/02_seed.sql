@@ -125,6 +125,19 @@ GO
 SET IDENTITY_INSERT [dbo].[DEVICE_KINDS] OFF
 GO
 
+-- The default 'On - Off' and DateTime kinds of the server's own variables, as the server's UpdateDB makes them
+-- for its gateway kinds (in the shape of CreateBasicDeviceKinds): a scheduling's Schedulation/<id>/Active and
+-- LastExecution take the 'On - Off' kind and the GATEWAYDATAFORMAT 'DateTime' kind of gateway kind 1049
+-- (SkVariables) (001 BIGLogicScheduleDB.SaveChanges), a scenario's Scenario/<id>/Execute, Stop, Synchro and
+-- Running the 'On - Off' kind of gateway kind 2 (Omnia) (001 BIGScenarioDB.SaveChanges).
+INSERT INTO [dbo].[DEVICE_KINDS] ([NAME], [METHODS], [STATES], [NAME_1033], [METHODS_1033], [STATES_1033], [GATEWAYDATAFORMAT], [HILEVELDATAFORMAT], [IS_DEFAULT], [DISPLAYED], [ID_IMAGEON], [ID_IMAGEOFF], [DEFAULTCLICKACTION], [DEFAULTVALUE], [GATEWAY_KIND])
+VALUES (N'On - Off', N'On=1|Off=0|Switch=VALUE NOT', N'On=1|Off=0', N'On - Off', N'On=1|Off=0|Switch=VALUE NOT', N'On=1|Off=0', N'Boolean', N'BOOLEAN', 1, 0, 0, 0, N'No Actions', N'0', 1049)
+INSERT INTO [dbo].[DEVICE_KINDS] ([NAME], [METHODS], [STATES], [NAME_1033], [METHODS_1033], [STATES_1033], [GATEWAYDATAFORMAT], [HILEVELDATAFORMAT], [IS_DEFAULT], [DISPLAYED], [ID_IMAGEON], [ID_IMAGEOFF], [DEFAULTCLICKACTION], [DEFAULTVALUE], [GATEWAY_KIND])
+VALUES (N'Generico', N'Imposta', N'Valore', N'Generic', N'Set', N'Value', N'DateTime', N'DATE_TIME', 1, 0, 0, 0, N'No Actions', N'00-00-0000 00:00', 1049)
+INSERT INTO [dbo].[DEVICE_KINDS] ([NAME], [METHODS], [STATES], [NAME_1033], [METHODS_1033], [STATES_1033], [GATEWAYDATAFORMAT], [HILEVELDATAFORMAT], [IS_DEFAULT], [DISPLAYED], [ID_IMAGEON], [ID_IMAGEOFF], [DEFAULTCLICKACTION], [DEFAULTVALUE], [GATEWAY_KIND])
+VALUES (N'On - Off', N'On=1|Off=0|Switch=VALUE NOT', N'On=1|Off=0', N'On - Off', N'On=1|Off=0|Switch=VALUE NOT', N'On=1|Off=0', N'Boolean', N'BOOLEAN', 1, 0, 0, 0, N'No Actions', N'0', 2)
+GO
+
 -- Known devices: the models the console looks up at start (037 WCSDeviceManager.LoadKnowDevicesID: maker,
 -- family, system 1000 = Melveto or 43 = Melveto_ByMe, model number) and the unknown device, ID 4 (the ID
 -- BIGQuery.IDKnowDevice gives when no entry matches).

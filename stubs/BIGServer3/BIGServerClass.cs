@@ -789,6 +789,14 @@ namespace BIGServer3
         /// </summary>
         internal SqlConnection OpenDatabase()
         {
+            SqlConnection cnn = new SqlConnection(SqlConnectionString());
+            cnn.Open();
+            return cnn;
+        }
+
+        /// <summary>DBConnectionString in the form SqlClient takes.</summary>
+        internal string SqlConnectionString()
+        {
             DbConnectionStringBuilder given = new DbConnectionStringBuilder { ConnectionString = DBConnectionString ?? "" };
             SqlConnectionStringBuilder sql = new SqlConnectionStringBuilder();
             foreach (string key in given.Keys)
@@ -804,9 +812,7 @@ namespace BIGServer3
                 {
                 }
             }
-            SqlConnection cnn = new SqlConnection(sql.ConnectionString);
-            cnn.Open();
-            return cnn;
+            return sql.ConnectionString;
         }
 
         internal static string Md5(string Text)

@@ -80,30 +80,40 @@ namespace BIGServer3
         /// <summary>The commands live with the scenario object; there is nothing more to load.</summary>
         public bool LoadCommands() { return true; }
 
-        /// <summary>Stores the scenario's name and commands in SCENARIOS, adding the row on its first save.</summary>
+        /// <summary>
+        /// Stores the scenario's name and commands in SCENARIOS. Its first save adds the row through the
+        /// data layer's COM-visible BIGScenarioDB (BIG.Database, reached late-bound as a COM server reaches
+        /// it), whose insert also makes the scenario's variables (Scenario/&lt;id&gt;/Execute, Stop, Synchro,
+        /// Running).
+        /// </summary>
         public bool Save(out int ErrCode)
         {
             try
             {
+                if (DBID <= 0)
+                {
+                    Type type = Type.GetType("BIG.Database.Classes.BIGScenarioDB, BIG.Database", true);
+                    object scenario = Activator.CreateInstance(type, _server.SqlConnectionString(), false);
+                    type.GetProperty("Name").SetValue(scenario, Name ?? "");
+                    type.GetProperty("Txt").SetValue(scenario, CommandsText());
+                    type.GetProperty("Synchronized").SetValue(scenario, false);
+                    object[] args = { _server.UserName, null };
+                    if (!(bool)type.GetMethod("SaveChanges", new[] { typeof(string), typeof(string).MakeByRefType() }).Invoke(scenario, args))
+                        throw new InvalidOperationException((string)args[1]);
+                    DBID = (int)type.GetProperty("ID").GetValue(scenario);
+                    ErrCode = (int)ErrorCodes.SavedAsNew;
+                    return true;
+                }
                 using (SqlConnection cnn = _server.OpenDatabase())
                 using (SqlCommand cmd = cnn.CreateCommand())
                 {
                     cmd.Parameters.AddWithValue("@NAME", Name ?? "");
                     cmd.Parameters.AddWithValue("@USERNAME", _server.UserName);
                     cmd.Parameters.AddWithValue("@TXT", CommandsText());
-                    if (DBID <= 0)
-                    {
-                        cmd.CommandText = "SET NOCOUNT ON; INSERT INTO SCENARIOS (NAME,DESCRIPTION,TXT,USERNAME,TIMESTAMP,Running,Synchronized) VALUES (@NAME,'',@TXT,@USERNAME,GETDATE(),0,0); SELECT SCOPE_IDENTITY();";
-                        DBID = Convert.ToInt32(cmd.ExecuteScalar());
-                        ErrCode = (int)ErrorCodes.SavedAsNew;
-                    }
-                    else
-                    {
-                        cmd.CommandText = "UPDATE SCENARIOS SET NAME=@NAME, TXT=@TXT, USERNAME=@USERNAME, TIMESTAMP=GETDATE() WHERE ID=@ID";
-                        cmd.Parameters.AddWithValue("@ID", DBID);
-                        cmd.ExecuteNonQuery();
-                        ErrCode = (int)ErrorCodes.NoError;
-                    }
+                    cmd.CommandText = "UPDATE SCENARIOS SET NAME=@NAME, TXT=@TXT, USERNAME=@USERNAME, TIMESTAMP=GETDATE() WHERE ID=@ID";
+                    cmd.Parameters.AddWithValue("@ID", DBID);
+                    cmd.ExecuteNonQuery();
+                    ErrCode = (int)ErrorCodes.NoError;
                 }
                 return true;
             }

@@ -88,6 +88,15 @@ namespace BIG.Tests
             return value;
         }
 
+        // How many of the server's variables (their instance 22222222-…) have the address and a device kind
+        // of the gateway kind and data format.
+        static int Variables(string address, int gatewayKind, string format)
+        {
+            return Convert.ToInt32(ConsoleJobs.Scalar("SELECT COUNT(*) FROM ADDRESSES INNER JOIN DEVICE_KINDS ON DEVICE_KINDS.ID = ADDRESSES.ID_DEVICE_KIND "
+                + "WHERE ADDRESSES.INSTANCEGUID = '22222222-2222-2222-2222-222222222222' AND ADDRESSES.ADDRESS = @p0 AND DEVICE_KINDS.GATEWAY_KIND = @p1 AND DEVICE_KINDS.GATEWAYDATAFORMAT = @p2",
+                address, gatewayKind, format));
+        }
+
         [Fact]
         public void AScenarioSavedInScenarioConfigurationRunsThroughTheServerAndATakenNameGetsTheFormsMessage()
         {
@@ -133,6 +142,9 @@ namespace BIG.Tests
             }
             int id = Convert.ToInt32(ConsoleJobs.Scalar("SELECT ID FROM SCENARIOS WHERE NAME=@p0", name));
             Assert.Equal(1, Convert.ToInt32(ConsoleJobs.Scalar("SELECT COUNT(*) FROM SCENARIOS WHERE UPPER(NAME)=UPPER(@p0)", name)));
+            // Its variables for the server and the logic manager, of the 'On - Off' kind of gateway kind 2 (Omnia).
+            foreach (string variable in new[] { "Execute", "Stop", "Synchro", "Running" })
+                Assert.Equal(1, Variables("Scenario/" + id + "/" + variable, 2, "Boolean"));
 
             // Opened again, the form lists it with its command.
             using (ScenarioConfiguration form = new ScenarioConfiguration())
@@ -223,6 +235,9 @@ namespace BIG.Tests
             }
             int id = Convert.ToInt32(ConsoleJobs.Scalar("SELECT ID FROM BIGLOGICS WHERE DESCRIPTION=@p0 AND DELETED=0", name));
             Assert.Equal("07:30", ConsoleJobs.Scalar("SELECT MONDAYTIME FROM BIGLOGIC_SCHEDULE WHERE ID_BIGLOGIC=@p0 AND ACTIVEONMONDAY=1", id));
+            // Its variables, which the logic manager writes when it runs, of the DateTime and 'On - Off' kinds of gateway kind 1049 (SkVariables).
+            Assert.Equal(1, Variables("Schedulation/" + id + "/LastExecution", 1049, "DateTime"));
+            Assert.Equal(1, Variables("Schedulation/" + id + "/Active", 1049, "Boolean"));
 
             // Opened again, the scheduling shows what was saved.
             using (SchedulingConfiguration form = new SchedulingConfiguration())
