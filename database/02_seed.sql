@@ -42,6 +42,13 @@ GO
 SET IDENTITY_INSERT [dbo].[USERS] OFF
 GO
 
+-- The 'System' user: the WCS service (024 WCSService) and the PMS interface (016) log in to BIGServer3 as
+-- 'System' with the password of HKLM\Software\Melveto\WCS\SystemPassword, empty when that value is absent;
+-- stored as the Administrator's is, BIG.GetMd5Hash('') (MD5, lower-case hex). The user lists leave 'System'
+-- out (USERNAME!='System') and the clear routine keeps it.
+INSERT INTO [dbo].[USERS] ([USERNAME], [PASSWORD], [DELETED]) VALUES (N'System', N'd41d8cd98f00b204e9800998ecf8427e', 0)
+GO
+
 -- The 'Administrators' group with ID 1: the code treats membership of user group 1 as "master user"
 -- (BIGQuery.42/43/44: ... [USERS_USERGROUPS].ID_USERGROUP = 1) and puts every new user into it
 -- (UsersManager: INSERT INTO USERS_USERGROUPS (ID_USER,ID_USERGROUP) VALUES (...,1)); the clear routine keeps it.
