@@ -42,6 +42,13 @@ GO
 SET IDENTITY_INSERT [dbo].[USERS] OFF
 GO
 
+-- The 'System' user: the WCS service (024 WCSService) and the PMS interface (016) log in to BIGServer3 as
+-- 'System' with the password of HKLM\Software\Melveto\WCS\SystemPassword, empty when that value is absent;
+-- stored as the Administrator's is, BIG.GetMd5Hash('') (MD5, lower-case hex). The user lists leave 'System'
+-- out (USERNAME!='System') and the clear routine keeps it.
+INSERT INTO [dbo].[USERS] ([USERNAME], [PASSWORD], [DELETED]) VALUES (N'System', N'd41d8cd98f00b204e9800998ecf8427e', 0)
+GO
+
 -- The 'Administrators' group with ID 1: the code treats membership of user group 1 as "master user"
 -- (BIGQuery.42/43/44: ... [USERS_USERGROUPS].ID_USERGROUP = 1) and puts every new user into it
 -- (UsersManager: INSERT INTO USERS_USERGROUPS (ID_USER,ID_USERGROUP) VALUES (...,1)); the clear routine keeps it.
@@ -123,6 +130,19 @@ GO
 INSERT INTO [dbo].[DEVICE_KINDS] ([ID], [NAME], [STATES], [HILEVELDATAFORMAT]) VALUES (6, N'Contatto', N'CHIUSO=0|APERTO=1', N'DPT1.009')
 GO
 SET IDENTITY_INSERT [dbo].[DEVICE_KINDS] OFF
+GO
+
+-- The default 'On - Off' and DateTime kinds of the server's own variables, as the server's UpdateDB makes them
+-- for its gateway kinds (in the shape of CreateBasicDeviceKinds): a scheduling's Schedulation/<id>/Active and
+-- LastExecution take the 'On - Off' kind and the GATEWAYDATAFORMAT 'DateTime' kind of gateway kind 1049
+-- (SkVariables) (001 BIGLogicScheduleDB.SaveChanges), a scenario's Scenario/<id>/Execute, Stop, Synchro and
+-- Running the 'On - Off' kind of gateway kind 2 (Omnia) (001 BIGScenarioDB.SaveChanges).
+INSERT INTO [dbo].[DEVICE_KINDS] ([NAME], [METHODS], [STATES], [NAME_1033], [METHODS_1033], [STATES_1033], [GATEWAYDATAFORMAT], [HILEVELDATAFORMAT], [IS_DEFAULT], [DISPLAYED], [ID_IMAGEON], [ID_IMAGEOFF], [DEFAULTCLICKACTION], [DEFAULTVALUE], [GATEWAY_KIND])
+VALUES (N'On - Off', N'On=1|Off=0|Switch=VALUE NOT', N'On=1|Off=0', N'On - Off', N'On=1|Off=0|Switch=VALUE NOT', N'On=1|Off=0', N'Boolean', N'BOOLEAN', 1, 0, 0, 0, N'No Actions', N'0', 1049)
+INSERT INTO [dbo].[DEVICE_KINDS] ([NAME], [METHODS], [STATES], [NAME_1033], [METHODS_1033], [STATES_1033], [GATEWAYDATAFORMAT], [HILEVELDATAFORMAT], [IS_DEFAULT], [DISPLAYED], [ID_IMAGEON], [ID_IMAGEOFF], [DEFAULTCLICKACTION], [DEFAULTVALUE], [GATEWAY_KIND])
+VALUES (N'Generico', N'Imposta', N'Valore', N'Generic', N'Set', N'Value', N'DateTime', N'DATE_TIME', 1, 0, 0, 0, N'No Actions', N'00-00-0000 00:00', 1049)
+INSERT INTO [dbo].[DEVICE_KINDS] ([NAME], [METHODS], [STATES], [NAME_1033], [METHODS_1033], [STATES_1033], [GATEWAYDATAFORMAT], [HILEVELDATAFORMAT], [IS_DEFAULT], [DISPLAYED], [ID_IMAGEON], [ID_IMAGEOFF], [DEFAULTCLICKACTION], [DEFAULTVALUE], [GATEWAY_KIND])
+VALUES (N'On - Off', N'On=1|Off=0|Switch=VALUE NOT', N'On=1|Off=0', N'On - Off', N'On=1|Off=0|Switch=VALUE NOT', N'On=1|Off=0', N'Boolean', N'BOOLEAN', 1, 0, 0, 0, N'No Actions', N'0', 2)
 GO
 
 -- Known devices: the models the console looks up at start (037 WCSDeviceManager.LoadKnowDevicesID: maker,
