@@ -134,8 +134,9 @@ namespace BIG.Tests
             Assert.NotNull(reservation);
             Assert.Equal(EnumToString.ReservationStateAsString(ReservationState.CheckIn), Scalar("SELECT STATE FROM ENVIRONMENT_CUSTOMERS WHERE ID=@ID", new SqlParameter("@ID", reservation)));
             object customer = Scalar("SELECT ID_CUSTOMER FROM ENVIRONMENT_CUSTOMERS WHERE ID=@ID", new SqlParameter("@ID", reservation));
-            Assert.Equal("Rossi", Scalar("SELECT SURNAME FROM CUSTOMERS_STAFF WHERE ID=@ID", new SqlParameter("@ID", customer)));
-            Assert.Equal("Mario", Scalar("SELECT NAME FROM CUSTOMERS_STAFF WHERE ID=@ID", new SqlParameter("@ID", customer)));
+            BIGCustomerStaffDB guest;
+            Assert.True(query.GetCustomerStaffByID(Convert.ToInt32(customer), out guest));
+            Assert.Equal(new[] { "Rossi", "Mario" }, new[] { guest.Surname, guest.Name });
             // The guest has a valid card of the reservation, and the card opens the room.
             object card = Scalar("SELECT ID FROM CARDS WHERE ID_ENVIRONMENT_CUSTOMER=@RES AND ID_CUSTOMER=@CUSTOMER AND VALID=1",
                 new SqlParameter("@RES", reservation), new SqlParameter("@CUSTOMER", customer));
@@ -149,6 +150,7 @@ namespace BIG.Tests
         {
             string record = "GI|RN7999|G#71002|GNBianchi|GFLuca|GA" + DateTime.Today.ToString("yyMMdd") + "|GD" + DateTime.Today.AddDays(2).ToString("yyMMdd")
                 + "|DA" + DateTime.Now.ToString("yyMMdd") + "|TI" + DateTime.Now.ToString("HHmmss") + "|";
+            int guests = Convert.ToInt32(Scalar("SELECT COUNT(*) FROM CUSTOMERS_STAFF"));
             CheckInThroughFIAS(record);
 
             string refusal = "CheckIn: room number '7999' not found.";
@@ -156,7 +158,7 @@ namespace BIG.Tests
             Assert.Equal((int)PMSResult.Error, Convert.ToInt32(Scalar("SELECT RESULT_CODE FROM PMS_CLIENT_ACTIONS WHERE RESULT_DESCRIPTION=@TEXT", new SqlParameter("@TEXT", refusal))));
             // Nothing is booked and no card is made.
             Assert.Equal(0, Convert.ToInt32(Scalar("SELECT COUNT(*) FROM ENVIRONMENT_CUSTOMERS WHERE RESERVATION_CODE='71002'")));
-            Assert.Equal(0, Convert.ToInt32(Scalar("SELECT COUNT(*) FROM CUSTOMERS_STAFF WHERE SURNAME='Bianchi' AND NAME='Luca'")));
+            Assert.Equal(guests, Convert.ToInt32(Scalar("SELECT COUNT(*) FROM CUSTOMERS_STAFF")));
         }
     }
 }

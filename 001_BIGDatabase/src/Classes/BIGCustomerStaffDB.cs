@@ -116,7 +116,10 @@ namespace BIG.Database.Classes
 
         public BIGCustomerStaffDB(ref Logger BIGLogger, string DBConnectionString, bool TraceActive)
             : base(ref BIGLogger, DBConnectionString, TraceActive)
-        { }
+        {
+            // Stored the way the readers read it: the plant's setting, as BIGQuery's constructor reads it.
+            useCryptographyOncustomerStaffData = DB.GetDatabaseParameterAsBool(DBConnectionString, "SETTINGS", new string[0], new string[0], "NAME", "UseCryptographyOnCustomerStaffData", "VALUE", true, true);
+        }
 
         public BIGCustomerStaffDB(ref Logger BIGLogger, string DBConnectionString, bool TraceActive, bool UseCryptographyOncustomerStaffData)
             : base(ref BIGLogger, DBConnectionString, TraceActive)
