@@ -795,8 +795,8 @@ namespace BIG.Database
                 _bigLogger?.LogAlways($"PRECONDITIONING (ID {Reservation.IDBigLogicPreconditioning})");
 
                 // The state is saved before any request so that later checks see the reservation
-                // as Reserved.
-                Reservation.State = ReservationState.Reserved;
+                // as checked in.
+                Reservation.State = ReservationState.CheckedIn;
                 Reservation.SaveChanges(UsernameEdit, ref BIGSrv3);
 
                 long outValue;
