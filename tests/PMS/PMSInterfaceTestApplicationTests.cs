@@ -1,0 +1,95 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Windows.Forms;
+using BIG.Database;
+using BIG.Database.Classes;
+using BIG.Shared.Classes;
+using BIG.Static;
+using BIG.Static.Enum;
+using Xunit;
+
+namespace BIG.Tests
+{
+    // The PMS interface test application (030): its window over the PMS interface (016), worked through
+    // its buttons' handlers. The interface finds the database through the registry, so the window runs in
+    // an application domain of its own whose registry (MONO_REGISTRY_PATH) holds the plant's key, as the
+    // README's start command gives the program one; the test run's registry is left as it is.
+    public class PMSInterfaceTestApplicationTests
+    {
+        // The operator at the window, inside its domain.
+        public class Operator : MarshalByRefObject
+        {
+            Form form;
+
+            public void Open()
+            {
+                Registry.WriteKeyIntoReg("SOFTWARE\\Melveto\\WCS\\WCSService", "DBConnectionString", TestDatabase.ConnectionString);
+                Registry.WriteKeyIntoReg("SOFTWARE\\Melveto\\WCS", "LogFullPath", Path.GetTempPath());
+                form = new PMSInterfaceTestApplication.Form1();
+                form.Show();
+            }
+
+            // Fills the fields (name, text, …), presses the button and gives what the window shows:
+            // its result line, the last error code and description.
+            public string[] Press(string handler, params string[] fields)
+            {
+                for (int i = 0; i < fields.Length; i += 2)
+                    ConsoleJobs.Field<Control>(form, fields[i]).Text = fields[i + 1];
+                ConsoleJobs.Raise(form, handler);
+                return new[] { ConsoleJobs.Field<Control>(form, "ErrorMemo").Text.Trim(), ConsoleJobs.Field<Control>(form, "LabelLastErrorCode").Text,
+                    ConsoleJobs.Field<Control>(form, "LabelLastErrorDescription").Text };
+            }
+
+            public void Close()
+            {
+                form.Close();
+            }
+        }
+
+        [Fact]
+        public void CheckInOfAReservationPutsItAndItsGuestInHotel()
+        {
+            Logger logger = new Logger(Path.GetTempPath(), "PMSInterfaceTestApplicationTests", 0);
+            BIGQuery query = new BIGQuery(ref logger, TestDatabase.ConnectionString);
+            // A room and a reservation of this run: the database may hold earlier runs' rows.
+            BIGEnvironmentDB room = new BIGEnvironmentDB(logger, query);
+            string error, code = Guid.NewGuid().ToString("N").Substring(0, 8);
+            room.NRoom = "P" + code;
+            room.TypeEnvironment = EnvironmentType.Room;
+            Assert.True(room.SaveChanges("tests", out error), error);
+
+            string previous = Environment.GetEnvironmentVariable("MONO_REGISTRY_PATH");
+            string registry = Path.Combine(Path.GetTempPath(), "PMSInterfaceTestApplication-" + code);
+            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", registry);
+            AppDomain domain = AppDomain.CreateDomain("PMSInterfaceTestApplication", null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                Operator window = (Operator)domain.CreateInstanceAndUnwrap(typeof(Operator).Assembly.FullName, typeof(Operator).FullName);
+                window.Open();
+                Assert.Equal("CreateReservation OK!", window.Press("ButtonCreateReservation_Click", "EditRoomNumber_CreateReservation", room.NRoom,
+                    "EditFirstName_CreateReservation", "Mario", "EditSurName_CreateReservation", "Rossi", "EditCity_CreateReservation", "Roma",
+                    "EditReservationCode_CreateReservation", code)[0]);
+                Assert.Equal(new[] { "CheckIn OK!", "0", "No error" }, window.Press("ButtonCheckIn_Click", "EditReservationCode_CheckIn", code));
+                Assert.Equal(new[] { "CheckIn failed!", "1001", "CheckIn ErrorMessage: Invalid ReservationCode" },
+                    window.Press("ButtonCheckIn_Click", "EditReservationCode_CheckIn", code + "X"));
+                window.Close();
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+                Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", previous);
+                if (Directory.Exists(registry)) Directory.Delete(registry, true);
+            }
+
+            // The reservation is in hotel, and its guest, read back as the data layer reads guests, too.
+            List<SelraLio> reservations;
+            Assert.True(query.GetReservationByReservationCode(code, out reservations));
+            Assert.Equal(ReservationState.inhotel, Assert.Single(reservations).State);
+            BIGCustomerStaffDB guest;
+            Assert.True(query.GetCustomerStaffByID(reservations[0].IDCustomer, out guest));
+            Assert.Equal(new[] { "Mario", "Rossi", "Roma" }, new[] { guest.Name, guest.Surname, guest.City });
+            Assert.Equal(CustomerStaffState.enabled, guest.State);
+        }
+    }
+}
