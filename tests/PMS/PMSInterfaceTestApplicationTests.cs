@@ -12,39 +12,19 @@ using Xunit;
 namespace BIG.Tests
 {
     // The PMS interface test application (030): its window over the PMS interface (016), worked through
-    // its buttons' handlers. The interface finds the database through the registry, so the window runs in
-    // an application domain of its own whose registry (MONO_REGISTRY_PATH) holds the plant's key, as the
-    // README's start command gives the program one; the test run's registry is left as it is.
+    // its buttons' handlers. The interface finds the database through the registry: the test gives it the
+    // value this machine's settings (config/this-machine.reg) give it.
     public class PMSInterfaceTestApplicationTests
     {
-        // The operator at the window, inside its domain.
-        public class Operator : MarshalByRefObject
+        // Fills the fields (name, text, …), presses the button and gives what the window shows:
+        // its result line, the last error code and description.
+        static string[] Press(Form form, string handler, params string[] fields)
         {
-            Form form;
-
-            public void Open()
-            {
-                Registry.WriteKeyIntoReg("SOFTWARE\\Melveto\\WCS\\WCSService", "DBConnectionString", TestDatabase.ConnectionString);
-                Registry.WriteKeyIntoReg("SOFTWARE\\Melveto\\WCS", "LogFullPath", Path.GetTempPath());
-                form = new PMSInterfaceTestApplication.Form1();
-                form.Show();
-            }
-
-            // Fills the fields (name, text, …), presses the button and gives what the window shows:
-            // its result line, the last error code and description.
-            public string[] Press(string handler, params string[] fields)
-            {
-                for (int i = 0; i < fields.Length; i += 2)
-                    ConsoleJobs.Field<Control>(form, fields[i]).Text = fields[i + 1];
-                ConsoleJobs.Raise(form, handler);
-                return new[] { ConsoleJobs.Field<Control>(form, "ErrorMemo").Text.Trim(), ConsoleJobs.Field<Control>(form, "LabelLastErrorCode").Text,
-                    ConsoleJobs.Field<Control>(form, "LabelLastErrorDescription").Text };
-            }
-
-            public void Close()
-            {
-                form.Close();
-            }
+            for (int i = 0; i < fields.Length; i += 2)
+                ConsoleJobs.Field<Control>(form, fields[i]).Text = fields[i + 1];
+            ConsoleJobs.Raise(form, handler);
+            return new[] { ConsoleJobs.Field<Control>(form, "ErrorMemo").Text.Trim(), ConsoleJobs.Field<Control>(form, "LabelLastErrorCode").Text,
+                ConsoleJobs.Field<Control>(form, "LabelLastErrorDescription").Text };
         }
 
         [Fact]
@@ -59,27 +39,17 @@ namespace BIG.Tests
             room.TypeEnvironment = EnvironmentType.Room;
             Assert.True(room.SaveChanges("tests", out error), error);
 
-            string previous = Environment.GetEnvironmentVariable("MONO_REGISTRY_PATH");
-            string registry = Path.Combine(Path.GetTempPath(), "PMSInterfaceTestApplication-" + code);
-            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", registry);
-            AppDomain domain = AppDomain.CreateDomain("PMSInterfaceTestApplication", null, AppDomain.CurrentDomain.SetupInformation);
-            try
+            Registry.WriteKeyIntoReg("SOFTWARE\\Melveto\\WCS\\WCSService", "DBConnectionString", TestDatabase.ConnectionString);
+            using (Form window = new PMSInterfaceTestApplication.Form1())
             {
-                Operator window = (Operator)domain.CreateInstanceAndUnwrap(typeof(Operator).Assembly.FullName, typeof(Operator).FullName);
-                window.Open();
-                Assert.Equal("CreateReservation OK!", window.Press("ButtonCreateReservation_Click", "EditRoomNumber_CreateReservation", room.NRoom,
+                window.Show();
+                Assert.Equal("CreateReservation OK!", Press(window, "ButtonCreateReservation_Click", "EditRoomNumber_CreateReservation", room.NRoom,
                     "EditFirstName_CreateReservation", "Mario", "EditSurName_CreateReservation", "Rossi", "EditCity_CreateReservation", "Roma",
                     "EditReservationCode_CreateReservation", code)[0]);
-                Assert.Equal(new[] { "CheckIn OK!", "0", "No error" }, window.Press("ButtonCheckIn_Click", "EditReservationCode_CheckIn", code));
+                Assert.Equal(new[] { "CheckIn OK!", "0", "No error" }, Press(window, "ButtonCheckIn_Click", "EditReservationCode_CheckIn", code));
                 Assert.Equal(new[] { "CheckIn failed!", "1001", "CheckIn ErrorMessage: Invalid ReservationCode" },
-                    window.Press("ButtonCheckIn_Click", "EditReservationCode_CheckIn", code + "X"));
+                    Press(window, "ButtonCheckIn_Click", "EditReservationCode_CheckIn", code + "X"));
                 window.Close();
-            }
-            finally
-            {
-                AppDomain.Unload(domain);
-                Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", previous);
-                if (Directory.Exists(registry)) Directory.Delete(registry, true);
             }
 
             // The reservation is in hotel, and its guest, read back as the data layer reads guests, too.
