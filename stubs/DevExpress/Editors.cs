@@ -1321,7 +1321,7 @@ namespace DevExpress.XtraEditors
                 e.Graphics.DrawImage(ci, x, r.Top + (r.Height - h) / 2, w, h);
                 if (CaptionImageOptions.Location != GroupElementLocation.AfterText) r = new Rectangle(r.Left + w + 4, r.Top, r.Width - w - 4, r.Height);
             }
-            using (var b = new SolidBrush(appearanceCaption.Options.UseForeColor ? appearanceCaption.ForeColor : ForeColor))
+            using (var b = new SolidBrush(appearanceCaption.Options.UseForeColor && !appearanceCaption.ForeColor.IsEmpty ? appearanceCaption.ForeColor : ForeColor))
             using (var sf = appearanceCaption.TextOptions.GetStringFormat())
             {
                 if (appearanceCaption.TextOptions.HAlignment == HorzAlignment.Default) sf.Alignment = StringAlignment.Near;
