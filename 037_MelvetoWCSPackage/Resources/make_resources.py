@@ -12,8 +12,17 @@
   the "not set" value of its type, and the strings the code adds as list items (Items.AddRange(new object[]
   { GetString(...) })) as empty strings (but the alarm levels, ITEM_TEXTS), so that building the form does not fail and the lists keep their
   length (the code sets their texts by index), and for an image collection (ImageStream) the number of
-  images the code names, which the DevExpress stand-in fills with blank images; every other key is left out (GetObject/GetString give null,
-  ApplyResources leaves the designer defaults).
+  images the code names, which the DevExpress stand-in fills with blank images; and the layout (class Form):
+  a place and a size (or Dock) for each control named in ApplyResources, the form's $this.ClientSize, and a
+  text made from the control's name (btnResolveAlarm -> "Resolve Alarm") for the labels, buttons, check
+  boxes, radio groups' items, group boxes, tab pages, nav bar groups and bar items whose text the code does
+  not set (ml_UpdateControls counts only where the class calls it itself), $this.Text from the class name.
+  The layout comes from the designer code's structure: each container's children in the order they were
+  made (the reverse of Controls.Add), a label with its field, small controls in rows left to right, wide ones
+  (grids, trees, panels, tabs, nav bars) on rows of their own or side by side in columns when the form would
+  not fit the screen's height, a lone wide child docked to fill its container; the code's own say wins
+  (GroupClientHeight, SplitterPosition, the controls it shows and hides, moves or sizes). Every other key is
+  left out (GetObject/GetString give null).
 Run from this folder: python3 make_resources.py
 """
 import os, re, struct, zlib, html
@@ -83,6 +92,520 @@ ITEM_TEXTS = {'cboLevel.Properties.Items': '1', 'cboLevel.Properties.Items1': '2
 # by index: two empty items cannot be told apart. Their texts as the forms' ml_UpdateControls give them.
 SEASON_TEXTS = {'cboSummerWinter.Properties.Items': 'CONDIZIONAMENTO', 'cboSummerWinter.Properties.Items1': 'RISCALDAMENTO'}
 
+# --- the forms' layout ---------------------------------------------------------------------------------
+# The designer code takes each control's place, size and text from the form's resources
+# (ApplyResources(control, "name")). Those are derived here from the designer code's own structure:
+# which control is added to which container, in what order, and what kind each control is.
+KINDS = {
+    'label': 'LabelControl Label',
+    'button': 'SimpleButton Button CheckButton DropDownButton',
+    'check': 'CheckEdit CheckBox RadioButton',
+    'field': 'TextEdit ButtonEdit ComboBoxEdit LookUpEdit WCSLookUpEdit ImageComboBoxEdit CheckedComboBoxEdit DateEdit '
+             'TimeEdit SpinEdit ColorEdit TextBox ComboBox NumericUpDown DateTimePicker TrackBarControl VScrollBar',
+    'picture': 'PictureEdit PictureBox',
+    'radio': 'RadioGroup',
+    'big': 'GridControl TreeList SchedulerControl MemoEdit ListBoxControl ListBox CheckedListBox DateNavigator',
+    'box': 'PanelControl Panel GroupControl GroupBox XtraScrollableControl NavBarGroupControlContainer XtraTabPage TabPage',
+    'tabs': 'XtraTabControl TabControl',
+    'nav': 'NavBarControl',
+    'split': 'SplitContainerControl',
+    'docked': 'RibbonControl RibbonStatusBar',
+    'bardock': 'BarDockControl',
+    'item': 'NavBarGroup BarButtonItem BarSubItem BarCheckItem',
+}
+KIND = {t: k for k, names in KINDS.items() for t in names.split()}
+FIELD_WIDTH = {'SpinEdit': 90, 'TimeEdit': 90, 'DateEdit': 120, 'TrackBarControl': 200, 'VScrollBar': 17}
+FIELD_HEIGHT = {'TrackBarControl': 45, 'VScrollBar': 100}
+BIG_HEIGHT = {'GridControl': 160, 'TreeList': 200, 'SchedulerControl': 200, 'MemoEdit': 50, 'DateNavigator': 180}
+WIDE = {'big', 'box', 'tabs', 'nav', 'split'}
+MARGIN, GAP, CAPTION, NAV_HEADER, COLUMN, LABEL = 6, 6, 20, 28, 230, 180
+RIBBON, STATUS = 28, 24
+WIDTHS = range(480, 1561, 60)
+SCREEN_HEIGHT = 940
+# forms the code sizes from the main window's size (the tests open them from a 1024x768 one): their client area
+MAIN_SIZED = (1024 - 6, 768 - 25)
+POINT, SIZE, DOCK = ('System.Drawing.Point, System.Drawing', 'System.Drawing.Size, System.Drawing',
+                     'System.Windows.Forms.DockStyle, System.Windows.Forms')
+DEFAULT_NAMES = re.compile(r'^(labelControl|label|simpleButton|button|checkEdit|checkButton|groupControl|groupBox|'
+                           r'xtraTabPage|tabPage|navBarGroup|barButtonItem|barSubItem|barCheckItem|radioGroup|panelControl)\d*$')
+
+def words(name):
+    """The words of a name: btnResolveAlarm -> Resolve Alarm, lblForEnvironment -> Environment,
+    labelControl45 -> Label Control 45, DevicesConfiguration -> Devices Configuration."""
+    if not DEFAULT_NAMES.match(name):
+        name = re.sub(r'^[a-z]+(?=[A-Z_])', '', name)
+    parts = re.findall(r'[A-Z]+(?=[A-Z][a-z])|[A-Z]?[a-z]+|[A-Z]+|\d+', name)
+    if len(parts) > 1 and parts[0] == 'For':
+        parts = parts[1:]
+    return ' '.join(p[0].upper() + p[1:] for p in parts)
+
+def text_width(text):
+    return 7 * len(text) + 4
+
+def uncast(t):
+    """The code without casts ((Control)(object)x, ((Control)x).y) and without this./base."""
+    while True:
+        u = re.sub(r'(?<=[(,=\s])\((?:[A-Z][\w.]*|object)\)\s*(?=[\w(])', '', t)
+        u = re.sub(r'\(\s*((?:this\.|base\.)?\w+)\s*\)(?=\.)', r'\1', u)
+        if u == t:
+            return re.sub(r'\b(?:this|base)\.', '', t)
+        t = u
+
+def method_bodies(t, name):
+    """The bodies of the methods called name in t."""
+    for m in re.finditer(r'\b' + name + r'\s*\([^)]*\)\s*\{', t):
+        depth, i = 1, m.end()
+        while depth and i < len(t):
+            depth += {'{': 1, '}': -1}.get(t[i], 0)
+            i += 1
+        yield m.start(), i
+
+class Form:
+    """One form: its designer code (the methods that build it) and the rest of its class."""
+    def __init__(self, short, designer, code):
+        self.short = short
+        d = uncast(designer)
+        self.types, self.children, self.applied = {}, {}, set()
+        self.groups, self.container, self.group_height = {}, {}, {}
+        self.split = {}
+        for m in re.finditer(r'\b(\w+)\s*=\s*new\s+([\w.]+)\s*\(', d):
+            self.types.setdefault(m.group(1), m.group(2).split('.')[-1])
+        for m in re.finditer(r'(?<![\w.])(?:(\w+(?:\.Panel[12])?)\.)?Controls\.Add\(\s*(\w+)\s*\)', d):
+            self.children.setdefault(m.group(1) or '$this', []).append(m.group(2))
+        for m in re.finditer(r'(?<![\w.])(?:(\w+)\.)?(Controls|TabPages)\.AddRange\(\s*new[^{]*\{([^}]*)\}', d):
+            self.children.setdefault(m.group(1) or '$this', []).extend(re.findall(r'\w+', m.group(3)))
+        for m in re.finditer(r'\b(\w+)\.Groups\.AddRange\(\s*new[^{]*\{([^}]*)\}', d):
+            self.groups[m.group(1)] = re.findall(r'\w+', m.group(2))
+        for m in re.finditer(r'\b(\w+)\.ControlContainer\s*=\s*(\w+)\s*;', d):
+            self.container[m.group(1)] = m.group(2)
+        for m in re.finditer(r'\b(\w+)\.GroupClientHeight\s*=\s*(\d+)\s*;', d):
+            self.group_height[m.group(1)] = int(m.group(2))
+        self.pane = set(re.findall(r'\b(\w+)\.PaintStyleKind\s*=\s*[\w.]*NavigationPane', d))
+        for m in re.finditer(r'\b(\w+)\.SplitterPosition\s*=\s*(\d+)\s*;', d):
+            self.split[m.group(1)] = int(m.group(2))
+        self.vertical = set(re.findall(r'\b(\w+)\.Horizontal\s*=\s*false', d))
+        for m in re.finditer(r'ApplyResources\(\s*(\w+)\s*,\s*"([^"]+)"', d):
+            self.applied.add(m.group(1) if m.group(2) != '$this' else '$this')
+        # helpers that apply a control's resources under a name given with it: Setup(control, "control")
+        for h in re.finditer(r'void\s+(\w+)\s*\(\s*\w+\s+(\w+)\s*,\s*string\s+(\w+)\s*\)\s*\{[^}]*ApplyResources\(\s*\2\s*,\s*\3', d):
+            for m in re.finditer(r'\b' + h.group(1) + r'\(\s*(\w+)\s*,\s*"(\w+)"\s*\)', d):
+                self.applied.add(m.group(1))
+        self.caption_keys = set(re.findall(r'GetString\(\s*"(\w+\.Properties\.Caption)"', d))
+        self.caption_keys |= {m.group(1) + '.Properties.Caption' for h in re.finditer(
+            r'void\s+(\w+)\s*\(\s*\w+\s+\w+\s*,\s*string\s+(\w+)\s*\)\s*\{[^}]*GetString\(\s*\2\s*\+\s*"\.Properties\.Caption"', d)
+            for m in re.finditer(r'\b' + h.group(1) + r'\(\s*(\w+)\s*,\s*"\w+"\s*\)', d)}
+        self.radio_items = {}
+        for m in re.finditer(r'GetString\(\s*"(\w+)\.Properties\.Items(\d+)"\s*\)', d):
+            if self.types.get(m.group(1)) == 'RadioGroup':
+                self.radio_items.setdefault(m.group(1), []).append(int(m.group(2)))
+        for s, p in self.split.items():
+            self.children.setdefault(s, [s + '.Panel1', s + '.Panel2'])
+        for s in [c for c in self.children if c.endswith(('.Panel1', '.Panel2'))]:
+            self.children.setdefault(s.rsplit('.', 1)[0], [s.rsplit('.', 1)[0] + '.Panel1', s.rsplit('.', 1)[0] + '.Panel2'])
+            self.types[s] = 'SplitGroupPanel'
+        # The rest of the class: the texts it sets (ml_UpdateControls counts when the class calls it
+        # itself, not only on a change of language) and the controls it shows and hides.
+        c = uncast(code)
+        if not re.search(r'(?<![\w.])ml_UpdateControls\(\s*\)\s*;', c):
+            for s, e in sorted(method_bodies(c, 'ml_UpdateControls'), reverse=True):
+                c = c[:s] + c[e:]
+        self.texts = {}
+        for m in re.finditer(r'(?<![\w.])(\w+)\.(?:Text|Caption|Properties\.Caption|Properties\.Items\[\d+\]\.Description)\s*=(?!=|\s*\w+\.GetString\()', c):
+            self.texts.setdefault(m.group(1), True)
+        if re.search(r'^\s*Text\s*=(?!=|\s*\w+\.GetString\()', c, re.M):
+            self.texts['$this'] = True
+        self.literals = {}
+        for m in re.finditer(r'(?<![\w.])(\w+)\.(?:Text|Caption|Properties\.Caption)\s*=[^=]([^;]*);', uncast(code)):
+            self.literals.setdefault(m.group(1), []).extend(re.findall(r'"((?:[^"\\]|\\.)*)"', m.group(2)))
+        self.main_sized = re.search(r'(?<![\w.])Size\s*=\s*new\s+[\w.]*Size\(\s*(\w+)\.Width\s*-\s*(\d+)\s*,\s*\1\.Height\s*-\s*(\d+)', c)
+        self.headed = set(re.findall(r'(?<![\w.])(\w+)\.Size\s*=\s*new\s+[\w.]*Size\(\s*\1\.Width\s*,\s*\w+\.Height', c))
+        # the containers the code fills itself (with controls of its own making)
+        self.holders = {p for p, k in re.findall(r'(?<![\w.])(\w+)\.Controls\.Add(?:Range)?\(\s*(?:new[^{]*\{\s*)?(\w+)', c) if k not in self.types}
+        # the labels the code fills with data (not with a fixed text): their text can be of any length
+        self.filled = {k for k, v in re.findall(r'(?<![\w.])(\w+)\.Text\s*=(?!=)\s*([^;]*);', c)
+                       if KIND.get(self.types.get(k)) == 'label' and not re.fullmatch(r'(?:[\w.]*ml_string\(\s*\d+\s*,\s*)?"(?:[^"\\]|\\.)*"\)?|[Ss]tring\.Empty', v.strip())}
+        self.moved = set(re.findall(r'(?<![\w.])(\w+)\.(?:Left|Location)\s*=', c))
+        self.below = dict(re.findall(r'(?<![\w.])(\w+)\.Top\s*=\s*(\w+)\.(?:Top|Bottom)\b', c))
+        self.toggled = set(re.findall(r'(?<![\w.])(\w+)\.Visible\s*=', c))
+        self.parent = {k: p for p, ks in self.children.items() for k in ks}
+
+    def kind(self, n):
+        return KIND.get(self.types.get(n, ''), 'box' if n.endswith(('.Panel1', '.Panel2')) else 'other')
+
+    def caption(self, n):
+        """The text the control shows: the code's, or one made from its name."""
+        return words(n) if n not in self.texts else ''
+
+    def label_width(self, n):
+        return max([text_width(t) for t in self.literals.get(n, []) + [self.caption(n)]] + [20])
+
+    def size(self, n):
+        """The size of a control that is not wide (and its kind)."""
+        k, t = self.kind(n), self.types.get(n)
+        if k == 'label':
+            return self.label_width(n), 17
+        if k == 'button':
+            return max(90, self.label_width(n) + 26), 26
+        if k == 'check':
+            return self.label_width(n) + 26, 22
+        if k == 'field':
+            return FIELD_WIDTH.get(t, 160), FIELD_HEIGHT.get(t, 22)
+        if k == 'picture':
+            return 32, 32
+        if k == 'radio':
+            items = len(self.radio_items.get(n, [])) or 3
+            return max([180] + [self.label_width(n) + 30]), 22 * items + 4
+        if t == 'DateNavigator':
+            return 220, 180
+        if k == 'box':
+            return self.natural(n)
+        return 100, 23
+
+    def leaves(self, n):
+        return sum(self.leaves(k) if self.children.get(k) else 1 for k in self.visual(n))
+
+    def natural(self, n):
+        """The size of a small box (a few small controls): its content on one row; None for another box."""
+        kids = self.visual(n)
+        if self.kind(n) != 'box' or n in self.holders or self.types.get(n) in ('XtraTabPage', 'TabPage', 'NavBarGroupControlContainer'):
+            return None
+        if not kids:
+            return (60, 24) if self.types.get(n) in ('Panel', 'PanelControl') else None
+        if n in self.headed:
+            return max(self.size(k)[0] for k in kids), sum(self.size(k)[1] for k in kids)
+        if self.leaves(n) > 8 or any(self.kind(k) in WIDE and not self.natural(k) for k in kids):
+            return None
+        tmp = {}
+        h = self.arrange(n, 2000, tmp)
+        top = CAPTION if self.types.get(n) in ('GroupControl', 'GroupBox') else 0
+        if len(kids) == 1 and self.kind(kids[0]) in WIDE:
+            w, kh = self.natural(kids[0])
+            return max(w, self.label_width(n) + 12 if top else 0), kh + top
+        w = max(p[0][0] + p[1] for k, p in tmp.items() if k in kids) + MARGIN
+        return max(w, self.label_width(n) + 12 if top else 0), h
+
+    def visual(self, n):
+        """The children of n as they are seen: in the order they were made, the reverse of Controls.Add."""
+        return [k for k in reversed(self.children.get(n, [])) if self.kind(k) not in ('docked', 'bardock')]
+
+    def is_column(self, n):
+        if n in self.pane:
+            return True
+        kids = self.visual(n)
+        return self.kind(n) == 'box' and len(kids) == 1 and self.is_column(kids[0])
+
+    def arrange(self, n, width, place, want=0):
+        """Lays out the children of n in its width (stretching its last wide child when n is to be
+        want high); gives the height they take."""
+        top = CAPTION if self.types.get(n) in ('GroupControl', 'GroupBox') else 0
+        kids = self.visual(n)
+        if len(kids) == 1 and self.kind(kids[0]) in WIDE:
+            place[kids[0]] = ('Fill', width, None)
+            return top + self.height(kids[0], width, place, want - top)
+        if not kids:
+            return max(want, top + (24 if self.types.get(n) in ('Panel', 'PanelControl') else 200))
+        if n in self.headed:
+            # the code sizes n to the height of the controls at its top: they stand one under the other
+            for k in kids:
+                place[k] = ('Top', width, self.size(k)[1])
+            return max(want, top + sum(self.size(k)[1] for k in kids))
+        views = [k for k in kids if k in self.toggled and self.kind(k) in WIDE]
+        views = views if len(views) > 1 else []
+        columns = [k for k in kids if self.is_column(k)]
+        x0, y0 = MARGIN + (COLUMN + GAP) * len(columns), top + MARGIN
+        inner = width - x0 - MARGIN
+        # units: a wide control (or the views that share one place), a label with its field, or a small
+        # control; empty panels go last. A label goes with the field of the same name (lblCity, txtCity;
+        # lblForRoom, lblRoom; a wide one's label goes just before it), else with the field after it.
+        units, named = [], {}
+        for k in kids:
+            if self.kind(k) == 'label' and not DEFAULT_NAMES.match(k) and k not in self.filled:
+                free = [f for f in kids if (self.kind(f) not in ('label', 'box') or f in self.filled) and f != k
+                        and f not in named.values()]
+                ends = lambda a, b: (' ' + a).endswith(' ' + b) or (' ' + b).endswith(' ' + a)
+                same = [f for f in free if words(f) == words(k)] or [f for f in free if ends(words(f), words(k))]
+                if same:
+                    named[k] = same[0]
+        above = {f: k for k, f in named.items() if self.kind(f) in WIDE and not self.natural(f)}
+        for k in sorted(kids, key=lambda k: self.kind(k) == 'box' and not self.visual(k) and k not in views):
+            if k in columns or (k in views and k != views[0]) or k in named.values() and k not in above or k in above.values():
+                continue
+            kind = self.kind(k)
+            if k in above:
+                units.append(('head', [above[k]]))
+            if k in views or kind in WIDE and not self.natural(k):
+                units.append(('wide', views if k in views else [k]))
+            elif k in named:
+                units.append(('pair', [k, named[k]]))
+            elif kind == 'label':
+                units.append(('pair', [k]))
+            elif units and units[-1][0] == 'pair' and len(units[-1][1]) == 1 and kind != 'box':
+                units[-1][1].append(k)
+            else:
+                units.append(('pair', [None, k]))
+        # the controls the code shows and hides come after the others (hiding them leaves no hole)
+        units.sort(key=lambda u: any(k in self.toggled for k in u[1]))
+        # a control the code puts below another one comes after it
+        for u in [u for u in units if any(k in self.below for k in u[1])]:
+            k = next(k for k in u[1] if k in self.below)
+            anchor = next((v for v in units if self.below[k] in v[1]), None)
+            if anchor is not None and anchor is not u:
+                units.remove(u)
+                units.insert(units.index(anchor) + 1, u)
+        # blocks: each wide unit, and each run of small ones (in rows, left to right); below each
+        # other, or side by side in columns (each block in the column where it ends highest) when they
+        # do not fit the screen's height below each other
+        blocks = []
+        for u in units:
+            if u[0] != 'pair' or not blocks or blocks[-1][0] == 'wide':
+                blocks.append(('wide' if u[0] == 'wide' else 'pair', [u]))
+            else:
+                blocks[-1][1].append(u)
+        budget = self.budget
+        def block_height(b, cw):
+            if b[0] == 'pair':
+                return self.flow(b[1], cw, {}, 0, 0)
+            return max(self.within(budget - y0, self.measure, v, cw) for v in b[1][0][1])
+        def widths(shares):
+            return [(inner - GAP * (len(shares) - 1)) * p // sum(shares) for p in shares]
+        def stacked(shares):
+            """The columns' bottoms, the column of each block, and how much the nav bar groups lack."""
+            cws = widths(shares)
+            if len(shares) > 1 and (min(cws) < COLUMN or sum(b[0] == 'wide' for b in blocks) < len(shares)):
+                return None
+            bottoms, where, lack = [0] * len(shares), [], 0
+            for b in blocks:
+                c = min(range(len(shares)), key=lambda c: bottoms[c] + block_height(b, cws[c]))
+                where.append(c)
+                bottoms[c] += block_height(b, cws[c]) + GAP
+                if b[0] == 'wide':
+                    lack += sum(self.within(budget - y0, self.measure, v, cws[c], True) for v in b[1][0][1])
+            return max(bottoms), where, lack
+        def score(shares):
+            r = stacked(shares)
+            if r is None:
+                return float('inf'), 0, 0
+            return max(0, y0 + r[0] + MARGIN - self.budget), r[2], len(shares)
+        # (the fewest columns that fit the height, or come nearest, without cutting a nav bar group of
+        # fixed height short)
+        shares = min([(1,), (1, 1), (2, 1), (1, 2), (1, 1, 1)], key=score)
+        cws, where = widths(shares), stacked(shares)[1]
+        stack = [[x0 + sum(cws[:c]) + GAP * c, y0] for c in range(len(shares))]
+        placed = []
+        for b, c in zip(blocks, where):
+            col, cw = stack[c], cws[c]
+            if b[0] == 'wide':
+                vs = b[1][0][1]
+                self.budget = budget - col[1] - MARGIN
+                h = max(self.measure(v, cw) for v in vs)
+                if len(vs) > 1:
+                    # views shown one at a time share one place, no higher than the screen leaves them
+                    h = max(min(h, self.budget), min(self.measure(v, cw) for v in vs))
+                for v in vs:
+                    self.height(v, cw, place, h)
+                    place[v] = ((col[0], col[1]), cw, h)
+                self.budget = budget
+            else:
+                h = self.flow(b[1], cw, place, col[0], col[1])
+            placed.append((b, col[1], h, [k for u in b[1] for k in (u[1] if b[0] == 'pair' else []) if k]))
+            col[1] += h + GAP
+        height = max(c[1] for c in stack) - GAP + MARGIN
+        if n in self.holders:
+            height = max(height, top + BIG_HEIGHT['GridControl'])
+        wide = [i for i, p in enumerate(placed) if p[0][0] == 'wide']
+        if len(shares) == 1 and wide and want > height:
+            # the last wide child takes the rest of the height; what is below it moves down
+            i, delta = wide[-1], want - height
+            b, y, h, _ = placed[i]
+            for v in b[1][0][1]:
+                self.height(v, cw, place, h + delta)
+                place[v] = (place[v][0], cw, h + delta)
+            for _, _, _, ks in placed[i + 1:]:
+                for k in ks:
+                    (x, y), w, hh = place[k]
+                    place[k] = ((x, y + delta), w, hh)
+            height = want
+        for k in columns:
+            height = max(height, want, top + MARGIN + self.measure(k, COLUMN) + MARGIN)
+        for k in columns:
+            place[k] = ((MARGIN, top + MARGIN), COLUMN, height - top - 2 * MARGIN)
+            self.height(k, COLUMN, place, height - top - 2 * MARGIN)
+        return height
+
+    def flow(self, units, inner, place, x0, y):
+        """Places small units in rows, left to right, from (x0, y); gives the height they take. A label
+        and the field after it side by side (the label's column as wide as the widest such label), or the
+        label above its field when the label is long."""
+        labels = max([self.size(u[1][0])[0] for u in units if len(u[1]) == 2 and u[1][0]
+                      and self.size(u[1][0])[0] <= LABEL] + [0])
+        def field_size(k, room):
+            if k in self.filled:
+                return room, 17
+            w, h = self.size(k)
+            return (room, self.measure(k, room)) if self.kind(k) == 'box' and w > room else (w, h)
+        def unit_size(u):
+            if len(u[1]) == 1:
+                return self.size(u[1][0])
+            if not u[1][0]:
+                return field_size(u[1][1], inner)
+            lw = self.size(u[1][0])[0]
+            if lw > LABEL:
+                w, h = field_size(u[1][1], inner)
+                return max(lw, w), 17 + 2 + h
+            w, h = field_size(u[1][1], inner - labels - GAP)
+            return labels + GAP + w, max(h, 17)
+        x, top, row = x0, y, 0
+        for u in units:
+            w, h = unit_size(u)
+            if x > x0 and (x + w > x0 + inner or any(k in self.moved or k in self.below or k in self.filled for k in u[1])):
+                x, y, row = x0, y + row + GAP, 0
+            if len(u[1]) == 1:
+                place[u[1][0]] = ((x, y), min(w, inner), h)
+            else:
+                label, field = u[1]
+                fw, fh = field_size(field, inner - (labels + GAP if label and self.size(label)[0] <= LABEL else 0))
+                if self.kind(field) == 'box':
+                    self.arrange(field, fw, place)
+                fx, fy = x, y
+                if label and self.size(label)[0] <= LABEL:
+                    place[label] = ((x, y + max(0, (fh - 17) // 2)), labels, 17)
+                    fx = x + labels + GAP
+                elif label:
+                    place[label] = ((x, y), self.size(label)[0], 17)
+                    fy = y + 19
+                place[field] = ((fx, fy), min(fw, x0 + inner - fx), fh)
+            # a control the code moves sideways itself, or a label it fills with data, keeps a row of its own
+            x, row = x + (inner if any(k in self.moved or k in self.filled for k in u[1]) else w) + GAP, max(row, h)
+        return y + row - top
+
+    def within(self, budget, f, *args):
+        """f(*args) for a part of the form that has budget of the screen's height."""
+        saved, self.budget = self.budget, budget
+        try:
+            return f(*args)
+        finally:
+            self.budget = saved
+
+    def measure(self, n, width, lack=False):
+        """The height n takes at the given width, or how much the nav bar groups in it lack (remembered)."""
+        if (n, width, self.budget) not in self.measured:
+            tmp = {}
+            h = self.height(n, width, tmp)
+            tmp[n] = ('Fill', width, h)
+            self.measured[n, width, self.budget] = h, self.overflow(tmp)
+        return self.measured[n, width, self.budget][lack]
+
+    def height(self, n, width, place, want=0):
+        """The height of a wide control n of the given width (at least want), laying out what it holds."""
+        k, t = self.kind(n), self.types.get(n)
+        if k == 'big':
+            return max(want, BIG_HEIGHT.get(t, 120))
+        if k == 'box':
+            return self.arrange(n, width, place, want)
+        if k == 'tabs':
+            pages = self.children.get(n, [])
+            h = max([self.arrange(p, width - 8, place) for p in pages] + [24, want - NAV_HEADER - 8])
+            for p in pages:
+                self.arrange(p, width - 8, place, h)
+            return NAV_HEADER + h + 8
+        if k == 'split':
+            a, b = self.children[n]
+            pos = self.split.get(n)
+            if n in self.vertical:
+                h1 = pos or self.arrange(a, width, place)
+                self.arrange(a, width, place, h1)
+                # the second panel has what the first one leaves of the screen's height
+                budget, self.budget = self.budget, self.budget - h1 - 4
+                h2 = self.arrange(b, width, place, want - h1 - 4)
+                self.budget = budget
+                return h1 + 4 + h2
+            w1 = pos or (width - 4) // 2
+            h = max(self.arrange(a, w1, place), self.arrange(b, width - w1 - 4, place), want)
+            self.arrange(a, w1, place, h)
+            self.arrange(b, width - w1 - 4, place, h)
+            return h
+        if k == 'nav':
+            groups = self.groups.get(n, [])
+            if not groups:
+                return max(want, 200)
+            # the groups' headers and room to open the biggest one (a group's height is the code's
+            # GroupClientHeight where it gives one; a navigation pane shows one group at a time)
+            inner = []
+            for g in groups:
+                c = self.container.get(g)
+                h = self.arrange(c, width, place) if c else 0
+                fixed = self.group_height.get(g)
+                inner.append(fixed if fixed is not None and n not in self.pane else h)
+            if n in self.pane:
+                for g in groups:
+                    if self.container.get(g):
+                        self.arrange(self.container[g], width, place, max(max(inner), want - NAV_HEADER * len(groups)))
+            return max(want, NAV_HEADER * len(groups) + max(inner))
+        return max(want, 23)
+
+    def overflow(self, place):
+        """How much the nav bar groups of fixed height (the code's GroupClientHeight) lack for what they hold."""
+        lack = 0
+        for n, groups in self.groups.items():
+            if n in place and n not in self.pane:
+                for g in groups:
+                    if g in self.group_height and self.container.get(g):
+                        lack += max(0, self.measure(self.container[g], place[n][1]) - self.group_height[g])
+        return lack
+
+    def layout(self):
+        """The resources of the form's layout: places, sizes, docking and texts."""
+        # the narrowest width (with the fewest columns) at which the form's content fits the screen
+        ribbon = any(self.types.get(k) == 'RibbonControl' for k in self.children.get('$this', []))
+        status = any(self.types.get(k) == 'RibbonStatusBar' for k in self.children.get('$this', []))
+        if self.main_sized:
+            widths, screen = [MAIN_SIZED[0] - int(self.main_sized.group(2))], MAIN_SIZED[1] - int(self.main_sized.group(3))
+        else:
+            widths, screen = WIDTHS, SCREEN_HEIGHT
+        self.measured, self.budget, best = {}, screen - RIBBON * ribbon - STATUS * status - 2 * MARGIN, None
+        for width in widths:
+            place = {}
+            # (a form the code sizes gets its content stretched to its height)
+            h = self.arrange('$this', width, place, self.budget + 2 * MARGIN if self.main_sized else 0)
+            total = h + RIBBON * ribbon + STATUS * status
+            score = (self.overflow(place), max(0, total - screen), max(0, total - width), width)
+            if best is None or score < best[0]:
+                best = (score, width, h, place)
+        score, width, h, place = best
+        keys = {}
+        offset = RIBBON * ribbon
+        for n, (where, w, hh) in place.items():
+            if n not in self.applied or '.' in n:
+                continue
+            if where in ('Fill', 'Top'):
+                keys[n + '.Dock'] = (DOCK, where)
+            else:
+                x, y = where
+                if self.parent.get(n) == '$this':
+                    y += offset
+                keys[n + '.Location'] = (POINT, f'{x}, {y}')
+            if where != 'Fill' and (self.kind(n) != 'label' or self.types[n] == 'Label'):
+                keys[n + '.Size'] = (SIZE, f'{w}, {hh}')
+        for i, n in enumerate(sorted(k for k in self.children.get('$this', []) if self.kind(k) == 'bardock')):
+            keys[n + '.Dock'] = (DOCK, ('Top', 'Bottom', 'Left', 'Right')[i % 4])
+        keys['$this.ClientSize'] = (SIZE, f'{width}, {h + offset + STATUS * status}')
+        for n in self.applied:
+            kind = self.kind(n)
+            if n in self.texts or kind not in ('label', 'button', 'check', 'box', 'item') and n != '$this':
+                continue
+            if kind == 'box' and self.types.get(n) not in ('GroupControl', 'GroupBox', 'XtraTabPage', 'TabPage'):
+                continue
+            text = words(self.short if n == '$this' else n)
+            if n + '.Properties.Caption' in self.caption_keys:
+                keys[n + '.Properties.Caption'] = ('', text)
+            else:
+                keys[n + ('.Caption' if kind == 'item' else '.Text')] = ('', text)
+        for n, items in self.radio_items.items():
+            if n not in self.texts:
+                for i, item in enumerate(sorted(i for i in items if i % 2)):
+                    keys[f'{n}.Properties.Items{item}'] = ('', f'{words(n)} {i + 1}')
+        return keys
+
 def main():
     write(os.path.join(HERE, 'WCS.MultiLang.resx'),
           'WCS.MultiLang: the translations are not in the repository; empty, so ml_string gives the text in the code.', [])
@@ -147,10 +670,25 @@ def main():
                 short = cls.split('.')[-1]
                 full = cls if '.' in cls else namespaces.get(short, 'Melveto.WCS.Package') + '.' + short
                 forms[full][key] = ('', ITEM_TEXTS.get(key, '') if short == 'AlarmTypeConfiguration' else SEASON_TEXTS.get(key, ''))
+    # the layout: each form's designer code (the methods that open its resource manager) and its class
+    designers = {}
+    for f, t in texts.items():
+        for m in crm.finditer(t):
+            cls = m.group(2).split('.')[-1]
+            full = m.group(2) if '.' in m.group(2) else namespaces.get(cls, 'Melveto.WCS.Package') + '.' + cls
+            depth, i = 0, m.end()
+            while i < len(t) and depth >= 0:
+                depth += {'{': 1, '}': -1}.get(t[i], 0)
+                i += 1
+            designers.setdefault(full, []).append(t[m.end():i])
+    for full, bodies in designers.items():
+        short = full.split('.')[-1]
+        code = ''.join(t for t in texts.values() if re.search(r'\bclass\s+' + short + r'\b', t))
+        forms[full].update(Form(short, ''.join(bodies), code).layout())
     os.makedirs(os.path.join(HERE, 'Forms'), exist_ok=True)
     for full, keys in sorted(forms.items()):
         write(os.path.join(HERE, 'Forms', full + '.resx'),
-              f'{full}: the designer resources are not in the repository; only the keys the code unboxes into a value type, each with its "not set" value.',
+              f'{full}: the designer resources are not in the repository; the keys the code unboxes into a value type, each with its "not set" value, and a layout made from the designer code (make_resources.py).',
               [(k, v[0], v[1]) for k, v in sorted(keys.items())])
     print(len(forms), 'form resource files,', sum(len(k) for k in forms.values()), 'keys')
 
