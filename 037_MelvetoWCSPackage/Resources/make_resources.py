@@ -223,7 +223,7 @@ class Form:
         self.holders = {p for p, k in re.findall(r'(?<![\w.])(\w+)\.Controls\.Add(?:Range)?\(\s*(?:new[^{]*\{\s*)?(\w+)', c) if k not in self.types}
         # the labels the code fills with data (not with a fixed text): their text can be of any length
         self.filled = {k for k, v in re.findall(r'(?<![\w.])(\w+)\.Text\s*=(?!=)\s*([^;]*);', c)
-                       if not re.fullmatch(r'(?:[\w.]*ml_string\(\s*\d+\s*,\s*)?"(?:[^"\\]|\\.)*"\)?|[Ss]tring\.Empty', v.strip())}
+                       if KIND.get(self.types.get(k)) == 'label' and not re.fullmatch(r'(?:[\w.]*ml_string\(\s*\d+\s*,\s*)?"(?:[^"\\]|\\.)*"\)?|[Ss]tring\.Empty', v.strip())}
         self.moved = set(re.findall(r'(?<![\w.])(\w+)\.(?:Left|Location)\s*=', c))
         self.below = dict(re.findall(r'(?<![\w.])(\w+)\.Top\s*=\s*(\w+)\.(?:Top|Bottom)\b', c))
         self.toggled = set(re.findall(r'(?<![\w.])(\w+)\.Visible\s*=', c))
