@@ -118,7 +118,7 @@ FIELD_WIDTH = {'SpinEdit': 90, 'TimeEdit': 90, 'DateEdit': 120, 'TrackBarControl
 FIELD_HEIGHT = {'TrackBarControl': 45, 'VScrollBar': 100}
 BIG_HEIGHT = {'GridControl': 160, 'TreeList': 200, 'SchedulerControl': 200, 'MemoEdit': 50, 'DateNavigator': 180}
 WIDE = {'big', 'box', 'tabs', 'nav', 'split'}
-MARGIN, GAP, CAPTION, NAV_HEADER, COLUMN, LABEL = 6, 6, 20, 28, 230, 180
+MARGIN, GAP, CAPTION, NAV_HEADER, COLUMN, LABEL, UNIT = 6, 6, 20, 28, 230, 180, 50
 RIBBON, STATUS = 28, 24
 WIDTHS = range(480, 1561, 60)
 SCREEN_HEIGHT = 940
@@ -180,6 +180,7 @@ class Form:
             self.container[m.group(1)] = m.group(2)
         for m in re.finditer(r'\b(\w+)\.GroupClientHeight\s*=\s*(\d+)\s*;', d):
             self.group_height[m.group(1)] = int(m.group(2))
+        self.expanded = set(re.findall(r'\b(\w+)\.Expanded\s*=\s*true\s*;', d))
         self.pane = set(re.findall(r'\b(\w+)\.PaintStyleKind\s*=\s*[\w.]*NavigationPane', d))
         for m in re.finditer(r'\b(\w+)\.SplitterPosition\s*=\s*(\d+)\s*;', d):
             self.split[m.group(1)] = int(m.group(2))
@@ -227,6 +228,13 @@ class Form:
         self.moved = set(re.findall(r'(?<![\w.])(\w+)\.(?:Left|Location)\s*=', c))
         self.below = dict(re.findall(r'(?<![\w.])(\w+)\.Top\s*=\s*(\w+)\.(?:Top|Bottom)\b', c))
         self.toggled = set(re.findall(r'(?<![\w.])(\w+)\.Visible\s*=', c))
+        # the nav bar groups the code closes itself (it opens them one at a time)
+        self.expanded -= set(re.findall(r'(?<![\w.])(\w+)\.Expanded\s*=\s*false', c))
+        # the condition each control is shown on, where the code always gives the same one
+        self.condition = {}
+        for k, e in re.findall(r'(?<![\w.])(\w+)\.Visible\s*=(?!=)\s*([^;]*);', c):
+            e = re.sub(r'\s+', '', e)
+            self.condition[k] = e if self.condition.get(k, e) == e else None
         self.parent = {k: p for p, ks in self.children.items() for k in ks}
 
     def kind(self, n):
@@ -327,10 +335,32 @@ class Form:
                 if same:
                     named[k] = same[0]
         above = {f: k for k, f in named.items() if self.kind(f) in WIDE and not self.natural(f)}
+        # where the container's first field comes before its first label, rows the designer made in
+        # batches: k fields, their k units (labels the code fills), k labels, one row each:
+        # txtA txtB lblUnit1 lblUnit2 labelControl8 labelControl7 -> (labelControl8 txtA lblUnit1) ...
+        role = lambda k: ('F' if self.kind(k) == 'field' and k not in named.values() else 'U' if k in self.filled
+                          else 'L' if self.kind(k) == 'label' and k not in named else '-')
+        seq, batch, i = ''.join(role(k) for k in kids), {}, 0
+        while re.match(r'[-U]*F', seq) and i < len(kids):
+            f, u, l = re.match(r'(F*)(U*)(L*)', seq[i:]).groups()
+            n = len(f)
+            if n and len(u) in (0, n) and len(l) >= n:
+                rows = [(kids[i + n + len(u) + j], kids[i + j], kids[i + n + j] if u else None) for j in range(n)]
+                for r in rows:
+                    for k in r:
+                        batch[k] = rows
+                i += n * (2 + bool(u))
+            else:
+                i += 1
         for k in sorted(kids, key=lambda k: self.kind(k) == 'box' and not self.visual(k) and k not in views):
             if k in columns or (k in views and k != views[0]) or k in named.values() and k not in above or k in above.values():
                 continue
             kind = self.kind(k)
+            if k in batch:
+                rows = batch[k]
+                if not any(len(u) == 3 and u[2] is rows for u in units):
+                    units.append(('pair', [c for r in rows for c in r if c], rows))
+                continue
             if k in above:
                 units.append(('head', [above[k]]))
             if k in views or kind in WIDE and not self.natural(k):
@@ -435,15 +465,32 @@ class Form:
     def flow(self, units, inner, place, x0, y):
         """Places small units in rows, left to right, from (x0, y); gives the height they take. A label
         and the field after it side by side (the label's column as wide as the widest such label), or the
-        label above its field when the label is long."""
-        labels = max([self.size(u[1][0])[0] for u in units if len(u[1]) == 2 and u[1][0]
+        label above its field when the label is long; rows made in batches as one block. Controls the code
+        shows on a condition and the ones it shows on the opposite one take the same place."""
+        def shown_on(u):
+            cs = {self.condition.get(k) for k in u[1] if k}
+            return cs.pop() if len(cs) == 1 else None
+        either = [c for c in {shown_on(u) for u in units} - {None} if '!' + c in {shown_on(u) for u in units}]
+        if either:
+            c = either[0]
+            h = self.flow([u for u in units if shown_on(u) not in (c, '!' + c)], inner, place, x0, y)
+            y2 = y + h + (GAP if h else 0)
+            return y2 - y + max(self.flow([u for u in units if shown_on(u) == s], inner, place, x0, y2) for s in (c, '!' + c))
+        labels = max([self.size(u[1][0])[0] for u in units if len(u) == 2 and len(u[1]) == 2 and u[1][0]
                       and self.size(u[1][0])[0] <= LABEL] + [0])
+        def rows_size(rows):
+            """The label, field and unit columns of a block of rows."""
+            return (max(self.size(r[0])[0] for r in rows), max(self.size(r[1])[0] for r in rows),
+                    UNIT if any(r[2] for r in rows) else 0, max(self.size(r[1])[1] for r in rows))
         def field_size(k, room):
             if k in self.filled:
                 return room, 17
             w, h = self.size(k)
             return (room, self.measure(k, room)) if self.kind(k) == 'box' and w > room else (w, h)
         def unit_size(u):
+            if len(u) == 3:
+                lw, fw, uw, rh = rows_size(u[2])
+                return lw + GAP + fw + (GAP + uw if uw else 0), len(u[2]) * (rh + GAP) - GAP
             if len(u[1]) == 1:
                 return self.size(u[1][0])
             if not u[1][0]:
@@ -457,9 +504,18 @@ class Form:
         x, top, row = x0, y, 0
         for u in units:
             w, h = unit_size(u)
-            if x > x0 and (x + w > x0 + inner or any(k in self.moved or k in self.below or k in self.filled for k in u[1])):
+            alone = len(u) == 2 and any(k in self.moved or k in self.filled for k in u[1])
+            if x > x0 and (x + w > x0 + inner or alone or any(k in self.below for k in u[1])):
                 x, y, row = x0, y + row + GAP, 0
-            if len(u[1]) == 1:
+            if len(u) == 3:
+                lw, fw, uw, rh = rows_size(u[2])
+                for j, (label, field, unit) in enumerate(u[2]):
+                    ry = y + j * (rh + GAP)
+                    place[label] = ((x, ry + max(0, (rh - 17) // 2)), lw, 17)
+                    place[field] = ((x + lw + GAP, ry), self.size(field)[0], self.size(field)[1])
+                    if unit:
+                        place[unit] = ((x + lw + GAP + fw + GAP, ry + max(0, (rh - 17) // 2)), uw, 17)
+            elif len(u[1]) == 1:
                 place[u[1][0]] = ((x, y), min(w, inner), h)
             else:
                 label, field = u[1]
@@ -475,7 +531,7 @@ class Form:
                     fy = y + 19
                 place[field] = ((fx, fy), min(fw, x0 + inner - fx), fh)
             # a control the code moves sideways itself, or a label it fills with data, keeps a row of its own
-            x, row = x + (inner if any(k in self.moved or k in self.filled for k in u[1]) else w) + GAP, max(row, h)
+            x, row = x + (inner if alone else w) + GAP, max(row, h)
         return y + row - top
 
     def within(self, budget, f, *args):
@@ -528,8 +584,9 @@ class Form:
             groups = self.groups.get(n, [])
             if not groups:
                 return max(want, 200)
-            # the groups' headers and room to open the biggest one (a group's height is the code's
-            # GroupClientHeight where it gives one; a navigation pane shows one group at a time)
+            # the groups' headers and room to open the biggest one, or the ones open from the start that
+            # the code does not close (a group's height is the code's GroupClientHeight where it gives one; a navigation pane shows
+            # one group at a time)
             inner = []
             for g in groups:
                 c = self.container.get(g)
@@ -540,7 +597,8 @@ class Form:
                 for g in groups:
                     if self.container.get(g):
                         self.arrange(self.container[g], width, place, max(max(inner), want - NAV_HEADER * len(groups)))
-            return max(want, NAV_HEADER * len(groups) + max(inner))
+            open_ = sum(h for g, h in zip(groups, inner) if g in self.expanded and n not in self.pane)
+            return max(want, NAV_HEADER * len(groups) + max(inner + [open_]))
         return max(want, 23)
 
     def overflow(self, place):
