@@ -228,6 +228,7 @@ class Form:
         self.moved = set(re.findall(r'(?<![\w.])(\w+)\.(?:Left|Location)\s*=', c))
         self.below = dict(re.findall(r'(?<![\w.])(\w+)\.Top\s*=\s*(\w+)\.(?:Top|Bottom)\b', c))
         self.toggled = set(re.findall(r'(?<![\w.])(\w+)\.Visible\s*=', c))
+        self.fronted = set(re.findall(r'(?<![\w.])(\w+)\.BringToFront\(\s*\)', c))
         # the nav bar groups the code closes itself (it opens them one at a time)
         self.expanded -= set(re.findall(r'(?<![\w.])(\w+)\.Expanded\s*=\s*false', c))
         # the condition each control is shown on, where the code always gives the same one
@@ -317,8 +318,12 @@ class Form:
             for k in kids:
                 place[k] = ('Top', width, self.size(k)[1])
             return max(want, top + sum(self.size(k)[1] for k in kids))
-        views = [k for k in kids if k in self.toggled and self.kind(k) in WIDE]
+        # views the code switches between (shows and hides, or brings to the front) share one place; a
+        # picture the code places and shows itself lies in the top right corner
+        views = [k for k in kids if (k in self.toggled or k in self.fronted) and self.kind(k) in WIDE
+                 or k in self.fronted and self.kind(k) == 'picture']
         views = views if len(views) > 1 else []
+        corner = [k for k in kids if k in self.moved and k in self.toggled and self.kind(k) == 'picture']
         columns = [k for k in kids if self.is_column(k)]
         x0, y0 = MARGIN + (COLUMN + GAP) * len(columns), top + MARGIN
         inner = width - x0 - MARGIN
@@ -353,7 +358,7 @@ class Form:
             else:
                 i += 1
         for k in sorted(kids, key=lambda k: self.kind(k) == 'box' and not self.visual(k) and k not in views):
-            if k in columns or (k in views and k != views[0]) or k in named.values() and k not in above or k in above.values():
+            if k in columns or (k in views and k != views[0]) or k in named.values() and k not in above or k in above.values() or k in corner:
                 continue
             kind = self.kind(k)
             if k in batch:
@@ -460,6 +465,8 @@ class Form:
         for k in columns:
             place[k] = ((MARGIN, top + MARGIN), COLUMN, height - top - 2 * MARGIN)
             self.height(k, COLUMN, place, height - top - 2 * MARGIN)
+        for k in corner:
+            place[k] = ((width - MARGIN - self.size(k)[0], top + MARGIN), self.size(k)[0], self.size(k)[1])
         return height
 
     def flow(self, units, inner, place, x0, y):
