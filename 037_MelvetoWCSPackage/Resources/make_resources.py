@@ -120,7 +120,7 @@ BIG_HEIGHT = {'GridControl': 160, 'TreeList': 200, 'SchedulerControl': 200, 'Mem
 WIDE = {'big', 'box', 'tabs', 'nav', 'split'}
 MARGIN, GAP, CAPTION, NAV_HEADER, COLUMN, LABEL, UNIT = 6, 6, 20, 28, 230, 180, 50
 RIBBON, STATUS = 28, 24
-WIDTHS = range(480, 1561, 60)
+WIDTHS = range(480, 1201, 60)  # (a window stays on a 1600-pixel screen where Mono opens it)
 SCREEN_HEIGHT = 940
 # forms the code sizes from the main window's size (the tests open them from a 1024x768 one): their client area
 MAIN_SIZED = (1024 - 6, 768 - 25)
