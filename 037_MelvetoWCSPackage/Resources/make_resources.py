@@ -226,6 +226,8 @@ class Form:
         self.filled = {k for k, v in re.findall(r'(?<![\w.])(\w+)\.Text\s*=(?!=)\s*([^;]*);', c)
                        if KIND.get(self.types.get(k)) == 'label' and not re.fullmatch(r'(?:[\w.]*ml_string\(\s*\d+\s*,\s*)?"(?:[^"\\]|\\.)*"\)?|[Ss]tring\.Empty', v.strip())}
         self.moved = set(re.findall(r'(?<![\w.])(\w+)\.(?:Left|Location)\s*=', c))
+        # the controls the code sets a given distance left of its container's right edge or of another such control
+        self.right = {k: int(d) for k, d in re.findall(r'(?<![\w.])(\w+)\.Left\s*=\s*\w+\.(?:Width|Left)\s*-\s*(\d+)\s*;', c)}
         self.below = dict(re.findall(r'(?<![\w.])(\w+)\.Top\s*=\s*(\w+)\.(?:Top|Bottom)\b', c))
         self.toggled = set(re.findall(r'(?<![\w.])(\w+)\.Visible\s*=', c))
         self.fronted = set(re.findall(r'(?<![\w.])(\w+)\.BringToFront\(\s*\)', c))
@@ -254,7 +256,7 @@ class Form:
         if k == 'label':
             return self.label_width(n), 17
         if k == 'button':
-            return max(90, self.label_width(n) + 26), 26
+            return (self.right[n] - GAP if n in self.right else max(90, self.label_width(n) + 26)), 26
         if k == 'check':
             return self.label_width(n) + 26, 22
         if k == 'field':
@@ -319,7 +321,7 @@ class Form:
                 place[k] = ('Top', width, self.size(k)[1])
             return max(want, top + sum(self.size(k)[1] for k in kids))
         # views the code switches between (shows and hides, or brings to the front) share one place; a
-        # picture the code places and shows itself lies in the top right corner
+        # picture the code places and shows itself lies in the top right corner (the form's, in its ribbon)
         views = [k for k in kids if (k in self.toggled or k in self.fronted) and self.kind(k) in WIDE
                  or k in self.fronted and self.kind(k) == 'picture']
         views = views if len(views) > 1 else []
@@ -511,7 +513,7 @@ class Form:
         x, top, row = x0, y, 0
         for u in units:
             w, h = unit_size(u)
-            alone = len(u) == 2 and any(k in self.moved or k in self.filled for k in u[1])
+            alone = len(u) == 2 and any(k in self.moved and k not in self.right or k in self.filled for k in u[1])
             if x > x0 and (x + w > x0 + inner or alone or any(k in self.below for k in u[1])):
                 x, y, row = x0, y + row + GAP, 0
             if len(u) == 3:
@@ -646,7 +648,7 @@ class Form:
                 keys[n + '.Dock'] = (DOCK, where)
             else:
                 x, y = where
-                if self.parent.get(n) == '$this':
+                if self.parent.get(n) == '$this' and not (n in self.moved and n in self.toggled and self.kind(n) == 'picture'):
                     y += offset
                 keys[n + '.Location'] = (POINT, f'{x}, {y}')
             if where != 'Fill' and (self.kind(n) != 'label' or self.types[n] == 'Label'):
