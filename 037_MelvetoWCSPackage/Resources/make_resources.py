@@ -18,11 +18,12 @@
   boxes, radio groups' items, group boxes, tab pages, nav bar groups and bar items whose text the code does
   not set (ml_UpdateControls counts only where the class calls it itself), $this.Text from the class name.
   The layout comes from the designer code's structure: each container's children in the order they were
-  made (the reverse of Controls.Add), a label with its field, small controls in rows left to right, wide ones
-  (grids, trees, panels, tabs, nav bars) on rows of their own or side by side in columns when the form would
-  not fit the screen's height, a lone wide child docked to fill its container; the code's own say wins
-  (GroupClientHeight, SplitterPosition, the controls it shows and hides, moves or sizes). Every other key is
-  left out (GetObject/GetString give null).
+  made (the reverse of Controls.Add), a label with its field (fields, their units and their labels made in
+  batches: in rows), small controls in rows left to right, wide ones (grids, trees, panels, tabs, nav bars)
+  on rows of their own or side by side in columns when the form would not fit the screen's height, a lone
+  wide child docked to fill its container; the code's own say wins (GroupClientHeight, SplitterPosition, the
+  controls it shows and hides, brings to the front, moves or sizes). Every other key is left out
+  (GetObject/GetString give null).
 Run from this folder: python3 make_resources.py
 """
 import os, re, struct, zlib, html
@@ -243,6 +244,10 @@ class Form:
     def kind(self, n):
         return KIND.get(self.types.get(n, ''), 'box' if n.endswith(('.Panel1', '.Panel2')) else 'other')
 
+    def in_corner(self, n):
+        """A picture the code places and shows itself: in its container's top right corner."""
+        return n in self.moved and n in self.toggled and self.kind(n) == 'picture'
+
     def caption(self, n):
         """The text the control shows: the code's, or one made from its name."""
         return words(n) if n not in self.texts else ''
@@ -325,7 +330,7 @@ class Form:
         views = [k for k in kids if (k in self.toggled or k in self.fronted) and self.kind(k) in WIDE
                  or k in self.fronted and self.kind(k) == 'picture']
         views = views if len(views) > 1 else []
-        corner = [k for k in kids if k in self.moved and k in self.toggled and self.kind(k) == 'picture']
+        corner = [k for k in kids if self.in_corner(k)]
         columns = [k for k in kids if self.is_column(k)]
         x0, y0 = MARGIN + (COLUMN + GAP) * len(columns), top + MARGIN
         inner = width - x0 - MARGIN
@@ -594,8 +599,8 @@ class Form:
             if not groups:
                 return max(want, 200)
             # the groups' headers and room to open the biggest one, or the ones open from the start that
-            # the code does not close (a group's height is the code's GroupClientHeight where it gives one; a navigation pane shows
-            # one group at a time)
+            # the code does not close (a group's height is the code's GroupClientHeight where it gives one;
+            # a navigation pane shows one group at a time)
             inner = []
             for g in groups:
                 c = self.container.get(g)
@@ -648,7 +653,7 @@ class Form:
                 keys[n + '.Dock'] = (DOCK, where)
             else:
                 x, y = where
-                if self.parent.get(n) == '$this' and not (n in self.moved and n in self.toggled and self.kind(n) == 'picture'):
+                if self.parent.get(n) == '$this' and not self.in_corner(n):
                     y += offset
                 keys[n + '.Location'] = (POINT, f'{x}, {y}')
             if where != 'Fill' and (self.kind(n) != 'label' or self.types[n] == 'Label'):
