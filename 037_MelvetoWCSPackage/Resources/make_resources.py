@@ -484,7 +484,8 @@ class Form:
         def shown_on(u):
             cs = {self.condition.get(k) for k in u[1] if k}
             return cs.pop() if len(cs) == 1 else None
-        either = [c for c in {shown_on(u) for u in units} - {None} if '!' + c in {shown_on(u) for u in units}]
+        conditions = {shown_on(u) for u in units}
+        either = [c for c in conditions - {None} if '!' + c in conditions]
         if either:
             c = either[0]
             h = self.flow([u for u in units if shown_on(u) not in (c, '!' + c)], inner, place, x0, y)
