@@ -156,7 +156,8 @@ namespace Knx.Bus.Common.Configuration
             return available[index];
         }
 
-        public IndividualAddress? PreferredAddressToOpen { get; set; }
+        /// <summary>The address the interface opens with; a new one starts at 15.15.255.</summary>
+        public IndividualAddress? PreferredAddressToOpen { get; set; } = new IndividualAddress("15.15.255");
 
         public int DeviceIndex { get; set; }
 

@@ -33,5 +33,28 @@ namespace BIG.Tests
                 File.Delete(Connections);
             }
         }
+
+        [Fact]
+        public void ConnectionChangedToUsbWithNoInterfaceGetsTheNewEntryAddress()
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(Connections));
+            File.WriteAllText(Connections, "<Connections><Connection Name=\"Bus\" DisplayName=\"Bus\" Mac=\"\" Text=\"Tunneling,IPAddress=127.0.0.1,IPPort=3671,UseNat=False\" /></Connections>");
+            try
+            {
+                ConnectionManagerViewModel manager = new ConnectionManagerViewModel();
+                manager.SelectedConnection = manager.ConnectorParameterList.Single();
+                manager.SelectedConnectorType = ConnectorTypes.Usb;
+                Assert.Equal("15.15.255", manager.IndividualAddress);
+                manager.SaveConnectionExecuted();
+
+                manager = new ConnectionManagerViewModel();
+                manager.SelectedConnection = manager.ConnectorParameterList.Single(c => c.Type == ConnectorTypes.Usb);
+                Assert.Equal("15.15.255", manager.IndividualAddress);
+            }
+            finally
+            {
+                File.Delete(Connections);
+            }
+        }
     }
 }
