@@ -22,8 +22,15 @@
   batches: in rows), small controls in rows left to right, wide ones (grids, trees, panels, tabs, nav bars)
   on rows of their own or side by side in columns when the form would not fit the screen's height, a lone
   wide child docked to fill its container; the code's own say wins (GroupClientHeight, SplitterPosition, the
-  controls it shows and hides, brings to the front, moves or sizes). Every other key is left out
-  (GetObject/GetString give null).
+  controls it shows and hides, brings to the front, moves or sizes). A container that the code or its docking
+  gives a height (a split's first panel at its MinSize where the code places the splitter, and the second one
+  with the rest; views sharing a place; a form the code sizes; a nav bar group of fixed height) has its content
+  fitted to it: in more columns, text fields narrower, and grids, trees, schedulers, memo fields and radio
+  groups the code fills shorter. Controls the form's load shows itself start hidden; a field the code hides
+  while it fills a radio group shares that group's place; a label the code fills has a row of its own and
+  cuts its text; where the code sets the form's width, small panels dock at the top and the wide one fills
+  the rest; a window without control box keeps room for the caption it gets with its text; a maximized
+  window may be as wide as the screen. Every other key is left out (GetObject/GetString give null).
 Run from this folder: python3 make_resources.py
 """
 import os, re, struct, zlib, html
@@ -118,10 +125,15 @@ KIND = {t: k for k, names in KINDS.items() for t in names.split()}
 FIELD_WIDTH = {'SpinEdit': 90, 'TimeEdit': 90, 'DateEdit': 120, 'TrackBarControl': 200, 'VScrollBar': 17}
 FIELD_HEIGHT = {'TrackBarControl': 45, 'VScrollBar': 100}
 BIG_HEIGHT = {'GridControl': 160, 'TreeList': 200, 'SchedulerControl': 200, 'MemoEdit': 50, 'DateNavigator': 180}
+# where a container's content does not fit the height it is given, its grids, trees, schedulers and memo
+# fields are made shorter, down to BIG_MIN (a date navigator keeps its calendar's height), and its text
+# fields narrower, down to FIELD_MIN
+SCALES, BIG_MIN, FIELD_MIN = (1, .8, .6, .45, .3), 40, 100
 WIDE = {'big', 'box', 'tabs', 'nav', 'split'}
 MARGIN, GAP, CAPTION, NAV_HEADER, COLUMN, LABEL, UNIT = 6, 6, 20, 28, 230, 180, 50
-RIBBON, STATUS = 28, 24
+RIBBON, STATUS, FRAME, TITLE = 28, 24, 27, 19  # (FRAME: a window's caption and borders under Mono; TITLE: its caption)
 WIDTHS = range(480, 1201, 60)  # (a window stays on a 1600-pixel screen where Mono opens it)
+MAXIMIZED = range(480, 1561, 60)  # (a window the designer maximizes opens in the screen's top left corner)
 SCREEN_HEIGHT = 940
 # forms the code sizes from the main window's size (the tests open them from a 1024x768 one): their client area
 MAIN_SIZED = (1024 - 6, 768 - 25)
@@ -186,6 +198,10 @@ class Form:
         for m in re.finditer(r'\b(\w+)\.SplitterPosition\s*=\s*(\d+)\s*;', d):
             self.split[m.group(1)] = int(m.group(2))
         self.vertical = set(re.findall(r'\b(\w+)\.Horizontal\s*=\s*false', d))
+        # (a window without control box gets its caption, and loses that height, when its text is set after its size)
+        self.title = TITLE if re.search(r'(?<![\w.])ControlBox\s*=\s*false', d) else 0
+        self.maximized = re.search(r'(?<![\w.])WindowState\s*=\s*[\w.]*Maximized', d)
+        self.min_size = {m.group(1): int(m.group(2)) for m in re.finditer(r'\b(\w+)\.Panel1\.MinSize\s*=\s*(\d+)\s*;', d)}
         for m in re.finditer(r'ApplyResources\(\s*(\w+)\s*,\s*"([^"]+)"', d):
             self.applied.add(m.group(1) if m.group(2) != '$this' else '$this')
         # helpers that apply a control's resources under a name given with it: Setup(control, "control")
@@ -231,6 +247,32 @@ class Form:
         self.right = {k: int(d) for k, d in re.findall(r'(?<![\w.])(\w+)\.Left\s*=\s*\w+\.(?:Width|Left)\s*-\s*(\d+)\s*;', c)}
         self.below = dict(re.findall(r'(?<![\w.])(\w+)\.Top\s*=\s*(\w+)\.(?:Top|Bottom)\b', c))
         self.toggled = set(re.findall(r'(?<![\w.])(\w+)\.Visible\s*=', c))
+        # the controls the form's load shows itself (Visible = true): hidden until then
+        self.hidden = {k for b, e in method_bodies(c, r'\w+_Load') for k in re.findall(r'(?<![\w.])(\w+)\.Visible\s*=\s*true\s*;', c[b:e])}
+        # outside the designer code: the form's width the code sets itself, and the splitters it places
+        # itself (the first panel can be as small as its MinSize)
+        rest = c
+        for s, e in sorted(method_bodies(c, 'InitializeComponent'), reverse=True):
+            rest = rest[:s] + rest[e:]
+        self.code_width = re.search(r'^\s*Width\s*=(?!=)', rest, re.M)
+        self.code_split = set(re.findall(r'(?<![\w.])(\w+)\.SplitterPosition\s*=(?!=)', rest))
+        # the height the code gives the form itself (Size = new Size(Size.Width, 146))
+        heights = re.findall(r'(?<![\w.])Size\s*=\s*new\s+[\w.]*Size\(\s*Size\.Width\s*,\s*(\d+)\s*\)', c)
+        self.code_height = min(int(h) for h in heights) if heights else None
+        # the radio groups whose items the code adds, and the labels given a row of their own (arrange)
+        self.filled_radio = {k for k in re.findall(r'(?<![\w.])(\w+)\.Properties\.Items\.Add\(', c) if KIND.get(self.types.get(k)) == 'radio'}
+        self.rowed = set()
+        # a field the code hides in the block where it fills a radio group's items: the radio group is
+        # shown in its place, so the two share one place
+        self.instead = {}
+        for m in re.finditer(r'(?<![\w.])(\w+)\.Visible\s*=\s*false\s*;', c):
+            depth, i = 0, m.end()
+            while i < len(c) and depth >= 0:
+                depth += {'{': 1, '}': -1}.get(c[i], 0)
+                i += 1
+            r = re.search(r'(?<![\w.])(\w+)\.Properties\.Items\.Add\(', c[m.end():i])
+            if r and KIND.get(self.types.get(r.group(1))) == 'radio':
+                self.instead[m.group(1)] = r.group(1)
         self.fronted = set(re.findall(r'(?<![\w.])(\w+)\.BringToFront\(\s*\)', c))
         # the nav bar groups the code closes itself (it opens them one at a time)
         self.expanded -= set(re.findall(r'(?<![\w.])(\w+)\.Expanded\s*=\s*false', c))
@@ -265,12 +307,15 @@ class Form:
         if k == 'check':
             return self.label_width(n) + 26, 22
         if k == 'field':
-            return FIELD_WIDTH.get(t, 160), FIELD_HEIGHT.get(t, 22)
+            # (narrower where the container's height asks for more label | field pairs side by side)
+            return (FIELD_WIDTH[t] if t in FIELD_WIDTH else max(FIELD_MIN, int(160 * self.scale))), FIELD_HEIGHT.get(t, 22)
         if k == 'picture':
             return 32, 32
         if k == 'radio':
             items = len(self.radio_items.get(n, [])) or 3
-            return max([180] + [self.label_width(n) + 30]), 22 * items + 4
+            # (one whose items the code adds is as high as the room left, as a list)
+            h = 22 * items + 4
+            return max([180] + [self.label_width(n) + 30]), max(BIG_MIN, int(h * self.scale)) if n in self.filled_radio else h
         if t == 'DateNavigator':
             return 220, 180
         if k == 'box':
@@ -282,6 +327,12 @@ class Form:
 
     def natural(self, n):
         """The size of a small box (a few small controls): its content on one row; None for another box."""
+        key = n, self.scale, self.budget
+        if key not in self.naturals:
+            self.naturals[key] = self.natural_size(n)
+        return self.naturals[key]
+
+    def natural_size(self, n):
         kids = self.visual(n)
         if self.kind(n) != 'box' or n in self.holders or self.types.get(n) in ('XtraTabPage', 'TabPage', 'NavBarGroupControlContainer'):
             return None
@@ -325,10 +376,19 @@ class Form:
             for k in kids:
                 place[k] = ('Top', width, self.size(k)[1])
             return max(want, top + sum(self.size(k)[1] for k in kids))
+        if self.code_width and all(self.kind(k) == 'box' for k in kids) and [k for k in kids if not self.natural(k)] == kids[-1:]:
+            # the code sets the form's width itself: the small panels stand docked at the top and the
+            # wide one, made last, fills what they leave
+            above = sum(self.size(k)[1] for k in kids[:-1])
+            for k in kids[:-1]:
+                place[k] = ('Top', width, self.size(k)[1])
+                self.arrange(k, width, place)
+            place[kids[-1]] = ('Fill', width, None)
+            return top + above + self.height(kids[-1], width, place, want - top - above)
         # views the code switches between (shows and hides, or brings to the front) share one place; a
         # picture the code places and shows itself lies in the top right corner (the form's, in its ribbon)
         views = [k for k in kids if (k in self.toggled or k in self.fronted) and self.kind(k) in WIDE
-                 or k in self.fronted and self.kind(k) == 'picture']
+                 or (k in self.fronted or k in self.toggled and k not in self.moved) and self.kind(k) == 'picture']
         views = views if len(views) > 1 else []
         corner = [k for k in kids if self.in_corner(k)]
         columns = [k for k in kids if self.is_column(k)]
@@ -365,7 +425,8 @@ class Form:
             else:
                 i += 1
         for k in sorted(kids, key=lambda k: self.kind(k) == 'box' and not self.visual(k) and k not in views):
-            if k in columns or (k in views and k != views[0]) or k in named.values() and k not in above or k in above.values() or k in corner:
+            if (k in columns or (k in views and k != views[0]) or k in named.values() and k not in above or k in above.values()
+                    or k in corner or self.instead.get(k) in kids):
                 continue
             kind = self.kind(k)
             if k in batch:
@@ -379,6 +440,10 @@ class Form:
                 units.append(('wide', views if k in views else [k]))
             elif k in named:
                 units.append(('pair', [k, named[k]]))
+            elif kind == 'label' and k in self.filled:
+                # a label the code fills with data has a row of its own, and its text is cut at its end
+                units.append(('pair', [None, k]))
+                self.rowed.add(k)
             elif kind == 'label':
                 units.append(('pair', [k]))
             elif units and units[-1][0] == 'pair' and len(units[-1][1]) == 1 and kind != 'box':
@@ -404,7 +469,12 @@ class Form:
             else:
                 blocks[-1][1].append(u)
         budget = self.budget
+        heights = {}
         def block_height(b, cw):
+            if (id(b), cw) not in heights:
+                heights[id(b), cw] = block_measure(b, cw)
+            return heights[id(b), cw]
+        def block_measure(b, cw):
             if b[0] == 'pair':
                 return self.flow(b[1], cw, {}, 0, 0)
             return max(self.within(budget - y0, self.measure, v, cw) for v in b[1][0][1])
@@ -413,7 +483,7 @@ class Form:
         def stacked(shares):
             """The columns' bottoms, the column of each block, and how much the nav bar groups lack."""
             cws = widths(shares)
-            if len(shares) > 1 and (min(cws) < COLUMN or sum(b[0] == 'wide' for b in blocks) < len(shares)):
+            if len(shares) > 1 and (min(cws) < COLUMN or len(blocks) < len(shares)):
                 return None
             bottoms, where, lack = [0] * len(shares), [], 0
             for b in blocks:
@@ -430,7 +500,7 @@ class Form:
             return max(0, y0 + r[0] + MARGIN - self.budget), r[2], len(shares)
         # (the fewest columns that fit the height, or come nearest, without cutting a nav bar group of
         # fixed height short)
-        shares = min([(1,), (1, 1), (2, 1), (1, 2), (1, 1, 1)], key=score)
+        shares = min([(1,), (1, 1), (2, 1), (1, 2), (1, 1, 1), (1, 1, 1, 1)], key=score)
         cws, where = widths(shares), stacked(shares)[1]
         stack = [[x0 + sum(cws[:c]) + GAP * c, y0] for c in range(len(shares))]
         placed = []
@@ -441,10 +511,14 @@ class Form:
                 self.budget = budget - col[1] - MARGIN
                 h = max(self.measure(v, cw) for v in vs)
                 if len(vs) > 1:
-                    # views shown one at a time share one place, no higher than the screen leaves them
-                    h = max(min(h, self.budget), min(self.measure(v, cw) for v in vs))
+                    # views shown one at a time share one place, no higher than the screen leaves them (each
+                    # fitted to it)
+                    h = min(h, self.budget)
                 for v in vs:
-                    self.height(v, cw, place, h)
+                    if len(vs) > 1:
+                        self.fit(v, cw, place, h, self.height)
+                    else:
+                        self.height(v, cw, place, h)
                     place[v] = ((col[0], col[1]), cw, h)
                 self.budget = budget
             else:
@@ -460,7 +534,7 @@ class Form:
             i, delta = wide[-1], want - height
             b, y, h, _ = placed[i]
             for v in b[1][0][1]:
-                self.height(v, cw, place, h + delta)
+                self.fit(v, cw, place, h + delta, self.height)
                 place[v] = (place[v][0], cw, h + delta)
             for _, _, _, ks in placed[i + 1:]:
                 for k in ks:
@@ -474,6 +548,9 @@ class Form:
             self.height(k, COLUMN, place, height - top - 2 * MARGIN)
         for k in corner:
             place[k] = ((width - MARGIN - self.size(k)[0], top + MARGIN), self.size(k)[0], self.size(k)[1])
+        for k in kids:
+            if self.instead.get(k) in place:
+                place[k] = (place[self.instead[k]][0],) + self.size(k)
         return height
 
     def flow(self, units, inner, place, x0, y):
@@ -559,18 +636,37 @@ class Form:
 
     def measure(self, n, width, lack=False):
         """The height n takes at the given width, or how much the nav bar groups in it lack (remembered)."""
-        if (n, width, self.budget) not in self.measured:
+        key = n, width, self.budget, self.scale
+        if key not in self.measured:
             tmp = {}
             h = self.height(n, width, tmp)
             tmp[n] = ('Fill', width, h)
-            self.measured[n, width, self.budget] = h, self.overflow(tmp)
-        return self.measured[n, width, self.budget][lack]
+            self.measured[key] = h, self.overflow(tmp)
+        return self.measured[key][lack]
+
+    def fit(self, n, width, place, h, f):
+        """f(n, width, place, h) for a container that the code or its docking gives the height h: its content
+        in as many columns as that takes, and its grids, trees, schedulers and memo fields shorter where it
+        does not fit otherwise; gives the height its content takes."""
+        key = n, width, h, self.scale, f.__name__
+        if key not in self.fitted:
+            saved = self.scale
+            for s in SCALES:
+                self.scale, tmp = min(saved, s), {}
+                got = self.within(h, f, n, width, tmp, h)
+                if got <= h:
+                    break
+            self.scale = saved
+            self.fitted[key] = got, tmp
+        got, tmp = self.fitted[key]
+        place.update(tmp)
+        return got
 
     def height(self, n, width, place, want=0):
         """The height of a wide control n of the given width (at least want), laying out what it holds."""
         k, t = self.kind(n), self.types.get(n)
         if k == 'big':
-            return max(want, BIG_HEIGHT.get(t, 120))
+            return max(want, BIG_HEIGHT[t] if t == 'DateNavigator' else max(BIG_MIN, int(BIG_HEIGHT.get(t, 120) * self.scale)))
         if k == 'box':
             return self.arrange(n, width, place, want)
         if k == 'tabs':
@@ -581,14 +677,21 @@ class Form:
             return NAV_HEADER + h + 8
         if k == 'split':
             a, b = self.children[n]
-            pos = self.split.get(n)
+            # (where the code places the splitter itself, the first panel can be as small as its MinSize)
+            pos = self.min_size.get(n) if n in self.code_split and n in self.min_size else self.split.get(n)
             if n in self.vertical:
                 h1 = pos or self.arrange(a, width, place)
-                self.arrange(a, width, place, h1)
-                # the second panel has what the first one leaves of the screen's height
-                budget, self.budget = self.budget, self.budget - h1 - 4
-                h2 = self.arrange(b, width, place, want - h1 - 4)
-                self.budget = budget
+                self.fit(a, width, place, h1, self.arrange)
+                place[a] = ('Fill', width, h1)
+                # the second panel has what the first one leaves of the split's height, or of the screen's
+                if want > h1 + 4:
+                    h2 = want - h1 - 4
+                    self.fit(b, width, place, h2, self.arrange)
+                else:
+                    budget, self.budget = self.budget, self.budget - h1 - 4
+                    h2 = self.arrange(b, width, place)
+                    self.budget = budget
+                place[b] = ('Fill', width, h2)
                 return h1 + 4 + h2
             w1 = pos or (width - 4) // 2
             h = max(self.arrange(a, w1, place), self.arrange(b, width - w1 - 4, place), want)
@@ -604,9 +707,10 @@ class Form:
             # a navigation pane shows one group at a time)
             inner = []
             for g in groups:
-                c = self.container.get(g)
-                h = self.arrange(c, width, place) if c else 0
-                fixed = self.group_height.get(g)
+                c, fixed = self.container.get(g), self.group_height.get(g)
+                # (a group of fixed height has its content fitted to it)
+                h = (self.fit(c, width, place, fixed, self.arrange) if fixed is not None and n not in self.pane
+                     else self.arrange(c, width, place)) if c else 0
                 inner.append(fixed if fixed is not None and n not in self.pane else h)
             if n in self.pane:
                 for g in groups:
@@ -623,8 +727,25 @@ class Form:
             if n in place and n not in self.pane:
                 for g in groups:
                     if g in self.group_height and self.container.get(g):
-                        lack += max(0, self.measure(self.container[g], place[n][1]) - self.group_height[g])
+                        lack += max(0, self.fit(self.container[g], place[n][1], {}, self.group_height[g], self.arrange) - self.group_height[g])
         return lack
+
+    def excess(self, place, h):
+        """How far the controls placed run past the containers they are placed in (the form's content is h high)."""
+        def height(k):
+            """The height of k where it is known: given, or its container's (docked to fill it)."""
+            if k == '$this' or k not in place:
+                return h if k == '$this' else None
+            p, kh = self.parent.get(k, '$this'), place[k][2]
+            if kh is None and height(p) is not None:
+                kh = height(p) - (CAPTION if self.types.get(p) in ('GroupControl', 'GroupBox') else 0)
+            return kh
+        total = 0
+        for k, (where, w, kh) in place.items():
+            ph = height(self.parent.get(k, '$this'))
+            if kh is not None and where not in ('Fill', 'Top') and ph is not None:
+                total += max(0, where[1] + kh - ph)
+        return total
 
     def layout(self):
         """The resources of the form's layout: places, sizes, docking and texts."""
@@ -634,14 +755,21 @@ class Form:
         if self.main_sized:
             widths, screen = [MAIN_SIZED[0] - int(self.main_sized.group(2))], MAIN_SIZED[1] - int(self.main_sized.group(3))
         else:
-            widths, screen = WIDTHS, SCREEN_HEIGHT
-        self.measured, self.budget, best = {}, screen - RIBBON * ribbon - STATUS * status - 2 * MARGIN, None
+            # (a form the code makes lower itself has its content in that height)
+            widths, screen = MAXIMIZED if self.maximized else WIDTHS, min(SCREEN_HEIGHT, self.code_height - FRAME if self.code_height else SCREEN_HEIGHT)
+        title = 0 if self.code_height else self.title
+        self.fitted, self.naturals = {}, {}
+        self.measured, self.budget, self.scale, best = {}, screen - RIBBON * ribbon - STATUS * status - title - 2 * MARGIN, 1, None
         for width in widths:
             place = {}
-            # (a form the code sizes gets its content stretched to its height)
-            h = self.arrange('$this', width, place, self.budget + 2 * MARGIN if self.main_sized else 0)
+            if self.main_sized or self.code_height:
+                # a form the code sizes has its content fitted to its height
+                h = self.budget + 2 * MARGIN
+                self.fit('$this', width, place, h, self.arrange)
+            else:
+                h = self.arrange('$this', width, place)
             total = h + RIBBON * ribbon + STATUS * status
-            score = (self.overflow(place), max(0, total - screen), max(0, total - width), width)
+            score = (self.overflow(place) + self.excess(place, h), max(0, total - screen), max(0, total - width), width)
             if best is None or score < best[0]:
                 best = (score, width, h, place)
         score, width, h, place = best
@@ -657,11 +785,15 @@ class Form:
                 if self.parent.get(n) == '$this' and not self.in_corner(n):
                     y += offset
                 keys[n + '.Location'] = (POINT, f'{x}, {y}')
-            if where != 'Fill' and (self.kind(n) != 'label' or self.types[n] == 'Label'):
+            if where != 'Fill' and (self.kind(n) != 'label' or self.types[n] == 'Label' or n in self.filled):
                 keys[n + '.Size'] = (SIZE, f'{w}, {hh}')
+            if self.types[n] == 'LabelControl' and n in self.rowed:
+                keys[n + '.AutoSizeMode'] = ('DevExpress.XtraEditors.LabelAutoSizeMode, ' + DX, 'None')
+        for n in self.hidden & self.applied:
+            keys[n + '.Visible'] = (VALUE_TYPES['bool'][0], 'False')
         for i, n in enumerate(sorted(k for k in self.children.get('$this', []) if self.kind(k) == 'bardock')):
             keys[n + '.Dock'] = (DOCK, ('Top', 'Bottom', 'Left', 'Right')[i % 4])
-        keys['$this.ClientSize'] = (SIZE, f'{width}, {h + offset + STATUS * status}')
+        keys['$this.ClientSize'] = (SIZE, f'{width}, {h + offset + STATUS * status + self.title}')
         for n in self.applied:
             kind = self.kind(n)
             if n in self.texts or kind not in ('label', 'button', 'check', 'box', 'item') and n != '$this':

@@ -1393,6 +1393,8 @@ namespace DevExpress.XtraEditors
         public SplitContainerControl()
         {
             split.Dock = DockStyle.Fill;
+            // the first panel keeps its size when the control is resized; the second one takes the rest
+            split.FixedPanel = FixedPanel.Panel1;
             panel1.Dock = DockStyle.Fill; panel2.Dock = DockStyle.Fill;
             split.Panel1.Controls.Add(panel1); split.Panel2.Controls.Add(panel2);
             Controls.Add(split);

@@ -120,6 +120,9 @@ namespace DevExpress.XtraBars.Ribbon
         public RibbonStatusBar()
         {
             Dock = DockStyle.Bottom;
+            // a status bar keeps its height with no items (an empty StatusStrip is 0 high under Mono)
+            AutoSize = false;
+            Height = 22;
             itemLinks.CollectionChanged += (s, e) => Rebuild();
         }
         public RibbonControl Ribbon { get; set; }
