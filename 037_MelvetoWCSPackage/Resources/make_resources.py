@@ -558,6 +558,8 @@ class Form:
         and the field after it side by side (the label's column as wide as the widest such label), or the
         label above its field when the label is long; rows made in batches as one block. Controls the code
         shows on a condition and the ones it shows on the opposite one take the same place."""
+        # (a long label stands above its field, but beside it where the container's height is short)
+        limit = LABEL if self.scale == 1 else 2 * LABEL
         def shown_on(u):
             cs = {self.condition.get(k) for k in u[1] if k}
             return cs.pop() if len(cs) == 1 else None
@@ -569,7 +571,7 @@ class Form:
             y2 = y + h + (GAP if h else 0)
             return y2 - y + max(self.flow([u for u in units if shown_on(u) == s], inner, place, x0, y2) for s in (c, '!' + c))
         labels = max([self.size(u[1][0])[0] for u in units if len(u) == 2 and len(u[1]) == 2 and u[1][0]
-                      and self.size(u[1][0])[0] <= LABEL] + [0])
+                      and self.size(u[1][0])[0] <= limit] + [0])
         def rows_size(rows):
             """The label, field and unit columns of a block of rows."""
             return (max(self.size(r[0])[0] for r in rows), max(self.size(r[1])[0] for r in rows),
@@ -588,7 +590,7 @@ class Form:
             if not u[1][0]:
                 return field_size(u[1][1], inner)
             lw = self.size(u[1][0])[0]
-            if lw > LABEL:
+            if lw > limit:
                 w, h = field_size(u[1][1], inner)
                 return max(lw, w), 17 + 2 + h
             w, h = field_size(u[1][1], inner - labels - GAP)
@@ -611,11 +613,11 @@ class Form:
                 place[u[1][0]] = ((x, y), min(w, inner), h)
             else:
                 label, field = u[1]
-                fw, fh = field_size(field, inner - (labels + GAP if label and self.size(label)[0] <= LABEL else 0))
+                fw, fh = field_size(field, inner - (labels + GAP if label and self.size(label)[0] <= limit else 0))
                 if self.kind(field) == 'box':
                     self.arrange(field, fw, place)
                 fx, fy = x, y
-                if label and self.size(label)[0] <= LABEL:
+                if label and self.size(label)[0] <= limit:
                     place[label] = ((x, y + max(0, (fh - 17) // 2)), labels, 17)
                     fx = x + labels + GAP
                 elif label:
