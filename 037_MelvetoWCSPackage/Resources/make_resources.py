@@ -25,8 +25,8 @@
   controls it shows and hides, brings to the front, moves or sizes). A container that the code or its docking
   gives a height (a split's first panel at its MinSize where the code places the splitter, and the second one
   with the rest; views sharing a place; a form the code sizes; a nav bar group of fixed height) has its content
-  fitted to it: in more columns, text fields narrower, and grids, trees, schedulers, memo fields and radio
-  groups the code fills shorter. Controls the form's load shows itself start hidden; a field the code hides
+  fitted to it: in more columns, long labels beside their fields, text fields narrower, and grids, trees,
+  schedulers, memo fields and radio groups the code fills shorter. Controls the form's load shows itself start hidden; a field the code hides
   while it fills a radio group shares that group's place; a label the code fills has a row of its own and
   cuts its text; where the code sets the form's width, small panels dock at the top and the wide one fills
   the rest; a window without control box keeps room for the caption it gets with its text; a maximized
