@@ -26,11 +26,11 @@
   gives a height (a split's first panel at its MinSize where the code places the splitter, and the second one
   with the rest; views sharing a place; a form the code sizes; a nav bar group of fixed height) has its content
   fitted to it: in more columns, long labels beside their fields, text fields narrower, and grids, trees,
-  schedulers, memo fields and radio groups the code fills shorter. Controls the form's load shows itself start hidden; a field the code hides
-  while it fills a radio group shares that group's place; a label the code fills has a row of its own and
-  cuts its text; where the code sets the form's width, small panels dock at the top and the wide one fills
-  the rest; a window without control box keeps room for the caption it gets with its text; a maximized
-  window may be as wide as the screen. Every other key is left out (GetObject/GetString give null).
+  schedulers, memo fields and radio groups the code fills shorter. Controls the form's load shows itself
+  start hidden; a field the code hides while it fills a radio group shares that group's place; a label the
+  code fills has a row of its own and cuts its text; where the code sets the form's width, small panels dock
+  at the top and the wide one fills the rest; a window without control box keeps room for the caption it
+  gets with its text; a maximized window may be as wide as the screen. Every other key is left out (GetObject/GetString give null).
 Run from this folder: python3 make_resources.py
 """
 import os, re, struct, zlib, html
@@ -164,14 +164,18 @@ def uncast(t):
             return re.sub(r'\b(?:this|base)\.', '', t)
         t = u
 
+def block_end(t, i):
+    """The end of the block of t that position i is in (just past its closing brace)."""
+    depth = 0
+    while i < len(t) and depth >= 0:
+        depth += {'{': 1, '}': -1}.get(t[i], 0)
+        i += 1
+    return i
+
 def method_bodies(t, name):
     """The bodies of the methods called name in t."""
     for m in re.finditer(r'\b' + name + r'\s*\([^)]*\)\s*\{', t):
-        depth, i = 1, m.end()
-        while depth and i < len(t):
-            depth += {'{': 1, '}': -1}.get(t[i], 0)
-            i += 1
-        yield m.start(), i
+        yield m.start(), block_end(t, m.end())
 
 class Form:
     """One form: its designer code (the methods that build it) and the rest of its class."""
@@ -266,11 +270,7 @@ class Form:
         # shown in its place, so the two share one place
         self.instead = {}
         for m in re.finditer(r'(?<![\w.])(\w+)\.Visible\s*=\s*false\s*;', c):
-            depth, i = 0, m.end()
-            while i < len(c) and depth >= 0:
-                depth += {'{': 1, '}': -1}.get(c[i], 0)
-                i += 1
-            r = re.search(r'(?<![\w.])(\w+)\.Properties\.Items\.Add\(', c[m.end():i])
+            r = re.search(r'(?<![\w.])(\w+)\.Properties\.Items\.Add\(', c[m.end():block_end(c, m.end())])
             if r and KIND.get(self.types.get(r.group(1))) == 'radio':
                 self.instead[m.group(1)] = r.group(1)
         self.fronted = set(re.findall(r'(?<![\w.])(\w+)\.BringToFront\(\s*\)', c))
@@ -648,8 +648,9 @@ class Form:
 
     def fit(self, n, width, place, h, f):
         """f(n, width, place, h) for a container that the code or its docking gives the height h: its content
-        in as many columns as that takes, and its grids, trees, schedulers and memo fields shorter where it
-        does not fit otherwise; gives the height its content takes."""
+        in as many columns as that takes, and at smaller scales (self.scale: shorter grids, trees, schedulers
+        and memo fields, narrower text fields, long labels beside their fields) where it does not fit
+        otherwise; gives the height its content takes (remembered)."""
         key = n, width, h, self.scale, f.__name__
         if key not in self.fitted:
             saved = self.scale
@@ -883,11 +884,7 @@ def main():
         for m in crm.finditer(t):
             cls = m.group(2).split('.')[-1]
             full = m.group(2) if '.' in m.group(2) else namespaces.get(cls, 'Melveto.WCS.Package') + '.' + cls
-            depth, i = 0, m.end()
-            while i < len(t) and depth >= 0:
-                depth += {'{': 1, '}': -1}.get(t[i], 0)
-                i += 1
-            designers.setdefault(full, []).append(t[m.end():i])
+            designers.setdefault(full, []).append(t[m.end():block_end(t, m.end())])
     for full, bodies in designers.items():
         short = full.split('.')[-1]
         code = ''.join(t for t in texts.values() if re.search(r'\bclass\s+' + short + r'\b', t))
