@@ -290,6 +290,10 @@ class Form:
         """A picture the code places and shows itself: in its container's top right corner."""
         return n in self.moved and n in self.toggled and self.kind(n) == 'picture'
 
+    def caption_height(self, n):
+        """The height of the caption a group box draws above what it holds."""
+        return CAPTION if self.types.get(n) in ('GroupControl', 'GroupBox') else 0
+
     def caption(self, n):
         """The text the control shows: the code's, or one made from its name."""
         return words(n) if n not in self.texts else ''
@@ -344,7 +348,7 @@ class Form:
             return None
         tmp = {}
         h = self.arrange(n, 2000, tmp)
-        top = CAPTION if self.types.get(n) in ('GroupControl', 'GroupBox') else 0
+        top = self.caption_height(n)
         if len(kids) == 1 and self.kind(kids[0]) in WIDE:
             w, kh = self.natural(kids[0])
             return max(w, self.label_width(n) + 12 if top else 0), kh + top
@@ -364,7 +368,7 @@ class Form:
     def arrange(self, n, width, place, want=0):
         """Lays out the children of n in its width (stretching its last wide child when n is to be
         want high); gives the height they take."""
-        top = CAPTION if self.types.get(n) in ('GroupControl', 'GroupBox') else 0
+        top = self.caption_height(n)
         kids = self.visual(n)
         if len(kids) == 1 and self.kind(kids[0]) in WIDE:
             place[kids[0]] = ('Fill', width, None)
@@ -741,7 +745,7 @@ class Form:
                 return h if k == '$this' else None
             p, kh = self.parent.get(k, '$this'), place[k][2]
             if kh is None and height(p) is not None:
-                kh = height(p) - (CAPTION if self.types.get(p) in ('GroupControl', 'GroupBox') else 0)
+                kh = height(p) - self.caption_height(p)
             return kh
         total = 0
         for k, (where, w, kh) in place.items():
