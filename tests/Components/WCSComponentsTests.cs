@@ -17,7 +17,7 @@ namespace BIG.Tests
             public string Name { get; set; }
         }
 
-        [Fact]
+        [UIFact]
         public void ThermostatBoxMovesItsSliderToTheSetpointItIsGiven()
         {
             using (var form = new Form())
@@ -34,7 +34,7 @@ namespace BIG.Tests
             }
         }
 
-        [Fact]
+        [UIFact]
         public void LookUpEditSelectsAnItemOfItsListAndKeepsItsPopupOpenOnImmediateClose()
         {
             using (var form = new Form())

@@ -81,7 +81,7 @@ namespace BIG.Tests
         // closing creates the Salto gateway and tells the server SALTO_ACTIVE. That gateway, started
         // on these settings, is reached by the Salto host stand-in. Opened again, the form shows
         // what was saved.
-        [Fact]
+        [UIFact]
         public void SaltoSettingsAreSavedTheGatewayListensOnThemAndABadPortGetsTheFormsMessage()
         {
             ConsoleJobs.LogIn();
@@ -139,7 +139,7 @@ namespace BIG.Tests
         // two default alarms are saved at once; closing then tells the Salto gateway to reload its
         // settings through the server. Opened again, the form shows them, and closed with nothing
         // edited it asks the gateway for nothing.
-        [Fact]
+        [UIFact]
         public void SaltoEventsAndAlarmsAreSavedAndOnlyAnEditAsksTheGatewayToReload()
         {
             string guid = Guid.NewGuid().ToString().ToUpper();
@@ -220,7 +220,7 @@ namespace BIG.Tests
         // VingCard (Assa Abloy): server, user and password are saved as they are left; switching the
         // interface on and closing creates the gateway and tells the server ASSAABLOY_VINGCARD_ACTIVE.
         // That gateway, started on these settings, logs in at the VingCard server stand-in.
-        [Fact]
+        [UIFact]
         public void AssaAbloySettingsAreSavedAndTheGatewayLogsInWithThemAtTheLockServer()
         {
             ConsoleJobs.LogIn();
@@ -277,7 +277,7 @@ namespace BIG.Tests
         // the form's message; "apply to the programmer" saves the keys and sends them, the gateway
         // takes them (Upper, Mid, Lower of key A, then of key B) and the form says so. Opened again,
         // the form shows the saved keys and defaults.
-        [Fact]
+        [UIFact]
         public void CisaKeysAreSavedAndReachTheCardProgrammerAndABadKeyGetsTheFormsMessage()
         {
             ConsoleJobs.LogIn();
@@ -373,7 +373,7 @@ namespace BIG.Tests
         // CISA zones and categories: a new zone is saved at once, its name and notes as they are
         // typed; a new category takes the common-access area picked for it; opened again the list
         // shows them. A zone deleted (and confirmed) is gone from the database.
-        [Fact]
+        [UIFact]
         public void CisaZonesAndCategoriesMadeInTheirConfigurationAreThereWhenOpenedAgain()
         {
             ConsoleJobs.LogIn();
@@ -427,7 +427,7 @@ namespace BIG.Tests
         // CISA time slots: a new card schedule opens with its first shift open every day; a day
         // switched on in the second shift and a time picked for it are saved by "confirm", and the
         // schedule opened again by its ID shows them; a change left with Esc is not saved.
-        [Fact]
+        [UIFact]
         public void ACisaTimeSlotChangedAndConfirmedIsThereWhenOpenedAgain()
         {
             ConsoleJobs.LogIn();

@@ -97,7 +97,7 @@ namespace BIG.Tests
                 address, gatewayKind, format));
         }
 
-        [Fact]
+        [UIFact]
         public void AScenarioSavedInScenarioConfigurationRunsThroughTheServerAndATakenNameGetsTheFormsMessage()
         {
             ConsoleJobs.LogIn();
@@ -197,7 +197,7 @@ namespace BIG.Tests
             }
         }
 
-        [Fact]
+        [UIFact]
         public void ASchedulingEditedInSchedulingConfigurationIsThereWhenItOpensAgainAndAnEmptyNameGetsTheFormsMessage()
         {
             ConsoleJobs.LogIn();
@@ -256,7 +256,7 @@ namespace BIG.Tests
             }
         }
 
-        [Fact]
+        [UIFact]
         public void ALogicCreatedInLogicsConfigurationIsListedWhenItOpensAgainAndCanBeDeleted()
         {
             ConsoleJobs.LogIn();
@@ -293,7 +293,7 @@ namespace BIG.Tests
             Assert.Equal(0, Convert.ToInt32(ConsoleJobs.Scalar("SELECT COUNT(*) FROM BIGLOGICS WHERE ID=@p0", id)));
         }
 
-        [Fact]
+        [UIFact]
         public void AnAlarmTypeEditedInAlarmTypeConfigurationIsThereWhenItOpensAgainAndADefaultTypeIsNotDeleted()
         {
             ConsoleJobs.LogIn();
@@ -336,7 +336,7 @@ namespace BIG.Tests
             }
         }
 
-        [Fact]
+        [UIFact]
         public void AMaintenancePeriodDefinedForARoomIsSavedAndBlocksTheRoomWhenItOpensAgain()
         {
             ConsoleJobs.LogIn();
@@ -383,7 +383,7 @@ namespace BIG.Tests
             Assert.Equal(1, Convert.ToInt32(ConsoleJobs.Scalar("SELECT COUNT(*) FROM ENVIRONMENT_CUSTOMERS WHERE ID_ENVIRONMENT=@p0", room.ID)));
         }
 
-        [Fact]
+        [UIFact]
         public void AValueWrittenFromActionsReachesTheServerAndTheSameAddressIsNotDroppedTwice()
         {
             ConsoleJobs.LogIn();

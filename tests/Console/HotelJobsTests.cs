@@ -42,7 +42,7 @@ namespace BIG.Tests
             return -1;
         }
 
-        [Fact]
+        [UIFact]
         public void BookedNonBookedManagementShowsTheRoomWrittenAndSavesItsLeadTime()
         {
             ConsoleJobs.LogIn();
@@ -88,7 +88,7 @@ namespace BIG.Tests
             }
         }
 
-        [Fact]
+        [UIFact]
         public void PlannerSearchRoomLeavesOutTheRoomBookedOnTheDatesAndRejectsADepartureBeforeArrival()
         {
             ConsoleJobs.LogIn();
@@ -133,7 +133,7 @@ namespace BIG.Tests
             }
         }
 
-        [Fact]
+        [UIFact]
         public void ActivationCardPopupGoesOnWithTheCardWriteOnlyWhenConfirmed()
         {
             ConsoleJobs.LogIn();
@@ -152,7 +152,7 @@ namespace BIG.Tests
             }
         }
 
-        [Fact]
+        [UIFact]
         public void EnvironmentCardCodeDownloadQueuesTheRoomsValidCardsForTheCheckedReader()
         {
             ConsoleJobs.LogIn();
@@ -214,7 +214,7 @@ namespace BIG.Tests
             }
         }
 
-        [Fact]
+        [UIFact]
         public void CardsSummaryCounterCountsTheCardsWrittenAndDeletesOldInactivatedOnes()
         {
             ConsoleJobs.LogIn();

@@ -77,7 +77,7 @@ namespace BIG.Tests
             Assert.True(opened);
         }
 
-        [Fact]
+        [UIFact]
         public void TheFalconGatewayConnectionSavedInKNXConfigurationIsReadBackAndAnEmptyIPAddressGetsTheFormsMessage()
         {
             ConsoleJobs.LogIn();
@@ -154,7 +154,7 @@ namespace BIG.Tests
             }
         }
 
-        [Fact]
+        [UIFact]
         public void AnETSExportImportedInETSImportPutsItsGroupAddressesInTheDatabaseAndTheirLockIsKept()
         {
             ConsoleJobs.LogIn();
@@ -228,7 +228,7 @@ namespace BIG.Tests
             Assert.Equal(new[] { true, false }, shown);
         }
 
-        [Fact]
+        [UIFact]
         public void ABackupWrittenFromTheMainWindowIsRestoredAndARestoreWithoutWCSServiceGetsTheConsolesMessage()
         {
             ConsoleJobs.LogIn();

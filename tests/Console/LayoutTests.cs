@@ -17,7 +17,7 @@ namespace BIG.Tests
                 && !parent.ClientRectangle.Contains(c.Bounds) ? new[] { c.Name }.Concat(PastTheirContainer(c)) : PastTheirContainer(c)).ToArray();
         }
 
-        [Fact]
+        [UIFact]
         public void AValueEnteredAsTextIsWholeInTheWindowItsLoadMakesLower()
         {
             ConsoleJobs.LogIn();

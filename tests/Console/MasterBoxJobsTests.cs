@@ -65,7 +65,7 @@ namespace BIG.Tests
             Application.DoEvents();
         }
 
-        [Fact]
+        [UIFact]
         public void TheBoxesOfAMasterZonesGroupsOpenTheirPopupsAndSendForTheGroup()
         {
             ConsoleJobs.LogIn();
@@ -146,7 +146,7 @@ namespace BIG.Tests
             Application.DoEvents();
         }
 
-        [Fact]
+        [UIFact]
         public void APlaceholderATemplateLeavesInARoomShowsItsFunctionAndOpensItsAssignment()
         {
             ConsoleJobs.LogIn();

@@ -140,7 +140,7 @@ namespace BIG.Tests
             }
         }
 
-        [Fact]
+        [UIFact]
         public void ADeviceAddedInDevicesConfigurationIsInTheDatabaseAndAnEmptyManufacturerGetsTheFormsMessage()
         {
             ConsoleJobs.LogIn();
@@ -183,7 +183,7 @@ namespace BIG.Tests
             }
         }
 
-        [Fact]
+        [UIFact]
         public void ADeviceKindsDisplayAndClickActionSavedInDeviceKindConfigurationAreReadBack()
         {
             ConsoleJobs.LogIn();
@@ -224,7 +224,7 @@ namespace BIG.Tests
             }
         }
 
-        [Fact]
+        [UIFact]
         public void AnAddressReadSetupSavedInAddressesObjectsConfigurationIsReadBack()
         {
             ConsoleJobs.LogIn();
@@ -263,7 +263,7 @@ namespace BIG.Tests
             });
         }
 
-        [Fact]
+        [UIFact]
         public void ALogicConditionOnAnAddressStateSavedInCommandsConfigurationIsReadBackAndAnIncompleteRowGetsTheFormsMessage()
         {
             // A light on the bus (states On/Off), in the address tree of the gateway instance.
@@ -346,7 +346,7 @@ namespace BIG.Tests
             }
         }
 
-        [Fact]
+        [UIFact]
         public void ARoomsBedsAndClassificationSetInRoomSettingsAreReadBack()
         {
             ConsoleJobs.LogIn();
@@ -385,7 +385,7 @@ namespace BIG.Tests
             }
         }
 
-        [Fact]
+        [UIFact]
         public void ARoomsCleaningBusActionSetInCleaningFrigobarConfigurationIsReadBack()
         {
             ConsoleJobs.LogIn();
@@ -424,7 +424,7 @@ namespace BIG.Tests
             }
         }
 
-        [Fact]
+        [UIFact]
         public void AnEnvironmentAddedAndNumberedInConfigurationIsReadBackAndATakenNumberGetsTheFormsMessage()
         {
             ConsoleJobs.LogIn();
@@ -466,7 +466,7 @@ namespace BIG.Tests
             }
         }
 
-        [Fact]
+        [UIFact]
         public void TheDateTimeSendingSetInGenericConfigurationIsReadBackAndAZeroIntervalGetsTheFormsMessage()
         {
             ConsoleJobs.LogIn();
@@ -521,7 +521,7 @@ namespace BIG.Tests
             }
         }
 
-        [Fact]
+        [UIFact]
         public void AMasterZoneAddedInConfigurationIsReadBackAndAnEmptyNameGetsTheFormsMessage()
         {
             ConsoleJobs.LogIn();
@@ -557,7 +557,7 @@ namespace BIG.Tests
             }
         }
 
-        [Fact]
+        [UIFact]
         public void ARoomMadeATemplateOfAnotherInRoomDetailDatapointConfigurationIsReadBackAndAnEmptyTemplateNameGetsTheFormsMessage()
         {
             ConsoleJobs.LogIn();
@@ -614,7 +614,7 @@ namespace BIG.Tests
             }
         }
 
-        [Fact]
+        [UIFact]
         public void AThermostatMadeMasterManagedInConfigurationGenericThermostatIsReadBack()
         {
             ConsoleJobs.LogIn();
@@ -651,7 +651,7 @@ namespace BIG.Tests
             }
         }
 
-        [Fact]
+        [UIFact]
         public void TheSeasonChosenInThermostatWidgetConfigurationIsWrittenOnTheBusAndAThermostatWithoutItsAddressGetsTheFormsMessage()
         {
             ConsoleJobs.LogIn();
@@ -708,7 +708,7 @@ namespace BIG.Tests
             }
         }
 
-        [Fact]
+        [UIFact]
         public void AMasterFunctionCommandGivenInFuctionsDetailsIsQueuedForEachOfItsAddresses()
         {
             ConsoleJobs.LogIn();
@@ -738,7 +738,7 @@ namespace BIG.Tests
             Assert.Equal(2, Convert.ToInt32(ConsoleJobs.Scalar("SELECT COUNT(*) FROM FAILED_BUS_OPERATION WHERE ID_MASTERFUNCTION=@p0 AND INSTANCEGUID=@p1 AND VALUE='1' AND ADDRESS IN ('1/3/1', '1/3/2')", master, instance)));
         }
 
-        [Fact]
+        [UIFact]
         public void AThermostatFunctionOfATemplateGivenInConfigurationTemplateFunctionsIsReadBack()
         {
             ConsoleJobs.LogIn();
@@ -782,7 +782,7 @@ namespace BIG.Tests
             }
         }
 
-        [Fact]
+        [UIFact]
         public void AddressesGivenToTwoRoomsOfATemplateInConfigurationTemplateFunctionsFollowTheDuplicationRule()
         {
             ConsoleJobs.LogIn();
@@ -847,7 +847,7 @@ namespace BIG.Tests
             }
         }
 
-        [Fact]
+        [UIFact]
         public void AByMeThermostatAddedInConfigurationByMeIsReadBackWithItsNeutralZone()
         {
             ConsoleJobs.LogIn();

@@ -104,7 +104,7 @@ namespace BIG.Tests
             return value;
         }
 
-        [Fact]
+        [UIFact]
         public void ASwitchBoxShowsTheReportedStateAndAClickSwitchesIt()
         {
             ConsoleJobs.LogIn();
@@ -125,7 +125,7 @@ namespace BIG.Tests
             }
         }
 
-        [Fact]
+        [UIFact]
         public void AThermostatBoxShowsTheReportedTemperatureAndSetpointAndOpensTheRoomsThermostatPopup()
         {
             ConsoleJobs.LogIn();
@@ -158,7 +158,7 @@ namespace BIG.Tests
             }
         }
 
-        [Fact]
+        [UIFact]
         public void BlindAndDALIBoxesOpenTheirDevicesPopups()
         {
             ConsoleJobs.LogIn();
@@ -189,7 +189,7 @@ namespace BIG.Tests
             }
         }
 
-        [Fact]
+        [UIFact]
         public void AUserWithoutTheRightToControlDevicesGetsTheAccessDeniedWindowAndNothingIsSent()
         {
             ConsoleJobs.LogIn();

@@ -96,7 +96,7 @@ namespace BIG.Tests
             return room;
         }
 
-        [Fact]
+        [UIFact]
         public void APlantAddedInPlantsConfigurationIsInWCSPlantsConfigWhenReadAgain()
         {
             ConsoleJobs.LogIn();
@@ -138,7 +138,7 @@ namespace BIG.Tests
             });
         }
 
-        [Fact]
+        [UIFact]
         public void TheLoginFormLogsInAUserOfTheDatabaseAndRefusesAWrongPassword()
         {
             ConsoleJobs.LogIn();
@@ -167,7 +167,7 @@ namespace BIG.Tests
             }
         }
 
-        [Fact]
+        [UIFact]
         public void AUserAddedAndChangedInUsersManagerIsInTheDatabase()
         {
             ConsoleJobs.LogIn();
@@ -238,7 +238,7 @@ namespace BIG.Tests
             Assert.Equal("Rossi", user.Surname);
         }
 
-        [Fact]
+        [UIFact]
         public void ARightGrantedToALevelInUsersManagerIsAllowedToItsUsers()
         {
             ConsoleJobs.LogIn();
@@ -289,7 +289,7 @@ namespace BIG.Tests
             }
         }
 
-        [Fact]
+        [UIFact]
         public void ALanguageChosenInLanguageSelectionIsSavedAsTheUsersSetting()
         {
             ConsoleJobs.LogIn();
@@ -331,7 +331,7 @@ namespace BIG.Tests
             }
         }
 
-        [Fact]
+        [UIFact]
         public void ARoomChosenInEnvironmentSelectionIsGivenBack()
         {
             ConsoleJobs.LogIn();
@@ -381,7 +381,7 @@ namespace BIG.Tests
             }
         }
 
-        [Fact]
+        [UIFact]
         public void TheWCSServerAddressSavedInDBConnectionSettingsIsReadBack()
         {
             ConsoleJobs.LogIn();
@@ -419,7 +419,7 @@ namespace BIG.Tests
         // The database mode: the Data Link dialog edits the plant's connection string, saved in
         // WCSPlants.config (a plant that is not the default one: the service's registry is left alone);
         // Cancel keeps the one there.
-        [Fact]
+        [UIFact]
         public void TheConnectionStringEditedInDBConnectionSettingsIsSavedForThePlant()
         {
             ConsoleJobs.LogIn();
@@ -443,7 +443,7 @@ namespace BIG.Tests
             });
         }
 
-        [Fact]
+        [UIFact]
         public void TheCryptographySavedInCryptographySettingsIsReadBackFromWCSPlantsConfig()
         {
             ConsoleJobs.LogIn();

@@ -58,7 +58,7 @@ namespace BIG.Tests
             ConsoleJobs.WhileModal(f => f == popup, f => { work(f); f.Close(); }, () => popup.ShowDialog());
         }
 
-        [Fact]
+        [UIFact]
         public void AThermostatSetpointSetInThePopupReachesTheServer()
         {
             ConsoleJobs.LogIn();
@@ -81,7 +81,7 @@ namespace BIG.Tests
             }
         }
 
-        [Fact]
+        [UIFact]
         public void ASetpointThePopupCannotSendGetsItsMessage()
         {
             ConsoleJobs.LogIn();
@@ -107,7 +107,7 @@ namespace BIG.Tests
             }
         }
 
-        [Fact]
+        [UIFact]
         public void ATemperatureTheServerReportsShowsInTheThermostatPopup()
         {
             ConsoleJobs.LogIn();
@@ -135,7 +135,7 @@ namespace BIG.Tests
             }
         }
 
-        [Fact]
+        [UIFact]
         public void ABlindCommandFromItsPopupReachesTheServer()
         {
             ConsoleJobs.LogIn();
@@ -167,7 +167,7 @@ namespace BIG.Tests
             Assert.Equal("40", ConsoleJobs.ServerValue(instance, "4/1/2"));
         }
 
-        [Fact]
+        [UIFact]
         public void AGroupOfBlindsSentDownFromItsPopupIsQueuedForTheServiceForEachBlind()
         {
             ConsoleJobs.LogIn();
@@ -194,7 +194,7 @@ namespace BIG.Tests
                 Assert.Equal("1", Convert.ToString(ConsoleJobs.Scalar("SELECT VALUE FROM FAILED_BUS_OPERATION WHERE ID_MASTERFUNCTION = @p0 AND ADDRESS = @p1", group.ID, address)));
         }
 
-        [Fact]
+        [UIFact]
         public void ADALIChannelSwitchedAndDimmedInItsPopupReachesTheServer()
         {
             ConsoleJobs.LogIn();
@@ -226,7 +226,7 @@ namespace BIG.Tests
             Assert.Equal("70", ConsoleJobs.ServerValue(instance, "5/1/2"));
         }
 
-        [Fact]
+        [UIFact]
         public void AGroupOfDALIChannelsSwitchedOnInItsPopupReachesTheServerForEachChannel()
         {
             ConsoleJobs.LogIn();
@@ -244,7 +244,7 @@ namespace BIG.Tests
             Assert.Equal("1", ConsoleJobs.ServerValue(instances[1], "5/2/1"));
         }
 
-        [Fact]
+        [UIFact]
         public void TheMasterValuePopupSavesTheGroupSetpointAndAsksTheServiceToRunIt()
         {
             ConsoleJobs.LogIn();
@@ -268,7 +268,7 @@ namespace BIG.Tests
             Assert.Equal("23.5", ConsoleJobs.Scalar("SELECT DEFAULTVALUE FROM MASTERFUNCTION_DEFAULTS WHERE ID_MASTERFUNCTION = @p0 AND NAME = @p1", group.ID, MelvetoWCS.DefaultSetpointComfortWinter));
         }
 
-        [Fact]
+        [UIFact]
         public void TheRoomStateSetInItsFormIsThereWhenItIsOpenedAgain()
         {
             ConsoleJobs.LogIn();
@@ -305,7 +305,7 @@ namespace BIG.Tests
                 "Flood in " + room.NRoom, rule, room.ID, type);
         }
 
-        [Fact]
+        [UIFact]
         public void AnAlarmWrittenToTheDatabaseShowsInItsDetailAndIsPostponedWithANote()
         {
             ConsoleJobs.LogIn();
@@ -341,7 +341,7 @@ namespace BIG.Tests
             return wav;
         }
 
-        [Fact]
+        [UIFact]
         public void ResolvingAnAlarmInItsDetailTellsTheServiceAndStopsItsSound()
         {
             ConsoleJobs.LogIn();
@@ -383,7 +383,7 @@ namespace BIG.Tests
             }
         }
 
-        [Fact]
+        [UIFact]
         public void AnAlarmOfARuleNoLongerThereIsArchivedWithTheFormsMessage()
         {
             ConsoleJobs.LogIn();

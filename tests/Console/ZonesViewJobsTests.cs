@@ -73,7 +73,7 @@ namespace BIG.Tests
             typeof(MainForm).GetMethod("BigSrv3EventSink_OnEventAddressUpdated", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(main, null);
         }
 
-        [Fact]
+        [UIFact]
         public void TheTemperatureViewShowsTheTemperatureTheServerReportsForARoomsThermostat()
         {
             ConsoleJobs.LogIn();
@@ -99,7 +99,7 @@ namespace BIG.Tests
         // The window contact's device kind (the console gives its addresses the room's window role).
         const int WindowContact = 6;
 
-        [Fact]
+        [UIFact]
         public void TheWindowViewShowsAWindowTheServerReportsOpenOnItsRoomOnly()
         {
             ConsoleJobs.LogIn();
@@ -129,7 +129,7 @@ namespace BIG.Tests
             }
         }
 
-        [Fact]
+        [UIFact]
         public void TheCleaningAndSummaryViewsMarkTheRoomsToClean()
         {
             ConsoleJobs.LogIn();
@@ -154,7 +154,7 @@ namespace BIG.Tests
             }
         }
 
-        [Fact]
+        [UIFact]
         public void ThePresenceViewShowsAGuestWhoseCardTheRoomsHolderReports()
         {
             ConsoleJobs.LogIn();
@@ -181,7 +181,7 @@ namespace BIG.Tests
             }
         }
 
-        [Fact]
+        [UIFact]
         public void AClickOnARoomsTileOpensTheRoomsDetail()
         {
             ConsoleJobs.LogIn();
@@ -199,7 +199,7 @@ namespace BIG.Tests
             }
         }
 
-        [Fact]
+        [UIFact]
         public void AnAreaGroupCollapsedInAViewIsCollapsedWhenTheViewIsBuiltAgain()
         {
             ConsoleJobs.LogIn();

@@ -27,7 +27,7 @@ namespace BIG.Tests
                 ConsoleJobs.Field<Control>(form, "LabelLastErrorDescription").Text };
         }
 
-        [Fact]
+        [UIFact]
         public void CheckInOfAReservationPutsItAndItsGuestInHotel()
         {
             Logger logger = new Logger(Path.GetTempPath(), "PMSInterfaceTestApplicationTests", 0);
