@@ -449,6 +449,24 @@ namespace DevExpress.XtraGrid
             v.RaiseCustomDrawCell(args);
             if (args.Handled) { e.Handled = true; return; }
             ApplyStyle(e.CellStyle, args.Appearance);
+            // Mono's text cell draws no line that its content (the row less its border, padding and 3 px) cannot
+            // hold whole: rows the code makes lower (20 px at 10 pt) showed no text. DevExpress draws the text at
+            // the row's height, clipped to the cell.
+            var text = Convert.ToString(e.FormattedValue);
+            if (!(Grid.Columns[e.ColumnIndex] is DataGridViewTextBoxColumn) || text == "" || (e.PaintParts & DataGridViewPaintParts.ContentForeground) == 0
+                || Grid.IsCurrentCellInEditMode && Grid.CurrentCell.RowIndex == e.RowIndex && Grid.CurrentCell.ColumnIndex == e.ColumnIndex
+                || e.Graphics.MeasureString(text, e.CellStyle.Font).Height <= e.CellBounds.Height - 4 - e.CellStyle.Padding.Vertical) return;
+            e.Paint(e.ClipBounds, e.PaintParts & ~DataGridViewPaintParts.ContentForeground);
+            int a = (int)e.CellStyle.Alignment;
+            var r = new Rectangle(e.CellBounds.X + 1 + e.CellStyle.Padding.Left, e.CellBounds.Y + e.CellStyle.Padding.Top, e.CellBounds.Width - 3 - e.CellStyle.Padding.Horizontal, e.CellBounds.Height - 1 - e.CellStyle.Padding.Vertical);
+            using (var b = new SolidBrush((e.State & DataGridViewElementStates.Selected) != 0 ? e.CellStyle.SelectionForeColor : e.CellStyle.ForeColor))
+            using (var sf = new StringFormat { Trimming = StringTrimming.EllipsisCharacter })
+            {
+                sf.Alignment = (a & 0x444) != 0 ? StringAlignment.Far : (a & 0x222) != 0 ? StringAlignment.Center : StringAlignment.Near;
+                sf.LineAlignment = (a & 0x700) != 0 ? StringAlignment.Far : (a & 0x7) != 0 ? StringAlignment.Near : StringAlignment.Center;
+                e.Graphics.DrawString(text, e.CellStyle.Font, b, r, sf);
+            }
+            e.Handled = true;
         }
 
         protected override void OnGotFocus(EventArgs e) { base.OnGotFocus(e); Grid.Focus(); }
