@@ -26,11 +26,16 @@
   gives a height (a split's first panel at its MinSize where the code places the splitter, and the second one
   with the rest; views sharing a place; a form the code sizes; a nav bar group of fixed height) has its content
   fitted to it: in more columns, long labels beside their fields, text fields narrower, and grids, trees,
-  schedulers, memo fields and radio groups the code fills shorter. Controls the form's load shows itself
-  start hidden; a field the code hides while it fills a radio group shares that group's place; a label the
-  code fills has a row of its own and cuts its text; where the code sets the form's width, small panels dock
-  at the top and the wide one fills the rest; a window without control box keeps room for the caption it
-  gets with its text; a maximized window may be as wide as the screen. Every other key is left out (GetObject/GetString give null).
+  schedulers, memo fields and radio groups the code fills shorter. A container the code gives a height itself
+  (pnCISAContainer.Height = 240, less 40 for each row it hides) has those rows at its bottom, each as high as
+  the code takes off, with the controls it shows one at a time in one place and the last row docked at the
+  bottom, and the rest fitted above them (at one more scale: labels each as wide as their text, small controls
+  in the room left in the rows above). Controls the form's load shows itself start hidden; a field the code
+  hides while it fills a radio group shares that group's place; a label the code fills has a row of its own
+  and cuts its text; where the code sets the form's width, small panels dock at the top and the wide one fills
+  the rest; a window without control box keeps room for the caption it gets with its text; a maximized window
+  may be as wide as the screen; a control the code puts at a group box's top lies at the right end of its
+  caption. Every other key is left out (GetObject/GetString give null).
 Run from this folder: python3 make_resources.py
 """
 import os, re, struct, zlib, html
@@ -129,6 +134,9 @@ BIG_HEIGHT = {'GridControl': 160, 'TreeList': 200, 'SchedulerControl': 200, 'Mem
 # fields are made shorter, down to BIG_MIN (a date navigator keeps its calendar's height), and its text
 # fields narrower, down to FIELD_MIN
 SCALES, BIG_MIN, FIELD_MIN = (1, .8, .6, .45, .3), 40, 100
+# a container whose height the code gives has one more: its labels each as wide as their text (not in one
+# column) and small controls in the room left in the rows above
+LOOSE = .2
 WIDE = {'big', 'box', 'tabs', 'nav', 'split'}
 MARGIN, GAP, CAPTION, NAV_HEADER, COLUMN, LABEL, UNIT = 6, 6, 20, 28, 230, 180, 50
 RIBBON, STATUS, FRAME, TITLE = 28, 24, 27, 19  # (FRAME: a window's caption and borders under Mono; TITLE: its caption)
@@ -282,6 +290,34 @@ class Form:
             e = re.sub(r'\s+', '', e)
             self.condition[k] = e if self.condition.get(k, e) == e else None
         self.parent = {k: p for p, ks in self.children.items() for k in ks}
+        # the height the code gives a container itself, where it always gives the same one
+        # (pnCISAContainer.Height = 240), and the rows it takes off it where they are hidden
+        # (if (!(lblCISACopyIN.Visible) && !(btnCisaOptions.Visible)) { pnCISAContainer.Height -= 40; }): each
+        # row holds the controls named and the ones the code shows the same way after each of them, in the
+        # same container (the copy row: lblCISACopyIN with the copy's labels and button, or btnCisaOptions
+        # with btnCISATimeshift, one at a time)
+        sizes = list(re.finditer(r'(?<![\w.])(\w+)\.Height\s*=\s*(\d+)\s*;', rest))
+        self.code_heights, self.rows = {}, {}
+        for m in sizes:
+            if self.kind(m.group(1)) != 'box' or len({h.group(2) for h in sizes if h.group(1) == m.group(1)}) > 1:
+                continue
+            self.code_heights[m.group(1)] = int(m.group(2))
+            body = rest[m.end():block_end(rest, m.end())]
+            for cond, d in re.findall(r'if\s*\(([^{]*)\)\s*\{\s*' + m.group(1) + r'\.Height\s*-=\s*(\d+)\s*;', body):
+                groups = []
+                for k in re.findall(r'(\w+)\.Visible', cond):
+                    show = re.search(r'(?<![\w.])' + k + r'\.Visible\s*=\s*(?!false\b)(\S[^;]*);', c)
+                    after = c[show.end():block_end(c, show.end())] if show else ''
+                    groups.append([k] + [j for j, e in re.findall(r'(?<![\w.])(\w+)\.Visible\s*=\s*([^;]*);', after)
+                                         if e == show.group(1) and self.parent.get(j) == self.parent.get(k) and j != k])
+                self.rows.setdefault(self.parent.get(groups[0][0]), []).append((int(d), groups))
+        # a control the code puts at the top of a group box (btnNewUser.Top and grpUserDetails.Top set to the same
+        # value) lies at the right end of the group's caption, not over its text
+        tops = {}
+        for k, e in re.findall(r'(?<![\w.])(\w+)\.Top\s*=(?!=)\s*([^;]*);', c):
+            tops.setdefault(re.sub(r'\s+', '', e), []).append(k)
+        self.on_caption = {k: g for ks in tops.values() for g in ks if self.caption_height(g) for k in ks
+                           if k != g and self.parent.get(k) == self.parent.get(g) and not self.caption_height(k)}
 
     def kind(self, n):
         return KIND.get(self.types.get(n, ''), 'box' if n.endswith(('.Panel1', '.Panel2')) else 'other')
@@ -396,6 +432,10 @@ class Form:
         views = views if len(views) > 1 else []
         corner = [k for k in kids if self.in_corner(k)]
         columns = [k for k in kids if self.is_column(k)]
+        # the rows the code takes off the height it gives (placed below the rest, once that height is fitted)
+        code_rows = self.rows.get(n, []) if self.code_fit else []
+        kids = [k for k in kids if not any(k in g for _, groups in code_rows for g in groups)]
+        want -= sum(d for d, _ in code_rows)
         x0, y0 = MARGIN + (COLUMN + GAP) * len(columns), top + MARGIN
         inner = width - x0 - MARGIN
         # units: a wide control (or the views that share one place), a label with its field, or a small
@@ -555,27 +595,55 @@ class Form:
         for k in kids:
             if self.instead.get(k) in place:
                 place[k] = (place[self.instead[k]][0],) + self.size(k)
+            if self.on_caption.get(k) in place and place[self.on_caption[k]][0] not in ('Fill', 'Top'):
+                (x, y), w, _ = place[self.on_caption[k]]
+                place[k] = ((x + w - MARGIN - self.size(k)[0], y),) + self.size(k)
+        # each row the code takes off is as high as it takes off, below the rest: each group of its controls
+        # (shown one at a time) in one place, its labels one under the other at the left (their text cut) and
+        # the others beside them; the last row, where it is one control, docked at the bottom (it moves up
+        # where a row above it is hidden)
+        height = max(height, want) if code_rows else height
+        for i, (d, groups) in enumerate(code_rows):
+            for g in groups:
+                labels = [k for k in g if self.kind(k) == 'label']
+                right = sum(self.size(k)[0] + GAP for k in g if k not in labels)
+                x = x0 + (inner - right + GAP if labels else 0)
+                for j, k in enumerate(labels):
+                    place[k] = ((x0, height + j * (d - GAP) // len(labels)), inner - right, (d - GAP) // len(labels))
+                    self.rowed.add(k)
+                for k in g:
+                    if k not in labels:
+                        place[k] = ((x, height),) + self.size(k)
+                        x += self.size(k)[0] + GAP
+            if i == len(code_rows) - 1 and sum(map(len, groups)) == 1:
+                place[groups[0][0]] = ('Bottom', width, d - GAP)
+            height += d
         return height
 
     def flow(self, units, inner, place, x0, y):
         """Places small units in rows, left to right, from (x0, y); gives the height they take. A label
         and the field after it side by side (the label's column as wide as the widest such label), or the
         label above its field when the label is long; rows made in batches as one block. Controls the code
-        shows on a condition and the ones it shows on the opposite one take the same place."""
+        shows on a condition and the ones it shows on the opposite one (!c, or != for ==) take the same place.
+        At the loosest scale each label is as wide as its text, and a unit goes in the first row above with
+        room left for it."""
         # (a long label stands above its field, but beside it where the container's height is short)
         limit = LABEL if self.scale == 1 else 2 * LABEL
         def shown_on(u):
             cs = {self.condition.get(k) for k in u[1] if k}
             return cs.pop() if len(cs) == 1 else None
         conditions = {shown_on(u) for u in units}
-        either = [c for c in conditions - {None} if '!' + c in conditions]
+        opposite = lambda c: c.replace('==', '!=') if '==' in c else c.replace('!=', '==') if '!=' in c else '!' + c
+        either = [c for c in conditions - {None} if opposite(c) in conditions]
         if either:
             c = either[0]
-            h = self.flow([u for u in units if shown_on(u) not in (c, '!' + c)], inner, place, x0, y)
+            h = self.flow([u for u in units if shown_on(u) not in (c, opposite(c))], inner, place, x0, y)
             y2 = y + h + (GAP if h else 0)
-            return y2 - y + max(self.flow([u for u in units if shown_on(u) == s], inner, place, x0, y2) for s in (c, '!' + c))
+            return y2 - y + max(self.flow([u for u in units if shown_on(u) == s], inner, place, x0, y2) for s in (c, opposite(c)))
         labels = max([self.size(u[1][0])[0] for u in units if len(u) == 2 and len(u[1]) == 2 and u[1][0]
                       and self.size(u[1][0])[0] <= limit] + [0])
+        loose = self.scale <= LOOSE
+        column = lambda label: self.size(label)[0] if loose else labels
         def rows_size(rows):
             """The label, field and unit columns of a block of rows."""
             return (max(self.size(r[0])[0] for r in rows), max(self.size(r[1])[0] for r in rows),
@@ -597,13 +665,17 @@ class Form:
             if lw > limit:
                 w, h = field_size(u[1][1], inner)
                 return max(lw, w), 17 + 2 + h
-            w, h = field_size(u[1][1], inner - labels - GAP)
-            return labels + GAP + w, max(h, 17)
-        x, top, row = x0, y, 0
+            w, h = field_size(u[1][1], inner - column(u[1][0]) - GAP)
+            return column(u[1][0]) + GAP + w, max(h, 17)
+        x, top, row, room = x0, y, 0, []
         for u in units:
             w, h = unit_size(u)
             alone = len(u) == 2 and any(k in self.moved and k not in self.right or k in self.filled for k in u[1])
-            if x > x0 and (x + w > x0 + inner or alone or any(k in self.below for k in u[1])):
+            back = next((r for r in room if r[0] + w <= x0 + inner and h <= r[2]), None) if loose and len(u) == 2 and not alone else None
+            if back:
+                resume, (x, y) = (x, y), back[:2]
+            elif x > x0 and (x + w > x0 + inner or alone or any(k in self.below for k in u[1])):
+                room.append([x, y, row])
                 x, y, row = x0, y + row + GAP, 0
             if len(u) == 3:
                 lw, fw, uw, rh = rows_size(u[2])
@@ -617,17 +689,20 @@ class Form:
                 place[u[1][0]] = ((x, y), min(w, inner), h)
             else:
                 label, field = u[1]
-                fw, fh = field_size(field, inner - (labels + GAP if label and self.size(label)[0] <= limit else 0))
+                fw, fh = field_size(field, inner - (column(label) + GAP if label and self.size(label)[0] <= limit else 0))
                 if self.kind(field) == 'box':
                     self.arrange(field, fw, place)
                 fx, fy = x, y
                 if label and self.size(label)[0] <= limit:
-                    place[label] = ((x, y + max(0, (fh - 17) // 2)), labels, 17)
-                    fx = x + labels + GAP
+                    place[label] = ((x, y + max(0, (fh - 17) // 2)), column(label), 17)
+                    fx = x + column(label) + GAP
                 elif label:
                     place[label] = ((x, y), self.size(label)[0], 17)
                     fy = y + 19
                 place[field] = ((fx, fy), min(fw, x0 + inner - fx), fh)
+            if back:
+                back[0], (x, y) = x + w + GAP, resume
+                continue
             # a control the code moves sideways itself, or a label it fills with data, keeps a row of its own
             x, row = x + (inner if alone else w) + GAP, max(row, h)
         return y + row - top
@@ -650,7 +725,7 @@ class Form:
             self.measured[key] = h, self.overflow(tmp)
         return self.measured[key][lack]
 
-    def fit(self, n, width, place, h, f):
+    def fit(self, n, width, place, h, f, scales=SCALES):
         """f(n, width, place, h) for a container that the code or its docking gives the height h: its content
         in as many columns as that takes, and at smaller scales (self.scale: shorter grids, trees, schedulers
         and memo fields, narrower text fields, long labels beside their fields) where it does not fit
@@ -658,7 +733,7 @@ class Form:
         key = n, width, h, self.scale, f.__name__
         if key not in self.fitted:
             saved = self.scale
-            for s in SCALES:
+            for s in scales:
                 self.scale, tmp = min(saved, s), {}
                 got = self.within(h, f, n, width, tmp, h)
                 if got <= h:
@@ -750,7 +825,7 @@ class Form:
         total = 0
         for k, (where, w, kh) in place.items():
             ph = height(self.parent.get(k, '$this'))
-            if kh is not None and where not in ('Fill', 'Top') and ph is not None:
+            if kh is not None and where not in ('Fill', 'Top', 'Bottom') and ph is not None:
                 total += max(0, where[1] + kh - ph)
         return total
 
@@ -765,7 +840,7 @@ class Form:
             # (a form the code makes lower itself has its content in that height)
             widths, screen = MAXIMIZED if self.maximized else WIDTHS, min(SCREEN_HEIGHT, self.code_height - FRAME if self.code_height else SCREEN_HEIGHT)
         title = 0 if self.code_height else self.title
-        self.fitted, self.naturals = {}, {}
+        self.fitted, self.naturals, self.code_fit = {}, {}, False
         self.measured, self.budget, self.scale, best = {}, screen - RIBBON * ribbon - STATUS * status - title - 2 * MARGIN, 1, None
         for width in widths:
             place = {}
@@ -780,19 +855,26 @@ class Form:
             if best is None or score < best[0]:
                 best = (score, width, h, place)
         score, width, h, place = best
+        # then each container the code gives a height has its content fitted to it, in its place (at one more
+        # scale where need be)
+        self.fitted, self.measured, self.naturals, self.code_fit = {}, {}, {}, True
+        for n, ch in self.code_heights.items():
+            if n in place and place[n][0] not in ('Fill', 'Top'):
+                self.fit(n, place[n][1], place, ch, self.arrange, SCALES + (LOOSE,))
+                place[n] = place[n][:2] + (ch,)
         keys = {}
         offset = RIBBON * ribbon
         for n, (where, w, hh) in place.items():
             if n not in self.applied or '.' in n:
                 continue
-            if where in ('Fill', 'Top'):
+            if where in ('Fill', 'Top', 'Bottom'):
                 keys[n + '.Dock'] = (DOCK, where)
             else:
                 x, y = where
                 if self.parent.get(n) == '$this' and not self.in_corner(n):
                     y += offset
                 keys[n + '.Location'] = (POINT, f'{x}, {y}')
-            if where != 'Fill' and (self.kind(n) != 'label' or self.types[n] == 'Label' or n in self.filled):
+            if where != 'Fill' and (self.kind(n) != 'label' or self.types[n] == 'Label' or n in self.filled | self.rowed):
                 keys[n + '.Size'] = (SIZE, f'{w}, {hh}')
             if self.types[n] == 'LabelControl' and n in self.rowed:
                 keys[n + '.AutoSizeMode'] = ('DevExpress.XtraEditors.LabelAutoSizeMode, ' + DX, 'None')

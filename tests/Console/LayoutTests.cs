@@ -1,4 +1,6 @@
+using System;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Melveto.WCS.Package;
 using Xunit;
@@ -30,6 +32,33 @@ namespace BIG.Tests
                 Assert.Equal(146, form.Height);
                 Assert.Empty(PastTheirContainer(form));
                 form.Close();
+            }
+        }
+
+        // The main window's CISA card panel (the window shown without its load) at each height its code gives
+        // it (ResizePanelCISA: 240, less 40 for the copy row and for the rewrite notice where it hides them):
+        // what it shows lies whole in it, with a guest's copy or another card's options in the copy row.
+        [UIFact]
+        public void TheCISACardPanelShowsItsRowsWholeAtEachHeightItsCodeGivesIt()
+        {
+            ConsoleJobs.LogIn();
+            using (MainForm main = new MainForm())
+            {
+                main.Load -= (EventHandler)Delegate.CreateDelegate(typeof(EventHandler), main, "MainForm_Load");
+                main.Show();
+                Control container = ConsoleJobs.Field<Control>(main, "pnCISAContainer");
+                string[] copy = { "lblCISACopyIN", "lblCISACopyOriginal", "btnCisaRemoveCopy" }, options = { "btnCisaOptions", "btnCISATimeshift" };
+                string[] rewrite = { "lblNeedToRewriteCard" };
+                foreach (string[] shown in new[] { copy.Concat(rewrite).ToArray(), options.Concat(rewrite).ToArray(), rewrite, options, new string[0] })
+                {
+                    foreach (string row in copy.Concat(options).Concat(rewrite))
+                        ConsoleJobs.Field<Control>(main, row).Visible = shown.Contains(row);
+                    typeof(MainForm).GetMethod("ResizePanelCISA", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(main, null);
+                    Application.DoEvents();
+                    Assert.Equal(240 - (shown.Any(copy.Concat(options).Contains) ? 0 : 40) - (shown.Contains(rewrite[0]) ? 0 : 40), container.Height);
+                    Assert.Empty(PastTheirContainer(container));
+                }
+                main.Close();
             }
         }
     }
