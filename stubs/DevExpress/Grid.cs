@@ -238,7 +238,8 @@ namespace DevExpress.XtraGrid
             {
                 if (Grid.IsCurrentCellInEditMode) Grid.CancelEdit();
                 var cols = v == null ? new List<GridColumn>() : v.OrderedVisibleColumns();
-                if (!cols.SequenceEqual(DisplayColumns) || Grid.Columns.Count != cols.Count)
+                // A column whose editor the code sets after the grid showed it (a check editor) is made again.
+                if (!cols.SequenceEqual(DisplayColumns) || Grid.Columns.Count != cols.Count || cols.Any(c => c.DisplayedEdit != c.ColumnEdit))
                 {
                     Grid.RowCount = 0;
                     Grid.Columns.Clear();
@@ -284,7 +285,7 @@ namespace DevExpress.XtraGrid
         DataGridViewColumn CreateDisplayColumn(GridColumn c)
         {
             DataGridViewColumn dc;
-            var edit = c.ColumnEdit;
+            var edit = c.DisplayedEdit = c.ColumnEdit;
             var btn = edit as RepositoryItemButtonEdit;
             if (edit is BaseRepositoryItemCheckEdit || edit == null && c.ColumnType == typeof(bool)) dc = new DataGridViewCheckBoxColumn { ThreeState = false };
             else if (edit is RepositoryItemPictureEdit || edit is RepositoryItemImageEdit || edit == null && typeof(Image).IsAssignableFrom(c.ColumnType ?? typeof(object))) dc = new DataGridViewImageColumn { ImageLayout = DataGridViewImageCellLayout.Zoom };
@@ -584,7 +585,10 @@ namespace DevExpress.XtraGrid.Columns
         internal int SortIndex { get; set; } = -1;
         public ColumnSortMode SortMode { get; set; }
         public int GroupIndex { get { return groupIndex; } set { groupIndex = value; if (View != null) View.OnSortChanged(this); } }
-        public RepositoryItem ColumnEdit { get; set; }
+        public RepositoryItem ColumnEdit { get { return columnEdit; } set { columnEdit = value; Changed(); } }
+        RepositoryItem columnEdit;
+        /// <summary>The editor the grid's display column was made for.</summary>
+        internal RepositoryItem DisplayedEdit;
         public FormatInfo DisplayFormat { get; } = new FormatInfo();
         public AppearanceObject AppearanceCell { get; } = new AppearanceObject();
         internal AppearanceObject AppearanceHeader { get; } = new AppearanceObject();
