@@ -59,6 +59,7 @@ namespace DevExpress.XtraEditors
             BackColor = Color.Transparent;
         }
         internal bool LineVisible { get; set; }
+        public LabelAutoSizeMode AutoSizeMode { get { return autoSizeMode; } set { autoSizeMode = value; DoAutoSize(); } }
         protected override void OnTextChanged(EventArgs e) { base.OnTextChanged(e); DoAutoSize(); Invalidate(); }
         protected override void OnFontChanged(EventArgs e) { base.OnFontChanged(e); DoAutoSize(); }
         protected override void OnAppearanceChanged() { DoAutoSize(); }
