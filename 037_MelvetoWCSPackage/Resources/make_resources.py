@@ -19,7 +19,9 @@
   not set (ml_UpdateControls counts only where the class calls it itself), $this.Text from the class name.
   The layout comes from the designer code's structure: each container's children in the order they were
   made (the reverse of Controls.Add), a label with its field (fields, their units and their labels made in
-  batches: in rows), small controls in rows left to right, wide ones (grids, trees, panels, tabs, nav bars)
+  batches: in rows; a label whose name holds the names of several fields with them all, on its own row above
+  them where it is too long to stand beside them), small controls in rows left to right, wide ones (grids,
+  trees, panels, tabs, nav bars)
   on rows of their own or side by side in columns when the form would not fit the screen's height, a lone
   wide child docked to fill its container; the code's own say wins (GroupClientHeight, SplitterPosition, the
   controls it shows and hides, brings to the front, moves or sizes). A container that the code or its docking
@@ -30,7 +32,8 @@
   (pnCISAContainer.Height = 240, less 40 for each row it hides) has those rows at its bottom, each as high as
   the code takes off, with the controls it shows one at a time in one place and the last row docked at the
   bottom, and the rest fitted above them (at one more scale: labels each as wide as their text, small controls
-  in the room left in the rows above). Controls the form's load shows itself start hidden; a field the code
+  in the room left in the rows above, rows closer together). Controls the form's load shows itself start
+  hidden; a field the code
   hides while it fills a radio group shares that group's place; a label the code fills has a row of its own
   and cuts its text; where the code sets the form's width, small panels dock at the top and the wide one fills
   the rest; a window without control box keeps room for the caption it gets with its text; a maximized window
@@ -441,11 +444,22 @@ class Form:
         # units: a wide control (or the views that share one place), a label with its field, or a small
         # control; empty panels go last. A label goes with the field of the same name (lblCity, txtCity;
         # lblForRoom, lblRoom; a wide one's label goes just before it), else with the field after it.
-        units, named = [], {}
+        # A label whose name's words, past a trailing number, hold those of several fields of other names
+        # (that no other label has) goes with them all, its own first: lblEndValidityDateTimeCISA1 with
+        # txtEndValidityDateTimeCISA and txtEndValidityTimeCISA.
+        units, named, more = [], {}, {}
+        holds = lambda a, b: (lambda it: all(w in it for w in b.split()))(iter(a.split()))
+        labelled = [words(k) for k in kids if self.kind(k) == 'label']
         for k in kids:
             if self.kind(k) == 'label' and not DEFAULT_NAMES.match(k) and k not in self.filled:
                 free = [f for f in kids if (self.kind(f) not in ('label', 'box') or f in self.filled) and f != k
-                        and f not in named.values()]
+                        and f not in named.values() and not any(f in fs for fs in more.values())]
+                own = re.sub(r' \d+$', '', words(k))
+                held = sorted([f for f in free if self.kind(f) == 'field' and holds(own, words(f))
+                               and labelled.count(words(f)) == (words(f) == words(k))], key=lambda f: words(f) != own)
+                if len({words(f) for f in held}) == len(held) > 1:
+                    named[k], more[k] = held[0], held[1:]
+                    continue
                 ends = lambda a, b: (' ' + a).endswith(' ' + b) or (' ' + b).endswith(' ' + a)
                 same = [f for f in free if words(f) == words(k)] or [f for f in free if ends(words(f), words(k))]
                 if same:
@@ -454,7 +468,8 @@ class Form:
         # where the container's first field comes before its first label, rows the designer made in
         # batches: k fields, their k units (labels the code fills), k labels, one row each:
         # txtA txtB lblUnit1 lblUnit2 labelControl8 labelControl7 -> (labelControl8 txtA lblUnit1) ...
-        role = lambda k: ('F' if self.kind(k) == 'field' and k not in named.values() else 'U' if k in self.filled
+        grouped = set(named.values()) | {f for fs in more.values() for f in fs}
+        role = lambda k: ('F' if self.kind(k) == 'field' and k not in grouped else 'U' if k in self.filled
                           else 'L' if self.kind(k) == 'label' and k not in named else '-')
         seq, batch, i = ''.join(role(k) for k in kids), {}, 0
         while re.match(r'[-U]*F', seq) and i < len(kids):
@@ -469,7 +484,7 @@ class Form:
             else:
                 i += 1
         for k in sorted(kids, key=lambda k: self.kind(k) == 'box' and not self.visual(k) and k not in views):
-            if (k in columns or (k in views and k != views[0]) or k in named.values() and k not in above or k in above.values()
+            if (k in columns or (k in views and k != views[0]) or k in grouped and k not in above or k in above.values()
                     or k in corner or self.instead.get(k) in kids):
                 continue
             kind = self.kind(k)
@@ -483,7 +498,7 @@ class Form:
             if k in views or kind in WIDE and not self.natural(k):
                 units.append(('wide', views if k in views else [k]))
             elif k in named:
-                units.append(('pair', [k, named[k]]))
+                units.append(('pair', [k, named[k]] + more.get(k, [])))
             elif kind == 'label' and k in self.filled:
                 # a label the code fills with data has a row of its own, and its text is cut at its end
                 units.append(('pair', [None, k]))
@@ -625,10 +640,12 @@ class Form:
         and the field after it side by side (the label's column as wide as the widest such label), or the
         label above its field when the label is long; rows made in batches as one block. Controls the code
         shows on a condition and the ones it shows on the opposite one (!c, or != for ==) take the same place.
-        At the loosest scale each label is as wide as its text, and a unit goes in the first row above with
-        room left for it."""
+        At the loosest scale each label is as wide as its text, a unit goes in the first row above with
+        room left for it, and rows lie half as far apart."""
         # (a long label stands above its field, but beside it where the container's height is short)
         limit = LABEL if self.scale == 1 else 2 * LABEL
+        loose = self.scale <= LOOSE
+        apart = GAP // 2 if loose else GAP
         def shown_on(u):
             cs = {self.condition.get(k) for k in u[1] if k}
             return cs.pop() if len(cs) == 1 else None
@@ -638,11 +655,10 @@ class Form:
         if either:
             c = either[0]
             h = self.flow([u for u in units if shown_on(u) not in (c, opposite(c))], inner, place, x0, y)
-            y2 = y + h + (GAP if h else 0)
+            y2 = y + h + (apart if h else 0)
             return y2 - y + max(self.flow([u for u in units if shown_on(u) == s], inner, place, x0, y2) for s in (c, opposite(c)))
         labels = max([self.size(u[1][0])[0] for u in units if len(u) == 2 and len(u[1]) == 2 and u[1][0]
                       and self.size(u[1][0])[0] <= limit] + [0])
-        loose = self.scale <= LOOSE
         column = lambda label: self.size(label)[0] if loose else labels
         def rows_size(rows):
             """The label, field and unit columns of a block of rows."""
@@ -653,7 +669,16 @@ class Form:
                 return room, 17
             w, h = self.size(k)
             return (room, self.measure(k, room)) if self.kind(k) == 'box' and w > room else (w, h)
+        def several(u):
+            """A label with several fields: whether it stands beside them (else on its own row above them), and
+            the size of their row."""
+            fw = sum(self.size(f)[0] + GAP for f in u[1][1:]) - GAP
+            return self.size(u[1][0])[0] + GAP + fw <= inner, fw, max(self.size(f)[1] for f in u[1][1:])
         def unit_size(u):
+            if len(u) == 2 and len(u[1]) > 2:
+                beside, fw, fh = several(u)
+                lw = self.size(u[1][0])[0]
+                return (lw + GAP + fw, max(fh, 17)) if beside else (max(lw, fw), 17 + 2 + fh)
             if len(u) == 3:
                 lw, fw, uw, rh = rows_size(u[2])
                 return lw + GAP + fw + (GAP + uw if uw else 0), len(u[2]) * (rh + GAP) - GAP
@@ -676,7 +701,7 @@ class Form:
                 resume, (x, y) = (x, y), back[:2]
             elif x > x0 and (x + w > x0 + inner or alone or any(k in self.below for k in u[1])):
                 room.append([x, y, row])
-                x, y, row = x0, y + row + GAP, 0
+                x, y, row = x0, y + row + apart, 0
             if len(u) == 3:
                 lw, fw, uw, rh = rows_size(u[2])
                 for j, (label, field, unit) in enumerate(u[2]):
@@ -687,6 +712,14 @@ class Form:
                         place[unit] = ((x + lw + GAP + fw + GAP, ry + max(0, (rh - 17) // 2)), uw, 17)
             elif len(u[1]) == 1:
                 place[u[1][0]] = ((x, y), min(w, inner), h)
+            elif len(u[1]) > 2:
+                beside, fw, fh = several(u)
+                label, lw = u[1][0], self.size(u[1][0])[0]
+                place[label] = ((x, y + max(0, (fh - 17) // 2) if beside else y), min(lw, inner), 17)
+                fx, fy = (x + lw + GAP, y) if beside else (x, y + 19)
+                for f in u[1][1:]:
+                    place[f] = ((fx, fy),) + self.size(f)
+                    fx += self.size(f)[0] + GAP
             else:
                 label, field = u[1]
                 fw, fh = field_size(field, inner - (column(label) + GAP if label and self.size(label)[0] <= limit else 0))

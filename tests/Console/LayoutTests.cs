@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using DevExpress.XtraEditors;
 using Melveto.WCS.Package;
 using Xunit;
 
@@ -57,6 +58,16 @@ namespace BIG.Tests
                     Application.DoEvents();
                     Assert.Equal(240 - (shown.Any(copy.Concat(options).Contains) ? 0 : 40) - (shown.Contains(rewrite[0]) ? 0 : 40), container.Height);
                     Assert.Empty(PastTheirContainer(container));
+                }
+                // each validity field shows the whole value the code writes in it, in its own label's rows
+                Control start = ConsoleJobs.Field<Control>(main, "lblStartValidityDateTimeCISA"), end = ConsoleJobs.Field<Control>(main, "lblEndValidityDateTimeCISA1");
+                foreach (string[] f in new[] { new[] { "txtStartValidityDateTimeCISA", "14/12/2026" }, new[] { "txtStartValidityTimeCISA", "10:30" },
+                                               new[] { "txtEndValidityDateTimeCISA", "21/12/2026" }, new[] { "txtEndValidityTimeCISA", "12:00" } })
+                {
+                    TextEdit field = ConsoleJobs.Field<TextEdit>(main, f[0]);
+                    field.Text = f[1];
+                    Assert.True(field.MaskBox.ClientSize.Width >= TextRenderer.MeasureText(f[1], field.MaskBox.Font).Width, f[0]);
+                    Assert.True(f[0].Contains("Start") ? field.Top > start.Top && field.Bottom <= end.Top : field.Top > end.Top, f[0]);
                 }
                 main.Close();
             }
