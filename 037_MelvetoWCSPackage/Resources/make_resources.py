@@ -447,28 +447,29 @@ class Form:
         # A label whose name's words, past a trailing number, hold those of several fields of other names
         # (that no other label has) goes with them all, its own first: lblEndValidityDateTimeCISA1 with
         # txtEndValidityDateTimeCISA and txtEndValidityTimeCISA.
-        units, named, more = [], {}, {}
+        units, named, more, grouped = [], {}, {}, set()
         holds = lambda a, b: (lambda it: all(w in it for w in b.split()))(iter(a.split()))
         labelled = [words(k) for k in kids if self.kind(k) == 'label']
         for k in kids:
             if self.kind(k) == 'label' and not DEFAULT_NAMES.match(k) and k not in self.filled:
                 free = [f for f in kids if (self.kind(f) not in ('label', 'box') or f in self.filled) and f != k
-                        and f not in named.values() and not any(f in fs for fs in more.values())]
+                        and f not in grouped]
                 own = re.sub(r' \d+$', '', words(k))
                 held = sorted([f for f in free if self.kind(f) == 'field' and holds(own, words(f))
                                and labelled.count(words(f)) == (words(f) == words(k))], key=lambda f: words(f) != own)
                 if len({words(f) for f in held}) == len(held) > 1:
                     named[k], more[k] = held[0], held[1:]
+                    grouped.update(held)
                     continue
                 ends = lambda a, b: (' ' + a).endswith(' ' + b) or (' ' + b).endswith(' ' + a)
                 same = [f for f in free if words(f) == words(k)] or [f for f in free if ends(words(f), words(k))]
                 if same:
                     named[k] = same[0]
+                    grouped.add(same[0])
         above = {f: k for k, f in named.items() if self.kind(f) in WIDE and not self.natural(f)}
         # where the container's first field comes before its first label, rows the designer made in
         # batches: k fields, their k units (labels the code fills), k labels, one row each:
         # txtA txtB lblUnit1 lblUnit2 labelControl8 labelControl7 -> (labelControl8 txtA lblUnit1) ...
-        grouped = set(named.values()) | {f for fs in more.values() for f in fs}
         role = lambda k: ('F' if self.kind(k) == 'field' and k not in grouped else 'U' if k in self.filled
                           else 'L' if self.kind(k) == 'label' and k not in named else '-')
         seq, batch, i = ''.join(role(k) for k in kids), {}, 0
