@@ -7,6 +7,8 @@ if ! command -v mono >/dev/null || ! command -v xvfb-run >/dev/null || ! ldconfi
   DEBIAN_FRONTEND=noninteractive apt-get install -y -qq mono-complete xvfb libgdiplus >/dev/null
 fi
 export MONO_IOMAP=all
+# No sound card here: the alarm sound plays into ALSA's null device (stubs/alsa).
+export ALSA_CONFIG_PATH=/usr/share/alsa/alsa.conf:$PWD/stubs/alsa/asound.conf
 dotnet build BIG.sln -nologo -v q -clp:ErrorsOnly
 # The tests reach the database through the SQL Server stand-in, loaded with database/.
 python3 stubs/sqlserver/tds_server.py --port 14330 --schema database/ 2>/tmp/big-sqlserver.log &
