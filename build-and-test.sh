@@ -15,4 +15,10 @@ python3 stubs/sqlserver/tds_server.py --port 14330 --schema database/ 2>/tmp/big
 sqlserver=$!
 trap 'kill $sqlserver 2>/dev/null || true' EXIT
 for _ in $(seq 50); do grep -q listening /tmp/big-sqlserver.log && break; sleep 0.2; done
+# When xunit unloads the tests' AppDomain, Mono aborts the threads still in it. Under the default
+# (preemptive) suspend, a thread caught running managed code is sent into the abort by a signal; on
+# arm64, Mono 6.8 gives that call no return address (amd64 does), and the thread's exit then crashes
+# in libgcc's unwinder (the test host's SIGSEGV after the last test). Cooperative suspend takes the
+# abort at a safepoint instead.
+export MONO_THREADS_SUSPEND=coop
 xvfb-run -a dotnet test tests/Tests.csproj --no-build -nologo
