@@ -20,5 +20,5 @@ for _ in $(seq 50); do grep -q listening /tmp/big-sqlserver.log && break; sleep 
 # arm64, Mono 6.8 gives that call no return address (amd64 does), and the thread's exit then crashes
 # in libgcc's unwinder (the test host's SIGSEGV after the last test). Cooperative suspend takes the
 # abort at a safepoint instead.
-export MONO_THREADS_SUSPEND=coop
+if [ "$(uname -m)" = aarch64 ]; then export MONO_THREADS_SUSPEND=coop; fi
 xvfb-run -a dotnet test tests/Tests.csproj --no-build -nologo
