@@ -186,8 +186,13 @@ namespace BIG.Tests
                 .Invoke(form, new object[] { sender, args ?? EventArgs.Empty });
         }
 
+        // Mono's flag of a form whose load has run to its end.
+        static readonly PropertyInfo Loaded = typeof(Form).GetProperty("IsLoaded", BindingFlags.Instance | BindingFlags.NonPublic);
+
         // Runs action while a modal window of the form's code is open, and hands the first open form that
-        // matches to handle (a WinForms timer, so it runs inside the modal loop).
+        // matches to handle (a WinForms timer, so it runs inside the modal loop). A form is handed over once
+        // its load is over: a load that calls Application.DoEvents (the address picker's tree) lets the timer
+        // tick in the middle of it, on a window not filled yet.
         public static void WhileModal(Func<Form, bool> match, Action<Form> handle, Action action)
         {
             using (Timer timer = new Timer { Interval = 200 })
@@ -195,7 +200,7 @@ namespace BIG.Tests
                 timer.Tick += (s, e) =>
                 {
                     // A dialog answered earlier is hidden but can stay among the open forms.
-                    Form open = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && match(f));
+                    Form open = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && (bool)Loaded.GetValue(f) && match(f));
                     if (open != null) { timer.Stop(); handle(open); }
                 };
                 timer.Start();

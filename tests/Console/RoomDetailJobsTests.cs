@@ -79,6 +79,8 @@ namespace BIG.Tests
             ConsoleJobs.Raise(main, "btnRiepilogativaCamera_Click");
             Application.DoEvents();
             Control tile = ConsoleJobs.Field<Control>(main, "navBarGestioneZone").Controls.Find(room.ID.ToString(), true).Single();
+            // A tile refuses the click (with a message box) while the view's tiles are still refreshing.
+            ConsoleJobs.Wait(() => Globals.WaitingRefresh == 0);
             ConsoleJobs.Click(tile);
             Application.DoEvents();
             Control detail = ConsoleJobs.Field<Control>(main, "scrlcVistaDettaglioCamera");
