@@ -145,6 +145,16 @@ INSERT INTO [dbo].[DEVICE_KINDS] ([NAME], [METHODS], [STATES], [NAME_1033], [MET
 VALUES (N'On - Off', N'On=1|Off=0|Switch=VALUE NOT', N'On=1|Off=0', N'On - Off', N'On=1|Off=0|Switch=VALUE NOT', N'On=1|Off=0', N'Boolean', N'BOOLEAN', 1, 0, 0, 0, N'No Actions', N'0', 2)
 GO
 
+-- Device kind 72: the do-not-disturb state. The console's roles of the rooms' addresses (001 BIGQuery
+-- UpdatePropertyIdentificationInEnvironmentAddresses) give an address of kind 72 the role DoNotDisturb, so the
+-- ID is taken here: a kind added later (a room's holder) would otherwise get it and lose its own role.
+SET IDENTITY_INSERT [dbo].[DEVICE_KINDS] ON
+GO
+INSERT INTO [dbo].[DEVICE_KINDS] ([ID], [NAME], [STATES], [HILEVELDATAFORMAT]) VALUES (72, N'Non disturbare', N'', N'DPT1.001')
+GO
+SET IDENTITY_INSERT [dbo].[DEVICE_KINDS] OFF
+GO
+
 -- Known devices: the models the console looks up at start (037 WCSDeviceManager.LoadKnowDevicesID: maker,
 -- family, system 1000 = Melveto or 43 = Melveto_ByMe, model number) and the unknown device, ID 4 (the ID
 -- BIGQuery.IDKnowDevice gives when no entry matches).
