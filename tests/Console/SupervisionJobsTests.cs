@@ -341,6 +341,20 @@ namespace BIG.Tests
             return wav;
         }
 
+        // The rule's notification has a sound, which is playing (repeating, a pause of an hour);
+        // the ends of its repeats that it reports go to ended.
+        static AlarmSoundNotification PlayingSound(int rule, BIGLogicLogDB alarm, List<int> ended)
+        {
+            int notification = ConsoleJobs.Insert("INSERT INTO NOTIFICATIONS (NAME, WITHAUDIO, SYSTEMDEFINED) VALUES (@p0, 1, 0)", "Sound " + rule);
+            ConsoleJobs.Insert("INSERT INTO NOTIFICATION_RELATIONS (ID_NOTIFICATION, OBJECTID, OBJECTKIND) VALUES (@p0, @p1, @p2)", notification, rule, (int)NotificationObjectKind.LogicTrue);
+            AlarmSoundNotification sound = new AlarmSoundNotification(alarm.IDTypeAlarm, 1000, 3600, SilentWav());
+            sound.OnEndRepeat += type => { lock (ended) ended.Add(type); };
+            if (Globals.AlarmAudio == null)
+                Globals.AlarmAudio = new System.Collections.Hashtable();
+            Globals.AlarmAudio[alarm.IDTypeAlarm] = sound;
+            return sound;
+        }
+
         [UIFact]
         public void ResolvingAnAlarmInItsDetailTellsTheServiceAndStopsItsSound()
         {
@@ -349,15 +363,8 @@ namespace BIG.Tests
             int rule;
             BIGLogicLogDB alarm;
             Assert.True(Globals.BigQuery.GetBIGLogicLogByID(NewAlarm(room, out rule), out alarm));
-            // The rule's notification has a sound, which is playing (repeating, a pause of an hour).
-            int notification = ConsoleJobs.Insert("INSERT INTO NOTIFICATIONS (NAME, WITHAUDIO, SYSTEMDEFINED) VALUES (@p0, 1, 0)", "Sound " + room.NRoom);
-            ConsoleJobs.Insert("INSERT INTO NOTIFICATION_RELATIONS (ID_NOTIFICATION, OBJECTID, OBJECTKIND) VALUES (@p0, @p1, @p2)", notification, rule, (int)NotificationObjectKind.LogicTrue);
             List<int> ended = new List<int>();
-            AlarmSoundNotification sound = new AlarmSoundNotification(alarm.IDTypeAlarm, 1000, 3600, SilentWav());
-            sound.OnEndRepeat += type => { lock (ended) ended.Add(type); };
-            if (Globals.AlarmAudio == null)
-                Globals.AlarmAudio = new System.Collections.Hashtable();
-            Globals.AlarmAudio[alarm.IDTypeAlarm] = sound;
+            AlarmSoundNotification sound = PlayingSound(rule, alarm, ended);
             try
             {
                 string expected = "RESERVED_ALARM_SOLVED=" + alarm.ID + "|" + rule + "|Administrator|Valve closed|";
@@ -373,6 +380,39 @@ namespace BIG.Tests
                     }
                 });
                 Assert.Contains(acknowledged, a => a.StartsWith(expected));
+                lock (ended)
+                    Assert.Equal(new[] { alarm.IDTypeAlarm }, ended);
+            }
+            finally
+            {
+                sound.DetachAllAlarm();
+                Globals.AlarmAudio.Remove(alarm.IDTypeAlarm);
+            }
+        }
+
+        // Another user solved the alarm meanwhile: the form says so, and the sound stops for every
+        // alarm of its type that shares it, not only for this one.
+        [UIFact]
+        public void ResolvingAnAlarmAnotherUserSolvedStopsAllItsSoundWithTheFormsMessage()
+        {
+            ConsoleJobs.LogIn();
+            BIGEnvironmentDB room = ConsoleJobs.NewRoom("S");
+            int rule;
+            BIGLogicLogDB alarm;
+            Assert.True(Globals.BigQuery.GetBIGLogicLogByID(NewAlarm(room, out rule), out alarm));
+            List<int> ended = new List<int>();
+            AlarmSoundNotification sound = PlayingSound(rule, alarm, ended);
+            sound.AttachAlarm();
+            try
+            {
+                ConsoleJobs.Scalar("UPDATE BIGLOGICS_LOG SET STATE = @p0 WHERE ID = @p1", (int)BIGLogicLogState.Solved, alarm.ID);
+                using (AlarmDetail form = new AlarmDetail(alarm))
+                {
+                    form.Show();
+                    Application.DoEvents();
+                    Assert.Contains("già stato risolto", ConsoleJobs.MessageOf(() => ConsoleJobs.Find<SimpleButton>(form, "btnResolveAlarm").PerformClick()));
+                    Assert.Equal(3, form.ActionClosing);
+                }
                 lock (ended)
                     Assert.Equal(new[] { alarm.IDTypeAlarm }, ended);
             }
