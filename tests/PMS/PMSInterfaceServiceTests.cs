@@ -113,15 +113,13 @@ namespace BIG.Tests
             service.Start();
             try
             {
-                string responseFile = Path.Combine(dir, "KEYRESPONSE.TXT");
-                string[] answers = new string[0];
-                for (int i = 0; i < 100 && answers.Length < 2; i++)
-                {
+                // The answers are read once the service has archived the request file, after its last answer. A
+                // reader of KEYRESPONSE.TXT while the service appends made its next append fail under Mono, which
+                // shares a file as its first open handle allows: the service's own, that lets others only read.
+                for (int i = 0; i < 100 && Directory.GetFiles(dir, "*KEYMANAGE*").Length > 0; i++)
                     Thread.Sleep(100);
-                    if (File.Exists(responseFile))
-                        using (StreamReader reader = new StreamReader(new FileStream(responseFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
-                            answers = reader.ReadToEnd().Split(new[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries);
-                }
+                string responseFile = Path.Combine(dir, "KEYRESPONSE.TXT");
+                string[] answers = File.Exists(responseFile) ? File.ReadAllLines(responseFile) : new string[0];
                 Assert.Equal(2, answers.Length);
                 Assert.StartsWith("CREATEKEY|KO|Impossible To Find reservation|", answers[0]);
                 Assert.StartsWith("CREATEKEY|KO|TerminalID is Empty|", answers[1]);
