@@ -50,6 +50,8 @@ namespace BIG.Tests
             {
                 string bin = AppDomain.CurrentDomain.BaseDirectory;
                 CopyFolder(Path.Combine(ConsoleJobs.Root, "037_MelvetoWCSPackage", "bin", "Debug"), work);
+                // The README's start leaves WCSPlants.config in the console's folder; without it the copy starts as a first start.
+                File.Delete(Path.Combine(work, "WCSPlants.config"));
                 File.Copy(Path.Combine(bin, "BIGServer3.dll"), Path.Combine(work, "BIGServer3.dll"), true);
                 File.Copy(Path.Combine(bin, "regedit.exe"), Path.Combine(root, "regedit.exe"));
                 File.WriteAllText(Path.Combine(root, "plant.reg"),
