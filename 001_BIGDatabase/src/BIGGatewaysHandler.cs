@@ -357,8 +357,8 @@ namespace BIG.Database
                 }
                 Boolean findedPort = true;
                 // First throws when no gateway uses the port, which ends the search. The finally
-                // block runs on that exit too, so the port is one past the free one. Example: base
-                // 6501 with 6501 taken gives 6503.
+                // block runs on that exit too, so the catch steps back first and the port is the
+                // free one. Example: base 6501 with 6501 taken gives 6502.
                 while (findedPort)
                 {
                     try
@@ -368,6 +368,7 @@ namespace BIG.Database
                     catch (Exception ex)
                     {
                         findedPort = false;
+                        --newPort;
                         break;
                     }
                     finally
