@@ -237,7 +237,7 @@ namespace BIG.Database
                     {
                         // Finds the lowest used number whose successor is unused. For example,
                         // with 999001 and 999002 taken, this gives 999003. The result may be
-                        // MaxValue + 1, one past the range; nothing here limits it.
+                        // MaxValue + 1, one past the range; the final check below rejects it.
                         if (!UInt64.TryParse(GetScalarRequestValue("SELECT TOP 1 t1.[CARD_NUMBER]+1 FROM CARDS t1 WHERE CARD_NUMBER>=" + CardNumberRange_MinValue.ToString()+
                                                                                                                             "AND CARD_NUMBER<=" + CardNumberRange_MaxValue.ToString()+
                                                                                                                             " AND MANUFACTURER_SYSTEM="+((int)ManufacturerSystem).ToString()+
@@ -257,9 +257,9 @@ namespace BIG.Database
                 }
 
                 BIGCardDB cardDB;
-                // Final guard: if the chosen number is already taken for this manufacturer, 0 is
-                // returned instead.
-                if (GetCardByCardNumberAndManufacturerSystem(newCardNumber, ManufacturerSystem, out cardDB))
+                // Final guard: if the chosen number is outside the range or already taken for
+                // this manufacturer, 0 is returned instead.
+                if (newCardNumber > (UInt64)CardNumberRange_MaxValue || GetCardByCardNumberAndManufacturerSystem(newCardNumber, ManufacturerSystem, out cardDB))
                 {
                     newCardNumber = 0;
                 }
@@ -775,9 +775,8 @@ namespace BIG.Database
                 // đ un caso di compatibilitā con il sistema che sostituisce il sistema indicato.
                 if (AccessControl.CompatibleAccessManufacturerSystemMifare.Contains(ManufacturerSystem))
                 {
-                    // This fallback query has no VALID = 1 filter, unlike the others, so it can
-                    // return an invalidated card.
-                    ret = GetCardsDetailsByWhereClause("CARDS.CARD_NUMBER=" + CardNumber.ToString() + " AND CARDS.MANUFACTURER_SYSTEM IN (" + ((int)Enum.ManufacturerSystem.MelvetoEtik).ToString() + "," + ((int)Enum.ManufacturerSystem.PantuttiHomeVision).ToString() + ")", out cardDetails);
+                    // This fallback query uses the same VALID = 1 filter as the others.
+                    ret = GetCardsDetailsByWhereClause("CARDS.CARD_NUMBER=" + CardNumber.ToString() + " AND CARDS.MANUFACTURER_SYSTEM IN (" + ((int)Enum.ManufacturerSystem.MelvetoEtik).ToString() + "," + ((int)Enum.ManufacturerSystem.PantuttiHomeVision).ToString() + ")" + " AND CARDS.VALID = 1", out cardDetails);
                     if (ret) { CardDetails = cardDetails[0]; }
                     else { CardDetails = null; }
                 }
