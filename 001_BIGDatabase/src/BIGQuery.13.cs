@@ -115,7 +115,7 @@ namespace BIG.Database
                                 // read.
                                 DataWCP = CardAccessControlLowerKeyA + CardAccessControlMidKeyA + CardAccessControlUpperKeyA;
 
-                                if (_bigLogger != null) _bigLogger.Log(1, "Writing key A with value : " + DataWCP);
+                                if (_bigLogger != null) _bigLogger.Log(1, "Writing key A");
                                 res = bigSrv3.WriteWaiting(InstanceGUIDGateway, Address, DataWCP, out TID, "", "", "", false, Priority.prHigh, BIGServer3.WriteCase.wcWrite, DEFAULT_REFRESH_DELAY, out ValueReaded);
                                 if (_bigLogger != null) _bigLogger.Log(1, "Writing key A success " + res);
                                 // Card data is sent only after Key A was accepted. If Key A fails,
@@ -133,9 +133,9 @@ namespace BIG.Database
                                     Address = "AC_CARDDATA";
 
                                     res = bigSrv3.WriteWaiting(InstanceGUIDGateway, Address, DataWCP, out TID, "", "", "", false, Priority.prHigh, BIGServer3.WriteCase.wcWrite, DEFAULT_REFRESH_DELAY, out ValueReaded);
-                                    // This runs whenever the gateway returned any reply text,
-                                    // before res is checked.
-                                    if (ValueReaded.ToString() != "")
+                                    // This runs only when the write succeeded and the gateway
+                                    // returned reply text.
+                                    if (res && ValueReaded.ToString() != "")
                                     {
                                         // The reply is expected as
                                         // "<ParametersRoot>CURRENT_CARD_UID:xxxx</ParametersRoot>".
@@ -550,7 +550,8 @@ namespace BIG.Database
                             int count = 0;
                             if (_bigLogger != null) _bigLogger.Log(1, "ReadCardWithGateway: Read result OK");
 
-                            // Polls the address 40 times, 500 ms apart, which is about 20 seconds.
+                            // Polls the address up to 40 times, 500 ms apart, which is about 20 seconds,
+                            // and stops once a value newer than the one seen before the read arrives.
                             // The calling thread blocks until the polling finishes, checking every
                             // 500 ms.
                             Task Campo = Task.Factory.StartNew(() =>
@@ -563,6 +564,8 @@ namespace BIG.Database
                                     if (AddressReaded.LastValue != "")
                                     {
                                         LastValueTimestampPreRead = System.Convert.ToDateTime(AddressReaded.LastValueTimestamp, BIG.Static.BIG.ITCultureInfo());
+                                        if (LastValueTimestampPreRead > Answer)
+                                            break;
                                     }
 
                                     count++;
@@ -713,6 +716,8 @@ namespace BIG.Database
                                     if (AddressReaded.LastValue != "")
                                     {
                                         LastValueTimestampPreRead = System.Convert.ToDateTime(AddressReaded.LastValueTimestamp, BIG.Static.BIG.ITCultureInfo());
+                                        if (LastValueTimestampPreRead > Answer)
+                                            break;
                                     }
 
                                     count++;
