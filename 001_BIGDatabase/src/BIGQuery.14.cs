@@ -432,6 +432,8 @@ namespace BIG.Database
             {
                 if (!ActivatedExcluded)
                     SQL += " WHERE ";
+                else
+                    SQL += " AND ";
                 if (Where.Contains("ORDER BY"))
                     return GetImportCardsByQuery(SQL + Where, out ImportCards);
                 else
