@@ -18,7 +18,7 @@ namespace BIG.Database
 
     /// <summary>
     /// Called when an environment is added to or removed from a group of environments. For every
-    /// valid card assigned to the group, the card/environment row is created or revalidated, then
+    /// valid card assigned to the group, the card/environment row is created or updated, then
     /// access is pushed or pulled on cards that are currently active. Returns false only on an
     /// exception.
     /// </summary>
@@ -40,7 +40,7 @@ namespace BIG.Database
             {
               BIGCardEnvironmentDB card_Environment;
               // A new row inherits time slot and calendar from the group assignment; an existing
-              // row keeps its own time slot and calendar and is only marked valid again.
+              // row keeps its own time slot and calendar and only its validity follows the operation.
               if (!GetCardEnvironmentByCardIDAndEnvironmentID(cardsAreas[i].IDCard, EnvironmentID, out card_Environment))
               {
                 card_Environment = new BIGCardEnvironmentDB(ref _bigLogger, this._connectionString, true);
@@ -48,14 +48,13 @@ namespace BIG.Database
                 card_Environment.IDEnvironment = EnvironmentID;
                 card_Environment.IDTimeSlot = cardsAreas[i].IDTimeSlot;
                 card_Environment.IDCalendar = cardsAreas[i].IDCalendar;
-                card_Environment.IsValid = true;
+                card_Environment.IsValid = AddEnvironmentToGroup;
                 card_Environment.SaveChanges(CurrentUserName);
               }
               else
               {
-                // The row is set valid even when AddEnvironmentToGroup is false, so a removal
-                // leaves the database row valid while access is removed from the card itself.
-                card_Environment.IsValid = true;
+                // The row is set valid on an add and not valid on a removal, matching the card.
+                card_Environment.IsValid = AddEnvironmentToGroup;
                 card_Environment.SaveChanges(CurrentUserName);
               }
               Boolean MovingCard = false;
@@ -75,7 +74,7 @@ namespace BIG.Database
                 }
                 else
                 {
-                  AccessControl_RemoveAccess(CurrentUserName, "", false, card_Environment, ref CardErrors, false, false);
+                  AccessControl_RemoveAccess(CurrentUserName, "", false, card_Environment, card, ref CardErrors, false, false);
                 }
 
               }
