@@ -406,9 +406,12 @@ namespace BIG.Database{
 
             Dictionary < string, ImporterColumn> columnsConfigurationList = null;
             bool FirstRowIsHeading = false;
-            // The result of loading the schema is not checked. A missing configuration file leaves
-            // an empty schema, and every row then fills no fields.
-            LoadColumnsSchemaFromConfigurationFile(ConfigFileName, ref columnsConfigurationList, out FirstRowIsHeading);
+            // A missing or unreadable configuration file stops the import before any row is read.
+            if (LoadColumnsSchemaFromConfigurationFile(ConfigFileName, ref columnsConfigurationList, out FirstRowIsHeading) == false)
+            {
+                Error = "Impossibile leggere il file di configurazione!";
+                return false;
+            }
 
             bool ok = true;
             string curCell = "";
@@ -742,6 +745,7 @@ namespace BIG.Database{
                                         // Room tokens are separated by ';' and empty tokens are
                                         // dropped. For example, "12;A3;" gives "12" and "A3".
                                         string[] environmentsToAssociate = notesList[i].Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
+                                        bool cardDeleted = false;
                                         for (int j=0; j<environmentsToAssociate.Length; j++)
                                         {
                                             BIGEnvironmentDB environment = null;
@@ -828,6 +832,7 @@ namespace BIG.Database{
                                                 // row's remaining tokens. The room name is reported
                                                 // at the end of the import.
                                                 newCard.Delete("ImportFromXls");
+                                                cardDeleted = true;
                                                 environmentNotFound.Add(environmentsToAssociate[j]);
                                                 break;
                                             }
@@ -843,7 +848,7 @@ namespace BIG.Database{
                                         // Common areas are added only when the
                                         // AddCommonAccessesToNewCard setting is true. The setting
                                         // defaults to false.
-                                        if (BIG.Static.DB.GetDatabaseParameterAsBool(_connectionString, "SETTINGS", new string[0], new string[0], "NAME", "AddCommonAccessesToNewCard", "VALUE", false, true))
+                                        if (!cardDeleted && BIG.Static.DB.GetDatabaseParameterAsBool(_connectionString, "SETTINGS", new string[0], new string[0], "NAME", "AddCommonAccessesToNewCard", "VALUE", false, true))
                                         {
                                             List<int> commonEnvironments = GetTableFieldsByQuery("SELECT ID FROM ENVIRONMENT WHERE TYPE_ENVIRONMENT=" + ((int)BIG.Static.Enum.EnvironmentType.Common).ToString());
                                             if (commonEnvironments != null && commonEnvironments.Count > 0)
