@@ -460,7 +460,7 @@ namespace BIG.Database
 
             try
             {
-                this.listKnownDevice.Clear();
+                listKnownDeviceOutput.Clear();
                 connection.ConnectionString = this._connectionString;
                 SqlCommand cmd = new SqlCommand();
                 cmd.Connection = connection;
