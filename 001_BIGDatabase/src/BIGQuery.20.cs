@@ -72,13 +72,13 @@ namespace BIG.Database
                     var oldId = Conversion.StrToSQL(OldMBusId);
                     var newId = Conversion.StrToSQL(NewMBusId);
                     var instance = Conversion.StrToSQL(InstanceGUID);
-                    ExecuteNonQueryRequest("UPDATE ADDRESSES SET ADDRESS = REPLACE(ADDRESS, '" + oldId + "/', '" + newId + "/') WHERE INSTANCEGUID = '" + instance + "'", 30);
-                    ExecuteNonQueryRequest("UPDATE LOG_TELEGRAMS SET ADDRESS = REPLACE(ADDRESS, '" + oldId + "/', '" + newId + "/') WHERE INSTANCEGUID = '" + instance + "'", 30);
-                    ExecuteNonQueryRequest("UPDATE LOG_ALL_TELEGRAMS SET ADDRESS = REPLACE(ADDRESS, '" + oldId + "/', '" + newId + "/') WHERE INSTANCEGUID = '" + instance + "'", 30);
-                    ExecuteNonQueryRequest("UPDATE COMMANDS SET ADDRESS = REPLACE(ADDRESS, '" + oldId + "/', '" + newId + "/') WHERE INSTANCEGUID = '" + instance + "'", 30);
-                    ExecuteNonQueryRequest("UPDATE [CUSTOM_INTERFACE_COMPONENTS_PROPERTIES] SET VALUE = REPLACE(ADDRESS, '" + oldId + "/', '" + newId + "/') WHERE ID_COMPONENT_PROPERTY IN (SELECT ID FROM GUI_COMPONENTS_PROPERTIES WHERE ID_PROPERTY IN (SELECT ID FROM GUI_PROPERTIES WHERE CODE LIKE 'Address%')) ", 30);
-                    ExecuteNonQueryRequest("UPDATE [CHARTS_SERIES] SET ADDRESS = REPLACE(ADDRESS, '" + oldId + "/', '" + newId + "/') WHERE INSTANCEGUID = '" + instance + "'", 30);
-                    ExecuteNonQueryRequest("UPDATE [DATA_PROCESS] SET ADDRESS = REPLACE(ADDRESS, '" + oldId + "/', '" + newId + "/') WHERE INSTANCEGUID = '" + instance + "'", 30);
+                    ExecuteNonQueryRequest("UPDATE ADDRESSES SET ADDRESS = STUFF(REPLACE('/' + ADDRESS, '/" + oldId + "/', '/" + newId + "/'), 1, 1, '') WHERE INSTANCEGUID = '" + instance + "'", 30);
+                    ExecuteNonQueryRequest("UPDATE LOG_TELEGRAMS SET ADDRESS = STUFF(REPLACE('/' + ADDRESS, '/" + oldId + "/', '/" + newId + "/'), 1, 1, '') WHERE INSTANCEGUID = '" + instance + "'", 30);
+                    ExecuteNonQueryRequest("UPDATE LOG_ALL_TELEGRAMS SET ADDRESS = STUFF(REPLACE('/' + ADDRESS, '/" + oldId + "/', '/" + newId + "/'), 1, 1, '') WHERE INSTANCEGUID = '" + instance + "'", 30);
+                    ExecuteNonQueryRequest("UPDATE COMMANDS SET ADDRESS = STUFF(REPLACE('/' + ADDRESS, '/" + oldId + "/', '/" + newId + "/'), 1, 1, '') WHERE INSTANCEGUID = '" + instance + "'", 30);
+                    ExecuteNonQueryRequest("UPDATE [CUSTOM_INTERFACE_COMPONENTS_PROPERTIES] SET VALUE = STUFF(REPLACE('/' + VALUE, '/" + oldId + "/', '/" + newId + "/'), 1, 1, '') WHERE ID_COMPONENT_PROPERTY IN (SELECT ID FROM GUI_COMPONENTS_PROPERTIES WHERE ID_PROPERTY IN (SELECT ID FROM GUI_PROPERTIES WHERE CODE LIKE 'Address%')) ", 30);
+                    ExecuteNonQueryRequest("UPDATE [CHARTS_SERIES] SET ADDRESS = STUFF(REPLACE('/' + ADDRESS, '/" + oldId + "/', '/" + newId + "/'), 1, 1, '') WHERE INSTANCEGUID = '" + instance + "'", 30);
+                    ExecuteNonQueryRequest("UPDATE [DATA_PROCESS] SET ADDRESS = STUFF(REPLACE('/' + ADDRESS, '/" + oldId + "/', '/" + newId + "/'), 1, 1, '') WHERE INSTANCEGUID = '" + instance + "'", 30);
                     ExecuteNonQueryRequest("UPDATE [PAYMENT_ENTITIES] SET NUMERATORPERCENTAGE = REPLACE(NUMERATORPERCENTAGE, '" + oldId + "/', '" + newId + "/')", 30);
                     ExecuteNonQueryRequest("UPDATE [PAYMENT_ENTITIES] SET DENOMINATORPERCENTAGE = REPLACE(DENOMINATORPERCENTAGE, '" + oldId + "/', '" + newId + "/')", 30);
                 }
