@@ -411,6 +411,7 @@ namespace BIG.Database
                                 list[i].SaveChanges("Importer");
                             }
                         }
+                        ret = true;
                     }
                 }
             }
