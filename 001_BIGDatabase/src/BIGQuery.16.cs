@@ -758,7 +758,7 @@ namespace BIG.Database{
                                             if (int.TryParse(environmentsToAssociate[j], out sn) == true)
                                             {
                                                 List<BIGEnvironmentDB> environmentList = null;
-                                                if (GetEnvironmentsByWhereClause(" TRY_PARSE(N_ROOM as int) = " + sn.ToString(), out environmentList) == true)
+                                                if (GetEnvironmentsByWhereClause(" TRY_PARSE(N_ROOM as int) = " + sn.ToString(), out environmentList) == true && environmentList.Count > 0)
                                                 {
                                                     environment = environmentList[0];
                                                 }

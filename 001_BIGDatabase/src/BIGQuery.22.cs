@@ -476,7 +476,7 @@ namespace BIG.Database
             {
                 Query = Query + " AND INSTANCEGUID IN (" + InstanceGUIDListToSQL(InstanceGUIDs) +")";
             }
-            bRetVal = GetEnvironmentsByWhereClause(Query, out Environments);
+            bRetVal = GetEnvironmentsByWhereClause(Query, out Environments) && Environments.Count > 0;
 
             if (bRetVal)
             {
@@ -518,7 +518,7 @@ namespace BIG.Database
             bool bRetVal = false;
             List<BIGEnvironmentDB> Environments;
 
-            bRetVal = GetEnvironmentsByWhereClause("ID =" + IDEnvironment.ToString(), out Environments);
+            bRetVal = GetEnvironmentsByWhereClause("ID =" + IDEnvironment.ToString(), out Environments) && Environments.Count > 0;
             if (bRetVal)
             {
                 // E' l'environment che mi serviva
@@ -539,7 +539,7 @@ namespace BIG.Database
             bool bRetVal = false;
             List<BIGEnvironmentDB> Environments;
 
-            bRetVal = GetEnvironmentsByWhereClause("INSTANCEGUID='" + Conversion.StrToSQL(InstanceGUID) + "' AND DESCRIPTION_ENVIRONMENT ='" + Conversion.StrToSQL(EnvironmentDescription) + "'", out Environments);
+            bRetVal = GetEnvironmentsByWhereClause("INSTANCEGUID='" + Conversion.StrToSQL(InstanceGUID) + "' AND DESCRIPTION_ENVIRONMENT ='" + Conversion.StrToSQL(EnvironmentDescription) + "'", out Environments) && Environments.Count > 0;
             if (bRetVal)
             {
                 // E' l'environment che mi serviva
@@ -583,7 +583,7 @@ namespace BIG.Database
             bool bRetVal = false;
             List<BIGEnvironmentDB> Environments;
 
-            bRetVal = GetEnvironmentsByWhereClause("DESCRIPTION_ENVIRONMENT='" + Conversion.StrToSQL(EnvironmentDescription) + "' AND ID IN (SELECT ID_ENVIRONMENT FROM ENVIRONMENT_AREA WHERE ID_AREA=" + IDParentArea.ToString() + ")", out Environments);
+            bRetVal = GetEnvironmentsByWhereClause("DESCRIPTION_ENVIRONMENT='" + Conversion.StrToSQL(EnvironmentDescription) + "' AND ID IN (SELECT ID_ENVIRONMENT FROM ENVIRONMENT_AREA WHERE ID_AREA=" + IDParentArea.ToString() + ")", out Environments) && Environments.Count > 0;
             if (bRetVal)
             {
                 // E' l'environment che mi serviva
