@@ -308,6 +308,7 @@ namespace BIG.Database
             }
             catch (Exception ex)
             {
+                _return = false;
                 if (_bigLogger != null)
                     _bigLogger.LogException(ex, GetType().Name, System.Reflection.MethodBase.GetCurrentMethod().Name, null);
             }
@@ -652,6 +653,7 @@ namespace BIG.Database
                 }
                 commands.Clear();
 
+                bool _hostRelationUpdated = false;
                 //Update HOST and PORT on Relation table
                 try
                 {
@@ -667,14 +669,20 @@ namespace BIG.Database
                                 commands.Add("IF EXISTS (SELECT * FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_NAME = 'GATEWAYS' AND COLUMN_NAME = 'IP') UPDATE GATEWAYS_RELATIONS SET FG_HOST='" + reader["IP"]?.ToString() + "',FG_PORT=" + reader["PORT"]?.ToString() + " WHERE ID_FINALGATEWAY=" + reader["ID"]?.ToString());
                             }
                         }
+                        reader.Close();
 
                         for (int i = 0; i < commands.Count; i++)
                         {
                             _command.CommandText = commands[i];
                             _command.ExecuteNonQuery();
                         }
+                        _hostRelationUpdated = true;
                     }
-                    catch (Exception exUpdateHostRelation) { }
+                    catch (Exception exUpdateHostRelation)
+                    {
+                        if (_bigLogger != null)
+                            _bigLogger.LogException(exUpdateHostRelation, GetType().Name, nameof(UpdateBIGGatewaysDB), null);
+                    }
                 }
                 finally
                 {
@@ -686,7 +694,8 @@ namespace BIG.Database
                 try
                 {
                     _command.CommandText = "IF EXISTS (SELECT * FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_NAME = 'GATEWAYS' AND COLUMN_NAME = 'IP') ALTER TABLE GATEWAYS DROP COLUMN IP;";
-                    _command.ExecuteNonQuery();
+                    if (_hostRelationUpdated)
+                        _command.ExecuteNonQuery();
                 }
                 catch (Exception exDropIpPort) { }
 
