@@ -563,9 +563,8 @@ namespace BIG.Database {
                 NewLogic.ViewCommands = SourceLogic.ViewCommands;
 
                 // The child rows are copied only after SaveChanges succeeds, because every INSERT
-                // below needs NewLogic.ID. If SaveChanges returns false, the unsaved NewLogic is
-                // still returned, with no calendars, schedule, scenarios, conditions or
-                // notification links.
+                // below needs NewLogic.ID. If SaveChanges returns false, null is returned and no
+                // calendars, schedule, scenarios, conditions or notification links are copied.
                 if (NewLogic.SaveChanges(Username)) {
                     sqlCon.ConnectionString = _connectionString;
                     SqlCommand sqlCmd = new SqlCommand();
@@ -638,6 +637,8 @@ namespace BIG.Database {
                     // The connection is closed only on the success path. The finally block closes
                     // it after an exception.
                     sqlCon.Close();
+                } else {
+                    NewLogic = null;
                 }
 
             } catch (Exception ex) {

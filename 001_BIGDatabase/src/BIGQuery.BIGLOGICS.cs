@@ -168,6 +168,10 @@ namespace BIG.Database
 
                     scArchive.Close();
                 }
+                else
+                {
+                    result = null;
+                }
             }
             catch (Exception ex)
             {
