@@ -31,10 +31,10 @@ namespace BIG.Database
                         NumberOfStep = Math.Abs(TS.Days / SplitByNumber);
                         break;
                     case Time_UM.Hour:
-                        NumberOfStep = Math.Abs(TS.Hours / SplitByNumber);
+                        NumberOfStep = Math.Abs((int)TS.TotalHours / SplitByNumber);
                         break;
                     case Time_UM.Minute:
-                        NumberOfStep = Math.Abs(TS.Minutes / SplitByNumber);
+                        NumberOfStep = Math.Abs((int)TS.TotalMinutes / SplitByNumber);
                         break;
                     case Time_UM.Month:
                         break;
