@@ -663,7 +663,7 @@ namespace BIG.Database
 
             if (Where != null && Where.Length > 0)
             {               
-                return GetTelegramUserThinByQuery(strQueryBase + " AND " + Where + ";", out BigUsers);
+                return GetTelegramUserThinByQuery(strQueryBase + " WHERE " + Where + ";", out BigUsers);
             }
             else
             {
