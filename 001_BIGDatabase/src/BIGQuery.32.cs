@@ -116,7 +116,7 @@ namespace BIG.Database
                 reader = command.ExecuteReader();
                 if (reader.HasRows)
                 {
-                    reader.Read();
+                    while (reader.Read())
                      Images.Add(ImageData(ref reader));
 
                     result = true;
@@ -443,7 +443,7 @@ namespace BIG.Database
                                             "[READONLY]=" + Conversion.GetBitFromBoolean(ReadOnly).ToString() + "," + 
                                             "[FAVOURITE]=" + Conversion.GetBitFromBoolean(Favourite).ToString() + "," + 
                                             "[TIMESTAMP]=GETDATE()," + 
-                                            "[USERNAME]='" + Conversion.StrToSQL(Username) + "' " + insertObjectKind + "  WHERE " + idObjectKind + "=" + IDObject.ToString() + " AND ID_USERGROUP=" + IDUserGroup.ToString() + " " +
+                                            "[USERNAME]='" + Conversion.StrToSQL(Username) + "' " + insertObjectKind + "  WHERE " + idObjectKind + "=" + IDObject.ToString() + " AND ID_USERGROUP=" + IDUserGroup.ToString() + " " + whereObjectKind + " " +
                                             "ELSE INSERT INTO " + usergroupsTable + " (ID_USERGROUP," + idObjectKind + "," + insertColumn + "[PERMISSION],[READONLY],[FAVOURITE],[TIMESTAMP],[USERNAME]) VALUES (" + 
                                             IDUserGroup.ToString() + "," + 
                                             IDObject.ToString() + "," + 
@@ -511,7 +511,7 @@ namespace BIG.Database
                                             "[READONLY]=" + Conversion.GetBitFromBoolean(ReadOnly).ToString() + "," + 
                                             "[FAVOURITE]=" + Conversion.GetBitFromBoolean(Favourite).ToString() + "," + 
                                             "[TIMESTAMP]=GETDATE()," + 
-                                            "[USERNAME]='" + Conversion.StrToSQL(Username) + "' " + insertObjectKind + "  WHERE " + idObjectKind + "=" + IDObject.ToString() + " AND ID_USERGROUP=" + IDUserGroup.ToString() + " " +
+                                            "[USERNAME]='" + Conversion.StrToSQL(Username) + "' " + insertObjectKind + "  WHERE " + idObjectKind + "=" + IDObject.ToString() + " AND ID_USERGROUP=" + IDUserGroup.ToString() + " " + whereObjectKind + " " +
                                             "ELSE INSERT INTO " + usergroupsTable + " (ID_USERGROUP," + idObjectKind + "," + insertColumn + "[PERMISSION],[READONLY],[FAVOURITE],[TIMESTAMP],[USERNAME]) VALUES (" + 
                                             IDUserGroup.ToString() + "," +
                                             IDObject.ToString() + "," +
