@@ -189,6 +189,11 @@ namespace BIG.Database
                     System.IO.File.WriteAllLines(FilePath, rows);
                     _bigLogger.Log(1, "Calculated period energy: SAVED FILE IN PATH '" + FilePath);
                 }
+                else
+                {
+                    result = false;
+                    Error = "Directory not found for path '" + FilePath + "'";
+                }
                 
                 
             }
@@ -206,9 +211,9 @@ namespace BIG.Database
         public string ElaboratePeriodEnergySimple(string InstanceGUIDAddress, DateTime StartDate, DateTime EndDate)
         {
             String result = "";
+            SqlConnection myConnection = new SqlConnection();
             try
             {
-                SqlConnection myConnection = new SqlConnection();
                 SqlCommand myCommand = new SqlCommand();
 
                 myConnection.ConnectionString = _connectionString;
@@ -251,6 +256,11 @@ namespace BIG.Database
             {
                 _bigLogger.Log(99, GetType().Name, "ElaboratePeriodEnergy: StartDate -> '" + StartDate.ToString() + "', EndDate -> '" + EndDate.ToString() + "' ", ex.Message);
 
+            }
+            finally
+            {
+                if (myConnection != null && myConnection.State != ConnectionState.Closed)
+                    myConnection.Close();
             }
             return result;
         }
