@@ -108,6 +108,8 @@ namespace BIG.Database
                 {
                     foreach (BIGDeviceDB device in CheckEnvDevices)
                     {
+                        EnvMasterFunction = null;
+                        MasterFunctionValuesDefault = null;
 					//Check thermostat
 						if (_deviceRecognizer.IsThermostat(device.IDMelvetoDevice))
 					{
