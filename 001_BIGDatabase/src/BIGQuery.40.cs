@@ -262,8 +262,8 @@ namespace BIG.Database
                     // 14453 HolderPID Alarm
                     else if (IDMelvetoDevice == IDKnowDevice("MELVETO", BIG.Static.Enum.DeviceFamily.Holder, BIG.Static.Enum.ManufacturerSystem.Residenziale, 14453))
                     {
-                        // The holder branch compares against ReaderPID names, not HolderPID names.
-                        if (sqlReader["DESCRIPTION"].ToString() == "ReaderPID_Alarm1" || sqlReader["DESCRIPTION"].ToString() == "ReaderPID_Alarm2" || sqlReader["DESCRIPTION"].ToString() == "ReaderPID_Alarm3")
+                        // The holder branch compares against HolderPID names.
+                        if (sqlReader["DESCRIPTION"].ToString() == "HolderPID_Alarm1" || sqlReader["DESCRIPTION"].ToString() == "HolderPID_Alarm2" || sqlReader["DESCRIPTION"].ToString() == "HolderPID_Alarm3")
                         {
                             if (GetTypeAlarmsByWhereClause("[DESCRIPTION]='Allarme Tecnico'", out TypeAlarmDBs))
                                 ret = TypeAlarmDBs[0].ID;
@@ -453,8 +453,8 @@ namespace BIG.Database
                         dbConditon.Operand1Kind = BIG.Static.Enum.BIGLogicOperandKind.Address;
                         dbConditon.Operand1 = BIG.Static.BIG.AddressJoin(AlarmAddresses[i].Address, AlarmAddresses[i].InstanceGUID);
                         dbConditon.Operand2Kind = BIG.Static.Enum.BIGLogicOperandKind.Value;
-                        dbConditon.Operand2 = "1";
-                        // The condition compares the address value with "1" using the Different
+                        dbConditon.Operand2 = "0";
+                        // The condition compares the address value with "0" using the Different
                         // operator, and the reset writes "0" to the same address.
                         dbConditon.Operator = BIG.Static.Enum.BIGLogicOperator.Different;
                         dbConditon.SaveChanges(CurrentUserName);
