@@ -513,9 +513,9 @@ namespace BIG.Database
             List<BIGAddress> l;
             bool result = this.WWW_GetAddressByWhereClause(" AND ADDRESSES.ADDRESS = '" + Conversion.StrToSQL(address) + "'", "it", out l);
 
-            Address = l[0];
+            Address = (l != null && l.Count > 0) ? l[0] : null;
 
-            return result;
+            return result && Address != null;
         }
 
         public bool WWW_GetAddresses(int UserID, string UserLanguage, string InstanceGUID, string Address, string Name, string FullName,
