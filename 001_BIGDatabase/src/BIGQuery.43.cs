@@ -42,7 +42,7 @@ namespace BIG.Database
             Exception = null;
 
             ListCard = new List<BIGCard>();
-            if (ViewCustomerStaffDividedByUserGroup && currentUserID>-1) Query += " AND ( ID_CUSTOMER IN  (SELECT DISTINCT [USERS_USERGROUPS].ID_USER FROM [USERS_USERGROUPS]  INNER JOIN [USERS_USERGROUPS] as USERS_USERGROUPS2 on [USERS_USERGROUPS].ID_USERGROUP = USERS_USERGROUPS2.ID_USERGROUP WHERE [USERS_USERGROUPS2].ID_USER = " + currentUserID.ToString() + ")  OR CUSTOMERS_STAFF.ID_CREATOR_USER in  (SELECT DISTINCT [USERS_USERGROUPS].ID_USER FROM [USERS_USERGROUPS]  WHERE " + currentUserID.ToString() + " IN  (SELECT CASE WHEN (SELECT COUNT(*) FROM [USERS_USERGROUPS] WHERE [USERS_USERGROUPS].ID_USER = " + currentUserID.ToString() + " AND [USERS_USERGROUPS].ID_USERGROUP = 1) >= 1 THEN " + currentUserID.ToString() + " END))) ";
+            if (ViewCustomerStaffDividedByUserGroup && currentUserID>-1) Query += " AND ( ID_CUSTOMER IN  (select id from CUSTOMERS_STAFF where CUSTOMERS_STAFF.id_creator_user in (SELECT DISTINCT [USERS_USERGROUPS].ID_USER FROM [USERS_USERGROUPS]  INNER JOIN [USERS_USERGROUPS] as USERS_USERGROUPS2 on [USERS_USERGROUPS].ID_USERGROUP = USERS_USERGROUPS2.ID_USERGROUP WHERE [USERS_USERGROUPS2].ID_USER = " + currentUserID.ToString() + "))  OR CUSTOMERS_STAFF.ID_CREATOR_USER in  (SELECT DISTINCT [USERS_USERGROUPS].ID_USER FROM [USERS_USERGROUPS]  WHERE " + currentUserID.ToString() + " IN  (SELECT CASE WHEN (SELECT COUNT(*) FROM [USERS_USERGROUPS] WHERE [USERS_USERGROUPS].ID_USER = " + currentUserID.ToString() + " AND [USERS_USERGROUPS].ID_USERGROUP = 1) >= 1 THEN " + currentUserID.ToString() + " END))) ";
 
             try
             {
@@ -197,7 +197,7 @@ namespace BIG.Database
                                 {
                                     //IMPOSTARE OBJ MANUFACTURER SYSTEM NOT COMPATIBLE
                                     CardEnvs[index].AccessControlManufacturerSystem = BIG.Static.Enum.ManufacturerSystem.No;
-                                    break;
+                                    continue;
                                 }
                             }
                             else
@@ -342,7 +342,7 @@ namespace BIG.Database
                                 else {
                                     //IMPOSTARE OBJ MANUFACTURER SYSTEM NOT COMPATIBLE
                                     CardEnvs[index].AccessControlManufacturerSystem = BIG.Static.Enum.ManufacturerSystem.No;
-                                    break;
+                                    continue;
                                 }
                             }
                             else {
@@ -643,6 +643,7 @@ namespace BIG.Database
             
             if (this.WWW_GetCustomerStaffByWhereClause(whereCondition, out CustomerStaff, out exception))
             {
+                res = true;
 
                 foreach (BIGCustomerStaffSearch customer in CustomerStaff.ToArray())
                 {
