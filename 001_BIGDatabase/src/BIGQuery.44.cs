@@ -331,14 +331,14 @@ namespace BIG.Database
                         // Three UNION ALL branches decide which rows the current user gets. First,
                         // rows linked to that user that are not of the BigUser type. Second, every
                         // row, if the user has a linked row of the BigUser type. Third, every row,
-                        // if the user is linked to no row at all. The caller's clause filters t1
-                        // before the IMAGES join adds the photo format.
+                        // if the user is linked to no row at all. The caller's clause filters the
+                        // inner StartTable before the IMAGES join adds the photo format.
                         returnValue.CommandText = "SELECT StartTable.*, IMAGES.FORMAT AS ID_PHOTO_FORMAT FROM (" +
-                                                    "SELECT t1.* FROM (SELECT " + fields + " FROM CUSTOMERS_STAFF INNER JOIN USERS ON CUSTOMERS_STAFF.ID_USER = USERS.ID WHERE CUSTOMERS_STAFF.ID_TYPE!=" + ((int)Enum.CustomerStaffTypeID.BigUser).ToString() + " AND USERS.ID= " + this.currentUserID.ToString() + " " +
+                                                    "SELECT StartTable.* FROM (SELECT " + fields + " FROM CUSTOMERS_STAFF INNER JOIN USERS ON CUSTOMERS_STAFF.ID_USER = USERS.ID WHERE CUSTOMERS_STAFF.ID_TYPE!=" + ((int)Enum.CustomerStaffTypeID.BigUser).ToString() + " AND USERS.ID= " + this.currentUserID.ToString() + " " +
                                                     "UNION All " +
                                                     "SELECT " + fields + "  FROM CUSTOMERS_STAFF WHERE (SELECT COUNT(CUSTOMERS_STAFF.ID) FROM CUSTOMERS_STAFF INNER JOIN USERS ON CUSTOMERS_STAFF.ID_USER = USERS.ID WHERE CUSTOMERS_STAFF.ID_TYPE = " + ((int)Enum.CustomerStaffTypeID.BigUser).ToString() + " AND USERS.ID = " + this.currentUserID.ToString() + ") > 0 " +
                                                     "UNION ALL " +
-                                                    "SELECT " + fields + " FROM CUSTOMERS_STAFF WHERE (SELECT COUNT(ID) FROM USERS WHERE ID NOT IN (SELECT DISTINCT ISNULL (CUSTOMERS_STAFF.ID_USER,-1) FROM CUSTOMERS_STAFF) AND USERS.ID = " + this.currentUserID.ToString() + ") > 0) AS t1 WHERE 1=1 " + whereClause + ") AS StartTable  " +
+                                                    "SELECT " + fields + " FROM CUSTOMERS_STAFF WHERE (SELECT COUNT(ID) FROM USERS WHERE ID NOT IN (SELECT DISTINCT ISNULL (CUSTOMERS_STAFF.ID_USER,-1) FROM CUSTOMERS_STAFF) AND USERS.ID = " + this.currentUserID.ToString() + ") > 0) AS StartTable WHERE 1=1 " + whereClause + ") AS StartTable  " +
                                                     "LEFT JOIN IMAGES ON StartTable.ID_PHOTO = IMAGES.ID ";
                     }
                     else
