@@ -292,9 +292,17 @@ namespace BIG.Database
                     reader.Close();
                     foreach (BIGEnvironment environment in ListEnvironments)
                     {
+                        Task manufacturerTask = Task.Factory.StartNew(() =>
+                            {
+                                environment.AccessControlManufacturerSystem = GetAccessManufacturerSystemByEnvironmentID(environment.ID);
+                            }
+                        );
                         Task.WaitAll(
                             Task.Factory.StartNew(() =>
                                 {
+                                    manufacturerTask.Wait();
+                                    lock (command)
+                                    {
                                     if (environment.AccessControlManufacturerSystem == ManufacturerSystem.AxessTSI ||
                                         environment.AccessControlManufacturerSystem == ManufacturerSystem.AxesPlus ||
                                         environment.AccessControlManufacturerSystem == ManufacturerSystem.ComfortHotelPlus)
@@ -341,6 +349,7 @@ namespace BIG.Database
                                         environment.TimeSlotEnable = true;
                                         return ;
                                     }
+                                    }
                                 }
                             ),
                             Task.Factory.StartNew(() =>
@@ -348,11 +357,7 @@ namespace BIG.Database
                                     environment.AccessStrategy = GetAccessStrategyByEnvironmentID(environment.ID);
                                 }
                             ),
-                            Task.Factory.StartNew(() =>
-                                {
-                                    environment.AccessControlManufacturerSystem = GetAccessManufacturerSystemByEnvironmentID(environment.ID);
-                                }
-                            ),
+                            manufacturerTask,
                             Task.Factory.StartNew(() =>
                             {
                                 environment.VirtualDeviceCount = ExecuteScalarRequest("SELECT COUNT(*) FROM [KNOWN_DEVICES] " +
@@ -362,7 +367,9 @@ namespace BIG.Database
                             }),
                             Task.Factory.StartNew(() =>
                                 {
-                                    command.CommandText = @"SELECT COUNT(*) AS LockedDevices, COUNT(*) AS UnlockedDevices  
+                                    lock (command)
+                                    {
+                                    command.CommandText = @"SELECT ISNULL(SUM(CASE WHEN DEVICES.LOCKED = 1 THEN 1 ELSE 0 END), 0) AS LockedDevices, ISNULL(SUM(CASE WHEN DEVICES.LOCKED = 1 THEN 0 ELSE 1 END), 0) AS UnlockedDevices  
                                             FROM DEVICES
                                             LEFT JOIN ENVIRONMENT_DEVICES ON ENVIRONMENT_DEVICES.ID_DEVICE = DEVICES.ID 
                                             WHERE ENVIRONMENT_DEVICES.ID_ENVIRONMENT = " + environment.ID.ToString();
@@ -387,6 +394,8 @@ namespace BIG.Database
                                     }
                                     else
                                         environment.Locked = EnvironmentDeviceLockedState.AllUnlocked;
+                                    reader.Close();
+                                    }
                                 }
                             )
                         );
