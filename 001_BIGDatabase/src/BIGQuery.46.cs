@@ -177,7 +177,7 @@ namespace BIG.Database
 
         public bool WWW_GetAreas(out List<BIGArea> Areas, out Exception Exception)
         {
-            return WWW_GetAreaByWhereCluse(" ", out Areas, out Exception);
+            return WWW_GetAreaByWhereCluse("1=1", out Areas, out Exception);
         }
 
         public bool WWW_GetAreaByWhereCluse(string where, out List<BIGArea> Areas, out Exception Exception)
@@ -508,7 +508,7 @@ namespace BIG.Database
                 {
                     while (reader.Read())
                     {
-                        if ((idUserGroup > -1 && GetPermissionObjectByIDUserObjectID(idUserGroup, Convert.ToInt32(reader["ID_ENV"]), PermissionObjectKind.ImageMap)) || idUserGroup == -1)
+                        if ((idUserGroup > -1 && GetPermissionObjectByIDUserObjectID(idUserGroup, reader["ID_ENV"] == DBNull.Value ? -1 : Convert.ToInt32(reader["ID_ENV"]), PermissionObjectKind.ImageMap)) || idUserGroup == -1)
                         {
                             ListHistoryAccess.Add(new BIGHistoryAccess(UseCryptographyOnCustomerStaffData, ref reader));
                         }
