@@ -483,7 +483,7 @@ namespace BIG.Database
         public Boolean WWW_GetUsersActive(String UserLanguage, out List<BIGUser> Users)
         {
             string Holder = "";
-            Holder = "USERS.END_VALIDITY >= GETDATE()";
+            Holder = " AND USERS.END_VALIDITY >= GETDATE()";
             return WWW_GetUsers(UserLanguage, out Users, Holder);
         }
         /// <summary>
