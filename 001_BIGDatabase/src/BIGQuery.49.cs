@@ -402,8 +402,8 @@ namespace BIG.Database
 				cmd.CommandText = "SELECT DISTINCT ENVIRONMENT_ADDRESSES.PROPERTY_IDENTIFICATION as PROPERTY,ADDRESSES.ID, MEASURE_UNITS.SYMBOL as measure_unit, ADDRESSES.[ADDRESS], ADDRESSES.INSTANCEGUID,  ADDRESSES.NAME, " +
 								 " ISNULL(TREENODES.FULL_NAME, ADDRESSES.NAME) AS FULL_NAME, HILEVELDATAFORMAT,ADDRESSES.readonly,ADDRESSES.[REFERENCE_USER_VALUE], ADDRESSES.[USER_OFFSET_LOWER], ADDRESSES.[USER_OFFSET_GREATER],LASTTECHVALUE, " +
 								 " LASTVALUE, LASTVALUE_TIMESTAMP, "+ DEVICE_KINDS_ID + ",  ADDRESSES.MAX_ALLOWED_VALUE, ADDRESSES.MIN_ALLOWED_VALUE, ADDRESSES.[REFERENCE_USER_VALUE], ADDRESSES.[USER_OFFSET_LOWER]," +
-								 " ADDRESSES.[USER_OFFSET_GREATER],ENVIRONMENT.ID AS N_ROOM, ENVIRONMENT.CUSTOM_DESCRIPTION," +
-								 "ENVIRONMENT.ID AS TRANSLATED_N_ROOM, ENVIRONMENT.TRANSLATED_CUSTOM_DESCRIPTION, " +
+								 " ADDRESSES.[USER_OFFSET_GREATER],ENVIRONMENT.N_ROOM, ENVIRONMENT.CUSTOM_DESCRIPTION," +
+								 "ENVIRONMENT.TRANSLATED_N_ROOM, ENVIRONMENT.TRANSLATED_CUSTOM_DESCRIPTION, " +
 								  "DEVICE_KINDS.[STATES], DEVICE_KINDS.[STATES_1031], DEVICE_KINDS.[STATES_1033], DEVICE_KINDS.[STATES_1034], DEVICE_KINDS.[STATES_1036] " +
                                   "FROM ADDRESSES  " +
 								  "LEFT JOIN ADDRESSES_dEVICEs ON ADDRESSES_dEVICEs.ID_ADDRESS = ADDRESSES.ID " +
@@ -594,13 +594,20 @@ namespace BIG.Database
 				{
 					List<string> InstanceGUID_AddressList = new List<string>();
 
-					// Each pass reads two rows: the instance GUID row, then the address row of the
-					// same component. A component missing one of the two properties would shift
-					// the pairing for every later component.
+					// The first row of each component is the instance GUID row; the next row of
+					// the same component is its address row. A component missing one of the two
+					// properties is skipped without shifting later components.
+					string PrevCmpId = null;
+					string IdInst = "";
 					while(rdr.Read())
 					{
-						string IdInst = rdr["VALUE"].ToString();
-						rdr.Read();
+						string CmpId = rdr["ID"].ToString();
+						if(CmpId != PrevCmpId)
+						{
+							PrevCmpId = CmpId;
+							IdInst = rdr["VALUE"].ToString();
+							continue;
+						}
 						string IdAdd = rdr["VALUE"].ToString();
 
 						// Pairs where either value is empty are skipped, so no parameter is added

@@ -47,10 +47,17 @@ namespace BIG.Database
                 if (dr.HasRows)
                 {
                     List<string> StateInstanceAddressesList = new List<string>();
+                    string PrevCmpId = null;
+                    string InstanceGUID = "";
                     while (dr.Read())
                     {
-                        string InstanceGUID = dr["VALUE"].ToString();
-                        dr.Read();
+                        string CmpId = dr["ID"].ToString();
+                        if (CmpId != PrevCmpId)
+                        {
+                            PrevCmpId = CmpId;
+                            InstanceGUID = dr["VALUE"].ToString();
+                            continue;
+                        }
                         string Address = dr["VALUE"].ToString();
 
                         if (InstanceGUID.Length > 0 && Address.Length > 0)

@@ -251,13 +251,20 @@ namespace BIG.Database
                 reader = cmd.ExecuteReader();
                 if (reader.HasRows)
                 {
+                    string prevCmpId = null;
+                    string instanceGUID = "";
                     while (reader.Read())
                     {
-                        string instanceGUID = reader["VALUE"].ToString();
-                        // Rows are consumed in pairs: the first row is the GUID, and this second
-                        // Read moves to the same component's address. This holds only while every
-                        // component has exactly these two properties.
-                        reader.Read();
+                        // The first row of each component is the GUID; the next row of the same
+                        // component is its address. A component missing one of the two
+                        // properties is skipped without shifting later components.
+                        string cmpId = reader["ID"].ToString();
+                        if (cmpId != prevCmpId)
+                        {
+                            prevCmpId = cmpId;
+                            instanceGUID = reader["VALUE"].ToString();
+                            continue;
+                        }
                         string addr = reader["VALUE"].ToString();
                         // A pair with an empty GUID or an empty address is skipped silently.
                         if (instanceGUID.Length > 0 && addr.Length > 0)
