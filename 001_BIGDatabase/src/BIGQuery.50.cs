@@ -297,8 +297,8 @@ namespace BIG.Database {
 
 
                                     // Scenario buttons have one more filter: the button is kept
-                                    // only when IDInvisibleScenario is given and does not contain
-                                    // its scenario id. All other component codes are added without
+                                    // unless IDInvisibleScenario contains its scenario id; a null
+                                    // list hides nothing. All other component codes are added without
                                     // this check.
                                     if(_lastComponent.Code == "ScenarioButton")
                                     {
@@ -306,7 +306,7 @@ namespace BIG.Database {
                                         // cannot be converted throws, and the whole load then
                                         // returns null.
                                         idScenario = Convert.ToInt32(_lastComponent.PropertyValueByCode("Scenario"));
-                                        if ((IDInvisibleScenario != null) && (!IDInvisibleScenario.Contains(idScenario)))
+                                        if ((IDInvisibleScenario == null) || (!IDInvisibleScenario.Contains(idScenario)))
                                         {    
                                             componentsCustomInterface.Add(_lastComponent);
                                             if (_bigLogger != null)
@@ -351,7 +351,7 @@ namespace BIG.Database {
                             if(_lastComponent.Code == "ScenarioButton")
                             {
                                 idScenario = Convert.ToInt32(_lastComponent.PropertyValueByCode("Scenario"));
-                                if ((IDInvisibleScenario != null) && (!IDInvisibleScenario.Contains(idScenario)))
+                                if ((IDInvisibleScenario == null) || (!IDInvisibleScenario.Contains(idScenario)))
                                 {    
                                     componentsCustomInterface.Add(_lastComponent);
                                     if (_bigLogger != null)
