@@ -87,7 +87,7 @@ namespace BIG.Database
                         "[ADDRESSES] " +
                         "INNER JOIN[TREENODES] ON[TREENODES].[ID_ADDRESS] = [ADDRESSES].[ID] " +
                         "LEFT OUTER JOIN[USERS_TREENODES] ON[USERS_TREENODES].ID_TREENODE = TREENODES.ID AND[USERS_TREENODES].[ID_USER] = " + IDUser.ToString() + " " +
-                        "LEFT OUTER JOIN( SELECT InstanceGUID_Address, _visible FROM (" +
+                        "LEFT OUTER JOIN( SELECT InstanceGUID_Address, Visible AS _visible FROM (" +
                             "SELECT" +
                             "[ADDRESSES].[INSTANCEGUID] + '_' + [ADDRESSES].[ADDRESS] AS InstanceGUID_Address, " +
                             "ISNULL(CAST(MAX(CAST(USERGROUPS_TREENODES.[PERMISSION] as INT)) AS BIT), 1) AS Visible " +
@@ -155,7 +155,7 @@ namespace BIG.Database
                         "[ADDRESSES] " +
                         "INNER JOIN[TREENODES] ON[TREENODES].[ID_ADDRESS] = [ADDRESSES].[ID] " +
                         "LEFT OUTER JOIN[USERS_TREENODES] ON[USERS_TREENODES].ID_TREENODE = TREENODES.ID AND[USERS_TREENODES].[ID_USER] = " + IDUser.ToString() + " " +
-                        "LEFT OUTER JOIN( SELECT InstanceGUID_Address, _visible FROM (" +
+                        "LEFT OUTER JOIN( SELECT InstanceGUID_Address, Visible AS _visible FROM (" +
                             "SELECT" +
                             "[ADDRESSES].[INSTANCEGUID] + '_' + [ADDRESSES].[ADDRESS] AS InstanceGUID_Address, " +
                             "ISNULL(CAST(MAX(CAST(USERGROUPS_TREENODES.[PERMISSION] as INT)) AS BIT), 1) AS Visible " +
