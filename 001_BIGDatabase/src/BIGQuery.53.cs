@@ -169,7 +169,7 @@ namespace BIG.Database
                         "LEFT OUTER JOIN [BIGLOGICS] ON [BIGLOGICS].[ID]=[BIGLOGIC_SCENARIO_TRUE].[ID_BIGLOGIC] AND [BIGLOGICS].Kind=" + (int)global::BIG.Static.Enum.BIGLogicKind.Scheduler + " " +
                         "GROUP BY [SCENARIOS].[ID],[NAME],[SCENARIOS].[DESCRIPTION],[TXT],[Running],[Synchronized] ) AS T1 " +
                         "LEFT OUTER JOIN [NOTIFICATION_RELATIONS] ON [NOTIFICATION_RELATIONS].[ObjectID] =[T1].[ID_Scene] " +
-                        "AND [NOTIFICATION_RELATIONS].[ObjectKind]=" + DEFAULT_REFRESH_DELAY.ToString() + " " +
+                        "AND [NOTIFICATION_RELATIONS].[ObjectKind]=" + ((int)global::BIG.Static.Enum.NotificationObjectKind.ScenarioStart).ToString() + " " +
                         "GROUP BY T1.[ID_Scene],[NAME],[DESCRIPTION],[TXT],[Running],[Synchronized],ScheduleCount ) AS T2 " +
                         "LEFT OUTER JOIN [NOTIFICATION_RELATIONS] ON [NOTIFICATION_RELATIONS].[ObjectID]=[T2].[ID_Scene] " +
                         "AND [NOTIFICATION_RELATIONS].[ObjectKind]=" + ((int)global::BIG.Static.Enum.NotificationObjectKind.ScenarioStop).ToString() + " " +
@@ -227,7 +227,7 @@ namespace BIG.Database
                     if (Scenario.NotificationStartCount > 0)
                     {
                         sqlCommand.CommandText = "SELECT ID_Notification AS NotificationStartIDs FROM [NOTIFICATION_RELATIONS] " +
-                            " WHERE [ObjectKind]=" + DEFAULT_REFRESH_DELAY.ToString() +
+                            " WHERE [ObjectKind]=" + ((int)global::BIG.Static.Enum.NotificationObjectKind.ScenarioStart).ToString() +
                             " AND [ObjectID]=" + Scenario.ID.ToString();
                         sqlDataReader = sqlCommand.ExecuteReader();
                         while (sqlDataReader.Read())
