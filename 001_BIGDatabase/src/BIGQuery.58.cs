@@ -489,8 +489,9 @@ namespace BIG.Database
                 {
                     BIGServer.Refresh("11111111-1111-1111-1111-111111111111", "RESERVED_DB_ACCESSCONTROL_FAILEDOPERATION_INSERTED", InstanceGUIDs[i], i * DEFAULT_REFRESH_DELAY, "STRING", out lItemID, Priority.prLow);
                 }
+                bReturn = true;
             }
-            // bReturn is never set in this method, so the caller always gets false.
+            // bReturn is true only when the card lookup succeeded.
             return bReturn;
         }
         public bool AccessControl_UnLockCardWithouBigSrv3(int CardID, string Username, string WorkStation, out BIG.Static.Enum.AccessControlException ACException, ref List<string> InstanceGUIDs)
