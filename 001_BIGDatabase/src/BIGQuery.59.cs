@@ -453,8 +453,8 @@ namespace BIG.Database
                 // recursively, and the suite itself gets no relation of its own.
                 if (GetRoomIDBySuiteID(IDEnvironment, out VivaLaRooms))
                 {
-                    // retVal is never assigned on this path, so the suite case always returns
-                    // false whatever the results for the rooms.
+                    // On this path retVal is true only when every room relation succeeds.
+                    retVal = true;
                     for (int i = 0; i < VivaLaRooms.Count; i++)
                     {
                         // to protect the validation status, use validation status from suite environment
@@ -464,12 +464,12 @@ namespace BIG.Database
                         if (GetCardEnvironmentByCardIDAndEnvironmentID(CurrentCard.ID, VivaLaRooms[i], out locEnv2) &&
                             locEnv2.IsValid)
                         {
-                            AccessControl_CreateCardEnvironmentsRelations(Username, CurrentCard, VivaLaRooms[i], IDTimeSlot, ref InstanceGUIDs,
+                            retVal &= AccessControl_CreateCardEnvironmentsRelations(Username, CurrentCard, VivaLaRooms[i], IDTimeSlot, ref InstanceGUIDs,
                             IDCustomer, AddOtherReservationAccess, locEnv2.IsValid);
                         }
                         else
                         {
-                            AccessControl_CreateCardEnvironmentsRelations(Username, CurrentCard, VivaLaRooms[i], IDTimeSlot, ref InstanceGUIDs,
+                            retVal &= AccessControl_CreateCardEnvironmentsRelations(Username, CurrentCard, VivaLaRooms[i], IDTimeSlot, ref InstanceGUIDs,
                                 IDCustomer, AddOtherReservationAccess, IsValid);
                         }
                     }
