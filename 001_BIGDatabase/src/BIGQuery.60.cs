@@ -202,8 +202,9 @@ namespace BIG.Database {
             //get or save card environment
             BIGCardEnvironmentDB CardEnvToAdd;
             // A new link is created already valid, with the default time slot. It is saved before
-            // any compatibility check, so it stays in the database even if the grant is later
+            // any compatibility check, so it is marked not valid again if the grant is later
             // rejected.
+            bool NewCardEnv = false;
             if (GetCardEnvironmentByCardIDAndEnvironmentID(CurrentCard.ID, EnvToAdd.ID, out CardEnvToAdd) == false) {
                 CardEnvToAdd = new BIGCardEnvironmentDB(ref _bigLogger, _connectionString, true);
                 CardEnvToAdd.IDCard = CurrentCard.ID;
@@ -212,11 +213,17 @@ namespace BIG.Database {
                 CardEnvToAdd.IsValid = true;
                 CardEnvToAdd.CheckUser = CheckUserValidity;
                 CardEnvToAdd.SaveChanges(Username);
+                NewCardEnv = true;
             }
             // UpdateCommonAccessExpirationDate, ForceCardWriteToTransponders and
             // SendOnlyBusWritten are passed on unchanged. CheckUserValidity is used only when a
             // new link is created.
-            return AccessControl_AddAccess(Username, WorkStation, Unlock, CardEnvToAdd, CurrentCard, ref InstanceGUIDs, out Static.Enum.ManufacturerSystem ManufacturerSystem, out AccessControlException, UpdateCommonAccessExpirationDate, ForceCardWriteToTransponders, SendOnlyBusWritten);
+            bool bResult = AccessControl_AddAccess(Username, WorkStation, Unlock, CardEnvToAdd, CurrentCard, ref InstanceGUIDs, out Static.Enum.ManufacturerSystem ManufacturerSystem, out AccessControlException, UpdateCommonAccessExpirationDate, ForceCardWriteToTransponders, SendOnlyBusWritten);
+            if (!bResult && NewCardEnv) {
+                CardEnvToAdd.IsValid = false;
+                CardEnvToAdd.SaveChanges(Username);
+            }
+            return bResult;
         }
 
 
