@@ -315,23 +315,23 @@ namespace BIG.Database
                             _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, "RemoveCardFromCardArea area " + areaToAdd.AreaDescription + " previous PARTIAL");
                         }
 
-                        // The scalar is the area's environment count minus this card's invalid
-                        // (valid = 0) environment rows in the area. A result of 0 means every
-                        // environment is invalid, so the area becomes NO. For example, with 3
-                        // environments and 3 invalid rows, 3 - 3 = 0 gives NO, and 3 - 1 = 2 keeps
-                        // PARTIAL. Locked rows whose valid flag is still 1 are not counted here.
-                        if (ExecuteScalarRequest("select total.cTotal - valid.cTotal "
+                        // The scalar is the number of this card's valid (valid = 1) environment
+                        // rows in the area. A result of 0 means no environment is valid, so the
+                        // area becomes NO. For example, with 3 environments and no valid rows the
+                        // result 0 gives NO, and 2 valid rows keep PARTIAL. Locked rows whose
+                        // valid flag is still 1 are counted as valid here.
+                        if (ExecuteScalarRequest("select valid.cTotal "
                                                 //select count of card environment
                                                 + "from  (select COUNT(ID_ENVIRONMENT) as cTotal  "
                                                 + "from ENVIRONMENT_AREA  "
                                                 + "where ID_AREA = " + areaToAdd.ID + ") as total"
-                                                //select count of card environment valid=0 and card and property in join
+                                                //select count of card environment valid=1 and card and property in join
                                                 + "  LEFT join(select COUNT(*) as cTotal "
                                                 + "from CARD_ENVIRONMENT "
                                                 + " where CARD_ENVIRONMENT.ID_ENVIRONMENT in (select ID_ENVIRONMENT "
                                                 + "from ENVIRONMENT_AREA "
                                                 + "where ID_AREA = " + areaToAdd.ID + ") "
-                                                + "and CARD_ENVIRONMENT.valid = 0 "
+                                                + "and CARD_ENVIRONMENT.valid = 1 "
                                                 + "and CARD_ENVIRONMENT.ID_CARD = " + cardToAdd.ID + " ) as valid on 1 = 1") == 0)
                         {
                             currentCardArea.IsValid = CardAreaValidKind.NO;
