@@ -772,7 +772,7 @@ namespace BIG.Database
                 }
                 if (UserGroupID >= 0)
                 {
-                    cmd.CommandText = cmd.CommandText + " WHERE ID_USER = " + UserGroupID.ToString();
+                    cmd.CommandText = cmd.CommandText + " WHERE USERGROUPS.ID = " + UserGroupID.ToString();
                 }
 
                 dr = cmd.ExecuteReader();
