@@ -443,11 +443,10 @@ namespace BIG.Database
 
                 if (DataReader.HasRows)
                 {
-                    // Only the first row is read. A direct permission of 0 or 1 overrides any
+                    // Rows are read until access is granted. A direct permission of 0 or 1 overrides any
                     // group; with no direct entry, membership in any linked group grants access.
-                    // If DISTINCT leaves several rows that differ by group, which one comes first
-                    // depends on the database.
-                    if (DataReader.Read())
+                    // If DISTINCT leaves several rows that differ by group, each one is checked.
+                    while (!bRes && DataReader.Read())
                     {
                         if (Convert.ToInt32(DataReader["USER_PERMISSION"]) == 0)
                         {
@@ -765,16 +764,15 @@ namespace BIG.Database
                     //remove also all relations with logics of that typealarm
                     switch (ObjectKind)
                     {
-                        // These deletes use the type alarm ID as ObjectID under the logic kinds,
-                        // while the inserts below store each logic's own ID, so mirrored logic
-                        // rows keyed by a logic ID are not matched here.
+                        // These deletes match the logic kinds by the IDs of the type alarm's
+                        // logics, as the inserts below store each logic's own ID.
                         case NotificationObjectKind.TYPEALARM_ON_ALARMS:
-                            DatabaseCommand.CommandText = "DELETE FROM NOTIFICATION_RELATIONS WHERE [ObjectKind]=" + ((int)NotificationObjectKind.LOGICS_ON_ALARMS).ToString() + " AND [ObjectID] = " + ObjectID.ToString();
+                            DatabaseCommand.CommandText = "DELETE FROM NOTIFICATION_RELATIONS WHERE [ObjectKind]=" + ((int)NotificationObjectKind.LOGICS_ON_ALARMS).ToString() + " AND [ObjectID] IN (SELECT [ID] FROM [BIGLOGICS] WHERE ID_TYPEALARM=" + ObjectID.ToString() + ")";
                             DatabaseCommand.ExecuteNonQuery();
                             break;
 
                         case NotificationObjectKind.TYPEALARM_OFF_ALARMS:
-                            DatabaseCommand.CommandText = "DELETE FROM NOTIFICATION_RELATIONS WHERE [ObjectKind]=" + ((int)NotificationObjectKind.LOGICS_OFF_ALARMS).ToString() + " AND [ObjectID] = " + ObjectID.ToString();
+                            DatabaseCommand.CommandText = "DELETE FROM NOTIFICATION_RELATIONS WHERE [ObjectKind]=" + ((int)NotificationObjectKind.LOGICS_OFF_ALARMS).ToString() + " AND [ObjectID] IN (SELECT [ID] FROM [BIGLOGICS] WHERE ID_TYPEALARM=" + ObjectID.ToString() + ")";
                             DatabaseCommand.ExecuteNonQuery();
                             break;
 
@@ -892,15 +890,15 @@ namespace BIG.Database
                     //remove also all relations with logics of that typealarm
                     switch (ObjectKind)
                     {
-                        // As in SaveNotificationRelation, the logic deletes reuse the type alarm
-                        // ID as ObjectID.
+                        // As in SaveNotificationRelation, the logic deletes match the IDs of the
+                        // type alarm's logics.
                         case NotificationObjectKind.TYPEALARM_ON_ALARMS:
-                            DatabaseCommand.CommandText = "DELETE FROM NOTIFICATION_RELATIONS WHERE [ID_Notification] IN (" + CommaDelimitedTimeslots + ") AND [ObjectKind]=" + ((int)NotificationObjectKind.LOGICS_ON_ALARMS).ToString() + " AND [ObjectID] = " + ObjectID.ToString();
+                            DatabaseCommand.CommandText = "DELETE FROM NOTIFICATION_RELATIONS WHERE [ID_Notification] IN (" + CommaDelimitedTimeslots + ") AND [ObjectKind]=" + ((int)NotificationObjectKind.LOGICS_ON_ALARMS).ToString() + " AND [ObjectID] IN (SELECT [ID] FROM [BIGLOGICS] WHERE ID_TYPEALARM=" + ObjectID.ToString() + ")";
                             DatabaseCommand.ExecuteNonQuery();
                             break;
 
                         case NotificationObjectKind.TYPEALARM_OFF_ALARMS:
-                            DatabaseCommand.CommandText = "DELETE FROM NOTIFICATION_RELATIONS WHERE [ID_Notification] IN (" + CommaDelimitedTimeslots + ") AND [ObjectKind]=" + ((int)NotificationObjectKind.LOGICS_OFF_ALARMS).ToString() + " AND [ObjectID] = " + ObjectID.ToString();
+                            DatabaseCommand.CommandText = "DELETE FROM NOTIFICATION_RELATIONS WHERE [ID_Notification] IN (" + CommaDelimitedTimeslots + ") AND [ObjectKind]=" + ((int)NotificationObjectKind.LOGICS_OFF_ALARMS).ToString() + " AND [ObjectID] IN (SELECT [ID] FROM [BIGLOGICS] WHERE ID_TYPEALARM=" + ObjectID.ToString() + ")";
                             DatabaseCommand.ExecuteNonQuery();
                             break;
 
