@@ -268,6 +268,8 @@ namespace BIG.Database
                             Notification.SMSReceivers += CurrentCustomer.PhonePersonal + ";" + CurrentCustomer.PhoneWork + ";" + CurrentCustomer.MobilePersonal + ";" + CurrentCustomer.MobileWork;
                         }
                         Notification.SaveChanges("sender");
+                        try
+                        {
                         TextToSend = ReplaceCustomerStaffKeyword(TextToSend, CurrentCustomer);
                         bool ListReplaced = false;
 
@@ -317,6 +319,9 @@ namespace BIG.Database
                             Result = false;
                         }
 
+                        }
+                        finally
+                        {
                         if (Notification.WithMail)
                         {
                             Notification.MailReceivers = OldMailReceivers;
@@ -330,6 +335,7 @@ namespace BIG.Database
                             Notification.SMSReceivers = OldSMSReceivers;
                         }
                         Notification.SaveChanges("sender");
+                        }
                     }
 
                 }
@@ -338,6 +344,7 @@ namespace BIG.Database
             catch (Exception ex)
             {
                _bigLogger.Log(99, GetType().Name, "SendNotificationToCustomer: ", ex.Message);
+               Result = false;
             }
 
             return Result;
