@@ -596,7 +596,7 @@ namespace BIG.Database
                                     }
                                     else
                                     {
-                                        oCmd.CommandText = "SELECT ";
+                                        oCmd.CommandText = "SELECT NULL WHERE 1=0";
                                     }
 
                                     object Value = oCmd.ExecuteScalar();
@@ -805,7 +805,7 @@ namespace BIG.Database
         {
             bool bRet = false;
             ErrorMessage = "";
-            _bigLogger.Log(99, "Send Telegram to " + ReceiverNumbers + " with object type " + ObjectType.ToString() + " (ID = " + ObjectID.ToString() + ")");
+            _bigLogger?.Log(99, "Send Telegram to " + ReceiverNumbers + " with object type " + ObjectType.ToString() + " (ID = " + ObjectID.ToString() + ")");
 
             try
             {
@@ -842,7 +842,7 @@ namespace BIG.Database
         {
             bool bRet = false;
             ErrorMessage = "";
-            _bigLogger.Log(99, "Send sms to " + ReceiverNumbers + " SMSText");
+            _bigLogger?.Log(99, "Send sms to " + ReceiverNumbers + " SMSText");
 
             try
             {
@@ -879,7 +879,7 @@ namespace BIG.Database
         {
             bool bRet = false;
             ErrorMessage = "";
-            _bigLogger.Log(99, "Make call to " + ReceiverNumbers);
+            _bigLogger?.Log(99, "Make call to " + ReceiverNumbers);
 
             try
             {
