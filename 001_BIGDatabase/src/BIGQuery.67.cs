@@ -75,10 +75,11 @@ namespace BIG.Database
         public bool WCS_IsThermostat_Visible(int IDEnvironment, int IDDevice, string Thermostat)
         {
             return Convert.ToInt32(GetScalarRequestValue(
+                @"SELECT MIN(Visible) FROM (" +
                 @"SELECT Visible FROM [WCS_THERMOSTAT_STATEBOX] WHERE ID_DEVICE=" 
                 + IDDevice.ToString() + @" AND AB_THERMOSTAT='" + Thermostat?.Replace("'", "''") 
                 + @"' AND ID_CUSTOM_INTERFACE=(SELECT ID FROM CUSTOM_INTERFACE WHERE ID_ENVIRONMENT=" 
-                + IDEnvironment.ToString() + @") UNION SELECT 1 AS Visible"))> 0;
+                + IDEnvironment.ToString() + @") UNION SELECT 1 AS Visible) AS T_VISIBLE"))> 0;
         }
 
         /// <summary>
