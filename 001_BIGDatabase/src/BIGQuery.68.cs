@@ -443,11 +443,11 @@ namespace BIG.Database
                     List<AssaAbloyEventDB> events;
                     AssaAbloyEventDB.Load(_bigLogger, this, out events, eventsWhereClause);
 
-                    string physicalAddresses = string.Join(",", AssaAbloyLocks.Select(item => item.PhysicalAddress));
+                    string physicalAddresses = string.Join(",", AssaAbloyLocks.Where(item => !string.IsNullOrEmpty(item.PhysicalAddress)).Select(item => item.PhysicalAddress));
                     List<BIGTreeNodeDB> treeNodes;
                     // PhysicalAddress values are joined unquoted into an IN list. Only root tree
                     // nodes whose Handle matches a lock are returned. An empty PhysicalAddress
-                    // leaves an empty item in the list.
+                    // is left out of the list.
                     GetTreeNodesByWhereClause(" TREENODES.INSTANCEGUID ='" + AssaAbloyLocks[0].InstanceGUID + "' AND [Handle] IN (" + physicalAddresses + ") AND ISNULL(ID_PARENT_TREENODE,-1)=-1", out treeNodes);
                     #endregion
 
