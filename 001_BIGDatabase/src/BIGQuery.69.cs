@@ -60,7 +60,7 @@ namespace BIG.Database
                     //
                     // Loads SALTO Locks
                     //
-                    string pho = string.Join(",", SaltoLocks.Select(item => item.PhysicalAddress));
+                    string pho = string.Join(",", SaltoLocks.Where(item => !string.IsNullOrEmpty(item.PhysicalAddress)).Select(item => item.PhysicalAddress));
                     List<BIGTreeNodeDB> trnSalto;
                     GetTreeNodesByWhereClause($" TREENODES.INSTANCEGUID ='{SaltoLocks[0].InstanceGUID}'" +
                         $" AND [Handle] IN ({pho})" +
