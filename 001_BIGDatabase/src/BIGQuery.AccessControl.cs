@@ -543,6 +543,8 @@ namespace BIG.Database
                                 _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_INFO, "AccessControl_ApplyGroupToCards: assigning group card with id " + Card.ID.ToString() + " to other cards of kind " + Card.CardKind.ToString());
 
                             KindDone.Add(Card.CardKind);
+                            int CreatedBefore = NCreatedCards;
+                            List<int> NewCardIDs = new List<int>();
                             if (Card.CardKind == CardKind.VC2)  //Check if card is a VC2
                             {
                                 //Check if there are missing groups' people (if some members of the group don't have a card)
@@ -576,6 +578,7 @@ namespace BIG.Database
                                         NewCard.CardType = Card.CardType;
                                         NewCard.CardNumber = this.GetNewCardNumber(NewCard.ManufacturerSystem, NewCard.CardType);
                                         NewCard.SaveChanges(Username);
+                                        NewCardIDs.Add(NewCard.ID);
 
                                         if (_bigLogger != null)
                                             _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_INFO, "AccessControl_ApplyGroupToCards CREATED CARD FOR CUSTOMER " + CSItr.Surname + " " + CSItr.Name + " WITH CARD NUMBER " + NewCard.CardNumber.ToString());
@@ -618,12 +621,12 @@ namespace BIG.Database
 
                                     // A state change means the card was sent back to a not-written
                                     // state by the template transfer, so it is counted as created;
-                                    // an unchanged state counts as updated. The subtraction
+                                    // every card here is also counted as updated, and cards made
+                                    // above are already counted as created. The subtraction
                                     // further down is built on this split.
-                                    if (CD.State != Cs)
+                                    NUpdatedCards++;
+                                    if (CD.State != Cs && !NewCardIDs.Contains(CD.ID))
                                         NCreatedCards++;
-                                    else
-                                        NUpdatedCards++;
                                 }
 
 
@@ -634,11 +637,10 @@ namespace BIG.Database
                                     {
                                         BIGServer.Refresh("11111111-1111-1111-1111-111111111111", "RESERVED_DB_ACCESSCONTROL_FAILEDOPERATION_INSERTED", InstanceGUIDs[k], k * BIGQuery.DEFAULT_REFRESH_DELAY, "STRING", out Timestamp, BIGServer3.Priority.prLow);
                                     }
-                                    // The list is set to null after it is sent, so later card
-                                    // kinds in the same call send no further failed-operation
+                                    // The list is emptied after it is sent, so later card
+                                    // kinds in the same call send only their own failed-operation
                                     // notices.
                                     InstanceGUIDs.Clear();
-                                    InstanceGUIDs = null;
                                 }
 
 
@@ -650,11 +652,9 @@ namespace BIG.Database
                             Result = true;
 
                             // NCreatedCards also counts cards whose state changed in the update
-                            // loop, and those cards were counted into NUpdatedCards as well. This
-                            // subtraction runs once per card kind processed, so the counters are
-                            // cumulative across kinds and the result can go negative when more
-                            // cards are created than updated.
-                            NUpdatedCards = NUpdatedCards - NCreatedCards;
+                            // loop, and those cards were counted into NUpdatedCards as well. Only
+                            // the cards created for this card kind are taken off the updated count.
+                            NUpdatedCards = NUpdatedCards - (NCreatedCards - CreatedBefore);
 
                             if (_bigLogger != null)
                                 _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_INFO, "AccessControl_ApplyGroupToCards CREATED " + NCreatedCards.ToString() + " CARDS, UPDATED " + NUpdatedCards.ToString() + " CARDS");
