@@ -143,6 +143,7 @@ namespace BIG.Database
                             }
                         }
                         result.LogicFunction = string.Join(" ", LogicFunctionSplit);
+                        result.SaveChanges(Username);
 
                     }
 
@@ -387,7 +388,7 @@ namespace BIG.Database
                         condition.Operand1Kind = Enum.BIGLogicOperandKind.Address;
                         condition.Operand1 = row[1] + "_" + row[2];
                         condition.Operand2Kind = Enum.BIGLogicOperandKind.NumericValue;
-                        condition.Operand2 = "1";
+                        condition.Operand2 = AlarmValue.ToString();
                         condition.Operator = Enum.BIGLogicOperator.OpEq;
                         condition.SaveChanges("Importer");
                         logic.LogicFunction = condition.Operand1 + " " + condition.Operand2 + " =";
