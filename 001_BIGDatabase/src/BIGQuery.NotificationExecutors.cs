@@ -87,6 +87,13 @@ namespace BIG.Database
                 NewNotification.PushCustomText_False = SourceNotification.PushCustomText_False;
                 NewNotification.PushCustomTitle_False = SourceNotification.PushCustomTitle_False;
                 NewNotification.PushMaskingTime = SourceNotification.PushMaskingTime;
+                NewNotification.BalloonCustomText_False = SourceNotification.BalloonCustomText_False;
+                NewNotification.BalloonCustomTitle_False = SourceNotification.BalloonCustomTitle_False;
+                NewNotification.PopupCustomText_False = SourceNotification.PopupCustomText_False;
+                NewNotification.PopupCustomTitle_False = SourceNotification.PopupCustomTitle_False;
+                NewNotification.MailCustomText_False = SourceNotification.MailCustomText_False;
+                NewNotification.MailCustomTitle_False = SourceNotification.MailCustomTitle_False;
+                NewNotification.SMSCustomText_False = SourceNotification.SMSCustomText_False;
 
                 // The link rows can only be written once the save has assigned NewNotification.ID.
                 // That is why they are copied after SaveChanges and not before.
