@@ -127,7 +127,7 @@ namespace BIG.Database
         {
             List<Database.Classes.SelraLio> Reservations;
             bool result = GetReservationByWhereClause("ID_ENVIRONMENT=" + EnvironmentID + " AND DATE_ARRIVAL>=" + BIG.Static.Conversion.DateTimeToSQL(ArrivalDateFrom) + " AND STATE='" + BIG.Static.EnumToString.ReservationStateAsString(EnvironmentState) + "' ORDER BY DATE_ARRIVAL", out Reservations);
-            if (result)
+            if (result && Reservations.Count > 0)
             {
                 FirstReservation = Reservations[0];
                 return result;
@@ -135,7 +135,7 @@ namespace BIG.Database
             else
             {
                 FirstReservation = null;
-                return result;
+                return false;
             }
         }
 

@@ -38,11 +38,10 @@ namespace BIG.Database
             //Get reservations that have the arrival date after or equal that the current departure date
             Result = GetReservationByWhereClause("ID_ENVIRONMENT=" + CurrentReservation.IDEnvironment + " AND DATE_ARRIVAL>=" + Conversion.DateTimeToSQL( CurrentReservation.DepartureDate ) + " AND STATE!='" + EnumToString.ReservationStateAsString(Enum.ReservationState.Canceled) + "' AND STATE!='" + EnumToString.ReservationStateAsString(Enum.ReservationState.Finished) + "'", out Reservations);
 
-            if (Result == true)
+            if (Result == true && Reservations.Count > 0)
             {
                 // Reservations[0] is the first row in whatever order GetReservationByWhereClause
-                // returns, since this filter adds no ordering; a true result is taken to mean at
-                // least one row exists.
+                // returns, since this filter adds no ordering.
                 NextReservation = Reservations[0];
                 return Result;
             }
@@ -51,7 +50,7 @@ namespace BIG.Database
                 // On a false result the out value is null, so callers must check the return value
                 // before using NextReservation.
                 NextReservation = null;
-                return Result;
+                return false;
             }
 
         }
@@ -68,7 +67,7 @@ namespace BIG.Database
             List<SelraLio> Reservations;
             //Get reservation associated to preconditioningEndId
             Result = GetReservationByWhereClause("ID_BIGLOGIC_PRECONDITIONING_END=" + IDPreconditioningEnd, out Reservations);
-            if (Result == true)
+            if (Result == true && Reservations.Count > 0)
             {
                 // Only the first matching reservation is returned even if several rows share this
                 // preconditioning end ID.
@@ -78,7 +77,7 @@ namespace BIG.Database
             else
             {
                 Reservation = null;
-                return Result;
+                return false;
             }
         }
         /// <summary>
@@ -93,7 +92,7 @@ namespace BIG.Database
             List<SelraLio> Reservations;
             //Get reservation associated to preconditioningId
             Result = GetReservationByWhereClause("ID_BIGLOGIC_PRECONDITIONING=" + IDPreconditioning, out Reservations);
-            if (Result == true)
+            if (Result == true && Reservations.Count > 0)
             {
                 // Only the first matching reservation is returned even if several rows share this
                 // preconditioning ID.
@@ -103,7 +102,7 @@ namespace BIG.Database
             else
             {
                 Reservation = null;
-                return Result;
+                return false;
             }
         }
 
@@ -119,7 +118,7 @@ namespace BIG.Database
             List<SelraLio> Reservations;
             //Get reservation from id (only one)
             Result = GetReservationByWhereClause("ENVIRONMENT_CUSTOMERS.ID=" + ID, out Reservations);
-            if (Result == true)
+            if (Result == true && Reservations.Count > 0)
             {
                 Reservation = Reservations[0];
                 return Result;
@@ -127,7 +126,7 @@ namespace BIG.Database
             else
             {
                 Reservation = null;
-                return Result;
+                return false;
             }
         }
     
