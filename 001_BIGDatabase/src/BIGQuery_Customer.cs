@@ -227,7 +227,7 @@ namespace BIG.Database
 
         public bool GetCustomerStaffBySurname(string Surname, out List<BIGCustomerStaffDB> ListCustomerStaff, out Exception exception)
         {
-            return GetCustomerStaffByWhereClause("CUSTOMERS_STAFF.SURNAME = '" + Cryptography.EncryptMessage(Enum.CryptographyAlgorithm.RFC2898, Conversion.StrToSQL(Surname), CardProfileSecret) + "' ", out ListCustomerStaff, out exception, false);
+            return GetCustomerStaffByWhereClause("CUSTOMERS_STAFF.SURNAME = '" + (useCryptographyOncustomerStaffData ? Cryptography.EncryptMessage(Enum.CryptographyAlgorithm.RFC2898, Conversion.StrToSQL(Surname), CardProfileSecret) : Conversion.StrToSQL(Surname)) + "' ", out ListCustomerStaff, out exception, false);
         }
 
         public bool GetCustomerStaffByID(int CustomerStaffID, out BIGCustomerStaffDB CustomerStaff, out Exception exception, bool SimpleRecord = false)
@@ -352,9 +352,9 @@ namespace BIG.Database
             exception = null;
             List<BIGCustomerStaffDB> ListCustomerStaff;
 
-            Result = GetCustomerStaffByWhereClause("CUSTOMERS_STAFF.SURNAME='" + Cryptography.EncryptMessage(Enum.CryptographyAlgorithm.RFC2898, Conversion.StrToSQL(Surname), CardProfileSecret)
-                + "' AND CUSTOMERS_STAFF.NAME='" + Cryptography.EncryptMessage(Enum.CryptographyAlgorithm.RFC2898, Conversion.StrToSQL(FirstName), CardProfileSecret)
-                + "' AND CUSTOMERS_STAFF.CITY='" + Cryptography.EncryptMessage(Enum.CryptographyAlgorithm.RFC2898, Conversion.StrToSQL(City), CardProfileSecret) + "'", out ListCustomerStaff, out exception, false);
+            Result = GetCustomerStaffByWhereClause("CUSTOMERS_STAFF.SURNAME='" + (useCryptographyOncustomerStaffData ? Cryptography.EncryptMessage(Enum.CryptographyAlgorithm.RFC2898, Conversion.StrToSQL(Surname), CardProfileSecret) : Conversion.StrToSQL(Surname))
+                + "' AND CUSTOMERS_STAFF.NAME='" + (useCryptographyOncustomerStaffData ? Cryptography.EncryptMessage(Enum.CryptographyAlgorithm.RFC2898, Conversion.StrToSQL(FirstName), CardProfileSecret) : Conversion.StrToSQL(FirstName))
+                + "' AND CUSTOMERS_STAFF.CITY='" + (useCryptographyOncustomerStaffData ? Cryptography.EncryptMessage(Enum.CryptographyAlgorithm.RFC2898, Conversion.StrToSQL(City), CardProfileSecret) : Conversion.StrToSQL(City)) + "'", out ListCustomerStaff, out exception, false);
 
             if (Result)
             {
