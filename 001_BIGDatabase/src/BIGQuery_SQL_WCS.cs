@@ -669,14 +669,14 @@ namespace BIG.Database
 		                        )
 	                        )
                         {whereclause}
-                        ORDER BY N_ROOM");
+                        ORDER BY N_ROOM, CUSTOM_INTERFACE.ID");
 
                
                 var nextRow = Result.NewRow();
                 // Rows arrive ordered by N_ROOM, and a new output row starts whenever ID_CI
                 // differs from the previous row's. Rows of one custom interface must therefore
-                // come out next to each other. If two interfaces share a room name and their rows
-                // interleave, one interface gives several partial output rows.
+                // come out next to each other. The secondary sort on the interface ID keeps them
+                // together even when several interfaces share a room name.
                 foreach (DataRow row in data.AsEnumerable())
                 {
                     //preparo le prime colonne
