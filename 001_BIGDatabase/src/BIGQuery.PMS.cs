@@ -357,6 +357,7 @@ namespace BIG.Database
                                             {
                                                 AccessControl_RemoveAccess(Username, WorkStation, false, CardEnvironment, Card, ref FaildOperationBusIDList, false, false, false);
                                                 CardEnvironment.IsValid = false;
+                                                CardEnvironment.SaveChanges(Username);
                                             }
                                         }
                                         else

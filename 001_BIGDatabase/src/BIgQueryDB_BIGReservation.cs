@@ -157,6 +157,7 @@ namespace BIG.Database
                                                 {
                                                     AccessControl_RemoveAccess(Username, WorkStation, false, CardEnvironment, Card, ref FaildOperationBusIDList, false, false, false);
                                                     CardEnvironment.IsValid = false;
+                                                    CardEnvironment.SaveChanges(Username);
                                                 }
                                             }
                                             else
@@ -206,6 +207,7 @@ namespace BIG.Database
                                             {
                                                 AccessControl_RemoveAccess(Username, WorkStation, false, CardEnvironment, Card, ref FaildOperationBusIDList, false, false, false);
                                                 CardEnvironment.IsValid = false;
+                                                CardEnvironment.SaveChanges(Username);
                                             }
                                         }
                                         else
@@ -618,13 +620,11 @@ namespace BIG.Database
                                     day += 2;
 
                                 }
-                                // This branch sends the suite reservation's end logic, not the
-                                // sub-room's, so it may be requested once for each sub-room with
-                                // this activation mode.
-                                if (Environment.PreConditioning_Activation == PreConditioningActivation.DAY_BEFORE_ARRIVAL && Reservation.IDBigLogicPreconditioningEnd > -1)
+                                // This branch sends the sub-room reservation's own end logic.
+                                if (Environment.PreConditioning_Activation == PreConditioningActivation.DAY_BEFORE_ARRIVAL && SubRooms[indexSub].IDBigLogicPreconditioningEnd > -1)
                                 {
-                                    _bigLogger.Log(99, "PRECONDITIONING (ID " + Reservation.IDBigLogicPreconditioningEnd.ToString() + ") REQUEST EXECUTION ON CHECK-IN for reservation " + Reservation.ID.ToString() + " on room " + Reservation.NRoom);
-                                    BIGServer.Refresh("11111111-1111-1111-1111-111111111111", "RESERVED_REQUEST_EXECLOGIC", Reservation.IDBigLogicPreconditioningEnd.ToString() + "|" + true.ToString() + "|" + Reservation.ID.ToString() + "|" + Reservation.IDEnvironment.ToString(), day * DEFAULT_REFRESH_DELAY, "STRING", out RefreshID, Priority.prLow, "srvWCSService");
+                                    _bigLogger.Log(99, "PRECONDITIONING (ID " + SubRooms[indexSub].IDBigLogicPreconditioningEnd.ToString() + ") REQUEST EXECUTION ON CHECK-IN for reservation " + SubRooms[indexSub].ID.ToString() + " on room " + SubRooms[indexSub].NRoom);
+                                    BIGServer.Refresh("11111111-1111-1111-1111-111111111111", "RESERVED_REQUEST_EXECLOGIC", SubRooms[indexSub].IDBigLogicPreconditioningEnd.ToString() + "|" + true.ToString() + "|" + SubRooms[indexSub].ID.ToString() + "|" + SubRooms[indexSub].IDEnvironment.ToString(), day * DEFAULT_REFRESH_DELAY, "STRING", out RefreshID, Priority.prLow, "srvWCSService");
 
                                     day += 2;
                                 }
@@ -705,9 +705,9 @@ namespace BIG.Database
                                     {
                                         for (int i = 0; i < CardEnvironments.Count; i++)
                                         {
-                                            // This compares the room ID with the relation's own
-                                            // ID, not with its IDEnvironment.
-                                            if (Reservation.IDEnvironment != CardEnvironments[i].ID && CardEnvironments[i].IsValid)
+                                            // This compares the room ID with the relation's
+                                            // IDEnvironment.
+                                            if (Reservation.IDEnvironment != CardEnvironments[i].IDEnvironment && CardEnvironments[i].IsValid)
                                             {
                                                 // BY_BEDROOM cards are queued with check-in
                                                 // priority, other card types with check-out
