@@ -381,9 +381,9 @@ namespace BIG.Database.Classes
                     usernameEdit = CurrentUsernameEdit;
                 }
 
-                // This runs even when the write failed, so the next call compares against the
-                // current values and may find no changes.
-                UpdatePreviousValues();
+                // This runs only after a write succeeded or when there was nothing to write, so a
+                // failed write keeps its changes for the next call.
+                if (bNoChanges) { UpdatePreviousValues(); }
             }
             catch (Exception ex)
             {
