@@ -126,7 +126,7 @@ namespace BIG.Database.Classes
          */
         public override void UpdatePreviousValues()
         {
-            // SaveChanges calls this at its end. After that, GetSaveChangesTraceNotes returns
+            // SaveChanges calls this at its end when the save succeeds. After that, GetSaveChangesTraceNotes returns
             // empty until a property changes again.
             _previous_idAssaAbloyEvent = _idAssaAbloyEvent;
             _previous_idEnvironment = _idEnvironment;
@@ -273,7 +273,10 @@ namespace BIG.Database.Classes
                     timeStamp = Convert.ToDateTime(sqlCommand.ExecuteScalar(), BIG.Static.BIG.ITCultureInfo());
                     usernameEdit = CurrentUsernameEdit;
                 }
-                UpdatePreviousValues();
+                if (bRet)
+                {
+                    UpdatePreviousValues();
+                }
             }
             catch (Exception ex)
             {
