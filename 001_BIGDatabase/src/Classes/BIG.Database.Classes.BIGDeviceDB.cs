@@ -44,7 +44,7 @@ namespace BIG.Database.Classes
                     }
                     else
                     {
-                        return 1;
+                        return sourceAddress == destAddress ? 0 : 1;
                     }
                 }
                 else
@@ -1385,7 +1385,7 @@ namespace BIG.Database.Classes
         {
             // The keywords are "address|description" plus the custom description under key 1 when
             // there is more than one entry. Example: "1.1.5|Room 12|Suite".
-            if (customDescriptions.Count>1)
+            if (customDescriptions.Count>1 && customDescriptions.ContainsKey(1))
                 return physicalAddress + "|" + description+"|"+customDescriptions[1].ToString();
             else
             return physicalAddress + "|" + description;
@@ -1600,9 +1600,9 @@ namespace BIG.Database.Classes
                             sqlCom.CommandText = "IF (SELECT COUNT(ID) FROM [DEVICES_CUSTOM_DESCRIPTIONS] WHERE ID_DEVICE=" + fi.ToString() + " AND [KEY]=" + cDescr.Key.ToString() + ") > 0 UPDATE [DEVICES_CUSTOM_DESCRIPTIONS] SET CUSTOM_DESCRIPTION='" + Conversion.StrToSQL(cDescr.Value.ToString()) + "' WHERE ID_DEVICE=" + fi.ToString() + " AND [KEY]=" + cDescr.Key.ToString() + " ELSE INSERT INTO DEVICES_CUSTOM_DESCRIPTIONS(ID_DEVICE, [KEY], CUSTOM_DESCRIPTION) VALUES (" + fi.ToString() + "," + cDescr.Key.ToString() + ",'" + Conversion.StrToSQL(cDescr.Value.ToString()) + "')";
                             sqlCom.ExecuteNonQuery();
                         }
-                // The baseline is reset after the writes, so the next trace starts from what was
-                // just saved.
-                UpdatePreviousValues();
+                // The baseline is reset after successful writes, so the next trace starts from what
+                // was just saved.
+                if (bReturn) UpdatePreviousValues();
             }
             catch (Exception ex)
             {
