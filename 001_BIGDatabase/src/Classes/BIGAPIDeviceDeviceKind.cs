@@ -301,8 +301,8 @@ namespace BIG.Database.Classes {
 						// The row is matched on ID, while the insert and delete branches use fi.
 						cmdTmp.CommandText = "UPDATE API_DEVICE_DEVICE_KIND SET IDKNOWN_DEVICE = " + idknownDevice.ToString() + ",NAME = @NAME,URL = @URL,METHOD = @METHOD,RETURN_CONTENT_TYPE = @RETURN_CONTENT_TYPE,RETURN_CONTENT_FORMAT = @RETURN_CONTENT_FORMAT,INPUT_CONTENT_TYPE = @INPUT_CONTENT_TYPE,INPUT_CONTENT_FORMAT = @INPUT_CONTENT_FORMAT,USERNAME = @USERNAME,TIMESTAMP = GETDATE()   WHERE ID=" + ID.ToString();
 						AddStringParameters(cmdTmp, CurrentUsernameEdit);
-						// Zero affected rows returns false, but the snapshot is still refreshed
-						// below.
+						// Zero affected rows returns false, and the snapshot is then left as it
+						// was.
 						SaveChange = (cmdTmp.ExecuteNonQuery() > 0);
 
 						if (traceActive)
@@ -322,7 +322,7 @@ namespace BIG.Database.Classes {
 				}
 
 				//Update previous value to enable new check.
-				UpdatePreviousValues();
+				if (SaveChange) { UpdatePreviousValues(); }
 
 			}
 			catch (Exception exc)
