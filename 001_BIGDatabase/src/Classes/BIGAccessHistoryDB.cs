@@ -59,6 +59,7 @@ namespace BIG.Database.Classes
         private string previous_nRoom;
         private string previous_instanceGUID;
         private string previous_cardCode;
+        private string previous_cardUID;
         private CardKind previous_cardKind;
         private int previous_idCreatorUser;
         private DeviceEntranceExit previous_entranceExit;
@@ -192,6 +193,7 @@ namespace BIG.Database.Classes
             previous_nRoom = nRoom;
             previous_instanceGUID = instanceGUID;
             previous_cardCode = cardCode;
+            previous_cardUID = cardUID;
             previous_cardKind = cardKind;
             previous_idCreatorUser = idCreatorUser;
             previous_entranceExit = entranceExit;
@@ -261,6 +263,10 @@ namespace BIG.Database.Classes
             if (previous_cardCode != cardCode)
             {
                 AddDifferenceToTraceNote("CARD_CODE", previous_cardCode, cardCode, ref ret);
+            }
+            if (previous_cardUID != cardUID)
+            {
+                AddDifferenceToTraceNote("CARDUID", previous_cardUID, cardUID, ref ret);
             }
             if (previous_cardKind != cardKind)
             {
