@@ -930,7 +930,8 @@ namespace BIG.Database.Classes
 
                 // set previous values to the current ones
 
-                this.UpdatePreviousValues();
+                if (b_returnValue)
+                    this.UpdatePreviousValues();
             }
             catch (Exception ex)
             {
