@@ -62,8 +62,8 @@ namespace BIG.Database.Classes
         public System.Drawing.Image Image
         {
             // This builds a new Image from the stored bytes on every read; when no IMAGE column
-            // was loaded the byte array is null and the MemoryStream constructor throws.
-            get { return System.Drawing.Image.FromStream(new System.IO.MemoryStream(imageByteArray)); }
+            // was loaded the byte array is null and no image is returned.
+            get { return imageByteArray == null ? null : System.Drawing.Image.FromStream(new System.IO.MemoryStream(imageByteArray)); }
         }
 
         public byte[] ImageByteArray
