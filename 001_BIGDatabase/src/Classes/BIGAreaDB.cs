@@ -278,13 +278,17 @@ namespace BIG.Database.Classes
                     // SET NOCOUNT ON keeps the insert's row count from coming back first, so
                     // ExecuteScalar returns the SCOPE_IDENTITY value.
                     fi = Convert.ToInt32(cmd.ExecuteScalar());
-                    // CUSTOM_ID is not part of the insert column list, so this value lives only in
-                    // memory until the next update writes it.
+                    // CUSTOM_ID is not part of the insert column list, so this value is written by
+                    // a separate update below.
                     customID = fi; //IN questo metodo il custom ID diventa automaticamente uguale all'ID del database
                     // Presence nodes are created after the ID exists, since the tree lookup below
                     // keys on this area's ID.
                     UpdateNodeAndAddressRelatedToEnvironment(true, false, false, false);
                     if (traceActive) SaveTrace(CurrentUsernameEdit, Enum.BlackBox.Action.Create, cmd.CommandText, "New record ID = " + fi + " " + GetSaveChangesTraceNotes(true));
+                    cmd.CommandText = "UPDATE Areas SET CUSTOM_ID=@CUSTOM_ID WHERE ID=@ID";
+                    cmd.Parameters.Add("@CUSTOM_ID", SqlDbType.Int).Value = customID;
+                    cmd.Parameters.Add("@ID", SqlDbType.Int).Value = fi;
+                    cmd.ExecuteNonQuery();
 
                     // The server set TIMESTAMP with GETDATE(); it is read back so the next
                     // update's optimistic check matches.
@@ -321,8 +325,8 @@ namespace BIG.Database.Classes
                                                                                             "KIND=" + ((int)areaKind).ToString() +
                                                                               " WHERE " + TimeStampWhere + " AND ID=" + ID + ";";
                         // Zero rows means another writer changed TIMESTAMP, or the row is gone;
-                        // the method then returns false, the local stamp is not refreshed, but the
-                        // snapshot is still overwritten below.
+                        // the method then returns false, the local stamp is not refreshed, and the
+                        // snapshot is kept as it was.
                         result = (cmd.ExecuteNonQuery() > 0);
 
                         if (traceActive) SaveTrace(CurrentUsernameEdit, Enum.BlackBox.Action.Modify, cmd.CommandText, FieldChanged);
@@ -347,9 +351,8 @@ namespace BIG.Database.Classes
                         result = true;
                     }
                 }
-                // Runs on every successful path, including the case where the update matched no
-                // row.
-                UpdatePreviousValues();
+                // Runs on every successful path, but not when the update matched no row.
+                if (result) UpdatePreviousValues();
             }
             catch (Exception e)
             {
@@ -454,21 +457,22 @@ namespace BIG.Database.Classes
                                 cmd.CommandType = CommandType.Text;
                                 cn.Open();
                                 // The recursive CTE walks from this area up through its parents.
-                                // Each row holds an area ID and its parent ID, and the rows are
-                                // ordered by parent ID. The loop below nests one tree node per
-                                // row, each under the node from the previous row.
+                                // Each row holds an area ID, its parent ID and its depth, and the
+                                // rows are ordered from the outermost ancestor down. The loop
+                                // below nests one tree node per row, each under the node from the
+                                // previous row.
                                 cmd.CommandText = ";WITH AREAENV " +
                                  " AS" +
                                  "(" +
-                                   "SELECT DISTINCT E1.ID, E1.PARENT_AREA ID_AREA " +
+                                   "SELECT DISTINCT E1.ID, E1.PARENT_AREA ID_AREA, 0 AS LVL " +
                                      "     FROM AREAS E1 LEFT JOIN AREAS A1 ON E1.PARENT_AREA = A1.ID " +
                                     "    WHERE E1.ID = " + ID.ToString() +
                                    "    UNION ALL " +
-                                    "    SELECT C.ID_AREA, M.PARENT_AREA " +
+                                    "    SELECT C.ID_AREA, M.PARENT_AREA, C.LVL + 1 " +
                                     "    FROM AREAENV C INNER JOIN AREAS M ON C.ID_AREA = M.ID" +
                                 ")" +
 
-                                "  SELECT *, (SELECT DESCRIPTION_AREA FROM AREAS WHERE ID = AREAENV.ID) AS AREADESCRIPTION FROM AREAENV ORDER BY ID_AREA";
+                                "  SELECT *, (SELECT DESCRIPTION_AREA FROM AREAS WHERE ID = AREAENV.ID) AS AREADESCRIPTION, (SELECT ISNULL(CUSTOM_ID, ID) FROM AREAS WHERE ID = AREAENV.ID) AS AREACUSTOMID FROM AREAENV ORDER BY LVL DESC";
                                 rd = cmd.ExecuteReader();
 
                                 if (rd.HasRows)
@@ -480,10 +484,11 @@ namespace BIG.Database.Classes
                                             bigQuery.CreateTreeNode(PresenceFolderExtended, -1, rd["AREADESCRIPTION"].ToString(), Convert.ToInt32(rd["ID"].ToString()), true, out node, "11111111-1111-1111-1111-111111111111");
                                             // Ancestor nodes get their counter addresses here,
                                             // while this area's own node gets them below only when
-                                            // Create or UpdateID is set. The addresses use this
-                                            // area's customID, not the ancestor's.
+                                            // Create or UpdateID is set. The addresses use the
+                                            // ancestor's own custom ID.
                                             if (Convert.ToInt32(rd["ID"]) != this.ID)
                                             {
+                                                int ancestorCustomID = Convert.ToInt32(rd["AREACUSTOMID"]);
                                                 BIGGatewayDB gat;
                                                 bigQuery.GetGatewayByInstanceGUID(instanceGuid, out gat);
                                                 List<BIGDeviceKindDB> list;
@@ -491,9 +496,9 @@ namespace BIG.Database.Classes
                                                 // FindIndex returns -1 when no generic INTEGER kind
                                                 // exists, and then the indexer throws.
                                                 var geti = list.FindIndex(devKind => devKind.HiLevellDataFormat == "INTEGER");
-                                                bigQuery.GenerateGenericAddress("11111111-1111-1111-1111-111111111111", Static.BIG.GetAreaAddressFromCustomIDName(customID, "CountPresence"), "CountPresence", list[geti].ID, true, -1, node);
+                                                bigQuery.GenerateGenericAddress("11111111-1111-1111-1111-111111111111", Static.BIG.GetAreaAddressFromCustomIDName(ancestorCustomID, "CountPresence"), "CountPresence", list[geti].ID, true, -1, node);
                                                 geti = list.FindIndex(devKind => devKind.HiLevellDataFormat == "STRING");
-                                                bigQuery.GenerateGenericAddress("11111111-1111-1111-1111-111111111111", Static.BIG.GetAreaAddressFromCustomIDName(customID, "ListPresence"), "ListPresence", list[geti].ID, true, -1, node);
+                                                bigQuery.GenerateGenericAddress("11111111-1111-1111-1111-111111111111", Static.BIG.GetAreaAddressFromCustomIDName(ancestorCustomID, "ListPresence"), "ListPresence", list[geti].ID, true, -1, node);
                                             }
                                         }
                                         int idArea = Convert.ToInt32(rd["ID"].ToString());
