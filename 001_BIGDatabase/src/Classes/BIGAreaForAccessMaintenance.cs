@@ -22,13 +22,16 @@ namespace BIG.Database.Classes
         private List<BIGEnvironmentForAccessMaintenance> childEnvironments = new List<BIGEnvironmentForAccessMaintenance>();
 
         /// <summary>
-        /// Sorts only the direct children, not deeper levels; nested lists are sorted only through
-        /// the side effect in CompareTo.
+        /// Sorts the direct children and, recursively, every deeper level of child areas.
         /// </summary>
         public void Sort()
         {
             if (childAreas != null && childAreas.Count > 0)
+            {
                 childAreas.Sort();
+                foreach (BIGAreaForAccessMaintenance child in childAreas)
+                    child.Sort();
+            }
             if (childEnvironments != null && childEnvironments.Count > 0)
                 childEnvironments.Sort();
         }
