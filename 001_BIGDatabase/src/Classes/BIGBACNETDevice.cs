@@ -169,7 +169,7 @@ namespace BIG.Database.Classes
             else { treeNode.NodeName = NodeName; }
             treeNode.Handle = NewObject.ID;
             // Example: parent "Dev1" and name "AI1" give "Dev1.AI1".
-            treeNode.FullName = NodeParentName + "." + NodeName;
+            treeNode.FullName = NodeParentName + "." + treeNode.NodeName;
             // Delete(string, int) finds this node again by its HANDLE and by this parent.
             treeNode.IDParentTreeNode = treeNodeID;
             treeNode.SaveChanges(CurrentUserNameEdit);
