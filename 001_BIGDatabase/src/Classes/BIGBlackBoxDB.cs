@@ -255,12 +255,12 @@ namespace BIG.Database.Classes
 						// Optimistic check: the update applies only while the stored TIMESTAMP
 						// still equals the one this object holds; a DateTime.MinValue stamp is
 						// taken to mean the column is NULL.
-						String textTimeStamp = "TIMESTAMP=" + Static.Conversion.DateTimeToSQL(TimeStamp);
-						if (timeStamp == DateTime.MinValue) { textTimeStamp = "TIMESTAMP IS NULL"; }
+						String textTimeStamp = "TIMESTAMP=" + Static.Conversion.DateTimeToSQL(previous_timestamp);
+						if (previous_timestamp == DateTime.MinValue) { textTimeStamp = "TIMESTAMP IS NULL"; }
 
 						// A concurrent change to TIMESTAMP makes zero rows match, so SaveChanges
 						// returns false without an exception.
-						cmdTmp.CommandText = "UPDATE BLACK_BOX SET ID = " + fi.ToString() + ",USERNAME = @USERNAME,TIMESTAMP = " + Static.Conversion.DateTimeToSQL(timeStamp) + ",AREA = " + ((int)area).ToString() + ",SECTION = " + ((int)section).ToString() + ",CATEGORY = " + ((int)category).ToString() + ",SUBCATEGORY = " + ((int)subcategory).ToString() + ",ACTION = " + ((int)action).ToString() + ",TABLE_NAME = @TABLE_NAME,QUERY_EXECUTED = @QUERY_EXECUTED,NOTES = @NOTES,KEYWORDS = @KEYWORDS  WHERE " + textTimeStamp + " AND ID=" + ID.ToString();
+						cmdTmp.CommandText = "UPDATE BLACK_BOX SET USERNAME = @USERNAME,TIMESTAMP = " + Static.Conversion.DateTimeToSQL(timeStamp) + ",AREA = " + ((int)area).ToString() + ",SECTION = " + ((int)section).ToString() + ",CATEGORY = " + ((int)category).ToString() + ",SUBCATEGORY = " + ((int)subcategory).ToString() + ",ACTION = " + ((int)action).ToString() + ",TABLE_NAME = @TABLE_NAME,QUERY_EXECUTED = @QUERY_EXECUTED,NOTES = @NOTES,KEYWORDS = @KEYWORDS  WHERE " + textTimeStamp + " AND ID=" + ID.ToString();
 						AddStringParameters(cmdTmp);
 						SaveChange = (cmdTmp.ExecuteNonQuery() > 0);
 
@@ -281,7 +281,7 @@ namespace BIG.Database.Classes
 				}
 
 				//Update previous value to enable new check.
-				UpdatePreviousValues();
+				if (SaveChange) { UpdatePreviousValues(); }
 
 			}
 			catch (Exception exc)
