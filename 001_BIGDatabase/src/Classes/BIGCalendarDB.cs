@@ -802,16 +802,16 @@ namespace BIG.Database.Classes
                         }
                         else
                         {
-                            // An excluding day with no series attached removes the first series
-                            // recorded on the entry.
-                            serieIndex = 0;
+                            // An excluding day with no series attached removes the series
+                            // recorded last on the entry, if there is one.
+                            serieIndex = days[index].Series.Count - 1;
                         }
                         if (serieIndex > -1)
                         {
                             days[index].Series.RemoveAt(serieIndex);
-                            // The date is dropped once no series holds it, unless both the entry
-                            // and the exclusion are single-day ones.
-                            if (days[index].SeriesCount() == 0 && (!days[index].FromSingleDay || !Day.FromSingleDay))
+                            // The date is dropped once no series holds it, unless the entry was
+                            // also included as a single day.
+                            if (days[index].SeriesCount() == 0 && !days[index].FromSingleDay)
                             {
                                 days.RemoveAt(index);
                             }
@@ -1171,8 +1171,8 @@ namespace BIG.Database.Classes
             DateTime ret = DateTime.MinValue;
             try
             {
-                // Forzo al carica dei giorni se non sono stati ancora caricati
-                if (days.Count == 0) LoadDaysByRange(ReferenceDay, ReferenceDay.AddYears(10), true);
+                // Carico i giorni dell'intervallo richiesto
+                LoadDaysByRange(ReferenceDay, ReferenceDay.AddYears(10), false);
                 // The comparison is strict, so ReferenceDay itself is never returned even when it
                 // is in the list.
                 List<BIGCalendarDay> tmpDays = days.FindAll(delegate (BIGCalendarDay day) { return new DateTime(day.Year, day.Month, day.Day) > ReferenceDay; });
