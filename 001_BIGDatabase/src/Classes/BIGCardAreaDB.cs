@@ -293,7 +293,7 @@ namespace BIG.Database.Classes
                 }
 
                 //Update previous value to enable new check. 
-                UpdatePreviousValues();
+                if (SaveChange) { UpdatePreviousValues(); }
 
             }
             catch (Exception exc)
