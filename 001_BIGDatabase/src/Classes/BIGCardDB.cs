@@ -1298,9 +1298,9 @@ namespace BIG.Database.Classes
                     }
                 }
 
-                // Skipped when an exception is thrown, so the next save traces those changes
-                // again.
-                UpdatePreviousValues(); //memorizzo i valori precedenti per il nuovo aggiornamento
+                // Skipped when the save fails or an exception is thrown, so the next save traces
+                // those changes again.
+                if (blnOperation) UpdatePreviousValues(); //memorizzo i valori precedenti per il nuovo aggiornamento
             }
 
             catch (Exception excp)
@@ -1335,7 +1335,7 @@ namespace BIG.Database.Classes
                 // value. The second statement clears the same UID on every other card. A null UID
                 // is sent as "".
                 dbCommand.CommandText = string.Format(@"UPDATE CARDS SET [CARDUID]=RIGHT('00000000'+CAST(@UID AS VARCHAR(8)),8) WHERE ID = {0};
-                                         UPDATE CARDS SET [CARDUID]='' WHERE [CARDUID]=@UID AND ID <> ", fi) + fi.ToString();
+                                         UPDATE CARDS SET [CARDUID]='' WHERE [CARDUID]=RIGHT('00000000'+CAST(@UID AS VARCHAR(8)),8) AND ID <> ", fi) + fi.ToString();
                 dbCommand.Parameters.AddWithValue("@UID", UID ?? "");
                 // The trace is saved before the statements run, so it is written even if they
                 // fail.
