@@ -414,9 +414,7 @@ namespace BIG.Database.Classes
                     bigsrv3.Refresh("11111111-1111-1111-1111-111111111111", "RESERVED_USER_PERMISSION_CHANGED", username, 0, "STRING", out commandID);
                 }
 
-                // Runs even when a concurrent-change miss made the save return false. The snapshot
-                // then holds values that were never written.
-                UpdatePreviousValues();
+                if (toReturn) UpdatePreviousValues();
             }
             catch (Exception ex)
             {
