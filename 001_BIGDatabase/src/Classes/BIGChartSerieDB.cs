@@ -130,9 +130,10 @@ namespace BIG.Database.Classes
         #region Previous Properties Values
 
         /// <summary>
-        /// The baseline covers only name, description, data process, address and GUID. A change to
-        /// ID_Chart alone produces no notes, so no UPDATE is sent.
+        /// The baseline covers chart, name, description, data process, address and GUID. A change to
+        /// ID_Chart alone produces notes, so an UPDATE is sent.
         /// </summary>
+        private int previous_idChart = 0;
         private string previous_name = "";
         private string previous_description = "";
         private int previous_idDataProcess = -1;
@@ -163,6 +164,7 @@ namespace BIG.Database.Classes
 
         public override void UpdatePreviousValues()
         {
+            previous_idChart = idChart;
             previous_description = description;
             previous_name = name;
             previous_idDataProcess = idDataProcess;
@@ -184,6 +186,7 @@ namespace BIG.Database.Classes
             String NotesTraceTxt = "";
             try
             {
+                if (bTraceAll || (previous_idChart != idChart)) { AddDifferenceToTraceNote("ID_CHART", previous_idChart, idChart, ref NotesTraceTxt); }
                 if (bTraceAll || (previous_description != description)) { AddDifferenceToTraceNote("DESCRIPTION", previous_description, description, ref NotesTraceTxt); }
                 if (bTraceAll || (previous_name != name)) { AddDifferenceToTraceNote("NAME", previous_name, name, ref NotesTraceTxt); }
                 if (bTraceAll || (previous_idDataProcess != idDataProcess)) { AddDifferenceToTraceNote("ID_DataProcess", previous_idDataProcess, idDataProcess, ref NotesTraceTxt); }
@@ -274,7 +277,7 @@ namespace BIG.Database.Classes
                 else
                 {
                     String strNotes = GetSaveChangesTraceNotes();
-                    // Empty notes skip the UPDATE, so a change to ID_Chart alone is not saved.
+                    // Empty notes skip the UPDATE; a change to ID_Chart alone still produces notes.
                     if (strNotes.Length > 0)
                     {
                         objCmd.CommandText =    "UPDATE CHARTS_SERIES SET " +
