@@ -632,6 +632,9 @@ namespace BIG.Database.Classes
                         SaveTrace(CurrentUsernameEdit, BIG.Static.Enum.BlackBox.Action.Create, Command.CommandText, "New record ID = " + this.id.ToString() + " " + this.GetSaveChangesTraceNotes(true));
                     }
 
+                    Command.CommandText = "SELECT TIMESTAMP FROM CUSTOM_INTERFACE_COMPONENTS_CHART_SERIES WHERE ID=@ID";
+                    Command.Parameters.AddWithValue("@ID", this.id);
+                    this.timeStamp = Convert.ToDateTime(Command.ExecuteScalar(), BIG.Static.BIG.ITCultureInfo());
                     bolRet = true;
 
                 }
@@ -674,10 +677,11 @@ namespace BIG.Database.Classes
                                         "X_AXIS_USED" + " = " + this.xAxisUsed.ToString() + "," +
                                         "LEGEND_TEXT" + " = " + "@LEGEND_TEXT," +
                                         "SHOW_IN_LEGEND" + " = " + "'" + this.showInLegend.ToString() + "'," +
-                                        " [USERNAME] = " + "'Administrator'," +
+                                        " [USERNAME] = " + "@USERNAME," +
                                         " [TIMESTAMP] = GETDATE() " +
                                         " WHERE " + sTimeStampCondition + " AND ID=" + this.ID.ToString();
                         Command.Parameters.AddWithValue("@LEGEND_TEXT", this.legendText ?? "");
+                        Command.Parameters.AddWithValue("@USERNAME", CurrentUsernameEdit ?? "");
 
                         // The trace entry below is written even when no row matched, so the audit
                         // trail also records attempts that failed on the timestamp check.
@@ -691,6 +695,9 @@ namespace BIG.Database.Classes
                         if (bolRet == true)
                         {
                             bolRet = true;
+                            Command.CommandText = "SELECT TIMESTAMP FROM CUSTOM_INTERFACE_COMPONENTS_CHART_SERIES WHERE ID=@ID";
+                            Command.Parameters.AddWithValue("@ID", this.ID);
+                            this.timeStamp = Convert.ToDateTime(Command.ExecuteScalar(), BIG.Static.BIG.ITCultureInfo());
                         }
                     }
                     else
@@ -701,7 +708,7 @@ namespace BIG.Database.Classes
 
                 // This is reached only when no exception occurred. After a failure the differences
                 // survive, so a retry resends them.
-                this.UpdatePreviousValues();
+                if (bolRet) this.UpdatePreviousValues();
             }
             catch (Exception err)
             {
@@ -792,9 +799,9 @@ namespace BIG.Database.Classes
             {
                 case BIG.Static.Enum.CustomInterfaceOperation.Create:
                     // A new series must exist before later statements can refer to its id, so it
-                    // is saved directly here and then set to None.
-                    this.SaveChanges(CurrentUsernameEdit);
-                    this.operation = BIG.Static.Enum.CustomInterfaceOperation.None;
+                    // is saved directly here and set to None once saved.
+                    if (this.SaveChanges(CurrentUsernameEdit))
+                        this.operation = BIG.Static.Enum.CustomInterfaceOperation.None;
                     break;
                 // None is handled like Update: any field edited since the last snapshot still
                 // produces an UPDATE.
