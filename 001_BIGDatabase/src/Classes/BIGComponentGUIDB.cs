@@ -56,7 +56,7 @@ namespace BIG.Database.Classes
 
                 // Picks the per-language field by substring, so any language string containing
                 // "it" or "en" matches. Anything else falls back to the 1040 field. The setter
-                // writes to name, which the getter does not return; name is what goes into the
+                // writes name and both per-language fields; name is what goes into the
                 // queries, the trace and the XML.
                 if (this.userLanguage.ToLower().Contains("it")) return name1040;
                 else if (this.userLanguage.ToLower().Contains("en")) return name1033;
@@ -65,7 +65,7 @@ namespace BIG.Database.Classes
             /// <summary>
             /// Set the name of the component.
             /// </summary>
-            set { name = value; }
+            set { name = value; name1040 = value; name1033 = value; }
         }
 
         private string customName = "";
@@ -295,6 +295,8 @@ namespace BIG.Database.Classes
             // including "IT" or "it-IT", reads the 1033 column.
             if (UserLanguage == "it") this.name = System.Convert.ToString(Reader["ComponentName1040"]);
             else this.name = System.Convert.ToString(Reader["ComponentName1033"]);
+            this.name1040 = System.Convert.ToString(Reader["ComponentName1040"]);
+            this.name1033 = System.Convert.ToString(Reader["ComponentName1033"]);
             if (!System.DBNull.Value.Equals(Reader["ComponentCode"])) this.code = System.Convert.ToString(Reader["ComponentCode"]);
             if (!System.DBNull.Value.Equals(Reader["CustomName"])) this.customName = System.Convert.ToString(Reader["CustomName"]);
             if (!System.DBNull.Value.Equals(Reader["ComponentVisible"])) this.visible = BIG.Static.Conversion.GetBoolFromObjectValue(Reader["ComponentVisible"].ToString());
@@ -380,8 +382,8 @@ namespace BIG.Database.Classes
                 {
                     case CustomInterfaceOperation.Insert:
 
-                        // When SaveChanges fails, no child queries are produced, but the operation
-                        // still moves to Copy below.
+                        // When SaveChanges fails, no child queries are produced and the operation
+                        // stays Insert.
                         if (this.SaveChanges(CurrentUsernameEdit))
                         {
 
@@ -440,11 +442,11 @@ namespace BIG.Database.Classes
                                     text += this.deletedChartSeries[i].GetInsertUpdateDeleteQuery(CurrentUsernameEdit);
                                 }
                             }
-                        }
 
-                        // Later calls take the Copy/Update branch, so calling this twice on a new
-                        // component never inserts the row twice.
-                        this.operation = CustomInterfaceOperation.Copy;
+                            // Later calls take the Copy/Update branch, so calling this twice on a new
+                            // component never inserts the row twice.
+                            this.operation = CustomInterfaceOperation.Copy;
+                        }
 
                         break;
 
@@ -660,8 +662,8 @@ namespace BIG.Database.Classes
                     }
                 }
 
-                // Reached only without an exception, including when the UPDATE affected zero rows.
-                this.UpdatePreviousValues();
+                // Reached only without an exception; skipped when the UPDATE affected zero rows.
+                if (returnValue) this.UpdatePreviousValues();
 
             } catch (Exception ex)
             {
