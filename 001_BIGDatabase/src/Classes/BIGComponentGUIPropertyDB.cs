@@ -482,14 +482,15 @@ namespace BIG.Database.Classes
         public string GetInsertUpdateDeleteQuery(string CurrentUsernameEdit)
         {
             string mSQL = "";
-            // Every branch ends with UpdatePreviousValues, so calling this a second time without
-            // new edits produces no SQL.
+            // Every branch except a failed Save ends with UpdatePreviousValues, so calling this a
+            // second time without new edits produces no SQL.
             switch (this.operation)
             {
                 case CustomInterfaceOperation.Save:
                     // Save writes to the database right away and returns no SQL. The caller only
                     // gets statements back for Modify and Erase.
-                    SaveChanges(CurrentUsernameEdit);
+                    if (!SaveChanges(CurrentUsernameEdit))
+                        return mSQL;
 
                     this.operation = CustomInterfaceOperation.NoActions;
                     break;
@@ -517,9 +518,8 @@ namespace BIG.Database.Classes
                     }
                     break;
                 case CustomInterfaceOperation.Erase:
-                    // The filter is the ID_CUSTOMINTERFACE_COMPONENT column compared against this
-                    // object's own id.
-                    mSQL += "DELETE FROM CUSTOM_INTERFACE_COMPONENTS_PROPERTIES   WHERE ID_CUSTOMINTERFACE_COMPONENT = " + id.ToString() + "; ";
+                    // The filter is the ID column compared against this object's own id.
+                    mSQL += "DELETE FROM CUSTOM_INTERFACE_COMPONENTS_PROPERTIES   WHERE ID = " + id.ToString() + "; ";
                     if (this.traceActive)
                         SaveTrace(CurrentUsernameEdit, BlackBox.Action.Delete, mSQL, "Removed record ID = " + id.ToString() +
                                 " " + GetSaveChangesTraceNotes(true));
@@ -556,12 +556,13 @@ namespace BIG.Database.Classes
                 // that becomes the new id.
                 if (id == -1)
                 {
+                    this.timeStamp = DateTime.Now;
                     SQL.CommandText = "SET NOCOUNT ON; INSERT INTO CUSTOM_INTERFACE_COMPONENTS_PROPERTIES (ID_CUSTOMINTERFACE_COMPONENT" +
                         ",ID_COMPONENT_PROPERTY,VALUE, USERNAME, TIMESTAMP) values (" +
                         this.idCustominterfaceComponent.ToString() + "," + this.idComponentProperty.ToString() +
                         ",'" + Conversion.StrToSQL(this.propertyVAlue) +   
                         "', '" + Conversion.StrToSQL(CurrentUsernameEdit ?? "") +   
-                        "',GETDATE());SELECT SCOPE_IDENTITY() AS ANAID;";
+                        "'," + Conversion.DateTimeToSQL(this.timeStamp) + ");SELECT SCOPE_IDENTITY() AS ANAID;";
                     // SET NOCOUNT ON keeps the row-count message from coming ahead of the SELECT,
                     // so ExecuteScalar reads the new identity.
                     this.id = Convert.ToInt32(SQL.ExecuteScalar());
@@ -583,18 +584,20 @@ namespace BIG.Database.Classes
                         // affected rows returns false.
                         string mSQLTimeStamp = "TIMESTAMP=" + Conversion.DateTimeToSQL(this.TimeStamp);
                         if (this.timeStamp == DateTime.MinValue) mSQLTimeStamp = "TIMESTAMP IS NULL";
+                        DateTime mNewTimeStamp = DateTime.Now;
 
                         SQL.CommandText = "UPDATE CUSTOM_INTERFACE_COMPONENTS_PROPERTIES SET" +
                             " ID_CUSTOMINTERFACE_COMPONENT = " + this.idCustominterfaceComponent.ToString() +
                             ",ID_COMPONENT_PROPERTY = " + this.idComponentProperty.ToString() +
                             ",VALUE = '" + Conversion.StrToSQL(this.propertyVAlue) + "' " +
+                            ",TIMESTAMP = " + Conversion.DateTimeToSQL(mNewTimeStamp) +
                             " WHERE " + mSQLTimeStamp + " AND ID=" + this.ID.ToString();
                         mRet = (SQL.ExecuteNonQuery() > 0);
                         if (this.traceActive)
                             SaveTrace(CurrentUsernameEdit, BlackBox.Action.Update, SQL.CommandText, mTempTraceNotes);
                         if (mRet)
                         {
-                            mRet = true;
+                            this.timeStamp = mNewTimeStamp;
                         }
                     }
                     else
@@ -603,9 +606,9 @@ namespace BIG.Database.Classes
                     }
                 }
 
-                // Runs only when no exception occurs. After a failure the old baseline is kept, so
+                // Runs only on success. After a failure the old baseline is kept, so
                 // a retry still sees the changes.
-                UpdatePreviousValues();
+                if (mRet) UpdatePreviousValues();
             }
             catch (Exception ex)
             {

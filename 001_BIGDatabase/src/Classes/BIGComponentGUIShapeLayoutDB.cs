@@ -400,8 +400,8 @@ namespace BIG.Database.Classes
 
             if (this.operation == Static.Enum.CustomInterfaceOperation.INSERT)
             {
-                SaveChanges(CurrentUsernameEdit);
-                this.operation = Static.Enum.CustomInterfaceOperation.NO_OP;
+                if (SaveChanges(CurrentUsernameEdit))
+                    this.operation = Static.Enum.CustomInterfaceOperation.NO_OP;
             }
             else if ((this.operation == Static.Enum.CustomInterfaceOperation.NO_OP) ||
             (this.operation == Static.Enum.CustomInterfaceOperation.UPDATE))
@@ -620,7 +620,7 @@ namespace BIG.Database.Classes
                     else
                         Result = true;
 				}
-                UpdatePreviousValues();
+                if (Result) UpdatePreviousValues();
             }
 			catch(Exception Ex)
 			{
