@@ -349,6 +349,11 @@ namespace BIG.Database.Classes
                 this.showInLegend = Conversion.GetBoolFromObjectValue(Reader["SHOW_IN_LEGEND"].ToString());
             }
 
+            if (!System.DBNull.Value.Equals(Reader["TIMESTAMP"]))
+            {
+                this.timeStamp = Convert.ToDateTime(Reader["TIMESTAMP"]);
+            }
+
             if (!System.DBNull.Value.Equals(Reader["INSTANCEGUID"]))
             {
                 this.instanceGUID = Convert.ToString(Reader["INSTANCEGUID"]);

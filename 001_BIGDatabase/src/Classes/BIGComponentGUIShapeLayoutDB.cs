@@ -295,6 +295,9 @@ namespace BIG.Database.Classes
             if (!DBNull.Value.Equals(Reader["VAlignment"]))
                 this.vAlignment = Convert.ToInt32(Reader["VAlignment"]);
 
+            if (!DBNull.Value.Equals(Reader["TIMESTAMP"]))
+                this.timeStamp = Convert.ToDateTime(Reader["TIMESTAMP"]);
+
 
             UpdatePreviousValues();
 		}
