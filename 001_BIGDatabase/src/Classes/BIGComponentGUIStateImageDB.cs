@@ -124,7 +124,7 @@ namespace BIG.Database.Classes
         #endregion
         /// <summary>
         /// Returns SQL text for the caller to run, based on Operation; for New the record is
-        /// written at once and Operation is reset to None, so the returned string is empty.
+        /// written at once and Operation is reset to None once saved; the returned string is empty.
         /// </summary>
         public string GetInsertUpdateDeleteQuery(string CurrentUsernameEdit)
         {
@@ -136,8 +136,8 @@ namespace BIG.Database.Classes
             switch (operation)
             {
                 case BIG.Static.Enum.CustomInterfaceOperation.New:
-                    SaveChanges(CurrentUsernameEdit);
-                    operation = BIG.Static.Enum.CustomInterfaceOperation.None;
+                    if (SaveChanges(CurrentUsernameEdit))
+                        operation = BIG.Static.Enum.CustomInterfaceOperation.None;
                     break;
                 case BIG.Static.Enum.CustomInterfaceOperation.None:
                 case BIG.Static.Enum.CustomInterfaceOperation.Modified:
@@ -345,7 +345,7 @@ namespace BIG.Database.Classes
                     if (TraceNotes.Length > 0)
                     {
                         AddValueParameters(cmd);
-                        cmd.CommandText = "UPDATE CUSTOM_INTERFACE_COMPONENTS_STATEIMAGES SET ID_CUSTOMINTERFACE_COMPONENT = " + idCustominterfaceComponent.ToString() + ",ID_IMAGE = " + idImage.ToString() + ",IMAGE_STRETCH = @IMAGE_STRETCH,RANGE_STATE = @RANGE_STATE,VALUE = @VALUE,VALUE_FROM = @VALUE_FROM,VALUE_TO = @VALUE_TO,VALUE_FROM_INCLUDED = @VALUE_FROM_INCLUDED,VALUE_TO_INCLUDED = @VALUE_TO_INCLUDED  WHERE  ID=" + ID.ToString();
+                        cmd.CommandText = "UPDATE CUSTOM_INTERFACE_COMPONENTS_STATEIMAGES SET " + (previous_idCustominterfaceComponent != idCustominterfaceComponent ? "ID_CUSTOMINTERFACE_COMPONENT = " + idCustominterfaceComponent.ToString() + "," : "") + "ID_IMAGE = " + idImage.ToString() + ",IMAGE_STRETCH = @IMAGE_STRETCH,RANGE_STATE = @RANGE_STATE,VALUE = @VALUE,VALUE_FROM = @VALUE_FROM,VALUE_TO = @VALUE_TO,VALUE_FROM_INCLUDED = @VALUE_FROM_INCLUDED,VALUE_TO_INCLUDED = @VALUE_TO_INCLUDED  WHERE  ID=" + ID.ToString();
 
                         Result = cmd.ExecuteNonQuery() > 0;
 
