@@ -237,15 +237,16 @@ namespace BIG.Database.Classes
             {
                 if (FilePath!="")
                 {
-                    // Name is set to the file's own name and is also what gets written to the
+                    // Filename is set to the file's own name and is what gets written to the
                     // filename column.
-                    this.name=System.IO.Path.GetFileName(FilePath);
+                    this.filename=System.IO.Path.GetFileName(FilePath);
                     this.filecontent = System.IO.File.ReadAllBytes(FilePath);
                     // FileSize is taken from the bytes actually read, so it always matches the
                     // stored content.
                     this.filesize = this.filecontent.Length;
 
-                    SqlConnection connection = new System.Data.SqlClient.SqlConnection();
+                    using (SqlConnection connection = new System.Data.SqlClient.SqlConnection())
+                    {
                     SqlCommand command = new System.Data.SqlClient.SqlCommand();
                     connection.ConnectionString = this.connectionString;
                     command.Connection = connection;
@@ -254,14 +255,16 @@ namespace BIG.Database.Classes
                     connection.Open();
                     command.Parameters.Clear();
                     command.Parameters.Add("@FILE", System.Data.SqlDbType.VarBinary).Value = this.filecontent;
-                    command.Parameters.Add("@FILENAME", System.Data.SqlDbType.NVarChar).Value = this.name;
+                    command.Parameters.Add("@FILENAME", System.Data.SqlDbType.NVarChar).Value = this.filename;
                     command.CommandText = "UPDATE CUSTOMS_XLSX SET FileContent = @FILE, FileSize = " + this.filesize.ToString() + ", filename=@FILENAME WHERE ID = " + this.fi.ToString();
                     command.ExecuteScalar();
+                    }
                 }
                 else
                 {
-                    SqlConnection connection = new System.Data.SqlClient.SqlConnection();
-                    this.name = "";
+                    using (SqlConnection connection = new System.Data.SqlClient.SqlConnection())
+                    {
+                    this.filename = "";
                     this.filecontent = null;
                     this.filesize = 0;
                     SqlCommand command = new System.Data.SqlClient.SqlCommand();
@@ -274,6 +277,7 @@ namespace BIG.Database.Classes
                     command.Parameters.Add("@FILE", System.Data.SqlDbType.VarBinary).Value = new byte[0];
                     command.CommandText = "UPDATE CUSTOMS_XLSX SET FileContent = @FILE, FileSize = 0, filename='' where id = " + this.fi.ToString();
                     command.ExecuteScalar();
+                    }
                 }
                 
             }
