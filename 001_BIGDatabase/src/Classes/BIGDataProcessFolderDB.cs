@@ -142,6 +142,7 @@ namespace BIG.Database.Classes
 
             SqlConnection SQLConnection = new SqlConnection();
             ExceptionMessage = "";
+            SqlTransaction insertTransaction = null;
 
             try
             {
@@ -163,6 +164,9 @@ namespace BIG.Database.Classes
                 // the row with that ID.
                 if (this.fi == -1)
                 {
+                    insertTransaction = SQLConnection.BeginTransaction();
+                    SQLCommand.Transaction = insertTransaction;
+
                     SQLCommand.CommandText = "SET NOCOUNT ON; " 
                     + "INSERT INTO DATA_PROCESS_FOLDER (NAME,ID_PARENT,USERNAME,TIMESTAMP, KIND)"
                     + "VALUES(@Name," + sIDParent + ",@Username,GETDATE(), " + ((int)kind).ToString() + ")"
@@ -188,7 +192,7 @@ namespace BIG.Database.Classes
                     {
                         SQLCommand.CommandText = "SELECT TOP 1 ID FROM DEVICE_KINDS WHERE GATEWAY_KIND = " + ((int)Enum.GatewayKind.OMNIA).ToString() + " AND HILEVELDATAFORMAT = 'FLOAT'";
                         // The direct int cast throws if no matching device kind exists. The catch
-                        // then returns false, even though the folder row is already inserted.
+                        // then returns false, and the uncommitted folder insert is rolled back.
                         int kindID = (int)SQLCommand.ExecuteScalar();
 
                         if (bigQuery == null)
@@ -199,6 +203,9 @@ namespace BIG.Database.Classes
                         int nodeID = bigQuery.GetVariablesFolderTreeNodeID("PeriodEnergyGroup", "PeriodEnergyGroup", 0, -1, -1);
                         bigQuery.CreateVariableAddress("PeriodEnergyGroup", this.fi.ToString(), "Value", this.name, kindID, "22222222-2222-2222-2222-222222222222", true, nodeID, "PeriodEnergies." + this.name, false);
                     }
+
+                    insertTransaction.Commit();
+                    insertTransaction = null;
                 }
                 else
                 {
@@ -258,6 +265,10 @@ namespace BIG.Database.Classes
 
                 ExceptionMessage = ex.Message;
                 bResult = false;
+
+                // Closing the connection rolls back the uncommitted insert, so the folder is new again.
+                if (insertTransaction != null)
+                    this.fi = -1;
             }
             finally
             {
