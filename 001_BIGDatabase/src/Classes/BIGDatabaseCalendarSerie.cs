@@ -615,13 +615,19 @@ namespace BIG.Database.Classes
                                 else if (repeatEndKind == BIG.Static.Enum.CalendarSerieRepeatEndKind.FIXED_TIMES)
                                     excludedCount++;
                             }
+                            else if (ExecutionLoop == 1 && repeatKind == BIG.Static.Enum.CalendarSerieRepeatKind.WEEK && repeatEndKind == BIG.Static.Enum.CalendarSerieRepeatEndKind.FIXED_TIMES && !IsDayOfWeekActive(tmpDate.DayOfWeek))
+                                excludedCount++;
                             // Dates only ever grow, so once past ToDate nothing further can land
-                            // in the range. This break is the only exit for NEVER-ending series
-                            // and for FIXED_TIMES counts beyond the range.
+                            // in the range. This break, and the one below for a date that does not
+                            // advance, are the only exits for NEVER-ending series and for
+                            // FIXED_TIMES counts beyond the range.
                             if (tmpDate.CompareTo(ToDate) > 0)
                                 break;
 
-                            tmpDate = GetNextRepetitionDate(tmpDate, ref ExecutionLoop);
+                            DateTime nextDate = GetNextRepetitionDate(tmpDate, ref ExecutionLoop);
+                            if (nextDate.CompareTo(tmpDate) <= 0)
+                                break;
+                            tmpDate = nextDate;
                         }
                         else
                             break;
