@@ -281,7 +281,8 @@ namespace BIG.Database.Classes
                         methodsToSave += _methodsList[i].MethodName + "|";
                 }
                 // Drops the trailing "|" added after the last item.
-                methodsToSave = methodsToSave.Substring(0, methodsToSave.Length - 1);
+                if (methodsToSave.Length > 0)
+                    methodsToSave = methodsToSave.Substring(0, methodsToSave.Length - 1);
 
                 Methods = methodsToSave;                
                 SaveChanges("test");
@@ -377,7 +378,7 @@ namespace BIG.Database.Classes
                             // A state without "=" gets an empty value and image -1, even when an
                             // image id exists at that position.
                             if (stringList[count].Contains("="))
-                                _statesList.Add(new BIGStateDeviceKind(stringList[count].Split('=')[0], stringList[count].Split('=')[1], Convert.ToInt32(stringListImg[count])));
+                                _statesList.Add(new BIGStateDeviceKind(stringList[count].Split('=')[0], stringList[count].Split('=')[1], stringListImg[count] == "" ? -1 : Convert.ToInt32(stringListImg[count])));
                             else
                                 _statesList.Add(new BIGStateDeviceKind(stringList[count], "", -1));
                         }
@@ -410,8 +411,11 @@ namespace BIG.Database.Classes
                     // One image id is written per state, including -1 for states without an image.
                     stateImgToSave += _statesList[i].IdStateImage.ToString() + "|";
                 }
-                statesToSave = statesToSave.Substring(0, statesToSave.Length - 1);
-                stateImgToSave = stateImgToSave.Substring(0, stateImgToSave.Length - 1);
+                if (statesToSave.Length > 0)
+                {
+                    statesToSave = statesToSave.Substring(0, statesToSave.Length - 1);
+                    stateImgToSave = stateImgToSave.Substring(0, stateImgToSave.Length - 1);
+                }
                 States = statesToSave;
                 IDImageStates = stateImgToSave;
                 SaveChanges("test");
@@ -445,7 +449,7 @@ namespace BIG.Database.Classes
                         for (int i = 0; i < oldMethodsList.Length; i++)
                         {
                             if (oldMethodsList[i].Contains("="))
-                                retVal &= (oldMethodsList[i].Split('=')[1] == newMethodsList[i].Split('=')[1]);
+                                retVal &= (newMethodsList[i].Contains("=") && oldMethodsList[i].Split('=')[1] == newMethodsList[i].Split('=')[1]);
                             else
                                 retVal &= (oldMethodsList[i] == newMethodsList[i]);
                         }
