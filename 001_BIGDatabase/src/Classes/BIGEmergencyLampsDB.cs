@@ -42,7 +42,7 @@ namespace BIG.Database.Classes
 
         /// <summary>
         /// Used by SaveChanges and Delete to look up the device and to regenerate nodes. Only the
-        /// BIGQuery, logger constructor sets it.
+        /// constructors that take a BIGQuery set it.
         /// </summary>
         private BIGQuery bigQuery;
 
@@ -262,7 +262,7 @@ namespace BIG.Database.Classes
         }
 
         /// <summary>
-        /// The only constructor that fills bigQuery. An object built any other way throws when
+        /// One of the constructors that fill bigQuery. An object built without a BIGQuery throws when
         /// SaveChanges or Delete dereference it; the error is caught and the call returns false.
         /// </summary>
         public BIGEmergencyLampsDB(BIGQuery BigQuery, ref BIG.Shared.Classes.Logger BIGLogger, string DBConnectionString, bool TraceActive) : base(ref BIGLogger, DBConnectionString, TraceActive)
@@ -273,11 +273,13 @@ namespace BIG.Database.Classes
 
         #endregion
         /// <summary>
-        /// This constructor stores its arguments in bigQuery1, p and v and leaves bigQuery unset.
+        /// This constructor stores its arguments in bigQuery1, p and v and also fills bigQuery.
         /// </summary>
-        public BIGEmergencyLampsDB(BIGQuery bigQuery1, object p, string connectionString, bool v)
+        public BIGEmergencyLampsDB(BIGQuery bigQuery1, object p, string connectionString, bool v) : base(connectionString, v)
         {
             this.bigQuery1 = bigQuery1;
+            bigQuery = bigQuery1;
+            bigLogger = p as BIG.Shared.Classes.Logger;
             this.p = p;
             this.connectionString = connectionString;
             this.v = v;
