@@ -250,9 +250,10 @@ namespace BIG.Database.Classes
           else
             flag = true;
         }
-        // The snapshot is refreshed even when the timestamp check fails, so a retry with the same
-        // values sees no differences and reports success without writing.
-        this.UpdatePreviousValues();
+        // The snapshot is refreshed only when the save succeeded, so a retry after a failed
+        // timestamp check still sees the differences.
+        if (flag)
+          this.UpdatePreviousValues();
       }
       catch (Exception ex)
       {
