@@ -196,8 +196,8 @@ namespace BIG.Database.Classes {
                 }
 
                 // Runs only when no exception occurred. After a failed concurrency check, the
-                // previous values still advance to the current ones.
-                UpdatePreviousValues();
+                // previous values stay as they were.
+                if (result) UpdatePreviousValues();
             }
             catch (Exception e)
             {
