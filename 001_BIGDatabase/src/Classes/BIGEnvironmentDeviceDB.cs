@@ -322,10 +322,10 @@ namespace BIG.Database.Classes
                     }
                 }
 
-                // Resets the baseline for change detection. This also runs when the update matched
-                // no rows, so a retry after a concurrency conflict finds no differences and
-                // reports success without writing.
-                this.UpdatePreviousValues();
+                // Resets the baseline for change detection only after a successful save, so a
+                // retry after a concurrency conflict still finds the differences to write.
+                if (boolRes)
+                    this.UpdatePreviousValues();
             }
             catch (Exception ex)
             {
@@ -368,20 +368,19 @@ namespace BIG.Database.Classes
                 // those of suites whose ROOM_ID is this environment.
                 sqlComm.CommandText = "DELETE WCS_THERMOSTAT_STATEBOX WHERE ID_DEVICE="+this.idDevice.ToString()+" AND ID_CUSTOM_INTERFACE IN (SELECT ID FROM CUSTOM_INTERFACE WHERE ID_ENVIRONMENT=" + this.idEnvironment.ToString() + ")";
                 sqlComm.ExecuteNonQuery();
-                // This uses "=" with a subquery rather than IN, so if the suites of the room map
-                // to more than one custom interface, SQL Server raises an error and the catch
-                // block makes Delete return false.
-                sqlComm.CommandText = "DELETE WCS_THERMOSTAT_STATEBOX WHERE ID_DEVICE=" + this.idDevice.ToString() + " AND ID_CUSTOM_INTERFACE=(SELECT ID FROM CUSTOM_INTERFACE WHERE ID_ENVIRONMENT IN (SELECT SUITE_ID FROM ENVIRONMENT_SUITE WHERE ROOM_ID=" + this.idEnvironment.ToString() + "))";
+                // This uses IN with a subquery, so suites of the room that map to more than one
+                // custom interface are all covered.
+                sqlComm.CommandText = "DELETE WCS_THERMOSTAT_STATEBOX WHERE ID_DEVICE=" + this.idDevice.ToString() + " AND ID_CUSTOM_INTERFACE IN (SELECT ID FROM CUSTOM_INTERFACE WHERE ID_ENVIRONMENT IN (SELECT SUITE_ID FROM ENVIRONMENT_SUITE WHERE ROOM_ID=" + this.idEnvironment.ToString() + "))";
                 sqlComm.ExecuteNonQuery();
 
                 sqlComm.CommandText = "DELETE WCS_BLINDSHUTTERACTUATOR_STATEBOX WHERE ID_DEVICE=" + this.idDevice.ToString() + " AND ID_CUSTOM_INTERFACE IN (SELECT ID FROM CUSTOM_INTERFACE WHERE ID_ENVIRONMENT=" + this.idEnvironment.ToString() + ")";
                 sqlComm.ExecuteNonQuery();
-                sqlComm.CommandText = "DELETE WCS_BLINDSHUTTERACTUATOR_STATEBOX WHERE ID_DEVICE=" + this.idDevice.ToString() + " AND ID_CUSTOM_INTERFACE=(SELECT ID FROM CUSTOM_INTERFACE WHERE ID_ENVIRONMENT IN (SELECT SUITE_ID FROM ENVIRONMENT_SUITE WHERE ROOM_ID=" + this.idEnvironment.ToString() + "))";
+                sqlComm.CommandText = "DELETE WCS_BLINDSHUTTERACTUATOR_STATEBOX WHERE ID_DEVICE=" + this.idDevice.ToString() + " AND ID_CUSTOM_INTERFACE IN (SELECT ID FROM CUSTOM_INTERFACE WHERE ID_ENVIRONMENT IN (SELECT SUITE_ID FROM ENVIRONMENT_SUITE WHERE ROOM_ID=" + this.idEnvironment.ToString() + "))";
                 sqlComm.ExecuteNonQuery();
 
                 sqlComm.CommandText = "DELETE WCS_DALIGATEWAY_STATEBOX WHERE ID_DEVICE=" + this.idDevice.ToString() + " AND ID_CUSTOM_INTERFACE IN (SELECT ID FROM CUSTOM_INTERFACE WHERE ID_ENVIRONMENT=" + this.idEnvironment.ToString() + ")";
                 sqlComm.ExecuteNonQuery();
-                sqlComm.CommandText = "DELETE WCS_DALIGATEWAY_STATEBOX WHERE ID_DEVICE=" + this.idDevice.ToString() + " AND ID_CUSTOM_INTERFACE=(SELECT ID FROM CUSTOM_INTERFACE WHERE ID_ENVIRONMENT IN (SELECT SUITE_ID FROM ENVIRONMENT_SUITE WHERE ROOM_ID=" + this.idEnvironment.ToString() + "))";
+                sqlComm.CommandText = "DELETE WCS_DALIGATEWAY_STATEBOX WHERE ID_DEVICE=" + this.idDevice.ToString() + " AND ID_CUSTOM_INTERFACE IN (SELECT ID FROM CUSTOM_INTERFACE WHERE ID_ENVIRONMENT IN (SELECT SUITE_ID FROM ENVIRONMENT_SUITE WHERE ROOM_ID=" + this.idEnvironment.ToString() + "))";
                 sqlComm.ExecuteNonQuery();
 
                 // State rows are matched by the device's instance GUID and by the command
