@@ -180,6 +180,8 @@ namespace BIG.Database.Classes
                     AddDifferenceToTraceNote("DESCRIPTION", _previous_description, _description, ref notes);
                 if (bTraceAll || _previous_kind != _kind)
                     AddDifferenceToTraceNote("KIND", _previous_kind, _kind, ref notes);
+                if (bTraceAll || _previous_ip != _ip)
+                    AddDifferenceToTraceNote("IP", _previous_ip, _ip, ref notes);
                 if (bTraceAll || _previous_port != _port)
                     AddDifferenceToTraceNote("PORT", _previous_port, _port, ref notes);
                 if (bTraceAll || _previous_pcName != _pcName)
@@ -285,12 +287,12 @@ namespace BIG.Database.Classes
                         cmd.CommandText = "UPDATE GATEWAYS SET INSTANCEGUID=@INSTANCEGUID, DESCRIPTION='" + BIG.Static.Conversion.StrToSQL(_description) + "', KIND=" + Convert.ToInt32(_kind).ToString() + ", PORT=" + _port.ToString() + " , PC_NAME='" + BIG.Static.Conversion.StrToSQL(_pcName) + "' , ACTIVE='" + _active.ToString() + "' , USECRYPTOGRAPHY='" + _useCrypto.ToString() + "' , CRYPTOKEY=@CRYPTOKEY , USERNAME = @USERNAME, [TIMESTAMP] = GETDATE(), STATUS = " + ((int)_status).ToString() + " WHERE ID=" + ID.ToString() + ";";
                         bChangesSaved = cmd.ExecuteNonQuery() > 0;
 
-                        // The GATEWAYS_RELATIONS port follows the gateway port only when "PORT"
-                        // appears in the notes text. Pager and Simulator are skipped, as they are
-                        // on insert.
-                        if (_kind != BIG.Static.Enum.GatewayKind.Pager && _kind != BIG.Static.Enum.GatewayKind.Simulator && notes.Contains("PORT"))
+                        // The GATEWAYS_RELATIONS port follows the gateway only when "PORT" appears
+                        // in the notes text or the address changed, and the host only when the
+                        // address changed. Pager and Simulator are skipped, as they are on insert.
+                        if (_kind != BIG.Static.Enum.GatewayKind.Pager && _kind != BIG.Static.Enum.GatewayKind.Simulator && (notes.Contains("PORT") || _previous_ip != _ip))
                         {
-                            cmd.CommandText = "UPDATE GATEWAYS_RELATIONS SET FG_PORT=" + _port.ToString() + " WHERE ID_FINALGATEWAY=" + ID.ToString() + ";";
+                            cmd.CommandText = "UPDATE GATEWAYS_RELATIONS SET " + (_previous_ip != _ip ? "FG_HOST=@HOST, " : "") + "FG_PORT=" + _port.ToString() + " WHERE ID_FINALGATEWAY=" + ID.ToString() + ";";
                             // This overwrites the result of the GATEWAYS update, so the return
                             // value reflects only the relations update. If no relation row
                             // matches, it returns false even though GATEWAYS changed.
