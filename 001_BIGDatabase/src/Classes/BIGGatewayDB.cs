@@ -191,7 +191,7 @@ namespace BIG.Database.Classes
                 if (bTraceAll || _previous_useCrypto != _useCrypto)
                     AddDifferenceToTraceNote("USECRYPTOGRAPHY", _previous_useCrypto, _useCrypto, ref notes);
                 if (bTraceAll || _previous_cryptoKey != _cryptoKey)
-                    AddDifferenceToTraceNote("CRYPTOKEY", _previous_cryptoKey, _cryptoKey, ref notes);
+                    AddDifferenceToTraceNote("CRYPTOKEY", "***", "***", ref notes);
                 if (bTraceAll || _previous_status != _status)
                     AddDifferenceToTraceNote("STATUS", _previous_status, _status, ref notes);
             }

@@ -108,7 +108,7 @@ namespace BIG.Database.Classes
                 if (bTraceAll || this.previous_fgUsecryptography != this.fgUsecryptography)
                     AddDifferenceToTraceNote("fgUsecryptography", this.previous_fgUsecryptography, this.fgUsecryptography, ref TraceNotes);
                 if (bTraceAll || this.previous_fgCryptokey != this.fgCryptokey)
-                    AddDifferenceToTraceNote("fgCryptokey", this.previous_fgCryptokey, this.fgCryptokey, ref TraceNotes);
+                    AddDifferenceToTraceNote("fgCryptokey", "***", "***", ref TraceNotes);
                 if (bTraceAll || this.previous_username != this.username)
                     AddDifferenceToTraceNote("username", this.previous_username, this.username, ref TraceNotes);
                 if (bTraceAll || this.previous_timestamp != this.timestamp)
@@ -178,7 +178,7 @@ namespace BIG.Database.Classes
                     // SCOPE_IDENTITY value as the new id in fi.
                     this.fi = Convert.ToInt32(cmd.ExecuteScalar());
                     if (this.traceActive == true)
-                        this.SaveTrace(CurrentUsernameEdit, Static.Enum.BlackBox.Action.INSERT, cmd.CommandText, "New record ID = " + this.fi.ToString() + " " + this.GetSaveChangesTraceNotes(true));
+                        this.SaveTrace(CurrentUsernameEdit, Static.Enum.BlackBox.Action.INSERT, cmd.CommandText.Replace("'" + BIG.Static.Conversion.StrToSQL(this.fgCryptokey) + "',", "'***',"), "New record ID = " + this.fi.ToString() + " " + this.GetSaveChangesTraceNotes(true));
                     bReturnSts = true;
                 }
                 else
