@@ -203,7 +203,7 @@ namespace BIG.Database.Classes
 
                 // The snapshot is refreshed only on success, so after a failure the same changes
                 // stay pending.
-                UpdatePreviousValues();
+                if (bSaveChanges) { UpdatePreviousValues(); }
             }
             catch (Exception ex)
             {
