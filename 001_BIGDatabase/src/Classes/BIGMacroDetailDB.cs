@@ -374,9 +374,8 @@ namespace BIG.Database.Classes
         }
 
         /// <summary>
-        /// Finds the record by its full natural key rather than by the stored ID, so changing name,
-        /// kind, format or position makes the lookup miss and inserts a new row instead of updating
-        /// the old one.
+        /// Uses the stored ID when one is set; otherwise finds the record by its full natural key,
+        /// inserting a new row when no match exists.
         /// </summary>
         public bool SaveChanges(bool FixedDetail, string CurrentUsernameEdit, out string ExceptionMessage)
         {
@@ -392,6 +391,8 @@ namespace BIG.Database.Classes
 
                 cn.Open();
 
+                if (fi <= 0)
+                {
                 // String values go through StrToSQL because the statement is built by
                 // concatenation rather than parameters.
                 cm.CommandText = "SELECT ID FROM MACRO_DETAILS WHERE ID_MACRO=" + idMacro.ToString() +
@@ -403,6 +404,7 @@ namespace BIG.Database.Classes
                 // ExecuteScalar returns null when no row matches, which Convert.ToInt32 turns into
                 // 0, so 0 means "not found".
                 fi = System.Convert.ToInt32(cm.ExecuteScalar());
+                }
                 if (fi <= 0)
                 {
                     // NOCOUNT keeps the insert's row count from being returned first so
