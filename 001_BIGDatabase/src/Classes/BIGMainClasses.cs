@@ -193,7 +193,7 @@ namespace BIG.Database.Classes
                 if (bTraceAll || this.previous_value != this._value)
                     AddDifferenceToTraceNote("VALUE", this.previous_value, this._value, ref traceNotes);
 
-                if (bTraceAll || this.previous_value != this._value)
+                if (bTraceAll || this.previous_idChart != this.idChart)
                     AddDifferenceToTraceNote("ID_CHART", this.previous_idChart, this.idChart, ref traceNotes);
             }
             catch (Exception ex)
@@ -257,9 +257,9 @@ namespace BIG.Database.Classes
         /// </summary>
         public override void UpdatePreviousValues()
         {
-            // Only _value is copied here, so it is the only field whose baseline moves after a
-            // save.
+            // _value and idChart are copied here, so their baselines move after a save.
             this.previous_value = this._value;
+            this.previous_idChart = this.idChart;
         }
 
         /// <summary>
@@ -651,7 +651,7 @@ namespace BIG.Database.Classes
                 if (bTraceAll || this.previous_value != this._value)
                     AddDifferenceToTraceNote("VALUE", this.previous_value, this._value, ref traceNotes);
 
-                if (bTraceAll || this.previous_value != this._value)
+                if (bTraceAll || this.previous_idChartSerie != this.idChartSerie)
                     AddDifferenceToTraceNote("CHARTS_SERIES_SETTINGS", this.previous_idChartSerie, this.idChartSerie, ref traceNotes);
             }
             catch (Exception ex)
@@ -712,8 +712,9 @@ namespace BIG.Database.Classes
         /// </summary>
         public override void UpdatePreviousValues()
         {
-            // Only the value baseline is refreshed after a save.
+            // The value and series id baselines are refreshed after a save.
             this.previous_value = this._value;
+            this.previous_idChartSerie = this.idChartSerie;
         }
 
         /// <summary>
