@@ -558,12 +558,12 @@ namespace BIG.Database.Classes
                         myBIGLogicConditionDB.Operand1 = partialNextHourMeterAddress;
                         myBIGLogicConditionDB.Operand1Kind = BIGLogicOperandKind.blokAddress;
                         // The threshold is stored as the negated hour count plus one, so with
-                        // bloMore the rule fires once the counter has gone that many hours past
+                        // bloEqOrLess the rule fires once the counter has gone that many hours past
                         // zero. For example, notificationDelayHour 5 gives Operand2 "-4", so the
                         // rule holds at -4 hours and beyond.
                         myBIGLogicConditionDB.Operand2 = ((notificationDelayHour - 1) * -1).ToString();
                         myBIGLogicConditionDB.Operand2Kind = BIGLogicOperandKind.blokValue;
-                        myBIGLogicConditionDB.Operator = BIGLogicOperator.bloMore;
+                        myBIGLogicConditionDB.Operator = BIGLogicOperator.bloEqOrLess;
                         myBIGLogicConditionDB.SaveChanges(usernameEdit);
 
                         //remove past notification relation just in case
