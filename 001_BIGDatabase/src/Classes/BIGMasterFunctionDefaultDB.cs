@@ -148,9 +148,10 @@ namespace BIG.Database.Classes
                     else
                         success = true;
                 }
-                // Runs even when the concurrency check failed, so a second save with no new edits
-                // sends nothing and reports success.
-                UpdatePreviousValues();
+                // Runs only when the save succeeded, so a failed concurrency check leaves the
+                // edits pending for the next save.
+                if (success)
+                    UpdatePreviousValues();
             }
             catch (Exception ex)
             {
