@@ -117,9 +117,9 @@ namespace BIG.Database.Classes
                         toret = true;
                 }
 
-                // This also runs after an update that matched no row, so the values left unsaved
-                // stop counting as changes.
-                UpdatePreviousValues();
+                // This runs only after a successful save, so values left unsaved by an update
+                // that matched no row still count as changes.
+                if (toret) UpdatePreviousValues();
             }
             catch (Exception ex)
             {
