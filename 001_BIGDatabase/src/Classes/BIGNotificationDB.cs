@@ -1685,6 +1685,7 @@ namespace BIG.Database.Classes
         private string previous_name = "";
         private string previous_description = "";
         private bool previous_useDefaultText = true;
+        private bool previous_systemDefined = false;
 
         private bool previous_withPopup = false;
         private int previous_popupMaskingTimeSeconds = 0;
@@ -1796,6 +1797,7 @@ namespace BIG.Database.Classes
             previous_name = this.name;
             previous_description = this.description;
             previous_useDefaultText = this.useDefaultText;
+            previous_systemDefined = this.systemDefined;
 
             previous_withPopup = this.withPopup;
             previous_popupMaskingTimeSeconds = this.popupMaskingTimeSeconds;
@@ -1895,6 +1897,8 @@ namespace BIG.Database.Classes
 
                 if (bTraceAll || previous_useDefaultText != useDefaultText)
                     AddDifferenceToTraceNote("UseDefaultText", previous_useDefaultText, useDefaultText, ref strResult);
+                if (bTraceAll || previous_systemDefined != systemDefined)
+                    AddDifferenceToTraceNote("SystemDefined", previous_systemDefined, systemDefined, ref strResult);
 
                 if (bTraceAll || previous_withPopup != withPopup)
                     AddDifferenceToTraceNote("WithPopup", previous_withPopup, withPopup, ref strResult);
