@@ -285,9 +285,9 @@ namespace BIG.Database.Classes
             get
             {
                 // The first list entry is taken as the latest action, so the list must be loaded
-                // newest first. The list must not be null here, unlike in State, which checks for
+                // newest first. The list may be null here, as in State, which checks for
                 // it.
-                if (clientActions.Count > 0)
+                if (clientActions != null && clientActions.Count > 0)
                 {
                     return clientActions[0].TimeStamp.ToString("dd/MM/yyyy HH:mm");
                 }
@@ -299,7 +299,7 @@ namespace BIG.Database.Classes
         {
             get
             {
-                if (clientActions.Count > 0)
+                if (clientActions != null && clientActions.Count > 0)
                 {
                     return (int)clientActions[0].ResultCode;
                 }
@@ -313,7 +313,7 @@ namespace BIG.Database.Classes
         {
             get
             {
-                if (clientActions.Count > 0)
+                if (clientActions != null && clientActions.Count > 0)
                 {
                     return clientActions[0].ResultDescription;
                 }
