@@ -230,7 +230,8 @@ namespace BIG.Database.Classes
                     }
                 }
 
-                UpdatePreviousValues();
+                if (retRes)
+                    UpdatePreviousValues();
 
                 return retRes;
             }
