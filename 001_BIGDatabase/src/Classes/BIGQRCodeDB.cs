@@ -180,9 +180,9 @@ namespace BIG.Database.Classes
                 if (ID == -1)
                 {
                     //new record
-                    MyCommand.CommandText = "SET NOCOUNT ON; INSERT INTO QRCODES (NAME, DESCRIPTION, CONTENT, BACKGROUND_COLOR, ID_IMAGE_LOGO, USERNAME, TIMESTAMP)" +
+                    MyCommand.CommandText = "SET NOCOUNT ON; INSERT INTO QRCODES (NAME, DESCRIPTION, CONTENT, KIND, BACKGROUND_COLOR, ID_IMAGE_LOGO, USERNAME, TIMESTAMP)" +
                                             "VALUES('" + Conversion.StrToSQL(name) + "','" + Conversion.StrToSQL(description)
-                                            + "','" + Conversion.StrToSQL(content) + "', '" + Conversion.StrToSQL(color) + "'," + idImageLogo.ToString() + ",'" + Conversion.StrToSQL(CurrentUsernameEdit) + "', GETDATE()) SELECT SCOPE_IDENTITY() AS ANAID;";
+                                            + "','" + Conversion.StrToSQL(content) + "', " + ((int)kind).ToString() + ", '" + Conversion.StrToSQL(color) + "'," + idImageLogo.ToString() + ",'" + Conversion.StrToSQL(CurrentUsernameEdit) + "', GETDATE()) SELECT SCOPE_IDENTITY() AS ANAID;";
 
                     ID = System.Convert.ToInt32(MyCommand.ExecuteScalar());
                     usernameEdit = CurrentUsernameEdit;
@@ -218,7 +218,7 @@ namespace BIG.Database.Classes
                         result = true;
                     }
                 }
-                UpdatePreviousValues();
+                if (result) UpdatePreviousValues();
             }
             catch (Exception e)
             {
