@@ -139,6 +139,10 @@ namespace BIG.Database.Classes
 
                     if (traceActive) SaveTrace(CurrentUsernameEdit, Static.Enum.BlackBox.Action.Add, MyCommand.CommandText, "New record ID = " + fi.ToString()); ;
 
+                    MyCommand.CommandText = "SELECT TIMESTAMP FROM REPORT_HTML WHERE ID=@ID";
+                    MyCommand.Parameters.AddWithValue("@ID", fi);
+                    timeStamp = System.Convert.ToDateTime(MyCommand.ExecuteScalar());
+
                     result = true;
 
                 }
@@ -164,6 +168,9 @@ namespace BIG.Database.Classes
 
                         if (result)
                         {
+                            MyCommand.CommandText = "SELECT TIMESTAMP FROM REPORT_HTML WHERE ID=@ID";
+                            MyCommand.Parameters.AddWithValue("@ID", fi);
+                            timeStamp = System.Convert.ToDateTime(MyCommand.ExecuteScalar());
 
                             result = true;
                         }
@@ -173,7 +180,7 @@ namespace BIG.Database.Classes
                         result = true;
                     }
                 }
-                UpdatePreviousValues();
+                if (result) UpdatePreviousValues();
             }
             catch (Exception e)
             {
