@@ -148,13 +148,22 @@ namespace BIG.Database.Classes
 
                         if (traceActive) SaveTrace(CurrentUsernameEdit, Static.Enum.BlackBox.Action.Change, RelCommand.CommandText, traceNote);
 
+                        if (result)
+                        {
+                            //Get Timestamp
+                            RelCommand.CommandText = "SELECT TIMESTAMP FROM SALTO_KS_TAG WHERE ID=" + fi;
+                            timeStamp = System.Convert.ToDateTime(RelCommand.ExecuteScalar(), Static.BIG.ITCultureInfo());
+
+                            usernameEdit = CurrentUsernameEdit;
+                        }
+
                     }
                     else
                     {
                         result = true;
                     }
                 }
-                UpdatePreviousValues();
+                if (result) UpdatePreviousValues();
             }
             catch (Exception e)
             {
