@@ -77,13 +77,14 @@ namespace BIG.Database.Classes
 
         /// <summary>
         /// Rounded seconds since LastRunningStartTimestamp; with the default DateTime.MinValue the
-        /// span exceeds the int range and Convert.ToInt32 throws an OverflowException.
+        /// span exceeds the int range and int.MaxValue is returned.
         /// </summary>
         public int SecondsFromLastRunningStart
         {
             get 
             {
-                return Convert.ToInt32((DateTime.Now - lastRunningStartTimestamp).TotalSeconds);
+                double seconds = (DateTime.Now - lastRunningStartTimestamp).TotalSeconds;
+                return seconds >= int.MaxValue ? int.MaxValue : Convert.ToInt32(seconds);
             }
         }
 
@@ -331,7 +332,8 @@ namespace BIG.Database.Classes
                 }
                 // Runs last, because the tree-node rename above still needs previous_name holding
                 // the old name.
-                UpdatePreviousValues();
+                if (saveChangesResult)
+                    UpdatePreviousValues();
             }
             catch (Exception ex)
             {
@@ -391,9 +393,8 @@ namespace BIG.Database.Classes
                 myCommand.CommandText = "DELETE FROM SCENARIOS WHERE ID=" + this.id.ToString();
                 myCommand.ExecuteNonQuery();
 
-                // The folder node is found by name only, so another node with the same name under
-                // the same instance GUID is deleted too.
-                myCommand.CommandText = "DELETE FROM TREENODES WHERE INSTANCEGUID = '22222222-2222-2222-2222-222222222222' AND NODE_NAME = @NODE_NAME";
+                // The folder node is found by name and by HANDLE equal to the scenario id.
+                myCommand.CommandText = "DELETE FROM TREENODES WHERE INSTANCEGUID = '22222222-2222-2222-2222-222222222222' AND NODE_NAME = @NODE_NAME AND HANDLE = " + this.id.ToString();
                 myCommand.Parameters.Add("@NODE_NAME", System.Data.SqlDbType.VarChar).Value = name;
                 myCommand.ExecuteNonQuery();
                 myCommand.Parameters.Clear();
