@@ -45,6 +45,15 @@ namespace BIG.Database.Classes
         public void SetByteArray(byte[] ByteArray)
         {
             streamByteArray = ByteArray;
+            this.hashCode = "";
+            if (ByteArray != null)
+            {
+                byte[] hash = crypto.ComputeHash(ByteArray);
+                for (int i = 0; i < 16; ++i)
+                {
+                    this.hashCode = this.hashCode + hash[i].ToString("X2");
+                }
+            }
         }
 
         public string Format
@@ -66,7 +75,7 @@ namespace BIG.Database.Classes
 
 		/// <summary>
 		/// The hash is computed as in images: 16 MD5 bytes make 32 hex characters. Errors are
-		/// swallowed and the earlier state is kept.
+		/// swallowed and clear the bytes and hash, so the earlier state is not kept.
 		/// </summary>
 		public void LoadFromFile(string FilePath)
 		{
@@ -81,7 +90,10 @@ namespace BIG.Database.Classes
                 }
             }
 			catch (Exception)
-			{ }
+			{
+				streamByteArray = null;
+				this.hashCode = "";
+			}
 		}	
 	
 
