@@ -88,7 +88,7 @@ namespace BIG.Database.Classes
         }
 
         /// <summary>
-        /// Any failure is swallowed. The byte array and hash then keep their previous values.
+        /// Any failure is swallowed and clears the byte array and hash, so the previous ones are not kept.
         /// </summary>
         public void LoadFromFile(string FilePath)
         {
@@ -103,6 +103,8 @@ namespace BIG.Database.Classes
             }
             catch (Exception)
             {
+                streamByteArray = null;
+                hashCode = "";
             }
         }
 

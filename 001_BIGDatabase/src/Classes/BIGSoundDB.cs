@@ -134,7 +134,7 @@ namespace BIG.Database.Classes
         }
 
         /// <summary>
-        /// Any read failure is swallowed, leaving the previous bytes and hash in place.
+        /// Any read failure is logged and clears the bytes and hash, so the previous clip is not kept.
         /// </summary>
         public void LoadFromFile(string FilePath)
         {
@@ -145,7 +145,9 @@ namespace BIG.Database.Classes
             }
             catch (Exception ex)
             {
-
+                streamByteArray = null;
+                hashCode = null;
+                if (bigLogger != null) bigLogger.Log(99, this.GetType().Name, "LoadFromFile", ex.Message);
             }
         }
 
