@@ -373,9 +373,8 @@ namespace BIG.Database.Classes
             }
 
             // The window loop overwrites slotTest and timeSlotTest from the grid, so the result
-            // comes from the last window examined. A grid match is therefore dropped whenever any
-            // window exists.
-            if (TimeSlots1Count() > 0)
+            // comes from the last window examined. It runs only when the grid did not match.
+            if (!(slotTest && timeSlotTest) && (TimeSlots1Count() > 0))
             {
                 BIG1TimeSlotDB timeSlot1 = null;
                 for (int i = 0; i < TimeSlots1Count(); i++)
