@@ -861,7 +861,7 @@ namespace BIG.Database.Classes
                 // This runs only after a successful insert or update, so the next diff starts from
                 // what was just written. On an exception it is skipped, and the same changes are
                 // still reported as pending.
-                this.UpdatePreviousValues();
+                if (ret) this.UpdatePreviousValues();
             }
             catch (Exception f)
             {
@@ -901,6 +901,8 @@ namespace BIG.Database.Classes
                 updCom.CommandType = CommandType.Text;
 
                 oConn.Open();
+                SqlTransaction oTrans = oConn.BeginTransaction();
+                updCom.Transaction = oTrans;
                 // Rows in BIGLOGICS that point at this alarm type are set to NULL before the
                 // delete, so they do not block removing the TYPE_ALARM row.
                 updCom.CommandText = "UPDATE BIGLOGICS SET ID_TYPEALARM=NULL WHERE ID_TYPEALARM=" + this.fi.ToString();
@@ -908,6 +910,7 @@ namespace BIG.Database.Classes
 
                 updCom.CommandText = "DELETE FROM TYPE_ALARM WHERE ID=" + this.fi.ToString();
                 updCom.ExecuteNonQuery();
+                oTrans.Commit();
                 // The trace is built before fi is reset, so the message still carries the removed
                 // value. Trace-all lists each field's previous_ value next to its current one.
                 if (this.traceActive) SaveTrace(CurrentUsernameEdit, BlackBox.Action.DELETE, updCom.CommandText, "Removed record ID = " + fi.ToString() + " " + GetSaveChangesTraceNotes(true));
