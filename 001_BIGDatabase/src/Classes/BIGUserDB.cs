@@ -463,7 +463,10 @@ namespace BIG.Database.Classes
 
                 BIG.Static.DB.SetDatabaseParameter(connectionString, "SETTINGS", new string[] { "ID_USER" }, new string[] { ID.ToString() }, "NAME", "DefaultLanguage", "VALUE", this.defaultLanguage);
 
-                UpdatePreviousValues();
+                if (result)
+                {
+                    UpdatePreviousValues();
+                }
             }
             catch (Exception excp)
             {
@@ -559,6 +562,7 @@ namespace BIG.Database.Classes
                     {
                         command.CommandText = string.Format("DELETE FROM [USERS] WHERE ID = {0}", idCloudUser);
                         command.ExecuteNonQuery();
+                        idCloudUser = 0;
                     }
                 }
             }
