@@ -316,9 +316,10 @@ namespace BIG.Database.Classes
                     usernameEdit = CurrentUsernameEdit;
 
                 }
-                // Runs even after a failed optimistic UPDATE, so the local values become the
-                // baseline and a retry will find no changes.
-                UpdatePreviousValues();
+                // Runs only when the save succeeded, so a failed optimistic UPDATE keeps its
+                // changes pending and a retry still finds them.
+                if (bOperationSuccess)
+                    UpdatePreviousValues();
             }
             catch (Exception Ex)
             {
