@@ -479,8 +479,8 @@ namespace BIG.Database.Classes
 
                         #region UPDATE DELLA TABELLA
 
-                        // TIMESTAMP is set to the in-memory value, not to GETDATE(). The reread
-                        // below then returns that same value.
+                        // TIMESTAMP is set to GETDATE(). The reread below then picks up the new
+                        // value.
                         sqlComm.CommandText = "UPDATE Environment_Customers SET ID_CUSTOMER=" + IDCustomerStr + ", " +
                                                 "ID_ENVIRONMENT=" + IDEnvironmentStr + ", " +
                                                 "DATE_ARRIVAL=" + Conversion.DateTimeToSQL(dateArrival) + ", " +
@@ -489,7 +489,7 @@ namespace BIG.Database.Classes
                                                 "ALLDAY='" + allday.ToString() + "', " +
                                                 "RESERVATION_CODE=@RESERVATION_CODE, " +
                                                 "USERNAME=@USERNAME, " +
-                                                "TIMESTAMP=" + Conversion.DateTimeToSQL(timeStamp) + ", " +
+                                                "TIMESTAMP=GETDATE(), " +
                                                 "ID_BIGLOGIC_PRECONDITIONING=" + idBigLogicPreconditioning.ToString() + ", " +
                                                 "ID_BIGLOGIC_PRECONDITIONING_END=" + idBigLogicPreconditioningEnd.ToString() + ", " +
                                                 "ID_SUITE_RESERVATION=" + IDSuiteReservationStr + ", " +
@@ -541,9 +541,10 @@ namespace BIG.Database.Classes
                         toReturn = true;
                 }
 
-                // Also runs after a failed UPDATE that raised no exception. The snapshot then
-                // takes the unsaved values, and a retry without changes finds no difference.
-                UpdatePreviousValues();
+                // Runs only after a successful save, so a retry after a failed UPDATE still
+                // finds the unsaved differences.
+                if (toReturn)
+                    UpdatePreviousValues();
             }
             catch (Exception ex)
             {
