@@ -36,7 +36,7 @@ namespace BIG.Database.Classes.Web
 		public string TimeStamp
 		{
 			get { return this.timestamp.ToString("dd/MM/yyyy HH:mm:ss"); }
-			set { this.timestamp = Convert.ToDateTime(value); }
+			set { this.timestamp = Convert.ToDateTime(value, Static.BIG.ITCultureInfo()); }
 		}
 
         private DateTime timestampEndProcess = DateTime.MinValue;
