@@ -197,10 +197,10 @@ namespace BIG.Database
                         {
                             BIG.Database.DataManager.AddressManager.Instance.AddAddress(AddressesToAdd[i].InstanceGUID, AddressesToAdd[i].Address, AddressesToAdd[i]);
                         }
-                        else
+                        else if (AddressesToAdd[i].NRoom != "")
                         {
                             // Index Count - 1 is the row just added and equals i. An address
-                            // already cached is not replaced. It gets one more
+                            // already cached is not replaced. A row with a room gives it one more
                             // device/room/property entry, so one cached address can collect
                             // several environments and properties.
                             Classes.Web.UserAddressDeviceRoomProperty UserAddressDeviceRoomProperty = new Classes.Web.UserAddressDeviceRoomProperty(AddressesToAdd[AddressesToAdd.Count - 1].IDDeviceKind, Convert.ToInt32(AddressesToAdd[AddressesToAdd.Count - 1].NRoom), AddressesToAdd[AddressesToAdd.Count - 1].MelvetoProperty);

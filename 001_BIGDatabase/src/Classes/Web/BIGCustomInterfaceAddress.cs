@@ -1155,11 +1155,10 @@ namespace BIG.Database.Classes.Web
                 }
 
                 //Properties for all devices having address device kind and nRoom
-                if (!DBNull.Value.Equals(Reader["PROPERTY"]) && !DBNull.Value.Equals(Reader["ID_DEVICE_KIND"]))
+                if (!DBNull.Value.Equals(Reader["PROPERTY"]) && !DBNull.Value.Equals(Reader["ID_DEVICE_KIND"]) && !DBNull.Value.Equals(Reader["N_ROOM"]))
                 {
-                    // N_ROOM is converted with Convert.ToInt32 without a DBNull check, so a row
-                    // with a PROPERTY and a device kind but a null room throws here; a non-numeric
-                    // room number also throws.
+                    // A row with a null room adds no room property; a non-numeric room number
+                    // throws.
                     deviceRoomProperty.Add(new UserAddressDeviceRoomProperty(Convert.ToInt32(Reader["ID_DEVICE_KIND"]), Convert.ToInt32(Reader["N_ROOM"]), Conversion.SQLToStr(Convert.ToString(Reader["PROPERTY"]))));
                 }
             }
