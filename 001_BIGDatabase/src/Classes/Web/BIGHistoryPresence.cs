@@ -280,7 +280,7 @@ namespace BIG.Database.Classes.Web
             // Both times must be set and ordered. For example, in 08:00:00 and out 09:30:15 gives
             // 5415 seconds. Convert.ToInt32 rounds any fractional second and overflows only for
             // spans past about 68 years.
-            if (this.timestampOut > this.timestampIn) {
+            if (this.timestampIn != DateTime.MinValue && this.timestampOut > this.timestampIn) {
                 durationSeconds = Convert.ToInt32((timestampOut - timestampIn).TotalSeconds);
             }
 
