@@ -77,6 +77,10 @@ namespace BIG.Database.Classes.Web
                      * */
                     // <campo>|<vecchio valore>|<nuovo valore>
                     string[] arr = notes.Split(Convert.ToChar("|"));
+                    if (arr.Length % 3 != 0)
+                    {
+                        return notes;
+                    }
                     string n = "";
                     // Fields are consumed in triples of name, old value and new value, e.g.
                     // "QTY|1|2" becomes "Parameter 'QTY', previous value '1', new value '2'". The
