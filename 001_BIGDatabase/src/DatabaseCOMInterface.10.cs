@@ -122,7 +122,7 @@ namespace BIG.Database
 										int		ModbusRangeID		,
 										string	IDsIn				)
 		{
-			ClearAddressesList();
+			ClearAddressesLightList();
 
 			return bigQuery != null && bigQuery.GetAddresses(UserID, DelphiValueToString(UserLanguage), DelphiValueToString(InstanceGUID), DelphiValueToString(Address), DelphiValueToString(Name), DelphiValueToString(FullName), DelphiValueToString(DataKind), ServiceRead, LogRequired, PeriodicalRead, Variable, ModbusRangeID, DelphiValueToString(IDsIn), out listAddresses);
 		}
