@@ -51,7 +51,7 @@ namespace BIG.Database
                         l_Object.StateAddress =FunctionAddresses[l_FunctionName];
                         l_Object.CommandAddress = FunctionAddresses[l_FunctionName + "Command"];
                         l_Object.ReadOnly = CurrentCI.readOnlyCommandAddress.Contains(l_Object.CommandAddress.InstanceGUID + "_" + l_Object.CommandAddress.Address);
-                        l_Object.Visible = CurrentCI.invisibleStateAddress.Contains(l_Object.StateAddress.InstanceGUID + "_" + l_Object.StateAddress.Address);
+                        l_Object.Visible = !CurrentCI.invisibleStateAddress.Contains(l_Object.StateAddress.InstanceGUID + "_" + l_Object.StateAddress.Address);
                     }
                 }
             }
