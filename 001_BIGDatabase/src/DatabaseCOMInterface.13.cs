@@ -30,7 +30,7 @@ namespace BIG.Database
             // Not in the cached list, or no list is loaded, so the database is queried directly.
             // The row found is not added to the cache, and any database error is dropped, so a
             // failed query returns null.
-            if(result == null)
+            if(result == null && bigQuery != null)
             {
                 Exception dbException = null;
                 bigQuery.GetTranslationByWhere(" TRANSLATION.ID = " + ID, out tmpList, out dbException);
