@@ -219,7 +219,7 @@ namespace BIG.Database
             string phoneNumber = Conversion.DelphiValueToString(PhoneNumber);
 
             if (plate.Trim() != "")
-                filteredListSimpleStaff = filteredListSimpleStaff.FindAll(cust => cust.Plate1.ToUpper().Contains(PlateNumber.ToUpper()) || cust.Plate2.ToUpper().Contains(plate.ToUpper()) ||
+                filteredListSimpleStaff = filteredListSimpleStaff.FindAll(cust => cust.Plate1.ToUpper().Contains(plate.ToUpper()) || cust.Plate2.ToUpper().Contains(plate.ToUpper()) ||
                                                                                            cust.Plate3.ToUpper().Contains(plate.ToUpper()) || cust.Plate4.ToUpper().Contains(plate.ToUpper()));
 
             if (phoneNumber.Trim() != "")
@@ -350,7 +350,7 @@ namespace BIG.Database
             string phoneNumber = Conversion.DelphiValueToString(PhoneNumber);
 
             if (plate.Trim() != "")
-                filteredListSimpleGroup = filteredListSimpleGroup.FindAll(cust => cust.Plate1.ToUpper().Contains(PlateNumber.ToUpper()) || cust.Plate2.ToUpper().Contains(plate.ToUpper()) ||
+                filteredListSimpleGroup = filteredListSimpleGroup.FindAll(cust => cust.Plate1.ToUpper().Contains(plate.ToUpper()) || cust.Plate2.ToUpper().Contains(plate.ToUpper()) ||
                                                                                            cust.Plate3.ToUpper().Contains(plate.ToUpper()) || cust.Plate4.ToUpper().Contains(plate.ToUpper()));
 
             if (phoneNumber.Trim() != "")
