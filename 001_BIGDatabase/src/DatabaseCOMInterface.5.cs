@@ -166,7 +166,7 @@ namespace BIG.Database
             {
                 BIGGatewaySettingDB newSetting = new BIGGatewaySettingDB(ref bigLogger, bigQuery.ConnectionString, bigQuery.TraceActive) { IDGateway = this.idGateway_settingsRequest, Name = Conversion.DelphiValueToString(Name), Value = Conversion.DelphiValueToString(DefaultValue) };
                 newSetting.SaveChanges("");
-                listGatewaySettings.Add(newSetting);
+                listGatewaySettings?.Add(newSetting);
                 return Conversion.DelphiValueToString(DefaultValue);
             }
         }
@@ -341,7 +341,7 @@ namespace BIG.Database
                 }
                 if (ETSType >= 0) 
                 {
-                    _WhereClause = $"ENVIRONMENT.ETS_TYPE_ENVIRONMENT={Convert.ToInt32((EtsTypeEnvironment)((int)ETSType))}";
+                    _WhereClause += (_WhereClause.Length > 0 ? " and " : "") + $"ENVIRONMENT.ETS_TYPE_ENVIRONMENT={Convert.ToInt32((EtsTypeEnvironment)((int)ETSType))}";
                 }
                 string _InstanceGUID = Conversion.DelphiValueToString(InstanceGUID);
                 if (_InstanceGUID.Trim().Length > 0)
