@@ -183,7 +183,7 @@ namespace BIG.Database
                     {
                         case Static.Enum.DBTable.LOG_NEW:
                             {
-                                string[] LineSplitted = Lines[i].Split(new Char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
+                                string[] LineSplitted = Lines[i].Split(new Char[] { ';' }, StringSplitOptions.None);
                                 string UpdateCase = ((int)Static.Enum.UpdateCase.DIMMABLE).ToString();
                                 if (LineSplitted[8] == Static.Enum.UpdateCase.EVENT.ToString())
                                 {
