@@ -26,7 +26,7 @@ namespace BIG.Database
             if (retMedia == null)
             {
                 List<BIGMediaDB> listMediaTemp = null;
-                if (bigQuery.GetMediaByWhereClause(" MEDIA.ID = " + ID, out listMediaTemp))
+                if (bigQuery.GetMediaByWhereClause(" MEDIA.ID = " + ID, out listMediaTemp) && listMediaTemp.Count > 0)
                 {
                     retMedia = listMediaTemp[0];
                 }
@@ -131,7 +131,7 @@ namespace BIG.Database
             if (retUserMedia == null)
             {
                 List<BIGUsersMediaDB> listBIGMedia;
-                if (bigQuery.GetUsersMediaByWhereClause(" USERS_MEDIA.ID = " + ID, out listBIGMedia))
+                if (bigQuery.GetUsersMediaByWhereClause(" USERS_MEDIA.ID = " + ID, out listBIGMedia) && listBIGMedia.Count > 0)
                 {
                     retUserMedia = listBIGMedia[0];
                 }
@@ -212,7 +212,7 @@ namespace BIG.Database
             if (retUserMedia == null)
             {
                 List<BIGUserGroupsMediaDB> listBIGMedia;
-                if (bigQuery.GetUserGroupsMediaByWhereClause(" USERGROUPS_MEDIA.ID = " + ID, out listBIGMedia))
+                if (bigQuery.GetUserGroupsMediaByWhereClause(" USERGROUPS_MEDIA.ID = " + ID, out listBIGMedia) && listBIGMedia.Count > 0)
                 {
                     retUserMedia = listBIGMedia[0];
                 }
