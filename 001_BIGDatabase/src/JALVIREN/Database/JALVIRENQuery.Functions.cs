@@ -511,8 +511,9 @@ namespace BIG.Database
                 if (!GetTreeNodeByHandleInstanceGUIParentTreeNodeID((int)Enum.CostantHandle.HandleEmergencyLampGroups, letKNXGatewayDB.InstanceGUID, -1, out TreeNodeEmergencyLampGroup))
                 {
                     if (_bigLogger != null) _bigLogger.Log(1, "GenerateAddressesEmergencyLampGroups : creation of treenode TreeNodeEmergencyLampGroups under Variables node...");
-                    // outTreeNode is still null here, so the groups root is created with a null
-                    // parent.
+                    // The Variables node of the gateway instance is looked up first, so the groups
+                    // root is created under it.
+                    GetTreeNodeByHandleInstanceGUIParentTreeNodeID((int)Enum.CostantHandle.HandleVariables, letKNXGatewayDB.InstanceGUID, -1, out outTreeNode);
                     CreateTreeNode(outTreeNode, -1, "Gruppi lampade di emergenza", (int)Enum.CostantHandle.HandleEmergencyLampGroups, true, out TreeNodeEmergencyLampGroup, "", "");
                 }
 
