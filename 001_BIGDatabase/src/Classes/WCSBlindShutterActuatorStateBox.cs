@@ -439,7 +439,7 @@ namespace BIG.Database.Classes
 						// one-based: Output 0 maps to KEY 1 and Output 3 to KEY 4.
 						comm.CommandText = "UPDATE DEVICES_CUSTOM_DESCRIPTIONS " +
 											   "SET [USERNAME] = @username" +
-											   ", [TIMESTAMP] = GETDATE(), CUSTOM_DESCRIPTION='" + Conversion.StrToSQL(headerText) + "' " +
+											   ", [TIMESTAMP] = GETDATE(), CUSTOM_DESCRIPTION=N'" + Conversion.StrToSQL(headerText) + "' " +
 											   "WHERE [KEY]=" + (output+1) + " AND ID_DEVICE=" + idDevice + ";";
 
 						// No description row matched, so one is created. Later saves then find it
@@ -448,7 +448,7 @@ namespace BIG.Database.Classes
 						{
 							comm.CommandText = "INSERT INTO DEVICES_CUSTOM_DESCRIPTIONS (ID_DEVICE, [KEY], CUSTOM_DESCRIPTION, [USERNAME], [TIMESTAMP]) " +
 												   "VALUES (" + idDevice + ", " + (output+1) + ", " +
-												   "'" + Conversion.StrToSQL(headerText) + "', " +
+												   "N'" + Conversion.StrToSQL(headerText) + "', " +
 												   "@username, " +
 												   "GETDATE());";
 

@@ -461,7 +461,7 @@ namespace BIG.Database.Classes
 						// one-based: Channel 0 maps to KEY 1 and Channel 7 to KEY 8.
 						comm.CommandText = "UPDATE DEVICES_CUSTOM_DESCRIPTIONS " +
 											   "SET [USERNAME] = @username" +
-											   ", [TIMESTAMP] = GETDATE(), CUSTOM_DESCRIPTION='" + Conversion.StrToSQL(headerText) + "' " +
+											   ", [TIMESTAMP] = GETDATE(), CUSTOM_DESCRIPTION=N'" + Conversion.StrToSQL(headerText) + "' " +
 											   "WHERE [KEY]=" + (channel + 1) + " AND ID_DEVICE=" + idDevice + ";";
 
 						// No description row matched, so one is created for this device and key.
@@ -469,7 +469,7 @@ namespace BIG.Database.Classes
 						{
 							comm.CommandText = "INSERT INTO DEVICES_CUSTOM_DESCRIPTIONS (ID_DEVICE, [KEY], CUSTOM_DESCRIPTION, [USERNAME], [TIMESTAMP]) " +
 												   "VALUES (" + idDevice + ", " + (channel + 1) + ", " +
-												   "'" + Conversion.StrToSQL(headerText) + "', " +
+												   "N'" + Conversion.StrToSQL(headerText) + "', " +
 												   "@username, " +
 												   "GETDATE());";
 

@@ -185,7 +185,7 @@ namespace BIG.Database.WCS.DBClasses
                         "UPDATE DEVICES_CUSTOM_DESCRIPTIONS " +
                         "   SET [USERNAME] = @USERNAME, " +
                         "       [TIMESTAMP] = GETDATE(), " +
-                        "       CUSTOM_DESCRIPTION='" + Conversion.StrToSQL(this.HeaderText) + "' " +
+                        "       CUSTOM_DESCRIPTION=N'" + Conversion.StrToSQL(this.HeaderText) + "' " +
                         " WHERE [KEY]=" + (this.Output + 1).ToString() + 
                         "   AND ID_DEVICE=" + this.IDDevice.ToString() + ";";
 
@@ -198,7 +198,7 @@ namespace BIG.Database.WCS.DBClasses
                             "VALUES (" +
                             this.IDDevice.ToString() + ", " +
                             (this.Output + 1).ToString() + ", " +
-                            "'" + Conversion.StrToSQL(_headerText) + "', " +
+                            "N'" + Conversion.StrToSQL(_headerText) + "', " +
                             "@USERNAME, " +
                             "GETDATE());";
                         sqlcmd.ExecuteNonQuery();

@@ -190,7 +190,7 @@ namespace BIG.Database.WCS.DBClasses
                         "UPDATE DEVICES_CUSTOM_DESCRIPTIONS " +
                         "   SET [USERNAME] = @USERNAME, " +
                         "       [TIMESTAMP] = GETDATE(), " +
-                        "       CUSTOM_DESCRIPTION='" + Conversion.StrToSQL(_headerText) + "' " +
+                        "       CUSTOM_DESCRIPTION=N'" + Conversion.StrToSQL(_headerText) + "' " +
                         " WHERE [KEY]=" + (_channel + 1).ToString() + 
                         "   AND ID_DEVICE=" + _idDevice.ToString() + ";";
 
@@ -203,7 +203,7 @@ namespace BIG.Database.WCS.DBClasses
                             "VALUES (" +
                             _idDevice.ToString() + ", " +
                             (_channel + 1).ToString() + ", " +
-                            "'" + Conversion.StrToSQL(_headerText) + "', " +
+                            "N'" + Conversion.StrToSQL(_headerText) + "', " +
                             "@USERNAME, " +
                             "GETDATE());";
                         sqlcmd.ExecuteNonQuery();

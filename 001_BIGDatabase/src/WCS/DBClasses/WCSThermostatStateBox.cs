@@ -270,7 +270,7 @@ namespace BIG.Database.WCS.DBClasses
                             abThermo = "2";
                         }
 
-                        cmd.CommandText = "UPDATE DEVICES_CUSTOM_DESCRIPTIONS SET [USERNAME] = @USERNAME, [TIMESTAMP] = GETDATE(), CUSTOM_DESCRIPTION='" + Conversion.StrToSQL(_headerText) + "' WHERE [KEY]=" + 
+                        cmd.CommandText = "UPDATE DEVICES_CUSTOM_DESCRIPTIONS SET [USERNAME] = @USERNAME, [TIMESTAMP] = GETDATE(), CUSTOM_DESCRIPTION=N'" + Conversion.StrToSQL(_headerText) + "' WHERE [KEY]=" + 
                             abThermo + " AND ID_DEVICE=" + _idDevice + ";";
                         // This is an upsert: when the UPDATE matches no row, a description row is
                         // inserted for this device and key. The two statements are not in a
@@ -278,7 +278,7 @@ namespace BIG.Database.WCS.DBClasses
                         if (cmd.ExecuteNonQuery() == 0)
                         {
                             cmd.CommandText = "INSERT INTO DEVICES_CUSTOM_DESCRIPTIONS (ID_DEVICE, [KEY], CUSTOM_DESCRIPTION, [USERNAME], [TIMESTAMP]) VALUES (" + _idDevice + ", " + 
-                                abThermo + ", '" + Conversion.StrToSQL(_headerText) + "', " +
+                                abThermo + ", N'" + Conversion.StrToSQL(_headerText) + "', " +
                                 "@USERNAME, GETDATE());";
                             cmd.ExecuteNonQuery();
                         }
