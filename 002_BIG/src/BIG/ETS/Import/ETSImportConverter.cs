@@ -159,7 +159,7 @@ namespace BIG.ETS.Import
                 case 28:
                     break;
                 case 29:
-                    dataFormat = "20.107 8-bit unsigned value ChangeOverMode";
+                    dataFormat = "Unknown";
                     break;
                 case 232:
                     dataFormat = "232.600 RGB value 3x(0..255)";
