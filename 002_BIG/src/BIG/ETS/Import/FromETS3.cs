@@ -411,7 +411,7 @@ namespace BIG.ETS.Import
                                 newArea.AreaDescription = sRecordDevice[this.struttura_NameIndex];
                                 newArea.CustomAreaDescription = newArea.AreaDescription;
                                 newArea.InstanceGuid = this.currentFalconGatewayInstanceGuid;
-                                newArea.ParentArea = currentArea.ID;
+                                newArea.ParentArea = (currentArea != null ? currentArea.ID : 0);
                                 newArea.SaveChanges(this.currentUserLogged.Username);
                             }
                             else
@@ -419,13 +419,13 @@ namespace BIG.ETS.Import
                                 // A same-named area under a different parent is left unchanged,
                                 // and a second area with that description is created under
                                 // currentArea.
-                                if(foundArea.ParentArea!=currentArea.ID)
+                                if(foundArea.ParentArea!=(currentArea != null ? currentArea.ID : 0))
                                 {
                                     BIGAreaDB newArea = new BIGAreaDB(ref this.bigLogger, this.bigQuery.ConnectionString, this.bigQuery.TraceActive);
                                     newArea.AreaDescription = sRecordDevice[this.struttura_NameIndex];
                                     newArea.CustomAreaDescription = newArea.AreaDescription;
                                     newArea.InstanceGuid = this.currentFalconGatewayInstanceGuid;
-                                    newArea.ParentArea = currentArea.ID;
+                                    newArea.ParentArea = (currentArea != null ? currentArea.ID : 0);
                                     newArea.SaveChanges(this.currentUserLogged.Username);
                                 }
                             }
@@ -946,7 +946,7 @@ namespace BIG.ETS.Import
 
                 if (lReveiceAddresses.Count > 0)
                 {
-                    for (int i2 = 0; i2 < lReveiceAddresses.Count - 1; i2++)
+                    for (int i2 = 0; i2 < lReveiceAddresses.Count; i2++)
                         SharedFunctions.SetDBPropertyToReceiveAddress(lReveiceAddresses[i2].Address, this.currentFalconGatewayInstanceGuid, lReveiceAddresses[i2].ParentAddress, lReveiceAddresses[i2].DeviceID, lReveiceAddresses[i2].EnvironmentID, lReveiceAddresses[i2].PropertyID, lReveiceAddresses[i2].IDDevKindFromDevice, ref this.currentUserLogged, ref this.resetAddress, ref this.bigLogger, this.createLog, ref bigQuery, out ErrorMessage);
 
                     lReveiceAddresses.Clear();
@@ -1105,16 +1105,16 @@ namespace BIG.ETS.Import
                             // Structure runs first because LoadDevices looks up rooms by
                             // description, and configuration needs the devices and the ESF
                             // addresses already saved.
+                            if (SharedFunctions.NewEnvironmentIDs != null)
+                                SharedFunctions.NewEnvironmentIDs.Clear();
+                            else
+                                SharedFunctions.NewEnvironmentIDs = new List<int>();
                             if (LoadPlantStructure(out ErrorMessage))
                             {
                                 if (this.createLog)
                                     this.bigLogger.Log(99, "Start LoadFromESFFile...");
 
                                 int iLevelNumber = -1;
-                                if (SharedFunctions.NewEnvironmentIDs != null)
-                                    SharedFunctions.NewEnvironmentIDs.Clear();
-                                else
-                                    SharedFunctions.NewEnvironmentIDs = new List<int>();
                                 if (LoadFromESFFile(out iLevelNumber, out ErrorMessage))
                                 {
                                     // The level number is stored only after the ESF file loads. It
