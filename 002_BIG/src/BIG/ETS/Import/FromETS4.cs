@@ -1401,7 +1401,7 @@ namespace BIG.ETS.Import
 
                                             newBigDevice.Description = newBigDevice.Description.Replace("\r\n", " ").Replace("\n", " ").Replace("\r", " ");
 
-                                            bigLogger.Log(LogLevelError, "saved device : " + newBigDevice.Description);
+                                            if (createLog) bigLogger.Log(LogLevelError, "saved device : " + newBigDevice.Description);
                                             newBigDevice.SaveChanges(CurrentUserLogged.Username);
 
                                             // An ID of 0 is taken to mean the device was not
@@ -1590,7 +1590,7 @@ namespace BIG.ETS.Import
                                     newBigDevice.Description = newBigDevice.Description.Replace("\r\n", " ").Replace("\n", " ").Replace("\r", " ");
                                     if (newBigDevice.Description == "")
                                         newBigDevice.Description = CurrentDeviceInst.ApplicationProgram + ", " + CurrentDeviceInst.Address;
-                                    bigLogger.Log(LogLevelError, "saved device : " + newBigDevice.Description);
+                                    if (createLog) bigLogger.Log(LogLevelError, "saved device : " + newBigDevice.Description);
                                     newBigDevice.SaveChanges(CurrentUserLogged.Username);
 
                                     if (newBigDevice.ID != 0 && bigEnv != null)
@@ -1760,15 +1760,15 @@ namespace BIG.ETS.Import
 
                 if (!string.IsNullOrEmpty(projectPassword))
                 {
-                    bigLogger.Log(LogLevelInfo, "ImportETS4Project: project protected by password in folder " + TempWorkDirectory);
+                    if (createLog) bigLogger.Log(LogLevelInfo, "ImportETS4Project: project protected by password in folder " + TempWorkDirectory);
                     // Protected projects hold inner archives. These are extracted with the
                     // password into the same work folder, so the "P-*" project folders appear
                     // before the search below.
                     foreach (string zipFile in Directory.GetFiles(TempWorkDirectory, "*.zip"))
                     {
-                        bigLogger.Log(LogLevelInfo, "ImportETS4Project: unzipping file " + zipFile);
+                        if (createLog) bigLogger.Log(LogLevelInfo, "ImportETS4Project: unzipping file " + zipFile);
                         
-                        if(!ZIP.UnZIPFile(zipFile, TempWorkDirectory, projectPassword))
+                        if(!ZIP.UnZIPFile(zipFile, TempWorkDirectory, projectPassword) && createLog)
                         {
                             bigLogger.Log(LogLevelInfo, "ImportETS4Project: unable to unzipp file " + zipFile);
                         }
@@ -2074,7 +2074,7 @@ namespace BIG.ETS.Import
                                                 newBigDevice.Reimported = true;
                                                 if (newBigDevice.Description == "")
                                                     newBigDevice.Description = CurrentDeviceInst.ApplicationProgram + ", " + CurrentDeviceInst.Address;
-                                                bigLogger.Log(LogLevelError, "saved device : " + newBigDevice.Description);
+                                                if (createLog) bigLogger.Log(LogLevelError, "saved device : " + newBigDevice.Description);
                                                 newBigDevice.SaveChanges(CurrentUserLogged.Username);
 
                                             }
@@ -2123,7 +2123,7 @@ namespace BIG.ETS.Import
                                                 // Long dashes in manufacturer names become '-', and
                                                 // the device type is written in hexadecimal, for
                                                 // example 161 becomes "A1".
-                                                xmlOut += "<DEVICE MANUFACTURER=\"" + OrderedDevLst[i].Manufacturer.Replace("–", "-") + "\" APPLICATIONPROGRAM=\"" + OrderedDevLst[i].ApplicationProgram + "\" ORDERNUMBER=\"" + OrderedDevLst[i].OrderNumber + "\" DESCRIPTION=\"" + OrderedDevLst[i].Description + "\" PROGRAMVERSION=\"" + OrderedDevLst[i].ProgramVersion + "\" PHYSICALADDRESS=\"" + OrderedDevLst[i].Address + "\" DEVICETYPE =\"" + OrderedDevLst[i].DeviceType.ToString("X") + "\">";
+                                                xmlOut += "<DEVICE MANUFACTURER=\"" + System.Security.SecurityElement.Escape(OrderedDevLst[i].Manufacturer.Replace("–", "-")) + "\" APPLICATIONPROGRAM=\"" + System.Security.SecurityElement.Escape(OrderedDevLst[i].ApplicationProgram) + "\" ORDERNUMBER=\"" + System.Security.SecurityElement.Escape(OrderedDevLst[i].OrderNumber) + "\" DESCRIPTION=\"" + System.Security.SecurityElement.Escape(OrderedDevLst[i].Description) + "\" PROGRAMVERSION=\"" + OrderedDevLst[i].ProgramVersion + "\" PHYSICALADDRESS=\"" + OrderedDevLst[i].Address + "\" DEVICETYPE =\"" + OrderedDevLst[i].DeviceType.ToString("X") + "\">";
 
                                                 foreach (string comObjVal in OrderedDevLst[i].ComObjectInstanceRefID.Keys)
                                                 {
@@ -2138,11 +2138,11 @@ namespace BIG.ETS.Import
                                                             // loop stops at the first matching property.
                                                             if (ComObjectInstanceValue.SendGroupAddress == null)
                                                             {
-                                                                xmlOut += "<GROUPADDRESS PROPERTYNUMBER=\"" + ComObjectInstanceValue.Number + "\" TYPE=\"" + ComObjectInstanceValue.Description + "\" ADDRESS=\"\"></GROUPADDRESS>";
+                                                                xmlOut += "<GROUPADDRESS PROPERTYNUMBER=\"" + System.Security.SecurityElement.Escape(ComObjectInstanceValue.Number) + "\" TYPE=\"" + System.Security.SecurityElement.Escape(ComObjectInstanceValue.Description) + "\" ADDRESS=\"\"></GROUPADDRESS>";
                                                                 break;
                                                             }
                                                             BIG.Database.Classes.BIGAddressDB currentAddress = (BIG.Database.Classes.BIGAddressDB)GroupAddressActive[ComObjectInstanceValue.SendGroupAddress];
-                                                            xmlOut += "<GROUPADDRESS PROPERTYNUMBER=\"" + ComObjectInstanceValue.Number + "\" TYPE=\"" + ComObjectInstanceValue.Description + "\" ADDRESS=\"" + currentAddress.Address + "\"></GROUPADDRESS>";
+                                                            xmlOut += "<GROUPADDRESS PROPERTYNUMBER=\"" + System.Security.SecurityElement.Escape(ComObjectInstanceValue.Number) + "\" TYPE=\"" + System.Security.SecurityElement.Escape(ComObjectInstanceValue.Description) + "\" ADDRESS=\"" + System.Security.SecurityElement.Escape(currentAddress.Address) + "\"></GROUPADDRESS>";
                                                             break;
                                                         }
                                                     }

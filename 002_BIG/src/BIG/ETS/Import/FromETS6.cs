@@ -1295,7 +1295,7 @@ namespace BIG.ETS.Import
                                             newDevice.Description = newDevice.Description.Replace("\r\n", " ");
                                             newDevice.Description = newDevice.Description.Replace("\n", " ");
                                             newDevice.Description = newDevice.Description.Replace("\r", " ");
-                                            bigLogger.Log((int)BIG.Static.Information.Kind.Error, "saved device : " + newDevice.Description);
+                                            if (createLog) bigLogger.Log((int)BIG.Static.Information.Kind.Error, "saved device : " + newDevice.Description);
                                             newDevice.SaveChanges(CurrentUserLogged.Username);
 
                                             // A device ID of 0 is not linked to the environment.
@@ -1476,7 +1476,7 @@ namespace BIG.ETS.Import
                                     if (newDevice.Description == "")
                                         newDevice.Description = currentDevice.ApplicationProgram + ", " + currentDevice.Address;
 
-                                    bigLogger.Log((int)BIG.Static.Information.Kind.Error, "saved device : " + newDevice.Description);
+                                    if (createLog) bigLogger.Log((int)BIG.Static.Information.Kind.Error, "saved device : " + newDevice.Description);
                                     newDevice.SaveChanges(CurrentUserLogged.Username);
 
                                     if (newDevice.ID != 0 && myEnvironment != null)
@@ -1640,13 +1640,13 @@ namespace BIG.ETS.Import
                 // Any value other than "", including an unset null, starts this pass.
                 if (projectPassword != "")
                 {
-                    bigLogger.Log((int)BIG.Static.Information.Kind.Debug, "ImportETS4Project: project protected by password in folder " + TempWorkDirectory);
+                    if (createLog) bigLogger.Log((int)BIG.Static.Information.Kind.Debug, "ImportETS4Project: project protected by password in folder " + TempWorkDirectory);
                     // Protected projects hold inner zip archives, unpacked into the same folder.
                     string[] files = Directory.GetFiles(TempWorkDirectory, "*.zip");
                     foreach (string sfile in files)
                     {
-                        bigLogger.Log((int)BIG.Static.Information.Kind.Debug, "ImportETS4Project: unzipping file " + sfile);
-                        if (!BIG.Static.ZIP.UnZIPFile(sfile, TempWorkDirectory, projectPassword))
+                        if (createLog) bigLogger.Log((int)BIG.Static.Information.Kind.Debug, "ImportETS4Project: unzipping file " + sfile);
+                        if (!BIG.Static.ZIP.UnZIPFile(sfile, TempWorkDirectory, projectPassword) && createLog)
                             bigLogger.Log((int)BIG.Static.Information.Kind.Error, "ImportETS4Project: unable to unzipp file " + sfile);
                     }
                 }
@@ -1885,7 +1885,7 @@ namespace BIG.ETS.Import
                                                 if (newDevice.Description == "")
                                                     newDevice.Description = currentDevice.ApplicationProgram + ", " + currentDevice.Address;
 
-                                                bigLogger.Log((int)BIG.Static.Information.Kind.Error, "saved device : " + newDevice.Description);
+                                                if (createLog) bigLogger.Log((int)BIG.Static.Information.Kind.Error, "saved device : " + newDevice.Description);
                                                 newDevice.SaveChanges(CurrentUserLogged.Username);
                                             }
                                             else
@@ -1935,10 +1935,10 @@ namespace BIG.ETS.Import
                                             {
                                                 // En dashes in the manufacturer name are written as
                                                 // hyphens; the device type is written in hex.
-                                                sXML += "<DEVICE MANUFACTURER=\"" + DeviceInstanceArray[deviceIndex].Manufacturer.Replace("–", "-") +
-                                                "\" APPLICATIONPROGRAM=\"" + DeviceInstanceArray[deviceIndex].ApplicationProgram +
-                                                "\" ORDERNUMBER=\"" + DeviceInstanceArray[deviceIndex].OrderNumber +
-                                                "\" DESCRIPTION=\"" + DeviceInstanceArray[deviceIndex].Description +
+                                                sXML += "<DEVICE MANUFACTURER=\"" + System.Security.SecurityElement.Escape(DeviceInstanceArray[deviceIndex].Manufacturer.Replace("–", "-")) +
+                                                "\" APPLICATIONPROGRAM=\"" + System.Security.SecurityElement.Escape(DeviceInstanceArray[deviceIndex].ApplicationProgram) +
+                                                "\" ORDERNUMBER=\"" + System.Security.SecurityElement.Escape(DeviceInstanceArray[deviceIndex].OrderNumber) +
+                                                "\" DESCRIPTION=\"" + System.Security.SecurityElement.Escape(DeviceInstanceArray[deviceIndex].Description) +
                                                 "\" PROGRAMVERSION=\"" + DeviceInstanceArray[deviceIndex].ProgramVersion +
                                                 "\" PHYSICALADDRESS=\"" + DeviceInstanceArray[deviceIndex].Address +
                                                 "\" DEVICETYPE =\"" + DeviceInstanceArray[deviceIndex].DeviceType.ToString("X") +
@@ -1957,11 +1957,11 @@ namespace BIG.ETS.Import
                                                                 // The send address Id must be present in
                                                                 // loadedGroupAddressByType.
                                                                 BIG.Database.Classes.BIGAddressDB groupAddress = (BIG.Database.Classes.BIGAddressDB)loadedGroupAddressByType[currentComObjInstance.SendGroupAddress];
-                                                                sXML += "<GROUPADDRESS PROPERTYNUMBER=\"" + currentComObjInstance.Number + "\" TYPE=\"" + currentComObjInstance.Description + "\" ADDRESS=\"" + groupAddress.Address + "\"></GROUPADDRESS>";
+                                                                sXML += "<GROUPADDRESS PROPERTYNUMBER=\"" + System.Security.SecurityElement.Escape(currentComObjInstance.Number) + "\" TYPE=\"" + System.Security.SecurityElement.Escape(currentComObjInstance.Description) + "\" ADDRESS=\"" + System.Security.SecurityElement.Escape(groupAddress.Address) + "\"></GROUPADDRESS>";
                                                             }
                                                             else
                                                             {
-                                                                sXML += "<GROUPADDRESS PROPERTYNUMBER=\"" + currentComObjInstance.Number + "\" TYPE=\"" + currentComObjInstance.Description + "\" ADDRESS=\"\"></GROUPADDRESS>";
+                                                                sXML += "<GROUPADDRESS PROPERTYNUMBER=\"" + System.Security.SecurityElement.Escape(currentComObjInstance.Number) + "\" TYPE=\"" + System.Security.SecurityElement.Escape(currentComObjInstance.Description) + "\" ADDRESS=\"\"></GROUPADDRESS>";
                                                             }
                                                             break;
                                                         }
@@ -1989,8 +1989,9 @@ namespace BIG.ETS.Import
 
                 }
 
-                // Runs in both modes.
-                bigQuery.ResetMAC1toMAC2();
+                // Runs in both modes whenever a query object is set.
+                if (bigQuery != null)
+                    bigQuery.ResetMAC1toMAC2();
             }
             catch (Exception exc)
             {
