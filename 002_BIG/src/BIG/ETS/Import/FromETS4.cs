@@ -357,9 +357,8 @@ namespace BIG.ETS.Import
                     XPathNodeIterator iterator = navigator.Select("/ns:KNX/ns:MasterData/ns:Manufacturers/ns:Manufacturer", NsManager);
                     while (iterator.MoveNext())
                     {
-                        // Maps manufacturer Id to name. A duplicate Id makes Add throw, and the
-                        // catch returns the entries read so far.
-                        ret.Add(iterator.Current.GetAttribute("Id", ""), iterator.Current.GetAttribute("Name", ""));
+                        // Maps manufacturer Id to name. A duplicate Id keeps the name read last.
+                        ret[iterator.Current.GetAttribute("Id", "")] = iterator.Current.GetAttribute("Name", "");
                     }
                 }
 

@@ -330,9 +330,8 @@ namespace BIG.ETS.Import
 
                     while (iter.MoveNext())
                     {
-                        // A repeated manufacturer Id makes Add throw; the entries read so far are
-                        // returned together with the error text.
-                        ManufacturerInfoList.Add(iter.Current.GetAttribute("Id", ""), iter.Current.GetAttribute("Name", ""));
+                        // A repeated manufacturer Id keeps the name read last.
+                        ManufacturerInfoList[iter.Current.GetAttribute("Id", "")] = iter.Current.GetAttribute("Name", "");
                     }
 
                 }

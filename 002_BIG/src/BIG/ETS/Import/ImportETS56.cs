@@ -277,7 +277,7 @@ namespace BIG.ETS.Import
                         string Name = manufacturers.Current.GetAttribute("Name", "");
                         // Each manufacturer Id is added once, and its Name is what devices later
                         // display.
-                        _knxManufacturers.Add(Id, Name); // l'xml KNX contiene per ogni Id A VOLTE  il medesimo valore
+                        _knxManufacturers[Id] = Name; // l'xml KNX contiene per ogni Id A VOLTE  il medesimo valore
                     }
                 }
                 else
@@ -1159,7 +1159,8 @@ namespace BIG.ETS.Import
                         {
                             // RelatedAddresses is built as a space-separated list of the receive
                             // addresses. For example: "1/0/2 1/0/3".
-                            BIGAddressDB destinationAddress = _relatedDBAddresses[destinationAddressID];
+                            if (!_relatedDBAddresses.TryGetValue(destinationAddressID, out BIGAddressDB destinationAddress))
+                                continue;
                             if (sourceAddress.RelatedAddresses == null)
                             {
                                 sourceAddress.RelatedAddresses = destinationAddress.Address;
