@@ -599,7 +599,7 @@ namespace BIG.ETS.Import.Models
 
             if (string.IsNullOrEmpty(this.Description))
             {
-                this.Description = nav.GetAttribute("Description", "");
+                this.Description = nav.GetAttribute("Text", "");
             }
 
         }
