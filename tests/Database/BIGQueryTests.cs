@@ -1,7 +1,10 @@
+using System;
+using System.Data.SqlClient;
 using System.IO;
 using BIG.Database;
 using BIG.Database.Classes;
 using BIG.Shared.Classes;
+using BIG.Static.Enum;
 using Xunit;
 
 namespace BIG.Tests
@@ -29,6 +32,35 @@ namespace BIG.Tests
 
             Assert.False(query.GetEnvironmentByID(room.ID + 1000, out readBack));
             Assert.Null(readBack);
+        }
+
+        [Fact]
+        public void AUserInTwoGroupsGetsANotificationLinkedToOneOfThem()
+        {
+            Logger logger = new Logger(Path.GetTempPath(), "BIGQueryTests", 0);
+            BIGQuery query = new BIGQuery(ref logger, TestDatabase.ConnectionString);
+
+            int user = Insert("INSERT INTO USERS (USERNAME, PASSWORD, DELETED) VALUES (@p0, '', 0)", "TwoGroups");
+            int unlinked = Insert("INSERT INTO USERGROUPS (NAME_GROUP, DELETED) VALUES ('Unlinked', 0)");
+            int linked = Insert("INSERT INTO USERGROUPS (NAME_GROUP, DELETED) VALUES ('Linked', 0)");
+            Insert("INSERT INTO USERS_USERGROUPS (ID_USER, ID_USERGROUP) VALUES (@p0, @p1)", user, unlinked);
+            Insert("INSERT INTO USERS_USERGROUPS (ID_USER, ID_USERGROUP) VALUES (@p0, @p1)", user, linked);
+            Insert("INSERT INTO NOTIFICATION_USERGROUPS (ID_NOTIFICATION, ID_USERGROUP, NOTIFICATION_KIND) VALUES (@p0, @p1, @p2)", 4711, linked, (int)NotificationKind.Mail);
+
+            string enabled;
+            Assert.True(query.SendNotifyToUser(4711, "TwoGroups", NotificationKind.Mail, out enabled));
+        }
+
+        static int Insert(string sql, params object[] values)
+        {
+            using (SqlConnection cn = new SqlConnection(TestDatabase.ConnectionString))
+            using (SqlCommand cmd = new SqlCommand(sql + "; SELECT SCOPE_IDENTITY()", cn))
+            {
+                for (int i = 0; i < values.Length; i++)
+                    cmd.Parameters.AddWithValue("@p" + i, values[i]);
+                cn.Open();
+                return Convert.ToInt32(cmd.ExecuteScalar());
+            }
         }
     }
 }
