@@ -1,5 +1,3 @@
-using System;
-using System.Data.SqlClient;
 using System.IO;
 using BIG.Database;
 using BIG.Database.Classes;
@@ -40,27 +38,35 @@ namespace BIG.Tests
             Logger logger = new Logger(Path.GetTempPath(), "BIGQueryTests", 0);
             BIGQuery query = new BIGQuery(ref logger, TestDatabase.ConnectionString);
 
-            int user = Insert("INSERT INTO USERS (USERNAME, PASSWORD, DELETED) VALUES (@p0, '', 0)", "TwoGroups");
-            int unlinked = Insert("INSERT INTO USERGROUPS (NAME_GROUP, DELETED) VALUES ('Unlinked', 0)");
-            int linked = Insert("INSERT INTO USERGROUPS (NAME_GROUP, DELETED) VALUES ('Linked', 0)");
-            Insert("INSERT INTO USERS_USERGROUPS (ID_USER, ID_USERGROUP) VALUES (@p0, @p1)", user, unlinked);
-            Insert("INSERT INTO USERS_USERGROUPS (ID_USER, ID_USERGROUP) VALUES (@p0, @p1)", user, linked);
-            Insert("INSERT INTO NOTIFICATION_USERGROUPS (ID_NOTIFICATION, ID_USERGROUP, NOTIFICATION_KIND) VALUES (@p0, @p1, @p2)", 4711, linked, (int)NotificationKind.Mail);
+            int user = ConsoleJobs.Insert("INSERT INTO USERS (USERNAME, PASSWORD, DELETED) VALUES (@p0, '', 0)", "TwoGroups");
+            int unlinked = ConsoleJobs.Insert("INSERT INTO USERGROUPS (NAME_GROUP, DELETED) VALUES ('Unlinked', 0)");
+            int linked = ConsoleJobs.Insert("INSERT INTO USERGROUPS (NAME_GROUP, DELETED) VALUES ('Linked', 0)");
+            ConsoleJobs.Insert("INSERT INTO USERS_USERGROUPS (ID_USER, ID_USERGROUP) VALUES (@p0, @p1)", user, unlinked);
+            ConsoleJobs.Insert("INSERT INTO USERS_USERGROUPS (ID_USER, ID_USERGROUP) VALUES (@p0, @p1)", user, linked);
+            ConsoleJobs.Insert("INSERT INTO NOTIFICATION_USERGROUPS (ID_NOTIFICATION, ID_USERGROUP, NOTIFICATION_KIND) VALUES (@p0, @p1, @p2)", 4711, linked, (int)NotificationKind.Mail);
 
             string enabled;
             Assert.True(query.SendNotifyToUser(4711, "TwoGroups", NotificationKind.Mail, out enabled));
         }
 
-        static int Insert(string sql, params object[] values)
+        [Fact]
+        public void AReportSavedNewThenEditedKeepsTheEdit()
         {
-            using (SqlConnection cn = new SqlConnection(TestDatabase.ConnectionString))
-            using (SqlCommand cmd = new SqlCommand(sql + "; SELECT SCOPE_IDENTITY()", cn))
-            {
-                for (int i = 0; i < values.Length; i++)
-                    cmd.Parameters.AddWithValue("@p" + i, values[i]);
-                cn.Open();
-                return Convert.ToInt32(cmd.ExecuteScalar());
-            }
+            Logger logger = new Logger(Path.GetTempPath(), "BIGQueryTests", 0);
+            BIGQuery query = new BIGQuery(ref logger, TestDatabase.ConnectionString);
+
+            BIGReportHTMLDB report = new BIGReportHTMLDB(ref logger, TestDatabase.ConnectionString, false);
+            report.Description = "Daily report";
+            report.Html = "<p>first</p>";
+            string error;
+            Assert.True(report.SaveChanges("Administrator", out error), error);
+
+            report.Html = "<p>second</p>";
+            Assert.True(report.SaveChanges("Administrator", out error), error);
+
+            BIGReportHTMLDB readBack;
+            Assert.True(query.GetBIGReportHTMLByID(report.ID, out readBack));
+            Assert.Equal("<p>second</p>", readBack.Html);
         }
     }
 }
