@@ -68,5 +68,22 @@ namespace BIG.Tests
             Assert.True(query.GetBIGReportHTMLByID(report.ID, out readBack));
             Assert.Equal("<p>second</p>", readBack.Html);
         }
+
+        [Fact]
+        public void ANewAreaKeepsItsCustomID()
+        {
+            Logger logger = new Logger(Path.GetTempPath(), "BIGQueryTests", 0);
+            BIGQuery query = new BIGQuery(ref logger, TestDatabase.ConnectionString);
+
+            BIGAreaDB area = new BIGAreaDB(ref logger, TestDatabase.ConnectionString, false);
+            area.AreaDescription = "Floor 1";
+            string error;
+            Assert.True(area.SaveChanges("Administrator", out error), error);
+            Assert.Equal(area.ID, area.CustomID);
+
+            BIGAreaDB readBack;
+            Assert.True(query.GetAreaByID(area.ID, out readBack));
+            Assert.Equal(area.ID, readBack.CustomID);
+        }
     }
 }
