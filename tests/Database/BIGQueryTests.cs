@@ -1,6 +1,9 @@
+using System;
+using System.Collections.Generic;
 using System.IO;
 using BIG.Database;
 using BIG.Database.Classes;
+using BIG.Database.Classes.Web;
 using BIG.Shared.Classes;
 using BIG.Static.Enum;
 using Xunit;
@@ -84,6 +87,29 @@ namespace BIG.Tests
             BIGAreaDB readBack;
             Assert.True(query.GetAreaByID(area.ID, out readBack));
             Assert.Equal(area.ID, readBack.CustomID);
+        }
+
+        [Fact]
+        public void AnEnvironmentWhoseDevicesAreAllLockedIsListedAsAllLocked()
+        {
+            Logger logger = new Logger(Path.GetTempPath(), "BIGQueryTests", 0);
+            BIGQuery query = new BIGQuery(ref logger, TestDatabase.ConnectionString);
+
+            BIGEnvironmentDB room = new BIGEnvironmentDB(logger, query);
+            room.EnvironmentDescription = "Room 102";
+            room.NRoom = "102";
+            string error;
+            Assert.True(room.SaveChanges("Administrator", out error), error);
+            for (int i = 0; i < 2; i++)
+            {
+                int door = ConsoleJobs.Insert("INSERT INTO DEVICES (DESCRIPTION, LOCKED) VALUES ('Door', 1)");
+                ConsoleJobs.Insert("INSERT INTO ENVIRONMENT_DEVICES (ID_DEVICE, ID_ENVIRONMENT) VALUES (@p0, @p1)", door, room.ID);
+            }
+
+            List<BIGEnvironment> rooms;
+            Exception exception;
+            Assert.True(query.WWW_GetEnvironmentByWhereClause(" AND ENVIRONMENT.ID = " + room.ID, out rooms, out exception), exception?.Message);
+            Assert.Equal(EnvironmentDeviceLockedState.AllLocked, Assert.Single(rooms).Locked);
         }
     }
 }
