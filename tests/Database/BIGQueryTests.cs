@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Threading.Tasks;
 using BIG.Database;
 using BIG.Database.Classes;
 using BIG.Database.Classes.Web;
@@ -110,6 +111,20 @@ namespace BIG.Tests
             Exception exception;
             Assert.True(query.WWW_GetEnvironmentByWhereClause(" AND ENVIRONMENT.ID = " + room.ID, out rooms, out exception), exception?.Message);
             Assert.Equal(EnvironmentDeviceLockedState.AllLocked, Assert.Single(rooms).Locked);
+        }
+
+        [Fact]
+        public void AWeeklySerieWithNoWeekdayTickedEndsItsRangeQuery()
+        {
+            BIGCalendarSerieDB serie = new BIGCalendarSerieDB();
+            serie.StartDate = new DateTime(2024, 1, 1);
+            serie.RepeatKind = BIG.Static.Enum.CalendarSerieRepeatKind.WEEK;
+            serie.RepeatEndKind = BIG.Static.Enum.CalendarSerieRepeatEndKind.NEVER;
+
+            // With no weekday ticked the series never moves past its start date.
+            Task<List<BIGCalendarDay>> days = Task.Run(() => serie.GetDaysByRange(new DateTime(2024, 2, 1), new DateTime(2024, 2, 29)));
+            Assert.True(days.Wait(TimeSpan.FromSeconds(10)));
+            Assert.Empty(days.Result);
         }
     }
 }
