@@ -126,5 +126,29 @@ namespace BIG.Tests
             Assert.True(days.Wait(TimeSpan.FromSeconds(10)));
             Assert.Empty(days.Result);
         }
+
+        [Fact]
+        public void ADayIncludedOnItsOwnStaysWhenOneOfItsSeriesExcludesIt()
+        {
+            Logger logger = new Logger(Path.GetTempPath(), "BIGQueryTests", 0);
+            BIGQuery query = new BIGQuery(ref logger, TestDatabase.ConnectionString);
+            DateTime day = new DateTime(2030, 6, 15);
+
+            BIGCalendarDB calendar = new BIGCalendarDB(ref logger, TestDatabase.ConnectionString, false);
+            calendar.Name = "Opening days";
+            string error;
+            Assert.True(calendar.SaveChanges("Administrator", out error), error);
+            BIGCalendarSerieDB serie = calendar.GetCalendarSerie(calendar.AddNewCalendarSerie());
+            serie.StartDate = day;
+            Assert.True(serie.SaveChanges("Administrator", out error), error);
+            ConsoleJobs.Insert("INSERT INTO CALENDARS_DAYS (ID_CALENDAR, DAY, MONTH, YEAR, POSITIVE_NEGATIVE) VALUES (@p0, 15, 6, 2030, 1)", calendar.ID);
+            ConsoleJobs.Insert("INSERT INTO CALENDARS_SERIES_EXCLUDED_DAYS (ID_CALENDAR_SERIE, DAY, MONTH, YEAR) VALUES (@p0, 15, 6, 2030)", serie.ID);
+
+            BIGCalendarDB readBack;
+            Assert.True(query.GetCalendarByID(calendar.ID, out readBack));
+            Assert.True(readBack.IsDayInCalendar(day));
+            Assert.False(readBack.IsDayInCalendar(day.AddDays(-1)));
+            Assert.True(readBack.IsDayInCalendar(day.AddDays(1)));
+        }
     }
 }
