@@ -81,13 +81,7 @@ namespace BIG.Database.Classes
 		{
 			try
 			{
-                streamByteArray = File.ReadAllBytes(FilePath);
-                byte[] hash = crypto.ComputeHash(streamByteArray);
-                this.hashCode = "";
-                for (int i = 0; i < 16; ++i)
-                {
-                    this.hashCode = this.hashCode + hash[i].ToString("X2");
-                }
+                SetByteArray(File.ReadAllBytes(FilePath));
             }
 			catch (Exception)
 			{
