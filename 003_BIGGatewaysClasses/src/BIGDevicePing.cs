@@ -35,6 +35,11 @@ namespace BIG.Gateways.Classes
         private Logger bigLogger;
 
         /// <summary>
+        /// Counts calls to TimerStop, so a tick can tell whether the timer was stopped while its handler ran.
+        /// </summary>
+        private int stopCount;
+
+        /// <summary>
         /// To indicate that this device ping need to be remove.
         /// </summary>
         public bool ToRemove;
@@ -127,17 +132,20 @@ namespace BIG.Gateways.Classes
         private void Timer_Elapsed(object sender, ElapsedEventArgs e)
         {
             // Natural ping.
+            int stops = 0;
             try
             {
                 // Stopping before the handler runs keeps a slow ping from overlapping the next
                 // tick.
                 this.TimerStop();
+                stops = this.stopCount;
                 if (OnDevicePingRequest != null)
                 {
                     OnDevicePingRequest(address);
                 }
-                // The finally block still runs after this return, so the timer is restarted with
-                // the full interval after every tick, whether the handler succeeded or threw.
+                // The finally block still runs after this return, so unless the timer was stopped or
+                // the device marked for removal meanwhile, the timer is restarted with the full
+                // interval after every tick, whether the handler succeeded or threw.
                 return;
             }
             catch (Exception ex)
@@ -148,7 +156,10 @@ namespace BIG.Gateways.Classes
             }
             finally
             {
-                this.TimerStart();
+                if (!this.ToRemove && this.stopCount == stops)
+                {
+                    this.TimerStart();
+                }
             }
         }
 
@@ -157,6 +168,7 @@ namespace BIG.Gateways.Classes
         /// </summary>
         public void TimerStop()
         {
+            System.Threading.Interlocked.Increment(ref this.stopCount);
             if (this.timer != null)
             {
                 this.timer.Stop();
