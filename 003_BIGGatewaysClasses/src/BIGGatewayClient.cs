@@ -519,11 +519,10 @@ namespace BIG.Gateways.Classes
                                         count = _tcpClient.GetStream().Read(buffer, 0, buffer.Length);
                                         if (_trimReceivedMessage)
                                         {
-                                            // With trimming on, each chunk is trimmed before it is
-                                            // appended. Whitespace at a chunk edge inside a
-                                            // message is lost, and a CR LF separator at the edge
-                                            // of a chunk is removed too.
-                                            dataIn = dataIn + System.Text.Encoding.UTF8.GetString(buffer, 0, count).Trim();
+                                            // With trimming on, each chunk is still appended as
+                                            // is, so separators at a chunk edge are kept. Each
+                                            // message is trimmed when it is dequeued.
+                                            dataIn = dataIn + System.Text.Encoding.UTF8.GetString(buffer, 0, count);
                                         }
                                         else
                                         {
@@ -572,15 +571,22 @@ namespace BIG.Gateways.Classes
                                                     }
                                                     if (cmdRecord.Length > 0)
                                                     {
+                                                        // When dataIn does not end with a separator, the last
+                                                        // record is an unterminated tail and is kept for the
+                                                        // next read instead of being queued.
+                                                        int queuedRecords = cmdRecord.Length;
+                                                        string tail = "";
+                                                        if (!Array.Exists(_listeningSplitSeparators, sep => dataIn.EndsWith(sep)))
+                                                        {
+                                                            queuedRecords--;
+                                                            tail = cmdRecord[queuedRecords];
+                                                        }
                                                         lock (_receivedMessages)
                                                         {
-                                                            for (int msg = 0; msg < cmdRecord.Length; msg++)
+                                                            for (int msg = 0; msg < queuedRecords; msg++)
                                                             {
                                                                 // Each queued record's text is removed from dataIn,
-                                                                // so only the unterminated tail should remain.
-                                                                // Replace removes every occurrence, so a record
-                                                                // whose text also appears inside the tail removes
-                                                                // that part as well.
+                                                                // and after the loop dataIn is set to the tail.
                                                                 if (cmdRecord[msg] != "")
                                                                 {
                                                                     dataIn = dataIn.Replace(cmdRecord[msg], "");
@@ -605,6 +611,7 @@ namespace BIG.Gateways.Classes
                                                                     break;
                                                                 }
                                                             }
+                                                            dataIn = tail;
                                                         }
                                                     }
                                                 }
