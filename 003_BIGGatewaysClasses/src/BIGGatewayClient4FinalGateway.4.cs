@@ -268,7 +268,7 @@ LEFT OUTER JOIN DEVICES ON DEVICES.ID=ADDRESSES_DEVICES.ID_DEVICE WHERE UPDATED=
                             }
                             else
                             {
-                                if (addressLogIndex > -1) { addressLogRequired.RemoveAt(addressLogIndex); }
+                                if (addressLogIndex > -1) lock (addressLogRequired) { addressLogRequired.RemoveAt(addressLogIndex); }
                             }
                             int tDelay = Convert.ToInt32(dr["READINTERVAL"]);
                             int aDelay = Convert.ToInt32(dr["AUTOMATIC_READINTERVAL"]);
