@@ -408,7 +408,7 @@ namespace BIG.Gateways.Classes
                                         {
                                             lock (sqlCommandText)
                                             {
-                                                sqlCommandText.Add("IF NOT EXISTS (SELECT LASTVALUE FROM ADDRESSES WHERE ADDRESS='" +
+                                                sqlCommand.CommandText += ("IF NOT EXISTS (SELECT LASTVALUE FROM ADDRESSES WHERE ADDRESS='" +
                                                     Conversion.StrToSQL(comandi[i].Address) + "' AND INSTANCEGUID='" +
                                                     Conversion.StrToSQL(comandi[i].InstanceGUID) + "' AND LASTVALUE = '" +
                                                     Conversion.StrToSQL(comandi[i].Value) +
