@@ -19,7 +19,7 @@ namespace BIG.Gateways.Classes
         /// <param name="ClientWebGUID"></param>
         protected void AddPeriodicalReadAddress(string InstanceGUID, string Address, int Priority, string ClientGUID, string ClientWebGUID)
         {
-            AddPeriodicalReadAddress(instanceGUID, Address, -1, 10, Priority, ClientGUID, ClientWebGUID);
+            AddPeriodicalReadAddress(InstanceGUID, Address, -1, 10, Priority, ClientGUID, ClientWebGUID);
         }
         /// <summary>
         /// If ModbusRangeID has value larger than -1 Address is ignored!
