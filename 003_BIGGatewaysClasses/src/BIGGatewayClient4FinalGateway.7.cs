@@ -35,7 +35,7 @@ namespace BIG.Gateways.Classes
             if (readSettingsFromDB)
             {
                 // --- Load Connection string setting                    
-                result += "<Setting Name=\"DBConnectionString\" Value=\"" + dbConnectionString + "\"></Setting>";
+                result += "<Setting Name=\"DBConnectionString\" Value=\"" + BIGGatewayServer.GetConnectionStringWithoutPassword(dbConnectionString) + "\"></Setting>";
                 // The host is reported only in database mode.
                 result += "<Setting Name=\"Host\" Value=\"" + Environment.MachineName + "\"></Setting>";
                 SqlConnection conn = null;

@@ -146,6 +146,10 @@ namespace BIG.Gateways.Classes
         /// </summary>
         protected void SetAddressLog(string Address, bool Enable)
         {
+            if (this.addressLogRequired == null)
+            {
+                this.addressLogRequired = new List<BIGAddressLogRequired>();
+            }
             int index = this.addressLogRequired.FindIndex(
                 // predicate 
                 delegate (BIGAddressLogRequired address)

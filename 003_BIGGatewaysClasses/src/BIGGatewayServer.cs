@@ -159,6 +159,11 @@ namespace BIG.Gateways.Classes
         /***************************/
         protected void SetAddressLog(string Address, bool Enable)
         {
+            if (addressLogRequired == null)
+            {
+                addressLogRequired = new List<BIGAddressLogRequired>();
+            }
+
             int foundIndex = addressLogRequired.FindIndex(address => (address != null && address.Address == Address));
 
             lock (addressLogRequired)
@@ -1186,12 +1191,7 @@ namespace BIG.Gateways.Classes
 
         public int GetNewMessageID()
         {
-            lock (new object())
-            {
-                this.mMessageID++;
-            }
-
-            return mMessageID;
+            return Interlocked.Increment(ref this.mMessageID);
         }
 
         protected void RaiseEventOnExitServiceRequest()
@@ -2878,7 +2878,7 @@ namespace BIG.Gateways.Classes
 
         protected void AddPeriodicalReadAddress(string InstanceGUID, string Address, int Priority, string ClientGUID, string ClientWebGUID)
         {
-            AddPeriodicalReadAddress(this.instanceGUID, Address, -1, 10, Priority, ClientGUID, ClientWebGUID);
+            AddPeriodicalReadAddress(InstanceGUID, Address, -1, 10, Priority, ClientGUID, ClientWebGUID);
         }
 
         protected void AddPeriodicalReadAddress(string InstanceGUID, string Address, int ModbusRangeID, int PeriodicalReadAddressTimeout, int Priority, string ClientGUID, string ClientWebGUID)
@@ -3206,7 +3206,7 @@ namespace BIG.Gateways.Classes
 
             if (this.readSettingsFromDB)
             {
-                Result = Result + "<Setting Name=\"DBConnectionString\" Value=\"" + dbConnectionString + "\"></Setting>";
+                Result = Result + "<Setting Name=\"DBConnectionString\" Value=\"" + GetConnectionStringWithoutPassword(dbConnectionString) + "\"></Setting>";
 
                 Result = Result + "<Setting Name=\"Host\" Value=\"" + System.Environment.MachineName + "\"></Setting>";
 
@@ -3287,6 +3287,13 @@ namespace BIG.Gateways.Classes
 
             Result = Result + "</Settings>";
             return Result;
+        }
+
+        internal static string GetConnectionStringWithoutPassword(string ConnectionStringText)
+        {
+            SqlConnectionStringBuilder Builder = new SqlConnectionStringBuilder(ConnectionStringText);
+            Builder.Remove("Password");
+            return Builder.ConnectionString;
         }
 
         protected bool ElaborateSettingsWriteSetup(XmlDocument Settings)
