@@ -13,7 +13,7 @@ namespace BIG.Gateways.Classes
 {
     /// <summary>
     /// Raised from SP_DataReceived on the serial port's event thread, with the raw text of an
-    /// unsolicited event, while the lock on dataReceived is held.
+    /// unsolicited event, while the lock guarding dataReceived is held.
     /// </summary>
     public delegate void ReceivedDataDelegate(BigSerialDevice sender, string data);
     
@@ -25,6 +25,7 @@ namespace BIG.Gateways.Classes
     public class BIGSerialPort : BigSerialDevice
     {
         private SerialPort SP;
+        private readonly object dataReceivedLock = new object();
         public event ReceivedDataDelegate ReceivedData;
 
         /// <summary>
@@ -287,7 +288,7 @@ namespace BIG.Gateways.Classes
                 if (response.ToString().Length == 0)
                     return;
 
-                lock (dataReceived)
+                lock (dataReceivedLock)
                 {
                     dataReceived = response.ToString();
 
@@ -312,7 +313,7 @@ namespace BIG.Gateways.Classes
                         if (ReceivedData != null)
                         {
                             log.Log(Logger.LogLevels.l1_info, "Thread:= " + System.Threading.Thread.CurrentThread.ManagedThreadId.ToString() + " Sollevo evento ReceivedData");
-                            // Listeners run synchronously inside the lock on dataReceived. A slow
+                            // Listeners run synchronously inside the lock guarding dataReceived. A slow
                             // handler delays the handling of the next line.
                             ReceivedData(this, str);
                             log.Log(Logger.LogLevels.l1_info, "Thread:= " + System.Threading.Thread.CurrentThread.ManagedThreadId.ToString() + " - Finita gestione evento ReceivedData");
@@ -348,7 +349,7 @@ namespace BIG.Gateways.Classes
                 if (str.IndexOf("+CMTI: ") > -1)
                 {
                     log.Log(Logger.LogLevels.l10_critical, "Thread:= " + System.Threading.Thread.CurrentThread.ManagedThreadId.ToString() + " - Ricevuto sms.");
-                    lock (dataReceived)
+                    lock (dataReceivedLock)
                         dataReceived = "";
                     smsData = "";
                     lock (byteReceived)
@@ -382,7 +383,7 @@ namespace BIG.Gateways.Classes
                     if (ReceivedData != null)
                         ReceivedData(this, dataReceived);
 
-                    lock (dataReceived)
+                    lock (dataReceivedLock)
                         dataReceived = "";
                     lock (byteReceived)
                         byteReceived.Clear();
@@ -410,7 +411,7 @@ namespace BIG.Gateways.Classes
                 // to this command.
                 SP.ReadExisting(); //clear serial port
                 
-                lock(dataReceived)
+                lock(dataReceivedLock)
                     dataReceived = "";
                 lock (byteReceived)
                     byteReceived.Clear();
