@@ -356,7 +356,7 @@ namespace BIG.Gateways.Classes
                         }
                         xPNode.Current.MoveToChild("Parameters", "");
 
-                        if (xPNode2.Current.SelectChildren("BusConnectionParameter", "").Count == 0)
+                        if (xPNode.Current.SelectChildren("BusConnectionParameter", "").Count == 0)
                         {
                             xPNode.Current.AppendChild("<BusConnectionParameter></BusConnectionParameter>");
                         }
