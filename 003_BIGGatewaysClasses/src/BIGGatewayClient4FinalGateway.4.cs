@@ -293,7 +293,7 @@ LEFT OUTER JOIN DEVICES ON DEVICES.ID=ADDRESSES_DEVICES.ID_DEVICE WHERE UPDATED=
                                 int rangeID = Convert.ToInt32(dr["MODBUS_RANGE_ID"]);
                                 // rangeIndex is the first timer whose rangeID equals this row's
                                 // range. It is only used on ModBusSerialMaster.
-                                int rangeIndex = addressToReadPeriodical.FindIndex(o => o.ModbusRangeID == rangeID);
+                                int rangeIndex = addressToReadPeriodical.FindIndex(o => rangeID > 0 && o.ModbusRangeID == rangeID);
                                 // Apart from ModBusSerialMaster, each address has its own timer,
                                 // and an existing timer only gets its interval updated.
                                 if (gatewayKind != GatewayKind.Modbus)

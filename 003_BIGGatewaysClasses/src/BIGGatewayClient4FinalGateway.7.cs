@@ -118,7 +118,7 @@ namespace BIG.Gateways.Classes
                             while (nx.MoveNext())
                             {
                                 XPathNavigator item = nx.Current;
-                                result += "<Setting Name=\"" + nx.Current.Name + "\" Value=\"" + nx.Current.Value + "\"></Setting>";
+                                result += "<Setting Name=\"" + Conversion.StrToXML(nx.Current.Name) + "\" Value=\"" + Conversion.StrToXML(nx.Current.Value) + "\"></Setting>";
                             }
                         }
                     }
@@ -208,7 +208,7 @@ namespace BIG.Gateways.Classes
                                     {
                                         // A missing parameter is appended under Parameters. If the
                                         // gateway has no Parameters element, nothing is written.
-                                        ni1.Current.AppendChild("<" + setname + ">" + setvalue + "</" + setname + ">");
+                                        ni1.Current.AppendChild("<" + setname + ">" + Conversion.StrToXML(setvalue) + "</" + setname + ">");
                                     }
                                 }
                             }
@@ -342,7 +342,7 @@ namespace BIG.Gateways.Classes
                     {
                         // On a Modbus gateway only the first address of each MODBUS_RANGE_ID is
                         // queued, and the rest of that range is skipped. Rows with no range get
-                        // key 0 through ISNULL, so they count as one range too.
+                        // key 0 through ISNULL and are each queued.
                         List<int> rangesToRead = new List<int>();
                         if (addressToReadOnStart == null)
                         {
@@ -358,7 +358,7 @@ namespace BIG.Gateways.Classes
                                 {
                                     // Se il registro Modbus è contenuto all'interno di un intervallo, 
                                     // leggo solo l'indirizzo del dispositivo Buildingautomation
-                                    if (rangesToRead.Count > 0 && rangesToRead.Contains(rangeKey))
+                                    if (rangeKey > 0 && rangesToRead.Contains(rangeKey))
                                     {
                                         addAddr = false;
                                     }
@@ -434,7 +434,11 @@ namespace BIG.Gateways.Classes
                             int readIntervalAutomatic = Convert.ToInt32(dtr["AUTOMATIC_READINTERVAL"]);
                             if (readIntervalAutomatic > 0 && readIntervalAddress > 0)
                             {
-                                Math.Min(readIntervalAutomatic, readIntervalAddress);
+                                readIntervalAddress = Math.Min(readIntervalAutomatic, readIntervalAddress);
+                            }
+                            else if (readIntervalAutomatic > 0)
+                            {
+                                readIntervalAddress = readIntervalAutomatic;
                             }
                             int rangeID = Convert.ToInt32(dtr["MODBUS_RANGE_ID"]);
                             // Other gateway kinds get one timer per address row, with no grouping.
@@ -452,7 +456,7 @@ namespace BIG.Gateways.Classes
                                 int addrIndex = addressToReadPeriodical.FindIndex(
                                     delegate (BIGAddressReadTimer address)
                                     {
-                                        return (address != null) && (address.ModbusRangeID == rangeID);
+                                        return (address != null) && (rangeID > 0) && (address.ModbusRangeID == rangeID);
                                     });
                                 if (addrIndex < 0)
                                 {

@@ -3487,7 +3487,7 @@ namespace BIG.Gateways.Classes
 
                                 if (this.gatewayKind == GatewayKind.Modbus)
                                 {
-                                    if (AddressesModbusRead.Count > 0 && AddressesModbusRead.Contains(ModbusRangeID))
+                                    if (ModbusRangeID > 0 && AddressesModbusRead.Contains(ModbusRangeID))
                                     {
                                         Do = false;
                                     }
