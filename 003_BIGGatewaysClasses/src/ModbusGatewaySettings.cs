@@ -34,7 +34,7 @@ namespace BIG.Gateways.Classes
         }
 
         /// <summary>
-        /// The settings file used at run time comes from SettingsFileName, not from this constant.
+        /// The settings file used at run time; SettingsFileName returns it.
         /// </summary>
         public const string SETTINGSFILENAME = "BIGModbusGateway_settings.xml";
 
@@ -42,7 +42,7 @@ namespace BIG.Gateways.Classes
         {
             get
             {
-                return "BIGBlueWaveGateway_settings.xml";
+                return SETTINGSFILENAME;
             }
         }
 
