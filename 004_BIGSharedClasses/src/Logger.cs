@@ -45,6 +45,8 @@ namespace BIG.Shared.Classes
         /// </summary>
         private bool _enableCircular;
         private Timer _logExpirationTimer;
+        private int _elapsedDays;
+        private bool _loggingError;
 
         #endregion
         #region "Public properties"
@@ -84,9 +86,10 @@ namespace BIG.Shared.Classes
                     _logExpirationTimer.Elapsed += LogExpirationTimer_Elapsed;
                 }
 
-                //convert days in milliseconds
+                //one day in milliseconds; the handler counts the days
+                _elapsedDays = 0;
                 _logExpirationTimer.Interval =
-                    Convert.ToDouble(LogFileExpirationDays*24*60*60*1000);
+                    Convert.ToDouble(24*60*60*1000);
                 _logExpirationTimer.Start();
             }
 
@@ -157,7 +160,7 @@ namespace BIG.Shared.Classes
 
             // A value of zero or less starts no timer, so all output goes to one file.
             if (_logFileExpirationDays > 0)
-                StartLogExpirationTimer(_logFileExpirationDays * 24 * 60 * 60 * 1000);//convert days in milliseconds
+                StartLogExpirationTimer(24 * 60 * 60 * 1000);//one day in milliseconds; the handler counts the days
         }
         //For Services
         public Logger(string LogFolderPath, string FilePrefix, int LogLevel)
@@ -196,13 +199,16 @@ namespace BIG.Shared.Classes
             expireMills += (23 - activeDateTime.Hour) * 60 * 60 * 1000; //calculate epoch for rest of hour
             expireMills += (59 - activeDateTime.Minute) * 60 * 1000; //calculate epoch for rest of minutes
             expireMills += (59 - activeDateTime.Second) * 1000;  //calculate epoch for rest of seconds
-            expireMills += (998 - activeDateTime.Millisecond) * 1000; 
+            expireMills += (998 - activeDateTime.Millisecond); 
 
             StartLogExpirationTimer(expireMills);
         }
 
         private void LogExpirationTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
+            if (!_enableCircular && ++_elapsedDays < _logFileExpirationDays)
+                return;
+            _elapsedDays = 0;
             // The timer is stopped while the file is switched, so a slow switch cannot raise a
             // second rollover before this one ends.
             _logExpirationTimer.Stop();
@@ -250,7 +256,7 @@ namespace BIG.Shared.Classes
             }
             catch (Exception ex)
             {
-                LogException(ex);
+                LogErrorOnce(ex);
             }
         }
 
@@ -339,8 +345,23 @@ namespace BIG.Shared.Classes
                 {
                     // Errors while writing are logged through this same method, so a file that
                     // cannot be written leads to another attempt on the same file.
-                    LogException(ex);
+                    LogErrorOnce(ex);
                 }
+            }
+        }
+
+        // An error raised while an earlier error is being logged is not logged again.
+        private void LogErrorOnce(Exception ex)
+        {
+            if (_loggingError) return;
+            _loggingError = true;
+            try
+            {
+                LogException(ex);
+            }
+            finally
+            {
+                _loggingError = false;
             }
         }
         public void LogVerbose(string Message, string ClassName = null, string ProcedureName = null)
