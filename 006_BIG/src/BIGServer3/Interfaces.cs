@@ -7,7 +7,7 @@ namespace BIGServer3 {
     [Guid("06D6FEF4-DDF8-48ae-A2BF-E44B59E9E57C")]
     [ComVisible(false)]
     [ComImport()]
-    [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+    [InterfaceType(ComInterfaceType.InterfaceIsDual)]
     [TypeLibType(TypeLibTypeFlags.FDual | TypeLibTypeFlags.FDispatchable | TypeLibTypeFlags.FHidden | TypeLibTypeFlags.FOleAutomation)]
     public interface IBIGServer3Events
     {
