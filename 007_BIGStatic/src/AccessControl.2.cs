@@ -342,8 +342,8 @@ namespace BIG.Static
                     ExpirationDate = new DateTime(Convert.ToInt32(DateData[0]), Convert.ToInt32(DateData[1]), Convert.ToInt32(DateData[2]),
                         Convert.ToInt32(TimeData[0]), Convert.ToInt32(TimeData[1]), 0);
                     Group = Convert.ToInt32(MyFields1[4]);
-                    Pos = Convert.ToInt32(MyFields1[5]);
-                    Credit = Convert.ToInt32(MyFields1[6]);
+                    Pos = Convert.ToInt32(MyFields1[7]);
+                    Credit = Convert.ToInt32(MyFields1[8]);
                 }
             }
             catch (Exception Ex)
