@@ -1637,11 +1637,11 @@ namespace BIG.Static.Enum
     [ComVisible(true)]
 	public enum RS232_Parity
     {
-        None = System.IO.Ports.Parity.None,
-        Odd = System.IO.Ports.Parity.Odd,
-        Even = System.IO.Ports.Parity.Even,
-        Mark = System.IO.Ports.Parity.Mark,
-        Space = System.IO.Ports.Parity.Space,
+        None = (int)System.IO.Ports.Parity.None,
+        Odd = (int)System.IO.Ports.Parity.Odd,
+        Even = (int)System.IO.Ports.Parity.Even,
+        Mark = (int)System.IO.Ports.Parity.Mark,
+        Space = (int)System.IO.Ports.Parity.Space,
         Unknown = 99,
         // Names used by BIG.Database callers.
         NotDefined = 100
