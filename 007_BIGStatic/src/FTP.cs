@@ -33,7 +33,7 @@ namespace BIG.Static
                 request.Timeout = -1;
                 request.Credentials = new NetworkCredential(Username, Password);
 
-                using (FileStream streamReader = File.Open(Filename, FileMode.Open))
+                using (FileStream streamReader = File.Open(Filename, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 {                
                     Stream streamWrite = request.GetRequestStream();
                     streamReader.CopyTo(streamWrite);
