@@ -595,7 +595,7 @@ namespace BIG.Static.Gateways
         }
 
         /// <summary>
-        /// Accepts three forms: a plain decimal below 65536, "main/sub" with sub 0–255, and
+        /// Accepts three forms: a plain decimal below 65536, "main/sub" with sub 0–2047, and
         /// "main/middle/sub" with middle 0–7 and sub 0–255. The main group has only a lower bound
         /// here. Parts go through int.Parse without a catch, so "1/x" throws FormatException and a
         /// null address throws NullReferenceException instead of returning false.
@@ -622,7 +622,7 @@ namespace BIG.Static.Gateways
                 {
                     int iMG = int.Parse(sDataArray[0]);
                     int iSG = int.Parse(sDataArray[1]);
-                    if (iMG >= 0 && iSG >= 0 && iSG <= 255)
+                    if (iMG >= 0 && iSG >= 0 && iSG <= 2047)
                     {
                         ValidGroupAddress = true;
                     }
