@@ -76,10 +76,9 @@ namespace BIG.Static
                 if (ldp.Connect(url, username, password, baseDN, protocolVersion))
                 {
                     List<Dictionary<string, string>> result;
-                    if (ldp.Search(baseDN, uid, out result))
-                        return true;
-                    else
-                        ldp.Disconnect();
+                    if (!ldp.Search(baseDN, uid, out result))
+                        ret = false;
+                    ldp.Disconnect();
                 }
                 else
                     ret = false;
