@@ -1384,7 +1384,7 @@ namespace BIG.Static
 
                 for (int i = 0; i < DiscoveredDevice.Count(); i++)
                 {
-                    writer.WriteStartElement(MakeMessage.DISCOVEREDDEVICES);
+                    writer.WriteStartElement(MakeMessage.DISCOVEREDDEVICE);
                     writer.WriteValue(DiscoveredDevice[i]);
                     writer.WriteEndElement();
                     
