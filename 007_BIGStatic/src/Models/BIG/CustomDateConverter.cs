@@ -19,9 +19,8 @@ namespace BIG.Static.Models.BIG
 
         public override void WriteJson(Newtonsoft.Json.JsonWriter writer, DateTime value, Newtonsoft.Json.JsonSerializer serializer)
         {
-            // Uses the parameterless ToString, so the written shape follows the current culture's
-            // settings.
-            writer.WriteValue(value.ToString());
+            // Writes the yyyy-MM-dd shape, matching what ReadJson accepts.
+            writer.WriteValue(value.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture));
         }
     }
 }
