@@ -58,11 +58,10 @@ namespace BIG.Static
                     if (mngSoftware.GetPropertyValue("Name").ToString() == ServiceName)
                     {
                         object[] args = { StartMode.ToString() };
-                        mngSoftware.InvokeMethod("ChangeStartMode", args);
+                        ret = Convert.ToUInt32(mngSoftware.InvokeMethod("ChangeStartMode", args)) == 0;
                         break;
                     }
                 }
-                ret = true;
             }
             catch (Exception E)
             {
@@ -168,7 +167,10 @@ namespace BIG.Static
                         {
                             mService = new ServiceController(ServiceName);
                             if (!mService.Status.Equals(ServiceControllerStatus.Stopped) && !mService.Status.Equals(ServiceControllerStatus.StopPending))
+                            {
+                                ret = mService.Status == ServiceControllerStatus.Running;
                                 break;
+                            }
 
                             mService.Start();
                             mService.WaitForStatus(ServiceControllerStatus.Running, mTimeout);
@@ -188,7 +190,7 @@ namespace BIG.Static
                 }
             }
             else
-                ret = true;
+                ret = false;
 
             return ret;
         }
