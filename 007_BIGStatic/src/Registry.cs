@@ -364,7 +364,7 @@ namespace BIG.Static
                 rkr = GetRootReg(RootKey);
                 rk = rkr;
 
-                rk = rk.OpenSubKey(Key, true);
+                rk = rk.OpenSubKey(Key, false);
                 if (rk != null)
                 {
                     if (rk.GetValue(Item) != null)
@@ -378,6 +378,8 @@ namespace BIG.Static
                             // The default is written and then read back, so the returned text is
                             // exactly what was stored. With a null Default, SetValue throws and
                             // the catch returns null.
+                            rk.Close();
+                            rk = rkr.OpenSubKey(Key, true);
                             rk.SetValue(Item, Default);
                             sRes = rk.GetValue(Item).ToString();
                         }

@@ -37,7 +37,7 @@ namespace CISADeamon
 
                 rKey = root;
 
-                rKey = rKey.OpenSubKey(Key, true);
+                rKey = rKey.OpenSubKey(Key, false);
                 if (rKey != null)
                 {
                     if (rKey.GetValue(Item) != null)
@@ -50,6 +50,8 @@ namespace CISADeamon
                         {
                             if (CreateNotFound)
                             {
+                                rKey.Close();
+                                rKey = root.OpenSubKey(Key, true);
                                 rKey.SetValue(Item, Default);
                                 Result = rKey.GetValue(Item).ToString();
                             }
