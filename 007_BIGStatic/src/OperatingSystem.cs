@@ -623,7 +623,7 @@ namespace BIG.Static
                 var startInfo = process.StartInfo;
                 startInfo.FileName = "sc";
                 startInfo.WindowStyle = ProcessWindowStyle.Hidden;
-                startInfo.Arguments = string.Format("failure \"{0}\" actions=restart/0/restart/0/restart/0// reset=0", (serviceName ?? "").Replace("\"", ""));
+                startInfo.Arguments = string.Format("failure \"{0}\" actions= restart/0/restart/0/restart/0// reset= 0", (serviceName ?? "").Replace("\"", ""));
 
                 process.Start();
                 process.WaitForExit();

@@ -35,6 +35,7 @@ namespace BIG.Static
             try
             {
                 ManagementClass m = new ManagementClass("Win32_Service");
+                bool bFound = false;
                 foreach (ManagementObject mo in m.GetInstances())
                 {
 
@@ -42,10 +43,19 @@ namespace BIG.Static
                     {
                         object[] o = new object[] { StartMode.ToString() };
                         object r = mo.InvokeMethod("ChangeStartMode", o);
+                        bFound = true;
+                        if (Convert.ToUInt32(r) != 0)
+                        {
+                            ErrorMessage = $"ChangeStartMode returned {r}";
+                        }
                         break;
                     }
                 }
-                bRetVal = true;
+                if (!bFound)
+                {
+                    ErrorMessage = $"Service {ServiceName} not found";
+                }
+                bRetVal = ErrorMessage == "";
             }
             catch (Exception exc)
             {
@@ -164,6 +174,8 @@ namespace BIG.Static
                             if (!oService.Status.Equals(ServiceControllerStatus.Stopped) && 
                                 !oService.Status.Equals(ServiceControllerStatus.StopPending))
                             {
+                                bRetVal = oService.Status == ServiceControllerStatus.Running ||
+                                          oService.Status == ServiceControllerStatus.StartPending;
                                 break;
                             }
                             oService.Start();
@@ -982,7 +994,7 @@ namespace BIG.Static
                 startInfo.WindowStyle = ProcessWindowStyle.Hidden;
 
                 // reset=0 for no reset of 'failure' attemped count
-                startInfo.Arguments = string.Format("failure \"{0}\" actions=restart/0/restart/0/restart/0// reset=0", (serviceName ?? "").Replace("\"", ""));
+                startInfo.Arguments = string.Format("failure \"{0}\" actions= restart/0/restart/0/restart/0// reset= 0", (serviceName ?? "").Replace("\"", ""));
 
                 process.Start();
                 process.WaitForExit();
