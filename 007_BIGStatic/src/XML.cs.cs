@@ -315,6 +315,7 @@ namespace BIG.Static
 
         //Node è il figlio di Root, risultato della query
         xPathIter.Current.SetValue(Value);        
+        ret = true;
       }
       catch (System.Exception)
       {
