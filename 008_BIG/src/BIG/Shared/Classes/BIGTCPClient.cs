@@ -288,14 +288,6 @@ namespace BIG.Shared.Classes
 
                     byte[] lineBytes = _dataBuffer.Take(endOfLine).ToArray();
 
-                    string message = Encoding.UTF8.GetString(lineBytes);
-                    if (_useCryptography)
-                    {
-                        message = Static.Cryptography.DecryptMessage(CryptographyAlgorithm.AES256, message, _cryptoKey);
-                    }
-
-                    LineReceived?.Invoke(this, message);
-
                     if (_usedToReceiveDataFromSalto == false)
                     {
                         _dataBuffer.RemoveRange(0, endOfLine + 2);
@@ -304,6 +296,14 @@ namespace BIG.Shared.Classes
                     {
                         _dataBuffer.RemoveRange(0, endOfLine);
                     }
+
+                    string message = Encoding.UTF8.GetString(lineBytes);
+                    if (_useCryptography)
+                    {
+                        message = Static.Cryptography.DecryptMessage(CryptographyAlgorithm.AES256, message, _cryptoKey);
+                    }
+
+                    LineReceived?.Invoke(this, message);
                 }
             }
             catch (Exception exc)
@@ -356,8 +356,7 @@ namespace BIG.Shared.Classes
                                 sw.Flush();
                             }
 
-                            _messageToWrite = null;
-                            _messageToWrite = new List<string>();
+                            _messageToWrite.Clear();
                         }
                     }
                 }
