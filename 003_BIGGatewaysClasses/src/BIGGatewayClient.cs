@@ -436,6 +436,9 @@ namespace BIG.Gateways.Classes
             // Reads are done in chunks of up to 2048 bytes. A message longer than that is put back
             // together across chunks in dataIn.
             byte[] buffer = new byte[2048];
+            // The decoder keeps a character split between two reads for the next one.
+            System.Text.Decoder decoder = System.Text.Encoding.UTF8.GetDecoder();
+            char[] chars = new char[System.Text.Encoding.UTF8.GetMaxCharCount(buffer.Length)];
             // count holds the size of the last read. A 0 after a readable poll means the peer
             // closed the connection.
             int count = 0;
@@ -522,11 +525,11 @@ namespace BIG.Gateways.Classes
                                             // With trimming on, each chunk is still appended as
                                             // is, so separators at a chunk edge are kept. Each
                                             // message is trimmed when it is dequeued.
-                                            dataIn = dataIn + System.Text.Encoding.UTF8.GetString(buffer, 0, count);
+                                            dataIn = dataIn + new string(chars, 0, decoder.GetChars(buffer, 0, count, chars, 0));
                                         }
                                         else
                                         {
-                                            dataIn = dataIn + System.Text.Encoding.UTF8.GetString(buffer, 0, count);
+                                            dataIn = dataIn + new string(chars, 0, decoder.GetChars(buffer, 0, count, chars, 0));
                                         }
                                     }
                                     while ((_tcpClient.GetStream().DataAvailable));

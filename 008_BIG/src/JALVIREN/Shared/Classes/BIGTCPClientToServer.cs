@@ -345,6 +345,8 @@ namespace BIG.Shared.Classes
         {
             Byte[] qBytes = new byte[2048];
             int TwoKB = 0;
+            Decoder qDecoder = Encoding.UTF8.GetDecoder();
+            char[] qChars = new char[Encoding.UTF8.GetMaxCharCount(qBytes.Length)];
 
             string qData   = "";
 
@@ -441,7 +443,7 @@ namespace BIG.Shared.Classes
                             // the connection.
                             TwoKB = tcpClient.GetStream().Read(qBytes, 0, qBytes.Length);
 
-                            qData += Encoding.UTF8.GetString(qBytes, 0, TwoKB);
+                            qData += new string(qChars, 0, qDecoder.GetChars(qBytes, 0, TwoKB, qChars, 0));
 
                             if (listeningThread.ThreadState == ThreadState.Running && TwoKB > 0)
                             {
@@ -471,6 +473,19 @@ namespace BIG.Shared.Classes
                                             // separator, so the buffer is emptied.
                                             string[] qMessages = qData.ToString().Split(listeningSplitSeparators, StringSplitOptions.RemoveEmptyEntries);
 
+                                            bool qEndsWithSeparator = false;
+                                            for (int i = 0; i <= listeningSplitSeparators.GetUpperBound(0); i++)
+                                            {
+                                                if (qData.EndsWith(listeningSplitSeparators[i]))
+                                                {
+                                                    qEndsWithSeparator = true;
+                                                    break;
+                                                }
+                                            }
+
+                                            int qCompleteMessages = (qEndsWithSeparator || qMessages.Length == 0) ? qMessages.Length : qMessages.Length - 1;
+                                            string qFragment = qMessages.Length > qCompleteMessages ? qMessages[qMessages.Length - 1] : "";
+
                                             if (qMessages.Length > 0)
                                             {
                                                 // The same lock guards GetOldestMessage.
@@ -478,7 +493,7 @@ namespace BIG.Shared.Classes
                                                 // lock is held.
                                                 lock (receivedMessages)
                                                 {
-                                                    for (int i = 0; i < qMessages.Length; ++i)
+                                                    for (int i = 0; i < qCompleteMessages; ++i)
                                                     {
                                                         if (qMessages[i] != "")
                                                         {
@@ -488,13 +503,15 @@ namespace BIG.Shared.Classes
                                                             }
 
                                                             receivedMessages.Enqueue(qMessages[i]);
-                                                            // Replace removes every occurrence of the message
-                                                            // text from the buffer, not only the first.
+                                                            // After this loop the buffer is set to the
+                                                            // unterminated fragment.
                                                             qData = qData.Replace(qMessages[i], "");
 
                                                             SendEventDataReceived(qMessages[i]);
                                                         }
                                                     }
+
+                                                    qData = qFragment;
 
                                                     for (int i = 0; i <= listeningSplitSeparators.GetUpperBound(0); i++)
                                                     {
@@ -532,10 +549,10 @@ namespace BIG.Shared.Classes
                                 }
                             }
 
-                            else if (listeningThread.ThreadState != ThreadState.Running)
+                            else if (listeningThread.ThreadState != ThreadState.Running || TwoKB == 0)
                             {
-                                // An abort was requested after the read, so the socket is closed
-                                // and dropped.
+                                // An abort was requested after the read, or the peer closed the
+                                // connection, so the socket is closed and dropped.
                                 try
                                 {
                                     tcpClient.Client.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.DontLinger, false);
