@@ -303,7 +303,19 @@ namespace CISADeamon
                         catch (Exception e)
                         {
                             Log("ReadRequest inside WHILE - Exception: " + e.Message);
-                            ss.WriteString(((int)CISAError.IllegalCallFromClientPC).ToString() + "|" + e.Message);
+                            try
+                            {
+                                if (ss != null && pipe.IsConnected)
+                                    ss.WriteString(((int)CISAError.IllegalCallFromClientPC).ToString() + "|" + e.Message);
+                            }
+                            catch (Exception)
+                            {
+                            }
+                            if (!pipe.IsConnected)
+                            {
+                                pipe.Disconnect();
+                                pipe.WaitForConnection();
+                            }
                         }
                     }
                     finally
@@ -315,7 +327,14 @@ namespace CISADeamon
             catch (Exception e)
             {
                 Log("ReadRequest - Exception: " + e.Message);
-                ss.WriteString(((int)CISAError.IllegalCallFromClientPC).ToString() + "|" + e.Message);
+                try
+                {
+                    if (ss != null && pipe.IsConnected)
+                        ss.WriteString(((int)CISAError.IllegalCallFromClientPC).ToString() + "|" + e.Message);
+                }
+                catch (Exception)
+                {
+                }
             }
         }
 
