@@ -1137,10 +1137,10 @@ namespace Melveto.Classes
             bool result = false;
             try
             {
-                // The card is kept in a field during the write so the confirmation handler can
-                // store the UID the programmer returns. It is reset to null at the end of the try
-                // block.
-                this.currentCardToWrite = Card;
+                // A card to be saved is kept in a field during the write so the confirmation
+                // handler can store the UID the programmer returns. It is reset to null at the end
+                // of the try block.
+                this.currentCardToWrite = SaveOnDatabase ? Card : null;
 
                 // Prendo il gateway del writer tag
                 int indexWriterGateway = this.cardProgrammerGateways.FindIndex(delegate(BIGGatewayClient cp) { return cp.Name.ToUpper() == CardProgrammerCode.Trim().ToUpper(); });
@@ -3258,10 +3258,17 @@ namespace Melveto.Classes
                             this.bigQuery.GetCustomerStaffByIDEnvironment(Environment.ID, out allCustomers,out Exc);
                             if (allCustomers.Count > 0)
                             {
-                                for (int i = 0; i < allCustomers.Count; i++)
+                                for (int c = 0; c < allCustomers.Count; c++)
                                 {
-                                    if (allCustomers[i].State == BIG.Static.Enum.CustomerStaffState.enabled)
+                                    if (allCustomers[c].State == BIG.Static.Enum.CustomerStaffState.enabled)
                                     {
+                                        Customer = allCustomers[c];
+                                        if (!this.bigQuery.GetReservationByCustomerIDAndEnvironmentID(Customer.ID, Environment.ID, out Reservation))
+                                            continue;
+                                        for (int i = 0; i < Reservation.Count; i++)
+                                        {
+                                        if (Reservation[i].State != BIG.Static.Enum.ReservationState.inhotel)
+                                            continue;
                                         // Metto la data di uscita effettiva a ORA
                                         Reservation[i].DepartureDate = System.DateTime.Now;
 
@@ -3292,6 +3299,7 @@ namespace Melveto.Classes
                                                 Customer.State = BIG.Static.Enum.CustomerStaffState.created;
                                             }
                                             Customer.SaveChanges(PMSInterface.pmsUserName);
+                                        }
                                         }
                                     }
                                 }
