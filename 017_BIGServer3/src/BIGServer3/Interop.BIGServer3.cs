@@ -123,12 +123,12 @@ namespace BIGServer3
             // This is the interface ID asked of the container; FindConnectionPoint takes it by
             // ref.
             System.Guid g = new System.Guid(new byte[] {
-                207,
-                88,
-                223,
                 172,
-                149,
+                223,
+                88,
+                207,
                 127,
+                149,
                 131,
                 72,
                 140,
@@ -137,7 +137,7 @@ namespace BIGServer3
                 204,
                 226,
                 88,
-                29,
+                61,
                 109});
             // A failure HRESULT from the container surfaces here as an exception.
             // m_ConnectionPoint then stays null, so the next add tries the lookup again.
