@@ -43,7 +43,7 @@ namespace FalconDemo.ViewModel
                        var lm = Registry.LocalMachine;
                        var key = lm;
                        // Writing under LocalMachine needs administrative rights; failures are
-                       // swallowed by the empty catch below, so the user gets no message.
+                       // reported to the user by the catch below.
                        key = key.OpenSubKey(@"SOFTWARE\BIG\WelbeRia2\BIGGateways\FalconGateway", true);
                        if (key != null)
                        {
@@ -60,8 +60,10 @@ namespace FalconDemo.ViewModel
                            key = key.OpenSubKey(@"SOFTWARE\BIG\WelbeRia2\BIGGateways\FalconGateway", true);
                            key.SetValue("KNXFalconConnection", value.SelectedConnection.Parameter.ToString());
                        }
-                   }catch (Exception)
-                   { }
+                   }catch (Exception ex)
+                   {
+                       System.Windows.MessageBox.Show(ex.Message, "Error", MessageBoxButton.OK, MessageBoxImage.Hand, MessageBoxResult.OK, MessageBoxOptions.DefaultDesktopOnly);
+                   }
                     
                }
             }
@@ -86,8 +88,10 @@ namespace FalconDemo.ViewModel
                         key.SetValue("KNXFalconConnection", "CANCEL");
                     }
                 }
-                catch (Exception)
-                { }
+                catch (Exception ex)
+                {
+                    System.Windows.MessageBox.Show(ex.Message, "Error", MessageBoxButton.OK, MessageBoxImage.Hand, MessageBoxResult.OK, MessageBoxOptions.DefaultDesktopOnly);
+                }
             }
 
         }
