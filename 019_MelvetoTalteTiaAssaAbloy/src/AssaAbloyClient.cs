@@ -367,11 +367,11 @@ namespace Melveto.TalteTia.AssaAbloy
                 // exists, so those requests carry only the Date header with no Authorization.
                 if (Sign && _accessKey != null)
                 {
-                    DateTimeOffset dto = DateTime.Now;
-                    // The signed date header is built from the local clock without the server
+                    DateTimeOffset dto = DateTimeOffset.UtcNow;
+                    // The signed date header is built from the UTC clock without the server
                     // offset, while the Date header above adds _delayFromServer. The "zz00"
-                    // pattern writes the hour offset followed by a literal "00", so UTC+1 gives
-                    // "+0100" and a half-hour zone loses its minutes.
+                    // pattern writes the hour offset followed by a literal "00", which for UTC is
+                    // "+0000".
                     requestMessage.Headers.Add("X-Aah-Date", dto.ToString("ddd, dd MMM yyyy HH:mm:ss zz00", new CultureInfo("en-us")));
 
                     // set authorization header (aws)
@@ -385,8 +385,10 @@ namespace Melveto.TalteTia.AssaAbloy
                 _logger?.LogVerbose("Sending request", GetType().Name, methodName);
                 // A new HttpClient is created for each request so that each call gets its own
                 // timeout. Long polling passes 300 seconds, while the other calls use 10 seconds.
-                HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(TimeoutSeconds) }; // Assa Abloy may take up to 3/4 seconds to answer with json. It's better to wait a little more
-                HttpResponseMessage httpResponseMessage = await client.SendAsync(requestMessage);
+                using (HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(TimeoutSeconds) }) // Assa Abloy may take up to 3/4 seconds to answer with json. It's better to wait a little more
+                using (requestMessage)
+                using (HttpResponseMessage httpResponseMessage = await client.SendAsync(requestMessage))
+                {
 
                 // SendAsync does not return null on timeout; it throws instead, and that case ends
                 // up in the catch below. Any failure therefore returns null, and callers treat
@@ -404,6 +406,7 @@ namespace Melveto.TalteTia.AssaAbloy
                 {
                     _logger?.LogError("Error", GetType().Name, methodName);
                     HandleErrors(httpResponseMessage);
+                }
                 }
 
             }
