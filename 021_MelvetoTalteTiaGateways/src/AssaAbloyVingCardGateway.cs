@@ -74,9 +74,16 @@ namespace Melveto.TalteTia.Gateways
                         attemptNumber++;
                         // Settings are reloaded after every failed attempt, so changed credentials
                         // or a disabled gateway take effect without a restart. If the connection
-                        // settings changed, that call cancels this task's token, and the task ends
-                        // after the wait loop below.
+                        // settings changed, that call cancels this task's token while this task is
+                        // still running, so its own Connect starts nothing; the task then goes on
+                        // with a fresh token and the new settings.
+                        bool cancelledBeforeReload = ct.IsCancellationRequested;
                         FinalGatewayLoadSettings();
+                        if (!cancelledBeforeReload && ct.IsCancellationRequested && _ctConnectionTask.Token == ct && _loaded && _settings.Active)
+                        {
+                            _ctConnectionTask = new CancellationTokenSource();
+                            ct = _ctConnectionTask.Token;
+                        }
                         bigLogger.LogError($"Connection failed, waiting {maxDelaySec}s then retry", GetType().Name, methodName);
 
                         // The 15 second wait is split into 1 second steps so that a connect raised
@@ -134,7 +141,7 @@ namespace Melveto.TalteTia.Gateways
                 // from the log line above.
                 if (bigQuery.GetDevicesByWhereClause($"[DEVICES].[PHYSICAL_ADDRESS] = {DoorID} AND [DEVICES].[INSTANCEGUID] = '{InstanceGUID}'", out List<BIGDeviceDB> lDevices))
                 {
-                    if (Enum.IsDefined(typeof(DefaultEvents), AssaAbloyEventCode))
+                    if (Enum.IsDefined(typeof(DefaultEvents), AssaAbloyEventCode) || (AssaAbloyEventCode >= 1056 && AssaAbloyEventCode <= 1081))
                     {
                         switch ((DefaultEvents)AssaAbloyEventCode)
                         {
@@ -556,6 +563,14 @@ namespace Melveto.TalteTia.Gateways
             try
             {
                 bigLogger?.LogInfo("Stopping Gateway", GetType().Name, MethodBase.GetCurrentMethod().Name);
+                _ctConnectionTask?.Cancel();
+                if (_client != null)
+                {
+                    _client.EventReceived -= OnEventReceived;
+                    _client.ConnectionStateChanged -= OnClientConnectionStateChanged;
+                    _client.DoorConnectionStateChanged -= OnDoorConnectionStateChanged;
+                    Disconnect();
+                }
             }
             catch (Exception ex)
             {
@@ -690,6 +705,9 @@ namespace Melveto.TalteTia.Gateways
                             bigLogger?.LogInfo("Gateway is disabled", GetType().Name, MethodBase.GetCurrentMethod().Name);
                             // A disabled gateway only disconnects. Its token is not cancelled, so
                             // a running retry loop keeps going until it is cancelled or connects.
+                            // The flag keeps OnClientConnectionStateChanged from reconnecting; the
+                            // finally block clears it.
+                            executingConnectionAfterSettingsChanged = true;
                             Disconnect();
                         }
                     }
