@@ -153,11 +153,9 @@ namespace BIG.Calrara.BIGPMSInterface
             defaultDepartureTime = defaultDepartureTimeTimeSpan.ToString(@"hh\:mm");
 
             pmsInstanceGUIDs = DB.GetDatabaseParameter(bigQuery.ConnectionString, "SETTINGS", new string[0], new string[0], "NAME", "PMS_InstanceGUIDs", "VALUE", "", true);
-            // The setting stores the GUIDs separated by "|". Turning them into "a,b" lets them be
-            // used in a SQL IN list. The quoting later produces IN ('a,b'), a single literal, so
-            // this matches more than one GUID only if the stored value already carries its own
-            // quotes.
-            pmsInstanceGUIDs = pmsInstanceGUIDs.Replace("|", ",");
+            // The setting stores the GUIDs separated by "|". Turning them into "a','b" lets them be
+            // used in a SQL IN list. The quoting later produces IN ('a','b'), one literal per GUID.
+            pmsInstanceGUIDs = pmsInstanceGUIDs.Replace("|", "','");
             sendNotifyToCustomer = (BIG.Static.Enum.PMSAction)DB.GetDatabaseParameterAsInt(bigQuery.ConnectionString, "SETTINGS", new string[0], new string[0], "NAME", "PMS_SendNotifyToCustomer", "VALUE", 0, true);
             autoCreateFirstCard = (BIG.Static.Enum.PMSAction)DB.GetDatabaseParameterAsInt(bigQuery.ConnectionString, "SETTINGS", new string[0], new string[0], "NAME", "PMS_AutoCreateFirstCard", "VALUE", 0, true);
             ignorePMSTime = DB.GetDatabaseParameterAsBool(bigQuery.ConnectionString, "SETTINGS", new string[0], new string[0], "NAME", "PMS_IgnorePMSTime", "VALUE", false, true);
@@ -191,7 +189,7 @@ namespace BIG.Calrara.BIGPMSInterface
 
 
             pmsInstanceGUIDs = DB.GetDatabaseParameter(bigQuery.ConnectionString, "SETTINGS", new string[0], new string[0], "NAME", "PMS_InstanceGUIDs", "VALUE", "", true);
-            pmsInstanceGUIDs = pmsInstanceGUIDs.Replace("|", ",");
+            pmsInstanceGUIDs = pmsInstanceGUIDs.Replace("|", "','");
             sendNotifyToCustomer = (BIG.Static.Enum.PMSAction)DB.GetDatabaseParameterAsInt(bigQuery.ConnectionString, "SETTINGS", new string[0], new string[0], "NAME", "PMS_SendNotifyToCustomer", "VALUE", 0, true);
             autoCreateFirstCard = (BIG.Static.Enum.PMSAction)DB.GetDatabaseParameterAsInt(bigQuery.ConnectionString, "SETTINGS", new string[0], new string[0], "NAME", "PMS_AutoCreateFirstCard", "VALUE", 0, true);
             ignorePMSTime = DB.GetDatabaseParameterAsBool(bigQuery.ConnectionString, "SETTINGS", new string[0], new string[0], "NAME", "PMS_IgnorePMSTime", "VALUE", false, true);
@@ -210,8 +208,8 @@ namespace BIG.Calrara.BIGPMSInterface
         {
             // The first configured GUID picks the default MAC group and plant code. With an empty
             // setting, Split still yields one empty string.
-            defaultMACIDGroup = bigQuery.GetDefaultIDGroupForMAC(pmsInstanceGUIDs.Split(',')[0]);
-            defaultMACIDPlantCode = bigQuery.GetDefaultIDPlantCodeForMAC(pmsInstanceGUIDs.Split(',')[0]);
+            defaultMACIDGroup = bigQuery.GetDefaultIDGroupForMAC(pmsInstanceGUIDs.Split(',')[0].Trim('\''));
+            defaultMACIDPlantCode = bigQuery.GetDefaultIDPlantCodeForMAC(pmsInstanceGUIDs.Split(',')[0].Trim('\''));
         }
         #endregion
 
@@ -586,7 +584,7 @@ namespace BIG.Calrara.BIGPMSInterface
                                     if (autoCreateFirstCard == BIG.Static.Enum.PMSAction.LogicToPMS_GetCustomerData)
                                     {
                                         if (!bigQuery.GetCardsByIDReservation(reservation.ID, out cards))
-                                            AddCardToReservation(IDRawRequest, WorkStation, ReservationCode, ref instanceGUIDsNeedToRefresh, out BIGCardDB card, reservation.ArrivalDate, reservation.DepartureDate, 1, 1, "", RoomNumber, CustomerMail: currentCustomer.EmailWork);
+                                            AddCardToReservation(IDRawRequest, WorkStation, ReservationCode, ref instanceGUIDsNeedToRefresh, out BIGCardDB card, reservation.ArrivalDate, reservation.DepartureDate, 1, 1, "", RoomNumber, CustomerMail: string.IsNullOrEmpty(currentCustomer.EmailWork) ? currentCustomer.EmailPersonal : currentCustomer.EmailWork);
                                     }
                                     if (sendNotifyToCustomer == BIG.Static.Enum.PMSAction.LogicToPMS_GetCustomerData)
                                     {
@@ -1724,11 +1722,11 @@ namespace BIG.Calrara.BIGPMSInterface
                             currentCustomer.EmailPersonal = CustomerMailPersonal;
                         currentCustomer.SaveChanges(username);
 
-                        // This update runs even when the check-in carried no company: with
+                        // This update runs only when the request gave a seat count: with
                         // IDCompany 0 the "IDCOMPANY > 0" test matches no row. With a company,
-                        // every customer of that company gets this request's NumberOfSeat,
-                        // including 0 when the request gave none.
-                        bigQuery.ExecuteNonQueryRequest(string.Concat("UPDATE CUSTOMERS_STAFF SET SEATSNUMBER = ", NumberOfSeat, " WHERE IDCOMPANY > 0 AND IDCOMPANY = ", IDCompany));
+                        // every customer of that company gets this request's NumberOfSeat.
+                        if (NumberOfSeat != 0)
+                            bigQuery.ExecuteNonQueryRequest(string.Concat("UPDATE CUSTOMERS_STAFF SET SEATSNUMBER = ", NumberOfSeat, " WHERE IDCOMPANY > 0 AND IDCOMPANY = ", IDCompany));
 
                         if (bigSrv3 != null)
                         {
@@ -2099,6 +2097,7 @@ namespace BIG.Calrara.BIGPMSInterface
 
                             if (card.SaveChanges(Username))
                             {
+                                retVal = true;
                                 if (FIAS_AccessCommonIDs != "")
                                 {
                                     // Position i in the string is the common-access ID. A '1' at
