@@ -401,10 +401,9 @@ namespace BIG.Calrara.BIGPMSInterface.Static
                                 {
                                     BIGSrv3.Write("22222222-2222-2222-2222-222222222222", "Environment/" + Environments[i].ID.ToString() + "/LastAccessStaffID", IDCustomer.ToString(), 0, out RequestID, "", "", "", false, global::BIGServer3.Priority.prLow, global::BIGServer3.WriteCase.wcWrite);
                                     BIGSrv3.Write("22222222-2222-2222-2222-222222222222", "Environment/" + Environments[i].ID.ToString() + "/LastAccessStaff", customerNameTemp, 0, out RequestID, "", "", "", false, global::BIGServer3.Priority.prLow, global::BIGServer3.WriteCase.wcWrite);
-                                    // This writes the timestamp to the same LastAccessStaff
-                                    // property that the line above sets to the name, so the value
-                                    // is replaced.
-                                    BIGSrv3.Write("22222222-2222-2222-2222-222222222222", "Environment/" + Environments[i].ID.ToString() + "/LastAccessStaff", DateTime.Now.ToString(), 0, out RequestID, "", "", "", false, global::BIGServer3.Priority.prLow, global::BIGServer3.WriteCase.wcWrite);
+                                    // This writes the time of the staff access to its own
+                                    // timestamp property.
+                                    BIGSrv3.Write("22222222-2222-2222-2222-222222222222", "Environment/" + Environments[i].ID.ToString() + "/LastAccessStaffTimeStamp", DateTime.Now.ToString(), 0, out RequestID, "", "", "", false, global::BIGServer3.Priority.prLow, global::BIGServer3.WriteCase.wcWrite);
                                 }
                             }
                         }
