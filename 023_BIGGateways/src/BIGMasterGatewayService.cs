@@ -301,6 +301,10 @@ namespace BIG.Gateways
             }
             catch (Exception exc)
             {
+                bigLogger.Log(Shared.Classes.Logger.LogType.Error, "ExecActionOnStartService ", "error", exc.Message);
+                timerCheckStatusServices = new Timer(10000);
+                timerCheckStatusServices.Elapsed += new ElapsedEventHandler(timerCheckStatusServices_Elapsed);
+                timerCheckStatusServices.Enabled = true;
             }
         }
 
@@ -355,6 +359,7 @@ namespace BIG.Gateways
             catch (Exception exc)
             {
                 bigLogger.Log(Shared.Classes.Logger.LogType.Error, "timerCheckStatusServices_Elapsed ", "error", exc.Message);
+                timerCheckStatusServices.Enabled = true;
             }
         }
 
