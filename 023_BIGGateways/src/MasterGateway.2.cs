@@ -84,7 +84,7 @@ namespace BIG.Gateways
                         {
                             // stop timer to send message after a defined timeout
                             if (timerSendMessageOnClientDisconnection != null)
-                                if (timerSendMessageOnClientDisconnection.Enabled == true)
+                                if (timerSendMessageOnClientDisconnection.Enabled == true || sendedMessageOnClientDisconnected)
                                 {
 
                                     string connectionstring = BIG.Static.Registry.GetKeyFromReg(Constants.BIG3_REF, "DBConnectionString", "", false, Constants.REGISTRY_HIVE);
@@ -1234,7 +1234,7 @@ namespace BIG.Gateways
                 int index = -1;
                 lock (listClientConnected)
                 {
-                    index = this.listClientConnected.FindIndex(client => client.TCPClientIP == TCPHost || client.TCPClientPort == TCPPort);
+                    index = this.listClientConnected.FindIndex(client => client.TCPClientIP == TCPHost && client.TCPClientPort == TCPPort);
                     if (index > -1)
                     {
                         try
@@ -1772,7 +1772,7 @@ namespace BIG.Gateways
                                                 {
                                                     for (int i = 0; i < instanceGUIDs.Count; i++)
                                                     {
-                                                        int indexFinalgate = this.listFinalGatewayClients.FindIndex(client => client.InstanceGUID == operationInstanceGUID);
+                                                        int indexFinalgate = this.listFinalGatewayClients.FindIndex(client => client.InstanceGUID == instanceGUIDs[i].InstanceGUID);
                                                         if (indexFinalgate > -1)
                                                         {
                                                             if (this.listFinalGatewayClients[indexFinalgate].ConnectionStatus)
@@ -1942,7 +1942,7 @@ namespace BIG.Gateways
                                                             if (addressPart[1].ToUpper() == Constants.STR_CONNECTION.ToUpper() && addressPart[2].ToUpper() == Constants.STR_TCP.ToUpper())
                                                             {
                                                                 int indexClient = this.listClientConnected.FindIndex(client => client.Tag == Constants.IDEA_CLIENT_TAG || client.Tag == BIG.Static.Constants.WCS_SERVICE_TAG);
-                                                                string statusOmniaBit = BIG.Static.Conversion.GetBitFromBoolean(indexClient < 0).ToString();
+                                                                string statusOmniaBit = BIG.Static.Conversion.GetBitFromBoolean(indexClient >= 0).ToString();
                                                                 // send tcp connection value
                                                                 message.TCPClient.SendData(MakeMessage.MakeDataMessage(messageId, Constants.MESSAGEID_DATA, operationInstanceGUID, address, "0" + statusOmniaBit, statusOmniaBit, Constants.DATA_TYPE_BOOLEAN_BIG, (Priority)(int)Priority.FastPoll, UpdateCase.WriteFromClient, ""), (int)TCPMessageAttribute.Format_XML_Metadata_LZMACompression);
 
