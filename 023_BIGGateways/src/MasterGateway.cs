@@ -309,7 +309,7 @@ namespace BIG.Gateways
                 // estraggo la richiesta
                 lock (_lockListMessagesObjects)
                 {
-                    int numMessageToSend = _listMessagesObjects.FindIndex(message => message.IDMessageFinalgateway == MessageID);
+                    int numMessageToSend = _listMessagesObjects.FindIndex(message => message.InstanceGUID == Sender.InstanceGUID && message.IDMessageFinalgateway == MessageID);
 
                     if (numMessageToSend > -1)
                     {
