@@ -270,7 +270,7 @@ namespace Melveto.WCS.Services
                 _servicesVimarinstalled.Remove("srvMelvetoWCStoPMSinterface");
             }
             // srvMelvetoWCPAssaAbloyVingCardGateway
-            if (!hasAssaAbloy && _servicesVimarinstalled.Contains("srvMelvetoWCPAssaAbloyVingCardGateway"))
+            if (restartAfterRestore && !hasAssaAbloy && _servicesVimarinstalled.Contains("srvMelvetoWCPAssaAbloyVingCardGateway"))
             {
                 _servicesVimarinstalled.Remove("srvMelvetoWCPAssaAbloyVingCardGateway");
             }
@@ -279,7 +279,7 @@ namespace Melveto.WCS.Services
                 _servicesVimarinstalled.Add("srvMelvetoWCPAssaAbloyVingCardGateway");
             }
             // srvMelvetoWCPSaltoGateway
-            if (!hasSalto && _servicesVimarinstalled.Contains("srvMelvetoWCPSaltoGateway"))
+            if (restartAfterRestore && !hasSalto && _servicesVimarinstalled.Contains("srvMelvetoWCPSaltoGateway"))
             {
                 _servicesVimarinstalled.Remove("srvMelvetoWCPSaltoGateway");
             }
@@ -1478,16 +1478,15 @@ namespace Melveto.WCS.Services
                                     for (i = 0; i <= services.GetUpperBound(0); i++)
                                     {
                                         _logger.Log(99, "Stopping service " + services[i] + "... " + DateTime.Now.ToString("T"));
-                                        stopped = OperatingSystem.StopService(services[i], out result);
-                                        if (stopped)
+                                        if (OperatingSystem.StopService(services[i], out result))
                                         {
                                             _logger.Log(99, "Service " + services[i] + " stopped.");
                                         }
                                         else
                                         {
-                                            stopped = services[i].Contains("WCStoPMS");
-                                            if (!stopped)
+                                            if (!services[i].Contains("WCStoPMS"))
                                             {
+                                                stopped = false;
                                                 _logger.Log(99, "Unable to stop service " + services[i] + ": " + result);
                                             }
                                         }
