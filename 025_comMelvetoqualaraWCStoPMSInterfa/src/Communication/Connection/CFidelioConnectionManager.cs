@@ -1091,9 +1091,10 @@ namespace com.Melveto.qualara.WCStoPMSInterface.Communication.Connection
 
                 if (!(oldRooms.SetEquals(newRooms)))
                 {
-                    // difference1 starts as all old rooms. It is reduced to the dropped rooms only
-                    // in the proper-subset case, so partial overlaps that are neither superset nor
-                    // subset still trigger a full rebuild.
+                    // difference1 starts as all old rooms. It is emptied in the proper-superset
+                    // case when keys exist and reduced to the dropped rooms in the proper-subset
+                    // case, so partial overlaps that are neither superset nor subset still trigger
+                    // a full rebuild.
                     HashSet<string> difference1 = new HashSet<string>(oldRooms);
 
                     // Se non sono disgiunti
@@ -1131,6 +1132,18 @@ namespace com.Melveto.qualara.WCStoPMSInterface.Communication.Connection
                                         isCommandOk = wscAddRoomInReservation.execute();
                                     }
                                 }
+                            }
+                            // Every old room is kept, so the existing keys are only extended.
+                            // A reservation without keys is still rebuilt below with a new key.
+                            if (wcsGetReservationData.TagCodes.Count > 0)
+                            {
+                                difference1.Clear();
+                                keyAnswerMessage = new CFidelioKeyAnswerMessage(keyDataChangeMessage.ReservationNumber.Value
+                                                           , isCommandOk ? CFidelioConfiguration.AnswerStatus.CommandOK : CFidelioConfiguration.AnswerStatus.Retry
+                                                           , isCommandOk ? "Rooms added to key" : "Something gone wrong please retry"
+                                                           , keyDataChangeMessage.KeyCoder.Value
+                                                           , string.Empty
+                                                           , keyDataChangeMessage.WorkstationID.Value);
                             }
                         }
                         
