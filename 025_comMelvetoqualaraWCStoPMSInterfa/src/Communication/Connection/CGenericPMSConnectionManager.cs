@@ -812,7 +812,7 @@ namespace com.Melveto.qualara.WCStoPMSInterface.Communication.Connection
                         departureDateTime = wcsGetReservationDataForReservation.DepartureDate;
 
 
-                    departureDateTime.Add(createKeyMessage.DepartureTime.isEmpty() ?
+                    departureDateTime = departureDateTime.Date.Add(createKeyMessage.DepartureTime.isEmpty() ?
                         WCSConnectionManager.Instance.GetDefaultDepartureTime() : createKeyMessage.DepartureTime.GetTimeSpan());
                     System.Collections.Generic.List<string> commonAccessesList = null;
 
