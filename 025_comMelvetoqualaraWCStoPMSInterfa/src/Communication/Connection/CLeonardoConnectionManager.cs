@@ -234,17 +234,18 @@ namespace com.Melveto.qualara.WCStoPMSInterface.Communication.Connection {
                 // WCS-to-PMS map. Requested accesses the tag lacks are then added.
                 foreach(KeyValuePair<string, List<string>> tag in getDataCommand.TagCodes){
                     WCSConnectionManager.Instance.TranslateCommonAccessAsKnownInWCS(newPMSCommonAccessColl);
+                    List<string> tagWCSCommonAccessColl = new List<string>(newWCSCommonAccessColl);
                     foreach(string commonAccessAsKnownInWCS in tag.Value) {
                         // Remove both finds and consumes a match. Whatever stays in
-                        // newWCSCommonAccessColl after this loop is the set of accesses still to
-                        // add to this tag. Because the list is shared across tags, an access
-                        // consumed by an earlier tag is not added to later ones.
-                        if(!newWCSCommonAccessColl.Remove(commonAccessAsKnownInWCS)){
+                        // tagWCSCommonAccessColl after this loop is the set of accesses still to
+                        // add to this tag. Each tag works on its own copy of the requested
+                        // accesses, so every tag receives all of them.
+                        if(!tagWCSCommonAccessColl.Remove(commonAccessAsKnownInWCS)){
                             if(wcsToPMSCommonAccessesColl.ContainsKey(commonAccessAsKnownInWCS))
                                 (new CWCSRemoveAccessToKeyCommand(string.Empty, tag.Key, commonAccessAsKnownInWCS, s_isWriteWaiting)).execute();
                         }
                     }
-                    foreach(string commonAccessAsKnowInWCS in newWCSCommonAccessColl) {
+                    foreach(string commonAccessAsKnowInWCS in tagWCSCommonAccessColl) {
                         (new CWCSAddAccessToKeyCommand(string.Empty, tag.Key, commonAccessAsKnowInWCS, s_isWriteWaiting)).execute();
                     }
                 }
@@ -275,7 +276,7 @@ namespace com.Melveto.qualara.WCStoPMSInterface.Communication.Connection {
                         s_isWriteWaiting);
                     if(!checkOutCommand.execute()) {
                         CWCSCheckOutRoomCommand cToRoomCommand = new CWCSCheckOutRoomCommand(checkOutMessage.RoomNumber, s_isWriteWaiting);
-                        checkOutCommand.execute();
+                        cToRoomCommand.execute();
                     }
                 } else {
                     CEventLogger.Instance.Trace("Try to remove Reservation " + reservationCode);
