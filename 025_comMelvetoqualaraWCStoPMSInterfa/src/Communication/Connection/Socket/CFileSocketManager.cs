@@ -124,6 +124,7 @@ namespace com.Melveto.qualara.WCStoPMSInterface.Communication.Connection.Socket
 			{
 				CEventLogger.Instance.Fatal("Impossible to create watcher for path: " + zCommunicationParameters.Path);
 				CEventLogger.Instance.Exception(exc);
+				lFSWatcher.Dispose();
 				this.Stop();
 				return;
 			}
@@ -138,10 +139,25 @@ namespace com.Melveto.qualara.WCStoPMSInterface.Communication.Connection.Socket
             lFSWatcher.Changed += new FileSystemEventHandler(OnFileCreated);
 			lFSWatcher.EnableRaisingEvents = true;
 
-            while (this.zSocketAlive && !this.zCommunicationParameters.IsNull())
+            try
             {
-                ExistingFileElaboration();
-                Thread.Sleep(zSleepBetweenConnectionCheckMilliseconds);
+                while (this.zSocketAlive && !this.zCommunicationParameters.IsNull())
+                {
+                    try
+                    {
+                        ExistingFileElaboration();
+                    }
+                    catch (IOException exception)
+                    {
+                        CEventLogger.Instance.Trace(exception.Message + "\n" + exception.StackTrace);
+                    }
+                    Thread.Sleep(zSleepBetweenConnectionCheckMilliseconds);
+                }
+            }
+            finally
+            {
+                lFSWatcher.EnableRaisingEvents = false;
+                lFSWatcher.Dispose();
             }
         }
 
@@ -249,7 +265,9 @@ namespace com.Melveto.qualara.WCStoPMSInterface.Communication.Connection.Socket
 
         private void ExistingFileElaboration()
         {
-            foreach (CFileToCheckProperties fileToCheckProperties in zFileNamesToCheckColl)
+            List<CFileToCheckProperties> lOrderedFilesColl = new List<CFileToCheckProperties>(zFileNamesToCheckColl);
+            lOrderedFilesColl.Sort((a, b) => File.GetLastWriteTime(a.GetFileNameComposed()).CompareTo(File.GetLastWriteTime(b.GetFileNameComposed())));
+            foreach (CFileToCheckProperties fileToCheckProperties in lOrderedFilesColl)
             {
                 //verifica elaborazione thread
                 if (File.Exists(fileToCheckProperties.GetFileNameComposed()))
