@@ -52,7 +52,9 @@ namespace com.Melveto.qualara.WCStoPMSInterface.Configuration.Library
         [ConfigurationProperty(DIRECTION_ATTRIBUTE_NAME_STR)]
         internal int Direction {
             get {
-                return (int)this[s_direction];
+                int direction;
+                int.TryParse((string)this[s_direction], out direction);
+                return direction;
             }
         }
         #endregion
