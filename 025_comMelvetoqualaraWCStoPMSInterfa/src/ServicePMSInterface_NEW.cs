@@ -300,8 +300,12 @@ namespace com.Melveto.qualara.WCStoPMSInterface
                             {
                                 PMSItemsARCElement myPMSARCElement = WCSConnectionManager.Instance.GetPMSIdentifier();
                                 CEventLogger.Instance.Debug("PMS Identifier:" + myPMSARCElement.GetType().FullName);
-                                // A new socket manager is built on every pass, replacing the
-                                // previous reference without stopping it.
+                                // A new socket manager is built on every pass; the previous
+                                // one is stopped before it is replaced.
+                                if (zSocketManager != null)
+                                {
+                                    zSocketManager.Stop();
+                                }
                                 switch (myPMSARCElement.Key)
                                 {
                                     case "Passepartout":
