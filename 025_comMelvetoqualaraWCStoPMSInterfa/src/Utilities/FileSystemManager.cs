@@ -198,6 +198,11 @@ namespace com.Melveto.qualara.WCStoPMSInterface.Utilities
                 }
                 if (zProcessingFile.Exists)
                 {
+                    if (this.zProcessingFileStream != null)
+                    {
+                        this.zProcessingFileStream.Close();
+                        this.zProcessingFileStream = null;
+                    }
                     // MoveTo updates this FileInfo to the archive path, so a later ArchiveFile or
                     // ReStartProcessing acts on the archived file.
                     zProcessingFile.MoveTo(NextArchiveFileName);
@@ -252,10 +257,10 @@ namespace com.Melveto.qualara.WCStoPMSInterface.Utilities
                 }
                 // Success depends on the working file being present, which also covers a file left
                 // over by an earlier run even if this move failed.
+                zProcessingFile.Refresh();
                 if (zProcessingFile.Exists)
                 {
-                    // The stream stays open and is never closed here; a later move of the same
-                    // file can then fail while it is held.
+                    // The stream stays open here; it is closed when the file is archived.
                     this.zProcessingFileStream = zProcessingFile.OpenRead();
                     success = true;
                 }
