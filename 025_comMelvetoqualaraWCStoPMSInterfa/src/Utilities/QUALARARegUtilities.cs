@@ -46,9 +46,8 @@ namespace com.Melveto.qualara.WCStoPMSInterface.Utilities
                         break;
                 }
                 rk2 = rk;
-                // The key is opened for writing even though it is only read, so access fails
-                // without write rights and the error gives an empty result.
-                rk2 = rk2.OpenSubKey(subKey, true);
+                // The key is opened read-only, since it is only read.
+                rk2 = rk2.OpenSubKey(subKey, false);
 
                 if (rk2 != null)
                 {
