@@ -196,17 +196,17 @@ namespace BIG.Calrara.Libraries.Classes
         }
         /// <summary>
         /// now still holds the arming time, so the recomputed boundary is the one just reached.
-        /// Armed at 10:07 on a Monday, the tick builds "1-615". Armed at 23:50, the midnight tick
-        /// builds the earlier day with 1440.
+        /// Armed at 10:07 on a Monday, the tick builds "1-615". Armed at 23:50 on a Monday, the
+        /// midnight tick builds "2-0".
         /// </summary>
         private void ExecuteCommand(object sender1, ElapsedEventArgs e1)
         {
             try
             {
                 execCommandsTimer.Enabled = false;
-                int iDay = GetDayIndexFromDayName(now.DayOfWeek.ToString());
-                DateTime nexTimerRate = now.AddSeconds(GetIntervalTimer());
-                DateTime dtMidnight = new DateTime(now.Year, now.Month, now.Day, 0, 0, 0);
+                DateTime nexTimerRate = GetDate();
+                int iDay = GetDayIndexFromDayName(nexTimerRate.DayOfWeek.ToString());
+                DateTime dtMidnight = new DateTime(nexTimerRate.Year, nexTimerRate.Month, nexTimerRate.Day, 0, 0, 0);
                 // Rounded because the seconds carry fractions.
                 double minutes = Math.Round((nexTimerRate - dtMidnight).TotalMinutes);
                 String value = iDay.ToString() + "-" + minutes.ToString();

@@ -123,12 +123,12 @@ namespace JALVIREN.Omnia.Managers.CoreManager.Models
                 execCommandsTimer.Enabled = false;
                 // DayOfWeek.ToString yields English names, so only the English branches match
                 // here. Monday is 1 and Sunday is 7.
-                int dayIndex = GetDayIndexFromDayName(now.DayOfWeek.ToString());
                 // Rebuilds the boundary from the same now the timer was armed with, so the slot is
                 // the one scheduled rather than the moment the event actually fired.
-                DateTime GivenTime = now.AddSeconds(GetIntervalTimer());
-                DateTime Now = new DateTime(now.Year, now.Month, now.Day, 0, 0, 0);
-                // Minutes since midnight of now's date, rounded. A 10:45 slot gives 645, so
+                DateTime GivenTime = GetDate();
+                int dayIndex = GetDayIndexFromDayName(GivenTime.DayOfWeek.ToString());
+                DateTime Now = new DateTime(GivenTime.Year, GivenTime.Month, GivenTime.Day, 0, 0, 0);
+                // Minutes since midnight of the slot's date, rounded. A 10:45 slot gives 645, so
                 // DayTime reads "3-645" on a Wednesday.
                 double Interval = (Math.Round((GivenTime - Now).TotalMinutes));
                 string DayTime = dayIndex.ToString() + "-" + Interval.ToString();
