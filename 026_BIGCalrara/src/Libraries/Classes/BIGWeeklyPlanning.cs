@@ -288,13 +288,13 @@ namespace BIG.Calrara.Libraries.Classes
                     sendCommand = false;
                     double suspendMin = 0;
                     // Time kind: wait until Resettime, or until Resettime on the next day if the
-                    // current hour is past its hour. E.g. a 06:30 reset seen at 22:10 gives 500
+                    // current time is at or past it. E.g. a 06:30 reset seen at 22:10 gives 500
                     // minutes.
                     if (currentWeeklyPlanning.Resetkind == WeeklyPlanningResetKind.Time)
                     {
                         DateTime dtNow = DateTime.Now;
                         DateTime dtNext;
-                        if (dtNow.Hour > currentWeeklyPlanning.Resettime.Hour)
+                        if (dtNow.TimeOfDay >= new TimeSpan(currentWeeklyPlanning.Resettime.Hour, currentWeeklyPlanning.Resettime.Minute, currentWeeklyPlanning.Resettime.Second))
                             dtNext = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, currentWeeklyPlanning.Resettime.Hour,
                             currentWeeklyPlanning.Resettime.Minute, currentWeeklyPlanning.Resettime.Second).AddDays(1);
                         else
