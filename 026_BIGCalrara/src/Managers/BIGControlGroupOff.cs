@@ -23,7 +23,7 @@ namespace BIG.Calrara.Managers
             _handler = CtrlGroup.Handler;
             try
             {
-                _handler.BigLogger.Log(Shared.Classes.Logger.LogLevel.Verbose, "BIGControlGroupOff: " + ControlGroupDB.Name + " Creation");
+                _handler.BigLogger.Log(Shared.Classes.Logger.LogLevel.Verbose, "BIGControlGroupOff: " + CtrlGroup.ControlGroupDB.Name + " Creation");
 
                 _currentThreshold = CtrlGroup.Threshold;
                 _controls = new List<BIGControl>();
