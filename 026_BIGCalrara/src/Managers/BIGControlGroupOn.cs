@@ -215,6 +215,7 @@ namespace BIG.Calrara.Managers
                 {
                     waitP1P2Timer.Stop();
                     waitP1P2Timer.Dispose();
+                    waitP1P2Timer = null;
                 }
             }
             catch (Exception ex)
