@@ -185,7 +185,7 @@ namespace BIG.Calrara.Managers
                         {
                             LControls.Deactivate();
                         }
-                        _handler.LoadControl_OnExecuteCommandRequest("22222222-2222-2222-2222-222222222222", "Control/" + LControls.CurrentControl.ID + "/State", ((int)StateControl.ForceOn).ToString());
+                        _handler.LoadControl_OnExecuteCommandRequest("22222222-2222-2222-2222-222222222222", "Control/" + LControls.CurrentControl.ID + "/State", ((int)StateControl.Off).ToString());
                         _controls.Remove(LControls);
                         LControls.Destroy();
                     }
