@@ -130,8 +130,8 @@ namespace BIG.Calrara.Managers.CoreManager.Models
 
                 OnExecuteCommandRequest?.Invoke(ID_Address[0], ID_Address[1], Value);
 
-                // This writes 1 to ".../ControlGroups", not to ".../State" as Activate does.
-                OnExecuteCommandRequest?.Invoke("22222222-2222-2222-2222-222222222222", @"ControlGroup/" + this.CurrentControl.ID.ToString() + @"/ControlGroups", ((int)1).ToString());
+                // This writes 1 to the same ".../State" entry that Activate sets to 0.
+                OnExecuteCommandRequest?.Invoke("22222222-2222-2222-2222-222222222222", @"ControlGroup/" + this.CurrentControl.ID.ToString() + @"/State", ((int)1).ToString());
 
                 turnedOffBefore = true;
 
