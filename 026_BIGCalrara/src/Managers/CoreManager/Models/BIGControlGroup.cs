@@ -719,8 +719,8 @@ namespace BIG.Calrara.Managers.CoreManager.Models
 				}
 				else
 				{
-                    // Leaving the band disposes the wait timer. The field keeps the disposed
-                    // object, so StartWaiting does not create a new one later.
+                    // Leaving the band disposes the wait timer and clears the field, so
+                    // StartWaiting creates a new one later.
                     StopWaiting();
 
                     // -1 means ExistsControl found no control left to turn on.
@@ -781,6 +781,7 @@ namespace BIG.Calrara.Managers.CoreManager.Models
 				{
 					waitP1P2Timer.Stop();
 					waitP1P2Timer.Dispose();
+					waitP1P2Timer = null;
 				}
 			}
 			catch (Exception ex)
