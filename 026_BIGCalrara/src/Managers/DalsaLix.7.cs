@@ -302,6 +302,9 @@ namespace BIG.Calrara.Libraries.Classes {
                     if (this.ProcessFunction == DataProcess_Function.Last) {
                         tempString += " ORDER BY " + orderByColumn + " DESC";
                     }
+                    else if (this.ProcessFunction == DataProcess_Function.First) {
+                        tempString += " ORDER BY " + orderByColumn + " ASC";
+                    }
                 }
                 else {
                     // Difference for telegrams is the absolute change between the latest state at

@@ -169,6 +169,7 @@ namespace BIG.Calrara.Managers.CoreManager.Models
 			{
 				string SourceDrom = "LOG_TELEGRAMS";
 				string DataSelect = "CONVERT(FLOAT,[STATE])";
+				string NumericCheck = "[STATE]";
 				string DateTimeField = "LOG_DATETIME";
 				string EndDateTimeField = "LOG_DATETIME";
 				string incidenza = $"INSTANCEGUID='{Conversion.StrToSQL(InstanceGUID)}' AND ADDRESS='{Conversion.StrToSQL(Address)}'";
@@ -184,6 +185,7 @@ namespace BIG.Calrara.Managers.CoreManager.Models
 				{
 					SourceDrom = "LOG_DATA_PROCESSED";
 					DataSelect = "CONVERT(FLOAT,REPLACE([VALUE],',','.'))";
+					NumericCheck = "REPLACE([VALUE],',','.')";
 					DateTimeField = "StartProcess";
 					EndDateTimeField = "EndProcess";
 					incidenza = $"ID_DataProcess={ID_Object.ToString()}";
@@ -210,8 +212,8 @@ namespace BIG.Calrara.Managers.CoreManager.Models
 						DataAggreggation = "(MAX(" + DataSelect + ") - MIN(" + DataSelect + "))";
 						break;
 					case Static.Enum.DataProcess_Function.FIRST:
-						// FIRST, LAST and DELTA pick a single row; only LAST adds a descending
-						// order. FIRST relies on the row order the server returns.
+						// FIRST, LAST and DELTA pick a single row; FIRST adds an ascending
+						// order and LAST a descending order.
 						DataAggreggation = "TOP 1 " + DataSelect;
 						break;
 					case Static.Enum.DataProcess_Function.LAST:
@@ -237,15 +239,17 @@ namespace BIG.Calrara.Managers.CoreManager.Models
 					if (this.ProcessFunction != Static.Enum.DataProcess_Function.DELTA)
 					{
 						command = $@"SELECT " + DataAggreggation + $@" AS FloatState FROM " +
-						$@" (SELECT STATE, " + orderByField + $@" FROM [{SourceDrom}] WHERE ISNUMERIC(" + DataSelect + $@")=1 AND " + incidenza + $@" AND [" + DateTimeField + $@"]" +
+						$@" (SELECT STATE, " + orderByField + $@" FROM [{SourceDrom}] WHERE ISNUMERIC(" + NumericCheck + $@")=1 AND " + incidenza + $@" AND [" + DateTimeField + $@"]" +
 						$@">=" + Conversion.DateTimeToSQL(startDate) + $@" AND [" + EndDateTimeField + $@"]<" + Conversion.DateTimeToSQL(endDate) + $@" UNION" +
-						$@" SELECT STATE, " + orderByField + $@" FROM " + this._archiveTableDB + $@" WHERE ISNUMERIC(" + DataSelect + $@")=1" +
+						$@" SELECT STATE, " + orderByField + $@" FROM " + this._archiveTableDB + $@" WHERE ISNUMERIC(" + NumericCheck + $@")=1" +
 						$@" AND " + incidenza + $@" AND [" + DateTimeField + $@"]" +
 						$@">=" + Conversion.DateTimeToSQL(startDate) + $@" AND [" + EndDateTimeField + $@"]<" + Conversion.DateTimeToSQL(endDate) +
 						$@") AS UNITEDLOGTELEGRAMS ";
 
 						if (ProcessFunction == Static.Enum.DataProcess_Function.LAST)
 							command += " ORDER BY " + orderByField + " DESC";
+						else if (ProcessFunction == Static.Enum.DataProcess_Function.FIRST)
+							command += " ORDER BY " + orderByField + " ASC";
 					}
 					else
 					{
@@ -273,11 +277,13 @@ namespace BIG.Calrara.Managers.CoreManager.Models
 					if (this.ProcessFunction != Static.Enum.DataProcess_Function.DELTA)
 					{
 						command = "SELECT " + DataAggreggation + " AS FloatState FROM "
-							+ "[" + SourceDrom + "] WHERE ISNUMERIC(" + DataSelect + ")=1 AND " + incidenza + " AND [" + DateTimeField + "]"
+							+ "[" + SourceDrom + "] WHERE ISNUMERIC(" + NumericCheck + ")=1 AND " + incidenza + " AND [" + DateTimeField + "]"
 							+ ">=" + Conversion.DateTimeToSQL(startDate) + " AND [" + EndDateTimeField + "]<" + Conversion.DateTimeToSQL(endDate);
 
 						if (ProcessFunction == Static.Enum.DataProcess_Function.LAST)
 							command += " ORDER BY " + orderByField + " DESC";
+						else if (ProcessFunction == Static.Enum.DataProcess_Function.FIRST)
+							command += " ORDER BY " + orderByField + " ASC";
 					}
 					else
 					{
@@ -482,6 +488,8 @@ namespace BIG.Calrara.Managers.CoreManager.Models
 				GapInMinutesBetweenAddressAndDataProcessType = 0;
 			bool exceptionOccurred = false;
 			bool elaborated = false;
+			lock (lockCalculateDataProcess)
+			{
 			try
 			{
 				if (connection.State != System.Data.ConnectionState.Open)
@@ -545,6 +553,7 @@ namespace BIG.Calrara.Managers.CoreManager.Models
 			{
 				HandleFinallyCalculationTimerElapsed(value, StoreLastProcessedTimeStampOriginal, exceptionOccurred, elaborated);
 			}
+			}
 		}
 
 		/// <summary>
@@ -566,9 +575,9 @@ namespace BIG.Calrara.Managers.CoreManager.Models
 
 				//If it took too long for an extra instant needs to notify to bigserver3 the elaborated value
 				if (_nextExecution > DateTime.Now)
-					calculatingOldDataProcess = false;
+					CalculatingOldDataProcess = false;
 				else
-					calculatingOldDataProcess = true;
+					CalculatingOldDataProcess = true;
 
 				// Results are only published live when the processed time is under 5 minutes old;
 				// older catch-up results are written to the log table instead for
