@@ -45,6 +45,8 @@ namespace BIG.Calrara.Managers.CoreManager.Models
 
         public BIGLoadControlHandler(ref BIG.Shared.Classes.Logger BIGLogger, ref BIGQuery BIGQuery)
         {
+            _bigLogger = BIGLogger;
+            _bigQuery = BIGQuery;
             _controlGroups = new List<BIGControlGroup>();
             _continueWork = true;
         }
