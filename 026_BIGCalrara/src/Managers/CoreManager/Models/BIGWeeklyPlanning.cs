@@ -44,6 +44,10 @@ namespace BIG.Calrara.Managers.CoreManager.Models
         /// <param name="CurrentWeeklyPlanningDB">L'oggetto del DB da cui partire</param>
         public BIGWeeklyPlanning(ref Logger BIGLogger, ref BIGQuery BIGQuery, BIGWeeklyPlanningDB CurrentWeeklyPlanningDB, ref Random RandomGenerator)
         {
+            bigLogger = BIGLogger;
+            bigQuery = BIGQuery;
+            currentWeeklyPlanning = CurrentWeeklyPlanningDB;
+            random = RandomGenerator;
             actions = new Hashtable();
             randomWaitInterval = 10;
             lastCommandValueSended = "";
@@ -268,10 +272,9 @@ namespace BIG.Calrara.Managers.CoreManager.Models
                     {
                         DateTime oggi = DateTime.Now;
                         DateTime resetPart;
-                        // If the reset hour has passed, the reset is tomorrow; within the same
-                        // hour it stays today, so the wait can be negative. Example: 09:10 with
-                        // reset 08:00 gives 22 h 50 min.
-                        if (oggi.Hour > currentWeeklyPlanning.Resettime.Hour)
+                        // If the reset time has passed, the reset is tomorrow; otherwise it stays
+                        // today. Example: 09:10 with reset 08:00 gives 22 h 50 min.
+                        if (oggi >= new DateTime(oggi.Year, oggi.Month, oggi.Day, currentWeeklyPlanning.Resettime.Hour, currentWeeklyPlanning.Resettime.Minute, currentWeeklyPlanning.Resettime.Second))
                         {
                             resetPart = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, currentWeeklyPlanning.Resettime.Hour, currentWeeklyPlanning.Resettime.Minute, currentWeeklyPlanning.Resettime.Second).AddDays(1);
 
