@@ -39,7 +39,7 @@ namespace BIG.Calrara.Managers
 					dailyHistory_Presence = BIG.Static.DB.GetDatabaseParameterAsBool(this.bigQuery.ConnectionString, "SETTINGS", new string[] { }, new string[] { }, "NAME", "CoreManager_DailyHistory_Presence", "VALUE", false, true);
 					dailyHistory_BlackBox = BIG.Static.DB.GetDatabaseParameterAsBool(this.bigQuery.ConnectionString, "SETTINGS", new string[] { }, new string[] { }, "NAME", "CoreManager_DailyHistory_BlackBox", "VALUE", false, true);
 
-					if (dailyHistory_Login || dailyHistory_Value || dailyHistory_Alarm || dailyHistory_Reservation || dailyHistory_Access || dailyHistory_Presence || dailyHistory_BlackBox)
+					if (dailyHistory_Login || dailyHistory_Value || dailyHistory_Alarm || dailyHistory_Reservation || dailyHistory_Command || dailyHistory_Access || dailyHistory_Presence || dailyHistory_BlackBox)
 					{
 						dailyHistory_ExportFormat = (BIG.Static.Enum.ExportFormat)BIG.Static.DB.GetDatabaseParameterAsInt(this.bigQuery.ConnectionString, "SETTINGS", new string[] { }, new string[] { }, "NAME", "CoreManager_DailyHistory_ExportFormat", "VALUE", 0, true);
 

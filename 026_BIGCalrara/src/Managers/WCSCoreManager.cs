@@ -478,7 +478,7 @@ namespace BIG.Calrara.Managers {
                     dailyHistory_Access = BIG.Static.DB.GetDatabaseParameterAsBool(bigQuery.ConnectionString, "SETTINGS", new string[] { }, new string[] { }, "NAME", "CoreManager_DailyHistory_Access", "VALUE", false, true);
                     dailyHistory_Presence = BIG.Static.DB.GetDatabaseParameterAsBool(bigQuery.ConnectionString, "SETTINGS", new string[] { }, new string[] { }, "NAME", "CoreManager_DailyHistory_Presence", "VALUE", false, true);
                     dailyHistory_BlackBox = BIG.Static.DB.GetDatabaseParameterAsBool(bigQuery.ConnectionString, "SETTINGS", new string[] { }, new string[] { }, "NAME", "CoreManager_DailyHistory_BlackBox", "VALUE", false, true);
-                    if (dailyHistory_Login || dailyHistory_Value || dailyHistory_Alarm || dailyHistory_Reservation || dailyHistory_Access || dailyHistory_Presence || dailyHistory_BlackBox) {
+                    if (dailyHistory_Login || dailyHistory_Value || dailyHistory_Alarm || dailyHistory_Reservation || dailyHistory_Command || dailyHistory_Access || dailyHistory_Presence || dailyHistory_BlackBox) {
                         dailyHistory_ExportFormat = (ExportFormat)BIG.Static.DB.GetDatabaseParameterAsInt(bigQuery.ConnectionString, "SETTINGS", new string[] { }, new string[] { }, "NAME", "CoreManager_DailyHistory_ExportFormat", "VALUE", 0, true);
                         dailyHistory_EMail = BIG.Static.DB.GetDatabaseParameterAsBool(bigQuery.ConnectionString, "SETTINGS", new string[] { }, new string[] { }, "NAME", "CoreManager_DailyHistory_EMail", "VALUE", false, true);
                         if (dailyHistory_EMail) {
