@@ -37,14 +37,18 @@ namespace BIG.Calrara.Managers
 							{
 								// Catch-up export: every day after the stored one up to yesterday.
 								// Example: stored 3rd, today the 6th, so the 4th and 5th are
-								// exported. The stored marker becomes the latest day that
-								// succeeded, so an earlier day that failed inside the range is not
-								// retried once a later day succeeds.
+								// exported. The run stops at the first day that fails, and the
+								// stored marker becomes the last day before it, so the failed day
+								// is retried on a later run.
 								for (DateTime curDate = dtLastExportData.AddDays(1); curDate.CompareTo(dtYesterday) <= 0; curDate = curDate.AddDays(1))
 								{
 									if (ExportDailyHistory(curDate.Year, curDate.Month, curDate.Day))
 									{
 										dtNewLastExportData = curDate.Date;
+									}
+									else
+									{
+										break;
 									}
 								}
 							}
