@@ -145,7 +145,7 @@ namespace BIG.Calrara.Managers
                     // This start value is kept only when ExecuteScalar returns null.
                     DateTime Ora = new DateTime(2019, 1, 1);
                     if (Result != null)
-                        Ora = Convert.ToDateTime(Result.ToString(), BIG.Static.BIG.ITCultureInfo());
+                        Ora = Convert.ToDateTime(Result.ToString(), BIG.Static.BIG.ITCultureInfo()).AddHours(1);
                     else
                     {
                         // There is no sum yet, so start from the earliest telegram of any counter
@@ -156,6 +156,8 @@ namespace BIG.Calrara.Managers
                                                                 " where[DATA_PROCESS_FOLDER_DATA_PROCESS].ID_DATAPROCESS_FOLDER = " + current.Key +
                                                                 " and LOG_DATETIME <  " + Conversion.DateTimeToSQL(DateTime.Now);
                         Result = myCommand3.ExecuteScalar();
+                        if (Result == DBNull.Value)
+                            continue;
                         if (Result != null)
                             Ora = Convert.ToDateTime(Result.ToString(), BIG.Static.BIG.ITCultureInfo());
                     }
@@ -446,9 +448,9 @@ namespace BIG.Calrara.Managers
                 }
                 for (int i = 0; i < listDataProcessDB.Count; i++)
                 {
-                    // Every ID read here counts as awaiting its initial elaboration. It is removed
+                    // While the set exists, every ID read here counts as awaiting its initial elaboration. It is removed
                     // again in DataProcess_DataProcessInitialElaborationEnded.
-                    if (dataProcessIDs.Contains(listDataProcessDB[i].ID) == false)
+                    if (dataProcessIDs != null && dataProcessIDs.Contains(listDataProcessDB[i].ID) == false)
                         dataProcessIDs.Add(listDataProcessDB[i].ID);
                     int Index = listDataProcess.FindIndex(item => (item.ID == listDataProcessDB[i].ID));
                     if (Index > -1)
