@@ -517,6 +517,7 @@ namespace BIG.Calrara.Managers
 
                                 if (bigCustomInterfaceAddress != null)
                                 {
+                                    accessControlFailedBusOperation.ResponseReceived = false;
                                     bigSrv3.Write(accessControlFailedBusOperation.InstanceGUID, accessControlFailedBusOperation.Address
                                        , accessControlFailedBusOperation.Value, 0, out tmpOut, "", "", "", false, BIGServer3.Priority.prLow, BIGServer3.WriteCase.wcWrite);
 
@@ -529,6 +530,7 @@ namespace BIG.Calrara.Managers
                                 }
                                 else if (accessControlFailedBusOperation.Address.Contains("PR."))
                                 {
+                                    accessControlFailedBusOperation.ResponseReceived = false;
                                     bigSrv3.Write(accessControlFailedBusOperation.InstanceGUID, accessControlFailedBusOperation.Address
                                         , accessControlFailedBusOperation.Value, 0, out tmpOut, "", "", "", false, BIGServer3.Priority.prLow, BIGServer3.WriteCase.wcWrite);
 
@@ -563,7 +565,7 @@ namespace BIG.Calrara.Managers
                         // write of a download is still awaiting its reply.
                         if (!SendPlantDownloadStart)
                         {
-                            if (Convert.ToInt32(bigQuery.GetScalarRequestValue("SELECT COUNT(ID) FROM FAILED_BUS_OPERATION WHERE ID<>" + accessControlFailedBusOperation.ID.ToString() + " AND (KIND=" + Convert.ToInt32(BIG.Static.Enum.FailedBusOperation_Kind.AccessControl) + " OR KIND=" + Convert.ToInt32(BIG.Static.Enum.FailedBusOperation_Kind.AccessControlAnaUDL) + ")  AND ISNULL(RequestGUID,'')<>'';")) == 0)
+                            if (Convert.ToInt32(bigQuery.GetScalarRequestValue("SELECT COUNT(ID) FROM FAILED_BUS_OPERATION WHERE " + (accessControlFailedBusOperation != null ? "ID<>" + accessControlFailedBusOperation.ID.ToString() + " AND " : "") + "(KIND=" + Convert.ToInt32(BIG.Static.Enum.FailedBusOperation_Kind.AccessControl) + " OR KIND=" + Convert.ToInt32(BIG.Static.Enum.FailedBusOperation_Kind.AccessControlAnaUDL) + ")  AND ISNULL(RequestGUID,'')<>'';")) == 0)
                             {
                                 SendPlantDownloadStart = true;
                                 bigSrv3.Refresh("11111111-1111-1111-1111-111111111111", "RESERVED_CARD_DOWNLOAD_STATE", "0" , 0, "STRING", out tmpOut, BIGServer3.Priority.prLow, "");

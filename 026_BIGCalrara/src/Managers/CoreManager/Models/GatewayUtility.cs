@@ -345,6 +345,7 @@ namespace BIG.Calrara.Managers.CoreManager.Models
                             // operation. The timer then waits for the response interval.
                             if (instAdd != null)
                             {
+                                accessControlFailedBusOperation.ResponseReceived = false;
                                 bigSrv3.Write(accessControlFailedBusOperation.InstanceGUID, accessControlFailedBusOperation.Address, accessControlFailedBusOperation.Value, 0 /*wDelay*/, out msgIDAccessCtrl, "", "", "", false, Priority.prLow, WriteCase.wcWrite);
                                 accessControlFailedBusOperation.SendMessageID = msgIDAccessCtrl;
                                 accessControlFailedBusOperation.Attempts += 1;
@@ -354,6 +355,7 @@ namespace BIG.Calrara.Managers.CoreManager.Models
                             }
                             else if (accessControlFailedBusOperation.Address.Contains("PR."))  //L'ho aggiunto perchè se ho inserito un PR. nella tabella asUpdatedCardReplication non viene saltato il controllo.
                             {
+                                accessControlFailedBusOperation.ResponseReceived = false;
                                 bigSrv3.Write(accessControlFailedBusOperation.InstanceGUID, accessControlFailedBusOperation.Address, accessControlFailedBusOperation.Value, 0 /*wDelay*/, out msgIDAccessCtrl, "", "", "", false, Priority.prLow, WriteCase.wcWrite);
                                 accessControlFailedBusOperation.SendMessageID = msgIDAccessCtrl;
                                 accessControlFailedBusOperation.Attempts += 1;
