@@ -555,7 +555,7 @@ namespace BIG.Calrara.Managers
 										// zeros to four characters so numeric rooms sort by
 										// number: "7" becomes "0007" and sorts before "12"
 										// ("0012").
-										string query = "SELECT * FROM (SELECT ENVIRONMENT.* FROM ENVIRONMENT_CUSTOMERS INNER JOIN ENVIRONMENT ON ENVIRONMENT_CUSTOMERS.ID_ENVIRONMENT = ENVIRONMENT.ID WHERE (ENVIRONMENT.INSTANCEGUID='" + EscapeSqlValue(instanceGUID) + "' AND ENVIRONMENT.TYPE_ENVIRONMENT=" + ((int)Enum.EnvironmentType.Room).ToString() + ") AND (ENVIRONMENT_CUSTOMERS.STATE='" + Static.EnumToString.ReservationStateAsString(Enum.ReservationState.CheckedIn) + "') UNION SELECT * FROM Environment WHERE INSTANCEGUID='" + EscapeSqlValue(instanceGUID) + "' AND TYPE_ENVIRONMENT=" + ((int)Enum.EnvironmentType.Area).ToString() + ") AS T1 ORDER BY LEFT('0000', 4-LEN(N_ROOM))+N_ROOM;";
+										string query = "SELECT * FROM (SELECT ENVIRONMENT.* FROM ENVIRONMENT_CUSTOMERS INNER JOIN ENVIRONMENT ON ENVIRONMENT_CUSTOMERS.ID_ENVIRONMENT = ENVIRONMENT.ID WHERE (ENVIRONMENT.INSTANCEGUID='" + EscapeSqlValue(instanceGUID) + "' AND ENVIRONMENT.TYPE_ENVIRONMENT=" + ((int)Enum.EnvironmentType.Room).ToString() + ") AND (ENVIRONMENT_CUSTOMERS.STATE='" + Static.EnumToString.ReservationStateAsString(Enum.ReservationState.CheckedIn) + "') UNION SELECT * FROM Environment WHERE INSTANCEGUID='" + EscapeSqlValue(instanceGUID) + "' AND TYPE_ENVIRONMENT=" + ((int)Enum.EnvironmentType.Area).ToString() + ") AS T1 ORDER BY LEFT('0000', CASE WHEN LEN(N_ROOM) < 4 THEN 4-LEN(N_ROOM) ELSE 0 END)+N_ROOM;";
 										gettedListOfClean = bigQuery.GetEnvironmentsByQuery(query, out listOfClean);
 									}
 
@@ -626,7 +626,7 @@ namespace BIG.Calrara.Managers
 										// Same query as the cleaning pass: checked-in rooms plus
 										// all areas, without duplicates, sorted by zero-padded
 										// room number.
-										string query = "SELECT * FROM (SELECT ENVIRONMENT.* FROM ENVIRONMENT_CUSTOMERS INNER JOIN ENVIRONMENT ON ENVIRONMENT_CUSTOMERS.ID_ENVIRONMENT = ENVIRONMENT.ID WHERE (ENVIRONMENT.INSTANCEGUID='" + EscapeSqlValue(instanceGUID) + "' AND ENVIRONMENT.TYPE_ENVIRONMENT=" + ((int)Enum.EnvironmentType.Room).ToString() + ") AND (ENVIRONMENT_CUSTOMERS.STATE='" + Static.EnumToString.ReservationStateAsString(Enum.ReservationState.CheckedIn) + "') UNION SELECT * FROM Environment WHERE INSTANCEGUID='" + EscapeSqlValue(instanceGUID) + "' AND TYPE_ENVIRONMENT=" + ((int)Enum.EnvironmentType.Area).ToString() + ") AS T1 ORDER BY LEFT('0000', 4-LEN(N_ROOM))+N_ROOM;";
+										string query = "SELECT * FROM (SELECT ENVIRONMENT.* FROM ENVIRONMENT_CUSTOMERS INNER JOIN ENVIRONMENT ON ENVIRONMENT_CUSTOMERS.ID_ENVIRONMENT = ENVIRONMENT.ID WHERE (ENVIRONMENT.INSTANCEGUID='" + EscapeSqlValue(instanceGUID) + "' AND ENVIRONMENT.TYPE_ENVIRONMENT=" + ((int)Enum.EnvironmentType.Room).ToString() + ") AND (ENVIRONMENT_CUSTOMERS.STATE='" + Static.EnumToString.ReservationStateAsString(Enum.ReservationState.CheckedIn) + "') UNION SELECT * FROM Environment WHERE INSTANCEGUID='" + EscapeSqlValue(instanceGUID) + "' AND TYPE_ENVIRONMENT=" + ((int)Enum.EnvironmentType.Area).ToString() + ") AS T1 ORDER BY LEFT('0000', CASE WHEN LEN(N_ROOM) < 4 THEN 4-LEN(N_ROOM) ELSE 0 END)+N_ROOM;";
 										gettedListOfFrigoSet = bigQuery.GetEnvironmentsByQuery(query, out listOfFrigoSet);
 									}
 

@@ -1040,7 +1040,7 @@ namespace BIG.Calrara.Managers.CoreManager.Models
                                                     " (ENVIRONMENT_CUSTOMERS.STATE='" + EnumToString.ReservationStateAsString(ReservationState.rsReserved) + "')" +
                                                     " UNION " +
                                                     " SELECT * FROM Environment WHERE INSTANCEGUID='" + BIG.Static.Conversion.StrToSQL(instanceGUID) + "' AND TYPE_ENVIRONMENT=" + EnvironmentType.etServiceRoom.GetHashCode().ToString() +
-                                                    ") AS T1 ORDER BY LEFT('0000', 4-LEN(N_ROOM))+N_ROOM;";
+                                                    ") AS T1 ORDER BY LEFT('0000', CASE WHEN LEN(N_ROOM) < 4 THEN 4-LEN(N_ROOM) ELSE 0 END)+N_ROOM;";
                                     getRoomOK = bigQuery.GetEnvironmentsByQuery(sQuery, ref roomNumbers);
                                 }
                                 if (getRoomOK)
@@ -1103,7 +1103,7 @@ namespace BIG.Calrara.Managers.CoreManager.Models
                                                     " (ENVIRONMENT_CUSTOMERS.STATE='" + EnumToString.ReservationStateAsString(ReservationState.rsReserved) + "')" +
                                                     " UNION " +
                                                     " SELECT * FROM Environment WHERE INSTANCEGUID='" + BIG.Static.Conversion.StrToSQL(instanceGUID) + "' AND TYPE_ENVIRONMENT=" + EnvironmentType.etServiceRoom.GetHashCode().ToString() +
-                                                    ") AS T1 ORDER BY LEFT('0000', 4-LEN(N_ROOM))+N_ROOM;";
+                                                    ") AS T1 ORDER BY LEFT('0000', CASE WHEN LEN(N_ROOM) < 4 THEN 4-LEN(N_ROOM) ELSE 0 END)+N_ROOM;";
                                     getRoomOK = bigQuery.GetEnvironmentsByQuery(sQuery, ref roomNumbers);
                                 }
                                 if (getRoomOK)
