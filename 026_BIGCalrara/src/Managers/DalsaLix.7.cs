@@ -235,6 +235,7 @@ namespace BIG.Calrara.Libraries.Classes {
 
                 string table = "LOG_TELEGRAMS";
                 string valueColumn = "CONVERT(FLOAT,[STATE])"; //it was NUMERIC without CONVERT!
+                string numericCheckColumn = "[STATE]";
                 string orderByColumnStart = "LOG_DATETIME";
                 string orderByColumnEnd = "LOG_DATETIME";
                 string sqlWhere = "INSTANCEGUID=@InstanceGUID AND ADDRESS=@Address";
@@ -247,6 +248,7 @@ namespace BIG.Calrara.Libraries.Classes {
                 if (this.ObjectKind == DataProcessObjectKind.DataProcess) {
                     table = "LOG_DATA_PROCESSED";
                     valueColumn = "CONVERT(FLOAT,REPLACE([VALUE],',','.'))";
+                    numericCheckColumn = "REPLACE([VALUE],',','.')";
                     orderByColumnStart = "StartProcess";
                     orderByColumnEnd = "EndProcess";
                     sqlWhere = "ID_DataProcess=" + this.ID_Object;
@@ -294,7 +296,7 @@ namespace BIG.Calrara.Libraries.Classes {
                     tempString = "SELECT " +
                         function +
                         " AS FloatState FROM [" + table +
-                        "] WHERE ISNUMERIC(" + valueColumn + ")=1 AND " +
+                        "] WHERE ISNUMERIC(" + numericCheckColumn + ")=1 AND " +
                         sqlWhere + " AND [" + orderByColumnStart +
                         "]>=" + Conversion.DateTimeToSQL(startDate) +
                         " AND [" + orderByColumnEnd + "]<" + Conversion.DateTimeToSQL(endDate);
@@ -496,6 +498,7 @@ namespace BIG.Calrara.Libraries.Classes {
 
             bool exceptionHappened = false;
             bool insterted = false;
+            lock (this.lockCalculateDataProcess) {
             try {
                 // no dispose
                 command.Connection = this.connection;
@@ -651,6 +654,7 @@ namespace BIG.Calrara.Libraries.Classes {
                     }
                 }
             }
+            }
 
         }
         public void RefreshTimerInterval() {
@@ -665,7 +669,7 @@ namespace BIG.Calrara.Libraries.Classes {
             // Schedules the next tick exactly at the end of the current window. A window ending at
             // 10:15 with now at 10:12:30 gives 150000 ms; an overdue window runs after one second.
             if (DateTime.Now.CompareTo(datetimeToCalculate) < 0) {
-                this.internalTimer.Interval = (datetimeToCalculate - DateTime.Now).TotalMilliseconds;
+                this.internalTimer.Interval = Math.Min((datetimeToCalculate - DateTime.Now).TotalMilliseconds, int.MaxValue);
             }
             else {
                 //it will be activate in 1 second!

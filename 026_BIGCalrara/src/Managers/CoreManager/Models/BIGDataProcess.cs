@@ -677,7 +677,7 @@ namespace BIG.Calrara.Managers.CoreManager.Models
 
 			DateTime dtNext = AddDateTime(LastProcessedTimeStamp);
 			if (DateTime.Now.CompareTo(dtNext) < 0)
-				internalTimer.Interval = (dtNext - DateTime.Now).TotalMilliseconds;
+				internalTimer.Interval = Math.Min((dtNext - DateTime.Now).TotalMilliseconds, int.MaxValue);
 			else
 				internalTimer.Interval = 1000;
 
