@@ -75,8 +75,8 @@ namespace BIG.Calrara.Managers
                 // STORICO ACCESSI
                 if (dailyHistory_Access)
                 {
-                    // When this query returns false no file is written. The FTP and e-mail steps
-                    // below key on the dailyHistory_Access flag, not on whether this file exists.
+                    // When this query returns false no file is written. The FTP step below keys on
+                    // the dailyHistory_Access flag; the e-mail step also needs the file to exist.
                     if (bigQuery.WWW_GetHistoryAccesses("", "", "", sFilter, sFilter, 0, -1, out myAccesses))
                     {
                         // File.CreateText writes UTF-8 and replaces a file of the same name.
@@ -204,7 +204,7 @@ namespace BIG.Calrara.Managers
                                         "WHERE [STATE]=" + (int)Static.Enum.AlarmState.SET + " AND [Kind]=" + (int)Static.Enum.BIGLogsType.Alarm + " AND BIGLOGICS_LOG.[Description] NOT LIKE '%(RESET)' AND BIGLOGICS_LOG.[TIMESTAMP] >= " +
                                         Conversion.DateTimeToSQL(Static.BIG.GetDateTimeWelbeRiaFormat(sFilter + " 00:00:00:000")) + " AND BIGLOGICS_LOG.[TIMESTAMP] <= " +
                                         Conversion.DateTimeToSQL(Static.BIG.GetDateTimeWelbeRiaFormat(sFilter + " 23:59:59:999")) +
-                                        ") AS ALARM ORDER BY BIGLOGICS_LOG.[TIMESTAMP] DESC FOR XML AUTO, ROOT('ALARM_HISTORY');";
+                                        ") AS ALARM ORDER BY [TIMESTAMP] DESC FOR XML AUTO, ROOT('ALARM_HISTORY');";
 
 
                                 var xmlDoc = bigQuery.GetScalarRequestValueAsXML(strQueryCommand);
@@ -619,39 +619,39 @@ namespace BIG.Calrara.Managers
                 if (dailyHistory_EMail)
                 {
                     // The attachment list follows the same flags as the export steps, in the same
-                    // order.
+                    // order, and takes only the files that were written.
                     List<Attachment> myAttachments = new List<Attachment>();
-                    if (dailyHistory_Access)
+                    if (dailyHistory_Access && File.Exists(sFileAccess))
                     {
                         myAttachments.Add(new Attachment(sFileAccess));
                     }
 
-                    if (dailyHistory_Alarm)
+                    if (dailyHistory_Alarm && File.Exists(sFileAlarm))
                     {
                         myAttachments.Add(new Attachment(sFileAlarm));
                     }
 
-                    if (dailyHistory_Command)
+                    if (dailyHistory_Command && File.Exists(sFileCommand))
                     {
                         myAttachments.Add(new Attachment(sFileCommand));
                     }
 
-                    if (dailyHistory_Login)
+                    if (dailyHistory_Login && File.Exists(sFileLogin))
                     {
                         myAttachments.Add(new Attachment(sFileLogin));
                     }
 
-                    if (dailyHistory_Presence)
+                    if (dailyHistory_Presence && File.Exists(sFilePresence))
                     {
                         myAttachments.Add(new Attachment(sFilePresence));
                     }
 
-                    if (dailyHistory_Value)
+                    if (dailyHistory_Value && File.Exists(sFileValues))
                     {
                         myAttachments.Add(new Attachment(sFileValues));
                     }
 
-                    if (dailyHistory_Reservation)
+                    if (dailyHistory_Reservation && File.Exists(sFileReservation))
                     {
                         myAttachments.Add(new Attachment(sFileReservation));
                     }

@@ -599,7 +599,7 @@ namespace BIG.Calrara.Managers {
                                 mySW.Write(JSONOutput);
                             }
                             else if (dailyHistory_ExportFormat == ExportFormat.XML_SCHEMA) {
-                                string lstrSQL = @"SELECT * FROM (SELECT BIGLOGICS_LOG.ID,BIGLOGICS_LOG.[Description], BIGLOGICS_LOG.[TIMESTAMP], BIGLOGICS_LOG.TIMESTAMP_SOLUTION, BIGLOGICS_LOG.NOTES, BIGLOGICS_LOG.USERNAME, BIGLOGICS_LOG.PCNAME, ENVIRONMENT.N_ROOM, ENVIRONMENT.DESCRIPTION_ENVIRONMENT, TYPE_ALARM.[DESCRIPTION] AS TYPE_DESCRIPTION, IMAGES.[IMAGE] FROM BIGLOGICS_LOG LEFT OUTER JOIN ENVIRONMENT ON ENVIRONMENT.ID=BIGLOGICS_LOG.ID_ENVIRONMENT LEFT OUTER JOIN TYPE_ALARM ON TYPE_ALARM.ID=BIGLOGICS_LOG.ID_TYPEALARM LEFT OUTER JOIN IMAGES ON IMAGES.ID=TYPE_ALARM.ID_IMAGEON WHERE [STATE]=" + (int)2 + " AND [Kind]=" + (int)2 + " AND BIGLOGICS_LOG.[Description] NOT LIKE '%(RESET)' AND BIGLOGICS_LOG.[TIMESTAMP] >= " + BIG.Static.Conversion.DateTimeToSQL(BIG.Static.BIG.GetDateTimeWelbeRiaFormat(DateFilter + " 00:00:00:000")) + " AND BIGLOGICS_LOG.[TIMESTAMP] <= " + BIG.Static.Conversion.DateTimeToSQL(BIG.Static.BIG.GetDateTimeWelbeRiaFormat(DateFilter + " 23:59:59:999")) + ") AS ALARM ORDER BY BIGLOGICS_LOG.[TIMESTAMP] DESC FOR XML AUTO, ROOT('ALARM_HISTORY');";
+                                string lstrSQL = @"SELECT * FROM (SELECT BIGLOGICS_LOG.ID,BIGLOGICS_LOG.[Description], BIGLOGICS_LOG.[TIMESTAMP], BIGLOGICS_LOG.TIMESTAMP_SOLUTION, BIGLOGICS_LOG.NOTES, BIGLOGICS_LOG.USERNAME, BIGLOGICS_LOG.PCNAME, ENVIRONMENT.N_ROOM, ENVIRONMENT.DESCRIPTION_ENVIRONMENT, TYPE_ALARM.[DESCRIPTION] AS TYPE_DESCRIPTION, IMAGES.[IMAGE] FROM BIGLOGICS_LOG LEFT OUTER JOIN ENVIRONMENT ON ENVIRONMENT.ID=BIGLOGICS_LOG.ID_ENVIRONMENT LEFT OUTER JOIN TYPE_ALARM ON TYPE_ALARM.ID=BIGLOGICS_LOG.ID_TYPEALARM LEFT OUTER JOIN IMAGES ON IMAGES.ID=TYPE_ALARM.ID_IMAGEON WHERE [STATE]=" + (int)2 + " AND [Kind]=" + (int)2 + " AND BIGLOGICS_LOG.[Description] NOT LIKE '%(RESET)' AND BIGLOGICS_LOG.[TIMESTAMP] >= " + BIG.Static.Conversion.DateTimeToSQL(BIG.Static.BIG.GetDateTimeWelbeRiaFormat(DateFilter + " 00:00:00:000")) + " AND BIGLOGICS_LOG.[TIMESTAMP] <= " + BIG.Static.Conversion.DateTimeToSQL(BIG.Static.BIG.GetDateTimeWelbeRiaFormat(DateFilter + " 23:59:59:999")) + ") AS ALARM ORDER BY [TIMESTAMP] DESC FOR XML AUTO, ROOT('ALARM_HISTORY');";
                                 mySW.Write(bigQuery.GetScalarRequestValueAsXML(lstrSQL));
                             }
                             mySW.Flush();
@@ -809,25 +809,25 @@ namespace BIG.Calrara.Managers {
                 }
                 if (dailyHistory_EMail) {
                     List<System.Net.Mail.Attachment> lstAttachments = new List<System.Net.Mail.Attachment>();
-                    if (dailyHistory_Access) {
+                    if (dailyHistory_Access && System.IO.File.Exists(AccessFileName)) {
                         lstAttachments.Add(new System.Net.Mail.Attachment(AccessFileName));
                     }
-                    if (dailyHistory_Alarm) {
+                    if (dailyHistory_Alarm && System.IO.File.Exists(AlarmFileName)) {
                         lstAttachments.Add(new System.Net.Mail.Attachment(AlarmFileName));
                     }
-                    if (dailyHistory_Command) {
+                    if (dailyHistory_Command && System.IO.File.Exists(CommandFileName)) {
                         lstAttachments.Add(new System.Net.Mail.Attachment(CommandFileName));
                     }
-                    if (dailyHistory_Login) {
+                    if (dailyHistory_Login && System.IO.File.Exists(LoginFileName)) {
                         lstAttachments.Add(new System.Net.Mail.Attachment(LoginFileName));
                     }
-                    if (dailyHistory_Presence) {
+                    if (dailyHistory_Presence && System.IO.File.Exists(PresenceFileName)) {
                         lstAttachments.Add(new System.Net.Mail.Attachment(PresenceFileName));
                     }
-                    if (dailyHistory_Value) {
+                    if (dailyHistory_Value && System.IO.File.Exists(ValueFileName)) {
                         lstAttachments.Add(new System.Net.Mail.Attachment(ValueFileName));
                     }
-                    if (dailyHistory_Reservation) {
+                    if (dailyHistory_Reservation && System.IO.File.Exists(ReservationFileName)) {
                         lstAttachments.Add(new System.Net.Mail.Attachment(ReservationFileName));
                     }
                     if (!BIG.Static.Mail.SendMailWithAttachments(emailServer, emailServerPort, emailSMTPUser, emailSMTPPassword, emailSenderName, emailSenderMail, dailyHistory_EMail_Receivers, "WelbeRia daily history - " + Day.ToString("00") + "/" + Month.ToString("00") + "/" + Year.ToString(), "", System.Net.Mail.MailPriority.Normal, ref lstAttachments, emailEnableSSL, false)) {
