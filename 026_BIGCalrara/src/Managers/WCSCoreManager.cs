@@ -878,6 +878,9 @@ namespace BIG.Calrara.Managers {
                                 if (ExportDailyHistory(Day.Year, Day.Month, Day.Day)) {
                                     ExportedDay = new DateTime(Day.Year, Day.Month, Day.Day, 0, 0, 0, 0);
                                 }
+                                else {
+                                    break;
+                                }
                             }
                         }
                         else if (ExportDailyHistory(YesterdayStartDay.Year, YesterdayStartDay.Month, YesterdayStartDay.Day)) {
