@@ -218,7 +218,7 @@ namespace BIG.Calrara.Managers
                         // registration for this environment, not the one being written.
                         // Preconditioning runs on a "0" reading only when that previous row was
                         // STAFF with GuestValid.
-                        if (bigQuery.GetScalarRequestValue("SELECT TOP 1 [CUSTOMER_NAME]+'|'+LTRIM(STR([RESULT_EVENT])) FROM [ACCESS_HISTORY] WHERE [EVENT]=" + ((int)BIG.Static.Enum.AccessEvent.History_Registration).ToString() + " AND [ID_ENVIRONMENT]=" + EnvironmentID.ToString() + " AND [CARD_NUMBER]=0 ORDER BY [TIMESTAMP] DESC") == "STAFF|" + ((int)BIG.Static.Enum.HolderRegistrationResult.GuestValid).ToString())
+                        if (bigQuery.GetScalarRequestValue("SELECT TOP 1 [CUSTOMER_NAME]+'|'+LTRIM(STR([RESULT_EVENT])) FROM [ACCESS_HISTORY] WHERE [EVENT]=" + ((int)BIG.Static.Enum.AccessEvent.History_Registration).ToString() + " AND [ID_ENVIRONMENT]=" + EnvironmentID.ToString() + " AND [CARD_NUMBER]=0 ORDER BY [TIMESTAMP] DESC") == (UseCryptoOnCustomerStaffData ? BIG.Static.Cryptography.EncryptMessage(BIG.Static.Enum.CryptographyAlgorithm.Aes256CBC, "STAFF", "ENCRYPTION_KEY_PLACEHOLDER") : "STAFF") + "|" + ((int)BIG.Static.Enum.HolderRegistrationResult.GuestValid).ToString())
                         {
                             BIG.Calrara.BIGPMSInterface.Static.AccessControl.CheckPreconditioningLogics(ref bigSrv3, ref bigQuery, BIG.Static.Enum.CardType.RFC_CardKey, BIG.Static.Enum.DeviceFamily.Access, _BIGAccessHistory.ResultEvent, EnvironmentID.ToString());
                         }

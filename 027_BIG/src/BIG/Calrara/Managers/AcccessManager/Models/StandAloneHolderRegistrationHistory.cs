@@ -84,7 +84,7 @@ namespace BIG.Calrara.Managers.AcccessManager.Models
 
                     //verifico che l'apertura precedente sia di staff, solo in questo caso salvo!
                     //altrimenti nel caso di due tag diversi (staff e ospiti) avrei una registrazione non voluta nella tabella di storicizzazione accessi dello staff
-                    if (this.bigQuery.GetScalarRequestValue("SELECT TOP 1 [CUSTOMER_NAME]+'|'+LTRIM(STR([RESULT_EVENT])) FROM [ACCESS_HISTORY] WHERE [EVENT]=" + 2.ToString() + " AND [ID_ENVIRONMENT]=" + this.EnvironmentID.ToString() + " AND [CARD_NUMBER]=0 ORDER BY [TIMESTAMP] DESC") == "STAFF|" + 60.ToString())
+                    if (this.bigQuery.GetScalarRequestValue("SELECT TOP 1 [CUSTOMER_NAME]+'|'+LTRIM(STR([RESULT_EVENT])) FROM [ACCESS_HISTORY] WHERE [EVENT]=" + 2.ToString() + " AND [ID_ENVIRONMENT]=" + this.EnvironmentID.ToString() + " AND [CARD_NUMBER]=0 ORDER BY [TIMESTAMP] DESC") == (this.UseCryptoOnCustomerStaffData ? BIG.Static.Cryptography.EncryptMessage(CryptographyAlgorithm.AESManaged, "STAFF", "CARD_DATA_KEY_01") : "STAFF") + "|" + 60.ToString())
                     {
                         //attuo le preconditioning logics
                         BIG.Calrara.BIGPMSInterface.Static.AccessControl.CheckPreconditioningLogics(ref this.bigSrv3, ref this.bigQuery, CardType.Customer, DeviceFamily.Door, (int)accessData.ResultEvent, this.EnvironmentID.ToString());
