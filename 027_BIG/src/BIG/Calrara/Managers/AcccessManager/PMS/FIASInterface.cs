@@ -770,8 +770,8 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                         if (fiasKM[indKM].IDReservation > 0)
                         {
                             List<SelraLio> reservationDB = new List<SelraLio>();
-                            // The lookup uses IDReservation as the reservation code.
-                            if (bigQuery.GetReservationByReservationCode(fiasKM[indKM].IDReservation.ToString(), out reservationDB))
+                            // The lookup uses the request's reservation number as the reservation code.
+                            if (bigQuery.GetReservationByReservationCode(fiasKM[indKM].ReservationNumber.ToString(), out reservationDB))
                             {
                                 foreach (SelraLio resDB in reservationDB)
                                 {
