@@ -66,7 +66,10 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                         true
                     )
                 );
-                lastDateTimeSync = DateTime.Now;
+                if (lastDateTimeSync.Date == DateTime.MinValue.Date)
+                {
+                    lastDateTimeSync = DateTime.Now;
+                }
                 // The poll interval is in seconds and is multiplied by 1000 before sleeping, so
                 // the default of 50 means a 50 second pause between cycles.
                 timeBetweenTwoPoll = DB.GetDatabaseParameterAsInt
