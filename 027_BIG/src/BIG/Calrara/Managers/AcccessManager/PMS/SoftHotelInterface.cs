@@ -214,6 +214,10 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                         {
                             Thread.Sleep(10);
                         }
+                        else if (pathWatcher != null)
+                        {
+                            pathWatcher.EnableRaisingEvents = true;
+                        }
                     }
                 }
             }
@@ -275,18 +279,20 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                                     bigLogger.Log(10, nameof(SoftHotelInterface) + " elaborate requests; Unable to find  'Light7' address for room '" + roomNumber + "'");
                                 }
 
-                                // A request is marked handled only after both fields have parsed.
-                                // A missing light address is logged but still counts as handled.
+                                // A request that fails to parse or to write is also marked handled,
+                                // in the catch below. A missing light address is logged but still counts as handled.
                                 bigQuery.ExecuteNonQueryRequest("UPDATE PMS_RAW_REQUESTS SET HANDLED=1, HANDLED_TIMESTAMP=GETDATE(), EXCEPTION_MESSAGE='' WHERE ID=" + rr.ID.ToString() + ";");
                             }
                             catch (Exception)
                             {
                                 bigLogger.Log(99, nameof(SoftHotelInterface) + " elaborate requests; unknown request kind '" + rr.Request.Trim() + "': request must be [Numerocamera];[checkin/checkout];[venduta/non venduta]");
+                                bigQuery.ExecuteNonQueryRequest("UPDATE PMS_RAW_REQUESTS SET HANDLED=1, HANDLED_TIMESTAMP=GETDATE(), EXCEPTION_MESSAGE='' WHERE ID=" + rr.ID.ToString() + ";");
                             }
                         }
                         else
                         {
                             bigLogger.Log(99, nameof(SoftHotelInterface) + " elaborate requests; unknown request kind '" + rr.Request.Trim() + "': request must be [Numerocamera];[checkin/checkout];[venduta/non venduta]");
+                            bigQuery.ExecuteNonQueryRequest("UPDATE PMS_RAW_REQUESTS SET HANDLED=1, HANDLED_TIMESTAMP=GETDATE(), EXCEPTION_MESSAGE='' WHERE ID=" + rr.ID.ToString() + ";");
                         }
                     }
                 }
