@@ -146,7 +146,7 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
 
         /// <summary>
         /// Saves every line not yet marked as a raw request, then rewrites the file with those
-        /// lines prefixed. A line is never stored twice unless the rewrite fails after the saves.
+        /// lines prefixed. A line is never stored twice.
         /// With the File protocol, or when RenameFile is set, the file is then moved to a
         /// timestamped archive name, e.g. "2024-03-05_14-07-09-31__ScambioPMS.txt".
         /// </summary>
@@ -156,8 +156,11 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
             string fileToCheck = global::System.IO.Path.Combine(this.path, "ScambioPMS.txt");
             if (global::System.IO.File.Exists(fileToCheck))
             {
-                // Retries every 10 ms until the read succeeds, with no limit. A file that stays
-                // locked keeps this thread here.
+                // Retries every 10 ms until every step succeeds, with no limit. A file that stays
+                // locked keeps this thread here. Lines already read are kept across retries, so a
+                // line saved before a failure is not saved again.
+                string[] lines = null;
+                bool updateFile = false;
                 while (!success)
                 {
                     try
@@ -169,13 +172,10 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                             this.pathWatcher.EnableRaisingEvents = false;
                         }
 
-                        string[] lines = global::System.IO.File.ReadAllLines(fileToCheck);
-                        // Success is set as soon as the read works. A failure in a later step is
-                        // only logged and is not retried, and in that case the watcher stays
-                        // disabled.
-                        success = true;
-
-                        bool updateFile = false;
+                        if (lines == null)
+                        {
+                            lines = global::System.IO.File.ReadAllLines(fileToCheck);
+                        }
                         for (int i = 0; i <= lines.GetUpperBound(0); i++)
                         {
                             if (!lines[i].StartsWith("BIGOmniaHandled_"))
@@ -201,6 +201,8 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                         {
                             global::System.IO.File.Move(fileToCheck, global::System.IO.Path.Combine(this.path, global::System.DateTime.Now.ToString("yyyy-MM-dd_HH-mm-ss-ff") + "__ScambioPMS.txt"));
                         }
+
+                        success = true;
 
                         if (success && this.pathWatcher != null)
                         {
