@@ -251,7 +251,7 @@ namespace BIG.Calrara.Managers
 
                             if (Res.IsSuccessStatusCode)
                             {
-                                SlopeData result = JsonConvert.DeserializeObject<SlopeData>((await Res.Content.ReadAsStringAsync()));
+                                SlopeData result = JsonConvert.DeserializeObject<SlopeData>(Res.Content.ReadAsStringAsync().Result);
 
                                 this.HandleSlopeRequest(result);
 

@@ -312,7 +312,7 @@ namespace BIG.Calrara.Managers
 
                         if (Res.IsSuccessStatusCode)
                         {
-                            SysDatReservation result = JsonConvert.DeserializeObject<SysDatReservation>((await Res.Content.ReadAsStringAsync()));
+                            SysDatReservation result = JsonConvert.DeserializeObject<SysDatReservation>(Res.Content.ReadAsStringAsync().Result);
 
                             if (result.Result == "OK")
                             {

@@ -229,7 +229,7 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                                     // A response whose Reservations array is missing makes the
                                     // length check below throw. The outer catch logs it, and the
                                     // stamp is not saved for this poll.
-                                    var data = JsonConvert.DeserializeObject<CiaoManagerResponse>(await response.Content.ReadAsStringAsync());
+                                    var data = JsonConvert.DeserializeObject<CiaoManagerResponse>(response.Content.ReadAsStringAsync().Result);
                                     HandleCiaoManagerRequest(data);
                                     // Paging stops at the first empty page. Each page holds up to
                                     // 100 reservations, so the offset advances by 100 per page:
@@ -263,7 +263,7 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
 
                                 if (response.IsSuccessStatusCode)
                                 {
-                                    var data = JsonConvert.DeserializeObject<CiaoManagerResponse>(await response.Content.ReadAsStringAsync());
+                                    var data = JsonConvert.DeserializeObject<CiaoManagerResponse>(response.Content.ReadAsStringAsync().Result);
                                     HandleCiaoManagerRequest(data);
                                     updateDateTime = true;
                                 }

@@ -196,7 +196,7 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
 
                             if (response.IsSuccessStatusCode)
                             {
-                                SlopeData data = JsonConvert.DeserializeObject<SlopeData>(await response.Content.ReadAsStringAsync());
+                                SlopeData data = JsonConvert.DeserializeObject<SlopeData>(response.Content.ReadAsStringAsync().Result);
                                 HandleSlopeRequest(data);
                                 // If a page deserializes without pagination data, this throws. The
                                 // cycle then ends and the sync time is not saved.

@@ -242,7 +242,7 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                         System.Net.Http.HttpResponseMessage result = httpClient.GetAsync(url + APItoCall).Result;
                         if (result.IsSuccessStatusCode)
                         {
-                            string responseData = await result.Content.ReadAsStringAsync();
+                            string responseData = result.Content.ReadAsStringAsync().Result;
                             SysDatReservation response = JsonConvert.DeserializeObject<SysDatReservation>(responseData);
                             if (response.Result == "OK")
                             {
