@@ -249,6 +249,10 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                     catch (Exception ex)
                     {
                         bigLogger.Log(99, this.GetType().Name, "FileMaintenance - Unable to read file: ", ex.Message);
+                        if (pathWatcher != null)
+                        {
+                            pathWatcher.EnableRaisingEvents = true;
+                        }
                     }
                     finally
                     {
@@ -386,7 +390,7 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                                 {
                                     cardNumber = "";
                                 }
-                                ChangeRoom(rawRequestDB.ID, oldRoom, roomStatus, newRoom, checkInDate, checkOutDate, cardNumber, idDefaultTimeSlot, default(PMS));
+                                ChangeRoom(rawRequestDB.ID, oldRoom, roomStatus, newRoom, checkInDate, checkOutDate, cardNumber, idDefaultTimeSlot, PMS.VelmeTra5);
                                 break;
 
                             default:
