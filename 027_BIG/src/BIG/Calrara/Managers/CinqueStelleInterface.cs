@@ -180,6 +180,10 @@ namespace BIG.Calrara.Managers
                         {
                             Thread.Sleep(10);
                         }
+                        else if (pathWatcher != null)
+                        {
+                            pathWatcher.EnableRaisingEvents = true;
+                        }
                     }
                 }
             }
