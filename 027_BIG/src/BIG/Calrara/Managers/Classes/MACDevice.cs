@@ -490,7 +490,7 @@ namespace BIG.Calrara.Managers.Classes
                                 // A POS charge is saved only when the device result is 0.
                                 if ((Transit1_Result == 0) &&
                                     posEnabled &&
-                                    currentCard.POSKind != POSKind.posNotCheckOut)
+                                    (currentCard == null || currentCard.POSKind != POSKind.posNotCheckOut))
                                 {
                                     SavePOSHistory(Transit1_CardNumber,
                                                    tmpStamp,
@@ -675,7 +675,7 @@ namespace BIG.Calrara.Managers.Classes
                                     }
                                     if ((Transit1_Result == 0) &&
                                         posEnabled &&
-                                        currentCard.POSKind != POSKind.posNotCheckOut)
+                                        (currentCard == null || currentCard.POSKind != POSKind.posNotCheckOut))
                                     {
                                         SavePOSHistory(Transit1_CardNumber,
                                                        tmpStamp,
@@ -726,7 +726,7 @@ namespace BIG.Calrara.Managers.Classes
                                         }
                                         if ((Transit2_Result == 0) &&
                                             posEnabled &&
-                                            currentCard.POSKind != POSKind.posNotCheckOut)
+                                            (currentCard == null || currentCard.POSKind != POSKind.posNotCheckOut))
                                         {
                                             SavePOSHistory(Transit2_CardNumber,
                                                            tmpStamp,
@@ -912,7 +912,7 @@ namespace BIG.Calrara.Managers.Classes
                                     }
                                     if ((Transit1_Result == 0) &&
                                         posEnabled &&
-                                        currentCard.POSKind != POSKind.posNotCheckOut)
+                                        (currentCard == null || currentCard.POSKind != POSKind.posNotCheckOut))
                                     {
                                         SavePOSHistory(Transit1_CardNumber,
                                                        tmpStamp,
