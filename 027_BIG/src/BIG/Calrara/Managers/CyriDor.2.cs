@@ -40,7 +40,7 @@ namespace BIG.Calrara.Managers
                     // above.
                     DateTime timeForNextCheck = DateTime.Now.Date + new TimeSpan(Convert.ToInt32(sTimeCheck.Split(':')[0]), Convert.ToInt32(sTimeCheck.Split(':')[1]), 0);
                     if (timeForNextCheck < DateTime.Now)
-                        timeForNextCheck = DateTime.Now.AddDays(1) + new TimeSpan(Convert.ToInt32(sTimeCheck.Split(':')[0]), Convert.ToInt32(sTimeCheck.Split(':')[1]), 0);
+                        timeForNextCheck = DateTime.Now.Date.AddDays(1) + new TimeSpan(Convert.ToInt32(sTimeCheck.Split(':')[0]), Convert.ToInt32(sTimeCheck.Split(':')[1]), 0);
 
                     bigLogger.Log(1, "ReloadConfigurationTimerSendNotificationExpiringTags: next datetime to check expiring cards is " + timeForNextCheck);
 
@@ -286,7 +286,7 @@ namespace BIG.Calrara.Managers
                                 if (index >= 0)
                                     reservationWithAutoCheckIn.RemoveAt(index);
                                 //If list is empty stop the time
-                                if (reservationWithAutoCheckIn.Count == 0)
+                                if (reservationWithAutoCheckIn.Count == 0 && (cardsWithAutoCheckIn == null || cardsWithAutoCheckIn.Count == 0))
                                     timerAutoCheckIn.Stop();
                                 break;
 
@@ -340,7 +340,7 @@ namespace BIG.Calrara.Managers
                             case 2: //Remove
                                 if (index >= 0)
                                     cardsWithAutoCheckIn.RemoveAt(index);
-                                if (cardsWithAutoCheckIn.Count == 0)
+                                if (cardsWithAutoCheckIn.Count == 0 && (reservationWithAutoCheckIn == null || reservationWithAutoCheckIn.Count == 0))
                                     timerAutoCheckIn.Stop();
                                 break;
 
