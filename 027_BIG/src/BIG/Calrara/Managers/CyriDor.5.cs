@@ -221,7 +221,7 @@ namespace BIG.Calrara.Managers
 																}
 															}
 								
-															success = BIG.Calrara.BIGPMSInterface.Static.AccessControl.RegisterAccessHistory(ref bigSrv3, ref bigQuery, ref bigLogger, CurrentDevice.ID, CurrentDevice.GetCustomDescription(1, ""), CurrentDevice.ManufacturerSystem, CurrentDevice.DeviceFamily, CardNumber, updatedGrantOrDeniedAccess, EventOccurred, AccessTimeStamp, guidCode, guidAddress, ref card, ref customerStaff2, cryptCustomerStaffData, CurrentDevice.EntranceExit, true, "", BIG.Static.Enum.CardKind.CardKind_Key, envDev.IDEnvironment);
+															success = BIG.Calrara.BIGPMSInterface.Static.AccessControl.RegisterAccessHistory(ref bigSrv3, ref bigQuery, ref bigLogger, CurrentDevice.ID, CurrentDevice.GetCustomDescription(1, ""), CurrentDevice.ManufacturerSystem, CurrentDevice.DeviceFamily, CardNumber, updatedGrantOrDeniedAccess, EventOccurred, AccessTimeStamp, guidCode, guidAddress, ref card, ref customerStaff2, cryptCustomerStaffData, CurrentDevice.EntranceExit, true, "", BIG.Static.Enum.CardKind.CardKind_Key, customEnvs[customEnvsIndexAllowed[i]].ID);
 														}
 							
 														sendResultBack = true;
@@ -347,7 +347,7 @@ namespace BIG.Calrara.Managers
 																}
 															}
 								
-															success = BIG.Calrara.BIGPMSInterface.Static.AccessControl.RegisterAccessHistory(ref bigSrv3, ref bigQuery, ref bigLogger, CurrentDevice.ID, CurrentDevice.GetCustomDescription(1, ""), CurrentDevice.ManufacturerSystem, CurrentDevice.DeviceFamily, CardNumber, updatedGrantOrDeniedAccess, EventOccurred, AccessTimeStamp, guidCode, guidAddress, ref card, ref customerStaff1, cryptCustomerStaffData, CurrentDevice.EntranceExit, true, "", BIG.Static.Enum.CardKind.CardKind_Key, envDev.IDEnvironment);
+															success = BIG.Calrara.BIGPMSInterface.Static.AccessControl.RegisterAccessHistory(ref bigSrv3, ref bigQuery, ref bigLogger, CurrentDevice.ID, CurrentDevice.GetCustomDescription(1, ""), CurrentDevice.ManufacturerSystem, CurrentDevice.DeviceFamily, CardNumber, updatedGrantOrDeniedAccess, EventOccurred, AccessTimeStamp, guidCode, guidAddress, ref card, ref customerStaff1, cryptCustomerStaffData, CurrentDevice.EntranceExit, true, "", BIG.Static.Enum.CardKind.CardKind_Key, customEnvs[customEnvsIndexAllowed[i]].ID);
 														}
 													}
 													break;

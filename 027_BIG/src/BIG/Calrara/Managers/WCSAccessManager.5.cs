@@ -194,7 +194,7 @@ namespace BIG.Calrara.Managers
                                                             ResultSuccess = BIGPMSInterface.Static.AccessControl.RegisterAccessHistory(ref bigSrv3, ref bigQuery, ref bigLogger, CurrentDevice.ID, CurrentDevice.GetCustomDescription(1),
                                                                                                                                       CurrentDevice.ManufacturerSystem, CurrentDevice.DeviceFamily, CardNumber, ReasonOfError,
                                                                                                                                       EventOccurred, AccessTimeStamp, DeviceGUID, ProxyGUID, out BIGCard, out customerStaff,
-                                                                                                                                      cryptCustomerStaffData, CurrentDevice.EntranceExit, false, "", CardKind.NotDefined, EnvDev.IDEnvironment);
+                                                                                                                                      cryptCustomerStaffData, CurrentDevice.EntranceExit, false, "", CardKind.NotDefined, customEnvs[customEnvsIndexAllowed[i]].ID);
                                                         }
                                                         OperationsDeactivated = true;
                                                     }
@@ -275,7 +275,7 @@ namespace BIG.Calrara.Managers
                                                                                                                                       CurrentDevice.ManufacturerSystem, CurrentDevice.DeviceFamily, CardNumber, ReasonOfError,
                                                                                                                                       EventOccurred, AccessTimeStamp,
                                                                                                                                       DeviceGUID, ProxyGUID, out BIGCard, out customerStaff, cryptCustomerStaffData,
-                                                                                                                                      CurrentDevice.EntranceExit, false, "", CardKind.NotDefined, EnvDev.IDEnvironment);
+                                                                                                                                      CurrentDevice.EntranceExit, false, "", CardKind.NotDefined, customEnvs[customEnvsIndexAllowed[i]].ID);
                                                         }
                                                     }
                                                 }
