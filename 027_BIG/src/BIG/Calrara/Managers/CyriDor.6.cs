@@ -452,9 +452,9 @@ namespace BIG.Calrara.Managers
                         }
 
 
-                        // Devices waiting on this address are matched by address alone. Each one
-                        // checks the response against its own InstanceGUID.
-                        listEvent = listMACDevice.FindAll(mac => mac.WaitingResponseAddress == Address);
+                        // Devices waiting on this address are matched by instance and address.
+                        // Each one checks the response against its own InstanceGUID.
+                        listEvent = listMACDevice.FindAll(mac => mac.InstanceGUID == InstanceGUID && mac.WaitingResponseAddress == Address);
 
                         for (int i = 0; i < listEvent.Count; i++)
                         {

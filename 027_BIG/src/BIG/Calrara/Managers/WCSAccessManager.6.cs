@@ -450,10 +450,8 @@ namespace BIG.Calrara.Managers
                             tempMACDevice[i].ACC1_Updated(Value);
                         }
 
-                        // This match uses only WaitingResponseAddress and ignores InstanceGUID, so
-                        // devices on different instances that wait on the same address all check
-                        // this value.
-                        tempMACDevice = listMACDevice.FindAll(delegate (MACDevice mac) { return (mac.WaitingResponseAddress == Address); });
+                        // Devices waiting on this address are matched by instance and address.
+                        tempMACDevice = listMACDevice.FindAll(delegate (MACDevice mac) { return (mac.InstanceGUID == InstanceGUID && mac.WaitingResponseAddress == Address); });
                         for (int i = 0; i < tempMACDevice.Count; i++)
                         {
                             if (tempMACDevice[i].CheckResponse(tempMACDevice[i].InstanceGUID, Address, Value) == MAC_Response.mac_RD_Acc_Data_Sent)
