@@ -162,6 +162,7 @@ namespace BIG.Calrara.Managers
         private class StandAloneHolderRegistrationHistory
         {
             private BIG.Shared.Classes.Logger bigLogger;
+            private BIG.Database.BIGQuery bigQuery;
             private BIGServer3.BIGServer bigSrv3;
             public string WaitingForAddress;
             public bool UseCryptoOnCustomerStaffData;
