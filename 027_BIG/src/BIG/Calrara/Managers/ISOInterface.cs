@@ -115,6 +115,7 @@ Evaluting xerox report*/
                 try
                 {
                     //Reading file: parse file in a List of List of string
+                    dictXeroxInfo.Clear();
                     string[] allFileLines = System.IO.File.ReadAllLines(e.FullPath);
                     // Columns are found by header name, ignoring case, so their order may vary. A
                     // missing header gives -1, and indexing a row with it throws, leaving the file
@@ -244,7 +245,7 @@ Evaluting xerox report*/
                             Kind = Communications_Kind.Copy,
                             InOut = Communications_InOut.IN,
                             MailSender = key,
-                            Text1 = dictXeroxInfo[key].PrintColorPages.ToString(),
+                            Text1 = dictXeroxInfo[key].CopyPages.ToString(),
                             TimestampStartOperation = dictXeroxInfo[key].FirstOperationDate,
                             TimestampEndOperation = dictXeroxInfo[key].LastOperationDate,
                             Result = Communications_Result.To_Be_Handled,
@@ -280,7 +281,7 @@ Evaluting xerox report*/
                             Kind = Communications_Kind.Print,
                             InOut = Communications_InOut.IN,
                             MailSender = key,
-                            Text1 = dictXeroxInfo[key].ScanPages.ToString(),
+                            Text1 = dictXeroxInfo[key].PrintColorPages.ToString(),
                             TimestampStartOperation = dictXeroxInfo[key].FirstOperationDate,
                             TimestampEndOperation = dictXeroxInfo[key].LastOperationDate,
                             Result = Communications_Result.To_Be_Handled,
@@ -428,8 +429,8 @@ Evaluting xerox report*/
                 {
                     try
                     {
-                        // Watcher events stay off from the read until the rewrite and rename
-                        // succeed.
+                        // Watcher events stay off from the read until the pass that read the
+                        // file ends.
                         if (pathWatcher != null) { pathWatcher.EnableRaisingEvents = false; }
                         string[] fileLines = File.ReadAllLines(filename);
                         newFileRowsReceived = true;
@@ -475,6 +476,10 @@ Evaluting xerox report*/
                         if (!newFileRowsReceived)
                         {
                             Thread.Sleep(10);
+                        }
+                        else if (pathWatcher != null)
+                        {
+                            pathWatcher.EnableRaisingEvents = true;
                         }
                     }
                 }
@@ -571,8 +576,8 @@ Evaluting xerox report*/
                                 {
                                     // Convert.ToInt32 throws FormatException on an empty or
                                     // non-numeric text1 or idSender. Such a check-in stops here
-                                    // and is only logged, unlike the TryParse used for the other
-                                    // kinds.
+                                    // and is logged and closed by the catch below, unlike the
+                                    // TryParse used for the other kinds.
                                     base.CheckIn(pmsRawRequest.ID, room, roomService, surname, name, arrivalDate, departureDate, true, survey, true, idDefaultTimeSlot, true, mail, PMS.ISOsuite, "", Convert.ToInt32(text1), Convert.ToInt32(idSender), false, false);
                                     if (DB.GetDatabaseParameterAsBool(bigQuery.ConnectionString, "SETTINGS", new string[] { }, new string[] { }, "NAME", "PMS_ISOSendNotifyOnCheckIn", "VALUE", true, true))
                                     {
@@ -623,9 +628,11 @@ Evaluting xerox report*/
                                 break;
                             case PMSInterface.REQUEST_CHECKOUT:
                                 bigLogger.Log((int)LogPriority.LOGPRIORITY_LOW, "ISO INTERFACE: REQUEST CHECKOUT NOT HANDLED");
+                                bigQuery.ExecuteNonQueryRequest("UPDATE PMS_RAW_REQUESTS SET HANDLED=1, HANDLED_TIMESTAMP=GETDATE(), EXCEPTION_MESSAGE='REQUEST CHECKOUT NOT HANDLED' WHERE ID=" + pmsRawRequest.ID + ";");
                                 break;
                             case PMSInterface.REQUEST_RESERVATION:
                                 bigLogger.Log((int)LogPriority.LOGPRIORITY_LOW, "ISO INTERFACE: REQUEST RESERVATION NOT HANDLED");
+                                bigQuery.ExecuteNonQueryRequest("UPDATE PMS_RAW_REQUESTS SET HANDLED=1, HANDLED_TIMESTAMP=GETDATE(), EXCEPTION_MESSAGE='REQUEST RESERVATION NOT HANDLED' WHERE ID=" + pmsRawRequest.ID + ";");
                                 break;
                             case PMSInterface.REQUEST_DELETERESERVATION:
                                 // Deletion layout: room 8(4) is used as the agency ID for card
@@ -650,7 +657,7 @@ Evaluting xerox report*/
                                         for (int item = 0; item < reservationsFromReservationCode.Count; item++)
                                         {
                                             List<BIGCardDB> cardsByReservationCode;
-                                            if (bigQuery.GetCardsByIDReservation(reservationsFromReservationCode[item].ID, out cardsByReservationCode))
+                                            if (bigQuery.GetCardsByIDReservation(reservationsFromReservationCode[item].ID, out cardsByReservationCode) && cardsByReservationCode.Count > 0)
                                             {
                                                 // The customer is taken from the first card of each
                                                 // reservation, and an ID of 0 or less skips that
@@ -774,6 +781,7 @@ Evaluting xerox report*/
                             default:
                                 {
                                     bigLogger.Log((int)LogPriority.LOGPRIORITY_MIDDLE, "ISOInterface elaborate requests; unknown request kind '" + pmsRawRequest.Request.Trim() + "'");
+                                    bigQuery.ExecuteNonQueryRequest("UPDATE PMS_RAW_REQUESTS SET HANDLED=1, HANDLED_TIMESTAMP=GETDATE(), EXCEPTION_MESSAGE='unknown request kind' WHERE ID=" + pmsRawRequest.ID + ";");
                                     break;
                                 }
 
@@ -783,6 +791,17 @@ Evaluting xerox report*/
                 catch (Exception ex)
                 {
                     bigLogger.Log((int)LogPriority.LOGPRIORITY_LOW, this.GetType().Name, "ElaborateRequests", ex.Message);
+                    if (pmsRawRequest != null && !(ex is ThreadAbortException))
+                    {
+                        try
+                        {
+                            bigQuery.ExecuteNonQueryRequest("UPDATE PMS_RAW_REQUESTS SET HANDLED=1, HANDLED_TIMESTAMP=GETDATE(), EXCEPTION_MESSAGE='" + Conversion.StrToSQL(ex.Message) + "' WHERE ID=" + pmsRawRequest.ID + ";");
+                        }
+                        catch (Exception exUpdate)
+                        {
+                            bigLogger.Log((int)LogPriority.LOGPRIORITY_LOW, this.GetType().Name, "ElaborateRequests", exUpdate.Message);
+                        }
+                    }
                 }
                 finally
                 {
