@@ -187,8 +187,10 @@ namespace BIG.Calrara.Managers
                     int calcCropHeight = (img.Height * cropPercentage) / 100;
                     int newHeight = img.Height - (2 * calcCropHeight);
 
-                    // The uncropped bitmap is replaced without being disposed.
+                    // The uncropped bitmap is disposed once it has been replaced.
+                    Bitmap uncropped = img;
                     img = cropAtRect(img, new Rectangle(calcCrop, calcCropHeight, newWidth, newHeight));
+                    uncropped.Dispose();
                 }
 
                 qrDecoder.Decode(img);
