@@ -37,7 +37,10 @@ namespace BIG.Calrara.Managers
                 this.url = global::BIG.Static.DB.GetDatabaseParameter(this.bigQuery.ConnectionString, "SETTINGS", new string[0], new string[0], "NAME", "PMS_SlopeUrl", "VALUE", "https://api.staging.slope.it", true);
                 this.APIKey = global::BIG.Static.DB.GetDatabaseParameter(this.bigQuery.ConnectionString, "SETTINGS", new string[0], new string[0], "NAME", "PMS_SlopeAPIKey", "VALUE", "<api-key>", true);
                 this.lastDateTimeSync = global::BIG.Static.BIG.GetDateTimeWelbeRiaFormat(global::BIG.Static.DB.GetDatabaseParameter(this.bigQuery.ConnectionString, "SETTINGS", new string[0], new string[0], "NAME", "PMS_SlopeLastDateTimeSync", "VALUE", global::BIG.Static.BIG.GetTimeStampWelbeRiaFormat(DateTime.MinValue, false), true));
-                this.lastDateTimeSync = DateTime.Now;
+                if (this.lastDateTimeSync == DateTime.MinValue)
+                {
+                    this.lastDateTimeSync = DateTime.Now;
+                }
                 this.timeBetweenTwoPoll = global::BIG.Static.DB.GetDatabaseParameterAsInt(this.bigQuery.ConnectionString, "SETTINGS", new string[0], new string[0], "NAME", "PMS_SlopeTimePoll", "VALUE", 50, true);
 
                 this.sendNotifyToCustomer = global::BIG.Static.DB.GetDatabaseParameterAsBool(this.bigQuery.ConnectionString, "SETTINGS", new string[0], new string[0], "NAME", "PMS_SlopeSendNotifyToCustomer", "VALUE", true, true);
