@@ -156,7 +156,7 @@ namespace BIG.Calrara.Managers
                         if (pathWatcher != null)
                         {
                             // Watcher events stay off while the file is read, rewritten and
-                            // archived, and are switched back on only after all of that succeeds.
+                            // archived, and are switched back on once the read has succeeded.
                             pathWatcher.EnableRaisingEvents = false;
                         }
 
@@ -204,6 +204,10 @@ namespace BIG.Calrara.Managers
                     catch (Exception ex)
                     {
                         bigLogger.Log(99, this.GetType().Name, "FileMaintenance - Unable to read file: ", ex.Message);
+                        if ((readCompleted == true) && (pathWatcher != null))
+                        {
+                            pathWatcher.EnableRaisingEvents = true;
+                        }
                     }
                     finally
                     {
@@ -246,7 +250,7 @@ namespace BIG.Calrara.Managers
                             {
                                 camera = values[0];
                                 // Non-numeric fields throw here, which is logged below, and the
-                                // row is not marked handled. The enum casts do not check the
+                                // row is marked handled. The enum casts do not check the
                                 // range.
                                 checkInOut = (CheckInOut)Convert.ToInt32(values[1]);
                                 soldNotSold = (SoldNotSold)Convert.ToInt32(values[2]);
@@ -279,11 +283,13 @@ namespace BIG.Calrara.Managers
                             catch (Exception)
                             {
                                 bigLogger.Log(99, "SoftHotelInterface elaborate requests; unknown request kind '" + bigRawRequest.Request.Trim() + "': request must be [Numerocamera];[checkin/checkout];[venduta/non venduta]");
+                                bigQuery.ExecuteNonQueryRequest("UPDATE PMS_RAW_REQUESTS SET HANDLED=1, HANDLED_TIMESTAMP=GETDATE(), EXCEPTION_MESSAGE='' WHERE ID=" + bigRawRequest.ID.ToString() + ";");
                             }
                         }
                         else
                         {
                             bigLogger.Log(99, "SoftHotelInterface elaborate requests; unknown request kind '" + bigRawRequest.Request.Trim() + "': request must be [Numerocamera];[checkin/checkout];[venduta/non venduta]");
+                            bigQuery.ExecuteNonQueryRequest("UPDATE PMS_RAW_REQUESTS SET HANDLED=1, HANDLED_TIMESTAMP=GETDATE(), EXCEPTION_MESSAGE='' WHERE ID=" + bigRawRequest.ID.ToString() + ";");
                         }
                     }
                 }
