@@ -141,6 +141,8 @@ namespace BIG.Calrara.Managers
                         string[] fileRows = File.ReadAllLines(path);
                         readOk = true;
                         bool Updated = false;
+                        try
+                        {
                         for (int i = 0; i <= fileRows.GetUpperBound(0); i++)
                         {
                             if (!fileRows[i].StartsWith(OMNIA_HANDLED))
@@ -155,9 +157,13 @@ namespace BIG.Calrara.Managers
                                 fileRows[i] = OMNIA_HANDLED + System.DateTime.Now.ToString("yyyy-MM-dd_HH-mm-ss-ff") + ": " + fileRows[i];
                             }
                         }
-                        if (Updated)
+                        }
+                        finally
                         {
-                            File.WriteAllLines(path, fileRows, Encoding.Default);
+                            if (Updated)
+                            {
+                                File.WriteAllLines(path, fileRows, Encoding.Default);
+                            }
                         }
                         if ((protocol == BIG.Static.Enum.PMSExchangeProtocol.File_System) || (RenameFile))
                         {

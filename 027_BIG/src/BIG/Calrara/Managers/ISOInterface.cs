@@ -435,6 +435,8 @@ Evaluting xerox report*/
                         string[] fileLines = File.ReadAllLines(filename);
                         newFileRowsReceived = true;
                         bool change = false;
+                        try
+                        {
                         for (int i = 0; i <= fileLines.GetUpperBound(0); i++)
                         {
                             // Rows already prefixed with OMNIA_HANDLED were imported by an earlier
@@ -449,11 +451,15 @@ Evaluting xerox report*/
                                 fileLines[i] = OMNIA_HANDLED + DateTime.Now.ToString("yyyy-MM-dd_HH-mm-ss-ff") + ": " + fileLines[i];  // marked row as imported
                             }
                         }
-                        if (change)
+                        }
+                        finally
                         {
-                            // The file is written back in Encoding.Default, the ANSI code page,
-                            // and only when a row was newly marked.
-                            File.WriteAllLines(filename, fileLines, Encoding.Default);
+                            if (change)
+                            {
+                                // The file is written back in Encoding.Default, the ANSI code page,
+                                // and only when a row was newly marked.
+                                File.WriteAllLines(filename, fileLines, Encoding.Default);
+                            }
                         }
 
                         // In File mode the processed file is renamed to

@@ -164,6 +164,8 @@ namespace BIG.Calrara.Managers
                         readCompleted = true;
 
                         bool written = false;
+                        try
+                        {
                         for (int i = 0; i <= lines.GetUpperBound(0); i++)
                         {
                             // handle all raw lines
@@ -178,13 +180,16 @@ namespace BIG.Calrara.Managers
                                 lines[i] = OMNIA_HANDLED + DateTime.Now.ToString("yyyy-MM-dd_HH-mm-ss-ff") + ": " + lines[i];
                             }
                         }
-
-                        // remark all handled lines
-                        if (written == true)
+                        }
+                        finally
                         {
-                            // The file is rewritten only when at least one new line was stored.
-                            // Encoding.Default is the system ANSI code page.
-                            File.WriteAllLines(filePath, lines, System.Text.Encoding.Default);
+                            // remark all handled lines, also when a save throws
+                            if (written == true)
+                            {
+                                // The file is rewritten only when at least one new line was stored.
+                                // Encoding.Default is the system ANSI code page.
+                                File.WriteAllLines(filePath, lines, System.Text.Encoding.Default);
+                            }
                         }
 
                         // monitor file could be new generation from PMS

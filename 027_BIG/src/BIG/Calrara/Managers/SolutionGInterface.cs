@@ -192,6 +192,8 @@ namespace BIG.Calrara.Managers
                         fileElaborated = true;
                         var rewriteFile = false;
 
+                        try
+                        {
                         for (var i = 0; i <= fileText.GetUpperBound(0); i++)
                         {
                             // A marked line was stored by an earlier pass and is skipped. This
@@ -199,9 +201,8 @@ namespace BIG.Calrara.Managers
                             if (!fileText[i].StartsWith(OMNIA_HANDLED))
                             {
                                 // Each line is stored before it is marked. The marks reach the
-                                // disk only after every new line of this pass has been saved. A
-                                // save that throws therefore leaves this pass's lines unmarked in
-                                // the file.
+                                // disk after the loop ends, also when a save throws, so lines
+                                // already saved stay marked.
                                 new BIGPMSRawRequestDB(ref bigLogger, bigQuery.ConnectionString, bigQuery.TraceActive)
                                 {
                                     PMSKind = PMS.SolutionG,
@@ -216,12 +217,15 @@ namespace BIG.Calrara.Managers
                                 fileText[i] = $"{OMNIA_HANDLED}{DateTime.Now.ToString("yyyy-MM-dd_HH-mm-ss-ff")}: {fileText[i]}";
                             }
                         }
-
-                        if (rewriteFile)
+                        }
+                        finally
                         {
-                            // Written back only when a line was marked, using the system ANSI code
-                            // page that Encoding.Default gives on .NET Framework.
-                            File.WriteAllLines(filename, fileText, Encoding.Default);
+                            if (rewriteFile)
+                            {
+                                // Written back only when a line was marked, using the system ANSI code
+                                // page that Encoding.Default gives on .NET Framework.
+                                File.WriteAllLines(filename, fileText, Encoding.Default);
+                            }
                         }
 
                         // In push mode the file moves to a timestamped name ending in
@@ -243,6 +247,10 @@ namespace BIG.Calrara.Managers
                     }
                     finally
                     {
+                        if (fileElaborated && pathWatcher != null)
+                        {
+                            pathWatcher.EnableRaisingEvents = true;
+                        }
                         if (!fileElaborated)
                         {
                             Thread.Sleep(10);

@@ -162,6 +162,8 @@ namespace BIG.Calrara.Managers
                         // loop instead of repeating the read.
                         readOk = true;
                         bool Updated = false;
+                        try
+                        {
                         for (int i = 0; i <= fileRows.GetUpperBound(0); i++)
                         {
                             if (!fileRows[i].StartsWith(OMNIA_HANDLED))
@@ -178,11 +180,15 @@ namespace BIG.Calrara.Managers
                                 fileRows[i] = OMNIA_HANDLED + System.DateTime.Now.ToString("yyyy-MM-dd_HH-mm-ss-ff") + ": " + fileRows[i];
                             }
                         }
-                        if (Updated)
+                        }
+                        finally
                         {
-                            // Written back only when something was queued, so a pass over an
-                            // all-handled file leaves it untouched.
-                            File.WriteAllLines(pathName, fileRows, Encoding.Default);
+                            if (Updated)
+                            {
+                                // Written back only when something was queued, also when a save
+                                // throws, so a pass over an all-handled file leaves it untouched.
+                                File.WriteAllLines(pathName, fileRows, Encoding.Default);
+                            }
                         }
                         // In folder-watch mode the file is always moved aside under a timestamped
                         // "__ITC.txt" name, so the next delivery arrives as a new file and raises

@@ -186,14 +186,16 @@ namespace BIG.Calrara.Managers
                         fileElaborated = true;
                         var rewriteFile = false;
 
+                        try
+                        {
                         for (var i = 0; i <= fileText.GetUpperBound(0); i++)
                         {
                             // Lines marked by an earlier pass are skipped, so an unmoved file in
                             // polling mode stores each line once.
                             if (!fileText[i].StartsWith(OMNIA_HANDLED))
                             {
-                                // The file is rewritten only after every new line is saved. If a
-                                // save throws, no mark from this pass reaches the disk.
+                                // The file is rewritten after the loop ends, also when a save
+                                // throws, so lines already saved stay marked.
                                 new BIGPMSRawRequestDB(ref bigLogger, bigQuery.ConnectionString, bigQuery.TraceActive)
                                 {
                                     PMSKind = PMS.Velmetra,
@@ -208,12 +210,15 @@ namespace BIG.Calrara.Managers
                                 fileText[i] = $"{OMNIA_HANDLED}{DateTime.Now.ToString("yyyy-MM-dd_HH-mm-ss-ff")}: {fileText[i]}";
                             }
                         }
-
-                        if (rewriteFile)
+                        }
+                        finally
                         {
-                            // Written only when something was marked, using the system ANSI code
-                            // page that Encoding.Default gives on .NET Framework.
-                            File.WriteAllLines(filename, fileText, Encoding.Default);
+                            if (rewriteFile)
+                            {
+                                // Written only when something was marked, using the system ANSI code
+                                // page that Encoding.Default gives on .NET Framework.
+                                File.WriteAllLines(filename, fileText, Encoding.Default);
+                            }
                         }
 
                         if (protocol == PMSExchangeProtocol.PUSH_WATCHFILE | RenameFile)

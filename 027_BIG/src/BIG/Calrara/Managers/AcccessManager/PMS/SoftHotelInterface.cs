@@ -166,6 +166,8 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                         // step ends the retry loop instead of repeating the read.
                         resUnlock = true;
                         var bMod = false;
+                        try
+                        {
                         for (int i = 0; i <= contentFile.GetUpperBound(0); i++)
                         {
                             if (contentFile[i].StartsWith("BIGOmniaHandled_") == false)
@@ -184,11 +186,15 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                                 contentFile[i] = "BIGOmniaHandled_" + DateTime.Now.ToString("yyyy-MM-dd_HH-mm-ss-ff") + ": " + contentFile[i];
                             }
                         }
-                        // The file is rewritten only when at least one line was new, which avoids
-                        // needless writes while polling.
-                        if (bMod)
+                        }
+                        finally
                         {
-                            System.IO.File.WriteAllLines(pathFile, contentFile, Encoding.Default);
+                            // The file is rewritten only when at least one line was new, which avoids
+                            // needless writes while polling.
+                            if (bMod)
+                            {
+                                System.IO.File.WriteAllLines(pathFile, contentFile, Encoding.Default);
+                            }
                         }
 
                         // Renaming to a timestamped name means the next ITC.txt written by the

@@ -213,6 +213,8 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                         string[] fileLines = System.IO.File.ReadAllLines(ITCFile);
                         retValue = true;
                         bool writeFile = false;
+                        try
+                        {
                         for (int i = 0; i <= fileLines.GetUpperBound(0); i++)
                         {
                             // Lines already marked are skipped, so a file rescanned in shared mode
@@ -230,9 +232,13 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                                 fileLines[i] = "BIGOmniaHandled_" + DateTime.Now.ToString("yyyy-MM-dd_HH-mm-ss-ff") + ": " + fileLines[i];
                             }
                         }
-                        if (writeFile)
+                        }
+                        finally
                         {
-                            System.IO.File.WriteAllLines(ITCFile, fileLines, Encoding.Default);
+                            if (writeFile)
+                            {
+                                System.IO.File.WriteAllLines(ITCFile, fileLines, Encoding.Default);
+                            }
                         }
                         // In file mode the handled file is always moved aside under a timestamped
                         // name, so the next ITC.txt raises a fresh Created event; in shared mode

@@ -169,6 +169,8 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                         success = true;
 
                         bool updateFile = false;
+                        try
+                        {
                         for (int i = 0; i <= lines.GetUpperBound(0); i++)
                         {
                             if (!lines[i].StartsWith("BIGOmniaHandled_"))
@@ -181,10 +183,13 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                                 lines[i] = "BIGOmniaHandled_" + global::System.DateTime.Now.ToString("yyyy-MM-dd_HH-mm-ss-ff") + ": " + lines[i];
                             }
                         }
-
-                        if (updateFile)
+                        }
+                        finally
                         {
-                            global::System.IO.File.WriteAllLines(fileToCheck, lines, global::System.Text.Encoding.Default);
+                            if (updateFile)
+                            {
+                                global::System.IO.File.WriteAllLines(fileToCheck, lines, global::System.Text.Encoding.Default);
+                            }
                         }
 
                         if (this.protocol == global::BIG.Static.Enum.PMSExchangeProtocol.File || RenameFile)
