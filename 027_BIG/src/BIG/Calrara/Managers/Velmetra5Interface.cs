@@ -213,6 +213,10 @@ namespace BIG.Calrara.Managers
                         {
                             Thread.Sleep(10);
                         }
+                        else if (pathWatcher != null)
+                        {
+                            pathWatcher.EnableRaisingEvents = true;
+                        }
                     }
                 }
             }
