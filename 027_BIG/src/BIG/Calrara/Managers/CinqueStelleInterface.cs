@@ -130,7 +130,7 @@ namespace BIG.Calrara.Managers
             // Here path names the exchange file itself, not the folder that holds it.
             if (File.Exists(path))
             {
-                while (!readOk)
+                while (!readOk && File.Exists(path))
                 {
                     try
                     {
@@ -138,7 +138,7 @@ namespace BIG.Calrara.Managers
                         {
                             pathWatcher.EnableRaisingEvents = false;
                         }
-                        string[] fileRows = File.ReadAllLines(path);
+                        string[] fileRows = File.ReadAllLines(path, Encoding.Default);
                         readOk = true;
                         bool Updated = false;
                         try
@@ -179,6 +179,10 @@ namespace BIG.Calrara.Managers
                     catch (Exception ex)
                     {
                         bigLogger.Log((int)BIG.Static.Enum.LogType.AidebugWSInternalFunctions, GetType().Name, "FileMaintenance - Unable to read file: ", ex.Message);
+                        if (ex is UnauthorizedAccessException)
+                        {
+                            break;
+                        }
                     }
                     finally
                     {
@@ -186,11 +190,11 @@ namespace BIG.Calrara.Managers
                         {
                             Thread.Sleep(10);
                         }
-                        else if (pathWatcher != null)
-                        {
-                            pathWatcher.EnableRaisingEvents = true;
-                        }
                     }
+                }
+                if (pathWatcher != null)
+                {
+                    pathWatcher.EnableRaisingEvents = true;
                 }
             }
         }

@@ -418,21 +418,22 @@ Evaluting xerox report*/
         void FileMaintenance(bool RenameFile = false)
         {
             // Reading retries every 10 ms until it succeeds, since the writer may still hold the
-            // file. Once the lines are read, newFileRowsReceived stays true, so a later failure in
-            // writing or renaming is logged and not retried in this call.
+            // file, and stops when the file is gone or refuses access. Once the lines are read,
+            // newFileRowsReceived stays true, so a later failure in writing or renaming is logged
+            // and not retried in this call.
             bool newFileRowsReceived = false;
             string filename = Path.Combine(path, FILENAME);
 
             if (File.Exists(filename))
             {
-                while (!newFileRowsReceived)
+                while (!newFileRowsReceived && File.Exists(filename))
                 {
                     try
                     {
                         // Watcher events stay off from the read until the pass that read the
                         // file ends.
                         if (pathWatcher != null) { pathWatcher.EnableRaisingEvents = false; }
-                        string[] fileLines = File.ReadAllLines(filename);
+                        string[] fileLines = File.ReadAllLines(filename, Encoding.Default);
                         newFileRowsReceived = true;
                         bool change = false;
                         try
@@ -476,6 +477,10 @@ Evaluting xerox report*/
                     catch (Exception ex)
                     {
                         bigLogger.Log((int)LogPriority.LOGPRIORITY_LOW, this.GetType().Name, "FileMaintenance - Unable to read file: ", ex.Message);
+                        if (ex is UnauthorizedAccessException)
+                        {
+                            break;
+                        }
                     }
                     finally
                     {
@@ -483,11 +488,11 @@ Evaluting xerox report*/
                         {
                             Thread.Sleep(10);
                         }
-                        else if (pathWatcher != null)
-                        {
-                            pathWatcher.EnableRaisingEvents = true;
-                        }
                     }
+                }
+                if (pathWatcher != null)
+                {
+                    pathWatcher.EnableRaisingEvents = true;
                 }
             }
         }

@@ -148,19 +148,20 @@ namespace BIG.Calrara.Managers
             if (File.Exists(filePath))
             {
                 // A failed read leaves readCompleted false, so the read is retried every 10 ms
-                // until it succeeds. A failure after the read is logged and ends the loop.
-                while (readCompleted == false)
+                // until it succeeds, the file is gone or access to it is refused. A failure after
+                // the read is logged and ends the loop.
+                while ((readCompleted == false) && File.Exists(filePath))
                 {
                     try
                     {
                         if (pathWatcher != null)
                         {
                             // Watcher events stay off while the file is read, rewritten and
-                            // archived, and are switched back on once the read has succeeded.
+                            // archived, and are switched back on when the loop ends.
                             pathWatcher.EnableRaisingEvents = false;
                         }
 
-                        string[] lines = File.ReadAllLines(filePath);
+                        string[] lines = File.ReadAllLines(filePath, System.Text.Encoding.Default);
                         readCompleted = true;
 
                         bool written = false;
@@ -209,9 +210,9 @@ namespace BIG.Calrara.Managers
                     catch (Exception ex)
                     {
                         bigLogger.Log(99, this.GetType().Name, "FileMaintenance - Unable to read file: ", ex.Message);
-                        if ((readCompleted == true) && (pathWatcher != null))
+                        if (ex is UnauthorizedAccessException)
                         {
-                            pathWatcher.EnableRaisingEvents = true;
+                            break;
                         }
                     }
                     finally
@@ -221,6 +222,10 @@ namespace BIG.Calrara.Managers
                             Thread.Sleep(10);
                         }
                     }
+                }
+                if (pathWatcher != null)
+                {
+                    pathWatcher.EnableRaisingEvents = true;
                 }
             }
         }

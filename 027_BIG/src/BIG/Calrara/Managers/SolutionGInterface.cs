@@ -172,9 +172,9 @@ namespace BIG.Calrara.Managers
             // A missing file is not an error. The pass simply ends.
             if (File.Exists(filename))
             {
-                // Retries every 10 ms until the file has been read. A failure after the read ends
-                // the loop without another attempt.
-                while (!fileElaborated)
+                // Retries every 10 ms until the file has been read, is gone or refuses access. A
+                // failure after the read ends the loop without another attempt.
+                while (!fileElaborated && File.Exists(filename))
                 {
                     try
                     {
@@ -185,7 +185,7 @@ namespace BIG.Calrara.Managers
                             pathWatcher.EnableRaisingEvents = false;
                         }
 
-                        var fileText = File.ReadAllLines(filename);
+                        var fileText = File.ReadAllLines(filename, Encoding.Default);
 
                         // This is set right after the read, so only a failed read causes a retry,
                         // for instance while the writer still holds the file.
@@ -244,18 +244,22 @@ namespace BIG.Calrara.Managers
                     catch (Exception exc)
                     {
                         bigLogger.Log((int)BIGLogLevelEnum.LEVEL_9_VERBOSE, GetType().Name, "FileMaintenance - Unable to read file: ", exc.Message);
+                        if (exc is UnauthorizedAccessException)
+                        {
+                            break;
+                        }
                     }
                     finally
                     {
-                        if (fileElaborated && pathWatcher != null)
-                        {
-                            pathWatcher.EnableRaisingEvents = true;
-                        }
                         if (!fileElaborated)
                         {
                             Thread.Sleep(10);
                         }
                     }
+                }
+                if (pathWatcher != null)
+                {
+                    pathWatcher.EnableRaisingEvents = true;
                 }
             }
         }

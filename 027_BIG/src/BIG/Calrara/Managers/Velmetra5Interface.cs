@@ -139,7 +139,7 @@ namespace BIG.Calrara.Managers
         /// <summary>
         /// Queues every line not yet prefixed with OMNIA_HANDLED, then rewrites the file with those
         /// lines marked so later passes skip them. A missing file does nothing. The read is retried
-        /// every 10 ms until it succeeds, with no retry limit.
+        /// every 10 ms until it succeeds, the file is gone or access to it is refused.
         /// </summary>
         private void FileMaintenance(bool RenameFile = false)
         {
@@ -147,7 +147,7 @@ namespace BIG.Calrara.Managers
             string pathName = System.IO.Path.Combine(path, FILENAME);
             if (File.Exists(pathName))
             {
-                while (!readOk)
+                while (!readOk && File.Exists(pathName))
                 {
                     try
                     {
@@ -157,7 +157,7 @@ namespace BIG.Calrara.Managers
                             // file.
                             pathWatcher.EnableRaisingEvents = false;
                         }
-                        string[] fileRows = File.ReadAllLines(pathName);
+                        string[] fileRows = File.ReadAllLines(pathName, Encoding.Default);
                         // Set straight after the read, so an exception in the later steps ends the
                         // loop instead of repeating the read.
                         readOk = true;
@@ -206,6 +206,10 @@ namespace BIG.Calrara.Managers
                     catch (Exception ex)
                     {
                         bigLogger.Log((int)BIG.Static.Enum.LogType.AidebugWSInternalFunctions, GetType().Name, "FileMaintenance - Unable to read file: ", ex.Message);
+                        if (ex is UnauthorizedAccessException)
+                        {
+                            break;
+                        }
                     }
                     finally
                     {
@@ -213,11 +217,11 @@ namespace BIG.Calrara.Managers
                         {
                             Thread.Sleep(10);
                         }
-                        else if (pathWatcher != null)
-                        {
-                            pathWatcher.EnableRaisingEvents = true;
-                        }
                     }
+                }
+                if (pathWatcher != null)
+                {
+                    pathWatcher.EnableRaisingEvents = true;
                 }
             }
         }

@@ -169,7 +169,7 @@ namespace BIG.Calrara.Managers
             {
                 // Only the read is retried, every 10 ms. A failure after it is logged and ends the
                 // loop.
-                while (!fileElaborated)
+                while (!fileElaborated && File.Exists(filename))
                 {
                     try
                     {
@@ -179,7 +179,7 @@ namespace BIG.Calrara.Managers
                             pathWatcher.EnableRaisingEvents = false;
                         }
 
-                        var fileText = File.ReadAllLines(filename);
+                        var fileText = File.ReadAllLines(filename, Encoding.Default);
 
                         // Set immediately after a successful read, which is why later failures are
                         // not retried.
@@ -236,6 +236,10 @@ namespace BIG.Calrara.Managers
                     catch (Exception exc)
                     {
                         bigLogger.Log((int)BIGLogLevelEnum.LEVEL_9_VERBOSE, GetType().Name, "FileMaintenance - Unable to read file: ", exc.Message);
+                        if (exc is UnauthorizedAccessException)
+                        {
+                            break;
+                        }
                     }
                     finally
                     {
@@ -244,6 +248,10 @@ namespace BIG.Calrara.Managers
                             Thread.Sleep(10);
                         }
                     }
+                }
+                if (pathWatcher != null)
+                {
+                    pathWatcher.EnableRaisingEvents = true;
                 }
             }
         }

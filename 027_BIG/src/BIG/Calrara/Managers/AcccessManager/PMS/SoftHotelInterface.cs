@@ -140,7 +140,8 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
         /// <summary>
         /// Each line without the handled prefix is saved as a raw request and then marked, so
         /// rereading the file never queues it twice. The read is retried every 10 ms with no limit,
-        /// so a file that stays locked blocks the caller.
+        /// so a file that stays locked blocks the caller. A file that is gone or refuses access ends
+        /// the retries.
         /// </summary>
         private void FileMaintenance(bool RenameFile = false)
         {
@@ -149,7 +150,7 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
 
             if (System.IO.File.Exists(pathFile))
             {
-                while (resUnlock == false)
+                while ((resUnlock == false) && System.IO.File.Exists(pathFile))
                 {
                     try
                     {
@@ -160,7 +161,7 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                             pathWatcher.EnableRaisingEvents = false;
                         }
 
-                        string[] contentFile = System.IO.File.ReadAllLines(pathFile);
+                        string[] contentFile = System.IO.File.ReadAllLines(pathFile, Encoding.Default);
 
                         // This is set once the read has succeeded, so an exception in any later
                         // step ends the retry loop instead of repeating the read.
@@ -213,6 +214,10 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                     catch (Exception ex)
                     {
                         bigLogger.Log(99, GetType().Name, "FileMaintenance - Unable to read file: ", ex.Message);
+                        if (ex is UnauthorizedAccessException)
+                        {
+                            break;
+                        }
                     }
                     finally
                     {
@@ -220,11 +225,11 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                         {
                             Thread.Sleep(10);
                         }
-                        else if (pathWatcher != null)
-                        {
-                            pathWatcher.EnableRaisingEvents = true;
-                        }
                     }
+                }
+                if (pathWatcher != null)
+                {
+                    pathWatcher.EnableRaisingEvents = true;
                 }
             }
         }

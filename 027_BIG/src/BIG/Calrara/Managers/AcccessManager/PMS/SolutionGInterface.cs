@@ -156,12 +156,12 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
             string fileToCheck = global::System.IO.Path.Combine(this.path, "ScambioPMS.txt");
             if (global::System.IO.File.Exists(fileToCheck))
             {
-                // Retries every 10 ms until every step succeeds, with no limit. A file that stays
-                // locked keeps this thread here. Lines already read are kept across retries, so a
-                // line saved before a failure is not saved again.
+                // Retries every 10 ms until every step succeeds, the file is gone or access is
+                // refused. A file that stays locked keeps this thread here. Lines already read are
+                // kept across retries, so a line saved before a failure is not saved again.
                 string[] lines = null;
                 bool updateFile = false;
-                while (!success)
+                while (!success && global::System.IO.File.Exists(fileToCheck))
                 {
                     try
                     {
@@ -174,7 +174,7 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
 
                         if (lines == null)
                         {
-                            lines = global::System.IO.File.ReadAllLines(fileToCheck);
+                            lines = global::System.IO.File.ReadAllLines(fileToCheck, global::System.Text.Encoding.Default);
                         }
                         for (int i = 0; i <= lines.GetUpperBound(0); i++)
                         {
@@ -212,6 +212,10 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                     catch (global::System.Exception exc)
                     {
                         this.bigLogger.Log(99, this.GetType().Name, "FileMaintenance - Unable to read file: ", exc.Message);
+                        if (exc is global::System.UnauthorizedAccessException)
+                        {
+                            break;
+                        }
                     }
                     finally
                     {
@@ -220,6 +224,10 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                             global::System.Threading.Thread.Sleep(10);
                         }
                     }
+                }
+                if (this.pathWatcher != null)
+                {
+                    this.pathWatcher.EnableRaisingEvents = true;
                 }
             }
         }

@@ -198,9 +198,10 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
 
             if (System.IO.File.Exists(ITCFile))
             {
-                // Retries every 10 ms until the read and rewrite succeed, so a file held open by
-                // the PMS blocks this call until it is released.
-                while (!retValue)
+                // Retries every 10 ms until the read and rewrite succeed, the file is gone or
+                // access is refused, so a file held open by the PMS blocks this call until it is
+                // released.
+                while (!retValue && System.IO.File.Exists(ITCFile))
                 {
                     try
                     {
@@ -210,7 +211,7 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                             // not raise another Created event.
                             pathWatcher.EnableRaisingEvents = false;
                         }
-                        string[] fileLines = System.IO.File.ReadAllLines(ITCFile);
+                        string[] fileLines = System.IO.File.ReadAllLines(ITCFile, Encoding.Default);
                         retValue = true;
                         bool writeFile = false;
                         try
@@ -258,6 +259,10 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                         if (pathWatcher != null)
                         {
                             pathWatcher.EnableRaisingEvents = true;
+                        }
+                        if (ex is UnauthorizedAccessException)
+                        {
+                            break;
                         }
                     }
                     finally

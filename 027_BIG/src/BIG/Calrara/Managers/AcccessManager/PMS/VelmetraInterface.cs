@@ -151,8 +151,9 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
             string fileToCheck = global::System.IO.Path.Combine(this.path, "ITC.txt");
             if (global::System.IO.File.Exists(fileToCheck))
             {
-                // Retries the read every 10 ms with no limit while the file is locked.
-                while (!success)
+                // Retries the read every 10 ms with no limit while the file is locked, and stops
+                // when the file is gone or refuses access.
+                while (!success && global::System.IO.File.Exists(fileToCheck))
                 {
                     try
                     {
@@ -163,9 +164,9 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                             this.pathWatcher.EnableRaisingEvents = false;
                         }
 
-                        string[] lines = global::System.IO.File.ReadAllLines(fileToCheck);
-                        // Only read failures are retried. A later failure is logged, and the
-                        // watcher then stays off.
+                        string[] lines = global::System.IO.File.ReadAllLines(fileToCheck, global::System.Text.Encoding.Default);
+                        // Only read failures are retried. A later failure is logged and ends
+                        // the loop.
                         success = true;
 
                         bool updateFile = false;
@@ -205,6 +206,10 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                     catch (global::System.Exception exc)
                     {
                         this.bigLogger.Log(99, this.GetType().Name, "FileMaintenance - Unable to read file: ", exc.Message);
+                        if (exc is global::System.UnauthorizedAccessException)
+                        {
+                            break;
+                        }
                     }
                     finally
                     {
@@ -213,6 +218,10 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                             global::System.Threading.Thread.Sleep(10);
                         }
                     }
+                }
+                if (this.pathWatcher != null)
+                {
+                    this.pathWatcher.EnableRaisingEvents = true;
                 }
             }
         }
