@@ -336,7 +336,7 @@ namespace BIG.Calrara.Managers
                             case 2:// remove
                                 if (index >= 0)
                                     cardsWithAutoCheckIn.RemoveAt(index);
-                                if (cardsWithAutoCheckIn.Count == 0)
+                                if (cardsWithAutoCheckIn.Count == 0 && reservationWithAutoCheckIn.Count == 0)
                                     timerAutoCheckIn.Stop();
                                 break;
 
