@@ -325,19 +325,18 @@ namespace BIG.Calrara.Managers
 					else
 					{
 						// Reading the record back depends on DateTime.ToString and
-						// Convert.ToDateTime using the same culture. Convert.ToInt32 on
-						// sCardNumber throws for non-numeric codes or numbers above Int32. The
-						// outer catch then ends the method, and no result is sent to the control
-						// unit.
+						// Convert.ToDateTime using the same culture. Result and card are compared
+						// as the stored text.
 						String[] tmp = ((String)hashDevicesLastEventOccurred[CurrentDevice.ID]).Split('|');
 						DateTime dtLastEvent = Convert.ToDateTime(tmp[2]);
 
-						if (Convert.ToInt32(tmp[0]) == AccessResult && Convert.ToInt32(tmp[1]) == Convert.ToInt32(sCardNumber))
+						// A later event 2 with the same result and card as the stored record,
+						// within 10 seconds of it, skips actions, notifications and presence. The
+						// record is always refreshed.
+						if (tmp[0] == AccessResult.ToString() && tmp[1] == sCardNumber && dtLastEvent.AddSeconds(10) > DateTime.Now)
 						{
+							executeActions = false;
 						}
-						// Once a device has a stored record, every later event 2 on it skips
-						// actions, notifications and presence. Only the record is refreshed.
-						executeActions = false;
 						hashDevicesLastEventOccurred[CurrentDevice.ID] = AccessResult + "|" + sCardNumber + "|" + DateTime.Now.ToString();
 					}
 				}
