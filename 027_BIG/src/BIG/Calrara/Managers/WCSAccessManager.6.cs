@@ -830,7 +830,7 @@ namespace BIG.Calrara.Managers
                             long handle;
 
                             // Sposto il tag nella sezione che gestisce gli accessi
-                            bigSrv3.Write(InstanceGUID, Address.Replace("/" + 7.ToString(), "/" + 8.ToString()), Value,
+                            bigSrv3.Write(InstanceGUID, ReplaceAfterDeviceSegment(Address, "/" + 7.ToString(), "/" + 8.ToString()), Value,
                             0, out handle, "", "", "", false, BIGServer3.Priority.prLow);
 
                             // Follow-up actions run only when the card code is 0. Entrance
@@ -868,6 +868,15 @@ namespace BIG.Calrara.Managers
             {
                 ignoreAccessAddresses.Clear();
             }
+        }
+
+        private static string ReplaceAfterDeviceSegment(string address, string oldValue, string newValue)
+        {
+            int first = address.IndexOf('/');
+            int start = first < 0 ? -1 : address.IndexOf('/', first + 1);
+            if (start < 0)
+                return address;
+            return address.Substring(0, start) + address.Substring(start).Replace(oldValue, newValue);
         }
     }
 }
