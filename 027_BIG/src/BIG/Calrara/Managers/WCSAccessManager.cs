@@ -162,11 +162,10 @@ namespace BIG.Calrara.Managers
             {
                 for (int i = 0; i < this.listMACDevice.Count; i++)
                 {
-                    // ACC1_Address is compared without checking InstanceGUID, so the same address
-                    // on another instance also matches.
+                    // ACC1_Address and ACC14_Address match only on the device's own InstanceGUID.
                     if (
                         (this.listMACDevice[i].InstanceGUID == InstanceGUID && this.listMACDevice[i].ACC14_Address == Address)
-                        || this.listMACDevice[i].ACC1_Address == Address
+                        || (this.listMACDevice[i].InstanceGUID == InstanceGUID && this.listMACDevice[i].ACC1_Address == Address)
                         )
                     {
                         fret = true;
