@@ -33,6 +33,10 @@ namespace BIG.Calrara.Managers
                 // event subscription, so this check only guards a later null.
                 if (pmsInterface != null)
                 {
+                    pmsInterface.ScenarioExecutionRequest -= new BIGPMSInterface.PMSManagerScenarioExecutionRequestEventHandler(PmsInterface_ScenarioExecutionRequest);
+                    pmsInterface.PMSInterfaceRestartRequest -= new BIGPMSInterface.PMSInterfaceRestartRequestEventHandler(PmsInterface_PMSInterfaceRestartRequest);
+                    pmsInterface.ScenarioExecutionRequest += new BIGPMSInterface.PMSManagerScenarioExecutionRequestEventHandler(PmsInterface_ScenarioExecutionRequest);
+                    pmsInterface.PMSInterfaceRestartRequest += new BIGPMSInterface.PMSInterfaceRestartRequestEventHandler(PmsInterface_PMSInterfaceRestartRequest);
                     pmsInterface.Start();
   
                 }
@@ -64,9 +68,8 @@ namespace BIG.Calrara.Managers
                     pmsInterface.Stop();
                 }
 
-                // Handlers are unsubscribed on every Stop, yet Start does not subscribe them
-                // again, so after a restart request the interface's events no longer reach this
-                // manager.
+                // Handlers are unsubscribed on every Stop; Start subscribes them again, so after
+                // a restart request the interface's events still reach this manager.
                 pmsInterface.ScenarioExecutionRequest -= new BIG.Calrara.BIGPMSInterface.PMSManagerScenarioExecutionRequestEventHandler(PmsInterface_ScenarioExecutionRequest);
                 pmsInterface.PMSInterfaceRestartRequest -= new BIGPMSInterface.PMSInterfaceRestartRequestEventHandler(PmsInterface_PMSInterfaceRestartRequest);
                 bigLogger.Log(99, "BIGPMSManager - Service Stopped.");
