@@ -101,8 +101,8 @@ namespace BIG.Calrara.Managers
             return result;
         }
         /// <summary>
-        /// Handles a new report in the Xerox folder. A file still locked by its writer makes
-        /// ReadAllLines throw; that is logged, and this handler does not retry it.
+        /// Handles a new report in the Xerox folder. A file still locked by its writer is read
+        /// again every 10 ms until the read succeeds or the file is gone.
         /// </summary>
         private void PathXeroxFileWatcher_Created(object sender, FileSystemEventArgs e)
         {
@@ -116,7 +116,18 @@ Evaluting xerox report*/
                 {
                     //Reading file: parse file in a List of List of string
                     dictXeroxInfo.Clear();
-                    string[] allFileLines = System.IO.File.ReadAllLines(e.FullPath);
+                    string[] allFileLines = null;
+                    while (allFileLines == null)
+                    {
+                        try
+                        {
+                            allFileLines = System.IO.File.ReadAllLines(e.FullPath);
+                        }
+                        catch (IOException) when (File.Exists(e.FullPath))
+                        {
+                            Thread.Sleep(10);
+                        }
+                    }
                     // Columns are found by header name, ignoring case, so their order may vary. A
                     // missing header gives -1, and indexing a row with it throws, leaving the file
                     // unmoved. An empty file throws here.
@@ -138,7 +149,7 @@ Evaluting xerox report*/
                         // every index after it, so semicolons inside each match are dropped first.
                         // For example 1;"a;b";2 becomes 1;"ab";2, which splits into three cells;
                         // the quotes stay in the cell.
-                        var res = Regex.Matches(s, "\"(.+?);(.+?)\"");
+                        var res = Regex.Matches(s, "\"[^\"]*\"");
                         if (res.Count > 0)
                         {
                             for (int i = 0; i < res.Count; i++)
@@ -356,6 +367,11 @@ Evaluting xerox report*/
                 if (elaborateMailXerox != null)
                 {
                     elaborateMailXerox.Abort();
+                }
+
+                if (pathXeroxFileWatcher != null)
+                {
+                    pathXeroxFileWatcher.Created -= PathXeroxFileWatcher_Created;
                 }
             }
             catch (Exception e)

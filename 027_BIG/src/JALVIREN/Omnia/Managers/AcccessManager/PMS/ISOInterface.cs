@@ -127,7 +127,18 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                     // The whole report is read at once; the first line must be a ';'-separated
                     // header, and column positions are looked up by upper-cased name so the column
                     // order may vary between reports.
-                    string[] allFile = System.IO.File.ReadAllLines(e.FullPath);
+                    string[] allFile = null;
+                    while (allFile == null)
+                    {
+                        try
+                        {
+                            allFile = System.IO.File.ReadAllLines(e.FullPath);
+                        }
+                        catch (IOException) when (File.Exists(e.FullPath))
+                        {
+                            Thread.Sleep(10);
+                        }
+                    }
                     var listHeader = allFile[0].ToUpper().Split(';').ToList();
                     idXeroxJobType = listHeader.IndexOf("job-type".ToUpper());
                     idXeroxMail = listHeader.IndexOf("User Email".ToUpper());
@@ -140,13 +151,14 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                     idXeroxCopy = listHeader.IndexOf("total-scan-pages-delivered".ToUpper());
                     // LastIndexOf takes the last column with this name when the header repeats it.
                     idXeroxCompletedTime = listHeader.LastIndexOf("printer-completion-time".ToUpper());
+                    dictXeroxInfo.Clear();
                     for (int i = 1; i < allFile.Length; i++)
                     {
                         string row = allFile[i];
                         // Quoted fields may contain ';'; removing the semicolons inside each
                         // quoted match keeps the following Split aligned with the header
                         // positions.
-                        MatchCollection matches = Regex.Matches(row, @"\""(.+?);(.+?)\""");
+                        MatchCollection matches = Regex.Matches(row, @"\""[^\""]*\""");
                         if (matches.Count > 0)
                             for (int j = 0; j < matches.Count; j++)
                             {
@@ -253,8 +265,8 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                             }
                         }
                     }
-                    // dictXeroxInfo is never cleared in this method, so every report writes
-                    // records built from totals that include earlier reports as well.
+                    // dictXeroxInfo is cleared before the rows are read, so every report writes
+                    // records built from its own totals only.
                     foreach (var email in dictXeroxInfo.Keys)
                     {
                         // Four communication records are written for each e-mail: colour print,
@@ -374,6 +386,9 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
 
                 if (elaborateMailXerox != null)
                     elaborateMailXerox.Abort();
+
+                if (pathXeroxFileWatcher != null)
+                    pathXeroxFileWatcher.Created -= PathXeroxFileWatcher_Created;
             }
             catch (Exception exc)
             {
@@ -440,9 +455,9 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
             var fileName = Path.Combine(path, "ITC.txt");
             if (File.Exists(fileName))
             {
-                // The loop retries every 10 ms until the file can be read. A file that stays
-                // locked keeps the calling thread here.
-                while (!lockAcquired)
+                // The loop retries every 10 ms until the file can be read, is gone or refuses
+                // access. A file that stays locked keeps the calling thread here.
+                while (!lockAcquired && File.Exists(fileName))
                 {
                     try
                     {
@@ -450,9 +465,11 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                         // that writing it does not raise a new event.
                         if (pathWatcher != null)
                             pathWatcher.EnableRaisingEvents = false;
-                        var lines = File.ReadAllLines(fileName);
+                        var lines = File.ReadAllLines(fileName, System.Text.Encoding.Default);
                         lockAcquired = true;
                         var rewriteFile = false;
+                        try
+                        {
                         for (var i = 0; i <= lines.GetUpperBound(0); i++)
                         {
                             // Skip already managed records.
@@ -466,8 +483,7 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                                 Request = lines[i]
                             };
                             // Each request is saved before its line is marked. If a later save
-                            // throws, the lines saved so far are not marked and are queued again
-                            // on the retry.
+                            // throws, the lines saved so far are still marked below.
                             req.SaveChanges("");
                             rewriteFile = true;
 
@@ -475,8 +491,12 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                             lines[i] = "JALVIRENOmniaHandled_" + DateTime.Now.ToString("yyyy-MM-dd_HH-mm-ss-ff") + ": " +
                                        lines[i];
                         }
-                        if (rewriteFile)
-                            File.WriteAllLines(fileName, lines, System.Text.Encoding.Default);
+                        }
+                        finally
+                        {
+                            if (rewriteFile)
+                                File.WriteAllLines(fileName, lines, System.Text.Encoding.Default);
+                        }
 
                         // In FileSystem mode the processed file is always renamed with a
                         // timestamp, so the next ITC.txt is a new file and raises Created again.
@@ -494,6 +514,8 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                     catch (Exception exc)
                     {
                         bigLogger.Log(99, GetType().Name, "FileMaintenance - Unable to read file: ", exc.Message);
+                        if (exc is UnauthorizedAccessException)
+                            break;
                     }
                     finally
                     {
@@ -501,6 +523,8 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                             Thread.Sleep(10);
                     }
                 }
+                if (pathWatcher != null)
+                    pathWatcher.EnableRaisingEvents = true;
             }
         }
         /// <summary>
