@@ -931,7 +931,7 @@ namespace BIG.Calrara.Libraries.Classes
                         }
                         else if (arrayRPNFields[arrayRPNFieldsPosition] == "TODAY_NOYEAR")
                         {
-                            rpnEvaluate.Push(DateTime.Today.AddYears(-DateTime.Today.Year).Ticks.ToString());
+                            rpnEvaluate.Push(DateTime.Today.AddYears(1 - DateTime.Today.Year).Ticks.ToString());
                         }
                         else if (arrayRPNFields[arrayRPNFieldsPosition] == "DAY")
                         {
@@ -1454,7 +1454,7 @@ namespace BIG.Calrara.Libraries.Classes
                             BIGEnvironmentDB NextEnvironment = null;
                             if (bigQuery.GetFirstReservationAfter(TmpReservation, ref NextReservation))
                             {
-                                if (TmpReservation.IDBigLogicPreconditioning > 0)
+                                if (NextReservation.IDBigLogicPreconditioning > 0)
                                 {
                                     if (bigQuery.GetEnvironmentByID(NextReservation.IDEnvironment, ref NextEnvironment))
                                     {

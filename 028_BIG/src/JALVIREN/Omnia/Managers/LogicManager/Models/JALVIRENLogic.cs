@@ -1198,7 +1198,7 @@ namespace BIG.Calrara.Managers.LogicManager.Models
                                     rpnEvaluate.Push(DateTime.Today.Ticks.ToString());
                                 else
                                 if (arrayRPNFields[arrayRPNFieldsPosition] == "TODAY_NOYEAR")
-                                    rpnEvaluate.Push(DateTime.Today.AddYears(-DateTime.Today.Year).Ticks.ToString());
+                                    rpnEvaluate.Push(DateTime.Today.AddYears(1 - DateTime.Today.Year).Ticks.ToString());
                                 else
                                 if (arrayRPNFields[arrayRPNFieldsPosition] == "DAY")
                                 {
@@ -1664,7 +1664,7 @@ namespace BIG.Calrara.Managers.LogicManager.Models
             {
                 if (_bigQuery.GetFirstReservationAfter(CurrentReservation, out NextReservation))
                 {
-                    if ((CurrentReservation.IDBigLogicPreconditioning > 0) && _bigQuery.GetEnvironmentByID(NextReservation.IDEnvironment, out EnvironmentNextReservation))
+                    if ((NextReservation.IDBigLogicPreconditioning > 0) && _bigQuery.GetEnvironmentByID(NextReservation.IDEnvironment, out EnvironmentNextReservation))
                     {
                         // Verifico se ho abbastanza tempo per eseguire calcolo precondizionamento
                         DateTime PreconditioningEndTimestamp = NextReservation.ArrivalDate.AddMinutes(-EnvironmentNextReservation.PreConditioning_Minutes);
