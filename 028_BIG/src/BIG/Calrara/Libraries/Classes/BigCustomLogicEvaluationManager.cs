@@ -135,6 +135,10 @@ namespace BIG.Calrara.Libraries.Classes
         {
             // After this, the fields are null and any further call on the manager throws
             // NullReferenceException.
+            foreach (IPlugIn plugIn in this.customLogicPlugInObj)
+            {
+                plugIn.DeletePlugIn();
+            }
             this.addressHandlesArrayCustomLogics.Clear();
             this.addressHandlesArrayCustomLogics = null;
 

@@ -130,6 +130,10 @@ namespace BIG.Calrara.Managers.LogicManager.Models
 
         public void Dispose()
         {
+            foreach (IPlugIn plugIn in customLogicPlugInObj)
+            {
+                plugIn.DeletePlugIn();
+            }
             addressHandlesArrayCustomLogics.Clear();
             addressHandlesArrayCustomLogics = null;
 
