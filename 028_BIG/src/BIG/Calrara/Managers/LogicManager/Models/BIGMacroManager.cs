@@ -179,9 +179,9 @@ namespace BIG.Calrara.Managers.LogicManager.Models
                             {
                                 for (int m = 0; m < macroLogicInstance.Macro.OptionalOutputs[l].OptionalValuesCount; m++)
                                 {
-                                    // This subscribes once per optional value, so an optional
-                                    // output with several values has the handler added several
-                                    // times and raises duplicate writes.
+                                    // Removing before adding keeps a single subscription per
+                                    // optional output, however many values it holds.
+                                    macroLogicInstance.Macro.OptionalOutputs[l].OnMacroOutputValueChanged -= OnMacroOutputValueChanged;
                                     macroLogicInstance.Macro.OptionalOutputs[l].OnMacroOutputValueChanged += OnMacroOutputValueChanged;
                                 }
                             }
