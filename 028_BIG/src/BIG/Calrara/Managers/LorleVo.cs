@@ -73,6 +73,7 @@ namespace BIG.Calrara.Managers
         /// ExecuteBIGLogicCommands. It is null after Stop.
         /// </summary>
         private volatile List<LogicRequest> logicRequest = null;
+        private readonly object logicRequestLock = new object();
         private Thread executeRequestThread = null;
 
         /// <summary>
@@ -264,6 +265,8 @@ namespace BIG.Calrara.Managers
                                
 
                 // gestisce richiesta di logiche di comando da eseguire
+                if (logicRequest == null)
+                    logicRequest = new List<LogicRequest>();
                 if (executeRequestThread != null)
                     executeRequestThread.Abort();
                 executeRequestThread = null;
@@ -1008,7 +1011,7 @@ namespace BIG.Calrara.Managers
                         }
                         else if (arrayRPNFields[arrayRPNFieldsPosition] == "TODAY_NOYEAR")
                         {
-                            rpnEvaluate.Push(DateTime.Today.AddYears(-DateTime.Today.Year).Ticks.ToString());
+                            rpnEvaluate.Push(DateTime.Today.AddYears(1 - DateTime.Today.Year).Ticks.ToString());
                         }
                         else if (arrayRPNFields[arrayRPNFieldsPosition] == "DAY")
                         {
@@ -1336,7 +1339,7 @@ namespace BIG.Calrara.Managers
                         for (int i = 0; i < listBIGLogicsReset.Count; i++)
                         {
                             if (listBIGLogicsReset[i].ContainAddresses &&
-                                listBIGLogicsReset[i].AddressesInLogic.Contains(BIG.Static.BIG.AddressJoin(Address, InstanceGUID)))
+                                listBIGLogicsReset[i].AddressesInLogic.Contains(BIG.Static.BIG.AddressJoin(Address, InstanceGUID).ToUpper()))
                             {
                                 BIGLogic currentLogic = listBIGLogicsReset[i];
                                 Thread thrdLogicEval = new Thread(delegate ()
@@ -1424,10 +1427,13 @@ namespace BIG.Calrara.Managers
                     if (loadingLogics == false && logicRequest != null && logicRequest.Count > 0)
                     {
                         // Get the command in queue with FIFO logic
-                        currentLogicRequest = logicRequest[0];
-                        // The request is removed before it runs, so a request that throws is
-                        // logged and dropped, never retried.
-                        logicRequest.RemoveAt(0);
+                        lock (logicRequestLock)
+                        {
+                            currentLogicRequest = logicRequest[0];
+                            // The request is removed before it runs, so a request that throws is
+                            // logged and dropped, never retried.
+                            logicRequest.RemoveAt(0);
+                        }
                         
                         // Recreated if Stop has cleared it, so the lock below always has an object
                         // to lock.
@@ -2149,10 +2155,13 @@ namespace BIG.Calrara.Managers
                 bigLogger.Log((int)BIG.Static.Enum.LogLevel.TraceData, "EXECUTION OF LOGIC ID " + IDBigLogic.ToString() + " RECEIVED");
 
                 // Accoda la richiesta nella memoria locale
-                if (Value)
-                    logicRequest.Add(new LogicRequest(IDBigLogic, LogicRequestKind.ExecuteCommandsAndScenarioTrue, IDReservation));
-                else
-                    logicRequest.Add(new LogicRequest(IDBigLogic, LogicRequestKind.ExecuteCommandsAndScenarioFalse, IDReservation));
+                lock (logicRequestLock)
+                {
+                    if (Value)
+                        logicRequest.Add(new LogicRequest(IDBigLogic, LogicRequestKind.ExecuteCommandsAndScenarioTrue, IDReservation));
+                    else
+                        logicRequest.Add(new LogicRequest(IDBigLogic, LogicRequestKind.ExecuteCommandsAndScenarioFalse, IDReservation));
+                }
                 // fa partire thread che processa i logic controlli
                 if (executeRequestThread == null)
                     executeRequestThread = new Thread(new ThreadStart(ExecuteBIGLogicCommands));
@@ -2174,7 +2183,8 @@ namespace BIG.Calrara.Managers
         public void ExecBIGLogicResetCommands(Int32 IDBigLogic)
         {
             // Accoda la richiesta nella memoria locale
-            logicRequest.Add(new LogicRequest(IDBigLogic, LogicRequestKind.ExecuteResetCommands));
+            lock (logicRequestLock)
+                logicRequest.Add(new LogicRequest(IDBigLogic, LogicRequestKind.ExecuteResetCommands));
             // fa partire thread che processa i logic controlli
             if (executeRequestThread == null)
                 executeRequestThread = new Thread(new ThreadStart(ExecuteBIGLogicCommands));
@@ -2189,7 +2199,8 @@ namespace BIG.Calrara.Managers
         public void ExecBIGLogicViewCommands(Int32 IDBigLogic)
         {
             // Accoda la richiesta nella memoria locale
-            logicRequest.Add(new LogicRequest(IDBigLogic, LogicRequestKind.ExecuteViewCommands));
+            lock (logicRequestLock)
+                logicRequest.Add(new LogicRequest(IDBigLogic, LogicRequestKind.ExecuteViewCommands));
             // fa partire thread che processa i logic controlli
             if (executeRequestThread == null)
                 executeRequestThread = new Thread(new ThreadStart(ExecuteBIGLogicCommands));
@@ -2346,13 +2357,14 @@ namespace BIG.Calrara.Managers
                     // A timer is reused when the first logic it holds has the same interval in
                     // milliseconds, so one timer serves every logic with the same INTERVAL. Reuse
                     // also re-enables a timer that was switched off when its list became empty.
-                    if (((System.Timers.Timer)itemTimer).Interval - 1000 == Convert.ToInt32(arrayRPNFields[position - 1]) * 1000 || ((List<BIGLogic>)keywordIntervalTimer[itemTimer]).Count > 0 && ((List<BIGLogic>)keywordIntervalTimer[itemTimer])[0].keywordIntervalInterval == Convert.ToInt32(arrayRPNFields[position - 1]) * 1000)//found the correct timer
+                    if (((List<BIGLogic>)keywordIntervalTimer[itemTimer]).Count == 0 && ((System.Timers.Timer)itemTimer).Interval + 1000 == Convert.ToInt32(arrayRPNFields[position - 1]) * 1000 || ((List<BIGLogic>)keywordIntervalTimer[itemTimer]).Count > 0 && ((List<BIGLogic>)keywordIntervalTimer[itemTimer])[0].keywordIntervalInterval == Convert.ToInt32(arrayRPNFields[position - 1]) * 1000)//found the correct timer
                     {
                         Logic.keywordIntervalInterval = Convert.ToInt32(arrayRPNFields[position - 1]) * 1000;
                         ((List<BIGLogic>)keywordIntervalTimer[itemTimer]).Add(Logic);
 
                         ((System.Timers.Timer)itemTimer).Enabled = true;
                         found = true;
+                        break;
                     }
                 }
 

@@ -1032,7 +1032,7 @@ namespace BIG.Calrara.Managers
                         {
                             //controllo se è una logica di RESET
                             if (listBIGLogicsReset[i].ContainAddresses
-                                    && listBIGLogicsReset[i].AddressesInLogic.Contains(BIG.Static.BIG.AddressJoin(Address, InstanceGUID)))
+                                    && listBIGLogicsReset[i].AddressesInLogic.Contains(BIG.Static.BIG.AddressJoin(Address, InstanceGUID).ToUpper()))
                             {
                                 var currentLogic = listBIGLogicsReset[i];
                                 var currentSubThread = new Thread(() =>
