@@ -267,6 +267,20 @@ namespace BIG.Calrara.Managers
                 // gestisce richiesta di logiche di comando da eseguire
                 if (logicRequest == null)
                     logicRequest = new List<LogicRequest>();
+
+                // Timer handlers detached by Stop are attached again. Removing first avoids a
+                // second subscription on the first start.
+                timerEvaluateLogic.Elapsed -= new ElapsedEventHandler(TimerEvaluateLogic_Elapsed);
+                timerEvaluateLogic.Elapsed += new ElapsedEventHandler(TimerEvaluateLogic_Elapsed);
+                timerReloadLogic.Elapsed -= new ElapsedEventHandler(timerReloadLogic_Elapsed);
+                timerReloadLogic.Elapsed += new ElapsedEventHandler(timerReloadLogic_Elapsed);
+                timerReloadLogic.Enabled = true;
+                foreach (object itemTimer in keywordIntervalTimer.Keys)
+                {
+                    ((System.Timers.Timer)itemTimer).Elapsed -= new ElapsedEventHandler(timerkeywordInterval_Elapsed);
+                    ((System.Timers.Timer)itemTimer).Elapsed += new ElapsedEventHandler(timerkeywordInterval_Elapsed);
+                }
+
                 if (executeRequestThread != null)
                     executeRequestThread.Abort();
                 executeRequestThread = null;
@@ -2094,8 +2108,8 @@ namespace BIG.Calrara.Managers
                         break;
                     // A week ends on Sunday. Run on a Sunday, the previous Sunday is used; on any
                     // other day, the most recent Sunday, which is three days back when run on a
-                    // Wednesday. dateTo is that Sunday at 23:59:59, and dateFrom is Period × 7
-                    // days earlier at 00:00:00.
+                    // Wednesday. dateTo is that Sunday at 23:59:59, and dateFrom is Period × 7 - 1
+                    // days earlier at 00:00:00, a Monday.
                     case BIG.Static.Enum.Time_UM.Week:
                         // 19-11-2014 è un mercoled' che corrisponde alla fine della settimana precedente
                         // applico la logica qua sotto
@@ -2114,7 +2128,7 @@ namespace BIG.Calrara.Managers
                         // setto la data c he mi serve stampare
                         dateTo = new DateTime(adesso.Year, adesso.Month, adesso.Day, 23, 59, 59);
                         // inverto il loop (rispetto a minute) per calcolare le differenze che sono 2
-                        adesso = adesso.AddDays(-1 * (report.Period * 7));
+                        adesso = adesso.AddDays(-1 * (report.Period * 7 - 1));
                         dateFrom = new DateTime(adesso.Year, adesso.Month, adesso.Day, 0, 0, 0);
                         break;
                     // Year with Period 2, run in year Y: from 1 January of Y-2 to 31 December of

@@ -55,6 +55,7 @@ namespace BIG.Calrara.Managers
         // attraverso elaborazione di classe di supporto "LogicRequest"
         private volatile List<LogicRequest> logicRequest; //lista con le richieste di esecuzione comandi e scenari
         private Thread _executeRequestThread; //thread dedicato all'esecuzione della lista di richieste
+        private readonly object logicRequestLock = new object(); //accesso condiviso alla lista delle richieste
         #endregion LogicRequest
 
         private volatile bool loadingLogics;
@@ -174,6 +175,24 @@ namespace BIG.Calrara.Managers
                 _logger?.LogAlways($"LorleVo - Service Starting...", null, null);
 
                 LoadBIGCalendarsFromDB();
+
+                if (logicRequest == null)
+                {
+                    logicRequest = new List<LogicRequest>();
+                }
+
+                // Timer handlers detached by Stop are attached again. Removing first avoids a
+                // second subscription on the first start.
+                timerEvaluateLogic.Elapsed -= TimerEvaluateLogic_Elapsed;
+                timerEvaluateLogic.Elapsed += TimerEvaluateLogic_Elapsed;
+                timerReloadLogic.Elapsed -= timerReloadLogic_Elapsed;
+                timerReloadLogic.Elapsed += timerReloadLogic_Elapsed;
+                timerReloadLogic.Enabled = true;
+                foreach (Timer timer in keywordIntervalTimer.Keys)
+                {
+                    timer.Elapsed -= timerkeywordInterval_Elapsed;
+                    timer.Elapsed += timerkeywordInterval_Elapsed;
+                }
 
                 // A worker left from an earlier start is aborted before a new one is created, so
                 // only one thread drains the queue.
@@ -762,7 +781,7 @@ namespace BIG.Calrara.Managers
                         else if (arrayRPNFields[arrayRPNFieldsPosition] == "TODAY")
                         { rpnEvaluate.Push(DateTime.Today.Ticks.ToString()); }
                         else if (arrayRPNFields[arrayRPNFieldsPosition] == "TODAY_NOYEAR")
-                        { rpnEvaluate.Push(DateTime.Today.AddYears(-DateTime.Today.Year).Ticks.ToString()); }
+                        { rpnEvaluate.Push(DateTime.Today.AddYears(1 - DateTime.Today.Year).Ticks.ToString()); }
                         else if (arrayRPNFields[arrayRPNFieldsPosition] == "DAY")
                         { rpnEvaluate.Push(DateTime.Today.Day.ToString()); }
                         else if (arrayRPNFields[arrayRPNFieldsPosition] == "MONTH")
@@ -1123,8 +1142,11 @@ namespace BIG.Calrara.Managers
                     // empty.
                     if (!loadingLogics && logicRequest != null && logicRequest.Count > 0)
                     {
-                        currentLogicRequest = logicRequest[0];
-                        logicRequest.RemoveAt(0);
+                        lock (logicRequestLock)
+                        {
+                            currentLogicRequest = logicRequest[0];
+                            logicRequest.RemoveAt(0);
+                        }
 
                         // The list may have been nulled by Stop. A fresh one keeps the lock below
                         // usable.
@@ -1470,9 +1492,13 @@ namespace BIG.Calrara.Managers
                 {
                     try
                     {
-                        // The temp folder is always removed, and a failure to delete it is
-                        // ignored.
-                        Directory.Delete(tempFolderName, true);
+                        // The temp folder is removed unless the returned file still lies in it,
+                        // in which case SendReport removes it after use. A failure to delete it
+                        // is ignored.
+                        if (!fileReport.StartsWith(tempFolderName))
+                        {
+                            Directory.Delete(tempFolderName, true);
+                        }
                     }
                     catch { }
                 }
@@ -1575,6 +1601,18 @@ namespace BIG.Calrara.Managers
                             attachsAlarmsGrid = null;
                         }
                     }
+
+                    // A CSV left in its temp folder by SaveReportOnFile is removed once used.
+                    Guid tempFolderGuid;
+                    if (AlredyCreatedFileName == "" && filePath.StartsWith(Path.GetTempPath())
+                        && Guid.TryParse(Path.GetFileName(Path.GetDirectoryName(filePath)), out tempFolderGuid))
+                    {
+                        try
+                        {
+                            Directory.Delete(Path.GetDirectoryName(filePath), true);
+                        }
+                        catch { }
+                    }
                 }
                 catch (Exception ex)
                 {
@@ -1654,7 +1692,7 @@ namespace BIG.Calrara.Managers
                             }
 
                             DateTo = new DateTime(dtNow.Year, dtNow.Month, dtNow.Day, 23, 59, 59);
-                            dtNow = dtNow.AddDays(-1 * (report.Period * 7));
+                            dtNow = dtNow.AddDays(-1 * (report.Period * 7 - 1));
                             DateFrom = new DateTime(dtNow.Year, dtNow.Month, dtNow.Day, 0, 0, 0);
                         }
                         break;
@@ -1733,7 +1771,10 @@ namespace BIG.Calrara.Managers
         {
             // Queues the request and makes sure the worker is running. A thread that has already
             // finished cannot be restarted, so only a new or never-started thread is started here.
-            logicRequest.Add(new LogicRequest(IDBigLogic, LogicRequestKind, IDReservation, IDEnvironment));
+            lock (logicRequestLock)
+            {
+                logicRequest.Add(new LogicRequest(IDBigLogic, LogicRequestKind, IDReservation, IDEnvironment));
+            }
             if (_executeRequestThread == null)
             {
                 _executeRequestThread = new Thread(HandleLogicRequestCommands);
@@ -1762,7 +1803,7 @@ namespace BIG.Calrara.Managers
                         // Same matching rule as in CopyLogicData. The logic is detached from every
                         // timer whose period matches, and a timer left with no logics is disabled
                         // but kept in the table.
-                        if ((timer.Interval - 1000) == (Convert.ToInt32(arrayRPNFields[index - 1]) * 1000)
+                        if (((List<BIGLogic>)(keywordIntervalTimer[timer])).Count == 0 && (timer.Interval + 1000) == (Convert.ToInt32(arrayRPNFields[index - 1]) * 1000)
                             || ((List<BIGLogic>)(keywordIntervalTimer[timer])).Count > 0 && ((List<BIGLogic>)(keywordIntervalTimer[timer]))[0].keywordIntervalInterval == Convert.ToInt32(arrayRPNFields[index - 1]) * 1000)
                         {
                             // -1 marks the logic as not attached to any interval timer.
@@ -1887,7 +1928,7 @@ namespace BIG.Calrara.Managers
                     // compares its period in ms with the keywordIntervalInterval of the first
                     // logic already on that timer. A logic with no match gets a timer of its own
                     // further down.
-                    if ((timer.Interval - 1000) == (Convert.ToInt32(arrayRPNFields[index - 1]) * 1000)
+                    if (((List<BIGLogic>)(keywordIntervalTimer[timer])).Count == 0 && (timer.Interval + 1000) == (Convert.ToInt32(arrayRPNFields[index - 1]) * 1000)
                         || ((List<BIGLogic>)(keywordIntervalTimer[timer])).Count > 0 && ((List<BIGLogic>)(keywordIntervalTimer[timer]))[0].keywordIntervalInterval == Convert.ToInt32(arrayRPNFields[index - 1]) * 1000)
                     {
                         Logic.keywordIntervalInterval = Convert.ToInt32(arrayRPNFields[index - 1]) * 1000;
