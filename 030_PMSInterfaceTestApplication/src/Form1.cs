@@ -503,7 +503,8 @@ namespace PMSInterfaceTestApplication
         private void Form1_FormClosed(object sender, FormClosedEventArgs e)
         {
             // Shuts down gateway communication when the window closes, then drops the reference.
-            PMS.Close();
+            if (PMS != null)
+                PMS.Close();
             PMS = null;
         }
 
