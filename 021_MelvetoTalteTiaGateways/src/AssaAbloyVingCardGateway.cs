@@ -423,16 +423,15 @@ namespace Melveto.TalteTia.Gateways
                     reader.Close();
 
                     // The UPDATED flags are cleared only after all the flagged rows have been
-                    // merged. This runs for every row with UPDATED=1, not only for this instance.
+                    // merged, and only for this instance's rows. The parameter serves this
+                    // update and the last query. A null InstanceGUID is sent as an empty string.
+                    dbCommand.Parameters.AddWithValue("@InstanceGUID", InstanceGUID ?? "");
                     if (Refresh)
                     {
-                        dbCommand.CommandText = @"UPDATE [ADDRESSES] SET [UPDATED]=0 WHERE [UPDATED]=1";
+                        dbCommand.CommandText = @"UPDATE [ADDRESSES] SET [UPDATED]=0 WHERE [UPDATED]=1 AND [INSTANCEGUID] = @InstanceGUID";
                         dbCommand.ExecuteNonQuery();
                     }
 
-                    // The parameter is added here because only this last query uses it. A null
-                    // InstanceGUID is sent as an empty string.
-                    dbCommand.Parameters.AddWithValue("@InstanceGUID", InstanceGUID ?? "");
                     dbCommand.CommandText = @"SELECT count(*) FROM GATEWAYS WHERE KIND = " + 380.ToString() + @" and INSTANCEGUID <> @InstanceGUID";
                     var result = Convert.ToInt32(dbCommand.ExecuteScalar());
                     if (result > 0)

@@ -461,7 +461,8 @@ namespace Melveto.TalteTia.Gateways
                     // cleared without being loaded.
                     if (Refresh)
                     {
-                        command.CommandText = "UPDATE [ADDRESSES] SET [UPDATED]=0 WHERE [UPDATED]=1";
+                        command.CommandText = "UPDATE [ADDRESSES] SET [UPDATED]=0 WHERE [UPDATED]=1 AND [INSTANCEGUID] = @InstanceGUID";
+                        command.Parameters.AddWithValue("@InstanceGUID", instanceGUID);
                         command.ExecuteNonQuery();
                     }
 

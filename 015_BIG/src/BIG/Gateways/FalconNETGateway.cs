@@ -2925,7 +2925,8 @@ namespace BIG.Gateways
                 if (Refresh)
                 {
                     // After a refresh the flags are cleared so the same rows aren't merged again.
-                    cmd.CommandText = "UPDATE [ADDRESSES] SET [UPDATED]=0 WHERE [UPDATED]=1";
+                    cmd.CommandText = "UPDATE [ADDRESSES] SET [UPDATED]=0 WHERE [UPDATED]=1 AND [INSTANCEGUID] = @InstanceGUID";
+                    cmd.Parameters.AddWithValue("@InstanceGUID", instanceGUID);
                     cmd.ExecuteNonQuery();
                 }
                 // gatewayAlone becomes false when another gateway of kind IKBIGLibrary is
