@@ -1284,6 +1284,7 @@ namespace Melveto.TalteTiaPlus
                     finally
                     {
                         requestWIP = false;
+                        readingRequest = false;
                     }
                     break;
                 case ReadMsg_EP_CARD_DATA:
@@ -1455,6 +1456,7 @@ namespace Melveto.TalteTiaPlus
                         finally
                         {
                             requestWIP = false;
+                            readingRequest = false;
                         }
                     }
                     else
