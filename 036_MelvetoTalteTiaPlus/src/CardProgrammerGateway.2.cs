@@ -708,7 +708,6 @@ namespace Melveto.TalteTiaPlus
                         requestWIP = true;
                         if (VWCCPD.ClearCardData())
                         {
-                            base.SendACK(MessageID, RequestTCPClient);
                             if (VWCCPD.ClearCardDataSectorTrail())
                             {
                                 base.SendACK(MessageID, RequestTCPClient);

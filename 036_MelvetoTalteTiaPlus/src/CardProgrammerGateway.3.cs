@@ -31,6 +31,10 @@ namespace Melveto.TalteTiaPlus
 
                 bigLogger.Log((InfoLevel)AppLevel.ChiamataMetodo, InstanceGUID + " Starting...");
                 RetResult = base.Start(ReadSettingsFromDB);
+                if (RetResult == false)
+                {
+                    return RetResult;
+                }
                 ReadBlockAddressStart(ReadSettingsFromDB);
                 VWCCPD = new CardProgrammerDevice(ref bigLogger, data1_BaseBlockAddress, data2_BaseBlockAddress, data1_CISABaseBlockAddress);
 
@@ -758,7 +762,6 @@ namespace Melveto.TalteTiaPlus
                                                 {
                                                     if (VWCCPD.ClearCardData())
                                                     {
-                                                        SendACK(MessageID, mex.TCPClient);
                                                         if (VWCCPD.ClearCardDataSectorTrail())
                                                         {
                                                             SendACK(MessageID, mex.TCPClient);
@@ -882,24 +885,38 @@ namespace Melveto.TalteTiaPlus
 
                                         case "AC_CISA_CARDDATA":
                                             {
-                                                string[] Values = TMPValue.Split(new char[] { '|' });
-                                                if (Values.Length == 11)
+                                                try
                                                 {
-                                                    if (VWCCPD.WriteCardCISA(TMPValue))
+                                                    string[] Values = TMPValue.Split(new char[] { '|' });
+                                                    if (Values.Length == 11)
                                                     {
-                                                        SendACK(MessageID, mex.TCPClient, "CURRENT_CARD_UID:" + VWCCPD.CurrentUIDCard);
+                                                        requestWIP = true;
+
+                                                        if (VWCCPD.WriteCardCISA(TMPValue))
+                                                        {
+                                                            SendACK(MessageID, mex.TCPClient, "CURRENT_CARD_UID:" + VWCCPD.CurrentUIDCard);
+                                                        }
+                                                        else
+                                                        {
+                                                            SendNACK(MessageID, VWCCPD.LastError.ToString(), VWCCPD.LastErrorDescription, mex.TCPClient);
+                                                            bigLogger.Log((InfoLevel)AppLevel.ChiamataMetodo, InstanceGUID + " AC_CISA_CARDDATA WriteCard function error: " + VWCCPD.LastErrorDescription);
+                                                        }
+
+                                                        requestWIP = false;
                                                     }
                                                     else
                                                     {
-                                                        SendNACK(MessageID, VWCCPD.LastError.ToString(), VWCCPD.LastErrorDescription, mex.TCPClient);
-                                                        bigLogger.Log((InfoLevel)AppLevel.ChiamataMetodo, InstanceGUID + " AC_CISA_CARDDATA WriteCard function error: " + VWCCPD.LastErrorDescription);
+                                                        SendNACK(MessageID, INFOCODE_VWCCP_COMMAND_ERROR.ToString(), "AC_CISA_CARDDATA Command error", mex.TCPClient);
                                                     }
-
-                                                    requestWIP = false;
                                                 }
-                                                else
+                                                catch (Exception Ex)
                                                 {
+                                                    bigLogger.Log(InfoLevel.Emergenza, InstanceGUID + " ElaborateNewMessage Write AC_CISA_CARDDATA" + Ex.Message);
                                                     SendNACK(MessageID, INFOCODE_VWCCP_COMMAND_ERROR.ToString(), "AC_CISA_CARDDATA Command error", mex.TCPClient);
+                                                }
+                                                finally
+                                                {
+                                                    requestWIP = false;
                                                 }
                                             }
                                             break;
@@ -1342,6 +1359,7 @@ namespace Melveto.TalteTiaPlus
                                                 finally
                                                 {
                                                     requestWIP = false;
+                                                    readingRequest = false;
                                                 }
                                             }
                                             break;
@@ -1410,6 +1428,7 @@ namespace Melveto.TalteTiaPlus
                                                 finally
                                                 {
                                                     requestWIP = false;
+                                                    readingRequest = false;
                                                 }
                                             }
                                             break;

@@ -889,8 +889,6 @@ namespace Melveto.TalteTiaPlus
                         this.requestWIP = true;
                         if (this.VWCCPD.ClearCardData())
                         {
-                            this.SendACK(MessageID, RequestTCPClient);
-
                             if (this.VWCCPD.ClearCardDataSectorTrail())
                             {
                                 this.SendACK(MessageID, RequestTCPClient);
