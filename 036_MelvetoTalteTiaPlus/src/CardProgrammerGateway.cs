@@ -959,11 +959,11 @@ namespace Melveto.TalteTiaPlus
                             this.requestWIP = true;
                             if (this.VWCCPD.DeviceErase(recoverFromDefaultAESKeyBool))
                             {
-                                this.SendNACK(MessageID, ((int)this.VWCCPD.LastError).ToString(), this.VWCCPD.LastErrorDescription, RequestTCPClient);
+                                this.SendACK(MessageID, RequestTCPClient);
                             }
                             else
                             {
-                                this.SendACK(MessageID, RequestTCPClient);
+                                this.SendNACK(MessageID, ((int)this.VWCCPD.LastError).ToString(), this.VWCCPD.LastErrorDescription, RequestTCPClient);
                             }
 
                             this.requestWIP = false;
@@ -992,11 +992,11 @@ namespace Melveto.TalteTiaPlus
                         this.requestWIP = true;
                         if (this.VWCCPD.DeviceReset())
                         {
-                            this.SendNACK(MessageID, ((int)this.VWCCPD.LastError).ToString(), this.VWCCPD.LastErrorDescription, RequestTCPClient);
+                            this.SendACK(MessageID, RequestTCPClient);
                         }
                         else
                         {
-                            this.SendACK(MessageID, RequestTCPClient);
+                            this.SendNACK(MessageID, ((int)this.VWCCPD.LastError).ToString(), this.VWCCPD.LastErrorDescription, RequestTCPClient);
                         }                            
                         
                         this.requestWIP = false;
@@ -1580,6 +1580,7 @@ namespace Melveto.TalteTiaPlus
                     finally
                     {
                         this.requestWIP = false;
+                        this.readingRequest = false;
                     }
                     break;
                 #endregion // AC_CARDDATA
@@ -1820,6 +1821,7 @@ namespace Melveto.TalteTiaPlus
                         finally
                         {
                             this.requestWIP = false;
+                            this.readingRequest = false;
                         }
                     }
                     else
