@@ -212,7 +212,7 @@ namespace Melveto.WCS.Package
                 string hostname = "";
                 try
                 {
-                    hostname = Dns.GetHostEntry(gatewayhost).HostName;
+                    hostname = Dns.GetHostEntry(Dns.GetHostName()).HostName;
                 }
                 catch
                 {
@@ -234,10 +234,10 @@ namespace Melveto.WCS.Package
                 }
                 catch { }
 
-                // The gateway counts as local when its host matches the resolved name, this
-                // machine's name, loopback, or one of the local IPv4 addresses. Only IPv4
-                // addresses are collected.
-                runningOnWCPServer = (gatewayhost.ToUpper() == hostname) || (gatewayhost.ToUpper() == Environment.MachineName.ToUpper())
+                // The gateway counts as local when its host matches this machine's DNS name or
+                // machine name (in any case), loopback, or one of the local IPv4 addresses. Only
+                // IPv4 addresses are collected.
+                runningOnWCPServer = (gatewayhost.ToUpper() == hostname.ToUpper()) || (gatewayhost.ToUpper() == Environment.MachineName.ToUpper())
                     || gatewayhost == "127.0.0.1" || gatewayhost.ToUpper() == "LOCALHOST" || IPList.Contains(gatewayhost); 
                 #endregion
 

@@ -38,7 +38,7 @@ namespace Melveto.WCS.Package
           // A failed lookup leaves hostDNS empty instead of aborting the load. The value is
           // compared later with the gateway host to decide whether the local gateway fields are
           // shown.
-          hostDNS = Dns.GetHostEntry(txtIPGateway.Text).HostName;
+          hostDNS = Dns.GetHostEntry(Dns.GetHostName()).HostName.ToUpper();
         }
         catch
         {
