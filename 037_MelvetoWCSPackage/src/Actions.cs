@@ -241,6 +241,7 @@ namespace Melveto.WCS.Package
                 this.grdActions_Col_Timestamp.VisibleIndex = 5;
                 this.grdActions_Col_Timestamp.Width = 60;
                 this.grdActions_Col_Timestamp.OptionsColumn.AllowEdit = false;
+                this.grdActions_Col_Timestamp.SortMode = DevExpress.XtraGrid.ColumnSortMode.Custom;
                 // 
                 // this.grdActions_Col_ValueToWrite
                 // 
