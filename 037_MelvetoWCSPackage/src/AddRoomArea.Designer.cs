@@ -351,7 +351,8 @@ namespace Melveto.WCS.Package
             BIG.Database.Classes.BIGCustomInterfaceDB template;
             if (GetTemplateByNode(node, out template))
             {
-                associatedEnvironmentsNodes = trlRoomArea.FindNodes(n => GetTemplateByAssociatedEnvironmentNode(n, out template));
+                BIG.Database.Classes.BIGCustomInterfaceDB nodeTemplate = template;
+                associatedEnvironmentsNodes = trlRoomArea.FindNodes(n => n.Tag.GetType() == typeof(BIG.Database.Classes.BIGEnvironmentDB) && Regex.IsMatch(nodeTemplate.AssociatedRooms, String.Format(@"(^|,){0}($|,)", ((BIG.Database.Classes.BIGEnvironmentDB)n.Tag).ID)));
             }
             return associatedEnvironmentsNodes != null;
         }
