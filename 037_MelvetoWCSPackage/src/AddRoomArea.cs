@@ -455,7 +455,9 @@ namespace Melveto.WCS.Package
         /// Checked becomes Unchecked; Unchecked and Indeterminate both become Checked. In template
         /// mode checking may first ask whether to include templates and environments already
         /// associated with other templates. Cancel, or No on a single template node, sets the node
-        /// back to Unchecked and returns before anything is propagated to children or parents.
+        /// back to Unchecked and returns before anything is propagated to children or parents. A
+        /// Cancel to the second question also unchecks the children, which a Yes to the first one
+        /// may have checked, and recounts the parents.
         /// </summary>
         private void ToggleCheckState(TreeListNode node)
         {
@@ -512,6 +514,8 @@ namespace Melveto.WCS.Package
                                             break;
                                         case DialogResult.Cancel:
                                             node.CheckState = CheckState.Unchecked;
+                                            SetCheckedChildNodes(node);
+                                            SetCheckedParentNodes(node);
                                             return;
                                     }
                                 }
@@ -573,6 +577,8 @@ namespace Melveto.WCS.Package
                                             break;
                                         case DialogResult.Cancel:
                                             node.CheckState = CheckState.Unchecked;
+                                            SetCheckedChildNodes(node);
+                                            SetCheckedParentNodes(node);
                                             return;
                                     }
                                 }
