@@ -355,6 +355,7 @@ namespace Melveto.WCS.Package
             }
             catch (Exception ex)
             {
+                AnotherFunctionIsRun = false;
                 Globals.BigLogger?.LogException(ex);
             }
         }
