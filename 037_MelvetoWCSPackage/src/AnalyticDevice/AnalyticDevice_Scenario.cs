@@ -278,12 +278,11 @@ namespace Melveto.WCS.Package.AnalyticDevice
                     }
                     else if (Environment.BackGroundState == EnvironmentBackGroundState.Alarm)
                     {
-                        // Still in alarm: only priority or image changes are repainted. Both
-                        // environments' TypeAlarm are dereferenced without a null check, and an
-                        // exception here is only logged.
-                        if (this.RelatedEnvironment.TypeAlarm.Priority != Environment.TypeAlarm.Priority)
+                        // Still in alarm: only priority or image changes are repainted. A missing
+                        // alarm type on either side is treated as a change.
+                        if (this.RelatedEnvironment.TypeAlarm == null || Environment.TypeAlarm == null || this.RelatedEnvironment.TypeAlarm.Priority != Environment.TypeAlarm.Priority)
                         {
-                            if (Environment.TypeAlarm.Priority <= 2)
+                            if (Environment.TypeAlarm != null && Environment.TypeAlarm.Priority <= 2)
                             {
                                 this.SimpleBox.BoxColor = Globals.ColorAlarmLevelMax;
                             }
@@ -293,7 +292,7 @@ namespace Melveto.WCS.Package.AnalyticDevice
                             }
                         }
 
-                        if (this.RelatedEnvironment.TypeAlarm.IDImageOn != Environment.TypeAlarm.IDImageOn)
+                        if (this.RelatedEnvironment.TypeAlarm == null || Environment.TypeAlarm == null || this.RelatedEnvironment.TypeAlarm.IDImageOn != Environment.TypeAlarm.IDImageOn)
                         {
                             BIGImageDB alarmImg = null;
                             // Update CornerIcon:
