@@ -439,7 +439,7 @@ namespace Melveto.WCS.Package.AnalyticDevice
 
                                 // Altrimenti lo recupero con il nome
                                 if (method == null)
-                                    for (int i = 0; i < (this.command.MethodsCount - 1); i++)
+                                    for (int i = 0; i < this.command.MethodsCount; i++)
                                     {
                                         if (this.command.Method(i).Name == this.clickAction)
                                         {
