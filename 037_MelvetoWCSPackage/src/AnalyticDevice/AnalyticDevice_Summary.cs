@@ -105,16 +105,11 @@ namespace Melveto.WCS.Package.AnalyticDevice
                 // zero.
                 Globals.WaitingRefresh++;
 
-                // Refresh runs on a worker thread with the caller's culture so number and unit
-                // formatting match the UI; it sets control properties off the UI thread.
-                System.Threading.Thread T1 = new System.Threading.Thread(this.Refresh);
+                // Refresh sets control properties, so it runs here on the UI thread, as in the
+                // other tiles.
+                this.Refresh();
 
-                T1.CurrentCulture = System.Threading.Thread.CurrentThread.CurrentCulture;
-                T1.CurrentUICulture = System.Threading.Thread.CurrentThread.CurrentUICulture;
-                T1.Start();
-
-                // Runs at once on the UI thread, so it may finish before or after the worker's
-                // Refresh.
+                // Runs after Refresh has finished.
                 ChangeByDB(Environment);
 
                 Application.DoEvents();
@@ -133,8 +128,7 @@ namespace Melveto.WCS.Package.AnalyticDevice
         #region Private Methods
 
         /// <summary>
-        /// Everything runs under the lock, so a ChangeByDB-triggered Refresh waits for the one
-        /// started by the constructor.
+        /// Everything runs under the lock, so two Refresh calls never interleave.
         /// </summary>
         public override void Refresh()
         {
