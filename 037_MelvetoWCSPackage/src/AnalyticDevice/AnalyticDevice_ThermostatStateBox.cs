@@ -838,6 +838,7 @@ namespace Melveto.WCS.Package.AnalyticDevice
                 {
                     this._setpointEditTimer = new System.Timers.Timer();
                     this._setpointEditTimer.Elapsed += new ElapsedEventHandler(SetpointEditTimerElapsed);
+                    this._setpointEditTimer.SynchronizingObject = _mThermostatStateBoxSemplified;
                     // With AutoReset off, each Start gives exactly one Elapsed, so one write per
                     // burst of changes.
                     this._setpointEditTimer.AutoReset = false;
@@ -855,8 +856,8 @@ namespace Melveto.WCS.Package.AnalyticDevice
         }
 
         /// <summary>
-        /// System.Timers.Timer raises Elapsed on a thread-pool thread, not the UI thread. The label
-        /// updates below therefore go through _thermostatSBLock.
+        /// SynchronizingObject makes System.Timers.Timer raise Elapsed on the UI thread of the
+        /// simplified control. The label updates below also go through _thermostatSBLock.
         /// </summary>
         private void SetpointEditTimerElapsed(object sender, ElapsedEventArgs e)
         {
@@ -1090,6 +1091,7 @@ namespace Melveto.WCS.Package.AnalyticDevice
                 {
                     this._fanspeedEditTimer = new System.Timers.Timer();
                     this._fanspeedEditTimer.Elapsed += new ElapsedEventHandler(FanSpeedEditTimerElapsed);
+                    this._fanspeedEditTimer.SynchronizingObject = _mThermostatStateBoxSemplified;
                     this._fanspeedEditTimer.AutoReset = false;
                 }
                 // Same debounce as the setpoint timer. Only the last fan speed within 250 ms
