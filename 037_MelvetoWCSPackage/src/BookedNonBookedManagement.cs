@@ -688,6 +688,7 @@ namespace Melveto.WCS.Package
             catch (System.Exception ex)
             {
                 Globals.BigLogger?.LogException(ex);
+                _updatingCheckBox = false;
             }
         }
 
@@ -863,6 +864,7 @@ namespace Melveto.WCS.Package
             catch (System.Exception ex)
             {
                 Globals.BigLogger?.LogException(ex);
+                _updatingCombo = false;
             }
 
             grdPreConditioningView.CloseEditor();
@@ -909,6 +911,7 @@ namespace Melveto.WCS.Package
             catch (System.Exception ex)
             {
                 Globals.BigLogger?.LogException(ex);
+                _updatingCombo = false;
             }
 
             grdPreConditioningView.CloseEditor();
@@ -957,6 +960,7 @@ namespace Melveto.WCS.Package
             catch (System.Exception ex)
             {
                 Globals.BigLogger?.LogException(ex);
+                _updatingCheckBox = false;
             }
         }
 
@@ -1047,6 +1051,7 @@ namespace Melveto.WCS.Package
             catch (System.Exception ex)
             {
                 Globals.BigLogger?.LogException(ex);
+                _updatingCombo = false;
             }
 
             grdPreConditioningView.CloseEditor();
@@ -1095,6 +1100,7 @@ namespace Melveto.WCS.Package
             catch (System.Exception ex)
             {
                 Globals.BigLogger?.LogException(ex);
+                _updatingCombo = false;
             }
 
             grdPreConditioningView.CloseEditor();
@@ -1133,6 +1139,7 @@ namespace Melveto.WCS.Package
             catch (System.Exception ex)
             {
                 Globals.BigLogger?.LogException(ex);
+                _updatingCombo = false;
             }
 
             grdPreConditioningView.CloseEditor();
