@@ -1343,6 +1343,15 @@ namespace Melveto.WCS.Package
             {
                 if (currentLogic != null)
                 {
+                    for (int k = 0; k < grdORConditionsView.RowCount + grdANDConditionsView.RowCount; k++)
+                    {
+                        if (k < grdORConditionsView.RowCount ? !RowCompleted("OR", k) : !RowCompleted("AND", k - grdORConditionsView.RowCount))
+                        {
+                            MessageBox.Show(ml.ml_string(653, "ERRORE!!! Riga non completa!"));
+                            return;
+                        }
+                    }
+
                     //elimino tutti i CONDITIONS del logic corrente
                     Globals.BigQuery.ExecuteNonQueryRequest("DELETE FROM BIGLOGIC_CONDITIONS WHERE ID_BIGLogic=" + currentLogic.ID.ToString(), 30);
 
@@ -2484,7 +2493,8 @@ namespace Melveto.WCS.Package
             this.ppmDeviceValue.LinksPersistInfo.AddRange(new DevExpress.XtraBars.LinkPersistInfo[] {
             new DevExpress.XtraBars.LinkPersistInfo(this.btnInsertAddress),
             new DevExpress.XtraBars.LinkPersistInfo(this.btnInsertValue),
-            new DevExpress.XtraBars.LinkPersistInfo(this.barSubItem1)});
+            new DevExpress.XtraBars.LinkPersistInfo(this.barSubItem1),
+            new DevExpress.XtraBars.LinkPersistInfo(this.btnInsertCalendar)});
             this.ppmDeviceValue.Manager = this.barManager1;
             this.ppmDeviceValue.MenuAppearance.AppearanceMenu.Normal.Font = ((System.Drawing.Font)(resources.GetObject("ppmDeviceValue.MenuAppearance.AppearanceMenu.Normal.Font")));
             this.ppmDeviceValue.MenuAppearance.AppearanceMenu.Normal.ForeColor = ((System.Drawing.Color)(resources.GetObject("ppmDeviceValue.MenuAppearance.AppearanceMenu.Normal.ForeColor")));
