@@ -58,8 +58,8 @@ namespace Melveto.WCS.Package
                         if (trlAree.Selection[0].ParentNode != null)
                         {
                             // Nodes tagged with a string are fixed grouping nodes. They are never
-                            // moved.
-                            if (trlAree.Selection[0].Tag.GetType() == typeof(string))
+                            // moved. A node is also never dropped onto itself or its own children.
+                            if (trlAree.Selection[0].Tag.GetType() == typeof(string) || hitInfo.Node == trlAree.Selection[0] || hitInfo.Node.HasAsParent(trlAree.Selection[0]))
                                 e.Effect = DragDropEffects.None;
                             else if (hitInfo.Node.ParentNode == trlAree.Selection[0].ParentNode || hitInfo.Node == trlAree.Selection[0].ParentNode)
                             {
@@ -228,11 +228,11 @@ namespace Melveto.WCS.Package
                         }
                         else if (hitInfo.Node.Tag != null)
                         {
-                            // Root-level drag: only an area dropped onto another area moves.
-                            // Environments and all other targets refuse it.
+                            // Root-level drag: only an area dropped onto another area, outside its own
+                            // branch, moves. Environments and all other targets refuse it.
                             if (hitInfo.Node.Tag.GetType() == typeof(BIGAreaDB))
                             {
-                                if (trlAree.Selection[0].Tag.GetType() == typeof(BIGAreaDB))
+                                if (trlAree.Selection[0].Tag.GetType() == typeof(BIGAreaDB) && hitInfo.Node != trlAree.Selection[0] && !hitInfo.Node.HasAsParent(trlAree.Selection[0]))
                                     e.Effect = DragDropEffects.Move;
                                 else
                                     e.Effect = DragDropEffects.None;

@@ -565,6 +565,7 @@ namespace DevExpress.XtraTreeList.Nodes
         public void Expand() { Expanded = true; }
         public void ExpandAll() { TreeList.IsSyncing = true; try { View.ExpandAll(); } finally { TreeList.IsSyncing = false; } foreach (var n in TreeList.FindNodes(x => x == this || x.IsDescendantOf(this))) n.expanded = true; }
         internal bool IsDescendantOf(TreeListNode node) { for (var p = ParentNode; p != null; p = p.ParentNode) if (p == node) return true; return false; }
+        public bool HasAsParent(TreeListNode node) { return IsDescendantOf(node); }
 
         internal void RefreshView()
         {
