@@ -8,7 +8,7 @@ using Xunit;
 namespace BIG.Tests
 {
     // The CISA daemon as its README start command runs it: a named pipe "CISAPipe" that encodes and
-    // decodes card buffers through the CISA encoder library (stubs/CISA), one client per run.
+    // decodes card buffers through the CISA encoder library (stubs/CISA), one client at a time.
     public class CISAPipeTests
     {
         static void Write(Stream pipe, string text)
@@ -63,6 +63,35 @@ namespace BIG.Tests
 
                     Write(pipe, "STOP");
                     Assert.True(daemon.WaitForExit(30000));
+                }
+                finally
+                {
+                    if (!daemon.HasExited) daemon.Kill();
+                }
+            }
+        }
+
+        [Fact]
+        public void ServesTheNextClientAfterOneDisconnects()
+        {
+            string bin = AppDomain.CurrentDomain.BaseDirectory;
+            var psi = new ProcessStartInfo("mono", "\"" + Path.Combine(bin, "CISADeamon.exe") + "\"") { UseShellExecute = false, WorkingDirectory = bin };
+            using (Process daemon = Process.Start(psi))
+            {
+                try
+                {
+                    using (var first = new NamedPipeClientStream(".", "CISAPipe", PipeDirection.InOut))
+                    {
+                        first.Connect(30000);
+                        Assert.Equal("HELLO", Ask(first, "HELLO"));
+                    }
+                    using (var second = new NamedPipeClientStream(".", "CISAPipe", PipeDirection.InOut))
+                    {
+                        second.Connect(30000);
+                        Assert.Equal("HELLO", Ask(second, "HELLO"));
+                        Write(second, "STOP");
+                        Assert.True(daemon.WaitForExit(30000));
+                    }
                 }
                 finally
                 {
