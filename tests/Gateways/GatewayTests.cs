@@ -1,6 +1,7 @@
 using System;
 using System.Data.SqlClient;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
@@ -63,6 +64,44 @@ namespace BIG.Tests
             Assert.True(server.SendData("world"));
             Assert.True(clientGot.WaitOne(10000));
             Assert.Contains("world", atClient);
+        }
+
+        // A gateway's message whose end comes in a later read than its start reaches the client
+        // whole, after the message before it.
+        [Fact]
+        public void AMessageSplitBetweenTwoReadsReachesTheGatewayClientWhole()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            Logger logger = new Logger(Path.GetTempPath(), "GatewayTests", 0);
+            BIGGatewayClient client = new BIGGatewayClient(logger, "tests");
+            System.Collections.Concurrent.ConcurrentBag<int> codes = new System.Collections.Concurrent.ConcurrentBag<int>();
+            ManualResetEvent both = new ManualResetEvent(false);
+            client.OnGatewayClientInfoMessage += (s, id, guid, code, level, description, parameters, spontaneous) => { codes.Add(code); if (codes.Count == 2) both.Set(); };
+            try
+            {
+                client.Host = "127.0.0.1";
+                client.Port = ((IPEndPoint)listener.LocalEndpoint).Port;
+                Assert.True(client.Connect());
+                var accept = listener.AcceptTcpClientAsync();
+                Assert.True(accept.Wait(10000));
+                using (TcpClient gateway = accept.Result)
+                {
+                    string second = BIG.Static.MakeMessage.MakeInfoMessage(2, true, "G", BIG.Static.Enum.InfoLevel.Info, 3002, "second") + "\r\n";
+                    byte[] start = System.Text.Encoding.UTF8.GetBytes(BIG.Static.MakeMessage.MakeInfoMessage(1, true, "G", BIG.Static.Enum.InfoLevel.Info, 3001, "first") + "\r\n" + second.Substring(0, second.Length / 2));
+                    byte[] rest = System.Text.Encoding.UTF8.GetBytes(second.Substring(second.Length / 2));
+                    gateway.GetStream().Write(start, 0, start.Length);
+                    Thread.Sleep(1000);
+                    gateway.GetStream().Write(rest, 0, rest.Length);
+                    Assert.True(both.WaitOne(10000), "the split message did not come whole");
+                    Assert.Equal(new[] { 3001, 3002 }, codes.OrderBy(c => c));
+                }
+            }
+            finally
+            {
+                client.Disconnect();
+                listener.Stop();
+            }
         }
 
         // A client of the master gateway writes a group address: the master routes it to the
