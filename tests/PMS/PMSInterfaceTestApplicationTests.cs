@@ -61,5 +61,36 @@ namespace BIG.Tests
             Assert.Equal(new[] { "Mario", "Rossi", "Roma" }, new[] { guest.Name, guest.Surname, guest.City });
             Assert.Equal(CustomerStaffState.enabled, guest.State);
         }
+
+        // A PMS check-out that gives only the room (reservation, customer code, names and city empty)
+        // checks out the guest in hotel there: the reservation is archived.
+        [UIFact]
+        public void CheckOutGivingOnlyTheRoomArchivesTheReservationInHotelThere()
+        {
+            Logger logger = new Logger(Path.GetTempPath(), "PMSInterfaceTestApplicationTests", 0);
+            BIGQuery query = new BIGQuery(ref logger, TestDatabase.ConnectionString);
+            BIGEnvironmentDB room = new BIGEnvironmentDB(logger, query);
+            string error, code = Guid.NewGuid().ToString("N").Substring(0, 8);
+            room.NRoom = "P" + code;
+            room.TypeEnvironment = EnvironmentType.Room;
+            Assert.True(room.SaveChanges("tests", out error), error);
+
+            Registry.WriteKeyIntoReg("SOFTWARE\\Melveto\\WCS\\WCSService", "DBConnectionString", TestDatabase.ConnectionString);
+            using (Form window = new PMSInterfaceTestApplication.Form1())
+            {
+                window.Show();
+                Assert.Equal("CreateReservation OK!", Press(window, "ButtonCreateReservation_Click", "EditRoomNumber_CreateReservation", room.NRoom,
+                    "EditFirstName_CreateReservation", "Anna", "EditSurName_CreateReservation", "Bianchi", "EditCity_CreateReservation", "Milano",
+                    "EditReservationCode_CreateReservation", code)[0]);
+                Assert.Equal("CheckIn OK!", Press(window, "ButtonCheckIn_Click", "EditReservationCode_CheckIn", code)[0]);
+                Melveto.Classes.PMSRequiredOperation[] operations;
+                Assert.True(ConsoleJobs.Field<Melveto.Classes.PMSInterface>(window, "PMS").CheckOut("", "", "", "", "", room.NRoom, false, out operations));
+                window.Close();
+            }
+
+            List<SelraLio> reservations;
+            Assert.True(query.GetReservationByReservationCode(code, out reservations));
+            Assert.Equal(ReservationState.archived, Assert.Single(reservations).State);
+        }
     }
 }
