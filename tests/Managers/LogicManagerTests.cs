@@ -1,11 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
+using System.Globalization;
 using System.IO;
 using System.Runtime.InteropServices.ComTypes;
 using System.Threading;
 using BIG.Calrara.Managers;
 using BIG.Database;
+using BIG.Database.Classes;
 using BIG.Shared.Classes;
 using BIG.Static.Enum;
 using BIGServer3;
@@ -105,6 +107,21 @@ namespace BIG.Tests
             {
                 manager.Dispose();
             }
+        }
+
+        // TODAY_NOYEAR is today's date in year 1, so a logic comparing it with itself holds.
+        [Fact]
+        public void ALogicUsingTodayWithoutYearEvaluates()
+        {
+            Logger logger = new Logger(Path.GetTempPath(), "LogicManagerTests", 0);
+            BIGQuery query = new BIGQuery(ref logger, TestDatabase.ConnectionString);
+            BIGServer server = new BIGServer();
+            CultureInfo culture = new CultureInfo(1033, false);
+            List<BIGCalendarDB> calendars = new List<BIGCalendarDB>();
+            BIG.Calrara.Managers.LogicManager.Models.BIGLogic logic = new BIG.Calrara.Managers.LogicManager.Models.BIGLogic(ref logger, ref query, ref server, ref culture, ref calendars);
+            logic.LogicFunctionToEvaluate = "TODAY_NOYEAR TODAY_NOYEAR DATE=";
+            logic.Evaluate(true);
+            Assert.True(logic.CurrentValue);
         }
     }
 }
