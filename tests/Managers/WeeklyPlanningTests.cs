@@ -73,5 +73,52 @@ namespace BIG.Tests
                 manager.Stop();
             }
         }
+
+        // A data process averages the numeric telegrams of its window and skips one whose state is not a number.
+        [Fact]
+        public void ADataProcessSkipsANonNumericTelegram()
+        {
+            string cn = TestDatabase.ConnectionString;
+            string guid = Guid.NewGuid().ToString().ToUpper();
+            DateTime now = DateTime.Now.AddHours(-2);
+            DateTime start = new DateTime(now.Year, now.Month, now.Day, now.Hour, now.Minute / 15 * 15, 0);
+            string[] states = { "20", "abc", "22" };
+            for (int i = 0; i < states.Length; i++)
+                Insert("INSERT INTO LOG_TELEGRAMS (INSTANCEGUID, ADDRESS, STATE, LOG_DATETIME) VALUES (@GUID, '1/1/3', @STATE, @TIME)",
+                    new SqlParameter("@GUID", guid), new SqlParameter("@STATE", states[i]), new SqlParameter("@TIME", start.AddMinutes(i + 1)));
+            // Average (1) over 15 minutes (0) of the telegrams (1) of 1/1/3.
+            int process = Insert("INSERT INTO DATA_PROCESS (NAME, ACTIVE, DELETED, UPDATED, KIND, [FUNCTION], OBJECTKIND, INSTANCEGUID, ADDRESS, RANGE, RANGE_UM, REPEATELABORATION_WITHOUTVALUE) "
+                + "VALUES ('data process test', 1, 0, 0, 0, 1, 1, @GUID, '1/1/3', 15, 0, 0)", new SqlParameter("@GUID", guid));
+
+            BIGServer server = new BIGServer();
+            server.DBConnectionString = cn;
+            server.UpdateNotTreeAddresses = true;
+            Assert.True(server.ConnectToMasterGateway());
+            Logger logger = new Logger(Path.GetTempPath(), "WeeklyPlanningTests", 0);
+            BIGQuery query = new BIGQuery(ref logger, cn);
+            DalsaLix manager = new DalsaLix(ref logger, ref query, ref server);
+            try
+            {
+                Assert.True(manager.Start());
+                object value = null;
+                using (SqlConnection connection = new SqlConnection(cn))
+                using (SqlCommand cmd = new SqlCommand("SELECT [VALUE] FROM LOG_DATA_PROCESSED WHERE ID_DATAPROCESS = @ID AND STARTPROCESS = @START", connection))
+                {
+                    cmd.Parameters.AddWithValue("@ID", process);
+                    cmd.Parameters.AddWithValue("@START", start);
+                    connection.Open();
+                    for (int i = 0; i < 150 && value == null; i++)
+                    {
+                        Thread.Sleep(100);
+                        value = cmd.ExecuteScalar();
+                    }
+                }
+                Assert.Equal("21", value);
+            }
+            finally
+            {
+                manager.Stop();
+            }
+        }
     }
 }
