@@ -1,0 +1,56 @@
+using System;
+using System.Collections.Generic;
+using System.Data.SqlClient;
+using System.IO;
+using BIG.Calrara.Managers;
+using BIG.Database;
+using BIG.Database.Classes;
+using BIG.Shared.Classes;
+using BIG.Static.Enum;
+using BIGServer3;
+using Xunit;
+
+namespace BIG.Tests
+{
+    // The access manager (027) as the WCS service builds it: a card taken out of a holder (event 2) runs the
+    // holder's action for the card's kind, direction and result.
+    public class AccessManagerTests
+    {
+        static int Insert(string sql, params SqlParameter[] parameters)
+        {
+            using (SqlConnection cn = new SqlConnection(TestDatabase.ConnectionString))
+            using (SqlCommand cmd = new SqlCommand("SET NOCOUNT ON; " + sql + "; SELECT SCOPE_IDENTITY();", cn))
+            {
+                cmd.Parameters.AddRange(parameters);
+                cn.Open();
+                return Convert.ToInt32(cmd.ExecuteScalar());
+            }
+        }
+
+        [Fact]
+        public void EachCardTakenOutOfAHolderRunsTheHoldersAction()
+        {
+            Logger logger = new Logger(Path.GetTempPath(), "AccessManagerTests", 0);
+            BIGQuery query = new BIGQuery(ref logger, TestDatabase.ConnectionString);
+            BIGServer server = new BIGServer();
+            int known = Insert("INSERT INTO KNOWN_DEVICES (DEVICE_DESCRIPTION) VALUES ('access test holder')");
+            int holder = Insert("INSERT INTO DEVICES (ACTIVE, ID_MELVETO_DEVICE, DESCRIPTION) VALUES (1, @KNOWN, 'access test holder')", new SqlParameter("@KNOWN", known));
+            int scenario = Insert("INSERT INTO SCENARIOS (NAME, RUNNING, SYNCHRONIZED) VALUES ('access test card out', 0, 0)");
+            Insert("INSERT INTO DEVICES_ACTIONS (ID_DEVICE, CARD_TYPE, CARD_DIRECTION, ACCESS_RESULT, ID_SCENARIO, TRUECOMMANDS, ENABLED) VALUES (@DEVICE, @TYPE, @DIRECTION, @RESULT, @SCENARIO, '', 1)",
+                new SqlParameter("@DEVICE", holder), new SqlParameter("@TYPE", (object)(int)CardType.BIGCard),
+                new SqlParameter("@DIRECTION", (int)MelvetoWCS_AccessControlResult.CardOut), new SqlParameter("@RESULT", (int)MelvetoWCS_AccessControlResult.CardOut),
+                new SqlParameter("@SCENARIO", scenario));
+            BIGDeviceDB device;
+            Assert.True(query.GetDeviceByID(holder, out device));
+
+            WCSAccessManager manager = new WCSAccessManager(ref logger, ref server, ref query, false);
+            List<int> run = new List<int>();
+            manager.ScenarioExecutionRequest += (id, instance) => run.Add(id);
+            // Two guests take their cards out of the same holder, one after the other.
+            manager.ExecActionAfterAccessOnDevice(device, (int)MelvetoWCS_AccessControlResult.CardOut, 2, 0, 1001, CardType.BIGCard, null, DateTime.Now);
+            manager.ExecActionAfterAccessOnDevice(device, (int)MelvetoWCS_AccessControlResult.CardOut, 2, 0, 1002, CardType.BIGCard, null, DateTime.Now);
+
+            Assert.Equal(new[] { scenario, scenario }, run);
+        }
+    }
+}
