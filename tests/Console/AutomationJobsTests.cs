@@ -293,6 +293,29 @@ namespace BIG.Tests
             Assert.Equal(0, Convert.ToInt32(ConsoleJobs.Scalar("SELECT COUNT(*) FROM BIGLOGICS WHERE ID=@p0", id)));
         }
 
+        // A logic's stored condition (TODAY = MONDAY, an AND row) stays when its editor is confirmed
+        // with a new OR row left without operator and operands: the form's message, and nothing saved.
+        [UIFact]
+        public void ALogicsStoredConditionStaysWhenItsEditorIsConfirmedWithAnIncompleteRow()
+        {
+            ConsoleJobs.LogIn();
+            int id = ConsoleJobs.Insert("INSERT INTO BIGLOGICS (DESCRIPTION, DELETED) VALUES (@p0, 0)", Unique("Logic"));
+            ConsoleJobs.Insert("INSERT INTO BIGLOGIC_CONDITIONS (ID_BIGLOGIC, KIND, NEGATE, OPERAND1, OPERAND1_KIND, OPERAND2, OPERAND2_KIND, OPERATOR) VALUES (@p0, 0, 0, 'TODAY', 14, 'MONDAY', 14, 2)", id);
+            List<BIGLogicDB> logics;
+            Exception ex;
+            Assert.True(Globals.BigQuery.GetBIGLogicsByWhereClause("1=1", out logics, out ex));
+            using (CommandsConfiguration form = new CommandsConfiguration(logics.Single(l => l.ID == id)))
+            {
+                form.Show();
+                Application.DoEvents();
+                Assert.Equal(1, View(form, "grdANDConditionsControl").RowCount);
+                ConsoleJobs.Find<SimpleButton>(form, "btnAddConditionOR").PerformClick();
+                Assert.Equal("ERRORE!!! Riga non completa!", ConsoleJobs.MessageOf(ConsoleJobs.Find<SimpleButton>(form, "btnConfirmation").PerformClick));
+                form.Close();
+            }
+            Assert.Equal(1, Convert.ToInt32(ConsoleJobs.Scalar("SELECT COUNT(*) FROM BIGLOGIC_CONDITIONS WHERE ID_BIGLOGIC=@p0", id)));
+        }
+
         [UIFact]
         public void AnAlarmTypeEditedInAlarmTypeConfigurationIsThereWhenItOpensAgainAndADefaultTypeIsNotDeleted()
         {
