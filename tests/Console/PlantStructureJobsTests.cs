@@ -614,6 +614,43 @@ namespace BIG.Tests
             }
         }
 
+        // The answer to the message box whose text starts with question.
+        static Action Answering(string question, DialogResult answer, Action action)
+        {
+            return () => ConsoleJobs.WhileModal(f => f.GetType().Name == "MessageBoxForm" && ((string)f.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(f)).StartsWith(question),
+                box => box.DialogResult = answer, action);
+        }
+
+        // The room picker of a template, on an area (in a floor) holding a template room, a room another
+        // template follows and a plain room: Yes to taking the templates, then Cancel, hands back no
+        // room and leaves the floor unchecked.
+        [UIFact]
+        public void AnAreaPickedForATemplateAndCancelledAtItsSecondQuestionHandsBackNoRoom()
+        {
+            ConsoleJobs.LogIn();
+            BIGEnvironmentDB template = ConsoleJobs.NewRoom("T"), follower = ConsoleJobs.NewRoom("F"), plain = ConsoleJobs.NewRoom("R"), other = ConsoleJobs.NewRoom("O"), edited = ConsoleJobs.NewRoom("E");
+            const string view = "INSERT INTO CUSTOM_INTERFACE (ID_ENVIRONMENT, VIRTUAL, TEMPLATE_DESCRIPTION, ASSOCIATED_ROOMS) VALUES (@p0, 1, @p1, @p2)";
+            ConsoleJobs.Insert(view, template.ID, Unique("Template "), "");
+            ConsoleJobs.Insert(view, other.ID, Unique("Template "), follower.ID.ToString());
+            int editedView = ConsoleJobs.Insert(view, edited.ID, Unique("Template "), "");
+            int parent = ConsoleJobs.Insert("INSERT INTO AREAS (DESCRIPTION_AREA, CUSTOM_DESCRIPTION, PARENT_AREA, ORDER_NUMBER, KIND) VALUES (@p0, @p0, NULL, 0, 0)", Unique("Floor "));
+            int area = ConsoleJobs.Insert("INSERT INTO AREAS (DESCRIPTION_AREA, CUSTOM_DESCRIPTION, PARENT_AREA, ORDER_NUMBER, KIND) VALUES (@p0, @p0, @p1, 0, 0)", Unique("Wing "), parent);
+            foreach (BIGEnvironmentDB room in new[] { template, follower, plain })
+                ConsoleJobs.Insert("INSERT INTO ENVIRONMENT_AREA (ID_AREA, ID_ENVIRONMENT) VALUES (@p0, @p1)", area, room.ID);
+            using (AddRoomArea picker = new AddRoomArea(new System.Collections.Generic.List<BIGEnvironmentDB>(), editedView, edited.ID))
+            {
+                picker.Show();
+                Application.DoEvents();
+                TreeList rooms = ConsoleJobs.Find<TreeList>(picker, "trlRoomArea");
+                DevExpress.XtraTreeList.Nodes.TreeListNode node = Nodes(rooms.Nodes).Single(n => n.Tag is BIGAreaDB && ((BIGAreaDB)n.Tag).ID == area);
+                Answering("L'area associata", DialogResult.Cancel, Answering("L'area selezionata", DialogResult.Yes,
+                    () => picker.GetType().GetMethod("ToggleCheckState", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(picker, new object[] { node })))();
+                Assert.Empty(picker.SelectedRoomAccesses);
+                Assert.Equal(CheckState.Unchecked, node.ParentNode.CheckState);
+                picker.Close();
+            }
+        }
+
         [UIFact]
         public void AThermostatMadeMasterManagedInConfigurationGenericThermostatIsReadBack()
         {
