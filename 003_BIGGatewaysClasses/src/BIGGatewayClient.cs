@@ -520,17 +520,10 @@ namespace BIG.Gateways.Classes
                                     do
                                     {
                                         count = _tcpClient.GetStream().Read(buffer, 0, buffer.Length);
-                                        if (_trimReceivedMessage)
-                                        {
-                                            // With trimming on, each chunk is still appended as
-                                            // is, so separators at a chunk edge are kept. Each
-                                            // message is trimmed when it is dequeued.
-                                            dataIn = dataIn + new string(chars, 0, decoder.GetChars(buffer, 0, count, chars, 0));
-                                        }
-                                        else
-                                        {
-                                            dataIn = dataIn + new string(chars, 0, decoder.GetChars(buffer, 0, count, chars, 0));
-                                        }
+                                        // Each chunk is appended as is, also with trimming on,
+                                        // so separators at a chunk edge are kept. With trimming
+                                        // on, each message is trimmed when it is dequeued.
+                                        dataIn = dataIn + new string(chars, 0, decoder.GetChars(buffer, 0, count, chars, 0));
                                     }
                                     while ((_tcpClient.GetStream().DataAvailable));
                                     // A final read of 0 bytes means the remote side closed. It
@@ -588,11 +581,9 @@ namespace BIG.Gateways.Classes
                                                         {
                                                             for (int msg = 0; msg < queuedRecords; msg++)
                                                             {
-                                                                // Each queued record's text is removed from dataIn,
-                                                                // and after the loop dataIn is set to the tail.
+                                                                // After the loop dataIn is set to the tail.
                                                                 if (cmdRecord[msg] != "")
                                                                 {
-                                                                    dataIn = dataIn.Replace(cmdRecord[msg], "");
                                                                     if (_useCryptography)
                                                                     {
                                                                         // Decryption is done record by record, after
@@ -605,15 +596,6 @@ namespace BIG.Gateways.Classes
                                                                 }
                                                             }
 
-                                                            //Verify if the string ends with a separator and remove other characters
-                                                            for(int i = 0; i <= _listeningSplitSeparators.GetUpperBound(0); i++)
-                                                            {
-                                                                if (dataIn.EndsWith(_listeningSplitSeparators[i]))
-                                                                {
-                                                                    dataIn = "";
-                                                                    break;
-                                                                }
-                                                            }
                                                             dataIn = tail;
                                                         }
                                                     }

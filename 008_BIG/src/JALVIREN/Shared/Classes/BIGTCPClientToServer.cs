@@ -503,24 +503,13 @@ namespace BIG.Shared.Classes
                                                             }
 
                                                             receivedMessages.Enqueue(qMessages[i]);
-                                                            // After this loop the buffer is set to the
-                                                            // unterminated fragment.
-                                                            qData = qData.Replace(qMessages[i], "");
 
                                                             SendEventDataReceived(qMessages[i]);
                                                         }
                                                     }
 
+                                                    // The buffer keeps only the unterminated fragment.
                                                     qData = qFragment;
-
-                                                    for (int i = 0; i <= listeningSplitSeparators.GetUpperBound(0); i++)
-                                                    {
-                                                        if (qData.EndsWith(listeningSplitSeparators[i]))
-                                                        {
-                                                            qData = "";
-                                                            break;
-                                                        }
-                                                    }
                                                 }
                                             }
                                         }
