@@ -285,22 +285,20 @@ namespace BIG.Calrara.Managers
                                 {
                                     bigLogger.Log(10, "SoftHotelInterface elaborate requests; Unable to find  'Light7' address for room '" + camera + "'");
                                 }
-
-                                // The row is marked handled even when one or both room outputs
-                                // were not found.
-                                bigQuery.ExecuteNonQueryRequest("UPDATE PMS_RAW_REQUESTS SET HANDLED=1, HANDLED_TIMESTAMP=GETDATE(), EXCEPTION_MESSAGE='' WHERE ID=" + bigRawRequest.ID.ToString() + ";");
                             }
                             catch (Exception)
                             {
                                 bigLogger.Log(99, "SoftHotelInterface elaborate requests; unknown request kind '" + bigRawRequest.Request.Trim() + "': request must be [Numerocamera];[checkin/checkout];[venduta/non venduta]");
-                                bigQuery.ExecuteNonQueryRequest("UPDATE PMS_RAW_REQUESTS SET HANDLED=1, HANDLED_TIMESTAMP=GETDATE(), EXCEPTION_MESSAGE='' WHERE ID=" + bigRawRequest.ID.ToString() + ";");
                             }
                         }
                         else
                         {
                             bigLogger.Log(99, "SoftHotelInterface elaborate requests; unknown request kind '" + bigRawRequest.Request.Trim() + "': request must be [Numerocamera];[checkin/checkout];[venduta/non venduta]");
-                            bigQuery.ExecuteNonQueryRequest("UPDATE PMS_RAW_REQUESTS SET HANDLED=1, HANDLED_TIMESTAMP=GETDATE(), EXCEPTION_MESSAGE='' WHERE ID=" + bigRawRequest.ID.ToString() + ";");
                         }
+
+                        // The row is marked handled even when it fails to parse or to write, or
+                        // one or both room outputs were not found.
+                        bigQuery.ExecuteNonQueryRequest("UPDATE PMS_RAW_REQUESTS SET HANDLED=1, HANDLED_TIMESTAMP=GETDATE(), EXCEPTION_MESSAGE='' WHERE ID=" + bigRawRequest.ID.ToString() + ";");
                     }
                 }
                 catch (Exception ex)

@@ -289,22 +289,20 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                                 {
                                     bigLogger.Log(10, nameof(SoftHotelInterface) + " elaborate requests; Unable to find  'Light7' address for room '" + roomNumber + "'");
                                 }
-
-                                // A request that fails to parse or to write is also marked handled,
-                                // in the catch below. A missing light address is logged but still counts as handled.
-                                bigQuery.ExecuteNonQueryRequest("UPDATE PMS_RAW_REQUESTS SET HANDLED=1, HANDLED_TIMESTAMP=GETDATE(), EXCEPTION_MESSAGE='' WHERE ID=" + rr.ID.ToString() + ";");
                             }
                             catch (Exception)
                             {
                                 bigLogger.Log(99, nameof(SoftHotelInterface) + " elaborate requests; unknown request kind '" + rr.Request.Trim() + "': request must be [Numerocamera];[checkin/checkout];[venduta/non venduta]");
-                                bigQuery.ExecuteNonQueryRequest("UPDATE PMS_RAW_REQUESTS SET HANDLED=1, HANDLED_TIMESTAMP=GETDATE(), EXCEPTION_MESSAGE='' WHERE ID=" + rr.ID.ToString() + ";");
                             }
                         }
                         else
                         {
                             bigLogger.Log(99, nameof(SoftHotelInterface) + " elaborate requests; unknown request kind '" + rr.Request.Trim() + "': request must be [Numerocamera];[checkin/checkout];[venduta/non venduta]");
-                            bigQuery.ExecuteNonQueryRequest("UPDATE PMS_RAW_REQUESTS SET HANDLED=1, HANDLED_TIMESTAMP=GETDATE(), EXCEPTION_MESSAGE='' WHERE ID=" + rr.ID.ToString() + ";");
                         }
+
+                        // Every request is marked handled, also one that fails to parse or to
+                        // write. A missing light address is logged but still counts as handled.
+                        bigQuery.ExecuteNonQueryRequest("UPDATE PMS_RAW_REQUESTS SET HANDLED=1, HANDLED_TIMESTAMP=GETDATE(), EXCEPTION_MESSAGE='' WHERE ID=" + rr.ID.ToString() + ";");
                     }
                 }
                 catch (Exception exc)
