@@ -170,12 +170,11 @@ namespace Melveto.WCS.Package
                                     bool isDeviceNodesAdded = false;
                                     for (int i = 0; i < idsEnv.Count; i++)
                                     {
-                                        // The || short-circuits, so once one environment returns
-                                        // true, AddDeviceNodeToEnvironmentNode is not called for
-                                        // the remaining ones. For example, with idsEnv [4, 9, 12],
-                                        // if 4 returns true then 9 and 12 are skipped.
-                                        isDeviceNodesAdded = isDeviceNodesAdded || AddDeviceNodeToEnvironmentNode(idsEnv[i], ref currentTreeNode, showHeader,
-                                            ref _envNodeByIDDevice, ref _envNodeByIDAddress);
+                                        // AddDeviceNodeToEnvironmentNode is called for every
+                                        // environment in idsEnv, and the flag stays true once any
+                                        // of them returns true.
+                                        isDeviceNodesAdded = AddDeviceNodeToEnvironmentNode(idsEnv[i], ref currentTreeNode, showHeader,
+                                            ref _envNodeByIDDevice, ref _envNodeByIDAddress) || isDeviceNodesAdded;
                                     }
 
                                     // refresh remoto
@@ -291,6 +290,11 @@ namespace Melveto.WCS.Package
             {
                 // Logged and not rethrown.
                 Globals.BigLogger.LogException(ex);
+                if (!this.Enabled)
+                {
+                    MainForm.WCSMainForm.CloseFormWaiting();
+                    this.Enabled = true;
+                }
             }
         }
 
@@ -642,11 +646,11 @@ namespace Melveto.WCS.Package
                                 bool isDeviceNodesAdded = false;
                                 for (int i = 0; i < idsEnv.Count; i++)
                                 {
-                                    // The || short-circuits, so once one environment returns true,
-                                    // AddDeviceNodeToEnvironmentNode is not called for the
-                                    // remaining environments in idsEnv.
-                                    isDeviceNodesAdded = isDeviceNodesAdded || AddDeviceNodeToEnvironmentNode(idsEnv[i], ref currentTreeNode, showHeader,
-                                        ref _envNodeByIDDevice, ref _envNodeByIDAddress);
+                                    // AddDeviceNodeToEnvironmentNode is called for every
+                                    // environment in idsEnv, and the flag stays true once any of
+                                    // them returns true.
+                                    isDeviceNodesAdded = AddDeviceNodeToEnvironmentNode(idsEnv[i], ref currentTreeNode, showHeader,
+                                        ref _envNodeByIDDevice, ref _envNodeByIDAddress) || isDeviceNodesAdded;
                                 }
 
                                 // refresh remoto
@@ -688,6 +692,11 @@ namespace Melveto.WCS.Package
             catch (Exception ex)
             {
                 Globals.BigLogger.LogException(ex);
+                if (!this.Enabled)
+                {
+                    MainForm.WCSMainForm.CloseFormWaiting();
+                    this.Enabled = true;
+                }
             }
         }
 
