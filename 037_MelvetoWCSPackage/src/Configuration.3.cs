@@ -228,6 +228,7 @@ namespace Melveto.WCS.Package
                     TreeListNode envNode = (TreeListNode)arrNodesToUpdate[i];
                     int indexAddr = ConfigurationUtilities.IndexNodeAddressesObjects(envNode);
 
+                    bool appended = false;
                     // Appends only when this group lacks the address, so repeated calls do not
                     // duplicate the node in the tree.
                     if (ConfigurationUtilities.IndexNodeByIDAddress(envNode.Nodes[indexAddr], address.ID) < 0)
@@ -243,6 +244,7 @@ namespace Melveto.WCS.Package
                         envNode.Nodes[indexAddr].LastNode.Tag = address;
 
                         HashEnvNodeByIDAddress.Add(address.ID, envNode.Nodes[indexAddr].LastNode);
+                        appended = true;
                     }
                     int IDEnv = IDEnvironment;
                     // When the room node sits under another room, the link and status box go to
@@ -261,9 +263,11 @@ namespace Melveto.WCS.Package
 
                     WCSStateBoxManager.AddAddressStateboxToEnvironment(IDEnv, address);
 
-                    // This runs even when the node was already present, in which case LastNode may
-                    // be a different address that gets registered under this ID.
-                    _envNodeByIDAddress.Add(address.ID, envNode.Nodes[indexAddr].LastNode);
+                    // Registered only for a node appended above.
+                    if (appended)
+                    {
+                        _envNodeByIDAddress.Add(address.ID, envNode.Nodes[indexAddr].LastNode);
+                    }
 
                     ConfigurationUtilities.UpdateStateAddressesGroup(envNode.Nodes[indexAddr]);
                 }
