@@ -285,7 +285,7 @@ namespace Melveto.WCS.Package
                                                    "INNER JOIN ENVIRONMENT_DEVICES ON ENVIRONMENT.ID = ENVIRONMENT_DEVICES.ID_ENVIRONMENT  " +
                                                    "INNER JOIN DEVICES ON ENVIRONMENT_DEVICES.ID_DEVICE = DEVICES.ID " +
                                                    "INNER JOIN ENVIRONMENT_SUITE ON ENVIRONMENT.ID = ENVIRONMENT_SUITE.ROOM_ID " +
-                                                 "WHERE ID_MELVETO_DEVICE = " + Globals.IDCISALock + " AND ENVIRONMENT_SUITE.SUITE_ID = " + ((BIGEnvironmentDB)tmpHit.Node.Tag).ID + " AND CISA_TYPE = " + (int)BIG.Static.Enum.CISALockType.Time, 30) >= 4)
+                                                 "WHERE ID_MELVETO_DEVICE = " + Globals.IDCISALock + " AND ENVIRONMENT_SUITE.SUITE_ID = " + ((BIGEnvironmentDB)trlAmbienti.Selection[0].Tag).ID + " AND CISA_TYPE = " + (int)BIG.Static.Enum.CISALockType.Time, 30) >= 4)
                                 {
                                     MessageBox.Show("Non è possibile crare suite con più di 4 serrature CISA all'interno!");
                                     return;
