@@ -380,7 +380,7 @@ namespace Melveto.WCS.Package
                         Conversion.StrToSQL(this.txtEnvironmentNumber.Text),
                         "' AND ID<>",
                         ((BIGEnvironmentDB)this._lastEnvironmentNode.Tag).ID.ToString()
-                    }))) > -1)
+                    }))) > 0)
                     {
                         MessageBox.Show(ml.ml_string(672, "Un'altra stanza possiede già questo numero"));
                         if (this.cmbEnvironmentKind.Enabled)
@@ -389,7 +389,7 @@ namespace Melveto.WCS.Package
                         }
                         else
                         {
-                            ConfigurationUtilities.ReviewEnvironment((BIGEnvironmentDB)this._lastEnvironmentNode.Tag, ((BIGEnvironmentDB)this.trlAmbienti.Selection[0].Tag).TypeEnvironment, string.Empty, this.txtEnvironmentDescription.Text, ref this._nodeByIDEnvironment);
+                            ConfigurationUtilities.ReviewEnvironment((BIGEnvironmentDB)this._lastEnvironmentNode.Tag, ((BIGEnvironmentDB)this._lastEnvironmentNode.Tag).TypeEnvironment, string.Empty, this.txtEnvironmentDescription.Text, ref this._nodeByIDEnvironment);
                         }
                     }
                 }
