@@ -767,12 +767,16 @@ namespace Melveto.WCS.Package
 
             });
 
-            // Busy-wait that keeps the message loop running until the task ends. Any exception
-            // thrown inside the task is not observed here, because only IsCompleted is checked.
+            // Busy-wait that keeps the message loop running until the task ends.
             while (!t.IsCompleted)
             {
                 Application.DoEvents();
                 Thread.Sleep(10);
+            }
+
+            if (t.IsFaulted)
+            {
+                Globals.BigLogger?.LogException(t.Exception, this.GetType().Name, System.Reflection.MethodInfo.GetCurrentMethod().Name);
             }
 
             // Runs on the UI thread after the task has finished, so the tree nodes are updated

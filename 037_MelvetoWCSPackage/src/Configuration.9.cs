@@ -198,6 +198,11 @@ namespace Melveto.WCS.Package
                 Thread.Sleep(10);
             }
 
+            if (task.IsFaulted)
+            {
+                Globals.BigLogger?.LogException(task.Exception, this.GetType().Name, System.Reflection.MethodInfo.GetCurrentMethod().Name);
+            }
+
             UpdateSaltoAddressesTreeNodes(LockDevices);
 
             if (!WaitingAlreadyOpen)
@@ -358,6 +363,13 @@ namespace Melveto.WCS.Package
                             MainForm.WCSMainForm.CloseFormWaiting();
                             Enabled = true;
                             Focus();
+
+                            if (task.IsFaulted)
+                            {
+                                Globals.BigLogger?.LogException(task.Exception, this.GetType().Name, System.Reflection.MethodInfo.GetCurrentMethod().Name);
+                                MessageBox.Show(task.Exception.GetBaseException().Message, ml.ml_string(1571, "Eliminazione dispositivo"));
+                                return;
+                            }
                         }
                         else if (device.InstanceGUID == Globals.CurrentSaltoGatewayInstanceGuid)
                         {
@@ -379,6 +391,13 @@ namespace Melveto.WCS.Package
                             MainForm.WCSMainForm.CloseFormWaiting();
                             Enabled = true;
                             Focus();
+
+                            if (task.IsFaulted)
+                            {
+                                Globals.BigLogger?.LogException(task.Exception, this.GetType().Name, System.Reflection.MethodInfo.GetCurrentMethod().Name);
+                                MessageBox.Show(task.Exception.GetBaseException().Message, ml.ml_string(1571, "Eliminazione dispositivo"));
+                                return;
+                            }
                         }
 
                         // The device row and its tree node go last, after the gateway-specific
