@@ -47,7 +47,10 @@ namespace Melveto.WCS.Package
 								((Control)txtEnvironmentName).Text = Convert.ToString(trlAmbienti.FocusedNode.GetValue(ConstantsTranslatable.ColonnaTreeAmbienti));
 								if (environment.TypeEnvironment == EnvironmentType.Suite)
 								{
-									cmbEnvironmentKind.Properties.Items.Add("Suite");
+									if (!cmbEnvironmentKind.Properties.Items.Contains("Suite"))
+									{
+										cmbEnvironmentKind.Properties.Items.Add("Suite");
+									}
 								}
 								else if (cmbEnvironmentKind.Properties.Items.Contains("Suite"))
 								{
