@@ -475,7 +475,7 @@ namespace Melveto.WCS.Package
                             else
                             {
                                 //Altrimenti mi devo posizionare sull'opposto rispetto a quello che c'è
-                                SqlCom.CommandText = "SELECT CASE MASTERFUNCTION_OBJECTS.DOUBLE_THERMOSTAT WHEN 1 THEN DEVICES.ThermostatB_NeutralZone ELSE DEVICES.ThermostatA_NeutralZone END FROM MASTERFUNCTION_OBJECTS INNER JOIN DEVICES ON DEVICES.ID=MASTERFUNCTION_OBJECTS.ID_DEVICE WHERE ID_MASTERFUNCTION=@IdMasterFunction AND (DEVICES.ID_MELVETO_DEVICE=@IdThermostatTouch OR DEVICES.ID_MELVETO_DEVICE = @IdThermostatTouch21814  OR DEVICES.ID_MELVETO_DEVICE = @IdThermostat02972)";
+                                SqlCom.CommandText = "SELECT CASE MASTERFUNCTION_OBJECTS.DOUBLE_THERMOSTAT WHEN 1 THEN DEVICES.ThermostatB_NeutralZone ELSE DEVICES.ThermostatA_NeutralZone END FROM MASTERFUNCTION_OBJECTS INNER JOIN DEVICES ON DEVICES.ID=MASTERFUNCTION_OBJECTS.ID_DEVICE WHERE ID_DEVICE<>@IdDevice AND ID_MASTERFUNCTION=@IdMasterFunction AND (DEVICES.ID_MELVETO_DEVICE=@IdThermostatTouch OR DEVICES.ID_MELVETO_DEVICE = @IdThermostatTouch21814  OR DEVICES.ID_MELVETO_DEVICE = @IdThermostat02972)";
                                 // A null result from ExecuteScalar becomes false through
                                 // Convert.ToBoolean.
                                 bool CurrentNeutralZone = Convert.ToBoolean(SqlCom.ExecuteScalar());
