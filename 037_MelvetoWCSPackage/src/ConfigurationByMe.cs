@@ -809,6 +809,7 @@ namespace Melveto.WCS.Package
             catch (Exception ex)
             {
                 Globals.BigLogger?.LogException(ex, "");
+                _updatingDescription = false;
             }
         }
         #endregion
@@ -997,6 +998,7 @@ namespace Melveto.WCS.Package
             catch (Exception ex)
             {
                 Globals.BigLogger?.LogException(ex, "");
+                _updatingDescription = false;
             }
         }
         #endregion
@@ -1235,6 +1237,7 @@ namespace Melveto.WCS.Package
             catch (Exception ex)
             {
                 Globals.BigLogger?.LogException(ex, "");
+                _updatingCheckBox = false;
             }
         }
         /// <summary>
@@ -1270,6 +1273,7 @@ namespace Melveto.WCS.Package
             catch (Exception ex)
             {
                 Globals.BigLogger?.LogException(ex, "");
+                _updatingDescription = false;
             }
         }
         #endregion
