@@ -570,6 +570,7 @@ namespace Melveto.WCS.Package
             catch (Exception ex)
             {
                 Globals.BigLogger?.LogException(ex);
+                _updatingCheckBox = false;
             }
         }
         #endregion
@@ -736,6 +737,7 @@ namespace Melveto.WCS.Package
             catch (Exception ex)
             {
                 Globals.BigLogger?.LogException(ex);
+                _updatingCombo = false;
             }
         }
         #endregion
@@ -768,6 +770,7 @@ namespace Melveto.WCS.Package
             catch (Exception ex)
             {
                 Globals.BigLogger?.LogException(ex);
+                _updatingCheckBox = false;
             }
         }
         #endregion
@@ -798,6 +801,7 @@ namespace Melveto.WCS.Package
             catch (Exception ex)
             {
                 Globals.BigLogger?.LogException(ex);
+                _updatingCheckBox = false;
             }
         }
         #endregion
