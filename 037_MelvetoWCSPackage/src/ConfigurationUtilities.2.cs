@@ -467,32 +467,40 @@ namespace Melveto.WCS.Package
                     {
                         // A master function with an IDDeviceKind above zero holds addresses.
                         // Otherwise its objects refer to devices.
+                        // An address or device that cannot be read gets no node and no table
+                        // entry.
                         if (ListaMasterFunctions[i].IDDeviceKind > 0)
                         {
-                            Globals.BigQuery.GetAddressByID(ListaObjectMasterFunctions[j].IDAddress, out Address);
+                            if (!Globals.BigQuery.GetAddressByID(ListaObjectMasterFunctions[j].IDAddress, out Address))
+                            {
+                                j++;
+                                continue;
+                            }
                             TreeAmbienti.AppendNode("", TreeAmbienti.Nodes.LastNode.LastNode);
-                            // Nodes[j] matches j because exactly one child is appended per object
-                            // in both branches.
-                            LoadNodeAddress3(TreeAmbienti.Nodes.LastNode.LastNode.Nodes[j], Address, ConstantsTranslatable.ColonnaTreeAmbienti);
+                            LoadNodeAddress3(TreeAmbienti.Nodes.LastNode.LastNode.LastNode, Address, ConstantsTranslatable.ColonnaTreeAmbienti);
                             // Adding an address ID that is already registered, for example one
                             // already added by an environment child, may throw here and end the
                             // load through the catch.
-                            EnvNodeByIDAddress.Add(Address.ID, TreeAmbienti.Nodes.LastNode.LastNode.Nodes[j]);
+                            EnvNodeByIDAddress.Add(Address.ID, TreeAmbienti.Nodes.LastNode.LastNode.LastNode);
                         }
                         else
                         {
-                            Globals.BigQuery.GetDeviceByID(ListaObjectMasterFunctions[j].IDDevice, out Device);
+                            if (!Globals.BigQuery.GetDeviceByID(ListaObjectMasterFunctions[j].IDDevice, out Device))
+                            {
+                                j++;
+                                continue;
+                            }
                             TreeAmbienti.AppendNode("", TreeAmbienti.Nodes.LastNode.LastNode);
-                            TreeAmbienti.Nodes.LastNode.LastNode.Nodes[j].SetValue(ConstantsTranslatable.ColonnaTreeAmbienti, Device.PhysicalAddress + " " + Device.GetCustomDescription(0));
-                            TreeAmbienti.Nodes.LastNode.LastNode.Nodes[j].Tag = Device;
+                            TreeAmbienti.Nodes.LastNode.LastNode.LastNode.SetValue(ConstantsTranslatable.ColonnaTreeAmbienti, Device.PhysicalAddress + " " + Device.GetCustomDescription(0));
+                            TreeAmbienti.Nodes.LastNode.LastNode.LastNode.Tag = Device;
                             // Only on the device's default master function is the device image
                             // loaded with the default flags. Everywhere else it is loaded with the
                             // two trailing flags set to false.
                             if (Device.IDMasterFunctionDefault != ListaMasterFunctions[i].ID)
-                                LoadNodeDeviceStateImage(TreeAmbienti.Nodes.LastNode.LastNode.Nodes[j], Device, true, false, false);
+                                LoadNodeDeviceStateImage(TreeAmbienti.Nodes.LastNode.LastNode.LastNode, Device, true, false, false);
                             else
-                                LoadNodeDeviceStateImage(TreeAmbienti.Nodes.LastNode.LastNode.Nodes[j], Device, true);
-                            EnvNodeByIDDevice.Add(Device.ID, TreeAmbienti.Nodes.LastNode.LastNode.Nodes[j]);
+                                LoadNodeDeviceStateImage(TreeAmbienti.Nodes.LastNode.LastNode.LastNode, Device, true);
+                            EnvNodeByIDDevice.Add(Device.ID, TreeAmbienti.Nodes.LastNode.LastNode.LastNode);
                         }
                         j++;
                     }

@@ -353,8 +353,8 @@ namespace Melveto.WCS.Package
                             {
                                 //Aggiungo il nodo area 
                                 TreeAree.AppendNode("", ParentNode.LastNode.Nodes[i]);
-                                LoadNodeAddress3(ParentNode.LastNode.Nodes[i].Nodes[k], singleaddress, ConstantsTranslatable.ColonnaTreeAree, null);
-                                HashNodeAddress.Add(singleaddress.ID, ParentNode.LastNode.Nodes[i].Nodes[k]);
+                                LoadNodeAddress3(ParentNode.LastNode.Nodes[i].LastNode, singleaddress, ConstantsTranslatable.ColonnaTreeAree, null);
+                                HashNodeAddress.Add(singleaddress.ID, ParentNode.LastNode.Nodes[i].LastNode);
                             }
                         }
                         //Device
@@ -362,27 +362,32 @@ namespace Melveto.WCS.Package
                         {
                             BIGDeviceDB singledevice;
                             Globals.BigQuery.GetDeviceByID(MFOBJs[k].IDDevice, out singledevice);
+                            if (singledevice == null)
+                            {
+                                k += 1;
+                                continue;
+                            }
 
                             //Aggiungo il nodo area 
                             TreeAree.AppendNode("", ParentNode.LastNode.Nodes[i]);
                             // Device nodes inside a master function always show "PhysicalAddress
                             // Description". There is no special case here for access control.
-                            ParentNode.LastNode.Nodes[i].Nodes[k].SetValue(ConstantsTranslatable.ColonnaTreeAree, singledevice.PhysicalAddress + " " + singledevice.GetCustomDescription(0, ""));
-                            ParentNode.LastNode.Nodes[i].Nodes[k].Tag = singledevice;
+                            ParentNode.LastNode.Nodes[i].LastNode.SetValue(ConstantsTranslatable.ColonnaTreeAree, singledevice.PhysicalAddress + " " + singledevice.GetCustomDescription(0, ""));
+                            ParentNode.LastNode.Nodes[i].LastNode.Tag = singledevice;
                             // The last flag marks the device whose default master function is this
                             // one, so the state image can set it apart.
                             if (singledevice.IDMasterFunctionDefault == ChildMasterFunctions[i].ID)
                             {
-                                LoadNodeDeviceStateImage(ParentNode.LastNode.Nodes[i].Nodes[k], singledevice, true, false, true);
+                                LoadNodeDeviceStateImage(ParentNode.LastNode.Nodes[i].LastNode, singledevice, true, false, true);
                             }
                             else
                             {
-                                LoadNodeDeviceStateImage(ParentNode.LastNode.Nodes[i].Nodes[k], singledevice, true, false, false);
+                                LoadNodeDeviceStateImage(ParentNode.LastNode.Nodes[i].LastNode, singledevice, true, false, false);
 
                             }
                             // The table is keyed by device ID, so a device listed in two master
                             // functions gives two Adds with the same key.
-                            HashNodeDevice.Add(singledevice.ID, ParentNode.LastNode.Nodes[i].Nodes[k]);
+                            HashNodeDevice.Add(singledevice.ID, ParentNode.LastNode.Nodes[i].LastNode);
                         }
                         // The object loop does not call DoEvents. UI messages are pumped only once
                         // per master function.
