@@ -559,7 +559,8 @@ namespace Melveto.WCS.Package
 			//Eventi al Click del tasto: Nuova Zona Principale
 			ConfigurationUtilities.NewAreaSameLevel(this.trlAree);
 			// Registers the new area by ID so other handlers can find its node.
-			this._nodeByIDArea.Add(((BIG.Database.Classes.BIGAreaDB)(this.trlAree.FocusedNode.Tag)).ID, this.trlAree.FocusedNode);
+			if (this.trlAree.FocusedNode?.Tag is BIG.Database.Classes.BIGAreaDB)
+				this._nodeByIDArea.Add(((BIG.Database.Classes.BIGAreaDB)(this.trlAree.FocusedNode.Tag)).ID, this.trlAree.FocusedNode);
 			this.IsDataUpdated = true;
 		}
 
@@ -567,7 +568,8 @@ namespace Melveto.WCS.Package
 		{
 			ConfigurationUtilities.NewAreaSubLevel(this.trlAree);
 			// Registers the new sub-area by ID so other handlers can find its node.
-			this._nodeByIDArea.Add(((BIG.Database.Classes.BIGAreaDB)(this.trlAree.FocusedNode.Tag)).ID, this.trlAree.FocusedNode);
+			if (this.trlAree.FocusedNode?.Tag is BIG.Database.Classes.BIGAreaDB)
+				this._nodeByIDArea.Add(((BIG.Database.Classes.BIGAreaDB)(this.trlAree.FocusedNode.Tag)).ID, this.trlAree.FocusedNode);
 			this.IsDataUpdated = true;
 		}
 

@@ -12,13 +12,14 @@ namespace Melveto.WCS.Package
         #region Creazione nuove aree
         public static void NewAreaSameLevel(TreeList TreeAree)
         {
+            TreeListNode newNode = null;
             try
             {
                 var currentArea = new BIGAreaDB(ref Globals.BigLogger, Globals.BigQuery.ConnectionString, Globals.TraceActive);
 
-                if (TreeAree.FocusedNode.ParentNode != null)
+                if (TreeAree.FocusedNode?.ParentNode != null)
                 {
-                    TreeAree.AppendNode("", TreeAree.FocusedNode.ParentNode);
+                    newNode = TreeAree.AppendNode("", TreeAree.FocusedNode.ParentNode);
                     TreeAree.FocusedNode.ParentNode.LastNode.SetValue(ConstantsTranslatable.ColonnaTreeAree, MultiLang.ml.ml_string(674, "Nuova area") + TreeAree.FocusedNode.ParentNode.Nodes.Count.ToString());
                     TreeAree.FocusedNode.ParentNode.LastNode.StateImageIndex = 1;
                     // The parent's ID comes from its Tag, so every node in the tree must carry a
@@ -35,7 +36,7 @@ namespace Melveto.WCS.Package
                 else
                 {
                     // A parent of -1 appends at root level.
-                    TreeAree.AppendNode("", -1);
+                    newNode = TreeAree.AppendNode("", -1);
                     TreeAree.Nodes.LastNode.SetValue(ConstantsTranslatable.ColonnaTreeAree, MultiLang.ml.ml_string(674, "Nuova area") + TreeAree.Nodes.Count.ToString()); ;
                     TreeAree.Nodes.LastNode.StateImageIndex = 1;
                     TreeAree.FocusedNode = TreeAree.Nodes.LastNode;
@@ -46,16 +47,20 @@ namespace Melveto.WCS.Package
                     currentArea.CustomAreaDescription = MultiLang.ml.ml_string(674, "Nuova area") + TreeAree.Nodes.Count.ToString();
                 }
                 currentArea.InstanceGuid = Globals.CurrentFalconGatewayInstanceGuid;
-                currentArea.SaveChanges(Globals.CurrentUserLogged.Username);
-                // The Tag is set only after SaveChanges succeeds, so a failed save leaves the node
-                // without a Tag while it stays in the tree.
-                TreeAree.FocusedNode.Tag = currentArea;
+                // The Tag is set only when SaveChanges succeeds; on failure the appended node is
+                // removed from the tree.
+                if (currentArea.SaveChanges(Globals.CurrentUserLogged.Username))
+                    TreeAree.FocusedNode.Tag = currentArea;
+                else
+                    TreeAree.DeleteNode(newNode);
             }
             catch (Exception exce)
             {
-                // Errors are logged and swallowed, so callers never see a failure, and any node
-                // already appended stays visible.
+                // Errors are logged and swallowed, so callers never see a failure; any node
+                // already appended is removed.
                 Globals.BigLogger?.LogException(exce, _className, MethodBase.GetCurrentMethod().Name);
+                if (newNode != null && newNode.Tag == null)
+                    TreeAree.DeleteNode(newNode);
             }
         }
 
@@ -94,8 +99,10 @@ namespace Melveto.WCS.Package
                     currentArea.CustomAreaDescription = MultiLang.ml.ml_string(674, "Nuova area") + TreeAree.Nodes.Count.ToString();
                 }
                 currentArea.InstanceGuid = Globals.CurrentFalconGatewayInstanceGuid;
-                currentArea.SaveChanges(Globals.CurrentUserLogged.Username);
-                TreeAree.FocusedNode.Tag = currentArea;
+                if (currentArea.SaveChanges(Globals.CurrentUserLogged.Username))
+                    TreeAree.FocusedNode.Tag = currentArea;
+                else
+                    TreeAree.DeleteNode(TreeAree.FocusedNode);
             }
             catch (Exception ex)
             {
