@@ -28,11 +28,11 @@ namespace Melveto.WCS.Package
             try
             {
                 // Every branch works on Selection[0], not Selection[i], so each step relies on
-                // DeleteNode taking the handled node out of the selection. The loop bound is read
-                // again on every pass while the selection shrinks, so with three selected nodes it
-                // stops after two. A branch that deletes no node, such as the non-manual message
-                // branches, leaves the same node at index 0.
-                for (int i = 0; i < TreeAree.Selection.Count; i++) // Aree/Ambiti
+                // DeleteNode taking the handled node out of the selection. The loop bound is taken
+                // once, before the selection starts to shrink. A branch that deletes no node, such
+                // as the non-manual message branches or a room under the master zone, leaves the
+                // same node at index 0.
+                for (int i = 0, n = TreeAree.Selection.Count; i < n && TreeAree.Selection.Count > 0; i++) // Aree/Ambiti
                 {
                     // A room under an area only loses its link row in ENVIRONMENT_AREA. The room
                     // record itself is kept.
@@ -113,6 +113,7 @@ namespace Melveto.WCS.Package
                         Globals.BigQuery.DeleteRequest("WCS_DALIGATEWAY_STATEBOX_MASTER", whereClause);
                         Globals.BigQuery.DeleteRequest("WCS_BLINDSHUTTERACTUATOR_STATEBOX_MASTER", whereClause);
                         Globals.BigQuery.DeleteRequest("WCS_STATEBOX_MASTER", whereClause);
+                        // The node stays selected: the caller then rebuilds the whole areas tree.
                     }
                     else if (TreeAree.Selection[0].Tag.GetType() == typeof(BIGMasterZoneDB)) // MasterZona
                     {
@@ -250,25 +251,25 @@ namespace Melveto.WCS.Package
                             if (TreeAree.Selection[0].ParentNode.Nodes.Count == 1) // E' l'ultimo indirizzo del master di funzioni, lo posso eliminare. Mi chiede Tu vuoi eliminare l'intero Master di Funzioni visto che è l'ultimo rimasto?
                             {
                                 Globals.BigQuery.DeleteRequest("MASTERFUNCTION_OBJECTS", "ID_MASTERFUNCTION=" + theMasterFunction.ID + " AND ID_ADDRESS=" + theAddress.ID);
+                                TreeListNode theMasterFunctionNode = TreeAree.Selection[0].ParentNode;
                                 TreeAree.DeleteNode(TreeAree.Selection[0]);
                                 // The prompt comes after the address has already been deleted.
                                 // Answering No keeps an empty master function and does not restore
                                 // the address.
                                 if (MessageBox.Show(MultiLang.ml.ml_string(675, "E' stato eliminato l'ultimo oggetto del Master di Funzioni ") + theMasterFunction.Name + MultiLang.ml.ml_string(676, "\r\nEliminare l'intero Master di Funzioni?"), MultiLang.ml.ml_string(677, "Eliminazione Master di Funzioni"), MessageBoxButtons.YesNo) == DialogResult.Yes)
                                 {
-                                    // Runs after DeleteNode, so Selection[0] here is whatever node
-                                    // the tree now has selected, not the deleted address. The
-                                    // two-level cast then depends on that node.
-                                    BIGMasterZoneDB theMasterZone = (BIGMasterZoneDB)TreeAree.Selection[0].ParentNode.ParentNode.Tag;
+                                    // Runs after DeleteNode, so the master function node saved
+                                    // before that delete is used to reach the master zone.
+                                    BIGMasterZoneDB theMasterZone = (BIGMasterZoneDB)theMasterFunctionNode.ParentNode.Tag;
                                     Globals.BigQuery.DeleteRequest("MASTERZONE_FUNCTION", "ID_MASTERFUNCTION=" + theMasterFunction.ID + " AND ID_MASTERZONE=" + theMasterZone.ID);
                                     Globals.BigQuery.DeleteRequest("MASTERFUNCTION_DEFAULTS", "ID_MASTERFUNCTION=" + theMasterFunction.ID);
                                     // Manual master function objects (MASTERFUNCTION_OBJECTS) are
                                     // not deleted in this branch. The only object was already
                                     // removed above.
                                     theMasterFunction.Delete(Globals.CurrentUserLogged.Username);
-                                    // Deletes the node that Selection[0] points to now, after the
-                                    // earlier DeleteNode.
-                                    TreeAree.DeleteNode(TreeAree.Selection[0]);
+                                    // Deletes the master function node saved before the earlier
+                                    // DeleteNode.
+                                    TreeAree.DeleteNode(theMasterFunctionNode);
                                 }
                             }
                             else
@@ -306,12 +307,13 @@ namespace Melveto.WCS.Package
                             // last child.
                             if (TreeAree.Selection[0].ParentNode.Nodes.Count == 1) // E' l'ultimo dispositivo del master di funzioni, lo posso eliminare. Mi chiede Tu vuoi eliminare l'intero Master di Funzioni visto che è l'ultimo rimasto?
                             {
+                                TreeListNode theMasterFunctionNode = TreeAree.Selection[0].ParentNode;
                                 TreeAree.DeleteNode(TreeAree.Selection[0]);
                                 if (MessageBox.Show(MultiLang.ml.ml_string(675, "E' stato eliminato l'ultimo oggetto del Master di Funzioni ") + theMasterFunction.Name + MultiLang.ml.ml_string(676, "\r\nEliminare l'intero Master di Funzioni?"), MultiLang.ml.ml_string(677, "Eliminazione Master di Funzioni"), MessageBoxButtons.YesNo) == DialogResult.Yes)
                                 {
-                                    // Like the address branch, this reads Selection[0] after the
-                                    // device node has already been deleted.
-                                    BIGMasterZoneDB theMasterZone = (BIGMasterZoneDB)TreeAree.Selection[0].ParentNode.ParentNode.Tag;
+                                    // Like the address branch, this uses the master function node
+                                    // saved before the device node was deleted.
+                                    BIGMasterZoneDB theMasterZone = (BIGMasterZoneDB)theMasterFunctionNode.ParentNode.Tag;
 
                                     List<BIGDeviceDB> BIGDevices = new List<BIGDeviceDB>();
                                     if (Globals.BigQuery.GetDevicesByWhereClause("ID_MASTERFUNCTIONDEFAULT=" + theMasterFunction.ID, out BIGDevices))
@@ -329,7 +331,7 @@ namespace Melveto.WCS.Package
 
                                     Globals.BigQuery.DeleteRequest("MASTERZONE_FUNCTION", "ID_MASTERFUNCTION=" + theMasterFunction.ID + " AND ID_MASTERZONE=" + theMasterZone.ID);
                                     Globals.BigQuery.DeleteRequest("MASTERFUNCTION_DEFAULTS", "ID_MASTERFUNCTION=" + theMasterFunction.ID);
-                                    TreeAree.DeleteNode(TreeAree.Selection[0]);
+                                    TreeAree.DeleteNode(theMasterFunctionNode);
 
                                     theMasterFunction.Delete(Globals.CurrentUserLogged.Username);
                                 }
