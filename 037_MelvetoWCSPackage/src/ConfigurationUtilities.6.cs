@@ -233,6 +233,7 @@ namespace Melveto.WCS.Package
 
                             if (TreeAmbienti.Selection[0].ParentNode.Nodes.Count == 1)
                             {
+                                TreeListNode mfmNode = TreeAmbienti.Selection[0].ParentNode;
                                 TreeAmbienti.DeleteNode(TreeAmbienti.Selection[0]);
 
                                 messaggio = MultiLang.ml.ml_string(675, "E' stato eliminato l'ultimo oggetto del Master di Funzioni ") + mfmDB.Name + MultiLang.ml.ml_string(676, "\r\nEliminare l'intero Master di Funzioni?");
@@ -240,7 +241,7 @@ namespace Melveto.WCS.Package
                                 if (MessageBox.Show(messaggio, title, System.Windows.Forms.MessageBoxButtons.YesNo) == System.Windows.Forms.DialogResult.Yes)
                                 {
                                     DeleteAllMFMInAreas(mfmDB, TreeAree, ref HashTabMFMInAree);
-                                    TreeAmbienti.DeleteNode(TreeAmbienti.Selection[0]);
+                                    TreeAmbienti.DeleteNode(mfmNode);
                                     mfmDB.Delete(Globals.CurrentUserLogged.Username);
                                 }
                             }
@@ -269,6 +270,7 @@ namespace Melveto.WCS.Package
 
                             if (TreeAmbienti.Selection[0].ParentNode.Nodes.Count == 1)
                             {
+                                TreeListNode mfmNode = TreeAmbienti.Selection[0].ParentNode;
                                 TreeAmbienti.DeleteNode(TreeAmbienti.Selection[0]);
 
                                 messaggio = MultiLang.ml.ml_string(675, "E' stato eliminato l'ultimo oggetto del Master di Funzioni ") + mfmDB.Name + MultiLang.ml.ml_string(676, "\r\nEliminare l'intero Master di Funzioni?");
@@ -287,7 +289,7 @@ namespace Melveto.WCS.Package
                                         }
                                     }
                                     DeleteAllMFMInAreas(mfmDB, TreeAree, ref HashTabMFMInAree);
-                                    TreeAmbienti.DeleteNode(TreeAmbienti.Selection[0]);
+                                    TreeAmbienti.DeleteNode(mfmNode);
                                     mfmDB.Delete(Globals.CurrentUserLogged.Username);
                                 }
                             }
