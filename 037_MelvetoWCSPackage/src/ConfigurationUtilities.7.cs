@@ -699,13 +699,13 @@ namespace Melveto.WCS.Package
         public static void ReviewEnvironment(BIGEnvironmentDB Environment, EnvironmentType TypeEnvironment, string NRoom, string CustomDescription, ref BIGHashTable HashNodeByIDEnvironment)
         {
             try {
-                // If the environment has no entry, nodi is null, and the exception is logged
-                // before anything is changed or saved.
+                // If the environment has no entry, nodi is null, and only the environment itself
+                // is changed and saved.
                 ArrayList nodi = (ArrayList)HashNodeByIDEnvironment[Environment.ID];
                 //Nuova modalità di gestione delle hashtables wrapper, dove esste sono puro riferimento
                 //e pertanto devi modificare tutti i riferimenti per tutti gli ambienti associati
                 //alla stessa wrapper
-                for (int i = 0; i < nodi.Count; i++)
+                for (int i = 0; nodi != null && i < nodi.Count; i++)
                 {
                     // Each area node holds its own environment object, so every copy is updated to
                     // keep the areas tree in step with the edited one.
