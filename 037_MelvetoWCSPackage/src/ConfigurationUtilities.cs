@@ -159,9 +159,9 @@ namespace Melveto.WCS.Package
                                     // the 1) is compared with the node handle, so the branch
                                     // holding the current selection is loaded even when the rest
                                     // of the tree stays lazy. If that segment is not a number,
-                                    // Convert.ToInt32 throws, the inner catch logs it, and the
-                                    // loop goes on to the next child.
-                                    if (Recursive || (Globals.SelectedAddress != null && ChildNodes[i].Handle == Convert.ToInt32(Globals.SelectedAddress.Address.Split('/')[0])))
+                                    // the branch stays lazy and keeps its ID in the Tag.
+                                    int SelectedHandle = 0;
+                                    if (Recursive || (Globals.SelectedAddress != null && int.TryParse(Globals.SelectedAddress.Address.Split('/')[0], out SelectedHandle) && ChildNodes[i].Handle == SelectedHandle))
                                     {
                                         LoadTreeGatewayAddressObject(GatewayInstanceGUID, TreeAddressObject, CurrentNode, ChildNodes[i].ID, ref AllAddresses, Recursive);
                                     }
