@@ -87,12 +87,11 @@ namespace Melveto.WCS.Package
 				if (dataLinksClass2.PromptEdit(ref connectionObject))
 				{
 					text = connection.ConnectionString.ToString();
-					// Strings that use Windows authentication or already hold Pwd= are not stored
-					// at all, but the dialog still returns OK.
-					if (!text.Contains("Integrated Security=SSPI") && !text.Contains("Trusted_Connection=True") && !text.Contains("Pwd="))
+					// Strings that use Windows authentication or already hold Pwd= get no
+					// appended password, but are stored like any other.
 					{
 						// Appends the password only when the returned string lacks one.
-						if (connection.Properties["Password"] != null && !text.Contains("Password="))
+						if (!text.Contains("Integrated Security=SSPI") && !text.Contains("Trusted_Connection=True") && !text.Contains("Pwd=") && connection.Properties["Password"] != null && !text.Contains("Password="))
 						{
 							text = text + ";Password=" + connection.Properties["Password"].Value.ToString();
 						}
