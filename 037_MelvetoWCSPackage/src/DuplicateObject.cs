@@ -932,6 +932,8 @@ namespace Melveto.WCS.Package
             catch (Exception ex)
             {
                 Globals.BigLogger?.LogException(ex);
+                MainForm.WCSMainForm.CloseFormWaiting();
+                this.DialogResult = DialogResult.None;
 
             }
 
