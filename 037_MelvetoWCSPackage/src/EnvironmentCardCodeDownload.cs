@@ -295,7 +295,7 @@ namespace Melveto.WCS.Package
                         ParentNode.LastNode.SetValue("ACTIVE", "0");
                         LoadTreeChildDevices(ParentNode.LastNode);
                         if (!ParentNode.LastNode.HasChildren)
-                            trlRoomArea.Nodes.Remove(ParentNode.LastNode);
+                            ParentNode.Nodes.Remove(ParentNode.LastNode);
                     }
                 }
             }
