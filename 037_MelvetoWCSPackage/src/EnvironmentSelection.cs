@@ -198,7 +198,7 @@ namespace Melveto.WCS.Package
                             }
                             else if (EnvironmentsWithoutArea[i].TypeEnvironment == BIG.Static.Enum.EnvironmentType.Suite)
                             {
-                                trlRoomArea.Nodes[n].Nodes[i].StateImageIndex = 6;
+                                trlRoomArea.Nodes[n].Nodes[cnt].StateImageIndex = 6;
                             }
                             trlRoomArea.Nodes[n].Nodes[cnt].SetValue("ACTIVE", "0");
                             cnt += 1;
