@@ -156,7 +156,7 @@ namespace Melveto.WCS.Package
 								// An empty Value still gets a button. A Value containing "value"
 								// in any letter case does not, which matches the count made with
 								// LikeMaster set.
-								if (bIGCustomInterfaceAddress.Method(num).Value != "")
+								if (bIGCustomInterfaceAddress.Method(num).Value != null)
 								{
 									if (bIGCustomInterfaceAddress.Method(num).Value.ToString().ToLower().IndexOf("value") == -1)
 									{
