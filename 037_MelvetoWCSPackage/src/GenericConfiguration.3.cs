@@ -117,7 +117,7 @@ namespace Melveto.WCS.Package
                 country.Add(MultiLang.ml.ml_string(10118, "Slovenia"));
                 // This entry sits at the same index as "SWE" in the code arrays; the position, not
                 // the text, decides which code is saved.
-                country.Add(MultiLang.ml.ml_string(10119, "Svizzera"));
+                country.Add(MultiLang.ml.ml_string(10119, "Svezia"));
                 country.Add(MultiLang.ml.ml_string(10120, "USA"));
                 country.Add(MultiLang.ml.ml_string(10121, "Galles"));
                 country.Add(MultiLang.ml.ml_string(10122, "Sud Africa"));
