@@ -142,9 +142,8 @@ namespace Melveto.WCS.Package
                         return;
                     }
                 }
-                // The new string is saved only when it names a login: Windows authentication or a
-                // Pwd= entry. If it has none of these, the password property of the connection is
-                // appended as Password= below.
+                // If the new string names no login, neither Windows authentication nor a Pwd=
+                // entry, the password property of the connection is appended as Password= below.
                 if (!NewConnectionString.Contains("Integrated Security=SSPI") && !NewConnectionString.Contains("Trusted_Connection=True") && !NewConnectionString.Contains("Pwd="))
                 {
                     // Data Links can keep the password in the connection properties without
@@ -154,6 +153,8 @@ namespace Melveto.WCS.Package
                     {
                         NewConnectionString += ";Password=" + c.Properties["Password"].Value.ToString();
                     }
+                }
+                {
                     // The plants config and the registry are written only when the string really
                     // changed, so confirming the dialog without edits causes no restart.
                     if (PlantsFunctions.Plants[PlantsFunctions.CurrentPlantIndex].ConnectionString != NewConnectionString)
