@@ -23,17 +23,29 @@ namespace Melveto.WCS.Package
 				base.Enabled = false;
 				string Risposta = "";
 				CheckInOut formAlert;
-				if (BIG.Static.Mail.SendMail(this.txtSMTPServer.Text, Convert.ToInt32(this.txtSMTPPort.Text), this.txtSMTPUser.Text, this.txtSMTPPassword.Text, this.txtSMTPName.Text, this.txtSMTPMail.Text, this.txtSMTPTestMail.Text, "Test Melveto WCS", "Test Melveto WCS", System.Net.Mail.MailPriority.Low, out Risposta, this.chkSMTPSSL.Checked, false))
+				try
+				{
+					if (BIG.Static.Mail.SendMail(this.txtSMTPServer.Text, Convert.ToInt32(this.txtSMTPPort.Text), this.txtSMTPUser.Text, this.txtSMTPPassword.Text, this.txtSMTPName.Text, this.txtSMTPMail.Text, this.txtSMTPTestMail.Text, "Test Melveto WCS", "Test Melveto WCS", System.Net.Mail.MailPriority.Low, out Risposta, this.chkSMTPSSL.Checked, false))
+					{
+						MainForm.WCSMainForm.CloseFormWaiting();
+						formAlert = new CheckInOut(CheckInOutDefaultFormType.MailSent, "");
+					}
+					else
+					{
+						MainForm.WCSMainForm.CloseFormWaiting();
+						formAlert = new CheckInOut(CheckInOutDefaultFormType.ErrorSendMail, Risposta);
+					}
+				}
+				catch (Exception generateError)
+				{
+					Globals.BigLogger.Log(99, GetType().Name, "btnSMTPTest_Click", generateError.Message);
+					formAlert = new CheckInOut(CheckInOutDefaultFormType.ErrorSendMail, generateError.Message);
+				}
+				finally
 				{
 					MainForm.WCSMainForm.CloseFormWaiting();
-					formAlert = new CheckInOut(CheckInOutDefaultFormType.MailSent, "");
+					base.Enabled = true;
 				}
-				else
-				{
-					MainForm.WCSMainForm.CloseFormWaiting();
-					formAlert = new CheckInOut(CheckInOutDefaultFormType.ErrorSendMail, Risposta);
-				}
-				base.Enabled = true;
 				formAlert.ShowDialog();
 				formAlert.Close();
 				formAlert.Dispose();
