@@ -634,7 +634,7 @@ namespace Melveto.WCS.Package
                                             // linked touch thermostat is compared, using side B
                                             // when the link is a double thermostat and side A
                                             // otherwise. Only the first row returned is used.
-                                            SQLqueryLogin.CommandText = @"SELECT CASE MASTERFUNCTION_OBJECTS.DOUBLE_THERMOSTAT WHEN 1 THEN DEVICES.ThermostatB_NeutralZone ELSE DEVICES.ThermostatA_NeutralZone END FROM MASTERFUNCTION_OBJECTS INNER JOIN DEVICES ON DEVICES.ID=MASTERFUNCTION_OBJECTS.ID_DEVICE WHERE ID_MASTERFUNCTION=" + MasterFunction.ID.ToString() + " AND (DEVICES.ID_MELVETO_DEVICE=" + IDMelvetoThermostatTouchDevice.ToString() + " OR DEVICES.ID_MELVETO_DEVICE = " + IDMelvetoThermostatTouchDevice21814.ToString() + ")";
+                                            SQLqueryLogin.CommandText = @"SELECT CASE MASTERFUNCTION_OBJECTS.DOUBLE_THERMOSTAT WHEN 1 THEN DEVICES.ThermostatB_NeutralZone ELSE DEVICES.ThermostatA_NeutralZone END FROM MASTERFUNCTION_OBJECTS INNER JOIN DEVICES ON DEVICES.ID=MASTERFUNCTION_OBJECTS.ID_DEVICE WHERE ID_MASTERFUNCTION=" + MasterFunction.ID.ToString() + " AND (DEVICES.ID_MELVETO_DEVICE=" + IDMelvetoThermostatTouchDevice.ToString() + " OR DEVICES.ID_MELVETO_DEVICE = " + IDMelvetoThermostatTouchDevice21814.ToString() + " OR DEVICES.ID_MELVETO_DEVICE = " + IDMelvetoThermostatDevice02972.ToString() + ")";
                                             bool ExistingMasterFunctionNeutralZone = System.Convert.ToBoolean(SQLqueryLogin.ExecuteScalar());
                                             // At least one side of the new device must match that
                                             // existing neutral-zone setting.
@@ -655,7 +655,7 @@ namespace Melveto.WCS.Package
                                 }
                                 else
                                 {
-                                    SQLqueryLogin.CommandText = @"SELECT COUNT(MASTERFUNCTION_OBJECTS.ID) FROM MASTERFUNCTION_OBJECTS INNER JOIN DEVICES ON DEVICES.ID=MASTERFUNCTION_OBJECTS.ID_DEVICE WHERE ID_MASTERFUNCTION=" + MasterFunction.ID.ToString() + " AND (DEVICES.ID_MELVETO_DEVICE=" + IDMelvetoThermostatTouchDevice.ToString() + " OR DEVICES.ID_MELVETO_DEVICE = " + IDMelvetoThermostatTouchDevice21814.ToString() + ")";
+                                    SQLqueryLogin.CommandText = @"SELECT COUNT(MASTERFUNCTION_OBJECTS.ID) FROM MASTERFUNCTION_OBJECTS INNER JOIN DEVICES ON DEVICES.ID=MASTERFUNCTION_OBJECTS.ID_DEVICE WHERE ID_MASTERFUNCTION=" + MasterFunction.ID.ToString() + " AND (DEVICES.ID_MELVETO_DEVICE=" + IDMelvetoThermostatTouchDevice.ToString() + " OR DEVICES.ID_MELVETO_DEVICE = " + IDMelvetoThermostatTouchDevice21814.ToString() + " OR DEVICES.ID_MELVETO_DEVICE = " + IDMelvetoThermostatDevice02972.ToString() + ")";
                                     // Standard thermostats are accepted freely unless a touch
                                     // thermostat is already linked.
                                     if (System.Convert.ToInt32(SQLqueryLogin.ExecuteScalar()) == 0)
