@@ -377,6 +377,17 @@ namespace Melveto.WCS.Package
             catch (Exception ex)
             {
                 Globals.BigLogger?.LogException(ex);
+                // Placeholders keep index 0 valid for Load when discovery fails.
+                if (routingNIC.Count == 0)
+                {
+                    routingNIC.Add(new RoutingNIC("(" + "0" + ") ", "224.0.23.12"));
+                    cmbRoutingNetwork.Properties.Items.Add("(" + "0" + ") ");
+                }
+                if (ipDevices.Count == 0)
+                {
+                    ipDevices.Add(new IPDevice("", "", ""));
+                    cmbIPDevice.Properties.Items.Add("");
+                }
             }
         }
         /// <summary>
@@ -442,6 +453,8 @@ namespace Melveto.WCS.Package
                 {
                     foreach (string parameter in Parameters)
                     {
+                        // The kind token has no '=' and carries no value.
+                        if (parameter.IndexOf('=') < 0) continue;
                         string key = parameter.Trim().Split(new char[] { '=' })[0].Trim();
                         string value = parameter.Split(new char[] { '=' })[1].Trim().Replace("'", "");
                         switch (key)
@@ -573,7 +586,8 @@ namespace Melveto.WCS.Package
                     }
 
                 }
-                indexCmb = routingNIC.FindIndex(routing => routing.IPMulticast == ipAddrRouting);
+                indexCmb = routingNIC.FindIndex(routing => routing.Name == NICRouting && routing.IPMulticast == ipAddrRouting);
+                if (indexCmb < 0) indexCmb = routingNIC.FindIndex(routing => routing.IPMulticast == ipAddrRouting);
                 if (indexCmb > -1)
                 {
                     cmbRoutingNetwork.SelectedIndex = indexCmb;
@@ -1033,8 +1047,10 @@ namespace Melveto.WCS.Package
             navBarGroup2.Caption = ml.ml_string(1481, "Parametri IP Routing");
             navBarGroup3.Caption = ml.ml_string(1482, "Parametri IP");
             nvgGeneral.Caption = ml.ml_string(1471, "Tipo di connessione");
-            txtRoutingMulticast.Text = ml.ml_string(1474, "224.0.23.12");
-            txtRoutingPort.Text = ml.ml_string(1473, "3671");
+            if (txtRoutingMulticast.Text.Trim().Length == 0)
+                txtRoutingMulticast.Text = ml.ml_string(1474, "224.0.23.12");
+            if (txtRoutingPort.Text.Trim().Length == 0)
+                txtRoutingPort.Text = ml.ml_string(1473, "3671");
             // end multilanguage code
 
         }
