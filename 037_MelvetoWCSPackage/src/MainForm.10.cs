@@ -39,8 +39,8 @@ namespace Melveto.WCS.Package
             {
                 int i = 0;
                 bool blnisCheckOutAcceptOrCheckInConfirm = false;
-                // The form is disabled while the click runs and enabled again at the end of the
-                // try block.
+                // The form is disabled while the click runs and enabled again when the click
+                // ends.
                 Enabled = false;
                 BIGCardEnvironmentDB CardEnvironment = new BIGCardEnvironmentDB(ref Globals.BigLogger, Globals.BigQuery.ConnectionString, Globals.TraceActive);
                 if (btnConfirmation.Text == MultiLang.ml.ml_string(763, "Torna alla Lista Clienti") ||
@@ -154,6 +154,7 @@ namespace Melveto.WCS.Package
                                             {
                                                 MessageBox.Show(MultiLang.ml.ml_string(773, "I dati della persona sono stati modificati da un altro utente....verrà effettuato un aggiornamento dei dati"));
                                                 LoadlstSurname(CustomerStaffTypeID.Customer);
+                                                Enabled = true;
                                                 return;
                                             }
 
@@ -729,6 +730,8 @@ ELSE
             catch (Exception ex)
             {
                 Globals.BigLogger?.LogException(ex);
+                Enabled = true;
+                MessageBox.Show(ex.Message);
             }
         }
     }
