@@ -67,9 +67,10 @@ namespace Melveto.WCS.Package
             // for the username other than IDCardNew. Only Melveto and Eikon device families count.
             // The join to devices makes an environment with no such device drop out.
             Query += "SELECT DISTINCT CARD_ENVIRONMENT.*,TIME_SLOTS.KIND AS TSKIND,TIME_SLOTS.IS_DEFAULT FROM CARD_ENVIRONMENT INNER JOIN ENVIRONMENT ON CARD_ENVIRONMENT.ID_ENVIRONMENT = ENVIRONMENT.ID INNER JOIN TIME_SLOTS ON CARD_ENVIRONMENT.ID_TIMESLOT = TIME_SLOTS.ID INNER JOIN ENVIRONMENT_DEVICES ON ENVIRONMENT.ID = ENVIRONMENT_DEVICES.ID_ENVIRONMENT INNER JOIN DEVICES ON ENVIRONMENT_DEVICES.ID_DEVICE = DEVICES.ID INNER JOIN KNOWN_DEVICES ON DEVICES.ID_MELVETO_DEVICE = KNOWN_DEVICES.ID WHERE CARD_ENVIRONMENT.ID_CARD=(SELECT MAX(ID) FROM CARDS WHERE (USERNAME='" + Conversion.StrToSQL(CurrentUsernameEdit) + "') AND (ID <> " + IDCardNew.ToString() + ")) AND ENVIRONMENT.TYPE_ENVIRONMENT=" + ((int)EnvironmentType.Room).ToString() + " AND (MANUFACTURER_SYSTEM = " + ((int)ManufacturerSystem.Melveto).ToString() + " AND (DEVICE_FAMILY = " + ((int)DeviceFamily.CardReader).ToString() + " OR DEVICE_FAMILY = " + ((int)DeviceFamily.CardHolder).ToString() + ")) "; ;
-            // Selects relations on environments that some environment names as its related one.
-            // ISNULL maps a missing link to -1, so unlinked environments never match here.
-            Query += "SELECT DISTINCT CARD_ENVIRONMENT.*,TIME_SLOTS.KIND AS TSKIND,TIME_SLOTS.IS_DEFAULT FROM CARD_ENVIRONMENT INNER JOIN ENVIRONMENT ON CARD_ENVIRONMENT.ID_ENVIRONMENT = ENVIRONMENT.ID INNER JOIN TIME_SLOTS ON CARD_ENVIRONMENT.ID_TIMESLOT = TIME_SLOTS.ID INNER JOIN ENVIRONMENT_DEVICES ON ENVIRONMENT.ID = ENVIRONMENT_DEVICES.ID_ENVIRONMENT INNER JOIN DEVICES ON ENVIRONMENT_DEVICES.ID_DEVICE = DEVICES.ID INNER JOIN KNOWN_DEVICES ON DEVICES.ID_MELVETO_DEVICE = KNOWN_DEVICES.ID WHERE ENVIRONMENT.ID IN (SELECT DISTINCT ISNULL(ID_RELATED_ENVIRONMENT,-1) FROM ENVIRONMENT) ";
+            // Adds the same previous card's relations on environments that some environment names
+            // as its related one. ISNULL maps a missing link to -1, so unlinked environments never
+            // match here.
+            Query += " UNION SELECT DISTINCT CARD_ENVIRONMENT.*,TIME_SLOTS.KIND AS TSKIND,TIME_SLOTS.IS_DEFAULT FROM CARD_ENVIRONMENT INNER JOIN ENVIRONMENT ON CARD_ENVIRONMENT.ID_ENVIRONMENT = ENVIRONMENT.ID INNER JOIN TIME_SLOTS ON CARD_ENVIRONMENT.ID_TIMESLOT = TIME_SLOTS.ID INNER JOIN ENVIRONMENT_DEVICES ON ENVIRONMENT.ID = ENVIRONMENT_DEVICES.ID_ENVIRONMENT INNER JOIN DEVICES ON ENVIRONMENT_DEVICES.ID_DEVICE = DEVICES.ID INNER JOIN KNOWN_DEVICES ON DEVICES.ID_MELVETO_DEVICE = KNOWN_DEVICES.ID WHERE CARD_ENVIRONMENT.ID_CARD=(SELECT MAX(ID) FROM CARDS WHERE (USERNAME='" + Conversion.StrToSQL(CurrentUsernameEdit) + "') AND (ID <> " + IDCardNew.ToString() + ")) AND ENVIRONMENT.ID IN (SELECT DISTINCT ISNULL(ID_RELATED_ENVIRONMENT,-1) FROM ENVIRONMENT) ";
             // Adds KNX scenario environments of the same previous card, but only those with no
             // related environment. The others are covered by the select above.
             Query += " UNION SELECT DISTINCT CARD_ENVIRONMENT.*,TIME_SLOTS.KIND AS TSKIND,TIME_SLOTS.IS_DEFAULT FROM CARD_ENVIRONMENT INNER JOIN ENVIRONMENT ON CARD_ENVIRONMENT.ID_ENVIRONMENT = ENVIRONMENT.ID INNER JOIN TIME_SLOTS ON CARD_ENVIRONMENT.ID_TIMESLOT = TIME_SLOTS.ID WHERE CARD_ENVIRONMENT.ID_CARD=(SELECT MAX(ID) FROM CARDS WHERE (USERNAME='" + Conversion.StrToSQL(CurrentUsernameEdit) + "') AND (ID <> " + IDCardNew.ToString() + ")) AND (ENVIRONMENT.TYPE_ENVIRONMENT=" + ((int)EnvironmentType.Customized).ToString() + " AND ISNULL(ID_RELATED_ENVIRONMENT,-1) < 0);";
@@ -105,9 +106,10 @@ namespace Melveto.WCS.Package
         }
 
         /// <summary>
-        /// Gives CurrentCard access to IDEnvironment and to every room the customer still has
-        /// booked. IDEnvAdded lists the environments already handled in this pass and grows as rows
-        /// are saved, so repeated calls with the same list create no duplicates.
+        /// Gives CurrentCard access to IDEnvironment and a relation to every room the customer still
+        /// has booked, valid only for the rooms of RoomReservations. IDEnvAdded lists the
+        /// environments already handled in this pass and grows as rows are saved, so repeated calls
+        /// with the same list create no duplicates.
         /// </summary>
         private void CreateCardEnvironmentRelations(BIGCardDB CurrentCard, int IDEnvironment, int IDCustomer, ref List<SelraLio> RoomReservations, ref List<int> IDEnvAdded)
         {
@@ -167,7 +169,7 @@ namespace Melveto.WCS.Package
                             if (RoomReservations != null)
                             {
                                 NewCustomerRelation.IsValid = RoomReservations.FindIndex(delegate (SelraLio Reservation) {
-                                    return true;
+                                    return Reservation.IDEnvironment == EnvCustom[j].IDEnvironment;
                                 }) >= 0;
                             }
                             else
