@@ -412,32 +412,31 @@ namespace Melveto.WCS.Package
                             // the cell keeps the column default.
                             if (environment.TypeEnvironment != EnvironmentType.TimeRelationFunctionsAndDiagnostics)
                             {
-                                // The grid raises this event for each cell it draws or edits, so a
-                                // new repository item, a new image load and a new ButtonClick
-                                // subscription are made on every call. Keep any extra work here
-                                // light.
-                                var buttonObject = new RepositoryItemButtonEdit();
-                                buttonObject.Buttons[0].Kind = DevExpress.XtraEditors.Controls.ButtonPredefines.Glyph;
-                                // The icon is read from disk relative to the executable. If the
-                                // file is missing, FromFile throws and the catch logs it, so the
-                                // timer button does not appear for that row.
-                                buttonObject.Buttons[0].Image = System.Drawing.Image.FromFile(Path.Combine(Application.StartupPath, "Icons\\LE_Timer2.png"));
-                                buttonObject.Buttons[0].Tag = 0;
-                                buttonObject.Tag = 0;
-                                buttonObject.BorderStyle = DevExpress.XtraEditors.Controls.BorderStyles.NoBorder;
-                                buttonObject.TextEditStyle = DevExpress.XtraEditors.Controls.TextEditStyles.HideTextEditor;
-                                buttonObject.ButtonClick += new DevExpress.XtraEditors.Controls.ButtonPressedEventHandler(grdRoomCard_ButtonObject_ButtonClick);
-                                e.RepositoryItem = buttonObject;
+                                // The grid raises this event for each cell it draws or edits, so
+                                // the repository item, its icon and its ButtonClick subscription
+                                // are made once and reused. Keep any extra work here light.
+                                if (_roomCardTimerButton == null)
+                                {
+                                    var buttonObject = new RepositoryItemButtonEdit();
+                                    buttonObject.Buttons[0].Kind = DevExpress.XtraEditors.Controls.ButtonPredefines.Glyph;
+                                    // The icon is read from disk relative to the executable. If the
+                                    // file is missing, FromFile throws and the catch logs it, so the
+                                    // timer button does not appear for that row.
+                                    buttonObject.Buttons[0].Image = GetTimerButtonIcon();
+                                    buttonObject.Buttons[0].Tag = 0;
+                                    buttonObject.Tag = 0;
+                                    buttonObject.BorderStyle = DevExpress.XtraEditors.Controls.BorderStyles.NoBorder;
+                                    buttonObject.TextEditStyle = DevExpress.XtraEditors.Controls.TextEditStyles.HideTextEditor;
+                                    buttonObject.ButtonClick += new DevExpress.XtraEditors.Controls.ButtonPressedEventHandler(grdRoomCard_ButtonObject_ButtonClick);
+                                    _roomCardTimerButton = buttonObject;
+                                }
+                                e.RepositoryItem = _roomCardTimerButton;
                             }
                             else
                             {
                                 // Hiding the only button and disabling the text editor leaves an
                                 // inert blank cell, so this row offers no time-slot scheduling.
-                                var buttonObject = new RepositoryItemButtonEdit();
-                                buttonObject.BorderStyle = DevExpress.XtraEditors.Controls.BorderStyles.NoBorder;
-                                buttonObject.Buttons[0].Visible = false;
-                                buttonObject.TextEditStyle = DevExpress.XtraEditors.Controls.TextEditStyles.DisableTextEditor;
-                                e.RepositoryItem = buttonObject;
+                                e.RepositoryItem = _noTimerButton ?? (_noTimerButton = CreateNoTimerButton());
                             }
                         }
                     }
@@ -447,6 +446,27 @@ namespace Melveto.WCS.Package
             {
                 Globals.BigLogger?.LogException(ex);
             }
+        }
+
+        private Image _timerButtonIcon;
+        private RepositoryItemButtonEdit _roomCardTimerButton;
+        private RepositoryItemButtonEdit _commonAccessesTimerButton;
+        private RepositoryItemButtonEdit _noTimerButton;
+
+        private Image GetTimerButtonIcon()
+        {
+            if (_timerButtonIcon == null)
+                _timerButtonIcon = System.Drawing.Image.FromFile(Path.Combine(Application.StartupPath, "Icons\\LE_Timer2.png"));
+            return _timerButtonIcon;
+        }
+
+        private RepositoryItemButtonEdit CreateNoTimerButton()
+        {
+            var buttonObject = new RepositoryItemButtonEdit();
+            buttonObject.BorderStyle = DevExpress.XtraEditors.Controls.BorderStyles.NoBorder;
+            buttonObject.Buttons[0].Visible = false;
+            buttonObject.TextEditStyle = DevExpress.XtraEditors.Controls.TextEditStyles.DisableTextEditor;
+            return buttonObject;
         }
 
         private void GrdCommonAccessesView_CustomRowCellEdit(object sender, CustomRowCellEditEventArgs e)
@@ -471,23 +491,23 @@ namespace Melveto.WCS.Package
                             // button unless it is added to this test.
                             if (environment.TypeEnvironment != EnvironmentType.GeneralAccesses)
                             {
-                                var buttonObject = new RepositoryItemButtonEdit();
-                                buttonObject.Buttons[0].Kind = DevExpress.XtraEditors.Controls.ButtonPredefines.Glyph;
-                                buttonObject.Buttons[0].Image = System.Drawing.Image.FromFile(Path.Combine(Application.StartupPath, "Icons\\LE_Timer2.png"));
-                                buttonObject.Buttons[0].Tag = 0;
-                                buttonObject.Tag = 0;
-                                buttonObject.BorderStyle = DevExpress.XtraEditors.Controls.BorderStyles.NoBorder;
-                                buttonObject.TextEditStyle = DevExpress.XtraEditors.Controls.TextEditStyles.HideTextEditor;
-                                buttonObject.ButtonClick += new DevExpress.XtraEditors.Controls.ButtonPressedEventHandler(grdCommonAccesses_ButtonObject_ButtonClick);
-                                e.RepositoryItem = buttonObject;
+                                if (_commonAccessesTimerButton == null)
+                                {
+                                    var buttonObject = new RepositoryItemButtonEdit();
+                                    buttonObject.Buttons[0].Kind = DevExpress.XtraEditors.Controls.ButtonPredefines.Glyph;
+                                    buttonObject.Buttons[0].Image = GetTimerButtonIcon();
+                                    buttonObject.Buttons[0].Tag = 0;
+                                    buttonObject.Tag = 0;
+                                    buttonObject.BorderStyle = DevExpress.XtraEditors.Controls.BorderStyles.NoBorder;
+                                    buttonObject.TextEditStyle = DevExpress.XtraEditors.Controls.TextEditStyles.HideTextEditor;
+                                    buttonObject.ButtonClick += new DevExpress.XtraEditors.Controls.ButtonPressedEventHandler(grdCommonAccesses_ButtonObject_ButtonClick);
+                                    _commonAccessesTimerButton = buttonObject;
+                                }
+                                e.RepositoryItem = _commonAccessesTimerButton;
                             }
                             else
                             {
-                                var buttonObject = new RepositoryItemButtonEdit();
-                                buttonObject.BorderStyle = DevExpress.XtraEditors.Controls.BorderStyles.NoBorder;
-                                buttonObject.Buttons[0].Visible = false;
-                                buttonObject.TextEditStyle = DevExpress.XtraEditors.Controls.TextEditStyles.DisableTextEditor;
-                                e.RepositoryItem = buttonObject;
+                                e.RepositoryItem = _noTimerButton ?? (_noTimerButton = CreateNoTimerButton());
                             }
                         }
                     }
