@@ -92,9 +92,9 @@ namespace Melveto.WCS.Package
                                 if (Globals.BigQuery.GetTimeSlotByID(SetTimeSlotsForm.DeletedTimeSlot[i], out CurrentTimeSlot))
                                 {
                                     // Only environments of valid, bus-written cards in the two
-                                    // blacklist states are moved off the deleted slot. Any
-                                    // environment outside this filter keeps pointing at the slot
-                                    // that is deleted below.
+                                    // blacklist states are handled one by one here. Any
+                                    // environment outside this filter is moved to slot 1 just
+                                    // before the slot is deleted below.
                                     if (Globals.BigQuery.GetCardEnvironmentByQuery("SELECT CARD_ENVIRONMENT.*,TIME_SLOTS.KIND as TSKIND,TIME_SLOTS.IS_DEFAULT FROM CARD_ENVIRONMENT INNER JOIN CARDS ON CARD_ENVIRONMENT.ID_CARD = CARDS.ID INNER JOIN TIME_SLOTS ON CARD_ENVIRONMENT.ID_TIMESLOT=TIME_SLOTS.ID WHERE (CARD_ENVIRONMENT.ID_TIMESLOT = " + CurrentTimeSlot.ID + ") AND (CARD_ENVIRONMENT.VALID = 'True') AND (CARDS.BUS_WRITTEN = 'True') AND (CARDS.VALID = 'True') AND ((CARDS.STATE = " + ((int)CardState.C_NOT_READ_BLACKLIST) + " OR CARDS.STATE = " + ((int)CardState.C_READ_BLACKLIST_REALEASED) + "));", out CurrentEnvironments, false))
                                     {
                                         for (int j = 0; j < CurrentEnvironments.Count; j++)
@@ -138,6 +138,13 @@ namespace Melveto.WCS.Package
                                     // slot 1, so no saved environment is left referring to a
                                     // deleted slot. This runs even when the query found no
                                     // environments.
+                                    using (System.Data.SqlClient.SqlConnection cnn = new System.Data.SqlClient.SqlConnection(Globals.BigQuery.ConnectionString))
+                                    using (System.Data.SqlClient.SqlCommand cmd = new System.Data.SqlClient.SqlCommand("UPDATE CARD_ENVIRONMENT SET ID_TIMESLOT=1 WHERE ID_TIMESLOT=@IDTimeSlot", cnn))
+                                    {
+                                        cmd.Parameters.AddWithValue("@IDTimeSlot", CurrentTimeSlot.ID);
+                                        cnn.Open();
+                                        cmd.ExecuteNonQuery();
+                                    }
                                     CurrentTimeSlot.Delete(Globals.CurrentUserLogged.Username);
                                 }
                             }
