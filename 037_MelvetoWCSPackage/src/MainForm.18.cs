@@ -175,7 +175,7 @@ namespace Melveto.WCS.Package
                     }
                     else {
                         cmd.CommandText = "SELECT CUSTOMERS_STAFF.ID" +
-                              " FROM CUSTOMERS_STAFF,TYPE_PERSON WHERE" +
+                              " FROM CUSTOMERS_STAFF,TYPE_PERSON WHERE CUSTOMERS_STAFF.ID_TYPE=TYPE_PERSON.ID AND" +
                               " ((STATE_PERSON='" + EnumToString.CustomerStaffStateAsString(CustomerStaffState.Active) + "') OR " +
                               " (STATE_PERSON='" + EnumToString.CustomerStaffStateAsString(CustomerStaffState.Blocked) + "')) AND "
                               + SearchSQLString.Substring(SearchSQLString.IndexOf("SURNAME"), SearchSQLString.Length - SearchSQLString.IndexOf("SURNAME") - 1);
@@ -191,13 +191,19 @@ namespace Melveto.WCS.Package
                             row["Name"] = Customer.Name;
                             row["Surname"] = Customer.Surname;
                             row["Room"] = string.Empty;
-                            row["ArrivalDate"] = _oReservations[0].ArrivalDate.Date.Day.ToString() + "/" +
-                              _oReservations[0].ArrivalDate.Date.Month.ToString() + "/" +
-                              _oReservations[0].ArrivalDate.Date.Year.ToString();
-                            row["DepartureDate"] = _oReservations[0].DepartureDate.Date.Day.ToString() + "/" +
-                              _oReservations[0].DepartureDate.Date.Month.ToString() + "/" +
-                              _oReservations[0].DepartureDate.Date.Year.ToString();
-                            if (DateTime.Compare(DateTime.Now.Date, _oReservations[0].DepartureDate.Date) > 0)
+                            if (_oReservations.Count == 0) {
+                                row["ArrivalDate"] = string.Empty;
+                                row["DepartureDate"] = string.Empty;
+                            }
+                            else {
+                                row["ArrivalDate"] = _oReservations[0].ArrivalDate.Date.Day.ToString() + "/" +
+                                  _oReservations[0].ArrivalDate.Date.Month.ToString() + "/" +
+                                  _oReservations[0].ArrivalDate.Date.Year.ToString();
+                                row["DepartureDate"] = _oReservations[0].DepartureDate.Date.Day.ToString() + "/" +
+                                  _oReservations[0].DepartureDate.Date.Month.ToString() + "/" +
+                                  _oReservations[0].DepartureDate.Date.Year.ToString();
+                            }
+                            if (_oReservations.Count > 0 && DateTime.Compare(DateTime.Now.Date, _oReservations[0].DepartureDate.Date) > 0)
                                 row["StatePerson"] = ConstantsTranslatable.CustomerStateOvertime;
                             else {
                                 switch (Customer.State) {
