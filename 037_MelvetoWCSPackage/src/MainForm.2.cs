@@ -147,9 +147,9 @@ namespace Melveto.WCS.Package
                     {
                         connectionString = ConnectionString.SetConnectionStringParameter("Password", "<DB_PASSWORD_B>", connectionString);
                         // checkOK makes the step after the loop save the plant config and reload
-                        // the connection string. However, that step reads the plant entry, not
-                        // this changed local string, so the swapped password never reaches the
-                        // saved config.
+                        // the connection string. The provider step before it copies this local
+                        // string into the plant entry, so the swapped password reaches the saved
+                        // config.
                         checkOK = true;
                     }
                     else if (s == "<DB_PASSWORD_B>")
