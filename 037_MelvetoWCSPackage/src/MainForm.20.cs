@@ -37,8 +37,8 @@ namespace Melveto.WCS.Package
 		/// Writes the card in steps: reset the access-control and EP sections, write the base card
 		/// data, optionally write the CISA sector, then update records and the screen for the
 		/// caller named by From. Each early failure shows its error dialog, re-enables the form and
-		/// returns before any record is saved. Any exception is only logged, so the form may stay
-		/// disabled and the wait form open.
+		/// returns before any record is saved. Any exception is logged, the timeout set back, the
+		/// form re-enabled, the wait form closed and the write error shown.
 		/// </summary>
 		private void WriteCard(ref BIGCardDB CardToWrite, BIGCustomerStaffDB CustomerOfCardsToWrite, MainForm.CardWriteFrom From)
         {
@@ -476,6 +476,14 @@ namespace Melveto.WCS.Package
             catch (Exception ex)
             {
                 Globals.BigLogger?.LogException(ex);
+                if (Globals.CardProgrammerGateway != null)
+                    Globals.CardProgrammerGateway.TransactTimeout = 10000;
+                this.Enabled = true;
+                this.CloseFormWaiting();
+                var _checkFormError = new Melveto.WCS.Package.CheckInOut(CheckInOutDefaultFormType.CardWriteError);
+                _checkFormError.ShowDialog();
+                _checkFormError.Close();
+                _checkFormError.Dispose();
             }
         }
 		
