@@ -566,6 +566,7 @@ namespace Melveto.WCS.Package
 			}
 			catch (Exception ex)
 			{
+				this._anotherFunctionRun = false;
 				Globals.BigLogger?.LogException(ex, null);
 			}
 		}

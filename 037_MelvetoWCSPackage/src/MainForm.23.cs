@@ -115,9 +115,8 @@ namespace Melveto.WCS.Package
                         this.txtSurname.Text = lueSurname.Text;
                         ShowSurnameButtons(false);
 
-                        // The flag is cleared only on this normal path. If an exception is thrown
-                        // after it was set, it stays true, and every later Leave goes to the
-                        // save-only branch.
+                        // The flag is cleared here on the normal path, and in the catch below
+                        // if an exception is thrown after it was set.
                         _anotherFunctionRun = false;
                     }
                     else if (lueSurname.Text != "")
@@ -150,6 +149,7 @@ namespace Melveto.WCS.Package
             }
             catch (Exception ex)
             {
+                _anotherFunctionRun = false;
                 Globals.BigLogger?.LogException(ex);
             }
         }
