@@ -272,18 +272,22 @@ namespace Melveto.WCS.Package
 				{
 					case "C1":
 						grdPlanner_Col_C1.Visible = true;
+						if (!grdPlannerView.Columns.Contains(grdPlanner_Col_C1)) grdPlannerView.Columns.Add(grdPlanner_Col_C1);
 						grdPlanner_Col_C1.VisibleIndex = num;
 						break;
 					case "C2":
 						grdPlanner_Col_C2.Visible = true;
+						if (!grdPlannerView.Columns.Contains(grdPlanner_Col_C2)) grdPlannerView.Columns.Add(grdPlanner_Col_C2);
 						grdPlanner_Col_C2.VisibleIndex = num;
 						break;
 					case "C3":
 						grdPlanner_Col_C3.Visible = true;
+						if (!grdPlannerView.Columns.Contains(grdPlanner_Col_C3)) grdPlannerView.Columns.Add(grdPlanner_Col_C3);
 						grdPlanner_Col_C3.VisibleIndex = num;
 						break;
 					case "C4":
 						grdPlanner_Col_C4.Visible = true;
+						if (!grdPlannerView.Columns.Contains(grdPlanner_Col_C4)) grdPlannerView.Columns.Add(grdPlanner_Col_C4);
 						grdPlanner_Col_C4.VisibleIndex = num;
 						break;
 				}
