@@ -25,6 +25,7 @@ namespace Melveto.WCS.Package
         {
             // Set before the try so the out parameter has a value even when loading fails.
             ShowOvertimeMessagge = false;
+            bool PlannerUpdateOpen = false;
             try
             {
                 bool OkCustomerLock = true;
@@ -41,6 +42,7 @@ namespace Melveto.WCS.Package
                 // Updates are batched between BeginUpdate and EndUpdate, so the timeline redraws
                 // once rather than once per added appointment.
                 PlannerStorage.BeginUpdate();
+                PlannerUpdateOpen = true;
                 PlannerStorage.Appointments.Clear();
                 // The scrollbar is put back to the top before the appointments are rebuilt.
                 PlannerResourcesScrool.Value = 0;
@@ -229,6 +231,7 @@ namespace Melveto.WCS.Package
                     Application.DoEvents();
                 }
                 PlannerStorage.EndUpdate();
+                PlannerUpdateOpen = false;
                 SuiteRoomReservation.Clear();
                 SuiteRoomReservation = null;
                 if (IDEnvCust > 0)
@@ -248,6 +251,8 @@ namespace Melveto.WCS.Package
             }
             catch (Exception exc)
             {
+                if (PlannerUpdateOpen)
+                    PlannerStorage.EndUpdate();
                 if (Globals.BigLogger != null)
                     Globals.BigLogger.LogException(exc);
             }
