@@ -524,8 +524,8 @@ namespace Melveto.WCS.Package
         
         /// <summary>
         /// Moves the departure, then updates card expiries, preconditioning, the main appointment,
-        /// linked reservations and bus access. It returns false only when the period is taken, the
-        /// reservation is archived, or an exception occurs. A failed save still returns true.
+        /// linked reservations and bus access. It returns false when the period is taken, the
+        /// reservation is archived, the save fails, or an exception occurs.
         /// </summary>
         private bool Reservation_MoveDepartureDateTime(SelraLio CurrentReservation, BIGEnvironmentDB CurrentEnv, DateTime NewEndDateTime)
         {
@@ -538,10 +538,13 @@ namespace Melveto.WCS.Package
                 {
                     if (CurrentReservation.State != ReservationState.Archived)
                     {
+                        DateTime PreviousDepartureDate = CurrentReservation.DepartureDate;
                         CurrentReservation.DepartureDate = NewEndDateTime;
 
                         if (!CurrentReservation.SaveChanges(Globals.CurrentUserLogged.Username, ref Globals.BIGSrv3))
                         {
+                            AllUpdated = false;
+                            CurrentReservation.DepartureDate = PreviousDepartureDate;
                             MessageBox.Show(MultiLang.ml.ml_string(844, "Un'altro utente ha modificato l'appuntamento"));
                         }
                         else
@@ -609,14 +612,16 @@ namespace Melveto.WCS.Package
                             // aggiorna appuntamenti secondari
                             for (int j = 0; j < PlannerStorage.Appointments.Count; j++)
                             {
+                                if (string.IsNullOrEmpty(PlannerStorage.Appointments[j].Description))
+                                    continue;
                                 XmlDocument xDoc = new XmlDocument();
-                                // Every appointment Description is parsed here. The
-                                // ID_SUITE_RESERVATION element must exist, and an empty
-                                // Description or a missing element throws, which is caught at line
-                                // 608.
+                                // Every non-empty appointment Description is parsed here.
+                                // Appointments without the ID_SUITE_RESERVATION element are
+                                // skipped.
                                 xDoc.Load(new StringReader(PlannerStorage.Appointments[j].Description));
                                 XmlElement xRoot = xDoc.DocumentElement;
-                                if (Convert.ToInt32(xDoc.GetElementsByTagName("ID_SUITE_RESERVATION")[0].InnerText) == CurrentReservation.ID)
+                                XmlNodeList suiteNodes = xDoc.GetElementsByTagName("ID_SUITE_RESERVATION");
+                                if (suiteNodes.Count > 0 && Convert.ToInt32(suiteNodes[0].InnerText) == CurrentReservation.ID)
                                 {
                                     int IDReservation = Convert.ToInt32(xRoot.Attributes[0].Value);
 

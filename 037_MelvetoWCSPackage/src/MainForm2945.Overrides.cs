@@ -28,8 +28,8 @@ namespace Melveto.WCS.Package
         /// <summary>
         /// Moves the reservation's arrival to NewStartDateTime and carries the change to the suite
         /// rooms linked to it, to the guest's access cards, to the bus and to the planner. Returns
-        /// false on an overlap, on an archived reservation or on an exception; it also returns true
-        /// when SaveChanges reports a change by another user.
+        /// false on an overlap, on an archived reservation, on a failed save (a change by another
+        /// user) or on an exception.
         /// </summary>
         private bool Reservation_MoveArrivalDateTime(SelraLio CurrentReservation, BIGEnvironmentDB CurrentEnv, DateTime NewStartDateTime)
         {
@@ -49,6 +49,8 @@ namespace Melveto.WCS.Package
                         // Valorizzo l'utente di ultima modifica della prenotazione e salvo le modifiche
                         if (!CurrentReservation.SaveChanges(Globals.CurrentUserLogged.Username, ref Globals.BIGSrv3))
                         {
+                            result = false;
+                            CurrentReservation.ArrivalDate = PreviousArrivalDate;
                             // Se la data è stata modificata da un'altra sessione utente visualizzo un messaggio 
                             MessageBox.Show(ml.ml_string(844, "Un'altro utente ha modificato l'appuntamento"));
                         }
@@ -101,15 +103,15 @@ namespace Melveto.WCS.Package
                             // se è per una suite
                             for (int i = 0; i < PlannerStorage.Appointments.Count; i++)
                             {
+                                if (string.IsNullOrEmpty(PlannerStorage.Appointments[i].Description))
+                                    continue;
                                 XmlDocument doc = new XmlDocument();
                                 doc.Load(new StringReader(PlannerStorage.Appointments[i].Description));
                                 XmlElement CurrentReservationDescriptionApt = doc.DocumentElement;
-                                // Every planner appointment's Description must be XML holding an
-                                // ID_SUITE_RESERVATION element that parses as an integer; if one
-                                // does not, the exception leaves this loop, and any suite rooms
-                                // after it are not moved and no card or bus update runs, although
-                                // the main reservation is already saved.
-                                if (Convert.ToInt32(doc.GetElementsByTagName("ID_SUITE_RESERVATION")[0].InnerText) == CurrentReservation.ID)
+                                // Appointments without a Description or without the
+                                // ID_SUITE_RESERVATION element are skipped.
+                                XmlNodeList suiteNodes = doc.GetElementsByTagName("ID_SUITE_RESERVATION");
+                                if (suiteNodes.Count > 0 && Convert.ToInt32(suiteNodes[0].InnerText) == CurrentReservation.ID)
                                 {
                                     // The first attribute of the description root is taken as the
                                     // room reservation ID; the attribute order in the Description
