@@ -1,5 +1,6 @@
 using System;
 using System.Data.SqlClient;
+using System.Linq;
 using System.Drawing;
 using System.IO;
 using System.Timers;
@@ -324,14 +325,17 @@ namespace Melveto.WCS.Package
                 // change, so the new settings apply only to the following Connect.
                 Globals.CardProgrammerGateway.Disconnect();
                 // Always takes the first card programmer of the current plant; a plant with an
-                // empty CardProgrammers list throws here.
-                Globals.CardProgrammerGateway.Host = PlantsFunctions.Plants[PlantsFunctions.CurrentPlantIndex].CardProgrammers[0].Host;
-                Globals.CardProgrammerGateway.Port = PlantsFunctions.Plants[PlantsFunctions.CurrentPlantIndex].CardProgrammers[0].Port;
-                Globals.CardProgrammerGateway.UseCryptography = PlantsFunctions.Plants[PlantsFunctions.CurrentPlantIndex].CardProgrammers[0].UseCrypto;
-                Globals.CardProgrammerGateway.CryptoKey = Cryptography.DecryptMessage(CryptographyAlgorithm.AES256, PlantsFunctions.Plants[PlantsFunctions.CurrentPlantIndex].CardProgrammers[0].CryptoKey, "<CARD-PROGRAMMER-KEY>");
-                // Value in milliseconds, 30000 = 30 seconds per transaction.
-                Globals.CardProgrammerGateway.TransactTimeout = 30000;
-                Globals.CardProgrammerGateway.Connect();
+                // empty CardProgrammers list leaves the card programmer disconnected.
+                if (PlantsFunctions.Plants[PlantsFunctions.CurrentPlantIndex].CardProgrammers.Any())
+                {
+                    Globals.CardProgrammerGateway.Host = PlantsFunctions.Plants[PlantsFunctions.CurrentPlantIndex].CardProgrammers[0].Host;
+                    Globals.CardProgrammerGateway.Port = PlantsFunctions.Plants[PlantsFunctions.CurrentPlantIndex].CardProgrammers[0].Port;
+                    Globals.CardProgrammerGateway.UseCryptography = PlantsFunctions.Plants[PlantsFunctions.CurrentPlantIndex].CardProgrammers[0].UseCrypto;
+                    Globals.CardProgrammerGateway.CryptoKey = Cryptography.DecryptMessage(CryptographyAlgorithm.AES256, PlantsFunctions.Plants[PlantsFunctions.CurrentPlantIndex].CardProgrammers[0].CryptoKey, "<CARD-PROGRAMMER-KEY>");
+                    // Value in milliseconds, 30000 = 30 seconds per transaction.
+                    Globals.CardProgrammerGateway.TransactTimeout = 30000;
+                    Globals.CardProgrammerGateway.Connect();
+                }
 
                 // Lets pending window messages run so the form repaints after the blocking connect
                 // calls.
