@@ -90,7 +90,10 @@ namespace Melveto.WCS.Package
                         #region DisabilitaCelleFuoriOrario
                         if (Globals.PlannerShowbackgroundColorInCell)
                         {
-                            PlannerControl.Focus();
+                            if (ActiveControl == null)
+                            {
+                                PlannerControl.Focus();
+                            }
                             // Yellow marks a cell where an appointment of the same resource starts
                             // or ends inside the cell; red marks a cell that such an appointment
                             // fully spans. Yellow is tested first and so wins over red.
@@ -158,8 +161,10 @@ namespace Melveto.WCS.Package
                                 // it is drawn; the file must be in Icons under the startup folder,
                                 // or the exception goes to the log and the cell keeps its default
                                 // look.
-                                Image im = Image.FromFile(Path.Combine(Application.StartupPath, "Icons\\PatternRangeNoPrenot_03.png"));
-                                tc.Graphics.DrawImage(im, rect);
+                                using (Image im = Image.FromFile(Path.Combine(Application.StartupPath, "Icons\\PatternRangeNoPrenot_03.png")))
+                                {
+                                    tc.Graphics.DrawImage(im, rect);
+                                }
                                 e.Handled = true;
                             }
                         }
@@ -219,8 +224,10 @@ namespace Melveto.WCS.Package
                             if (WorkingHourEnvironments[Convert.ToInt32(CurrentEnvironmentDailyPlanner)].IsWorkingTime(tc.Interval.Start.Hour, tc.Interval.Start.Minute, true, false, false) == false)
                             {
                                 Rectangle rect = new System.Drawing.Rectangle(e.Bounds.X, e.Bounds.Y, e.Bounds.Width, e.Bounds.Height);
-                                Image im = Image.FromFile(Path.Combine(Application.StartupPath, "Icons\\PatternRangeNoPrenot_03.png"));
-                                tc.Graphics.DrawImage(im, rect);
+                                using (Image im = Image.FromFile(Path.Combine(Application.StartupPath, "Icons\\PatternRangeNoPrenot_03.png")))
+                                {
+                                    tc.Graphics.DrawImage(im, rect);
+                                }
                                 e.Handled = true;
                             }
                         }
