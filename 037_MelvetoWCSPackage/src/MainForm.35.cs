@@ -265,6 +265,7 @@ namespace Melveto.WCS.Package
 
         private void btnPlannerColumnsSelection_Click(object sender, EventArgs e)
         {
+            bool bUpdating = false;
             try
             {
                 // The captions are the table keys, so the five planner columns must have distinct
@@ -285,12 +286,15 @@ namespace Melveto.WCS.Package
                 // BeginUpdate holds back redrawing while columns are removed and added again.
                 // EndUpdate below lets the grid repaint once with the final layout.
                 grdPlannerGrid.BeginUpdate();
+                bUpdating = true;
 
                 // The second RemoveAt(2) removes the column that moved into index 2 after the
                 // first call, so together they drop the columns that were at indexes 2 and 3. The
                 // loop below adds the ticked columns back at the end of the collection.
-                grdPlannerView.Columns.RemoveAt(2);
-                grdPlannerView.Columns.RemoveAt(2);
+                if (grdPlannerView.Columns.Count > 2)
+                    grdPlannerView.Columns.RemoveAt(2);
+                if (grdPlannerView.Columns.Count > 2)
+                    grdPlannerView.Columns.RemoveAt(2);
 
                 grdPlanner_Col_C1.Visible = false;
                 grdPlanner_Col_C2.Visible = false;
@@ -368,10 +372,13 @@ namespace Melveto.WCS.Package
                 grdPlannerView.Invalidate();
 
                 grdPlannerGrid.EndUpdate();
+                bUpdating = false;
                 grdPlannerGrid.ResumeLayout();
             }
             catch (Exception ex)
             {
+                if (bUpdating)
+                    grdPlannerGrid.EndUpdate();
                 Globals.BigLogger?.LogException(ex, null);
             }
         }
@@ -755,15 +762,16 @@ namespace Melveto.WCS.Package
 
         /// <summary>
         /// _ignoreInsertingCard is raised while the room settings dialog is open and cleared once
-        /// it closes. If anything throws before the last step, the catch below does not reset it.
+        /// it closes. If anything throws before the last step, the catch below resets it.
         /// </summary>
         private void btnRoomSettings_ItemClick(object sender, DevExpress.XtraBars.ItemClickEventArgs e)
         {
+            RoomSettings frm = null;
             try
             {
                 _ignoreInsertingCard = true;
 
-                RoomSettings frm = new RoomSettings();
+                frm = new RoomSettings();
 
                 frm.ShowDialog();
 
@@ -793,6 +801,8 @@ namespace Melveto.WCS.Package
             }
             catch (Exception ex)
             {
+                _ignoreInsertingCard = false;
+                frm?.Dispose();
                 Globals.BigLogger?.LogException(ex, null);
             }
         }
