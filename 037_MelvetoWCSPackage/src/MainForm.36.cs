@@ -245,10 +245,11 @@ namespace Melveto.WCS.Package
         /// <param name="e"></param>
         private void btnCISASettings_ItemClick(object sender, ItemClickEventArgs e)
         {
+            bool timersStopped = false;
             try
             {
                 // Card-insertion handling is suspended while the configuration is open. It is
-                // resumed only at the end of the try block.
+                // resumed at the end of the try block, or in the catch below.
                 _ignoreInsertingCard = true;
 
                 // The zones and categories are refreshed before the existence check and before the
@@ -262,6 +263,7 @@ namespace Melveto.WCS.Package
                 {
                     // Stop Timers
                     Globals.CanElapsTimer = false;
+                    timersStopped = true;
                     // The timers and the event sink are stopped only on the machine that controls
                     // the service. This keeps background refreshes from running while the modal
                     // dialog changes the configuration.
@@ -346,6 +348,15 @@ namespace Melveto.WCS.Package
             }
             catch (Exception ex)
             {
+                if (timersStopped)
+                {
+                    _timerDataChangeDB?.Start();
+                    AttachBigSrv3EventSinkEvents();
+                    Globals.CanElapsTimer = true;
+                    _timerControlAlarmActive?.Start();
+                    _timerControlHardwareKeys?.Start();
+                }
+                _ignoreInsertingCard = false;
                 Globals.BigLogger?.LogException(ex);
             }
         }
@@ -357,6 +368,7 @@ namespace Melveto.WCS.Package
         /// <param name="e"></param>
         private void btnAssaAbloySettings_ItemClick(object sender, ItemClickEventArgs e)
         {
+            bool timersStopped = false;
             try
             {
                 // Card insertion and all timers are suspended before the AssaAbloy dialog opens
@@ -365,6 +377,7 @@ namespace Melveto.WCS.Package
 
                 // Stop Timers
                 Globals.CanElapsTimer = false;
+                timersStopped = true;
                 _timerControlAlarmActive.Stop();
                 _timerControlHardwareKeys.Stop();
                 _timerRefreshEventsList.Stop();
@@ -422,6 +435,15 @@ namespace Melveto.WCS.Package
             }
             catch (Exception ex)
             {
+                if (timersStopped)
+                {
+                    _timerDataChangeDB?.Start();
+                    AttachBigSrv3EventSinkEvents();
+                    Globals.CanElapsTimer = true;
+                    _timerControlAlarmActive?.Start();
+                    _timerControlHardwareKeys?.Start();
+                }
+                _ignoreInsertingCard = false;
                 Globals.BigLogger?.LogException(ex);
             }
         }
@@ -433,6 +455,7 @@ namespace Melveto.WCS.Package
         /// <param name="e"></param>
         private void btnSaltoSettings_ItemClick(object sender, ItemClickEventArgs e)
         {
+            bool timersStopped = false;
             try
             {
                 // This follows the same suspend, configure, reload and resume sequence as the
@@ -441,6 +464,7 @@ namespace Melveto.WCS.Package
 
                 // Stop Timers
                 Globals.CanElapsTimer = false;
+                timersStopped = true;
                 _timerControlAlarmActive.Stop();
                 _timerControlHardwareKeys.Stop();
                 _timerRefreshEventsList.Stop();
@@ -497,6 +521,15 @@ namespace Melveto.WCS.Package
             }
             catch (Exception ex)
             {
+                if (timersStopped)
+                {
+                    _timerDataChangeDB?.Start();
+                    AttachBigSrv3EventSinkEvents();
+                    Globals.CanElapsTimer = true;
+                    _timerControlAlarmActive?.Start();
+                    _timerControlHardwareKeys?.Start();
+                }
+                _ignoreInsertingCard = false;
                 Globals.BigLogger?.LogException(ex);
             }
         }
