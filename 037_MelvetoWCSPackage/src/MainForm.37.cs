@@ -66,6 +66,7 @@ namespace Melveto.WCS.Package
                 if (frmTimeEdit.ShowDialog() == DialogResult.OK)
                 {
                     DateTime dtpData = CardLoaded.ExpirationDate;
+                    DateTime previousExpirationDate = CardLoaded.ExpirationDate;
 
                     bool dayAdded = false;
 
@@ -100,13 +101,13 @@ namespace Melveto.WCS.Package
                     // Se la tessera era gia stata scritta devo dare il comando di RemoveUnit seguito da  AddUnit
                     if (CardLoaded.BusWritten)
                     {
-                        if (dtpData < System.DateTime.Now && newExpirationDateTime > System.DateTime.Now)
+                        if (previousExpirationDate < System.DateTime.Now && newExpirationDateTime > System.DateTime.Now)
                         {
                             UpdateStategrdCustomerCards();
 							LoadCard(CardLoaded.CardIdentification);
 							WriteCardOnTransponder(CardLoaded, true);
                         }
-                        else if(dtpData > System.DateTime.Now && newExpirationDateTime < System.DateTime.Now)
+                        else if(previousExpirationDate > System.DateTime.Now && newExpirationDateTime < System.DateTime.Now)
                         {
 							RemoveCardOnTransponder(CardLoaded, true);
 							UpdateStategrdCustomerCards();
@@ -176,6 +177,9 @@ namespace Melveto.WCS.Package
                         return;
                     }
 
+                    var previousCardType = CardLoaded.CardType;
+                    var previousCardNumber = CardLoaded.CardNumber;
+
                     CardLoaded.CardType = (BIG.Static.Enum.CardType)cboCardType.SelectedIndex;
 
                     CardLoaded.CardNumber = Globals.BigQuery.GetNewCardNumberByCardType(CardLoaded.CardType);
@@ -199,7 +203,11 @@ namespace Melveto.WCS.Package
                             System.Windows.Forms.MessageBox.Show(MultiLang.ml.ml_string(1549, "Codici tessera esauriti per il tipo ") + MultiLang.ml.ml_string(1145, "Amministratore"));
 
                         // Tipologia tessera ritorna
-                        cboCardType.SelectedIndex = 0;
+                        CardLoaded.CardType = previousCardType;
+                        CardLoaded.CardNumber = previousCardNumber;
+                        _anotherFunctionRun = true;
+                        cboCardType.SelectedIndex = (int)previousCardType;
+                        _anotherFunctionRun = false;
                     }
                     else
                     {
