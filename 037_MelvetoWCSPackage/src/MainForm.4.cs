@@ -846,18 +846,18 @@ namespace Melveto.WCS.Package
 
                 int pngrpPlannerHeight = this.pngrpPlanner.Height;
                 //Su Windows 11 non si riesce a leggere l'altezza del controllo pngrpPlanner nella fase di init del codice.
-                while (pngrpPlannerHeight < 300)
+                if (pngrpPlannerHeight < 300)
                 {
-                    // ShowWindow with command 3 maximises the window. The new height is then read
-                    // again on each pass of the loop.
+                    // ShowWindow with command 3 maximises the window, and the height is then read
+                    // again.
                     ShowWindow(this.Handle, 3u);
                     pngrpPlannerHeight = this.pngrpPlanner.Height;
                 }
                 Globals.BigLogger.Log(99, "_____________ PlannerSettingsAlignment pngrpPlannerHeight = " + pngrpPlannerHeight.ToString());
 
 
-                // After the loop above the height is always at least 300, so this check cannot be
-                // false.
+                // The height can still be small or 0 after maximising, so the rows are sized only
+                // for a positive height.
                 if (pngrpPlannerHeight > 0)
                 {
                     // Height is the space left for planner rows once the button bar, the resize
