@@ -342,7 +342,7 @@ namespace Melveto.WCS.Package {
 					// cannot query the database during the backup.
 					Thread ti = new Thread(ExecBackup);
 					ti.Start(SaveFileDialogBackup.FileName);
-					while (ti.ThreadState == System.Threading.ThreadState.Running) {
+					while (ti.IsAlive) {
 						Application.DoEvents();
 						Thread.Sleep(5);
 					}
