@@ -363,8 +363,8 @@ namespace Melveto.WCS.Package
 
                         // Each alarm type adds a combo item whose value is the type ID, the same
                         // value written to the Icon column, so the cell shows that item's image.
-                        // The item's third argument is the loop position i, which is used as the
-                        // image index.
+                        // The item's third argument is the position of the image just added to
+                        // the collection, which is used as the image index.
                         for (int i = 0; i < _List_TypeAlarm.Count; i++)
                         {
                             Globals.BigQuery.GetImageByID(_List_TypeAlarm[i].IDImageOn, out _BIGImageDB);
@@ -374,7 +374,7 @@ namespace Melveto.WCS.Package
                                 if (_BIGImageDB.Image != null)
                                 {
                                     grdActiveNotActiveIconImageCollection.Images.Add(_BIGImageDB.Image);
-                                    riccb.Items.Add(new ImageComboBoxItem(_List_TypeAlarm[i].Description, _List_TypeAlarm[i].ID, i));
+                                    riccb.Items.Add(new ImageComboBoxItem(_List_TypeAlarm[i].Description, _List_TypeAlarm[i].ID, grdActiveNotActiveIconImageCollection.Images.Count - 1));
                                 }
                             }
 
