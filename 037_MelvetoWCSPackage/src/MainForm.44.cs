@@ -143,7 +143,7 @@ namespace Melveto.WCS.Package
                     WriteValue = WriteValue + BIG.Static.Conversion.IntToHexString(BIG.Static.DB.GetDatabaseParameterAsInt(Globals.BigQuery.ConnectionString, "SETTINGS", new string[0], new string[0], "NAME", "CISACardAccessControlLowerKeyA", "VALUE", 0x0000FFFF, true), 4);
                     WriteValue = WriteValue + BIG.Static.Conversion.IntToHexString(BIG.Static.DB.GetDatabaseParameterAsInt(Globals.BigQuery.ConnectionString, "SETTINGS", new string[0], new string[0], "NAME", "CISACardAccessControlUpperKeyB", "VALUE", 0x0000FFFF, true), 4);
                     WriteValue = WriteValue + BIG.Static.Conversion.IntToHexString(BIG.Static.DB.GetDatabaseParameterAsInt(Globals.BigQuery.ConnectionString, "SETTINGS", new string[0], new string[0], "NAME", "CISACardAccessControlMiddleKeyB", "VALUE", 0x0000FFFF, true), 4);
-                    WriteValue = WriteValue + BIG.Static.Conversion.IntToHexString(BIG.Static.DB.GetDatabaseParameterAsInt(Globals.BigQuery.ConnectionString, "SETTINGS", new string[0], new string[0], "NAME", "CISACardAccessControlLowerKeyA", "VALUE", 0x0000FFFF, true), 4);
+                    WriteValue = WriteValue + BIG.Static.Conversion.IntToHexString(BIG.Static.DB.GetDatabaseParameterAsInt(Globals.BigQuery.ConnectionString, "SETTINGS", new string[0], new string[0], "NAME", "CISACardAccessControlLowerKeyB", "VALUE", 0x0000FFFF, true), 4);
                     // Sent after AC_CISA_ACTIVE, so the programmer already knows whether the CISA
                     // interface is active when these keys arrive.
                     if (!Globals.CardProgrammerGateway.WriteWaiting(out MessageID, "", "AC_CISA_KEYS_AB", WriteValue, BIG.Static.Enum.Priority.PrioritySystem, BIG.Static.Enum.WriteCase.Write, "").Result)
