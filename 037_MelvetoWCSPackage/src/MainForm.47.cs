@@ -124,8 +124,8 @@ namespace Melveto.WCS.Package
 
         /// <summary>
         /// Fills the room-detail address lists for one environment and registers each address with
-        /// the general-status dispatcher under the key "InstanceGUID_Address". The access-type and
-        /// energy lists are created only when null, so repeated calls append to them. This is what
+        /// the general-status dispatcher under the key "InstanceGUID_Address". The lists are
+        /// created only when null, so repeated calls append to them. This is what
         /// lets a suite gather addresses from several rooms, and it is why callers clear the lists
         /// first.
         /// </summary>
@@ -224,8 +224,9 @@ namespace Melveto.WCS.Package
             // Its false result on failure is not checked here.
             LoadHolderNFCRFIDAccessAddresses(CurrentEnvironment);
 
-            // This list is created anew on every call rather than appended to.
-            _roomDetailDoNotDisturb = new List<BIGCustomInterfaceAddress>();
+            // This list is created only when null, so repeated calls append to it.
+            if (_roomDetailDoNotDisturb == null)
+            { _roomDetailDoNotDisturb = new List<BIGCustomInterfaceAddress>(); }
             if (Globals.BigQuery.GetWCSAddressesByPropertyIdentification("DoNotDisturb", -1, CurrentEnvironment.ID, out currentAddresses))
             {
                 for (int a = 0; a < currentAddresses.Count; a++)
@@ -239,7 +240,8 @@ namespace Melveto.WCS.Package
         }
 
         /// <summary>
-        /// Builds two parallel relay lists with one slot per DeviceAccessAddresses entry.
+        /// Appends to two parallel relay lists one slot per DeviceAccessAddresses entry, creating
+        /// the lists when null, so the rooms of a suite gather into them.
         /// AccessCode feeds relay 1 and GuestData feeds relay 2. Returns false only when an
         /// exception was logged. It returns true when the environment has no entries, and in that
         /// case the relay lists are left untouched.
@@ -252,13 +254,15 @@ namespace Melveto.WCS.Package
 
                 if (EnvironmentAccessAddresses != null && EnvironmentAccessAddresses.Count > 0)
                 {
-                    _roomDetailStandAloneHolder_rele1 = new List<BIGCustomInterfaceAddress>();
-                    _roomDetailStandAloneHolder_rele2 = new List<BIGCustomInterfaceAddress>();
+                    if (_roomDetailStandAloneHolder_rele1 == null)
+                    { _roomDetailStandAloneHolder_rele1 = new List<BIGCustomInterfaceAddress>(); }
+                    if (_roomDetailStandAloneHolder_rele2 == null)
+                    { _roomDetailStandAloneHolder_rele2 = new List<BIGCustomInterfaceAddress>(); }
 
                     for (int i = 0; i < EnvironmentAccessAddresses.Count; i++)
                     {
-                        // An empty code still adds a null slot, so index i stays aligned across
-                        // both relay lists and the source entries.
+                        // An empty code still adds a null slot, so the two relay lists stay
+                        // aligned slot by slot.
                         if (EnvironmentAccessAddresses[i].AccessCode != "")
                         {
                             _roomDetailStandAloneHolder_rele1.Add(Globals.BigQuery.Address2Address(Environment.InstanceGUID, EnvironmentAccessAddresses[i].AccessCode, Globals.BIGSrv3.CurrentUserLogged.UserCultureCode));
