@@ -41,6 +41,7 @@ namespace Melveto.WCS.Package
                 // constructors. Without it, switching zones would stack the new zone's widgets
                 // over the old ones.
                 this.scrlcVistaDettaglioCamera.Controls.Clear();
+                this.scrlcVistaDettaglioCamera.BackgroundImage = null;
 
                 BIGCustomInterfaceDB customInterface = null;
                 var customInterfaces = new List<BIGCustomInterfaceDB>();
