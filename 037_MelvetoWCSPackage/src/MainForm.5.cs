@@ -631,6 +631,7 @@ namespace Melveto.WCS.Package
 							catch (Exception ex)
 							{
 								if(Globals.BigLogger != null) Globals.BigLogger.LogException(ex);
+								Globals.CanElapsTimer = true;
 							}
 						}
 					}
