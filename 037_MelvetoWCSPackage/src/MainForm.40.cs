@@ -732,9 +732,10 @@ namespace Melveto.WCS.Package
                     else
                     {
                         Globals.BigLogger.Log(1, "CUSTOMERS starting lueSurname_EditValueChanged...");
-                        // The ID is zeroed on the old object before it is replaced with a fresh
-                        // empty record built on the current connection.
-                        CustomerLoaded.ID = 0;
+                        // The ID is zeroed on the old object, if any, before it is replaced with a
+                        // fresh empty record built on the current connection.
+                        if (CustomerLoaded != null)
+                            CustomerLoaded.ID = 0;
                         CustomerLoaded = new BIGCustomerStaffDB(ref Globals.BigLogger, Globals.BigQuery.ConnectionString, Globals.TraceActive);
 
                         Globals.BigLogger.Log(1, "CUSTOMERS EmptyCustomerStaffFields...");

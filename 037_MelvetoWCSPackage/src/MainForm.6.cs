@@ -947,7 +947,7 @@ namespace Melveto.WCS.Package
                 {
                     //Prima verifico che ci possono essere record la cui uscita è antecedente al check-out ... in sostanza bisogna recuperare
                     //i clienti giù in soggiorno
-                    bFind = Customers.FindIndex(custStaff => custStaff.ID == CustomerLoaded.ID) > -1;
+                    bFind = CustomerLoaded != null && Customers.FindIndex(custStaff => custStaff.ID == CustomerLoaded.ID) > -1;
 
                     if (LoadSurnameList == true)
                     {
@@ -1007,6 +1007,9 @@ namespace Melveto.WCS.Package
                     }
                     else
                     {
+                        _anotherFunctionRun = false;
+                        lueSurname.EditValue = -1;
+                        txtSurname.Text = string.Empty;
                         ret = false;
                     }
                 }
