@@ -301,10 +301,15 @@ namespace Melveto.WCS.Package
             }
             catch (Exception ex)
             {
-                // On an exception here, only logging happens. The main form and ribbon stay
-                // disabled and the waiting form stays open if the failure came after they were
-                // set.
+                // On an exception here, the exception is logged. If the main form was already
+                // disabled, the ribbon and form are enabled again and the waiting form is closed.
                 Globals.BigLogger?.LogException(ex);
+                if (!this.Enabled)
+                {
+                    this.ribbon.Enabled = true;
+                    this.Enabled = true;
+                    CloseFormWaiting();
+                }
             }
         } 
         #endregion
