@@ -419,7 +419,7 @@ namespace Melveto.WCS.Package
                             if (imgDB.Image != null)
                             {
                                 grdActiveNotActiveIconImageCollection.Images.Add(imgDB.Image);
-                                repoSelectArmed.Items.Add(new DevExpress.XtraEditors.Controls.ImageComboBoxItem(rowsTypeAlarm[i].Description, rowsTypeAlarm[i].ID, i));
+                                repoSelectArmed.Items.Add(new DevExpress.XtraEditors.Controls.ImageComboBoxItem(rowsTypeAlarm[i].Description, rowsTypeAlarm[i].ID, grdActiveNotActiveIconImageCollection.Images.Count - 1));
                             }
                         }
                     }
