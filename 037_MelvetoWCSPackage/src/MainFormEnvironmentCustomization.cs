@@ -480,6 +480,7 @@ namespace Melveto.WCS.Package
             SqlConnection myConnection = new SqlConnection();
             SqlCommand myCommand;
             SqlDataReader dataReader = null;
+            SqlTransaction transaction = null;
             string sQuery;
 
             try
@@ -512,6 +513,8 @@ namespace Melveto.WCS.Package
 
                     // One connection serves all the deletes below.
                     myConnection.Open();
+                    transaction = myConnection.BeginTransaction();
+                    myCommand.Transaction = transaction;
                     if (grpVistaDettaglioCamera.Tag.GetType() == typeof(BIGEnvironmentDB))
                     {
                         BIGEnvironmentDB myEnvi = (BIGEnvironmentDB)grpVistaDettaglioCamera.Tag;
@@ -557,6 +560,7 @@ namespace Melveto.WCS.Package
                         myCommand.CommandText = sQuery;
                         myCommand.ExecuteNonQuery();
 
+                        transaction.Commit();
                         myConnection.Close();
 
                         // With no custom interface left, reloading builds the default view from
@@ -594,6 +598,7 @@ namespace Melveto.WCS.Package
                         myCommand.CommandText = sQuery;
                         myCommand.ExecuteNonQuery();
 
+                        transaction.Commit();
                         myConnection.Close();
                         // LoadMasterZone rebuilds the master zone's default view after its rows
                         // are gone.
@@ -621,6 +626,14 @@ namespace Melveto.WCS.Package
             catch (Exception ex)
             {
                 Globals.BigLogger?.LogException(ex);
+                Globals.LoadCaselline = false;
+                CloseFormWaiting();
+                ribbon.Enabled = true;
+                grpVistaDettaglioCamera.Enabled = true;
+                scrlcVistaDettaglioCamera.Visible = true;
+                pnButtonsRoomDetails.Enabled = true;
+                if (transaction?.Connection != null)
+                    transaction.Rollback();
             }
             finally
             {
