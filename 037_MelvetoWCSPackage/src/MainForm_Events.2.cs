@@ -117,11 +117,11 @@ namespace Melveto.WCS.Package
                                     {
                                         //intercetto presence del cliente verso il rel HW o il rel KNX
                                         List<string> keys = Enumerable.ToList(Enumerable.Cast<string>(Globals.DataChangeCustomerListEventsDispatcher.Keys));
-                                        // Composite keys have the form "guid_hwAddr|knxAddr".
-                                        // Contains on the part after '_' matches an address on
-                                        // either side of the '|'. Because it is a substring match,
-                                        // "1/2/3" also matches "1/2/30".
-                                        List<string> keysAlertDetection = keys.FindAll(delegate (string what) { return what.StartsWith(gatewayGUID) && (what.Split('_')[1]).Contains(address); });
+                                        // Composite keys have the form "guid_hwAddr|knxAddr";
+                                        // only those are matched here. Contains on the part after
+                                        // '_' matches an address on either side of the '|'. Because
+                                        // it is a substring match, "1/2/3" also matches "1/2/30".
+                                        List<string> keysAlertDetection = keys.FindAll(delegate (string what) { return what.StartsWith(gatewayGUID) && (what.Split('_')[1]).Contains("|") && (what.Split('_')[1]).Contains(address); });
 
                                         if (keysAlertDetection != null && keysAlertDetection.Count > 0)
                                         {
@@ -136,8 +136,7 @@ namespace Melveto.WCS.Package
                                                     bool coalescedValue = false;
 
                                                     // The part before '|' is the hardware presence
-                                                    // address and the part after it is the KNX one. A
-                                                    // key without '|' makes the [1] index throw.
+                                                    // address and the part after it is the KNX one.
                                                     hw_addCustomerPresence = Globals.BigQuery.Address2Address(keysAlertDetection[index].Split('_')[0], keysAlertDetection[index].Split('_')[1].Split('|')[0], Globals.BIGSrv3.CurrentUserLogged.UserCultureName);
                                                     if (hw_addCustomerPresence != null)
                                                     {
