@@ -380,13 +380,15 @@ namespace Melveto.WCS.Package
                 #endregion
                 #region TIMERS UNLOCK
                 // Timers are restarted in the reverse order they were stopped, with the event sink
-                // attached before the flag lets timers elapse again. _timerRefreshEventsList is
-                // not restarted here.
+                // attached before the flag lets timers elapse again. The events list timer
+                // restarts only when HistoryRefresh is set.
                 _timerDataChangeDB.Start();
                 AttachBigSrv3EventSinkEvents();
                 Globals.CanElapsTimer = true;
                 _timerControlAlarmActive.Start();
                 _timerControlHardwareKeys.Start();
+                if (Globals.HistoryRefresh)
+                    _timerRefreshEventsList.Start();
                 #endregion
             }
             else
@@ -410,6 +412,8 @@ namespace Melveto.WCS.Package
                 form.Dispose();
                 form = null;
             }
+
+            _ignoreInsertingCard = false;
         }
 
         private void grdPlannerView_CalcRowHeight(object sender, RowHeightEventArgs e)
