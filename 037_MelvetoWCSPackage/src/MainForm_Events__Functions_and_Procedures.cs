@@ -92,12 +92,14 @@ public partial class MainForm : RibbonForm
 		}
 		catch (Exception ex)
 		{
+			ClearSupervisioneExecutionRunning = false;
 			Globals.BigLogger?.LogException(ex, null);
 		}
 	}
 
 	private void btnConfigurazioneETS_ItemClick(object sender, ItemClickEventArgs e)
 	{
+		Configuration configuration = null;
 		try
 		{
 			ShowMelvetoPanel();
@@ -105,7 +107,7 @@ public partial class MainForm : RibbonForm
 			// timer is paused so the data is not reloaded under the dialog.
 			_ignoreInsertingCard = true;
 			_timerDataChangeDB.Stop();
-			Configuration configuration = new Configuration(base.Size);
+			configuration = new Configuration(base.Size);
 			configuration.ShowDialog();
 			// Lock-vendor objects and the card grids are reloaded after the dialog, because the
 			// configuration may have changed them.
@@ -156,6 +158,9 @@ public partial class MainForm : RibbonForm
 		}
 		catch (Exception ex)
 		{
+			configuration?.Dispose();
+			_timerDataChangeDB.Start();
+			_ignoreInsertingCard = false;
 			Globals.BigLogger?.LogException(ex, null);
 		}
 	}
@@ -235,6 +240,7 @@ public partial class MainForm : RibbonForm
 
 	private void btnGenericConfiguration_ItemClick(object sender, ItemClickEventArgs e)
 	{
+		bool timersStopped = false;
 		try
 		{
 			bool showRoomDescriptionOnPlanner = Globals.ShowRoomDescriptionOnPlanner;
@@ -244,6 +250,7 @@ public partial class MainForm : RibbonForm
 			// Other PCs open the dialog without pausing anything.
 			if (Globals.LocalPcName == Environment.MachineName)
 			{
+				timersStopped = true;
 				Globals.CanElapsTimer = false;
 				_timerControlAlarmActive.Stop();
 				_timerControlHardwareKeys.Stop();
@@ -285,6 +292,7 @@ public partial class MainForm : RibbonForm
 				Globals.CanElapsTimer = true;
 				_timerControlAlarmActive.Start();
 				_timerControlHardwareKeys.Start();
+				timersStopped = false;
 				if (needToReloadCustomInterface)
 				{
 					if (!Globals.CurrentUserLogged.IsFunctionAllowed(Globals.ReceptionSection))
@@ -436,6 +444,19 @@ public partial class MainForm : RibbonForm
 		}
 		catch (Exception ex)
 		{
+			if (timersStopped)
+			{
+				_timerDataChangeDB.Start();
+				AttachBigSrv3EventSinkEvents();
+				Globals.CanElapsTimer = true;
+				_timerControlAlarmActive.Start();
+				_timerControlHardwareKeys.Start();
+			}
+			if (Globals.HistoryRefresh)
+			{
+				_timerRefreshEventsList.Start();
+			}
+			_ignoreInsertingCard = false;
 			Globals.BigLogger?.LogException(ex, null);
 		}
 	}
