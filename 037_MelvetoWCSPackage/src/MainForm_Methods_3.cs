@@ -330,12 +330,11 @@ namespace Melveto.WCS.Package
                                                 Address == null ||
                                                 AddressState == null)
                                             {
-                                                // This break leaves the whole dimmer loop, not just
-                                                // this box. When a device of the IDMelvetoByMeDimmer
-                                                // type lacks any of its four addresses, no box is
-                                                // built for it and none of the dimmers after it in
-                                                // the list are built either.
-                                                break;
+                                                // This continue skips only this box. When a device
+                                                // of the IDMelvetoByMeDimmer type lacks any of its
+                                                // four addresses, no box is built for it, while the
+                                                // dimmers after it in the list are still built.
+                                                continue;
                                             }
                                         }
 
