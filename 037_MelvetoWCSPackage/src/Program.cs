@@ -81,35 +81,35 @@ namespace Melveto.WCS.Package
                     string parsableString = "<MultiServer>" +
                                     "<Server Default=\"True\" UID=\"" + serverUID + "\">" +
                                         "<Name><![CDATA[" + serverName + "]]></Name>" +
-                                        "<ConnectionString>" + connectionString + "</ConnectionString>" +
-                                        "<WCSHost>" + wcsHost + "</WCSHost>" +
+                                        "<ConnectionString>" + System.Security.SecurityElement.Escape(connectionString) + "</ConnectionString>" +
+                                        "<WCSHost>" + System.Security.SecurityElement.Escape(wcsHost) + "</WCSHost>" +
                                         "<WCSPort>" + wcsPort.ToString() + "</WCSPort>" +
                                         "<WCSUseCrypto>" + wcsUseCrypto.ToString() + "</WCSUseCrypto>" +
-                                        "<WCSCrytoKey>" + wcsCryptoKey + "</WCSCrytoKey>" +
+                                        "<WCSCrytoKey>" + System.Security.SecurityElement.Escape(wcsCryptoKey) + "</WCSCrytoKey>" +
                                         "<CardProgrammers>" +
                                             "<CardProgrammer UID=\"" + cardProgrammerUID + "\">" +
                                                 "<Name><![CDATA[" + cardProgrammerName + "]]></Name>" +
-                                                "<Host>" + cardProgrammerHost + "</Host>" +
+                                                "<Host>" + System.Security.SecurityElement.Escape(cardProgrammerHost) + "</Host>" +
                                                 "<Port>" + cardProgrammerPort.ToString() + "</Port>" +
                                                 "<UseCrypto>" + cardProgrammerUseCrypto.ToString() + "</UseCrypto>" +
-                                                "<CrytoKey>" + cardProrammerCryptoKey + "</CrytoKey>" +
+                                                "<CrytoKey>" + System.Security.SecurityElement.Escape(cardProrammerCryptoKey) + "</CrytoKey>" +
                                             "</CardProgrammer>" +
                                         "</CardProgrammers>" +
                                     "</Server>" +
                                  "</MultiServer>";
-                    // The values are concatenated without escaping. A connection string or key
-                    // that contains '<' or '&' produces a file that XElement.Parse rejects further
-                    // down.
+                    // The text values are XML-escaped before concatenation, so a connection string
+                    // or key that contains '<' or '&' still produces a file that XElement.Parse accepts.
                     File.WriteAllText("WCSPlants.config", parsableString);
                     Static.Registry.WriteKeyIntoReg("Software\\Melveto\\WCS", "LastPlantUID", serverUID, true);
+                    Static.Registry.RemoveItemFromReg("Software\\Melveto\\WCS", "MasterGatewayUseCrypto");
+                    Static.Registry.RemoveItemFromReg("Software\\Melveto\\WCS", "MasterGatewayCryptoKey");
                 }
                 // This runs on every start, whether or not the file was just created, so the old
-                // registry values are removed once a config file exists.
+                // registry values are removed once a config file exists. The gateway crypto keys
+                // of an existing file are left for the compatibility step below.
                 Static.Registry.RemoveItemFromReg("Software\\Melveto\\WCS", "DBConnectionString");
                 Static.Registry.RemoveItemFromReg("Software\\Melveto\\WCS", "MasterGatewayHost");
                 Static.Registry.RemoveItemFromReg("Software\\Melveto\\WCS", "MasterGatewayPort");
-                Static.Registry.RemoveItemFromReg("Software\\Melveto\\WCS", "MasterGatewayUseCrypto");
-                Static.Registry.RemoveItemFromReg("Software\\Melveto\\WCS", "MasterGatewayCryptoKey");
                 Static.Registry.RemoveItemFromReg("Software\\Melveto\\WCS", "CardProgrammerGatewayHost");
                 Static.Registry.RemoveItemFromReg("Software\\Melveto\\WCS", "CardProgrammerGatewayPort");
                 Static.Registry.RemoveItemFromReg("Software\\Melveto\\WCS", "CardProgrammerGatewayUseCryptography");
