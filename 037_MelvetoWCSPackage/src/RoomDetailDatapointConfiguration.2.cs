@@ -303,7 +303,7 @@ namespace Melveto.WCS.Package
 
 					if (deviceSelection.Confirmation == true)
 					{
-						int index = _thermostatStateBoxes.FindIndex(thermostatStateBox => thermostatStateBox.ID == Convert.ToInt32(grdThermostatsView.GetFocusedRowCellValue(grdThermostats_Col_Guid)));
+						int index = _thermostatStateBoxes.FindIndex(thermostatStateBox => ReferenceEquals(thermostatStateBox, grdThermostatsView.GetFocusedRow()));
 						// If no widget matches the focused ID, only the displayed text is updated
 						// and the list keeps its old device.
 						if (index > -1)
@@ -336,9 +336,9 @@ namespace Melveto.WCS.Package
 			{
 				if (e.Column == grdThermostats_Col_HeaderText)
 				{
-					// Rows are matched by ID instead of row handle, so the match still holds if
+					// Rows are matched by object instead of row handle, so the match still holds if
 					// the grid order differs from the list order. A row with no match is ignored.
-					int index = _thermostatStateBoxes.FindIndex(thermostatStateBox => thermostatStateBox.ID == Convert.ToInt32(grdThermostatsView.GetFocusedRowCellValue(grdThermostats_Col_Guid)));
+					int index = _thermostatStateBoxes.FindIndex(thermostatStateBox => ReferenceEquals(thermostatStateBox, grdThermostatsView.GetFocusedRow()));
 					if (index > -1)
 					{
 						// e.Value is assumed to be non-null here. A null value raises an
@@ -362,7 +362,7 @@ namespace Melveto.WCS.Package
 			try
 			{
 
-				int index = _thermostatStateBoxes.FindIndex(thermostatStateBox => thermostatStateBox.ID == Convert.ToInt32(grdThermostatsView.GetFocusedRowCellValue(grdThermostats_Col_Guid)));
+				int index = _thermostatStateBoxes.FindIndex(thermostatStateBox => ReferenceEquals(thermostatStateBox, grdThermostatsView.GetFocusedRow()));
 				if (index > -1)
 				{
 					_thermostatStateBoxes[index].HeaderVisible = Convert.ToBoolean(e.NewValue);
@@ -379,7 +379,7 @@ namespace Melveto.WCS.Package
 			try
 			{
 
-				int index = _thermostatStateBoxes.FindIndex(thermostatStateBox => thermostatStateBox.ID == Convert.ToInt32(grdThermostatsView.GetFocusedRowCellValue(grdThermostats_Col_Guid)));
+				int index = _thermostatStateBoxes.FindIndex(thermostatStateBox => ReferenceEquals(thermostatStateBox, grdThermostatsView.GetFocusedRow()));
 				if (index > -1)
 				{
 					// A simplified widget is sized 380 by 420 and a full one 150 by 75. The size
@@ -400,7 +400,7 @@ namespace Melveto.WCS.Package
 		{
 			try
 			{
-				int index = _thermostatStateBoxes.FindIndex(thermostatStateBox => thermostatStateBox.ID == Convert.ToInt32(grdThermostatsView.GetFocusedRowCellValue(grdThermostats_Col_Guid)));
+				int index = _thermostatStateBoxes.FindIndex(thermostatStateBox => ReferenceEquals(thermostatStateBox, grdThermostatsView.GetFocusedRow()));
 				if (index > -1)
 				{
 					// This flag is set on any toggle of a known row, whether it is turned on or

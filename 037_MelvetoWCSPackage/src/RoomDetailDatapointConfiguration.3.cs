@@ -175,11 +175,10 @@ namespace Melveto.WCS.Package
                     // device and only the dialog is cleaned up below.
                     if (deviceSelection.Confirmation)
                     {
-                        // The row is matched to its backing state box by the hidden ID column, not
-                        // by row handle, so the lookup still finds the right item if the grid is
-                        // sorted. A focused row without an ID (for example the new-item row) gives
-                        // no match and index stays -1.
-                        int index = this._daliGatewayStateBoxes.FindIndex(daliGatewayStateBox => daliGatewayStateBox.ID == Convert.ToInt32(this.grdDALIGatewaysView.GetFocusedRowCellValue(this.grdDALIGateways_Col_Guid)));
+                        // The row is matched to its backing state box through the focused row's
+                        // object, not by row handle, so the lookup still finds the right item if
+                        // the grid is sorted. Without a focused data row, index stays -1.
+                        int index = this._daliGatewayStateBoxes.FindIndex(daliGatewayStateBox => ReferenceEquals(daliGatewayStateBox, this.grdDALIGatewaysView.GetFocusedRow()));
                         // IDDevice lives in a hidden column, so it is written to the backing item
                         // directly; the grid has no visible cell through which it could change.
                         if (index > -1) { this._daliGatewayStateBoxes[index].IDDevice = Globals.SelectedDevice.ID; }
@@ -212,7 +211,7 @@ namespace Melveto.WCS.Package
             {
                 if (e.Column == this.grdDALIGateways_Col_HeaderText)
                 {
-                    int index = this._daliGatewayStateBoxes.FindIndex(daliGatewayStateBox => daliGatewayStateBox.ID == Convert.ToInt32(this.grdDALIGatewaysView.GetFocusedRowCellValue(this.grdDALIGateways_Col_Guid)));
+                    int index = this._daliGatewayStateBoxes.FindIndex(daliGatewayStateBox => ReferenceEquals(daliGatewayStateBox, this.grdDALIGatewaysView.GetFocusedRow()));
                     // e.Value is turned into a string before it is stored; a null value throws
                     // here and is caught and logged below, which leaves the previous text in
                     // place.
@@ -233,7 +232,7 @@ namespace Melveto.WCS.Package
         {
             try
             {
-                int index = this._daliGatewayStateBoxes.FindIndex(daliGatewayStateBox => daliGatewayStateBox.ID == Convert.ToInt32(this.grdDALIGatewaysView.GetFocusedRowCellValue(this.grdDALIGateways_Col_Guid)));
+                int index = this._daliGatewayStateBoxes.FindIndex(daliGatewayStateBox => ReferenceEquals(daliGatewayStateBox, this.grdDALIGatewaysView.GetFocusedRow()));
                 if (index > -1) { this._daliGatewayStateBoxes[index].HeaderVisible = (bool)e.NewValue; }
             }
             catch (Exception ex)
@@ -249,11 +248,10 @@ namespace Melveto.WCS.Package
         {
             try
             {
-                // As in the other handlers, the focused row is matched by the hidden ID. The check
-                // box being edited belongs to the focused row, so that is the row changed.
+                // As in the other handlers, the focused row's object is looked up in the list. The
+                // check box being edited belongs to the focused row, so that is the row changed.
                 int index = this._daliGatewayStateBoxes.FindIndex(
-                        daliGatewayStateBox => daliGatewayStateBox.ID == Convert.ToInt32(
-                                this.grdDALIGatewaysView.GetFocusedRowCellValue(this.grdDALIGateways_Col_Guid)));
+                        daliGatewayStateBox => ReferenceEquals(daliGatewayStateBox, this.grdDALIGatewaysView.GetFocusedRow()));
                 if (index > -1)
                 {
                     if ((bool)e.NewValue)
@@ -430,9 +428,9 @@ namespace Melveto.WCS.Package
 
                     if (deviceSelection.Confirmation)
                     {
-                        // Lookup is by the hidden ID column; if nothing matches, only the visible
+                        // Lookup is by the focused row's object; if nothing matches, only the visible
                         // text is set below, and the backing IDDevice stays unchanged.
-                        int index = this._blindShutterStateBoxes.FindIndex(blindShutterActuatorStateBox => blindShutterActuatorStateBox.ID == Convert.ToInt32(this.grdBlindShutterActuatorsView.GetFocusedRowCellValue(this.grdBlindShutterActuators_Col_Guid)));
+                        int index = this._blindShutterStateBoxes.FindIndex(blindShutterActuatorStateBox => ReferenceEquals(blindShutterActuatorStateBox, this.grdBlindShutterActuatorsView.GetFocusedRow()));
                         if (index > -1) { this._blindShutterStateBoxes[index].IDDevice = Globals.SelectedDevice.ID; }
 
                         this.grdBlindShutterActuatorsView.SetFocusedRowCellValue(this.grdBlindShutterActuators_Col_Device, Globals.SelectedDevice.Description);
@@ -453,7 +451,7 @@ namespace Melveto.WCS.Package
             {
                 if (e.Column == this.grdBlindShutterActuators_Col_HeaderText)
                 {
-                    int index = this._blindShutterStateBoxes.FindIndex(blindShutterActuatorStateBox => blindShutterActuatorStateBox.ID == Convert.ToInt32(this.grdBlindShutterActuatorsView.GetFocusedRowCellValue(this.grdBlindShutterActuators_Col_Guid)));
+                    int index = this._blindShutterStateBoxes.FindIndex(blindShutterActuatorStateBox => ReferenceEquals(blindShutterActuatorStateBox, this.grdBlindShutterActuatorsView.GetFocusedRow()));
                     // A null cell value throws at ToString, is logged, and leaves the stored
                     // header text unchanged.
                     if (index > -1) { this._blindShutterStateBoxes[index].HeaderText = e.Value.ToString(); }
@@ -472,7 +470,7 @@ namespace Melveto.WCS.Package
         {
             try
             {
-                int index = this._blindShutterStateBoxes.FindIndex(blindShutterActuatorStateBox => blindShutterActuatorStateBox.ID == Convert.ToInt32(this.grdBlindShutterActuatorsView.GetFocusedRowCellValue(this.grdBlindShutterActuators_Col_Guid)));
+                int index = this._blindShutterStateBoxes.FindIndex(blindShutterActuatorStateBox => ReferenceEquals(blindShutterActuatorStateBox, this.grdBlindShutterActuatorsView.GetFocusedRow()));
                 if (index > -1) { this._blindShutterStateBoxes[index].HeaderVisible = (bool)e.NewValue; }
             }
             catch (Exception ex)

@@ -31,11 +31,10 @@ namespace Melveto.WCS.Package
         {
             try
             {
-                // The lookup goes through the focused row's ID, not through sender.
+                // The lookup goes through the focused row's object, not through sender.
                 // EditValueChanging fires before the grid commits the new value, so this handler
-                // writes straight into the list item. If the focused row has no ID,
-                // Convert.ToInt32 turns the null into 0, which matches only a box whose ID is 0.
-                int indexBlindShutterActuatorStateBox = _blindShutterStateBoxes.FindIndex(blindShutterActuatorStateBox => blindShutterActuatorStateBox.ID == Convert.ToInt32(grdBlindShutterActuatorsView.GetFocusedRowCellValue(grdBlindShutterActuators_Col_Guid)));
+                // writes straight into the list item.
+                int indexBlindShutterActuatorStateBox = _blindShutterStateBoxes.FindIndex(blindShutterActuatorStateBox => ReferenceEquals(blindShutterActuatorStateBox, grdBlindShutterActuatorsView.GetFocusedRow()));
                 if (indexBlindShutterActuatorStateBox > -1)
                 {
                     // If NewValue is not a bool, this cast throws, and the catch below logs it
@@ -377,7 +376,7 @@ namespace Melveto.WCS.Package
                     // The edited row is found through the focus, not through e.RowHandle, so this
                     // assumes the edited row is the focused one. A null HeaderText makes
                     // e.Value.ToString() throw, which is logged and leaves the old text.
-                    int indexStateBox = _stateBoxes.FindIndex(stateBox => stateBox.ID == Convert.ToInt32(grdDatapointView.GetFocusedRowCellValue(grdDatapoint_Col_Guid)));
+                    int indexStateBox = _stateBoxes.FindIndex(stateBox => ReferenceEquals(stateBox, grdDatapointView.GetFocusedRow()));
                     if (indexStateBox > -1)
                     {
                         _stateBoxes[indexStateBox].HeaderText = e.Value.ToString();
@@ -396,7 +395,7 @@ namespace Melveto.WCS.Package
             {
                 // The header flag is written into the list item as the check changes, before the
                 // grid commits the cell.
-                int indexStateBox = _stateBoxes.FindIndex(stateBox => stateBox.ID == Convert.ToInt32(grdDatapointView.GetFocusedRowCellValue(grdDatapoint_Col_Guid)));
+                int indexStateBox = _stateBoxes.FindIndex(stateBox => ReferenceEquals(stateBox, grdDatapointView.GetFocusedRow()));
                 if (indexStateBox > -1)
                 {
                     _stateBoxes[indexStateBox].HeaderVisible = (bool)e.NewValue;
@@ -414,7 +413,7 @@ namespace Melveto.WCS.Package
             {
                 // The state flag is written into the list item as the check changes, before the
                 // grid commits the cell.
-                int indexStateBox = _stateBoxes.FindIndex(stateBox => stateBox.ID == Convert.ToInt32(grdDatapointView.GetFocusedRowCellValue(grdDatapoint_Col_Guid)));
+                int indexStateBox = _stateBoxes.FindIndex(stateBox => ReferenceEquals(stateBox, grdDatapointView.GetFocusedRow()));
                 if (indexStateBox > -1)
                 {
                     _stateBoxes[indexStateBox].StateVisible = (bool)e.NewValue;
@@ -431,8 +430,8 @@ namespace Melveto.WCS.Package
             try
             {
                 // EditValueChanging runs before the grid stores the value, so the change is
-                // written straight into the matching list item through the focused row's ID.
-                int indexStateBox = _stateBoxes.FindIndex(stateBox => stateBox.ID == Convert.ToInt32(grdDatapointView.GetFocusedRowCellValue(grdDatapoint_Col_Guid)));
+                // written straight into the list item that is the focused row's object.
+                int indexStateBox = _stateBoxes.FindIndex(stateBox => ReferenceEquals(stateBox, grdDatapointView.GetFocusedRow()));
                 if (indexStateBox > -1)
                 {
                     if ((bool)e.NewValue)

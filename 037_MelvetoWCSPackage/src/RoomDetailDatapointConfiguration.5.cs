@@ -41,10 +41,10 @@ namespace Melveto.WCS.Package
                     image.Format = Path.GetExtension(ImageSelection.FileName).Remove(0,1);
                     image.SaveChanges(Globals.CurrentUserLogged.Username);
 
-                    // Rows are matched to _stateBoxes by the ID held in the Guid column. The image
+                    // The focused row is matched to its object in _stateBoxes. The image
                     // is already saved to the database before this lookup, so a miss still leaves
                     // a stored image.
-                    int position = _stateBoxes.FindIndex(stateBox => stateBox.ID == Convert.ToInt32(grdDatapointView.GetFocusedRowCellValue(grdDatapoint_Col_Guid))); 
+                    int position = _stateBoxes.FindIndex(stateBox => ReferenceEquals(stateBox, grdDatapointView.GetFocusedRow())); 
                     if (position > -1)
                     {
                         _stateBoxes[position].IDImageOn = image.ID;
@@ -78,7 +78,7 @@ namespace Melveto.WCS.Package
                     image.Format = Path.GetExtension(ImageSelection.FileName).Remove(0, 1);
                     image.SaveChanges(Globals.CurrentUserLogged.Username);
 
-                    int position = _stateBoxes.FindIndex(stateBox => stateBox.ID == Convert.ToInt32(grdDatapointView.GetFocusedRowCellValue(grdDatapoint_Col_Guid))); 
+                    int position = _stateBoxes.FindIndex(stateBox => ReferenceEquals(stateBox, grdDatapointView.GetFocusedRow())); 
                     if (position > -1)
                     {
                         _stateBoxes[position].IDImageOff = image.ID;

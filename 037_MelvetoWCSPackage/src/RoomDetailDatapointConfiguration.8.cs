@@ -60,9 +60,9 @@ namespace Melveto.WCS.Package
                     {
                         // recupero indice dell'elemento relativo alla riga corrente
                         int _index = -1;
-                        // Matches the row's Guid column against the state box ID. If no state box
+                        // Matches the focused row's object against the state boxes. If none
                         // matches, _index stays -1 and nothing is removed.
-                        _index = _stateBoxes.FindIndex(stateBox => stateBox.ID == Convert.ToInt32(grdDatapointView.GetFocusedRowCellValue(grdDatapoint_Col_Guid)));
+                        _index = _stateBoxes.FindIndex(stateBox => ReferenceEquals(stateBox, grdDatapointView.GetFocusedRow()));
 
                         if (_index > -1)
                         {

@@ -977,6 +977,7 @@ namespace DevExpress.XtraGrid.Views.Base
             return c != null ? GetListSourceValue(i, c) : Accessor.GetValue(i, fieldName);
         }
         internal string GetRowCellDisplayText(int rowHandle, GridColumn column) { return FormatValue(column, GetRowCellValue(rowHandle, column)); }
+        public object GetFocusedRow() { return GetRow(focusedRowHandle); }
         public object GetFocusedRowCellValue(GridColumn column) { return GetRowCellValue(focusedRowHandle, column); }
         public object GetFocusedRowCellValue(string fieldName) { return GetRowCellValue(focusedRowHandle, fieldName); }
 
