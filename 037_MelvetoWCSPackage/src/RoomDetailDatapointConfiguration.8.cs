@@ -153,7 +153,7 @@ namespace Melveto.WCS.Package
                     else if (xtraTabControl1.SelectedTabPage == tabDALIGateway)
                     {
                         //recupero l'ID del Device
-                        int _idDevice = Convert.ToInt32(grdDALIGatewaysView.GetFocusedRowCellValue(grdThermostats_Col_DeviceID));
+                        int _idDevice = Convert.ToInt32(grdDALIGatewaysView.GetFocusedRowCellValue(grdDALIGateways_Col_DeviceID));
 
                         // appendo il Device nella lista delle DALI Gateway da cancellare, che verranno cancellati nel salvataggio della scheda
                         _deletedDALIGateway.Add(_idDevice);
@@ -191,7 +191,7 @@ namespace Melveto.WCS.Package
                     else if (xtraTabControl1.SelectedTabPage == tabBlindShutterActuator)
                     {
                         //recupero l'ID del Device
-                        int _idDevice = Convert.ToInt32(grdBlindShutterActuatorsView.GetFocusedRowCellValue(grdThermostats_Col_DeviceID));
+                        int _idDevice = Convert.ToInt32(grdBlindShutterActuatorsView.GetFocusedRowCellValue(grdBlindShutterActuators_Col_DeviceID));
 
                         // appendo il Device nella lista dei Blind Shutter Actuator da cancellare, che verranno cancellati nel salvataggio della scheda
                         _deletedBlindShutterActuator.Add(_idDevice);
