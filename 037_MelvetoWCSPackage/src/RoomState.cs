@@ -112,6 +112,7 @@ namespace Melveto.WCS.Package
             catch (Exception ex)
             {
                 Globals.BigLogger.Log(99, this.GetType().Name, "RoomState_Load", ex.Message);
+                btnOk.Enabled = false;
                 if (Globals.DEBUG)
                     MessageBox.Show(ex.Message);
             }
@@ -134,8 +135,8 @@ namespace Melveto.WCS.Package
             try
             {
                 // The Checked handlers keep exactly one button of each pair checked, so each flag
-                // follows from its "to" button alone. If both were left unchecked, for example
-                // after RoomState_Load failed, OK saves the room as clean and the minibar as OK.
+                // follows from its "to" button alone. If RoomState_Load failed, OK is disabled so
+                // unloaded values are not saved.
                 this.CurrentEnvironment.IsClean = !btnRoomToClean.Checked;
                 this.CurrentEnvironment.IsMinibarOK = !btnFrigobarToControl.Checked;
 
