@@ -413,6 +413,7 @@ namespace Melveto.WCS.Package
       }
       catch (Exception ex)
       {
+        this.AnotherFunctionIsRun = false;
         Globals.BigLogger.Log((short) 99, ((object) this).GetType().Name, nameof (grdSchedulingView_FocusedRowChanged), ex.Message);
         if (!Globals.DEBUG)
           return;
