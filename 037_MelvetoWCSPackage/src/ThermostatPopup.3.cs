@@ -205,13 +205,13 @@ namespace Melveto.WCS.Package
                 if (Index > -1)
                 {
                     // The season default is used directly as an index into cboSummerWinter items,
-                    // so a value of 1 selects Items[1], not the first item. Values above the item
-                    // count fall back to the last item, and zero or negative values select
+                    // so a value of 1 selects Items[1], not the first item. Values at or above the
+                    // item count fall back to the last item, and zero or negative values select
                     // Items[0]. A non-numeric DefaultValue makes Convert.ToInt32 throw, so every
                     // field after this one keeps its previous text.
                     if ((Convert.ToInt32(MasterDefaultValue[Index].DefaultValue)) > 0)
                     {
-                        if ((Convert.ToInt32(MasterDefaultValue[Index].DefaultValue)) > cboSummerWinter.Properties.Items.Count)
+                        if ((Convert.ToInt32(MasterDefaultValue[Index].DefaultValue)) >= cboSummerWinter.Properties.Items.Count)
                         {
                             txtSummerWinterMaster.Text = cboSummerWinter.Properties.Items[cboSummerWinter.Properties.Items.Count - 1].ToString();
                         }
@@ -551,7 +551,7 @@ namespace Melveto.WCS.Package
                         else
                         {
                             // Fahrenheit
-                            txtNeutralDiffComfortMaster.Text = BIG.Static.BIG.GetFahrenheitTemperature(value_calc).ToString("##.0").Replace(",", ".");
+                            txtNeutralDiffComfortMaster.Text = (value_calc * 9 / 5).ToString("##.0").Replace(",", ".");
                             txtNeutralComfortMaster.Text = BIG.Static.BIG.GetFahrenheitTemperature(setpoint_winter + value_calc).ToString("##.0").Replace(",", ".");
                         }
                     }
@@ -574,7 +574,7 @@ namespace Melveto.WCS.Package
                         else
                         {
                             // Fahrenheit
-                            txtNeutralDiffStandbyMaster.Text = BIG.Static.BIG.GetFahrenheitTemperature(value_calc).ToString("##.0").Replace(",", ".");
+                            txtNeutralDiffStandbyMaster.Text = (value_calc * 9 / 5).ToString("##.0").Replace(",", ".");
                             txtNeutralStandbyMaster.Text = BIG.Static.BIG.GetFahrenheitTemperature(setpoint_winter + value_calc).ToString("##.0").Replace(",", ".");
                         }
                     }
@@ -597,7 +597,7 @@ namespace Melveto.WCS.Package
                         else
                         {
                             // Fahrenheit
-                            txtNeutralDiffEconomyMaster.Text = BIG.Static.BIG.GetFahrenheitTemperature(value_calc).ToString("##.0").Replace(",", ".");
+                            txtNeutralDiffEconomyMaster.Text = (value_calc * 9 / 5).ToString("##.0").Replace(",", ".");
                             txtNeutralEconomyMaster.Text = BIG.Static.BIG.GetFahrenheitTemperature(setpoint_winter + value_calc).ToString("##.0").Replace(",", ".");
                         }
                     }
@@ -620,7 +620,7 @@ namespace Melveto.WCS.Package
                         else
                         {
                             // Fahrenheit
-                            txtNeutralDiffProtectionMaster.Text = BIG.Static.BIG.GetFahrenheitTemperature(value_calc).ToString("##.0").Replace(",", ".");
+                            txtNeutralDiffProtectionMaster.Text = (value_calc * 9 / 5).ToString("##.0").Replace(",", ".");
                             txtNeutralProtectionMaster.Text = BIG.Static.BIG.GetFahrenheitTemperature(setpoint_winter + value_calc).ToString("##.0").Replace(",", ".");
                         }
                     }
