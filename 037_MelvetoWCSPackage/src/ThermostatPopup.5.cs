@@ -111,7 +111,7 @@ namespace Melveto.WCS.Package
 									}
 									else
 									{
-										txtNeutralZoneComfortDiff.Text = BIG.Static.BIG.GetFahrenheitTemperature(DiffValoreNeutro).ToString();
+										txtNeutralZoneComfortDiff.Text = (DiffValoreNeutro * 9 / 5).ToString();
 										txtNeutralZoneComfort.Text = BIG.Static.BIG.GetFahrenheitTemperature(ValoreComfort + DiffValoreNeutro).ToString();
 									}
 								}
@@ -140,7 +140,7 @@ namespace Melveto.WCS.Package
 									}
 									else
 									{
-										txtNeutralZoneStandbyDiff.Text = BIG.Static.BIG.GetFahrenheitTemperature(DiffValoreNeutro).ToString();
+										txtNeutralZoneStandbyDiff.Text = (DiffValoreNeutro * 9 / 5).ToString();
 										txtNeutralZoneStandby.Text = BIG.Static.BIG.GetFahrenheitTemperature(ValoreComfort + DiffValoreNeutro).ToString();
 									}
 								}
@@ -169,7 +169,7 @@ namespace Melveto.WCS.Package
 									}
 									else
 									{
-										txtNeutralZoneEconomyDiff.Text = BIG.Static.BIG.GetFahrenheitTemperature(DiffValoreNeutro).ToString();
+										txtNeutralZoneEconomyDiff.Text = (DiffValoreNeutro * 9 / 5).ToString();
 										txtNeutralZoneEconomy.Text = BIG.Static.BIG.GetFahrenheitTemperature(ValoreComfort + DiffValoreNeutro).ToString();
 									}
 								}
@@ -198,7 +198,7 @@ namespace Melveto.WCS.Package
 									}
 									else
 									{
-										txtNeutralZoneProtectionDiff.Text = BIG.Static.BIG.GetFahrenheitTemperature(DiffValoreNeutro).ToString();
+										txtNeutralZoneProtectionDiff.Text = (DiffValoreNeutro * 9 / 5).ToString();
 										txtNeutralZoneProtection.Text = BIG.Static.BIG.GetFahrenheitTemperature(ValoreComfort + DiffValoreNeutro).ToString();
 									}
 								}
