@@ -81,9 +81,9 @@ namespace Melveto.WCS.Package
                 long Result;
                 double dblValue;
 
-                // The text is parsed in the current culture as typed, with no dot replacement, so
-                // the accepted decimal mark follows the culture.
-                if (double.TryParse(txtSetpointComfort.Text, out dblValue))
+                // A dot is swapped for the current culture's decimal separator before parsing, so
+                // a dot is accepted as the decimal mark in every culture.
+                if (double.TryParse(txtSetpointComfort.Text.Replace(".", System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator), out dblValue))
                 {
                     string sFlagTemperatureCorrect;
 
@@ -196,7 +196,7 @@ namespace Melveto.WCS.Package
                 long Result;
                 double dblValue;
 
-                if (double.TryParse(txtSetpointStandby.Text, out dblValue))
+                if (double.TryParse(txtSetpointStandby.Text.Replace(".", System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator), out dblValue))
                 {
                     string sFlagTemperatureCorrect;
 
@@ -303,7 +303,7 @@ namespace Melveto.WCS.Package
                 long Result;
                 double dblValue;
 
-                if (double.TryParse(txtSetpointEconomy.Text, out dblValue))
+                if (double.TryParse(txtSetpointEconomy.Text.Replace(".", System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator), out dblValue))
                 {
                     string sFlagTemperatureCorrect;
 
@@ -409,7 +409,7 @@ namespace Melveto.WCS.Package
                 long Result;
                 double dblValue;
 
-                if (double.TryParse(txtSetpointProtection.Text, out dblValue))
+                if (double.TryParse(txtSetpointProtection.Text.Replace(".", System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator), out dblValue))
                 {
                     string sFlagTemperatureCorrect;
 
