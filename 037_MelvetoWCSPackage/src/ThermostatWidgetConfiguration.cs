@@ -386,6 +386,12 @@ namespace Melveto.WCS.Package
         // LanguageChanged is static, so without this the runtime would keep calling into the
         // disposed form.
         MLRuntime.MLRuntime.LanguageChanged -= ml_UpdateControls;
+        if (_summerWinter != null)
+          Globals.DataChangeFunctionsDetailsEventsDispatcher.RemoveItem(_summerWinter.InstanceGUID + "_" + _summerWinter.Address, dRefreshSummerWinterState);
+        if (_summerWinterState != null)
+          Globals.DataChangeFunctionsDetailsEventsDispatcher.RemoveItem(_summerWinterState.InstanceGUID + "_" + _summerWinterState.Address, dRefreshSummerWinterState);
+        if (_midSeasonState != null)
+          Globals.DataChangeFunctionsDetailsEventsDispatcher.RemoveItem(_midSeasonState.InstanceGUID + "_" + _midSeasonState.Address, dRefreshThermostatMidSeasonState);
       }
       catch (Exception ex)
       {

@@ -1561,6 +1561,7 @@ namespace Melveto.WCS.Package.AnalyticDevice
 
                     frmSettings.Shown += FrmThermostatWidgetConfiguration_Shown;
                     frmSettings.ShowDialog(_mThermostatStateBoxSemplified);
+                    frmSettings.Dispose();
                 }
                 else
                 {
