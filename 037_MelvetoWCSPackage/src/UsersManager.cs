@@ -783,12 +783,13 @@ namespace Melveto.WCS.Package
                     {
                         newUserDB.Username = iBox.Value;
                         newUserDB.IDLevelProtection = IDProtectionDefault;
-                        newUserDB.Password = BIG.Static.BIG.GetMd5Hash("1234");
+                        string initialPassword = GenerateInitialPassword();
+                        newUserDB.Password = BIG.Static.BIG.GetMd5Hash(initialPassword);
                         newUserDB.SaveChanges(Globals.CurrentUserLogged.Username);
                         Globals.BigQuery.ExecuteNonQueryRequest("INSERT INTO USERS_USERGROUPS (ID_USER,ID_USERGROUP) VALUES (" + newUserDB.ID.ToString() + ",1);", 30);
                         BIG.Static.DB.SetDatabaseParameter(Globals.BigQuery.ConnectionString, "SETTINGS", new string[] { "ID_USER" }, new string[] { newUserDB.ID.ToString() }, "NAME", "DefaultLanguage", "Value", "it-IT");
                         this.LoadUsers();
-                        MessageBox.Show(MultiLang.ml.ml_string(995, System.Convert.ToString((object)"Il nuovo utente è stato creato con password inziale: 1234")));
+                        MessageBox.Show(MultiLang.ml.ml_string(995, System.Convert.ToString((object)"Il nuovo utente è stato creato con password inziale: 1234")).Replace("1234", initialPassword));
                     }
                     else
                     {
@@ -804,6 +805,20 @@ namespace Melveto.WCS.Package
                 Globals.BigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "btnNewUser_Click", ex.Message);
                 if (Globals.DEBUG) MessageBox.Show(ex.Message);
             }
+        }
+
+        private static string GenerateInitialPassword()
+        {
+            const string chars = "ABCDEFGHJKLMNPQRSTUVWXYZabcdefghijkmnopqrstuvwxyz23456789";
+            byte[] data = new byte[10];
+            using (System.Security.Cryptography.RNGCryptoServiceProvider rng = new System.Security.Cryptography.RNGCryptoServiceProvider())
+            {
+                rng.GetBytes(data);
+            }
+            char[] result = new char[data.Length];
+            for (int i = 0; i < data.Length; i++)
+                result[i] = chars[data[i] % chars.Length];
+            return new string(result);
         }
 
         private void btnDeleteUser_Click(object sender, EventArgs e)

@@ -186,11 +186,16 @@ namespace BIG.Tests
                     box.Controls.OfType<Button>().Single(b => b.Text == "OK").PerformClick();
                 }, () => newUser.PerformClick()));
 
-                Assert.Equal("Il nuovo utente è stato creato con password inziale: 1234", add());
+                // The message shows the new user's own initial password.
+                string shown = add();
+                const string created = "Il nuovo utente è stato creato con password inziale: ";
+                Assert.StartsWith(created, shown);
+                string initial = shown.Substring(created.Length);
+                Assert.NotEqual("1234", initial);
                 int added = Convert.ToInt32(ConsoleJobs.Scalar("SELECT ID FROM USERS WHERE USERNAME=@p0 AND DELETED=0", name));
                 // Without a licence key the new user gets the home-automation "User" level (7, version 2).
                 Assert.Equal(11, Convert.ToInt32(ConsoleJobs.Scalar("SELECT ID_LEVEL_PROTECTION FROM USERS WHERE ID=@p0", added)));
-                Assert.Equal(BIG.Static.BIG.GetMd5Hash("1234"), ConsoleJobs.Scalar("SELECT PASSWORD FROM USERS WHERE ID=@p0", added));
+                Assert.Equal(BIG.Static.BIG.GetMd5Hash(initial), ConsoleJobs.Scalar("SELECT PASSWORD FROM USERS WHERE ID=@p0", added));
                 Assert.Equal(1, Convert.ToInt32(ConsoleJobs.Scalar("SELECT COUNT(*) FROM USERS_USERGROUPS WHERE ID_USER=@p0 AND ID_USERGROUP=1", added)));
                 Assert.Equal("it-IT", ConsoleJobs.Scalar("SELECT VALUE FROM SETTINGS WHERE ID_USER=@p0 AND NAME='DefaultLanguage'", added));
                 // The same name again is refused.
