@@ -65,6 +65,9 @@ namespace Melveto.WCS.Package
             return value?.Replace("'", "''");
         }
 
+        // True while a multi-channel actuator add creates its per-output widgets.
+        private static bool addingBSAOutputs;
+
         public static void CreateStateBox(int IDCustomInterface, BIGAddressDB Address, int WidgetContainerWidth, bool HeaderVisibleDefault)
         {
             try
@@ -119,7 +122,7 @@ namespace Melveto.WCS.Package
                     {
                         StateBox.OnClick = Globals.Method_NoActions;
                     }
-                    else
+                    else if (deviceKind != null)
                     {
                         string MethodToCall = deviceKind.DefaultClickAction;
                         // DefaultClickAction may be stored as "key=method". Only the text after
@@ -416,8 +419,9 @@ namespace Melveto.WCS.Package
                 string count = Globals.BigQuery.GetScalarRequestValue("COUNT(*)", "WCS_BLINDSHUTTERACTUATOR_STATEBOX",
                     $"ID_DEVICE = {Device.ID} AND ID_CUSTOM_INTERFACE = {IDCustomInterface}");
 
-                // The duplicate check is per device and page, not per output.
-                if (Convert.ToInt32(count) == 0)
+                // The duplicate check is per device and page, not per output. Calls made for the
+                // outputs of a multi-channel add skip it.
+                if (addingBSAOutputs || Convert.ToInt32(count) == 0)
                 {
                     Globals.BigQuery.WCSGetWidgetPoint(IDCustomInterface, MainForm.WCSMainForm.WidgetContainerWidth, 180,
                         MelvetoWCS_WidgetKind.BlindShutterActuator, true, out int Left, out int Top);
@@ -430,7 +434,9 @@ namespace Melveto.WCS.Package
                         {
                             if (bsaChannelActive[outputIndex])
                             {
+                                addingBSAOutputs = true;
                                 AddBSAStateBoxToCustomInterface(Device, IDCustomInterface, false, ByMe, (MelvetoWCS_BlindShutterActuatorOutput)outputIndex);
+                                addingBSAOutputs = false;
                             }
                         }
                     }
@@ -1475,6 +1481,7 @@ namespace Melveto.WCS.Package
 	                    WHERE [{tableModelName}].[FUNCTION] = {OldFunctionID}"
                     );
                 }
+                returnValue = true;
             }
             catch (Exception ex)
             {
