@@ -272,7 +272,7 @@ namespace Melveto.WCSComponents
                     // paints.
                     if (mPathNameTopHeaderIcon != "")
                     {
-                        Bitmap bmp = new Bitmap(mPathNameTopHeaderIcon);
+                        using (Bitmap bmp = new Bitmap(mPathNameTopHeaderIcon))
                         // With width 220 the top icon sits at x 182, y 2, 21 by 15 px.
                         e.Graphics.DrawImage(bmp, Width - TopHeaderIconXDiff, TopHeaderIconY, TopHeaderIconWidth, TopHeaderIconHeight);
                     }
@@ -284,7 +284,7 @@ namespace Melveto.WCSComponents
                 {
                     if (mPathNameBottomHeaderIcon != "")
                     {
-                        Bitmap bmp2 = new Bitmap(mPathNameBottomHeaderIcon);
+                        using (Bitmap bmp2 = new Bitmap(mPathNameBottomHeaderIcon))
                         // Anchored to the bottom-right corner: x 220-16 = 204, and y 71-14 = 57
                         // here or 84-14 = 70 in the taller layout.
                         e.Graphics.DrawImage(bmp2, Width - BottomIconXDiff, this.Height - BottomIconYDiff, BottomIconWidth, BottomIconHeight);
@@ -316,7 +316,7 @@ namespace Melveto.WCSComponents
                 {
                     if (mPathNameTopHeaderIcon != "")
                     {
-                        Bitmap bmp = new Bitmap(mPathNameTopHeaderIcon);
+                        using (Bitmap bmp = new Bitmap(mPathNameTopHeaderIcon))
                         e.Graphics.DrawImage(bmp, Width - TopHeaderIconXDiff, TopHeaderIconY, TopHeaderIconWidth, TopHeaderIconHeight);
                     }
                 }
@@ -327,7 +327,7 @@ namespace Melveto.WCSComponents
                 {
                     if (mPathNameBottomHeaderIcon != "")
                     {
-                        Bitmap bmp2 = new Bitmap(mPathNameBottomHeaderIcon);
+                        using (Bitmap bmp2 = new Bitmap(mPathNameBottomHeaderIcon))
                         e.Graphics.DrawImage(bmp2, Width - BottomIconXDiff, this.Height - BottomIconYDiff, BottomIconWidth, BottomIconHeight);
                     }
                 }
@@ -356,7 +356,7 @@ namespace Melveto.WCSComponents
                     // PathNameIconState has no effect.
                     if (mPathNameIconState != "")
                     {
-                        Bitmap bmp = new Bitmap(mPathNameIconState);
+                        using (Bitmap bmp = new Bitmap(mPathNameIconState))
                         e.Graphics.DrawImage(bmp, IconStateX, IconStateY, IconStateWidth, IconStateHeight);
                     }
                 }
