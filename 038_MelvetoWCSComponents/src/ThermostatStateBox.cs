@@ -127,8 +127,11 @@ namespace Melveto.WCSComponents
             }
 
             // Hiding and reshowing the control makes it redraw at its new size.
-            Visible = false;
-            Visible = true;
+            if (Visible)
+            {
+                Visible = false;
+                Visible = true;
+            }
         }
 
         /// <summary>
@@ -181,8 +184,8 @@ namespace Melveto.WCSComponents
                     if (PathNameIcon != "")
                     {
                         mPathImmagineIcona = PathNameIcon;
-                        var B = new System.Drawing.Bitmap(PathNameIcon);
-                        e.Graphics.DrawImage(B, 2, 2, Height/2 + Height/8 - 5, Height - 5);
+                        using (var B = new System.Drawing.Bitmap(PathNameIcon))
+                            e.Graphics.DrawImage(B, 2, 2, Height/2 + Height/8 - 5, Height - 5);
                     }
                 }
                 catch
@@ -197,8 +200,8 @@ namespace Melveto.WCSComponents
                     if (PathNameIcon != "")
                     {
                         mPathImmagineIcona = PathNameIcon;
-                        var B = new System.Drawing.Bitmap(PathNameIcon);
-                        e.Graphics.DrawImage(B, 2, 2, Width - 5, Height - 5);
+                        using (var B = new System.Drawing.Bitmap(PathNameIcon))
+                            e.Graphics.DrawImage(B, 2, 2, Width - 5, Height - 5);
                     }
                 }
                 catch
@@ -220,14 +223,14 @@ namespace Melveto.WCSComponents
             {
                 if (PathNameTopRightIcon != "")
                 {
-                    var B = new System.Drawing.Bitmap(PathNameTopRightIcon);
-                    e.Graphics.DrawImage(B, (Width - 24 - 2), 25, 22, 18);
+                    using (var B = new System.Drawing.Bitmap(PathNameTopRightIcon))
+                        e.Graphics.DrawImage(B, (Width - 24 - 2), 25, 22, 18);
                 }
 
                 if (PathNameBottomRightIcon != "")
                 {
-                    var B = new System.Drawing.Bitmap(PathNameBottomRightIcon);
-                    e.Graphics.DrawImage(B, (Width - 24 - 2), (Height - 23), 22, 18);
+                    using (var B = new System.Drawing.Bitmap(PathNameBottomRightIcon))
+                        e.Graphics.DrawImage(B, (Width - 24 - 2), (Height - 23), 22, 18);
                 }
             }
             catch
