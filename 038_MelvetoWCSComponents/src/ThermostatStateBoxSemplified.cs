@@ -1013,12 +1013,13 @@ namespace Melveto.WCSComponents
                 this.Invalidate();
             }
         }
+        private delegate void BackImageHeaderCallBack(Image NewImage);
         private void UpdateBackImageHeader(Image NewImage)
         {
             if (this._lblHeader.InvokeRequired)
             {
-                BackColorHeaderCallBack cb = new BackColorHeaderCallBack(UpdateBackColorHeader);
-                _lblHeader.Invoke(cb, new object[] { Color.Transparent });
+                BackImageHeaderCallBack cb = new BackImageHeaderCallBack(UpdateBackImageHeader);
+                _lblHeader.Invoke(cb, new object[] { NewImage });
                 return;
             }
             _lblHeader.BackColor = Color.Transparent;
