@@ -467,6 +467,33 @@ namespace BIG.Tests
         }
 
         [UIFact]
+        public void ARoomsOwnNumberLeftWhileAnotherFunctionRunsInConfigurationIsKeptWithoutTheTakenNumberMessage()
+        {
+            ConsoleJobs.LogIn();
+            WithPlant();
+            string number = Unique("K");
+            int id;
+            using (Configuration form = new Configuration(new System.Drawing.Size(1024, 768)))
+            {
+                Open(form);
+                Globals.frmMessageWaiting.Hide();
+                Answer(Unique("Env "), () => ConsoleJobs.Raise(form, "btnNewEnvironment_ItemClick", null, new DevExpress.XtraBars.ItemClickEventArgs(null, null)));
+                id = ((BIGEnvironmentDB)ConsoleJobs.Field<TreeList>(form, "trlAmbienti").FocusedNode.Tag).ID;
+                TextEdit txtNumber = ConsoleJobs.Field<TextEdit>(form, "txtEnvironmentNumber");
+                txtNumber.Text = number;
+                Assert.Equal(number, ConsoleJobs.Scalar("SELECT N_ROOM FROM ENVIRONMENT WHERE ID=@p0", id));
+                // The field is left while another of the form's functions runs: the check then uses
+                // the room the details were filled for, whose number no other room has.
+                FieldInfo running = typeof(Configuration).GetField("_anotherFunctionIsRunning", BindingFlags.Instance | BindingFlags.NonPublic);
+                running.SetValue(form, true);
+                Assert.Null(ConsoleJobs.MessageOf(() => ConsoleJobs.Raise(form, "txtNRoom_Leave", txtNumber)));
+                running.SetValue(form, false);
+                CloseConfiguration(form);
+            }
+            Assert.Equal(number, ConsoleJobs.Scalar("SELECT N_ROOM FROM ENVIRONMENT WHERE ID=@p0", id));
+        }
+
+        [UIFact]
         public void TheDateTimeSendingSetInGenericConfigurationIsReadBackAndAZeroIntervalGetsTheFormsMessage()
         {
             ConsoleJobs.LogIn();
