@@ -954,5 +954,41 @@ namespace BIG.Tests
                 form.Close();
             }
         }
+
+        [UIFact]
+        public void AByMeThermostatsDescriptionGivenAfterAnEmptyOneInConfigurationByMeIsSaved()
+        {
+            ConsoleJobs.LogIn();
+            if (Convert.ToInt32(ConsoleJobs.Scalar("SELECT COUNT(*) FROM KNOWN_DEVICES WHERE MANUFACTURER='MELVETO' AND DEVICE_FAMILY=@p0 AND MANUFACTURER_SYSTEM=@p1 AND DEVICE_TYPE=999999", (int)DeviceFamily.Thermostat, (int)ManufacturerSystem.Melveto_ByMe)) == 0)
+            {
+                ConsoleJobs.Insert("INSERT INTO KNOWN_DEVICES (MANUFACTURER, VENDOR, DEVICE_FAMILY, MANUFACTURER_SYSTEM, DEVICE_TYPE, DEVICE_DESCRIPTION, USERDEFINED) VALUES ('MELVETO', 'MELVETO', @p0, @p1, 999999, 'By-me thermostat', 0)",
+                    (int)DeviceFamily.Thermostat, (int)ManufacturerSystem.Melveto_ByMe);
+                ConsoleJobs.LogIn();
+            }
+            string instance = "{" + Guid.NewGuid().ToString().ToUpper() + "}";
+            string description = Unique("Hall ");
+            int device = -1;
+            OnGatewayInstance(instance, () =>
+            {
+                using (ConfigurationByMe form = new ConfigurationByMe(new System.Drawing.Size(1024, 768)))
+                {
+                    form.Show();
+                    Application.DoEvents();
+                    Globals.frmMessageWaiting.Hide();
+                    ConsoleJobs.Raise(form, "btnNew_Click");
+                    device = Convert.ToInt32(ConsoleJobs.Scalar("SELECT MAX(ID) FROM DEVICES WHERE INSTANCEGUID=@p0", instance));
+                    GridView thermostats = ConsoleJobs.Field<GridView>(form, "grdByMeThermostatView");
+                    GridColumn column = ConsoleJobs.Field<GridColumn>(form, "grdByMeThermostats_Col_DeviceDescription");
+                    thermostats.FocusedRowHandle = RowOf(thermostats, "Id", device);
+                    Assert.True(thermostats.FocusedRowHandle >= 0);
+                    thermostats.FocusedColumn = column;
+                    // The description cell emptied, then given a name.
+                    ConsoleJobs.Raise(form, "grdByMeThermostatsView_CellValueChanged", thermostats, new DevExpress.XtraGrid.Views.Base.CellValueChangedEventArgs(thermostats.FocusedRowHandle, column, null));
+                    ConsoleJobs.Raise(form, "grdByMeThermostatsView_CellValueChanged", thermostats, new DevExpress.XtraGrid.Views.Base.CellValueChangedEventArgs(thermostats.FocusedRowHandle, column, description));
+                    form.Close();
+                }
+            });
+            Assert.Equal(description, ConsoleJobs.Scalar("SELECT DESCRIPTION FROM DEVICES WHERE ID=@p0", device));
+        }
     }
 }
