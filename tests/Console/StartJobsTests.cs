@@ -448,6 +448,31 @@ namespace BIG.Tests
             });
         }
 
+        // A connection string with Windows authentication is saved as the Data Link dialog gives it,
+        // with no password added.
+        [UIFact]
+        public void AConnectionStringWithWindowsAuthenticationEditedInDBConnectionSettingsIsSavedForThePlant()
+        {
+            ConsoleJobs.LogIn();
+            OnPlantOfItsOwn(dir =>
+            {
+                Set(Plants[0], "IsDefault", false);
+                string edited = "Data Source=127.0.0.1,14330;Initial Catalog=BIG;Integrated Security=SSPI;";
+                using (DBConnectionSettings form = new DBConnectionSettings(1))
+                {
+                    DialogResult result = DialogResult.None;
+                    ConsoleJobs.WhileModal(f => f.Text == "Data Link Properties", link =>
+                    {
+                        link.Controls.Find("txtConnectionString", true)[0].Text = edited;
+                        link.DialogResult = DialogResult.OK;
+                    }, () => result = form.ShowDialog());
+                    Assert.Equal(DialogResult.OK, result);
+                }
+                Assert.Equal(edited, Get(Plants[0], "ConnectionString"));
+                Assert.Contains("<ConnectionString>" + edited + "</ConnectionString>", File.ReadAllText(Path.Combine(dir, "WCSPlants.config")));
+            });
+        }
+
         [UIFact]
         public void TheCryptographySavedInCryptographySettingsIsReadBackFromWCSPlantsConfig()
         {
