@@ -386,6 +386,35 @@ namespace BIG.Tests
             }
         }
 
+        // Environments of no area that cannot be chosen (here a common area) get no place in the
+        // list: a suite after one still shows the suite's image.
+        [UIFact]
+        public void ASuiteListedAfterACommonAreaInEnvironmentSelectionShowsTheSuiteImage()
+        {
+            ConsoleJobs.LogIn();
+            string number = "S" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            BIGEnvironmentDB common = RoomOfItsOwn();
+            common.NRoom = number + "a";
+            common.TypeEnvironment = BIG.Static.Enum.EnvironmentType.CommonArea;
+            BIGEnvironmentDB suite = RoomOfItsOwn();
+            suite.NRoom = number + "b";
+            suite.TypeEnvironment = BIG.Static.Enum.EnvironmentType.Suite;
+            string error;
+            Assert.True(common.SaveChanges("Administrator", out error), error);
+            Assert.True(suite.SaveChanges("Administrator", out error), error);
+
+            using (EnvironmentSelection form = new EnvironmentSelection())
+            {
+                Show(form);
+                DevExpress.XtraTreeList.TreeList tree = ConsoleJobs.Find<DevExpress.XtraTreeList.TreeList>(form, "trlRoomArea");
+                DevExpress.XtraTreeList.Nodes.TreeListNode node = tree.Nodes.Cast<DevExpress.XtraTreeList.Nodes.TreeListNode>()
+                    .SelectMany(area => area.Nodes.Cast<DevExpress.XtraTreeList.Nodes.TreeListNode>())
+                    .Single(child => child.Tag is BIGEnvironmentDB && ((BIGEnvironmentDB)child.Tag).ID == suite.ID);
+                Assert.Equal(6, node.StateImageIndex);
+                form.Close();
+            }
+        }
+
         [UIFact]
         public void TheWCSServerAddressSavedInDBConnectionSettingsIsReadBack()
         {
