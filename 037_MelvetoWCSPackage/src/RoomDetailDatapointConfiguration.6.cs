@@ -163,7 +163,7 @@ namespace Melveto.WCS.Package
                             // Repeating it for each added device is harmless, because the LEFT
                             // JOIN / IS NULL condition leaves nothing to insert after the first
                             // run.
-                            sqlRequests.Add("INSERT INTO ENVIRONMENT_DEVICES (ID_DEVICE,ID_ENVIRONMENT,VALID_ACCESS_COMMANDS,INVALID_ACCESS_COMMANDS,VALID_ACCESS_IDSCENARIO,INVALID_ACCESS_IDSCENARIO,USERNAME,TIMESTAMP) SELECT " + _addedThermostat[s] + ",SUITE_ID,'" + Globals.CurrentUserLogged.Username + "', GETDATE(), '', '', -1, -1 FROM [ENVIRONMENT_DEVICES] EnvDev INNER JOIN ENVIRONMENT_SUITE ON ENVIRONMENT_SUITE.ROOM_ID = EnvDev.ID_ENVIRONMENT LEFT OUTER JOIN [ENVIRONMENT_DEVICES] EnvDevSuite ON EnvDevSuite.ID_ENVIRONMENT = ENVIRONMENT_SUITE.SUITE_ID AND EnvDevSuite.ID_DEVICE = EnvDev.ID_DEVICE WHERE EnvDev.[ID_ENVIRONMENT]=" + _idEnv + " AND EnvDevSuite.ID IS NULL");
+                            sqlRequests.Add("INSERT INTO ENVIRONMENT_DEVICES (ID_DEVICE,ID_ENVIRONMENT,USERNAME,TIMESTAMP,VALID_ACCESS_COMMANDS,INVALID_ACCESS_COMMANDS,VALID_ACCESS_IDSCENARIO,INVALID_ACCESS_IDSCENARIO) SELECT " + _addedThermostat[s] + ",SUITE_ID,'" + Globals.CurrentUserLogged.Username + "', GETDATE(), '', '', -1, -1 FROM [ENVIRONMENT_DEVICES] EnvDev INNER JOIN ENVIRONMENT_SUITE ON ENVIRONMENT_SUITE.ROOM_ID = EnvDev.ID_ENVIRONMENT LEFT OUTER JOIN [ENVIRONMENT_DEVICES] EnvDevSuite ON EnvDevSuite.ID_ENVIRONMENT = ENVIRONMENT_SUITE.SUITE_ID AND EnvDevSuite.ID_DEVICE = EnvDev.ID_DEVICE WHERE EnvDev.[ID_ENVIRONMENT]=" + _idEnv + " AND EnvDevSuite.ID IS NULL");
                         }
 
                         _addedThermostat.Clear();
@@ -176,7 +176,7 @@ namespace Melveto.WCS.Package
                         for (int s = 0; s < _addedBlindShutterActuator.Count; s++)
                         {
                             sqlRequests.Add("IF NOT EXISTS (SELECT ID FROM ENVIRONMENT_DEVICES WHERE ID_ENVIRONMENT=" + _idEnv + " AND ID_DEVICE=" + _addedBlindShutterActuator[s] + ") BEGIN INSERT INTO ENVIRONMENT_DEVICES (ID_ENVIRONMENT,ID_DEVICE,USERNAME,[TIMESTAMP],[VALID_ACCESS_COMMANDS],[INVALID_ACCESS_COMMANDS],[VALID_ACCESS_IDSCENARIO],[INVALID_ACCESS_IDSCENARIO]) VALUES (" + _idEnv + "," + _addedBlindShutterActuator[s] + ",'" + Globals.CurrentUserLogged.Username + "',GETDATE(),'','',-1,-1) END;");
-                            sqlRequests.Add("INSERT INTO ENVIRONMENT_DEVICES (ID_DEVICE,ID_ENVIRONMENT,VALID_ACCESS_COMMANDS,INVALID_ACCESS_COMMANDS,VALID_ACCESS_IDSCENARIO,INVALID_ACCESS_IDSCENARIO,USERNAME,TIMESTAMP) SELECT " + _addedBlindShutterActuator[s] + ",SUITE_ID,'" + Globals.CurrentUserLogged.Username + "', GETDATE(), '', '', -1, -1 FROM [ENVIRONMENT_DEVICES] EnvDev INNER JOIN ENVIRONMENT_SUITE ON ENVIRONMENT_SUITE.ROOM_ID = EnvDev.ID_ENVIRONMENT LEFT OUTER JOIN [ENVIRONMENT_DEVICES] EnvDevSuite ON EnvDevSuite.ID_ENVIRONMENT = ENVIRONMENT_SUITE.SUITE_ID AND EnvDevSuite.ID_DEVICE = EnvDev.ID_DEVICE WHERE EnvDev.[ID_ENVIRONMENT]=" + _idEnv + " AND EnvDevSuite.ID IS NULL");
+                            sqlRequests.Add("INSERT INTO ENVIRONMENT_DEVICES (ID_DEVICE,ID_ENVIRONMENT,USERNAME,TIMESTAMP,VALID_ACCESS_COMMANDS,INVALID_ACCESS_COMMANDS,VALID_ACCESS_IDSCENARIO,INVALID_ACCESS_IDSCENARIO) SELECT " + _addedBlindShutterActuator[s] + ",SUITE_ID,'" + Globals.CurrentUserLogged.Username + "', GETDATE(), '', '', -1, -1 FROM [ENVIRONMENT_DEVICES] EnvDev INNER JOIN ENVIRONMENT_SUITE ON ENVIRONMENT_SUITE.ROOM_ID = EnvDev.ID_ENVIRONMENT LEFT OUTER JOIN [ENVIRONMENT_DEVICES] EnvDevSuite ON EnvDevSuite.ID_ENVIRONMENT = ENVIRONMENT_SUITE.SUITE_ID AND EnvDevSuite.ID_DEVICE = EnvDev.ID_DEVICE WHERE EnvDev.[ID_ENVIRONMENT]=" + _idEnv + " AND EnvDevSuite.ID IS NULL");
                         }
 
                         _addedBlindShutterActuator.Clear();
@@ -189,7 +189,7 @@ namespace Melveto.WCS.Package
                         for (int s = 0; s < _addedDALIGateway.Count; s++)
                         {
                             sqlRequests.Add("IF NOT EXISTS (SELECT ID FROM ENVIRONMENT_DEVICES WHERE ID_ENVIRONMENT=" + _idEnv + " AND ID_DEVICE=" + _addedDALIGateway[s] + ") BEGIN INSERT INTO ENVIRONMENT_DEVICES (ID_ENVIRONMENT,ID_DEVICE,USERNAME,[TIMESTAMP],[VALID_ACCESS_COMMANDS],[INVALID_ACCESS_COMMANDS],[VALID_ACCESS_IDSCENARIO],[INVALID_ACCESS_IDSCENARIO]) VALUES (" + _idEnv + "," + _addedDALIGateway[s] + ",'" + Globals.CurrentUserLogged.Username + "',GETDATE(),'','',-1,-1) END;");
-                            sqlRequests.Add("INSERT INTO ENVIRONMENT_DEVICES (ID_DEVICE,ID_ENVIRONMENT,VALID_ACCESS_COMMANDS,INVALID_ACCESS_COMMANDS,VALID_ACCESS_IDSCENARIO,INVALID_ACCESS_IDSCENARIO,USERNAME,TIMESTAMP) SELECT " + _addedDALIGateway[s] + ",SUITE_ID,'" + Globals.CurrentUserLogged.Username + "', GETDATE(), '', '', -1, -1 FROM [ENVIRONMENT_DEVICES] EnvDev INNER JOIN ENVIRONMENT_SUITE ON ENVIRONMENT_SUITE.ROOM_ID = EnvDev.ID_ENVIRONMENT LEFT OUTER JOIN [ENVIRONMENT_DEVICES] EnvDevSuite ON EnvDevSuite.ID_ENVIRONMENT = ENVIRONMENT_SUITE.SUITE_ID AND EnvDevSuite.ID_DEVICE = EnvDev.ID_DEVICE WHERE EnvDev.[ID_ENVIRONMENT]=" + _idEnv + " AND EnvDevSuite.ID IS NULL");
+                            sqlRequests.Add("INSERT INTO ENVIRONMENT_DEVICES (ID_DEVICE,ID_ENVIRONMENT,USERNAME,TIMESTAMP,VALID_ACCESS_COMMANDS,INVALID_ACCESS_COMMANDS,VALID_ACCESS_IDSCENARIO,INVALID_ACCESS_IDSCENARIO) SELECT " + _addedDALIGateway[s] + ",SUITE_ID,'" + Globals.CurrentUserLogged.Username + "', GETDATE(), '', '', -1, -1 FROM [ENVIRONMENT_DEVICES] EnvDev INNER JOIN ENVIRONMENT_SUITE ON ENVIRONMENT_SUITE.ROOM_ID = EnvDev.ID_ENVIRONMENT LEFT OUTER JOIN [ENVIRONMENT_DEVICES] EnvDevSuite ON EnvDevSuite.ID_ENVIRONMENT = ENVIRONMENT_SUITE.SUITE_ID AND EnvDevSuite.ID_DEVICE = EnvDev.ID_DEVICE WHERE EnvDev.[ID_ENVIRONMENT]=" + _idEnv + " AND EnvDevSuite.ID IS NULL");
                         }
 
                         _addedDALIGateway.Clear();
@@ -1080,8 +1080,8 @@ namespace Melveto.WCS.Package
                                     // Removes an inner element: "3,7,9" becomes "3,9". The next
                                     // line handles the first or last element: "7,9" becomes "9",
                                     // and "3,7" becomes "3".
-                                    templates[envIndex].AssociatedRooms = System.Text.RegularExpressions.Regex.Replace(templates[envIndex].AssociatedRooms, string.Format(",{0},", _thisCustomInterface.ID), ",");
-                                    templates[envIndex].AssociatedRooms = System.Text.RegularExpressions.Regex.Replace(templates[envIndex].AssociatedRooms, string.Format("(^|,){0}($|,)", _thisCustomInterface.ID), "");
+                                    templates[envIndex].AssociatedRooms = System.Text.RegularExpressions.Regex.Replace(templates[envIndex].AssociatedRooms, string.Format(",{0},", _thisCustomInterface.IdEnvironment), ",");
+                                    templates[envIndex].AssociatedRooms = System.Text.RegularExpressions.Regex.Replace(templates[envIndex].AssociatedRooms, string.Format("(^|,){0}($|,)", _thisCustomInterface.IdEnvironment), "");
                                     templates[envIndex].SaveChanges(Globals.CurrentUserLogged.Username);
                                 }
                             }
