@@ -113,6 +113,31 @@ namespace BIG.Tests
             Assert.Equal(parameter, ConsoleJobs.Scalar("SELECT VALUE FROM GATEWAYS_SETTINGS WHERE ID_GATEWAY=@p0 AND NAME='BusConnectionParameter'", Globals.CurrentFalconGatewayID));
         }
 
+        [UIFact]
+        public void TheRoutingPortSavedInKNXConfigurationIsReadBack()
+        {
+            ConsoleJobs.LogIn();
+            SelectFalconGateway();
+            Globals.LocalPcName = Environment.MachineName;
+            string port = new Random().Next(3700, 3999).ToString();
+            WithKNXConfiguration(form =>
+            {
+                ConsoleJobs.Find<LookUpEdit>(form, "cmbKind").EditValue = 1; // KNXnet/IP routing
+                ConsoleJobs.Find<TextEdit>(form, "txtRoutingPort").Text = port;
+                ConsoleJobs.Find<SimpleButton>(form, "btnConfirmation").PerformClick();
+            });
+            Assert.Contains("Port='" + port + "';", (string)ConsoleJobs.Scalar("SELECT VALUE FROM GATEWAYS_SETTINGS WHERE ID_GATEWAY=@p0 AND NAME='BusConnectionParameter'", Globals.CurrentFalconGatewayID));
+
+            // Opened again, the screen shows the saved port, not the standard one.
+            string shown = null;
+            WithKNXConfiguration(form =>
+            {
+                shown = ConsoleJobs.Find<TextEdit>(form, "txtRoutingPort").Text;
+                ConsoleJobs.Find<SimpleButton>(form, "btnEsc").PerformClick();
+            });
+            Assert.Equal(port, shown);
+        }
+
         // A small ETS 5/6 project export: main group 30 with a middle group holding two group
         // addresses named after the test.
         static string MakeProject(string folder, string tag, int sub)
