@@ -641,6 +641,42 @@ namespace BIG.Tests
             }
         }
 
+        // A thermostat added to a room that is part of a suite is linked to the suite too, with the
+        // user, no access commands and no access scenarios.
+        [UIFact]
+        public void AThermostatAddedInRoomDetailDatapointConfigurationIsLinkedToTheRoomsSuiteWithTheUser()
+        {
+            ConsoleJobs.LogIn();
+            BIGEnvironmentDB room = ConsoleJobs.NewRoom("S");
+            BIGEnvironmentDB suite = ConsoleJobs.NewRoom("U");
+            ConsoleJobs.Insert("INSERT INTO ENVIRONMENT_SUITE (ROOM_ID, SUITE_ID) VALUES (@p0, @p1)", room.ID, suite.ID);
+            object found = ConsoleJobs.Scalar("SELECT ID FROM CUSTOM_INTERFACE WHERE ID_ENVIRONMENT=@p0", room.ID);
+            int view = found is int ? (int)found : ConsoleJobs.Insert("INSERT INTO CUSTOM_INTERFACE (ID_ENVIRONMENT, VIRTUAL) VALUES (@p0, 0)", room.ID);
+            // A thermostat of the KNX gateway, which the device picker lists.
+            int thermostat = ConsoleJobs.Insert("INSERT INTO DEVICES (ID_MELVETO_DEVICE, DESCRIPTION, INSTANCEGUID) VALUES (@p0, @p1, @p2)",
+                Globals.IDMelvetoThermostatDevice, "Thermostat " + room.NRoom, Globals.CurrentFalconGatewayInstanceGuid ?? "");
+
+            using (RoomDetailDatapointConfiguration form = new RoomDetailDatapointConfiguration(DetailDataPointSubjet.Environment, view, room.ID, 800, null, new System.Drawing.Size(1024, 768), false))
+            {
+                form.Show();
+                Application.DoEvents();
+                ConsoleJobs.Field<DevExpress.XtraTab.XtraTabControl>(form, "xtraTabControl1").SelectedTabPage = ConsoleJobs.Field<DevExpress.XtraTab.XtraTabPage>(form, "tabThermostat");
+                ConsoleJobs.WhileModal(f => f is DeviceSelection, picker =>
+                {
+                    TreeList devices = picker.Controls.OfType<TreeList>().Single();
+                    devices.FocusedNode = Nodes(devices.Nodes).Single(n => n.Tag is BIGDeviceDB && ((BIGDeviceDB)n.Tag).ID == thermostat);
+                    picker.Controls.OfType<Button>().Single(b => b.Text == "OK").PerformClick();
+                }, () => ConsoleJobs.Raise(form, "btnNewGenericAnalyticDevice_Click"));
+                Assert.Equal(1, ConsoleJobs.Field<GridView>(form, "grdThermostatsView").RowCount);
+                ConsoleJobs.Field<SimpleButton>(form, "btnConfirmation").PerformClick();
+                Assert.True(form.Confirmation);
+            }
+            const string link = "SELECT {0} FROM ENVIRONMENT_DEVICES WHERE ID_ENVIRONMENT=@p0 AND ID_DEVICE=@p1";
+            Assert.Equal(Globals.CurrentUserLogged.Username, ConsoleJobs.Scalar(string.Format(link, "USERNAME"), suite.ID, thermostat));
+            Assert.Equal("", ConsoleJobs.Scalar(string.Format(link, "VALID_ACCESS_COMMANDS"), suite.ID, thermostat));
+            Assert.Equal(-1, Convert.ToInt32(ConsoleJobs.Scalar(string.Format(link, "INVALID_ACCESS_IDSCENARIO"), suite.ID, thermostat)));
+        }
+
         // The answer to the message box whose text starts with question.
         static Action Answering(string question, DialogResult answer, Action action)
         {
