@@ -188,6 +188,34 @@ namespace BIG.Tests
             Assert.Equal(number, Convert.ToInt64(ConsoleJobs.Scalar("SELECT VALUE FROM FAILED_BUS_OPERATION WHERE ADDRESS=@p0 AND INSTANCEGUID=@p1", "DAHUA/" + reader + "/2", instance)));
         }
 
+        [UIFact]
+        public void ANewCardGetsTheRelatedRoomOfTheOperatorsPreviousCardAndNoOtherCardsAccess()
+        {
+            ConsoleJobs.LogIn();
+            // Two rooms that other rooms name as their related one, each with a device of a known
+            // model: the operator's previous card opens the first, another operator's card the second.
+            BIGEnvironmentDB related = NewRoom(Unique("L"));
+            BIGEnvironmentDB otherRelated = NewRoom(Unique("L"));
+            foreach (BIGEnvironmentDB target in new[] { related, otherRelated })
+            {
+                ConsoleJobs.Scalar("UPDATE ENVIRONMENT SET ID_RELATED_ENVIRONMENT=@p0 WHERE ID=@p1", target.ID, NewRoom(Unique("R")).ID);
+                string instance;
+                ConsoleJobs.NewDevice(target, Globals.IDMelvetoDALIGatewayDevice, out instance);
+            }
+            string operatorName = Unique("Operator ");
+            string access = "INSERT INTO CARD_ENVIRONMENT (ID_CARD, ID_ENVIRONMENT, ID_TIMESLOT, VALID, LOCKED) VALUES (@p0, @p1, 1, 1, 0)";
+            int previous = ConsoleJobs.Insert("INSERT INTO CARDS (USERNAME, VALID) VALUES (@p0, 1)", operatorName);
+            ConsoleJobs.Insert(access, previous, related.ID);
+            int others = ConsoleJobs.Insert("INSERT INTO CARDS (USERNAME, VALID) VALUES (@p0, 1)", Unique("Operator "));
+            ConsoleJobs.Insert(access, others, otherRelated.ID);
+            int card = ConsoleJobs.Insert("INSERT INTO CARDS (USERNAME, VALID) VALUES (@p0, 1)", operatorName);
+
+            using (MainForm main = new MainForm())
+                Assert.True(main.CopyLastCommonAccesses(card, operatorName, ""));
+            Assert.Equal(1, Convert.ToInt32(ConsoleJobs.Scalar("SELECT COUNT(*) FROM CARD_ENVIRONMENT WHERE ID_CARD=@p0", card)));
+            Assert.Equal(1, Convert.ToInt32(ConsoleJobs.Scalar("SELECT COUNT(*) FROM CARD_ENVIRONMENT WHERE ID_CARD=@p0 AND ID_ENVIRONMENT=@p1", card, related.ID)));
+        }
+
         static IEnumerable<DevExpress.XtraTreeList.Nodes.TreeListNode> Flatten(IEnumerable<DevExpress.XtraTreeList.Nodes.TreeListNode> nodes)
         {
             foreach (DevExpress.XtraTreeList.Nodes.TreeListNode node in nodes)
