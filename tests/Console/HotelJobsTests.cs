@@ -216,6 +216,42 @@ namespace BIG.Tests
             Assert.Equal(1, Convert.ToInt32(ConsoleJobs.Scalar("SELECT COUNT(*) FROM CARD_ENVIRONMENT WHERE ID_CARD=@p0 AND ID_ENVIRONMENT=@p1", card, related.ID)));
         }
 
+        [UIFact]
+        public void ATimeSlotDeletedFromACardAccessLeavesNoAccessOfAnUnwrittenCardOnIt()
+        {
+            ConsoleJobs.LogIn();
+            BIGEnvironmentDB room = NewRoom(Unique("T"));
+            int slot = ConsoleJobs.Insert("INSERT INTO TIME_SLOTS (NAME, KIND, IS_DEFAULT) VALUES (@p0, 1, 0)", Unique("Slot "));
+            // The access the operator opens is on the default slot; a card not yet written has an
+            // access on the slot that is deleted.
+            string insertCard = "INSERT INTO CARDS (VALID, BUS_WRITTEN, STATE) VALUES (1, 0, @p0)";
+            string insertAccess = "INSERT INTO CARD_ENVIRONMENT (ID_CARD, ID_ENVIRONMENT, ID_TIMESLOT, VALID, LOCKED) VALUES (@p0, @p1, @p2, 1, 0)";
+            int opened = ConsoleJobs.Insert(insertAccess, ConsoleJobs.Insert(insertCard, (int)CardState.Valid), room.ID, 1);
+            int onSlot = ConsoleJobs.Insert(insertAccess, ConsoleJobs.Insert(insertCard, (int)CardState.Valid), room.ID, slot);
+
+            using (MainForm main = new MainForm())
+            {
+                typeof(MainForm).GetMethod("LoadSettingsgrdRoomCard", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(main, null);
+                System.Data.DataTable accesses = ConsoleJobs.Field<System.Data.DataSet>(main, "_mDataSet").Tables[Globals.NameDataSetRoomAccessesCardList];
+                accesses.Rows.Add(opened.ToString(), "1", room.NRoom, room.EnvironmentDescription, null);
+                GridView view = ConsoleJobs.Field<GridView>(main, "grdRoomCardView");
+                view.FocusedRowHandle = 0;
+                // The timer button of the row: the editor's Tag is its repository item, tagged 0.
+                DevExpress.XtraEditors.ButtonEdit button = new DevExpress.XtraEditors.ButtonEdit();
+                button.Tag = new DevExpress.XtraEditors.Repository.RepositoryItemButtonEdit { Tag = 0 };
+                // The operator deletes the slot in the time-slot dialog and leaves it.
+                ConsoleJobs.WhileModal(f => f is TimeSlotSet, dialog =>
+                {
+                    ListBox slots = dialog.Controls.OfType<ListBox>().Single();
+                    slots.SelectedItem = slots.Items.Cast<BIGTimeSlotDB>().Single(t => t.ID == slot);
+                    dialog.Controls.OfType<Button>().Single(b => b.Text == "-").PerformClick();
+                    dialog.Controls.OfType<Button>().Single(b => b.Text == "Cancel").PerformClick();
+                }, () => main.grdAccess_TimeSlotClick(1, button, ref view));
+            }
+            Assert.Equal(0, Convert.ToInt32(ConsoleJobs.Scalar("SELECT COUNT(*) FROM TIME_SLOTS WHERE ID=@p0", slot)));
+            Assert.Equal(1, Convert.ToInt32(ConsoleJobs.Scalar("SELECT ID_TIMESLOT FROM CARD_ENVIRONMENT WHERE ID=@p0", onSlot)));
+        }
+
         static IEnumerable<DevExpress.XtraTreeList.Nodes.TreeListNode> Flatten(IEnumerable<DevExpress.XtraTreeList.Nodes.TreeListNode> nodes)
         {
             foreach (DevExpress.XtraTreeList.Nodes.TreeListNode node in nodes)
