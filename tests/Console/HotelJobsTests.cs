@@ -133,6 +133,41 @@ namespace BIG.Tests
             }
         }
 
+        // The operator ticks the planner grid's columns in its column choice (the planner button).
+        static void ChoosePlannerColumns(MainForm main, params string[] captions)
+        {
+            ConsoleJobs.WhileModal(f => f is ColumnsSelection, f =>
+            {
+                CheckedListBox list = f.Controls.OfType<CheckedListBox>().Single();
+                for (int i = 0; i < list.Items.Count; i++)
+                    list.SetItemChecked(i, captions.Contains((string)list.Items[i]));
+                f.Controls.OfType<Button>().Single(b => b.Text == "OK").PerformClick();
+            }, () => ConsoleJobs.Raise(main, "btnPlannerColumnsSelection_Click"));
+        }
+
+        [UIFact]
+        public void PlannerColumnsChosenAfterAOneColumnChoiceAreShown()
+        {
+            ConsoleJobs.LogIn();
+            using (MainForm main = new MainForm())
+            {
+                // The planner's room grid as the main window's load lays it out.
+                typeof(MainForm).GetMethod("LoadSettingsPlannerGrid", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(main, null);
+                DevExpress.XtraGrid.Columns.GridColumn beds = ConsoleJobs.Field<DevExpress.XtraGrid.Columns.GridColumn>(main, "grdPlanner_Col_Beds");
+                DevExpress.XtraGrid.Columns.GridColumn c1 = ConsoleJobs.Field<DevExpress.XtraGrid.Columns.GridColumn>(main, "grdPlanner_Col_C1");
+                DevExpress.XtraGrid.Columns.GridColumn c2 = ConsoleJobs.Field<DevExpress.XtraGrid.Columns.GridColumn>(main, "grdPlanner_Col_C2");
+                GridView view = ConsoleJobs.Field<GridView>(main, "grdPlannerView");
+
+                ChoosePlannerColumns(main, beds.Caption);
+                Assert.True(beds.Visible && view.Columns.Contains(beds));
+                // The choice after it shows the two columns ticked, and the beds no longer.
+                ChoosePlannerColumns(main, c1.Caption, c2.Caption);
+                Assert.True(c1.Visible && view.Columns.Contains(c1));
+                Assert.True(c2.Visible && view.Columns.Contains(c2));
+                Assert.False(beds.Visible);
+            }
+        }
+
         [UIFact]
         public void ActivationCardPopupGoesOnWithTheCardWriteOnlyWhenConfirmed()
         {
