@@ -350,6 +350,43 @@ namespace BIG.Tests
             }
         }
 
+        // CISA: when the main window connects to the card programmer gateway it sends the six
+        // saved key parts, and the programmer takes key A and key B each from its own three parts.
+        [UIFact]
+        public void TheMainWindowSendsTheSavedCisaKeysToTheCardProgrammerItConnectsTo()
+        {
+            ConsoleJobs.LogIn();
+            ConsoleJobs.Icons();
+            string guid = Guid.NewGuid().ToString().ToUpper();
+            int port = FreePort();
+            int id = ConsoleJobs.Insert("INSERT INTO GATEWAYS (ACTIVE, INSTANCEGUID, KIND, PC_NAME, PORT, DESCRIPTION) VALUES (1, @p0, 20, 'LOCALHOST', @p1, 'Card programmer')", guid, port);
+            string[] settings = { "CISACardAccessControlUpperKeyA", "CISACardAccessControlMidKeyA", "CISACardAccessControlLowerKeyA", "CISACardAccessControlUpperKeyB", "CISACardAccessControlMiddleKeyB", "CISACardAccessControlLowerKeyB" };
+            for (int i = 0; i < settings.Length; i++)
+                Assert.True(BIG.Static.DB.SetSetting(TestDatabase.ConnectionString, settings[i], (0x1A1A + 0x1111 * i).ToString()));
+            Logger logger = new Logger(Path.GetTempPath(), "AccessControlJobsTests", 0);
+            CardProgrammerGateway gateway = new CardProgrammerGateway(ref logger, TestDatabase.ConnectionString, port, id, guid);
+            try
+            {
+                Assert.True(gateway.Start(true));
+                Globals.CardProgrammerGateway = new BIGGatewayClient("CardProgrammerGateway") { Host = "127.0.0.1", Port = port, TransactTimeout = 30000 };
+                Assert.True(Globals.CardProgrammerGateway.Connect());
+                Assert.True(WaitUntil(() => Globals.CardProgrammerGateway.ConnectionStatus, 10000), "the console did not connect to the card programmer gateway");
+                using (MainForm main = new MainForm())
+                    ConsoleJobs.WhileModal(f => f is CheckInOut, f => f.Close(), () =>
+                        typeof(MainForm).GetMethod("CPGateway_OnGatewayClientConnectionStatusChange", BindingFlags.Instance | BindingFlags.NonPublic)
+                            .Invoke(main, new object[] { Globals.CardProgrammerGateway, true }));
+                object device = typeof(CardProgrammerGateway).GetField("VWCCPD", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(gateway);
+                Assert.Equal("1A1A2B2B3C3C", BitConverter.ToString((byte[])device.GetType().GetProperty("AccessControlCISAKeyA").GetValue(device)).Replace("-", ""));
+                Assert.Equal("4D4D5E5E6F6F", BitConverter.ToString((byte[])device.GetType().GetProperty("AccessControlCISAKeyB").GetValue(device)).Replace("-", ""));
+            }
+            finally
+            {
+                Globals.CardProgrammerGateway?.Disconnect();
+                Globals.CardProgrammerGateway = null;
+                gateway.Stop();
+            }
+        }
+
         static readonly string[] Keys = { "editCISAUpperKeyA", "editCISAMiddleKeyA", "editCISALowerKeyA", "editCISAUpperKeyB", "editCISAMiddleKeyB", "editCISALowerKeyB" };
 
         // The plant the console picked at start, as its WCSPlants.config entry reads, with one card
