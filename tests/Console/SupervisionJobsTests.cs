@@ -329,6 +329,44 @@ namespace BIG.Tests
             Assert.Equal("Plumber called", ConsoleJobs.Scalar("SELECT NOTES FROM BIGLOGICS_LOG WHERE ID = @p0", alarm.ID));
         }
 
+        // The alarm lists show each alarm type's own image in their icon column, also when a type
+        // listed before it has none.
+        [UIFact]
+        public void TheAlarmListsShowATypesOwnIconWhenATypeBeforeItHasNone()
+        {
+            ConsoleJobs.LogIn();
+            ConsoleJobs.Icons();
+            BIGImageDB image = new BIGImageDB(ref Globals.BigLogger, TestDatabase.ConnectionString, false) { Name = "Alarm icon", Format = "" };
+            using (System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(7, 5))
+                image.SetByteArray(Conversion.ConvertImageToByte(bitmap));
+            image.CalculateHashCode();
+            Assert.True(image.SaveChanges("Administrator"));
+            ConsoleJobs.Insert("INSERT INTO TYPE_ALARM (DESCRIPTION, MESSAGE, MESSAGE_SOLUTION, LEVEL) VALUES ('No icon', '', '', 1)");
+            int type = ConsoleJobs.Insert("INSERT INTO TYPE_ALARM (DESCRIPTION, MESSAGE, MESSAGE_SOLUTION, LEVEL, ID_IMAGEON) VALUES ('Smoke', '', '', 1, @p0)", image.ID);
+
+            using (MainForm main = new MainForm())
+            {
+                // The alarm tables of the window's data set, as its login adds them.
+                System.Data.DataSet data = ConsoleJobs.Field<System.Data.DataSet>(main, "_mDataSet");
+                System.Data.DataTable active = data.Tables.Add(Globals.NameDataSetActiveAlarmMessageList);
+                foreach (string column in new[] { "Guid", "Icon", "Timestamp", "Location", "Event", "Priority", "BIGTypeAlarmDB" })
+                    active.Columns.Add(column, column == "Icon" || column == "BIGTypeAlarmDB" ? typeof(int) : typeof(string));
+                System.Data.DataTable archived = data.Tables.Add(Globals.NameDataSetNotActiveAlarmMessageList);
+                foreach (string column in new[] { "Guid", "Icon", "Timestamp", "Location", "Event", "TimestampSolution", "Username", "Pcname", "Priority", "ToDelete" })
+                    archived.Columns.Add(column, column == "Icon" ? typeof(int) : column == "ToDelete" ? typeof(bool) : typeof(string));
+                DevExpress.Utils.ImageCollection icons = ConsoleJobs.Field<DevExpress.Utils.ImageCollection>(main, "grdActiveNotActiveIconImageCollection");
+                foreach (string list in new[] { "btnActiveAlarmMessageList_Click", "btnNotActiveAlarmMessageList_Click" })
+                {
+                    ConsoleJobs.Raise(main, list);
+                    string grid = list == "btnActiveAlarmMessageList_Click" ? "grdActiveAlarmMessageGridView" : "grdNotActiveAlarmMessageGridView";
+                    var editor = (DevExpress.XtraEditors.Repository.RepositoryItemImageComboBox)ConsoleJobs.Field<DevExpress.XtraGrid.Views.Grid.GridView>(main, grid).Columns[1].ColumnEdit;
+                    DevExpress.XtraEditors.Controls.ImageComboBoxItem item = editor.Items.Cast<DevExpress.XtraEditors.Controls.ImageComboBoxItem>().Single(i => Convert.ToInt32(i.Value) == type);
+                    Assert.InRange(item.ImageIndex, 0, icons.Images.Count - 1);
+                    Assert.Equal(new System.Drawing.Size(7, 5), icons.Images[item.ImageIndex].Size);
+                }
+            }
+        }
+
         // A WAV of a few silent samples, as the sounds table holds them.
         static MemoryStream SilentWav()
         {
