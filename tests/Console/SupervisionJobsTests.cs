@@ -269,6 +269,37 @@ namespace BIG.Tests
         }
 
         [UIFact]
+        public void TheMasterValuePopupShowsANeutralZoneDifferenceInFahrenheitAsADifference()
+        {
+            ConsoleJobs.LogIn();
+            // A group with neutral zone whose comfort setpoints are 20 and 24 degrees Celsius.
+            int id = ConsoleJobs.Insert("INSERT INTO MASTER_FUNCTIONS (NAME, KIND, NEUTRAL_AREA) VALUES (@p0, @p1, 1)", "Group " + Guid.NewGuid().ToString("N").Substring(0, 8), (int)MasterFunctionKind.OfflineExternal);
+            ConsoleJobs.Insert("INSERT INTO MASTERFUNCTION_DEFAULTS (ID_MASTERFUNCTION, NAME, DEFAULTVALUE) VALUES (@p0, @p1, '20.0')", id, MelvetoWCS.DefaultSetpointComfortWinter);
+            ConsoleJobs.Insert("INSERT INTO MASTERFUNCTION_DEFAULTS (ID_MASTERFUNCTION, NAME, DEFAULTVALUE) VALUES (@p0, @p1, '24.0')", id, MelvetoWCS.DefaultSetpointComfortSummer);
+            BIGMasterFunctionDB group;
+            Assert.True(Globals.BigQuery.GetMasterFunctionsByID(id, out group));
+
+            string[] none = new string[0];
+            string unit = BIG.Static.DB.GetDatabaseParameter(TestDatabase.ConnectionString, "SETTINGS", none, none, "NAME", "ThermostatUnit", "VALUE", "0", true);
+            BIG.Static.DB.SetDatabaseParameter(TestDatabase.ConnectionString, "SETTINGS", none, none, "NAME", "ThermostatUnit", "VALUE", "1");
+            try
+            {
+                using (MasterValuePopup popup = new MasterValuePopup(ref group))
+                {
+                    popup.Show();
+                    Application.DoEvents();
+                    // Half of the 4 degree gap is 2 degrees Celsius, 3.6 degrees Fahrenheit, around 71.6 F.
+                    Assert.Equal(3.6.ToString("##.0"), ConsoleJobs.Field<TextEdit>(popup, "txtNeutralZoneComfortDiff").Text);
+                    Assert.Equal(71.6.ToString("##.0"), ConsoleJobs.Field<TextEdit>(popup, "txtNeutralZoneComfort").Text);
+                }
+            }
+            finally
+            {
+                BIG.Static.DB.SetDatabaseParameter(TestDatabase.ConnectionString, "SETTINGS", none, none, "NAME", "ThermostatUnit", "VALUE", unit);
+            }
+        }
+
+        [UIFact]
         public void TheRoomStateSetInItsFormIsThereWhenItIsOpenedAgain()
         {
             ConsoleJobs.LogIn();
