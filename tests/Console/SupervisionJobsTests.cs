@@ -82,6 +82,28 @@ namespace BIG.Tests
         }
 
         [UIFact]
+        public void ASetpointTypedWithADotInACommaLanguageReachesTheServerAsTyped()
+        {
+            ConsoleJobs.LogIn();
+            BIGEnvironmentDB room = ConsoleJobs.NewRoom("D");
+            string instance;
+            BIGDeviceDB thermostat = Device(ConsoleJobs.NewDevice(room, Globals.IDMelvetoThermostatDevice, out instance,
+                7, "3/5/10", "ThermostatPID_SetpointConfortWinter", 8, "3/5/11", "ThermostatPID_SetpointStandbyWinter"));
+            using (ThermostatPopup popup = new ThermostatPopup("", room, ref thermostat))
+            {
+                popup.Show();
+                Application.DoEvents();
+                // The user's language (Italian) writes a comma; the operator types a dot.
+                Assert.Equal(",", CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator);
+                ConsoleJobs.Enter(popup, "txtSetpointComfort", "21.5", "txtSetpointStandby");
+                Assert.Equal("21.5", ConsoleJobs.ServerValue(instance, "3/5/10"));
+                ConsoleJobs.Enter(popup, "txtSetpointStandby", "18.5", "txtSetpointComfort");
+                Assert.Equal("18.5", ConsoleJobs.ServerValue(instance, "3/5/11"));
+                popup.Close();
+            }
+        }
+
+        [UIFact]
         public void ASetpointThePopupCannotSendGetsItsMessage()
         {
             ConsoleJobs.LogIn();
