@@ -752,6 +752,27 @@ namespace BIG.Tests
         }
 
         [UIFact]
+        public void ABlindActuatorWithTwoActiveOutputsPutInARoomGetsAWidgetForEachOutput()
+        {
+            ConsoleJobs.LogIn();
+            // A room with its view, and a blind actuator whose outputs A and B have their up/down address.
+            BIGEnvironmentDB room = ConsoleJobs.NewRoom("S");
+            int view = ConsoleJobs.Insert("INSERT INTO CUSTOM_INTERFACE (ID_ENVIRONMENT, VIRTUAL) VALUES (@p0, 0)", room.ID);
+            string instance;
+            int id = ConsoleJobs.NewDevice(room, Globals.IDMelvetoBlindShutterActuatorDevice, out instance,
+                1, "4/7/1", "BlindShutterPID_OutputA_MoveUpDown", 12, "4/7/2", "BlindShutterPID_OutputB_MoveUpDown");
+            BIGDeviceDB device;
+            Assert.True(Globals.BigQuery.GetDeviceByID(id, out device));
+
+            // As the configuration does when the device is put in the room.
+            WCSStateBoxManager.AddDeviceStateBoxToEnvironment(room.ID, device);
+            Assert.Equal(2, Convert.ToInt32(ConsoleJobs.Scalar("SELECT COUNT(*) FROM WCS_BLINDSHUTTERACTUATOR_STATEBOX WHERE ID_DEVICE=@p0 AND ID_CUSTOM_INTERFACE=@p1", id, view)));
+            // Done again, it adds none.
+            WCSStateBoxManager.AddDeviceStateBoxToEnvironment(room.ID, device);
+            Assert.Equal(2, Convert.ToInt32(ConsoleJobs.Scalar("SELECT COUNT(*) FROM WCS_BLINDSHUTTERACTUATOR_STATEBOX WHERE ID_DEVICE=@p0 AND ID_CUSTOM_INTERFACE=@p1", id, view)));
+        }
+
+        [UIFact]
         public void TheSeasonChosenInThermostatWidgetConfigurationIsWrittenOnTheBusAndAThermostatWithoutItsAddressGetsTheFormsMessage()
         {
             ConsoleJobs.LogIn();
