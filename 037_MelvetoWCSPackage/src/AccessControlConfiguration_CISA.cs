@@ -210,20 +210,11 @@ namespace Melveto.WCS.Package
                 // stay unloaded.
                 string gatewayhost = PlantsFunctions.Plants[PlantsFunctions.CurrentPlantIndex].CardProgrammers[0].Host;
                 string hostname = "";
-                try
-                {
-                    hostname = Dns.GetHostEntry(Dns.GetHostName()).HostName;
-                }
-                catch
-                {
-                    hostname = "";
-                }
-
                 List<string> IPList = new List<string>();
                 try
                 {
-                    string hostName = Dns.GetHostName();
-                    IPHostEntry ip = Dns.GetHostEntry(hostName);
+                    IPHostEntry ip = Dns.GetHostEntry(Dns.GetHostName());
+                    hostname = ip.HostName;
                     foreach (IPAddress address in ip.AddressList)
                     {
                         if (address.AddressFamily == AddressFamily.InterNetwork)

@@ -1343,13 +1343,13 @@ namespace Melveto.WCS.Package
             {
                 if (currentLogic != null)
                 {
-                    for (int k = 0; k < grdORConditionsView.RowCount + grdANDConditionsView.RowCount; k++)
+                    // Saving stops with a message, before the stored conditions are deleted, when a
+                    // row misses its operator or a needed operand.
+                    if (!Enumerable.Range(0, grdORConditionsView.RowCount).All(k => RowCompleted("OR", k))
+                        || !Enumerable.Range(0, grdANDConditionsView.RowCount).All(k => RowCompleted("AND", k)))
                     {
-                        if (k < grdORConditionsView.RowCount ? !RowCompleted("OR", k) : !RowCompleted("AND", k - grdORConditionsView.RowCount))
-                        {
-                            MessageBox.Show(ml.ml_string(653, "ERRORE!!! Riga non completa!"));
-                            return;
-                        }
+                        MessageBox.Show(ml.ml_string(653, "ERRORE!!! Riga non completa!"));
+                        return;
                     }
 
                     //elimino tutti i CONDITIONS del logic corrente
@@ -1360,8 +1360,6 @@ namespace Melveto.WCS.Package
                     //carico le OR
                     while (i < grdORConditionsView.RowCount)
                     {
-                        // Saving stops with a message at the first row missing its operator or a
-                        // needed operand.
                         if (RowCompleted("OR", i))
                         {
                             // The Guid column was added without a type, so it is a string column.
@@ -1443,11 +1441,6 @@ namespace Melveto.WCS.Package
                                 }
                             }
                         }
-                        else
-                        {
-                            MessageBox.Show(ml.ml_string(653, "ERRORE!!! Riga non completa!"));
-                            return;
-                        }
                         i = i + 1;
                     }
 
@@ -1515,11 +1508,6 @@ namespace Melveto.WCS.Package
                                     }
                                 }
                             }
-                        }
-                        else
-                        {
-                            MessageBox.Show(ml.ml_string(653, "ERRORE!!! Riga non completa!"));
-                            return;
                         }
                         i = i + 1;
                     }

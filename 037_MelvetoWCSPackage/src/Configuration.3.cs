@@ -228,7 +228,6 @@ namespace Melveto.WCS.Package
                     TreeListNode envNode = (TreeListNode)arrNodesToUpdate[i];
                     int indexAddr = ConfigurationUtilities.IndexNodeAddressesObjects(envNode);
 
-                    bool appended = false;
                     // Appends only when this group lacks the address, so repeated calls do not
                     // duplicate the node in the tree.
                     if (ConfigurationUtilities.IndexNodeByIDAddress(envNode.Nodes[indexAddr], address.ID) < 0)
@@ -244,7 +243,6 @@ namespace Melveto.WCS.Package
                         envNode.Nodes[indexAddr].LastNode.Tag = address;
 
                         HashEnvNodeByIDAddress.Add(address.ID, envNode.Nodes[indexAddr].LastNode);
-                        appended = true;
                     }
                     int IDEnv = IDEnvironment;
                     // When the room node sits under another room, the link and status box go to
@@ -262,12 +260,6 @@ namespace Melveto.WCS.Package
                     }
 
                     WCSStateBoxManager.AddAddressStateboxToEnvironment(IDEnv, address);
-
-                    // Registered only for a node appended above.
-                    if (appended)
-                    {
-                        _envNodeByIDAddress.Add(address.ID, envNode.Nodes[indexAddr].LastNode);
-                    }
 
                     ConfigurationUtilities.UpdateStateAddressesGroup(envNode.Nodes[indexAddr]);
                 }

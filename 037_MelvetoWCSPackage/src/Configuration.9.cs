@@ -337,6 +337,7 @@ namespace Melveto.WCS.Package
 
                         // The gateway instance decides which address set is cleared; a device on
                         // neither gateway skips straight to the device delete.
+                        Task task = null;
                         if (device.InstanceGUID == Globals.CurrentAssaAbloyVingCardGatewayInstanceGuid)
                         {
                             Enabled = false;
@@ -346,7 +347,7 @@ namespace Melveto.WCS.Package
                             // address ID to environment nodes still holds them.
                             DeleteAssaAbloyAddressesTreeNodes(device);
 
-                            var task = Task.Factory.StartNew(() =>
+                            task = Task.Factory.StartNew(() =>
                             {
                                 WCSDeviceManager.DeleteDeviceAssaAbloyAddresses(device.ID);
                             });
@@ -363,13 +364,6 @@ namespace Melveto.WCS.Package
                             MainForm.WCSMainForm.CloseFormWaiting();
                             Enabled = true;
                             Focus();
-
-                            if (task.IsFaulted)
-                            {
-                                Globals.BigLogger?.LogException(task.Exception, this.GetType().Name, System.Reflection.MethodInfo.GetCurrentMethod().Name);
-                                MessageBox.Show(task.Exception.GetBaseException().Message, ml.ml_string(1571, "Eliminazione dispositivo"));
-                                return;
-                            }
                         }
                         else if (device.InstanceGUID == Globals.CurrentSaltoGatewayInstanceGuid)
                         {
@@ -378,7 +372,7 @@ namespace Melveto.WCS.Package
 
                             DeleteSaltoAddressesTreeNodes(device);
 
-                            var task = Task.Factory.StartNew(() =>
+                            task = Task.Factory.StartNew(() =>
                             {
                                 WCSDeviceManager.DeleteDeviceSaltoAddresses(device.ID);
                             });
@@ -391,13 +385,13 @@ namespace Melveto.WCS.Package
                             MainForm.WCSMainForm.CloseFormWaiting();
                             Enabled = true;
                             Focus();
+                        }
 
-                            if (task.IsFaulted)
-                            {
-                                Globals.BigLogger?.LogException(task.Exception, this.GetType().Name, System.Reflection.MethodInfo.GetCurrentMethod().Name);
-                                MessageBox.Show(task.Exception.GetBaseException().Message, ml.ml_string(1571, "Eliminazione dispositivo"));
-                                return;
-                            }
+                        if (task != null && task.IsFaulted)
+                        {
+                            Globals.BigLogger?.LogException(task.Exception, this.GetType().Name, System.Reflection.MethodInfo.GetCurrentMethod().Name);
+                            MessageBox.Show(task.Exception.GetBaseException().Message, ml.ml_string(1571, "Eliminazione dispositivo"));
+                            return;
                         }
 
                         // The device row and its tree node go last, after the gateway-specific

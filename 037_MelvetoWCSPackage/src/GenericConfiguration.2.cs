@@ -38,18 +38,12 @@ namespace Melveto.WCS.Package
           // A failed lookup leaves hostDNS empty instead of aborting the load. The value is
           // compared later with the gateway host to decide whether the local gateway fields are
           // shown.
-          hostDNS = Dns.GetHostEntry(Dns.GetHostName()).HostName.ToUpper();
-        }
-        catch
-        {
-          hostDNS = "";
-        }
-        try
-        {
+          IPHostEntry localHost = Dns.GetHostEntry(Dns.GetHostName());
+          hostDNS = localHost.HostName.ToUpper();
           // Collects only the IPv4 addresses of this machine, so a gateway host written as a local
           // IPv4 address counts as local at the check further down. If the lookup fails, the list
           // simply stays short and loading goes on.
-          foreach (IPAddress address in (IEnumerable<IPAddress>) Dns.GetHostEntry(Dns.GetHostName()).AddressList)
+          foreach (IPAddress address in (IEnumerable<IPAddress>) localHost.AddressList)
           {
             if (address.AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork)
               localIPs.Add(address.ToString());
@@ -57,6 +51,7 @@ namespace Melveto.WCS.Package
         }
         catch
         {
+          hostDNS = "";
         }
         // The flag stays true for the whole load, and the finally block always clears it, even
         // when loading throws.

@@ -27,12 +27,10 @@ namespace Melveto.WCS.Package
 				{
 					if (BIG.Static.Mail.SendMail(this.txtSMTPServer.Text, Convert.ToInt32(this.txtSMTPPort.Text), this.txtSMTPUser.Text, this.txtSMTPPassword.Text, this.txtSMTPName.Text, this.txtSMTPMail.Text, this.txtSMTPTestMail.Text, "Test Melveto WCS", "Test Melveto WCS", System.Net.Mail.MailPriority.Low, out Risposta, this.chkSMTPSSL.Checked, false))
 					{
-						MainForm.WCSMainForm.CloseFormWaiting();
 						formAlert = new CheckInOut(CheckInOutDefaultFormType.MailSent, "");
 					}
 					else
 					{
-						MainForm.WCSMainForm.CloseFormWaiting();
 						formAlert = new CheckInOut(CheckInOutDefaultFormType.ErrorSendMail, Risposta);
 					}
 				}

@@ -344,13 +344,6 @@ namespace Melveto.WCS.Package
                         }
                     }
                 }
-
-                // Keeps index 0 valid for Load when no adapter is found.
-                if (routingNIC.Count == 0)
-                {
-                    routingNIC.Add(new RoutingNIC("(" + "0" + ") ", "224.0.23.12"));
-                    cmbRoutingNetwork.Properties.Items.Add("(" + "0" + ") ");
-                }
                 Application.DoEvents();
 
 
@@ -367,27 +360,23 @@ namespace Melveto.WCS.Package
                         }
                     }
                 }
-                if (ipDevices.Count == 0)
-                {
-                    // An empty entry keeps cmbIPDevice index 0 valid when discovery finds nothing.
-                    ipDevices.Add(new IPDevice("", "", ""));
-                    cmbIPDevice.Properties.Items.Add("");
-                }
             }
             catch (Exception ex)
             {
                 Globals.BigLogger?.LogException(ex);
-                // Placeholders keep index 0 valid for Load when discovery fails.
-                if (routingNIC.Count == 0)
-                {
-                    routingNIC.Add(new RoutingNIC("(" + "0" + ") ", "224.0.23.12"));
-                    cmbRoutingNetwork.Properties.Items.Add("(" + "0" + ") ");
-                }
-                if (ipDevices.Count == 0)
-                {
-                    ipDevices.Add(new IPDevice("", "", ""));
-                    cmbIPDevice.Properties.Items.Add("");
-                }
+            }
+
+            // Keeps index 0 valid for Load when no adapter is found or discovery fails.
+            if (routingNIC.Count == 0)
+            {
+                routingNIC.Add(new RoutingNIC("(" + "0" + ") ", "224.0.23.12"));
+                cmbRoutingNetwork.Properties.Items.Add("(" + "0" + ") ");
+            }
+            if (ipDevices.Count == 0)
+            {
+                // An empty entry keeps cmbIPDevice index 0 valid when discovery finds nothing.
+                ipDevices.Add(new IPDevice("", "", ""));
+                cmbIPDevice.Properties.Items.Add("");
             }
         }
         /// <summary>

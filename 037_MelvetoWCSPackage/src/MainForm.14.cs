@@ -415,22 +415,7 @@ namespace Melveto.WCS.Package
                                 // The grid raises this event for each cell it draws or edits, so
                                 // the repository item, its icon and its ButtonClick subscription
                                 // are made once and reused. Keep any extra work here light.
-                                if (_roomCardTimerButton == null)
-                                {
-                                    var buttonObject = new RepositoryItemButtonEdit();
-                                    buttonObject.Buttons[0].Kind = DevExpress.XtraEditors.Controls.ButtonPredefines.Glyph;
-                                    // The icon is read from disk relative to the executable. If the
-                                    // file is missing, FromFile throws and the catch logs it, so the
-                                    // timer button does not appear for that row.
-                                    buttonObject.Buttons[0].Image = GetTimerButtonIcon();
-                                    buttonObject.Buttons[0].Tag = 0;
-                                    buttonObject.Tag = 0;
-                                    buttonObject.BorderStyle = DevExpress.XtraEditors.Controls.BorderStyles.NoBorder;
-                                    buttonObject.TextEditStyle = DevExpress.XtraEditors.Controls.TextEditStyles.HideTextEditor;
-                                    buttonObject.ButtonClick += new DevExpress.XtraEditors.Controls.ButtonPressedEventHandler(grdRoomCard_ButtonObject_ButtonClick);
-                                    _roomCardTimerButton = buttonObject;
-                                }
-                                e.RepositoryItem = _roomCardTimerButton;
+                                e.RepositoryItem = _roomCardTimerButton ?? (_roomCardTimerButton = CreateTimerButton(grdRoomCard_ButtonObject_ButtonClick));
                             }
                             else
                             {
@@ -453,11 +438,21 @@ namespace Melveto.WCS.Package
         private RepositoryItemButtonEdit _commonAccessesTimerButton;
         private RepositoryItemButtonEdit _noTimerButton;
 
-        private Image GetTimerButtonIcon()
+        private RepositoryItemButtonEdit CreateTimerButton(DevExpress.XtraEditors.Controls.ButtonPressedEventHandler click)
         {
+            // The icon is read from disk relative to the executable, once. If the file is missing,
+            // FromFile throws and the caller's catch logs it, so the timer button does not appear.
             if (_timerButtonIcon == null)
                 _timerButtonIcon = System.Drawing.Image.FromFile(Path.Combine(Application.StartupPath, "Icons\\LE_Timer2.png"));
-            return _timerButtonIcon;
+            var buttonObject = new RepositoryItemButtonEdit();
+            buttonObject.Buttons[0].Kind = DevExpress.XtraEditors.Controls.ButtonPredefines.Glyph;
+            buttonObject.Buttons[0].Image = _timerButtonIcon;
+            buttonObject.Buttons[0].Tag = 0;
+            buttonObject.Tag = 0;
+            buttonObject.BorderStyle = DevExpress.XtraEditors.Controls.BorderStyles.NoBorder;
+            buttonObject.TextEditStyle = DevExpress.XtraEditors.Controls.TextEditStyles.HideTextEditor;
+            buttonObject.ButtonClick += click;
+            return buttonObject;
         }
 
         private RepositoryItemButtonEdit CreateNoTimerButton()
@@ -491,19 +486,7 @@ namespace Melveto.WCS.Package
                             // button unless it is added to this test.
                             if (environment.TypeEnvironment != EnvironmentType.GeneralAccesses)
                             {
-                                if (_commonAccessesTimerButton == null)
-                                {
-                                    var buttonObject = new RepositoryItemButtonEdit();
-                                    buttonObject.Buttons[0].Kind = DevExpress.XtraEditors.Controls.ButtonPredefines.Glyph;
-                                    buttonObject.Buttons[0].Image = GetTimerButtonIcon();
-                                    buttonObject.Buttons[0].Tag = 0;
-                                    buttonObject.Tag = 0;
-                                    buttonObject.BorderStyle = DevExpress.XtraEditors.Controls.BorderStyles.NoBorder;
-                                    buttonObject.TextEditStyle = DevExpress.XtraEditors.Controls.TextEditStyles.HideTextEditor;
-                                    buttonObject.ButtonClick += new DevExpress.XtraEditors.Controls.ButtonPressedEventHandler(grdCommonAccesses_ButtonObject_ButtonClick);
-                                    _commonAccessesTimerButton = buttonObject;
-                                }
-                                e.RepositoryItem = _commonAccessesTimerButton;
+                                e.RepositoryItem = _commonAccessesTimerButton ?? (_commonAccessesTimerButton = CreateTimerButton(grdCommonAccesses_ButtonObject_ButtonClick));
                             }
                             else
                             {

@@ -622,7 +622,7 @@ namespace Melveto.WCS.Package
 							}
 							else
 							{
-								txtNeutralZoneComfortDiff.Text = (BIG.Static.BIG.GetFahrenheitTemperature(halfDifference) - BIG.Static.BIG.GetFahrenheitTemperature(0.0)).ToString("##.0");
+								txtNeutralZoneComfortDiff.Text = (halfDifference * 9 / 5).ToString("##.0");
 								txtNeutralZoneComfort.Text = BIG.Static.BIG.GetFahrenheitTemperature(winterValue + halfDifference).ToString("##.0");
 							}
 						}
@@ -640,7 +640,7 @@ namespace Melveto.WCS.Package
 							}
 							else
 							{
-								txtNeutralZoneStandbyDiff.Text = (BIG.Static.BIG.GetFahrenheitTemperature(halfDifference) - BIG.Static.BIG.GetFahrenheitTemperature(0.0)).ToString("##.0");
+								txtNeutralZoneStandbyDiff.Text = (halfDifference * 9 / 5).ToString("##.0");
 								txtNeutralZoneStandby.Text = BIG.Static.BIG.GetFahrenheitTemperature(winterValue + halfDifference).ToString("##.0");
 							}
 						}
@@ -656,7 +656,7 @@ namespace Melveto.WCS.Package
 							}
 							else
 							{
-								txtNeutralZoneEconomyDiff.Text = (BIG.Static.BIG.GetFahrenheitTemperature(halfDifference) - BIG.Static.BIG.GetFahrenheitTemperature(0.0)).ToString("##.0");
+								txtNeutralZoneEconomyDiff.Text = (halfDifference * 9 / 5).ToString("##.0");
 								txtNeutralZoneEconomy.Text = BIG.Static.BIG.GetFahrenheitTemperature(winterValue + halfDifference).ToString("##.0");
 							}
 						}
@@ -672,7 +672,7 @@ namespace Melveto.WCS.Package
 							}
 							else
 							{
-								txtNeutralZoneProtectionDiff.Text = (BIG.Static.BIG.GetFahrenheitTemperature(halfDifference) - BIG.Static.BIG.GetFahrenheitTemperature(0.0)).ToString("##.0");
+								txtNeutralZoneProtectionDiff.Text = (halfDifference * 9 / 5).ToString("##.0");
 								txtNeutralZoneProtection.Text = BIG.Static.BIG.GetFahrenheitTemperature(winterValue + halfDifference).ToString("##.0");
 							}
 						}

@@ -65,9 +65,6 @@ namespace Melveto.WCS.Package
             return value?.Replace("'", "''");
         }
 
-        // True while a multi-channel actuator add creates its per-output widgets.
-        private static bool addingBSAOutputs;
-
         public static void CreateStateBox(int IDCustomInterface, BIGAddressDB Address, int WidgetContainerWidth, bool HeaderVisibleDefault)
         {
             try
@@ -407,10 +404,11 @@ namespace Melveto.WCS.Package
         /// <param name="MultipleChannels"></param>
         /// <param name="ByMe"></param>
         /// <param name="Output"></param>
+        /// <param name="CheckDuplicate">false for the per-output calls of a multi-channel add</param>
         /// <returns></returns>
         public static bool AddBSAStateBoxToCustomInterface(BIGDeviceDB Device,
             int IDCustomInterface, bool MultipleChannels = false, bool ByMe = false,
-            MelvetoWCS_BlindShutterActuatorOutput Output = MelvetoWCS_BlindShutterActuatorOutput.A)
+            MelvetoWCS_BlindShutterActuatorOutput Output = MelvetoWCS_BlindShutterActuatorOutput.A, bool CheckDuplicate = true)
         {
             bool returnValue = false;
 
@@ -421,7 +419,7 @@ namespace Melveto.WCS.Package
 
                 // The duplicate check is per device and page, not per output. Calls made for the
                 // outputs of a multi-channel add skip it.
-                if (addingBSAOutputs || Convert.ToInt32(count) == 0)
+                if (!CheckDuplicate || Convert.ToInt32(count) == 0)
                 {
                     Globals.BigQuery.WCSGetWidgetPoint(IDCustomInterface, MainForm.WCSMainForm.WidgetContainerWidth, 180,
                         MelvetoWCS_WidgetKind.BlindShutterActuator, true, out int Left, out int Top);
@@ -434,9 +432,7 @@ namespace Melveto.WCS.Package
                         {
                             if (bsaChannelActive[outputIndex])
                             {
-                                addingBSAOutputs = true;
-                                AddBSAStateBoxToCustomInterface(Device, IDCustomInterface, false, ByMe, (MelvetoWCS_BlindShutterActuatorOutput)outputIndex);
-                                addingBSAOutputs = false;
+                                AddBSAStateBoxToCustomInterface(Device, IDCustomInterface, false, ByMe, (MelvetoWCS_BlindShutterActuatorOutput)outputIndex, false);
                             }
                         }
                     }

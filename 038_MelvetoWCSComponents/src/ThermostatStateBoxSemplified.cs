@@ -1013,7 +1013,6 @@ namespace Melveto.WCSComponents
                 this.Invalidate();
             }
         }
-        private delegate void BackImageHeaderCallBack(Image NewImage);
         private void UpdateBackImageHeader(Image NewImage)
         {
             if (this._lblHeader.InvokeRequired)
