@@ -48,15 +48,10 @@ namespace BIG.Database
                 card_Environment.IDEnvironment = EnvironmentID;
                 card_Environment.IDTimeSlot = cardsAreas[i].IDTimeSlot;
                 card_Environment.IDCalendar = cardsAreas[i].IDCalendar;
-                card_Environment.IsValid = AddEnvironmentToGroup;
-                card_Environment.SaveChanges(CurrentUserName);
               }
-              else
-              {
-                // The row is set valid on an add and not valid on a removal, matching the card.
-                card_Environment.IsValid = AddEnvironmentToGroup;
-                card_Environment.SaveChanges(CurrentUserName);
-              }
+              // The row is set valid on an add and not valid on a removal, matching the card.
+              card_Environment.IsValid = AddEnvironmentToGroup;
+              card_Environment.SaveChanges(CurrentUserName);
               Boolean MovingCard = false;
 
               // A card counts as active only if valid, already written (BusWritten), and now lies

@@ -292,15 +292,10 @@ namespace BIG.Database
                     reader.Close();
                     foreach (BIGEnvironment environment in ListEnvironments)
                     {
-                        Task manufacturerTask = Task.Factory.StartNew(() =>
-                            {
-                                environment.AccessControlManufacturerSystem = GetAccessManufacturerSystemByEnvironmentID(environment.ID);
-                            }
-                        );
                         Task.WaitAll(
                             Task.Factory.StartNew(() =>
                                 {
-                                    manufacturerTask.Wait();
+                                    environment.AccessControlManufacturerSystem = GetAccessManufacturerSystemByEnvironmentID(environment.ID);
                                     lock (command)
                                     {
                                     if (environment.AccessControlManufacturerSystem == ManufacturerSystem.AxessTSI ||
@@ -357,7 +352,6 @@ namespace BIG.Database
                                     environment.AccessStrategy = GetAccessStrategyByEnvironmentID(environment.ID);
                                 }
                             ),
-                            manufacturerTask,
                             Task.Factory.StartNew(() =>
                             {
                                 environment.VirtualDeviceCount = ExecuteScalarRequest("SELECT COUNT(*) FROM [KNOWN_DEVICES] " +

@@ -570,7 +570,7 @@ namespace BIG.Database
 				cnn.Open();
 
 				// ORDER BY CODE DESC puts 'InstanceGUIDState' before 'AddressState' within each
-				// component, because 'I' sorts after 'A'. The read loop below depends on this
+				// component, because 'I' sorts after 'A'. ReadStateAddressPairs depends on this
 				// pairing.
 				cmd.CommandText = "SELECT [CUSTOM_INTERFACE_COMPONENTS].[ID],[CUSTOM_INTERFACE_COMPONENTS_PROPERTIES].[VALUE] " +
 								  "FROM [CUSTOM_INTERFACE_COMPONENTS] " +
@@ -590,43 +590,21 @@ namespace BIG.Database
 
 				rdr = cmd.ExecuteReader();
 
-				if(rdr.HasRows)
+				// Pairs where either value is empty are skipped by ReadStateAddressPairs, so no
+				// parameter is added for them.
+				List<string> InstanceGUID_AddressList = new List<string>();
+				foreach(string InstanceGUID_Address in ReadStateAddressPairs(rdr))
 				{
-					List<string> InstanceGUID_AddressList = new List<string>();
+					// Numbered by the count of pairs kept so far, so the parameter names
+					// stay dense and unique even when pairs are skipped.
+					string ParamName = "@InstanceGUIDAddress" + InstanceGUID_AddressList.Count.ToString();
+					if(AddressesIN.Length > 0)
+						AddressesIN += ",";
 
-					// The first row of each component is the instance GUID row; the next row of
-					// the same component is its address row. A component missing one of the two
-					// properties is skipped without shifting later components.
-					string PrevCmpId = null;
-					string IdInst = "";
-					while(rdr.Read())
-					{
-						string CmpId = rdr["ID"].ToString();
-						if(CmpId != PrevCmpId)
-						{
-							PrevCmpId = CmpId;
-							IdInst = rdr["VALUE"].ToString();
-							continue;
-						}
-						string IdAdd = rdr["VALUE"].ToString();
+					AddressesIN += ParamName;
+					cmd.Parameters.AddWithValue(ParamName, InstanceGUID_Address ?? "");
 
-						// Pairs where either value is empty are skipped, so no parameter is added
-						// for them.
-						if(IdInst.Length > 0 && IdAdd.Length > 0)
-						{
-							string InstanceGUID_Address = BIG.Static.BIG.AddressJoin(IdAdd, IdInst);
-							// Numbered by the count of pairs kept so far, so the parameter names
-							// stay dense and unique even when pairs are skipped.
-							string ParamName = "@InstanceGUIDAddress" + InstanceGUID_AddressList.Count.ToString();
-							if(AddressesIN.Length > 0)
-								AddressesIN += ",";
-
-							AddressesIN += ParamName;
-							cmd.Parameters.AddWithValue(ParamName, InstanceGUID_Address ?? "");
-
-							InstanceGUID_AddressList.Add(InstanceGUID_Address);
-						}
-					}
+					InstanceGUID_AddressList.Add(InstanceGUID_Address);
 				}
 
 				// The reader must be closed before the same command and connection run the second

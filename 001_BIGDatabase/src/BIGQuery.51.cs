@@ -44,35 +44,17 @@ namespace BIG.Database
 
                 string StateInstanceAddresses = "";
                 dr = cmd.ExecuteReader();
-                if (dr.HasRows)
+                List<string> StateInstanceAddressesList = new List<string>();
+                foreach (string InstanceAddress in ReadStateAddressPairs(dr))
                 {
-                    List<string> StateInstanceAddressesList = new List<string>();
-                    string PrevCmpId = null;
-                    string InstanceGUID = "";
-                    while (dr.Read())
+                    if (!StateInstanceAddressesList.Contains(InstanceAddress))
                     {
-                        string CmpId = dr["ID"].ToString();
-                        if (CmpId != PrevCmpId)
+                        if (StateInstanceAddresses.Length > 0)
                         {
-                            PrevCmpId = CmpId;
-                            InstanceGUID = dr["VALUE"].ToString();
-                            continue;
+                            StateInstanceAddresses += ",";
                         }
-                        string Address = dr["VALUE"].ToString();
-
-                        if (InstanceGUID.Length > 0 && Address.Length > 0)
-                        {
-                            string InstanceAddress = BIG.Static.BIG.AddressJoin(Address, InstanceGUID);
-                            if (!StateInstanceAddressesList.Contains(InstanceAddress))
-                            {
-                                if (StateInstanceAddresses.Length > 0)
-                                {
-                                    StateInstanceAddresses += ",";
-                                }
-                                StateInstanceAddresses += "'" + InstanceAddress.Replace("'", "''") + "'";
-                                StateInstanceAddressesList.Add(InstanceAddress);
-                            }
-                        }
+                        StateInstanceAddresses += "'" + InstanceAddress.Replace("'", "''") + "'";
+                        StateInstanceAddressesList.Add(InstanceAddress);
                     }
                 }
                 dr.Close();

@@ -245,35 +245,11 @@ namespace BIG.Database
                 con.Open();
 
                 // Ordering by component ID, then CODE DESC, places InstanceGUIDState ('I') before
-                // AddressState ('A') for each component. The loop relies on this to read GUID and
-                // address as consecutive rows.
+                // AddressState ('A') for each component. ReadStateAddressPairs relies on this to
+                // read GUID and address as consecutive rows.
                 cmd.CommandText = "SELECT [CUSTOM_INTERFACE_COMPONENTS].[ID],[CUSTOM_INTERFACE_COMPONENTS_PROPERTIES].[VALUE] FROM [CUSTOM_INTERFACE_COMPONENTS] INNER JOIN [GUI_COMPONENTS] ON [CUSTOM_INTERFACE_COMPONENTS].ID_COMPONENT=[GUI_COMPONENTS].[ID] INNER JOIN [GUI_COMPONENTS_PROPERTIES] ON [GUI_COMPONENTS_PROPERTIES].[ID_COMPONENT]=[GUI_COMPONENTS].[ID] INNER JOIN [GUI_PROPERTIES] ON [GUI_PROPERTIES].[ID]=[GUI_COMPONENTS_PROPERTIES].[ID_PROPERTY] INNER JOIN [CUSTOM_INTERFACE_COMPONENTS_PROPERTIES] ON [CUSTOM_INTERFACE_COMPONENTS_PROPERTIES].ID_CUSTOMINTERFACE_COMPONENT=[CUSTOM_INTERFACE_COMPONENTS].[ID] AND [CUSTOM_INTERFACE_COMPONENTS_PROPERTIES].[ID_COMPONENT_PROPERTY]=[GUI_COMPONENTS_PROPERTIES].[ID] WHERE [CUSTOM_INTERFACE_COMPONENTS].[ID_CUSTOMINTERFACE]=" + IDCustomInterface.ToString() + " AND [GUI_PROPERTIES].[CODE] IN ('InstanceGUIDState', 'AddressState') ORDER BY [CUSTOM_INTERFACE_COMPONENTS].[ID], [GUI_PROPERTIES].[CODE] DESC;";
                 reader = cmd.ExecuteReader();
-                if (reader.HasRows)
-                {
-                    string prevCmpId = null;
-                    string instanceGUID = "";
-                    while (reader.Read())
-                    {
-                        // The first row of each component is the GUID; the next row of the same
-                        // component is its address. A component missing one of the two
-                        // properties is skipped without shifting later components.
-                        string cmpId = reader["ID"].ToString();
-                        if (cmpId != prevCmpId)
-                        {
-                            prevCmpId = cmpId;
-                            instanceGUID = reader["VALUE"].ToString();
-                            continue;
-                        }
-                        string addr = reader["VALUE"].ToString();
-                        // A pair with an empty GUID or an empty address is skipped silently.
-                        if (instanceGUID.Length > 0 && addr.Length > 0)
-                        {
-                            string joined = BIG.Static.BIG.AddressJoin(addr, instanceGUID);
-                            addresses.Add(joined);
-                        }
-                    }
-                }
+                addresses.AddRange(ReadStateAddressPairs(reader));
                 reader.Close();
             }
             catch (Exception error)
@@ -297,6 +273,36 @@ namespace BIG.Database
                 }
             }
             return addresses;
+        }
+        /// <summary>
+        /// Reads the rows of the InstanceGUIDState/AddressState query, ordered by component with
+        /// the GUID row first, and returns each pair as a string built by AddressJoin, in row order.
+        /// </summary>
+        private static List<string> ReadStateAddressPairs(SqlDataReader Reader)
+        {
+            List<string> pairs = new List<string>();
+            string prevCmpId = null;
+            string instanceGUID = "";
+            while (Reader.Read())
+            {
+                // The first row of each component is the GUID; the next row of the same
+                // component is its address. A component missing one of the two
+                // properties is skipped without shifting later components.
+                string cmpId = Reader["ID"].ToString();
+                if (cmpId != prevCmpId)
+                {
+                    prevCmpId = cmpId;
+                    instanceGUID = Reader["VALUE"].ToString();
+                    continue;
+                }
+                string addr = Reader["VALUE"].ToString();
+                // A pair with an empty GUID or an empty address is skipped silently.
+                if (instanceGUID.Length > 0 && addr.Length > 0)
+                {
+                    pairs.Add(BIG.Static.BIG.AddressJoin(addr, instanceGUID));
+                }
+            }
+            return pairs;
         }
         /// <summary>
         /// Returns the command data points of the interface, each as a detailed record. Addresses

@@ -156,6 +156,9 @@ namespace BIG.Database.Classes
                 SqlCommand cmd = new SqlCommand();
                 cmd.Connection = dbConn;
                 cmd.CommandType = CommandType.Text;
+                // The crypto key goes in as a parameter, as in BIGGatewayDB, so it never enters
+                // the command text that is traced.
+                cmd.Parameters.AddWithValue("@FG_CRYPTOKEY", this.fgCryptokey ?? "");
                 dbConn.Open();
 
                 // The username field is stored here, not CurrentUsernameEdit, which only reaches
@@ -170,7 +173,7 @@ namespace BIG.Database.Classes
                         "'" + BIG.Static.Conversion.StrToSQL(this.fgHost) + "'," +
                         this.fgPort.ToString() + "," +
                         "'" + this.fgUsecryptography.ToString() + "', " +
-                        "'" + BIG.Static.Conversion.StrToSQL(this.fgCryptokey) + "'," +
+                        "@FG_CRYPTOKEY," +
                         "'" + BIG.Static.Conversion.StrToSQL(this.username) + "'," +
                         "GETDATE());" +
                         "SELECT SCOPE_IDENTITY() AS ANAID;";
@@ -178,7 +181,7 @@ namespace BIG.Database.Classes
                     // SCOPE_IDENTITY value as the new id in fi.
                     this.fi = Convert.ToInt32(cmd.ExecuteScalar());
                     if (this.traceActive == true)
-                        this.SaveTrace(CurrentUsernameEdit, Static.Enum.BlackBox.Action.INSERT, cmd.CommandText.Replace("'" + BIG.Static.Conversion.StrToSQL(this.fgCryptokey) + "',", "'***',"), "New record ID = " + this.fi.ToString() + " " + this.GetSaveChangesTraceNotes(true));
+                        this.SaveTrace(CurrentUsernameEdit, Static.Enum.BlackBox.Action.INSERT, cmd.CommandText, "New record ID = " + this.fi.ToString() + " " + this.GetSaveChangesTraceNotes(true));
                     bReturnSts = true;
                 }
                 else
@@ -197,7 +200,7 @@ namespace BIG.Database.Classes
                             "FG_HOST = '" + BIG.Static.Conversion.StrToSQL(this.fgHost) + "'," +
                             "FG_PORT = " + this.fgPort.ToString() + "," +
                             "FG_USECRYPTOGRAPHY = '" + this.fgUsecryptography.ToString() + "'," +
-                            "FG_CRYPTOKEY = '" + BIG.Static.Conversion.StrToSQL(this.fgCryptokey) + "'," +
+                            "FG_CRYPTOKEY = @FG_CRYPTOKEY," +
                             "USERNAME = '" + BIG.Static.Conversion.StrToSQL(this.username) + "'," +
                             "TIMESTAMP = GETDATE() " +
                             " WHERE ID=" + this.ID.ToString();

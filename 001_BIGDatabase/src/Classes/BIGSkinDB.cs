@@ -85,8 +85,7 @@ namespace BIG.Database.Classes
             }
 			catch (Exception)
 			{
-				streamByteArray = null;
-				this.hashCode = "";
+				SetByteArray(null);
 			}
 		}	
 	
