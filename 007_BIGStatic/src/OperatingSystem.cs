@@ -189,8 +189,6 @@ namespace BIG.Static
                     ErrorMessage = E.Message;
                 }
             }
-            else
-                ret = false;
 
             return ret;
         }

@@ -303,14 +303,7 @@ namespace CISADeamon
                         catch (Exception e)
                         {
                             Log("ReadRequest inside WHILE - Exception: " + e.Message);
-                            try
-                            {
-                                if (ss != null && pipe.IsConnected)
-                                    ss.WriteString(((int)CISAError.IllegalCallFromClientPC).ToString() + "|" + e.Message);
-                            }
-                            catch (Exception)
-                            {
-                            }
+                            WriteErrorIfConnected(e);
                             if (!pipe.IsConnected)
                             {
                                 pipe.Disconnect();
@@ -327,14 +320,21 @@ namespace CISADeamon
             catch (Exception e)
             {
                 Log("ReadRequest - Exception: " + e.Message);
-                try
-                {
-                    if (ss != null && pipe.IsConnected)
-                        ss.WriteString(((int)CISAError.IllegalCallFromClientPC).ToString() + "|" + e.Message);
-                }
-                catch (Exception)
-                {
-                }
+                WriteErrorIfConnected(e);
+            }
+        }
+
+        // Sends the exception text to the client if it is still connected. A failure to send is
+        // ignored.
+        void WriteErrorIfConnected(Exception e)
+        {
+            try
+            {
+                if (ss != null && pipe.IsConnected)
+                    ss.WriteString(((int)CISAError.IllegalCallFromClientPC).ToString() + "|" + e.Message);
+            }
+            catch (Exception)
+            {
             }
         }
 

@@ -141,7 +141,7 @@ namespace Melveto.TalteTia.Gateways
                 // from the log line above.
                 if (bigQuery.GetDevicesByWhereClause($"[DEVICES].[PHYSICAL_ADDRESS] = {DoorID} AND [DEVICES].[INSTANCEGUID] = '{InstanceGUID}'", out List<BIGDeviceDB> lDevices))
                 {
-                    if (Enum.IsDefined(typeof(DefaultEvents), AssaAbloyEventCode) || (AssaAbloyEventCode >= 1056 && AssaAbloyEventCode <= 1081))
+                    if (Enum.IsDefined(typeof(DefaultEvents), AssaAbloyEventCode))
                     {
                         switch ((DefaultEvents)AssaAbloyEventCode)
                         {
@@ -214,8 +214,8 @@ namespace Melveto.TalteTia.Gateways
                                 break;
 
                             default:
-                                // These are the codes that DefaultEvents does not name but that
-                                // still count as battery levels. Any other code is only logged.
+                                // No case above handles the battery-level codes 1056 to 1081,
+                                // so they are handled here. Any other code is only logged.
                                 if (AssaAbloyEventCode >= 1056 && AssaAbloyEventCode <= 1081)
                                 {
                                     destinationAddress = DefaultAddressString(DoorID, LockPropertyIdentification.BatteryStatus);

@@ -291,21 +291,18 @@ namespace BIG.Gateways
                 }
 
                 bigLogger.Log(Shared.Classes.Logger.LogType.Information, "TalteTia Suite Service installed to check: " + String.Join(", ", servicesInstalled));
-
-                //Avvio il timer(10s) d'osservazione servizi per un intervallo di tempo in ms.
-                timerCheckStatusServices = new Timer(10000);
-                timerCheckStatusServices.Elapsed += new ElapsedEventHandler(timerCheckStatusServices_Elapsed);
-                // The first check runs 10 seconds after start; the handler then switches to the
-                // interval from the registry.
-                timerCheckStatusServices.Enabled = true;
             }
             catch (Exception exc)
             {
                 bigLogger.Log(Shared.Classes.Logger.LogType.Error, "ExecActionOnStartService ", "error", exc.Message);
-                timerCheckStatusServices = new Timer(10000);
-                timerCheckStatusServices.Elapsed += new ElapsedEventHandler(timerCheckStatusServices_Elapsed);
-                timerCheckStatusServices.Enabled = true;
             }
+
+            //Avvio il timer(10s) d'osservazione servizi per un intervallo di tempo in ms.
+            timerCheckStatusServices = new Timer(10000);
+            timerCheckStatusServices.Elapsed += new ElapsedEventHandler(timerCheckStatusServices_Elapsed);
+            // The first check runs 10 seconds after start; the handler then switches to the
+            // interval from the registry.
+            timerCheckStatusServices.Enabled = true;
         }
 
         #endregion

@@ -404,6 +404,7 @@ namespace BIG.ETS.Import
                         }
                         else
                         {
+                            int parentAreaID = currentArea != null ? currentArea.ID : 0;
                             BIGAreaDB foundArea = null;
                             if (!this.bigQuery.GetAreaByDescription(sRecordDevice[this.struttura_NameIndex], out foundArea) || foundArea.InstanceGuid != this.currentFalconGatewayInstanceGuid)
                             {
@@ -411,7 +412,7 @@ namespace BIG.ETS.Import
                                 newArea.AreaDescription = sRecordDevice[this.struttura_NameIndex];
                                 newArea.CustomAreaDescription = newArea.AreaDescription;
                                 newArea.InstanceGuid = this.currentFalconGatewayInstanceGuid;
-                                newArea.ParentArea = (currentArea != null ? currentArea.ID : 0);
+                                newArea.ParentArea = parentAreaID;
                                 newArea.SaveChanges(this.currentUserLogged.Username);
                             }
                             else
@@ -419,13 +420,13 @@ namespace BIG.ETS.Import
                                 // A same-named area under a different parent is left unchanged,
                                 // and a second area with that description is created under
                                 // currentArea.
-                                if(foundArea.ParentArea!=(currentArea != null ? currentArea.ID : 0))
+                                if(foundArea.ParentArea!=parentAreaID)
                                 {
                                     BIGAreaDB newArea = new BIGAreaDB(ref this.bigLogger, this.bigQuery.ConnectionString, this.bigQuery.TraceActive);
                                     newArea.AreaDescription = sRecordDevice[this.struttura_NameIndex];
                                     newArea.CustomAreaDescription = newArea.AreaDescription;
                                     newArea.InstanceGuid = this.currentFalconGatewayInstanceGuid;
-                                    newArea.ParentArea = (currentArea != null ? currentArea.ID : 0);
+                                    newArea.ParentArea = parentAreaID;
                                     newArea.SaveChanges(this.currentUserLogged.Username);
                                 }
                             }

@@ -2122,7 +2122,7 @@ namespace BIG.ETS.Import
                                                 // Long dashes in manufacturer names become '-', and
                                                 // the device type is written in hexadecimal, for
                                                 // example 161 becomes "A1".
-                                                xmlOut += "<DEVICE MANUFACTURER=\"" + System.Security.SecurityElement.Escape(OrderedDevLst[i].Manufacturer.Replace("–", "-")) + "\" APPLICATIONPROGRAM=\"" + System.Security.SecurityElement.Escape(OrderedDevLst[i].ApplicationProgram) + "\" ORDERNUMBER=\"" + System.Security.SecurityElement.Escape(OrderedDevLst[i].OrderNumber) + "\" DESCRIPTION=\"" + System.Security.SecurityElement.Escape(OrderedDevLst[i].Description) + "\" PROGRAMVERSION=\"" + OrderedDevLst[i].ProgramVersion + "\" PHYSICALADDRESS=\"" + OrderedDevLst[i].Address + "\" DEVICETYPE =\"" + OrderedDevLst[i].DeviceType.ToString("X") + "\">";
+                                                xmlOut += "<DEVICE MANUFACTURER=\"" + Conversion.StrToXML(OrderedDevLst[i].Manufacturer.Replace("–", "-")) + "\" APPLICATIONPROGRAM=\"" + Conversion.StrToXML(OrderedDevLst[i].ApplicationProgram) + "\" ORDERNUMBER=\"" + Conversion.StrToXML(OrderedDevLst[i].OrderNumber) + "\" DESCRIPTION=\"" + Conversion.StrToXML(OrderedDevLst[i].Description) + "\" PROGRAMVERSION=\"" + OrderedDevLst[i].ProgramVersion + "\" PHYSICALADDRESS=\"" + OrderedDevLst[i].Address + "\" DEVICETYPE =\"" + OrderedDevLst[i].DeviceType.ToString("X") + "\">";
 
                                                 foreach (string comObjVal in OrderedDevLst[i].ComObjectInstanceRefID.Keys)
                                                 {
@@ -2137,11 +2137,11 @@ namespace BIG.ETS.Import
                                                             // loop stops at the first matching property.
                                                             if (ComObjectInstanceValue.SendGroupAddress == null)
                                                             {
-                                                                xmlOut += "<GROUPADDRESS PROPERTYNUMBER=\"" + System.Security.SecurityElement.Escape(ComObjectInstanceValue.Number) + "\" TYPE=\"" + System.Security.SecurityElement.Escape(ComObjectInstanceValue.Description) + "\" ADDRESS=\"\"></GROUPADDRESS>";
+                                                                xmlOut += "<GROUPADDRESS PROPERTYNUMBER=\"" + Conversion.StrToXML(ComObjectInstanceValue.Number) + "\" TYPE=\"" + Conversion.StrToXML(ComObjectInstanceValue.Description) + "\" ADDRESS=\"\"></GROUPADDRESS>";
                                                                 break;
                                                             }
                                                             BIG.Database.Classes.BIGAddressDB currentAddress = (BIG.Database.Classes.BIGAddressDB)GroupAddressActive[ComObjectInstanceValue.SendGroupAddress];
-                                                            xmlOut += "<GROUPADDRESS PROPERTYNUMBER=\"" + System.Security.SecurityElement.Escape(ComObjectInstanceValue.Number) + "\" TYPE=\"" + System.Security.SecurityElement.Escape(ComObjectInstanceValue.Description) + "\" ADDRESS=\"" + System.Security.SecurityElement.Escape(currentAddress.Address) + "\"></GROUPADDRESS>";
+                                                            xmlOut += "<GROUPADDRESS PROPERTYNUMBER=\"" + Conversion.StrToXML(ComObjectInstanceValue.Number) + "\" TYPE=\"" + Conversion.StrToXML(ComObjectInstanceValue.Description) + "\" ADDRESS=\"" + Conversion.StrToXML(currentAddress.Address) + "\"></GROUPADDRESS>";
                                                             break;
                                                         }
                                                     }

@@ -1934,10 +1934,10 @@ namespace BIG.ETS.Import
                                             {
                                                 // En dashes in the manufacturer name are written as
                                                 // hyphens; the device type is written in hex.
-                                                sXML += "<DEVICE MANUFACTURER=\"" + System.Security.SecurityElement.Escape(DeviceInstanceArray[deviceIndex].Manufacturer.Replace("–", "-")) +
-                                                "\" APPLICATIONPROGRAM=\"" + System.Security.SecurityElement.Escape(DeviceInstanceArray[deviceIndex].ApplicationProgram) +
-                                                "\" ORDERNUMBER=\"" + System.Security.SecurityElement.Escape(DeviceInstanceArray[deviceIndex].OrderNumber) +
-                                                "\" DESCRIPTION=\"" + System.Security.SecurityElement.Escape(DeviceInstanceArray[deviceIndex].Description) +
+                                                sXML += "<DEVICE MANUFACTURER=\"" + Conversion.StrToXML(DeviceInstanceArray[deviceIndex].Manufacturer.Replace("–", "-")) +
+                                                "\" APPLICATIONPROGRAM=\"" + Conversion.StrToXML(DeviceInstanceArray[deviceIndex].ApplicationProgram) +
+                                                "\" ORDERNUMBER=\"" + Conversion.StrToXML(DeviceInstanceArray[deviceIndex].OrderNumber) +
+                                                "\" DESCRIPTION=\"" + Conversion.StrToXML(DeviceInstanceArray[deviceIndex].Description) +
                                                 "\" PROGRAMVERSION=\"" + DeviceInstanceArray[deviceIndex].ProgramVersion +
                                                 "\" PHYSICALADDRESS=\"" + DeviceInstanceArray[deviceIndex].Address +
                                                 "\" DEVICETYPE =\"" + DeviceInstanceArray[deviceIndex].DeviceType.ToString("X") +
@@ -1956,11 +1956,11 @@ namespace BIG.ETS.Import
                                                                 // The send address Id must be present in
                                                                 // loadedGroupAddressByType.
                                                                 BIG.Database.Classes.BIGAddressDB groupAddress = (BIG.Database.Classes.BIGAddressDB)loadedGroupAddressByType[currentComObjInstance.SendGroupAddress];
-                                                                sXML += "<GROUPADDRESS PROPERTYNUMBER=\"" + System.Security.SecurityElement.Escape(currentComObjInstance.Number) + "\" TYPE=\"" + System.Security.SecurityElement.Escape(currentComObjInstance.Description) + "\" ADDRESS=\"" + System.Security.SecurityElement.Escape(groupAddress.Address) + "\"></GROUPADDRESS>";
+                                                                sXML += "<GROUPADDRESS PROPERTYNUMBER=\"" + Conversion.StrToXML(currentComObjInstance.Number) + "\" TYPE=\"" + Conversion.StrToXML(currentComObjInstance.Description) + "\" ADDRESS=\"" + Conversion.StrToXML(groupAddress.Address) + "\"></GROUPADDRESS>";
                                                             }
                                                             else
                                                             {
-                                                                sXML += "<GROUPADDRESS PROPERTYNUMBER=\"" + System.Security.SecurityElement.Escape(currentComObjInstance.Number) + "\" TYPE=\"" + System.Security.SecurityElement.Escape(currentComObjInstance.Description) + "\" ADDRESS=\"\"></GROUPADDRESS>";
+                                                                sXML += "<GROUPADDRESS PROPERTYNUMBER=\"" + Conversion.StrToXML(currentComObjInstance.Number) + "\" TYPE=\"" + Conversion.StrToXML(currentComObjInstance.Description) + "\" ADDRESS=\"\"></GROUPADDRESS>";
                                                             }
                                                             break;
                                                         }

@@ -473,18 +473,13 @@ namespace BIG.Shared.Classes
                                             // separator, so the buffer is emptied.
                                             string[] qMessages = qData.ToString().Split(listeningSplitSeparators, StringSplitOptions.RemoveEmptyEntries);
 
-                                            bool qEndsWithSeparator = false;
-                                            for (int i = 0; i <= listeningSplitSeparators.GetUpperBound(0); i++)
+                                            int qCompleteMessages = qMessages.Length;
+                                            string qFragment = "";
+                                            if (!Array.Exists(listeningSplitSeparators, qData.EndsWith) && qMessages.Length > 0)
                                             {
-                                                if (qData.EndsWith(listeningSplitSeparators[i]))
-                                                {
-                                                    qEndsWithSeparator = true;
-                                                    break;
-                                                }
+                                                qCompleteMessages--;
+                                                qFragment = qMessages[qCompleteMessages];
                                             }
-
-                                            int qCompleteMessages = (qEndsWithSeparator || qMessages.Length == 0) ? qMessages.Length : qMessages.Length - 1;
-                                            string qFragment = qMessages.Length > qCompleteMessages ? qMessages[qMessages.Length - 1] : "";
 
                                             if (qMessages.Length > 0)
                                             {
