@@ -515,24 +515,11 @@ namespace BIG.Calrara.Managers
                                     bigCustomInterfaceAddress = null;
                                 }
 
-                                if (bigCustomInterfaceAddress != null)
+                                if (bigCustomInterfaceAddress != null || accessControlFailedBusOperation.Address.Contains("PR."))
                                 {
                                     accessControlFailedBusOperation.ResponseReceived = false;
                                     bigSrv3.Write(accessControlFailedBusOperation.InstanceGUID, accessControlFailedBusOperation.Address
                                        , accessControlFailedBusOperation.Value, 0, out tmpOut, "", "", "", false, BIGServer3.Priority.prLow, BIGServer3.WriteCase.wcWrite);
-
-                                    accessControlFailedBusOperation.SendMessageID = tmpOut;
-                                    accessControlFailedBusOperation.Attempts++;
-                                    accessControlFailedBusOperation.LastSendAttempt = DateTime.Now;
-
-                                    timerAccessControlFailedBusOperation.Interval = WaitAccessControlFailedOperationResponse * 1000;
-                                    timerAccessControlFailedBusOperation.Start();
-                                }
-                                else if (accessControlFailedBusOperation.Address.Contains("PR."))
-                                {
-                                    accessControlFailedBusOperation.ResponseReceived = false;
-                                    bigSrv3.Write(accessControlFailedBusOperation.InstanceGUID, accessControlFailedBusOperation.Address
-                                        , accessControlFailedBusOperation.Value, 0, out tmpOut, "", "", "", false, BIGServer3.Priority.prLow, BIGServer3.WriteCase.wcWrite);
 
                                     accessControlFailedBusOperation.SendMessageID = tmpOut;
                                     accessControlFailedBusOperation.Attempts++;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using com.Melveto.qualara.WCStoPMSInterface.Configuration;
 using com.Melveto.qualara.WCStoPMSInterface.Configuration.Library;
@@ -265,9 +266,7 @@ namespace com.Melveto.qualara.WCStoPMSInterface.Communication.Connection.Socket
 
         private void ExistingFileElaboration()
         {
-            List<CFileToCheckProperties> lOrderedFilesColl = new List<CFileToCheckProperties>(zFileNamesToCheckColl);
-            lOrderedFilesColl.Sort((a, b) => File.GetLastWriteTime(a.GetFileNameComposed()).CompareTo(File.GetLastWriteTime(b.GetFileNameComposed())));
-            foreach (CFileToCheckProperties fileToCheckProperties in lOrderedFilesColl)
+            foreach (CFileToCheckProperties fileToCheckProperties in zFileNamesToCheckColl.OrderBy(f => File.GetLastWriteTime(f.GetFileNameComposed())))
             {
                 //verifica elaborazione thread
                 if (File.Exists(fileToCheckProperties.GetFileNameComposed()))

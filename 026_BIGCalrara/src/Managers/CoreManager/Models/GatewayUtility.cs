@@ -343,17 +343,7 @@ namespace BIG.Calrara.Managers.CoreManager.Models
                             // The write's message ID is stored so that
                             // AccessControlFailedOperationResponse can match the answer to this
                             // operation. The timer then waits for the response interval.
-                            if (instAdd != null)
-                            {
-                                accessControlFailedBusOperation.ResponseReceived = false;
-                                bigSrv3.Write(accessControlFailedBusOperation.InstanceGUID, accessControlFailedBusOperation.Address, accessControlFailedBusOperation.Value, 0 /*wDelay*/, out msgIDAccessCtrl, "", "", "", false, Priority.prLow, WriteCase.wcWrite);
-                                accessControlFailedBusOperation.SendMessageID = msgIDAccessCtrl;
-                                accessControlFailedBusOperation.Attempts += 1;
-                                accessControlFailedBusOperation.LastSendAttempt = DateTime.Now;
-                                timerAccessControlFailedBusOperation.Interval = WaitAccessControlFailedOperationResponse * 1000; //(s*1000ms = ms)
-                                timerAccessControlFailedBusOperation.Start();
-                            }
-                            else if (accessControlFailedBusOperation.Address.Contains("PR."))  //L'ho aggiunto perchè se ho inserito un PR. nella tabella asUpdatedCardReplication non viene saltato il controllo.
+                            if (instAdd != null || accessControlFailedBusOperation.Address.Contains("PR."))  //L'ho aggiunto perchè se ho inserito un PR. nella tabella asUpdatedCardReplication non viene saltato il controllo.
                             {
                                 accessControlFailedBusOperation.ResponseReceived = false;
                                 bigSrv3.Write(accessControlFailedBusOperation.InstanceGUID, accessControlFailedBusOperation.Address, accessControlFailedBusOperation.Value, 0 /*wDelay*/, out msgIDAccessCtrl, "", "", "", false, Priority.prLow, WriteCase.wcWrite);

@@ -171,10 +171,6 @@ namespace BIG.Calrara.Managers
                             // then the original file name.
                             File.Move(path, System.IO.Path.Combine(folderName, System.DateTime.Now.ToString("yyyy-MM-dd_HH-mm-ss-ff") + "__" + fileName));
                         }
-                        if (readOk && (pathWatcher != null))
-                        {
-                            pathWatcher.EnableRaisingEvents = true;
-                        }
                     }
                     catch (Exception ex)
                     {

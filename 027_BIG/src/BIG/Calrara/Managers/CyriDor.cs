@@ -185,7 +185,7 @@ namespace BIG.Calrara.Managers
             {
                 for (int i = 0; i < listMACDevice.Count; i++)
                 {
-                    if ((listMACDevice[i].InstanceGUID == InstanceGUID && listMACDevice[i].ACC14_Address == Address) || (listMACDevice[i].InstanceGUID == InstanceGUID && listMACDevice[i].ACC1_Address == Address))
+                    if (listMACDevice[i].InstanceGUID == InstanceGUID && (listMACDevice[i].ACC14_Address == Address || listMACDevice[i].ACC1_Address == Address))
                     {
                         res = true;
                         break;

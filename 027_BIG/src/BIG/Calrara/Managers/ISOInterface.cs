@@ -485,10 +485,6 @@ Evaluting xerox report*/
                         // timer never passes RenameFile, so the file stays and only its rows are
                         // marked.
                         if (protocol == PMSExchangeProtocol.File || (RenameFile == true)) { File.Move(filename, Path.Combine(path, DateTime.Now.ToString("yyyy-MM-dd_HH-mm-ss-ff") + "__" + "ITC.txt")); }
-                        if (newFileRowsReceived)
-                        {
-                            if (pathWatcher != null) { pathWatcher.EnableRaisingEvents = true; }
-                        }
                     }
                     catch (Exception ex)
                     {
@@ -820,14 +816,7 @@ Evaluting xerox report*/
                     bigLogger.Log((int)LogPriority.LOGPRIORITY_LOW, this.GetType().Name, "ElaborateRequests", ex.Message);
                     if (pmsRawRequest != null && !(ex is ThreadAbortException))
                     {
-                        try
-                        {
-                            bigQuery.ExecuteNonQueryRequest("UPDATE PMS_RAW_REQUESTS SET HANDLED=1, HANDLED_TIMESTAMP=GETDATE(), EXCEPTION_MESSAGE='" + Conversion.StrToSQL(ex.Message) + "' WHERE ID=" + pmsRawRequest.ID + ";");
-                        }
-                        catch (Exception exUpdate)
-                        {
-                            bigLogger.Log((int)LogPriority.LOGPRIORITY_LOW, this.GetType().Name, "ElaborateRequests", exUpdate.Message);
-                        }
+                        bigQuery.ExecuteNonQueryRequest("UPDATE PMS_RAW_REQUESTS SET HANDLED=1, HANDLED_TIMESTAMP=GETDATE(), EXCEPTION_MESSAGE='" + Conversion.StrToSQL(ex.Message) + "' WHERE ID=" + pmsRawRequest.ID + ";");
                     }
                 }
                 finally

@@ -220,7 +220,7 @@ namespace BIG.Calrara.Managers
         /// Each pass reads every page starting from page 1. If at least one page was read, the time
         /// the pass began is stored as the new sync time, both in memory and in SETTINGS.
         /// </summary>
-        private async void ElaborateRequestsAsync()
+        private void ElaborateRequestsAsync()
         {
             try
             {

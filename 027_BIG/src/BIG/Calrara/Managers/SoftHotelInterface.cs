@@ -201,11 +201,6 @@ namespace BIG.Calrara.Managers
                                 Path.Combine(path, String.Concat(DateTime.Now.ToString("yyyy-MM-dd_HH-mm-ss-ff"), "__ITC.txt"))
                                 );
                         }
-
-                        if ((readCompleted == true) && (pathWatcher != null))
-                        {
-                            pathWatcher.EnableRaisingEvents = true;
-                        }
                     }
                     catch (Exception ex)
                     {

@@ -235,11 +235,6 @@ namespace BIG.Calrara.Managers
                         {
                             File.Move(filename, Path.Combine(path, $"{DateTime.Now.ToString("yyyy-MM-dd_HH-mm-ss-ff")}__ScambioPMS.txt"));
                         }
-
-                        if (fileElaborated && pathWatcher != null)
-                        {
-                            pathWatcher.EnableRaisingEvents = true;
-                        }
                     }
                     catch (Exception exc)
                     {

@@ -275,7 +275,7 @@ namespace BIG.Calrara.Managers
         /// response and, on "OK", applies the data and then clears the first-call flag both in the
         /// database and in memory. Every error is logged and the loop carries on.
         /// </summary>
-        private async void ElaborateRequestsAsync()
+        private void ElaborateRequestsAsync()
         {
             try
             {

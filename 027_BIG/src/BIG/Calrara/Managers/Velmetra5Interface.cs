@@ -198,10 +198,6 @@ namespace BIG.Calrara.Managers
                         {
                             File.Move(pathName, System.IO.Path.Combine(path, System.DateTime.Now.ToString("yyyy-MM-dd_HH-mm-ss-ff") + "__ITC.txt"));
                         }
-                        if (readOk && (pathWatcher != null))
-                        {
-                            pathWatcher.EnableRaisingEvents = true;
-                        }
                     }
                     catch (Exception ex)
                     {

@@ -227,11 +227,6 @@ namespace BIG.Calrara.Managers
                             // so each Created event for FILENAME brings a new file.
                             File.Move(filename, Path.Combine(path, $"{DateTime.Now.ToString("yyyy-MM-dd_HH-mm-ss-ff")}__ITC.txt"));
                         }
-
-                        if (fileElaborated && pathWatcher != null)
-                        {
-                            pathWatcher.EnableRaisingEvents = true;
-                        }
                     }
                     catch (Exception exc)
                     {

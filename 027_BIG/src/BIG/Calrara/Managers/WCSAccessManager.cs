@@ -164,8 +164,8 @@ namespace BIG.Calrara.Managers
                 {
                     // ACC1_Address and ACC14_Address match only on the device's own InstanceGUID.
                     if (
-                        (this.listMACDevice[i].InstanceGUID == InstanceGUID && this.listMACDevice[i].ACC14_Address == Address)
-                        || (this.listMACDevice[i].InstanceGUID == InstanceGUID && this.listMACDevice[i].ACC1_Address == Address)
+                        this.listMACDevice[i].InstanceGUID == InstanceGUID
+                        && (this.listMACDevice[i].ACC14_Address == Address || this.listMACDevice[i].ACC1_Address == Address)
                         )
                     {
                         fret = true;

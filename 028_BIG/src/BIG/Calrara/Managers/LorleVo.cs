@@ -1327,6 +1327,7 @@ namespace BIG.Calrara.Managers
             {
                 if (InstanceGUID != null && Address != null)
                 {
+                    string addressKey = BIG.Static.BIG.AddressJoin(Address, InstanceGUID).ToUpper();
                     //Check logics
                     if (listBIGLogics != null && listBIGLogics.Count > 0)
                     {
@@ -1334,7 +1335,7 @@ namespace BIG.Calrara.Managers
                         {
                             if (listBIGLogics[i].Kind != BIG.Static.Enum.BIGLogicKind.Unknown &&
                                 listBIGLogics[i].ContainAddresses &&
-                                listBIGLogics[i].AddressesInLogic.Contains(BIG.Static.BIG.AddressJoin(Address, InstanceGUID).ToUpper()))
+                                listBIGLogics[i].AddressesInLogic.Contains(addressKey))
                             {
                                 // Copied to a local before the lambda, so the thread keeps this
                                 // logic even after i has moved on or the list has changed.
@@ -1353,7 +1354,7 @@ namespace BIG.Calrara.Managers
                         for (int i = 0; i < listBIGLogicsReset.Count; i++)
                         {
                             if (listBIGLogicsReset[i].ContainAddresses &&
-                                listBIGLogicsReset[i].AddressesInLogic.Contains(BIG.Static.BIG.AddressJoin(Address, InstanceGUID).ToUpper()))
+                                listBIGLogicsReset[i].AddressesInLogic.Contains(addressKey))
                             {
                                 BIGLogic currentLogic = listBIGLogicsReset[i];
                                 Thread thrdLogicEval = new Thread(delegate ()

@@ -1025,6 +1025,7 @@ namespace BIG.Calrara.Managers
             {
                 if (InstanceGUID != null && Address != null)
                 {
+                    string addressKey = BIG.Static.BIG.AddressJoin(Address, InstanceGUID).ToUpper();
                     if (listBIGLogics != null && listBIGLogics.Count > 0)
                     {
                         for (int i = 0; i < listBIGLogics.Count; i++)
@@ -1033,7 +1034,7 @@ namespace BIG.Calrara.Managers
                             // Reserved-address logics are skipped.
                             if (listBIGLogics[i].Kind != BIGLogicKind.ReservedAddress
                                     && listBIGLogics[i].ContainAddresses
-                                    && listBIGLogics[i].AddressesInLogic.Contains(BIG.Static.BIG.AddressJoin(Address, InstanceGUID).ToUpper()))
+                                    && listBIGLogics[i].AddressesInLogic.Contains(addressKey))
                             {
                                 var currentLogic = listBIGLogics[i];
                                 var currentSubThread = new Thread(() =>
@@ -1051,7 +1052,7 @@ namespace BIG.Calrara.Managers
                         {
                             //controllo se è una logica di RESET
                             if (listBIGLogicsReset[i].ContainAddresses
-                                    && listBIGLogicsReset[i].AddressesInLogic.Contains(BIG.Static.BIG.AddressJoin(Address, InstanceGUID).ToUpper()))
+                                    && listBIGLogicsReset[i].AddressesInLogic.Contains(addressKey))
                             {
                                 var currentLogic = listBIGLogicsReset[i];
                                 var currentSubThread = new Thread(() =>

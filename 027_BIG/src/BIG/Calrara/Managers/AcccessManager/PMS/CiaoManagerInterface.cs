@@ -188,7 +188,7 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
             }
         }
 
-        async void ElaborateRequestsAsync()
+        void ElaborateRequestsAsync()
         {
             try
             {

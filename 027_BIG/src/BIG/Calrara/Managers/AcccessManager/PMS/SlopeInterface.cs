@@ -149,7 +149,7 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
             base.Dispose();
         }
 
-        private async void ElaborateRequestsAsync()
+        private void ElaborateRequestsAsync()
         {
 
             try

@@ -205,11 +205,6 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                             // rinomino il file per eliminare eventi di modifica/cancellazione
                             System.IO.File.Move(pathFile, System.IO.Path.Combine(path, DateTime.Now.ToString("yyyy-MM-dd_HH-mm-ss-ff") + "__ITC.txt"));
                         }
-
-                        if (resUnlock && pathWatcher != null)
-                        {
-                            pathWatcher.EnableRaisingEvents = true;
-                        }
                     }
                     catch (Exception ex)
                     {

@@ -203,11 +203,6 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                         }
 
                         success = true;
-
-                        if (success && this.pathWatcher != null)
-                        {
-                            this.pathWatcher.EnableRaisingEvents = true;
-                        }
                     }
                     catch (global::System.Exception exc)
                     {

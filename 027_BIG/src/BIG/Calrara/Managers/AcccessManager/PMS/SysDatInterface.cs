@@ -210,7 +210,7 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
         #endregion
 
         #region PRIVATE METHODS
-        async void ElaborateRequestsAsync()
+        void ElaborateRequestsAsync()
         {
             try
             {

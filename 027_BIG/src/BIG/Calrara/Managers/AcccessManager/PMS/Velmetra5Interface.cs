@@ -248,18 +248,10 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                         {
                             System.IO.File.Move(ITCFile, System.IO.Path.Combine(path, DateTime.Now.ToString("yyyy-MM-dd_HH-mm-ss-ff") + "__ITC.txt"));
                         }
-                        if (retValue && pathWatcher != null)
-                        {
-                            pathWatcher.EnableRaisingEvents = true;
-                        }
                     }
                     catch (Exception ex)
                     {
                         bigLogger.Log(99, this.GetType().Name, "FileMaintenance - Unable to read file: ", ex.Message);
-                        if (pathWatcher != null)
-                        {
-                            pathWatcher.EnableRaisingEvents = true;
-                        }
                         if (ex is UnauthorizedAccessException)
                         {
                             break;
@@ -267,6 +259,10 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                     }
                     finally
                     {
+                        if (pathWatcher != null)
+                        {
+                            pathWatcher.EnableRaisingEvents = true;
+                        }
                         // Only failed attempts wait before retrying; a success ends the loop.
                         if (!retValue)
                         {

@@ -197,11 +197,6 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                         {
                             global::System.IO.File.Move(fileToCheck, global::System.IO.Path.Combine(this.path, global::System.DateTime.Now.ToString("yyyy-MM-dd_HH-mm-ss-ff") + "__ITC.txt"));
                         }
-
-                        if (success && this.pathWatcher != null)
-                        {
-                            this.pathWatcher.EnableRaisingEvents = true;
-                        }
                     }
                     catch (global::System.Exception exc)
                     {

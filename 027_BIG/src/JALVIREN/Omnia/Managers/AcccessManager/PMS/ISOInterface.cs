@@ -506,10 +506,6 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                             // Rename file.
                             File.Move(fileName, Path.Combine(path, DateTime.Now.ToString("yyyy-MM-dd_HH-mm-ss-ff") + "__ITC.txt"));
                         }
-
-                        if (lockAcquired)
-                            if (pathWatcher != null)
-                                pathWatcher.EnableRaisingEvents = true;
                     }
                     catch (Exception exc)
                     {

@@ -177,11 +177,10 @@ namespace BIG.Calrara.Managers.LogicManager.Models
 
                             for (int l = 0; l < macroLogicInstance.Macro.OptionalOutputsCount; l++)
                             {
-                                for (int m = 0; m < macroLogicInstance.Macro.OptionalOutputs[l].OptionalValuesCount; m++)
+                                // One subscription per optional output that holds at least one
+                                // value, however many values it holds.
+                                if (macroLogicInstance.Macro.OptionalOutputs[l].OptionalValuesCount > 0)
                                 {
-                                    // Removing before adding keeps a single subscription per
-                                    // optional output, however many values it holds.
-                                    macroLogicInstance.Macro.OptionalOutputs[l].OnMacroOutputValueChanged -= OnMacroOutputValueChanged;
                                     macroLogicInstance.Macro.OptionalOutputs[l].OnMacroOutputValueChanged += OnMacroOutputValueChanged;
                                 }
                             }
