@@ -469,8 +469,8 @@ namespace BIG.Shared.Classes
                                         if (AnyOfListeningSplitSeparatorsFound)
                                         {
                                             // Empty entries are dropped. For "A\r\nB\r\n", A and B
-                                            // are queued. The remainder "\r\n\r\n" ends with a
-                                            // separator, so the buffer is emptied.
+                                            // are queued and the buffer is emptied; for "A\r\nB",
+                                            // A is queued and B stays in the buffer.
                                             string[] qMessages = qData.ToString().Split(listeningSplitSeparators, StringSplitOptions.RemoveEmptyEntries);
 
                                             int qCompleteMessages = qMessages.Length;
