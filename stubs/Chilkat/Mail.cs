@@ -1,5 +1,5 @@
 // Stand-in for Chilkat.MailMan, Chilkat.Email and Chilkat.EmailBundle (the Chilkat .NET mail
-// component), written from the calls in 007_BIGStatic/src/Mail.cs. Sending goes through
+// component), written from the calls in BIG.Static/src/Mail.cs. Sending goes through
 // System.Net.Mail.SmtpClient (or, when SmtpHost names an existing local folder, drops the
 // message there as a .eml file); receiving is a plain POP3 client (port 110) with a small MIME
 // reader for subject, sender, date and attachments.

@@ -1,5 +1,5 @@
 // Stand-in for Chilkat.Zip (the Chilkat .NET ZIP component), written from the calls in
-// 007_BIGStatic/src/Utility.ZIP.cs. Archives are written with System.IO.Compression; they are
+// BIG.Static/src/Utility.ZIP.cs. Archives are written with System.IO.Compression; they are
 // read by the reader below, which also opens entries encrypted with the traditional PKWARE
 // scheme or WinZip AES (as password-protected ETS project files are).
 using System;

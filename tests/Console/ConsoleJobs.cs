@@ -30,7 +30,7 @@ namespace BIG.Tests
         static string FindRoot()
         {
             string dir = AppDomain.CurrentDomain.BaseDirectory;
-            while (dir != null && !Directory.Exists(Path.Combine(dir, "037_MelvetoWCSPackage")))
+            while (dir != null && !Directory.Exists(Path.Combine(dir, "Melveto.WCS.Package")))
                 dir = Path.GetDirectoryName(dir);
             return dir;
         }
@@ -78,7 +78,7 @@ namespace BIG.Tests
         // into a folder.
         public static void Icons()
         {
-            string console = Path.Combine(Root, "037_MelvetoWCSPackage", "bin", "Debug");
+            string console = Path.Combine(Root, "Melveto.WCS.Package", "bin", "Debug");
             using (Process cp = Process.Start(new ProcessStartInfo("sh", "-c \"cp -rn '" + console + "'/Icons* '" + Application.StartupPath + "'\"") { UseShellExecute = false }))
                 cp.WaitForExit();
         }

@@ -49,7 +49,7 @@ namespace BIG.Tests
             try
             {
                 string bin = AppDomain.CurrentDomain.BaseDirectory;
-                CopyFolder(Path.Combine(ConsoleJobs.Root, "037_MelvetoWCSPackage", "bin", "Debug"), work);
+                CopyFolder(Path.Combine(ConsoleJobs.Root, "Melveto.WCS.Package", "bin", "Debug"), work);
                 // The README's start leaves WCSPlants.config in the console's folder; without it the copy starts as a first start.
                 File.Delete(Path.Combine(work, "WCSPlants.config"));
                 File.Copy(Path.Combine(bin, "BIGServer3.dll"), Path.Combine(work, "BIGServer3.dll"), true);
