@@ -50,7 +50,7 @@ INSERT INTO [dbo].[USERS] ([USERNAME], [PASSWORD], [DELETED]) VALUES (N'System',
 GO
 
 -- The 'Administrators' group with ID 1: the code treats membership of user group 1 as "master user"
--- (BIGQuery.42/43/44: ... [USERS_USERGROUPS].ID_USERGROUP = 1) and puts every new user into it
+-- (BIGQuery.WebAddressesCards/WebCardEnvironments/WebCustomerStaff: ... [USERS_USERGROUPS].ID_USERGROUP = 1) and puts every new user into it
 -- (UsersManager: INSERT INTO USERS_USERGROUPS (ID_USER,ID_USERGROUP) VALUES (...,1)); the clear routine keeps it.
 SET IDENTITY_INSERT [dbo].[USERGROUPS] ON
 GO
@@ -67,7 +67,7 @@ INSERT INTO [dbo].[SETTINGS] ([NAME], [VALUE]) VALUES (N'DefaultLanguage', N'it'
 INSERT INTO [dbo].[SETTINGS] ([NAME], [VALUE], [ID_USER]) VALUES (N'DefaultLanguage', N'it', 1)
 GO
 
--- Person types: CUSTOMERS_STAFF.ID_TYPE 1 is a customer and 2 a staff member (BIGQuery.60 closed-room
+-- Person types: CUSTOMERS_STAFF.ID_TYPE 1 is a customer and 2 a staff member (BIGQuery.AccessControlAddAccess closed-room
 -- limits, CustomerStaffTypeID); the console finds customers through DESCRIPTION_TYPE_PERSON='Customer'.
 SET IDENTITY_INSERT [dbo].[TYPE_PERSON] ON
 GO
