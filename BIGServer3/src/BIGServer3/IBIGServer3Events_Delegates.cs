@@ -5,7 +5,7 @@ namespace BIGServer3
     using System;
     using System.Runtime.InteropServices;
 
-    // Handler types of the server events that Interop.BIGServer3.2.2.cs does not declare; each
+    // Handler types of the server events that Interop.BIGServer3.DelegatesAndInterfaces.cs does not declare; each
     // matches the IBIGServer3Events method of the same name.
 
     [ComVisible(false)]

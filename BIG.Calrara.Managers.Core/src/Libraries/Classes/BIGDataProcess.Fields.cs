@@ -7,7 +7,7 @@ using BIGServer3;
 
 namespace BIG.Calrara.Libraries.Classes
 {
-    // The fields and the constructor of BIGDataProcess (DalsaLix.7.cs) that no file of the part
+    // The fields and the constructor of BIGDataProcess (DalsaLix.BIGDataProcess.cs) that no file of the part
     // holds: typed as that file uses them, the constructor as DalsaLix.LoadBIGDataProcessFromDB
     // calls it.
     public partial class BIGDataProcess
