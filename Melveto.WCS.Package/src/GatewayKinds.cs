@@ -4,7 +4,7 @@
 //    Ethernet segment-coupler gateway) and BIGGateway_kind (NewMasterZoneFunction: the SIMONVIS
 //    gateway's device kinds). No gateway of these kinds is in GatewayKind, so their values are taken
 //    past GatewayKind's range (which ends in the 1000s) and select no device kind GatewayKind knows.
-//  - OperatingSystemManufacturer (MainForm.16: KNOWN_DEVICES of a room's bus system): Domotica_KNX is
+//  - OperatingSystemManufacturer (MainForm.CardDetails: KNOWN_DEVICES of a room's bus system): Domotica_KNX is
 //    the KNX manufacturer system of ManufacturerSystem; Bus is a device family no DeviceFamily member
 //    names, likewise taken past DeviceFamily's range.
 using BIG.Static.Enum;

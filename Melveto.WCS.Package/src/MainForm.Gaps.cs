@@ -494,7 +494,7 @@ namespace Melveto.WCS.Package
 
         /// <summary>
         /// The "all on" / "all off" buttons of the room-access list of the card (the parking-lot
-        /// accesses, MainForm.16), written as btnAllPlus_Click / btnAllMinus_Click do it for the
+        /// accesses, MainForm.CardDetails), written as btnAllPlus_Click / btnAllMinus_Click do it for the
         /// common-access list: each access of the list is made valid (skipping service and
         /// out-of-service areas and areas with child areas) or not valid, saved, written to or
         /// removed from the transponder of a card already on the bus, and the grid row updated; then
@@ -582,7 +582,7 @@ namespace Melveto.WCS.Package
         #region CISA rewrite alert
 
         /// <summary>
-        /// Asked before the customer card is written again on the transponder (MainForm.21): when the
+        /// Asked before the customer card is written again on the transponder (MainForm.NewCustomerButton): when the
         /// plant has CISA locks and the card was already written, the operator confirms the write with
         /// the RequestCISAWriteConfirmation dialog (the card must then be presented again to the CISA
         /// locks). Returns true to go on writing. IDType is the card holder's type as the caller passes it.
