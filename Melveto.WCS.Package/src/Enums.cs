@@ -2,7 +2,7 @@
 // named by its callers. Each value is the index of the image in imgcolConfiguration, whose key names
 // the designer sets (0 ETS_Address_incomplete, 2 ETS_Environment, 6 ETS_Address_ok, 7
 // ETS_Environment_Custom, 12 ETS_Address_warning, 20 ETS_Environment_Suite, 25/26 ETS_VingCardLock /
-// _No_RID, 27/28 ETS_SaltoLock / _No_RID), as ConfigurationUtilities.8 uses them with the literals.
+// _No_RID, 27/28 ETS_SaltoLock / _No_RID), as ConfigurationUtilities.MasterFunctionsAndNodes uses them with the literals.
 namespace Melveto.WCS.Package
 {
     public static class Enums

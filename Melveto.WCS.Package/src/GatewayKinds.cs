@@ -1,6 +1,6 @@
 // Gap: three kind lists the console names in its SQL filters and that neither BIG.Static nor the
 // database seed holds. Members are the callers' names:
-//  - MelvetoWhereGatewayKind (Configuration.14: device kinds whose GATEWAY_KIND is a Zigbee or
+//  - MelvetoWhereGatewayKind (Configuration.StateBoxesAndCaptions: device kinds whose GATEWAY_KIND is a Zigbee or
 //    Ethernet segment-coupler gateway) and BIGGateway_kind (NewMasterZoneFunction: the SIMONVIS
 //    gateway's device kinds). No gateway of these kinds is in GatewayKind, so their values are taken
 //    past GatewayKind's range (which ends in the 1000s) and select no device kind GatewayKind knows.

@@ -21,7 +21,7 @@ namespace Melveto.WCS.Package
         public enum OperationMode { Online, Offline }
         public static OperationMode WCSOperationMode = OperationMode.Online;
 
-        /// <summary>The generic query layer over the current plant's database (Configuration.12).</summary>
+        /// <summary>The generic query layer over the current plant's database (Configuration.AreaTreeDrop).</summary>
         public static WCSDataLayer WCSDataLayer { get { return new WCSDataLayer(BigQuery.ConnectionString); } }
 
         /// <summary>Device kinds no KNOWN_DEVICES row of this version names (the groupware devices and
@@ -30,12 +30,12 @@ namespace Melveto.WCS.Package
         public static volatile int IDMelvetoEnergyWidgetsDevice = -1;
 
         /// <summary>The kind of the master function of a thermostat's temperature A: the drop handler of
-        /// Configuration.12 gives new thermostat master functions IDMelvetoThermostatDevice. No separate
+        /// Configuration.AreaTreeDrop gives new thermostat master functions IDMelvetoThermostatDevice. No separate
         /// kind marks the temperature-B function in this version (-1: none is found, a new one is made).</summary>
         public static int IDMelvetoFunctionThermoregulation { get { return IDMelvetoThermostatDevice; } }
         public static volatile int IDMelvetoFunctionThermostatTemp2 = -1;
 
-        /// <summary>The device-kind cases of the drop handler of Configuration.12, which switches on the
+        /// <summary>The device-kind cases of the drop handler of Configuration.AreaTreeDrop, which switches on the
         /// text IDMelvetoDeviceStr gives for a device's IDMelvetoDevice (the kind IDs are read from
         /// KNOWN_DEVICES at start, so they cannot be case constants themselves).</summary>
         public const string IDMelvetoDALIGatewayDeviceStr = "DALIGateway";

@@ -1,6 +1,6 @@
 // Gap: the state images of the device tree, written from its callers (ConfigurationUtilities). Each
 // value is the index of the image in imgcolConfiguration, whose key names are set in the designer
-// (Configuration.16.cs: 4 ETS_Cardreader_Internal, 5 ETS_Transponder, 13 ETS_transponderTouch, ...).
+// (Configuration.InitializeComponent.cs: 4 ETS_Cardreader_Internal, 5 ETS_Transponder, 13 ETS_transponderTouch, ...).
 namespace Melveto.WCS.Package
 {
     public static class ImagesManager

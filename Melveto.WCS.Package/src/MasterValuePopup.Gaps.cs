@@ -1,7 +1,7 @@
 // Gap: members of MasterValuePopup that its constructor and designer wire and no piece holds,
 // written from those uses and in the pattern of the pieces beside them:
 //  - the summer standby / economy / protection setpoint boxes, saved as the summer comfort box
-//    (MasterValuePopup.4) saves its value, under MelvetoWCS.DefaultSetpoint*Summer;
+//    (MasterValuePopup.DefaultsAndExecute) saves its value, under MelvetoWCS.DefaultSetpoint*Summer;
 //  - the mid-season radio group, stored under MelvetoWCS.DefaultMidSeason as MasterValuePopup_Load
 //    reads it back (item 1 = "0", item 0 = "1");
 //  - ml_UpdateControls / MasterValuePopup_Disposed as ThermostatPopup has them: the controls this form
