@@ -1,6 +1,0 @@
-namespace Melveto.WCS.Package
-{
-    partial class Configuration
-    {
-    }
-}
