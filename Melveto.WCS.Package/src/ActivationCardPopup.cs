@@ -1,4 +1,4 @@
-// Gap: the choice shown before writing the card of a disabled holder, written from its caller
+// The choice shown before writing the card of a disabled holder, written from its caller
 // (MainForm): button 1 opens the holder's details, button 2 goes on with the card write; the button
 // pressed is CaseBtnClick (0 when the popup is closed otherwise).
 using System.Drawing;

@@ -1,4 +1,4 @@
-// Gap: the dialog that runs a scenario from its widget in the supervision view, written from its
+// The dialog that runs a scenario from its widget in the supervision view, written from its
 // caller (MainForm.Scenario_Click): it shows the scenario's name and, on OK, executes it through the
 // BIGServer3 server on the current gateway.
 using System;

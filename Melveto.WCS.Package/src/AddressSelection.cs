@@ -1,4 +1,4 @@
-// Gap: the dialog that picks one bus address from the address tree, written from its callers: it
+// The dialog that picks one bus address from the address tree, written from its callers: it
 // loads the tree with ConfigurationUtilities (top level first, deeper levels on expand, the branch
 // of Globals.SelectedAddress opened), and on OK puts the chosen address in Globals.SelectedAddress.
 using System;

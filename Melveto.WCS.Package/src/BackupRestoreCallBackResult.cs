@@ -1,4 +1,4 @@
-// Gap: the result codes of the backup/restore callback that MainForm.InterfaceCallbacks switches on. The names are its
+// The result codes of the backup/restore callback that MainForm.InterfaceCallbacks switches on. The names are its
 // callers'; each value is the code written next to the case (the code BIGQuery.Backup/Restore return
 // as the first field of "code|message").
 namespace Melveto.WCS.Package

@@ -1,4 +1,4 @@
-// Gap: the calendars window of the main form (btnCalendarConfiguration), written from its caller
+// The calendars window of the main form (btnCalendarConfiguration), written from its caller
 // (new Calendars(mainFormSize), shown as a dialog) and the calendar record of BIG.Database
 // (BIGCalendarDB). The list on the left holds the CALENDARS rows; the selected one is edited on the
 // right: name, description, active, and its days on a month calendar (included days in bold).

@@ -1,4 +1,4 @@
-// Gap: the card programmer tools, opened from the main window (MainForm) while card insertion is
+// The card programmer tools, opened from the main window (MainForm) while card insertion is
 // ignored; written from its caller and from the card programmer requests the console already sends:
 // it lets the operator restart the card programmer service ("RESERVED_RESTART_SERVICE", as GenericConfiguration does).
 using System;

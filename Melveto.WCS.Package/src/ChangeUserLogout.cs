@@ -1,4 +1,4 @@
-// Gap: the dialog asked before leaving the console session, written from its caller (MainForm): the
+// The dialog asked before leaving the console session, written from its caller (MainForm): the
 // operator either logs out or changes user (Change), or cancels; Confirmation is false on cancel.
 using System.Drawing;
 using System.Windows.Forms;

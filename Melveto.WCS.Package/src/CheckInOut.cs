@@ -1,4 +1,4 @@
-// Gap: the console's message / confirmation dialog, opened with a CheckInOutDefaultFormType and an
+// The console's message / confirmation dialog, opened with a CheckInOutDefaultFormType and an
 // optional detail text, written from its callers. "Request*" types ask for confirmation
 // (ConfirmationResult); CheckIn, CheckOut and CheckInOut list the given reservations table, whose
 // "Check" column the operator ticks, and hand the table back in DataGridResult.

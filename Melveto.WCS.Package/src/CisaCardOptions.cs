@@ -1,4 +1,4 @@
-// Gap: the CISA options dialog of a card (MainForm's btnCisaOptions), written from its caller. It
+// The CISA options dialog of a card (MainForm's btnCisaOptions), written from its caller. It
 // shows one check box per CISA option (BIG.Static.Enum.CISAOption, by name) ticked when the card's
 // CISAOptions text holds the option's number. On Confirm the ticked numbers are written back in the
 // form the other writers of CISAOptions use ("n|m"), the card is saved, and SomethingChanged tells the

@@ -1,4 +1,4 @@
-// Gap: the configuration of what the console writes on the bus when a room's cleaning or minibar state
+// The configuration of what the console writes on the bus when a room's cleaning or minibar state
 // changes (RoomState reads it), opened from the main window and written from its caller and from
 // RoomState: the SETTINGS switches "CleanBus" and "FrigoBus", and for each room its
 // CleaningBusAction / MinibarBusAction and the address each is written to.

@@ -1,4 +1,4 @@
-// Gap: the dialog that picks the click action of a widget among the methods of its address, written
+// The dialog that picks the click action of a widget among the methods of its address, written
 // from its callers (RoomDetailDatapointConfiguration, DeviceKindConfiguration). It lists the given
 // ClickMethod items, preselects the one whose Value (or Name) is the current value, and returns the
 // chosen one in SelectedValue / SelectedItem.

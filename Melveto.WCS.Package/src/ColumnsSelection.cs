@@ -1,4 +1,4 @@
-// Gap: the dialog that chooses which optional columns of a grid are shown, written from its caller
+// The dialog that chooses which optional columns of a grid are shown, written from its caller
 // (MainForm, planner grid): it gets a table caption -> visible (bool), lets the operator tick the
 // columns and hands the ticks back in ListColumns.
 using System.Collections;
@@ -41,7 +41,7 @@ namespace Melveto.WCS.Package
 
 namespace MRG.CONTROLS
 {
-    /// <summary>Gap: the grids whose columns ColumnsSelection can choose (named by its caller).</summary>
+    /// <summary>The grids whose columns ColumnsSelection can choose (named by its caller).</summary>
     public enum GridControlElement
     {
         Planner

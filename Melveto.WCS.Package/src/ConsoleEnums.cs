@@ -1,4 +1,4 @@
-// Gap: enums named by pieces of the console and held nowhere, written from their callers (the caller
+// Enums named by pieces of the console and held nowhere, written from their callers (the caller
 // and what fixes each value are named at each one).
 namespace Melveto.WCS.Package
 {

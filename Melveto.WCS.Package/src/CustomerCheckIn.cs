@@ -1,4 +1,4 @@
-// Gap: one row of the check-in list (MainForm.LoadCustomerCheckIn): a customer card waiting to be
+// One row of the check-in list (MainForm.LoadCustomerCheckIn): a customer card waiting to be
 // written, read from the columns of that query; the grid binds to its properties. Sorted by surname,
 // then name.
 using System;

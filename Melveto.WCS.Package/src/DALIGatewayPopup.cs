@@ -1,4 +1,4 @@
-// Gap: the popup of a DALI gateway / dimmer channel, written from its callers (AnalyticDevice_StateBox,
+// The popup of a DALI gateway / dimmer channel, written from its callers (AnalyticDevice_StateBox,
 // AnalyticDevice_StateBoxMaster, MainForm) and in the pattern of BlindShutterActuatorPopup. For one
 // channel the caller hands the on/off command and state addresses and the brightness value addresses;
 // for a master function the popup collects those of every channel its objects name. On, Off and the

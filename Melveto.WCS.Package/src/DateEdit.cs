@@ -1,4 +1,4 @@
-// Gap: the console's date picker dialog (it shadows the DevExpress DateEdit control inside this
+// The console's date picker dialog (it shadows the DevExpress DateEdit control inside this
 // namespace, where the controls are named fully qualified), written from its callers: it opens on the
 // given date; on OK, Confirmation is true and SelectedDatetime is the chosen date.
 using System;

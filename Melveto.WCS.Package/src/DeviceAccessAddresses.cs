@@ -1,4 +1,4 @@
-// Gap: the access-code and guest-data addresses of a stand-alone holder, read from one row of
+// The access-code and guest-data addresses of a stand-alone holder, read from one row of
 // "SELECT ACCESS_CODE,GUEST_DATA FROM DEVICES ..." (Globals.GetDeviceAccessAddressesByIDEnvironment);
 // written from its callers. A NULL column reads as "".
 using System;

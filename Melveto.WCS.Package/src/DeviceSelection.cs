@@ -1,4 +1,4 @@
-// Gap: the dialog that picks one device of a family from the device tree, written from its callers:
+// The dialog that picks one device of a family from the device tree, written from its callers:
 // the tree is loaded with ConfigurationUtilities.LoadTreeDevices (ByMe devices left out when
 // IgnoreByMeDevices is set), and on OK the chosen device goes to Globals.SelectedDevice.
 using System;

@@ -1,4 +1,4 @@
-// Gap: the state-image indexes that ConfigurationUtilities gives the nodes of the configuration trees,
+// The state-image indexes that ConfigurationUtilities gives the nodes of the configuration trees,
 // named by its callers. Each value is the index of the image in imgcolConfiguration, whose key names
 // the designer sets (0 ETS_Address_incomplete, 2 ETS_Environment, 6 ETS_Address_ok, 7
 // ETS_Environment_Custom, 12 ETS_Address_warning, 20 ETS_Environment_Suite, 25/26 ETS_VingCardLock /

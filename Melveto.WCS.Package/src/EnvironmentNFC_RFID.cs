@@ -1,4 +1,4 @@
-// Gap: the dialog that chooses the rooms in which Configuration creates one access device each (an NFC
+// The dialog that chooses the rooms in which Configuration creates one access device each (an NFC
 // / RFID reader or a door lock), written from its caller: it lists the rooms, the operator ticks them,
 // and on OK Result is true and SelectedEnvironments holds them. For a lock model only rooms without a
 // device of that model (KnownDeviceID) are offered.

@@ -1,4 +1,4 @@
-// Gap: the dialog UsersManager opens to choose which environments a user sees, written from its
+// The dialog UsersManager opens to choose which environments a user sees, written from its
 // caller. It gets the user's InvisibleEnvironments setting (a comma-separated list of environment IDs,
 // the form Globals.InvisibleIdEnvs has), lists every environment with a check box that is ticked when
 // the environment is visible, and on OK gives back in InvisibleIDEnvironment the IDs left unticked, in

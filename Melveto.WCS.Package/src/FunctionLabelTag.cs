@@ -1,4 +1,4 @@
-// Gap: the Tag of a function label placed over a template widget (MainFormEnvironmentCustomization):
+// The Tag of a function label placed over a template widget (MainFormEnvironmentCustomization):
 // the widget it belongs to, the function saved for it and the function now assigned; written from its
 // callers.
 using BIG.Static.Enum;

@@ -1,4 +1,4 @@
-// Gap: three kind lists the console names in its SQL filters and that neither BIG.Static nor the
+// Three kind lists the console names in its SQL filters and that neither BIG.Static nor the
 // database seed holds. Members are the callers' names:
 //  - MelvetoWhereGatewayKind (Configuration.StateBoxesAndCaptions: device kinds whose GATEWAY_KIND is a Zigbee or
 //    Ethernet segment-coupler gateway) and BIGGateway_kind (NewMasterZoneFunction: the SIMONVIS

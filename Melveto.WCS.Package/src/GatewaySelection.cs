@@ -1,4 +1,4 @@
-// Gap: the dialog that picks the KNX gateway to configure when the plant has several, written from its
+// The dialog that picks the KNX gateway to configure when the plant has several, written from its
 // caller (Configuration): FillComboGateways lists them, and on OK the chosen one becomes the current
 // gateway (Globals.CurrentFalconGateway*), as Configuration does itself when there is only one.
 using System.Collections.Generic;

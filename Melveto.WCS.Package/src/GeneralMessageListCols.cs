@@ -1,4 +1,4 @@
-// Gap: the columns of the alarm message lists (MainForm), whose names (ToString) are the column names
+// The columns of the alarm message lists (MainForm), whose names (ToString) are the column names
 // of the tables tabActiveAlarmMessage / tabNotActiveAlarmMessage; written from its callers.
 namespace Melveto.WCS.Package
 {

@@ -1,4 +1,4 @@
-// Gap: the names Configuration passes to BIGServer3.Refresh, written from its callers: the reserved
+// The names Configuration passes to BIGServer3.Refresh, written from its callers: the reserved
 // server GUID, the reserved refresh addresses and the data format, with the values the other refresh
 // calls of the console pass as literals ("11111111-1111-1111-1111-111111111111", "RESERVED_...",
 // "STRING", message mask 0).

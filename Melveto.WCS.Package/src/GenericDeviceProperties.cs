@@ -1,4 +1,4 @@
-// Gap: the property identifications of the generic (ByMe) thermostat, dimmer and blind/shutter
+// The property identifications of the generic (ByMe) thermostat, dimmer and blind/shutter
 // widgets, which WCSDeviceManager.GetByMePropertyByIDAndWidgetKind maps to the Melveto property names;
 // written from that caller, numbered in its order.
 namespace Melveto.WCS.Package

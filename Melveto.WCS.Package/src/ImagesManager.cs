@@ -1,4 +1,4 @@
-// Gap: the state images of the device tree, written from its callers (ConfigurationUtilities). Each
+// The state images of the device tree, written from its callers (ConfigurationUtilities). Each
 // value is the index of the image in imgcolConfiguration, whose key names are set in the designer
 // (Configuration.InitializeComponent.cs: 4 ETS_Cardreader_Internal, 5 ETS_Transponder, 13 ETS_transponderTouch, ...).
 namespace Melveto.WCS.Package

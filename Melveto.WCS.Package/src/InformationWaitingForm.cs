@@ -1,4 +1,4 @@
-// Gap: the small "please wait" window the console shows during long operations, written from its
+// The small "please wait" window the console shows during long operations, written from its
 // callers: DisplayFormShow shows it with a header and a message, ChangeFormMessage replaces the
 // message, Hide closes it.
 using System.Drawing;

@@ -1,4 +1,4 @@
-// Gap: the console's one-value input dialog, written from its callers: a title, a prompt and either
+// The console's one-value input dialog, written from its callers: a title, a prompt and either
 // a text box (TextBoxValue sets its initial text) or, when a list of items is given, a drop-down
 // (CboValue selects the initial item); the password form hides the typed text. Value is what was
 // entered; Confirmation is true on OK.

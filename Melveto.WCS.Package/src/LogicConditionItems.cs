@@ -1,4 +1,4 @@
-// Gap: the operand, operator and constant items of the logic condition editor (CommandsConfiguration,
+// The operand, operator and constant items of the logic condition editor (CommandsConfiguration,
 // ValueDefinition), written from their callers.
 using BIG.Static.Enum;
 

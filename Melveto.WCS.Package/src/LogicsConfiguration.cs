@@ -1,4 +1,4 @@
-// Gap: the list of the plant's logics, opened from the main window (MainForm), written from its caller
+// The list of the plant's logics, opened from the main window (MainForm), written from its caller
 // and around the logic editor it leads to (CommandsConfiguration, which edits the conditions of one
 // BIGLogicDB): New asks a description and creates the logic, Edit opens its conditions, Delete
 // removes it.

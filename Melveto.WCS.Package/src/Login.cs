@@ -1,4 +1,4 @@
-// Gap: the console's login dialog, written from its callers (MainForm): the user types name and
+// The console's login dialog, written from its callers (MainForm): the user types name and
 // password; the user is looked up in the plant's database (its stored password is the MD5 hash, as
 // UsersManager saves it) and logged on to the BIGServer3 server. Confirmation is true when OK was
 // pressed, DataCorrect when both checks passed, and UserLogin holds the user then.

@@ -124,7 +124,7 @@ namespace Melveto.WCS.Package
 		SaltoDoorIDAlreadyExist = 63,
 		SaltoDoorNumberNotValid = 64,
 		SaltoDoorNumberAlreadyExist = 65,
-		// Gap: the form types below are named by callers and held nowhere; they take the next free values.
+		// The form types below are named by callers and held nowhere; they take the next free values.
 		CheckIn = 66,
 		CheckOut = 67,
 		CheckInOut = 68,

@@ -1,4 +1,4 @@
-// Gap: one row of the archived-customers list (MainForm.LoadCustomerNotActiveList), written from its
+// One row of the archived-customers list (MainForm.LoadCustomerNotActiveList), written from its
 // callers; the grid binds to its properties.
 namespace Melveto.WCS.Package
 {

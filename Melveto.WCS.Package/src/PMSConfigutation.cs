@@ -1,4 +1,4 @@
-// Gap: the settings of the hotel PMS interface, opened from the main window, written from its caller
+// The settings of the hotel PMS interface, opened from the main window, written from its caller
 // and from the settings the PMS interface reads (Melveto.Classes.PMSInterface): "AutoCheckIn" and
 // "AutoCheckOut" (0/1), "PMS_CommonAccesses" and "PMS_CardProgrammerGatewayConnectionSettings". The
 // form shows the hardware-key serial number it is opened with.

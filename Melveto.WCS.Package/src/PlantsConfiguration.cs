@@ -1,4 +1,4 @@
-// Gap: the editor of the plants (installations) in WCSPlants.config and of their card programmers,
+// The editor of the plants (installations) in WCSPlants.config and of their card programmers,
 // written from its callers (MainForm) and from Plant / CardProgrammer / PlantsFunctions, which are
 // made for it (DataChanged, UpdatePreviousValue, SavePlantsConfig). On save, RestartWCS is set when
 // the current plant changed, RefreshCardProgrammerGatewayClient when one of its card programmers did.

@@ -1,4 +1,4 @@
-// Gap: the search dialog of the event lists (accesses, presences, logins, commands), written from its
+// The search dialog of the event lists (accesses, presences, logins, commands), written from its
 // callers in MainForm: SetFormLook picks the list, SearchQuery returns the WHERE clause of that list's
 // query for the chosen period (empty when no filter is asked, so the query keeps its own default of the
 // last day) and the name typed in the name box.

@@ -1,4 +1,4 @@
-// Gap: the splash / about window, written from its callers: MainForm shows it on its own thread while
+// The splash / about window, written from its callers: MainForm shows it on its own thread while
 // it starts (and closes it when done), and the About button shows it as a dialog. It shows the product
 // name and version and the licence type and hotel version it is given.
 using System.Drawing;

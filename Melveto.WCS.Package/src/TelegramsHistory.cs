@@ -1,4 +1,4 @@
-// Gap: the bus-monitor window of the main form (MainForm.AddTelegram): it keeps the telegrams seen,
+// The bus-monitor window of the main form (MainForm.AddTelegram): it keeps the telegrams seen,
 // newest first, written from its callers.
 using System.Drawing;
 using System.Windows.Forms;

@@ -1,4 +1,4 @@
-// Gap: the console's time picker dialog (it shadows the DevExpress TimeEdit control inside this
+// The console's time picker dialog (it shadows the DevExpress TimeEdit control inside this
 // namespace, where the controls are named fully qualified), written from its callers: it opens on the
 // given hours and minutes, SetMinMax bounds the choice, and on OK (DialogResult.OK, Confirmation)
 // Hours and Minutes hold the chosen time.

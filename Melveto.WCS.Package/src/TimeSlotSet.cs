@@ -1,4 +1,4 @@
-// Gap: the dialog that picks the time slot of a card access, written from its caller (MainForm): it
+// The dialog that picks the time slot of a card access, written from its caller (MainForm): it
 // lists the time slots of the plant with the current one selected; on OK CurrentTimeSlot is the chosen
 // one. A slot removed here is listed in DeletedTimeSlot, and the caller moves its card accesses off it
 // and deletes it (UpdatedTimeSlot lists slots whose definition was changed, which this dialog does not do).

@@ -1,4 +1,4 @@
-// Gap: the dialog that edits a waiting time in seconds, written from its caller (Configuration,
+// The dialog that edits a waiting time in seconds, written from its caller (Configuration,
 // master-function timings): it opens on the given seconds; on OK, Seconds is the chosen value.
 using System.Drawing;
 using System.Windows.Forms;

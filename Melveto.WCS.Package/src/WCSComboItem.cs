@@ -1,4 +1,4 @@
-// Gap: the value/description pair the combo boxes of the console bind to (ValueMember "Value",
+// The value/description pair the combo boxes of the console bind to (ValueMember "Value",
 // DisplayMember "Description"), written from its callers.
 namespace Melveto.WCS.Package
 {

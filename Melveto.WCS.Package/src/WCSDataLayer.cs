@@ -1,4 +1,4 @@
-// Gap: the generic query layer the areas-tree drop handler (Configuration.AreaTreeDrop) reads through
+// The generic query layer the areas-tree drop handler (Configuration.AreaTreeDrop) reads through
 // Globals.WCSDataLayer.ExecuteQuery<T>(sql), written from that caller: it runs the query on the
 // plant's database and maps each row onto a new T by column name (Dapper; underscores in column
 // names are ignored, so ID_MASTERFUNCTION fills IDMasterFunction).

@@ -1,4 +1,4 @@
-// Gap: the cache of the zone-management views (the tiles built for each ZonesManagementView, by
+// The cache of the zone-management views (the tiles built for each ZonesManagementView, by
 // nav-bar group), written from its callers in MainForm: a view built once is restored from here
 // instead of being queried again, until its saved data is cleared.
 using System.Collections.Generic;

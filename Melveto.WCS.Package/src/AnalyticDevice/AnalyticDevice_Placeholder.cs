@@ -1,4 +1,4 @@
-// Gap: the room-view tile of a template placeholder (a template widget whose function has no address
+// The room-view tile of a template placeholder (a template widget whose function has no address
 // in this room), written from its caller (MainForm.LoadPlaceHolderStateboxes) and from the
 // placeholders WCSStateBoxManager saves. The tile is a Melveto.WCSComponents.PlaceholderStateBox at
 // the saved position with the saved header. Its click follows the saved OnClick action:

@@ -1,4 +1,4 @@
-// Gap: one thermostat side (A or B) of a device shown in a summary box, with the custom-interface
+// One thermostat side (A or B) of a device shown in a summary box, with the custom-interface
 // addresses of its properties; written from its callers in GenericAnalyticDevice.
 using BIG.Database.Classes;
 using BIG.Database.Classes.Web;

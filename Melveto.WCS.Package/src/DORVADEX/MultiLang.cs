@@ -1,4 +1,4 @@
-// Gap: the resource-manager part of DORVADEX.MultiLang, whose string properties (MultiLang.Designer.cs)
+// The resource-manager part of DORVADEX.MultiLang, whose string properties (MultiLang.Designer.cs)
 // read ResourceManager and resourceCulture; written in the pattern of WCS.MultiLang. It reads the
 // embedded resource "DORVADEX.MultiLang".
 namespace DORVADEX {

@@ -1,4 +1,4 @@
-// Gap: the MultiLang string lookup of this project (the `MultiLang.ml` class its callers name), written
+// The MultiLang string lookup of this project (the `MultiLang.ml` class its callers name), written
 // from its callers: ml_string(id, text) reads entry "_<id>" of the WCS.MultiLang resources for the
 // current UI culture and falls back to the caller's own text when the entry is not there.
 using System.Globalization;

@@ -1,4 +1,4 @@
-// Gap: two members GenericConfiguration.DateTimeAndClosing (a piece from another version) uses and no piece holds,
+// Two members GenericConfiguration.DateTimeAndClosing (a piece from another version) uses and no piece holds,
 // written from their uses. NeedToReloadTimeDateParameters is read after the date/time update
 // frequency is saved and set nowhere, so it stays false. RestartLevel is only written (when the
 // Falcon port changes).

@@ -1,4 +1,4 @@
-// Gap: three names the areas-tree drop handler (Configuration.AreaTreeDrop, a piece from another version) reads
+// Three names the areas-tree drop handler (Configuration.AreaTreeDrop, a piece from another version) reads
 // from ConstantsTranslatable and this version does not hold. Their translations are not in this
 // repository, so each gives its own name as its text (no string id is known to look up).
 namespace Melveto.WCS

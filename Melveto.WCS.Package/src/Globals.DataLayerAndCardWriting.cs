@@ -1,4 +1,4 @@
-// Gap: members of Globals that its callers use and no piece of Globals holds, written from those callers.
+// Members of Globals that its callers use and no piece of Globals holds, written from those callers.
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -1,4 +1,4 @@
-// Gap: the groupware members of WCSDeviceManager that the areas-tree drop handler (Configuration.AreaTreeDrop)
+// The groupware members of WCSDeviceManager that the areas-tree drop handler (Configuration.AreaTreeDrop)
 // calls, written from those callers. No groupware device kind is registered in this version
 // (Globals.IDMelvetoGroupwareDevice stays -1), so no device is groupware and the groupware branches
 // of the callers are not taken.

@@ -1,4 +1,4 @@
-// Gap: members of MasterValuePopup that its constructor and designer wire and no piece holds,
+// Members of MasterValuePopup that its constructor and designer wire and no piece holds,
 // written from those uses and in the pattern of the pieces beside them:
 //  - the summer standby / economy / protection setpoint boxes, saved as the summer comfort box
 //    (MasterValuePopup.DefaultsAndExecute) saves its value, under MelvetoWCS.DefaultSetpoint*Summer;

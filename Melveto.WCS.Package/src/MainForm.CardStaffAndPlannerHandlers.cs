@@ -1,4 +1,4 @@
-// Gap: members of MainForm that its pieces call and no piece holds, written from those callers and in
+// Members of MainForm that its pieces call and no piece holds, written from those callers and in
 // the pattern of their neighbours (named below at each member).
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Gap: the form of LoadNodeAddress3 that Configuration.AreaTreeDrop (a piece from another version) calls with
+// The form of LoadNodeAddress3 that Configuration.AreaTreeDrop (a piece from another version) calls with
 // a data row of the ADDRESSES table instead of an address object; kept beside the object form as an
 // overload. The node gets the same text and icon as from the object form; its Tag is the address
 // object read by the row's ID, as the other address nodes of the trees hold.
