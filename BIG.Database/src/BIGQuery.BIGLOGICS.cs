@@ -1,4 +1,4 @@
-using FMSC = BIG.Static;
+using BIGStatic = BIG.Static;
 using Enum = BIG.Static.Enum;
 using Conversion = BIG.Static.Conversion;
 using BIG.Static;
@@ -48,17 +48,17 @@ namespace BIG.Database
 
                 if (SourceLogic.ResetAddress != "")
                 {
-                    string resetaddress = FMSC.BIG.GetNewAddressOnAddressAndChangeMethod(SourceLogic.ResetAddress, newAddress, out changedWords);
+                    string resetaddress = BIGStatic.BIG.GetNewAddressOnAddressAndChangeMethod(SourceLogic.ResetAddress, newAddress, out changedWords);
                     result.ResetAddress = resetaddress;
                 }
 
                 result.ResetValue = SourceLogic.ResetValue;
                 result.Updated = true;
 
-                result.ResetCommands = FMSC.BIG.GetNewCommandsOnCommandsAndChangeMethod(SourceLogic.ResetCommands, newAddress, out changedWords);
-                result.TrueCommands = FMSC.BIG.GetNewCommandsOnCommandsAndChangeMethod(SourceLogic.TrueCommands, newAddress, out changedWords);
-                result.FalseCommands = FMSC.BIG.GetNewCommandsOnCommandsAndChangeMethod(SourceLogic.FalseCommands, newAddress, out changedWords);
-                result.ViewCommands = FMSC.BIG.GetNewCommandsOnCommandsAndChangeMethod(SourceLogic.ViewCommands, newAddress, out changedWords);
+                result.ResetCommands = BIGStatic.BIG.GetNewCommandsOnCommandsAndChangeMethod(SourceLogic.ResetCommands, newAddress, out changedWords);
+                result.TrueCommands = BIGStatic.BIG.GetNewCommandsOnCommandsAndChangeMethod(SourceLogic.TrueCommands, newAddress, out changedWords);
+                result.FalseCommands = BIGStatic.BIG.GetNewCommandsOnCommandsAndChangeMethod(SourceLogic.FalseCommands, newAddress, out changedWords);
+                result.ViewCommands = BIGStatic.BIG.GetNewCommandsOnCommandsAndChangeMethod(SourceLogic.ViewCommands, newAddress, out changedWords);
 
 
                 if (result.SaveChanges(Username))
@@ -107,7 +107,7 @@ namespace BIG.Database
                                 string[] NewOperand1Split = conditions[i].Operand1.Split(new char[] { '_' });
                                 if (NewOperand1Split.Length > 1)
                                 {
-                                    op1 = NewOperand1Split[0] + "_" + FMSC.BIG.GetNewAddressOnAddressAndChangeMethod(String.Join("_", (NewOperand1Split.Where(w => w != (NewOperand1Split[0])).ToArray())), newAddress, out changedWords);
+                                    op1 = NewOperand1Split[0] + "_" + BIGStatic.BIG.GetNewAddressOnAddressAndChangeMethod(String.Join("_", (NewOperand1Split.Where(w => w != (NewOperand1Split[0])).ToArray())), newAddress, out changedWords);
                                 }
                             }
 
@@ -117,7 +117,7 @@ namespace BIG.Database
                                 string[] NewOperand2Split = conditions[i].Operand2.Split(new char[] { '_' });
                                 if (NewOperand2Split.Length > 1)
                                 {
-                                    op2 = NewOperand2Split[0] + "_" + FMSC.BIG.GetNewAddressOnAddressAndChangeMethod(String.Join("_", (NewOperand2Split.Where(w => w != (NewOperand2Split[0])).ToArray())), newAddress, out changedWords);
+                                    op2 = NewOperand2Split[0] + "_" + BIGStatic.BIG.GetNewAddressOnAddressAndChangeMethod(String.Join("_", (NewOperand2Split.Where(w => w != (NewOperand2Split[0])).ToArray())), newAddress, out changedWords);
                                 }
                             }
 
@@ -137,9 +137,9 @@ namespace BIG.Database
                         string[] LogicFunctionSplit = SourceLogic.LogicFunction.Split(new char[] { ' ' });
                         for (int i = 0; i < LogicFunctionSplit.Length; i++)
                         {
-                            if (FMSC.BIG.IsValidGuidAddress(LogicFunctionSplit[i]))
+                            if (BIGStatic.BIG.IsValidGuidAddress(LogicFunctionSplit[i]))
                             {
-                                LogicFunctionSplit[i] = LogicFunctionSplit[i].Split(new char[] { '_' })[0] + "_" + FMSC.BIG.GetNewAddressOnAddressAndChangeMethod(LogicFunctionSplit[i].Split(new char[] { '_' })[1], newAddress, out changedWords);
+                                LogicFunctionSplit[i] = LogicFunctionSplit[i].Split(new char[] { '_' })[0] + "_" + BIGStatic.BIG.GetNewAddressOnAddressAndChangeMethod(LogicFunctionSplit[i].Split(new char[] { '_' })[1], newAddress, out changedWords);
                             }
                         }
                         result.LogicFunction = string.Join(" ", LogicFunctionSplit);

@@ -84,25 +84,25 @@ namespace BIG.Database
 
                                 #region === CardEnvironment ===
                                 List<BIG.Database.Classes.BIGCardEnvironmentDB> items = null;
-                                bool b1 = false;
+                                bool found = false;
 
                                 // With a device, the environments are those linked to it through
                                 // ENVIRONMENT_DEVICES; EnvironmentID is ignored on this path.
                                 if (Device != null)
                                 {
-                                    b1 = GetCardEnvironmentByQuery("SELECT CARD_ENVIRONMENT.*,TIME_SLOTS.KIND AS TSKIND,TIME_SLOTS.IS_DEFAULT FROM CARD_ENVIRONMENT " +
+                                    found = GetCardEnvironmentByQuery("SELECT CARD_ENVIRONMENT.*,TIME_SLOTS.KIND AS TSKIND,TIME_SLOTS.IS_DEFAULT FROM CARD_ENVIRONMENT " +
                                                                    " INNER JOIN TIME_SLOTS ON CARD_ENVIRONMENT.ID_TIMESLOT=TIME_SLOTS.ID " +
                                                                    " INNER JOIN ENVIRONMENT_DEVICES ON CARD_ENVIRONMENT.ID_ENVIRONMENT = ENVIRONMENT_DEVICES.ID_ENVIRONMENT WHERE ENVIRONMENT_DEVICES.ID_DEVICE = " + Device.ID + " AND CARD_ENVIRONMENT.VALID = 1 AND ID_CARD =  " + Card.ID, out items, false);
                                 }
                                 else
                                 {
                                     //Se il device non me lo passano è perchè il device è centralizzato. In questo caso devo controllare sulla tabella CARD_ENVIRONMENT utlizzando l'id dell'environment sul campo ID_ENVIRONMENT.
-                                    b1 = GetCardEnvironmentByQuery("SELECT CARD_ENVIRONMENT.*,TIME_SLOTS.KIND AS TSKIND,TIME_SLOTS.IS_DEFAULT FROM CARD_ENVIRONMENT " +
+                                    found = GetCardEnvironmentByQuery("SELECT CARD_ENVIRONMENT.*,TIME_SLOTS.KIND AS TSKIND,TIME_SLOTS.IS_DEFAULT FROM CARD_ENVIRONMENT " +
                                                                    " INNER JOIN TIME_SLOTS ON CARD_ENVIRONMENT.ID_TIMESLOT=TIME_SLOTS.ID " +
                                                                    " WHERE CARD_ENVIRONMENT.ID_ENVIRONMENT = " + EnvironmentID + " AND CARD_ENVIRONMENT.VALID = 1 AND ID_CARD =  " + Card.ID, out items, false);
                                 }
 
-                                if (b1 == true)
+                                if (found == true)
                                 {
                                     if (_bigLogger != null) _bigLogger.Log(1, "GetAccessResultOnDeviceCentralized: CARD " + Card.ID + " EXIST A CARD ENVIRONEMNT!");
 
@@ -141,7 +141,7 @@ namespace BIG.Database
                                     }
                                     #endregion
 
-                                    // A false b1 ends in NOT_ALLOWED, the same code as an unknown
+                                    // A false found ends in NOT_ALLOWED, the same code as an unknown
                                     // card, so the two cases are distinguishable only in the log.
                                     items = null;
                                 }
@@ -329,7 +329,7 @@ namespace BIG.Database
         /// <returns></returns>
         public bool GetRoomIDBySuiteID(int SuiteID, out List<int> IDRooms)
         {
-            bool b1 = false;
+            bool result = false;
             SqlConnection cnt = new SqlConnection();
             SqlCommand cmd;
             SqlDataReader dr = null;
@@ -404,11 +404,11 @@ namespace BIG.Database
                     // True as soon as the suite has at least one room, whatever the nested-suite
                     // scan found. A suite with no rooms returns false with an empty list, contrary
                     // to the summary above.
-                    b1 = true;
+                    result = true;
 
                 }
                 else
-                    b1 = false;
+                    result = false;
                 // Closing the reader a second time is harmless, so this covers both branches.
                 dr.Close();
                 cnt.Close();
@@ -418,7 +418,7 @@ namespace BIG.Database
             catch (Exception ex)
             {
                 if (_bigLogger != null) _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetRoomIDBySuiteID, exception: ", ex.Message);
-                b1 = false;
+                result = false;
             }
             finally
             {
@@ -427,7 +427,7 @@ namespace BIG.Database
 
             }
 
-            return b1;
+            return result;
         }
 
         /// <summary>
@@ -438,7 +438,7 @@ namespace BIG.Database
         /// <returns></returns>
         public bool GetSuiteIDByRoomID(int RoomID, out List<int> IDSuites)
         {
-            bool b1 = false;
+            bool result = false;
             SqlConnection cnt = new SqlConnection();
             SqlDataReader dr = null;
             IDSuites = new List<int>();
@@ -464,18 +464,18 @@ namespace BIG.Database
                         IDSuites.Add(Convert.ToInt32(dr["SUITE_ID"]));
                     }
                     dr.Close();
-                    b1 = true;
+                    result = true;
 
                 }
                 else
-                    b1 = false;
+                    result = false;
                 dr.Close();
                 cnt.Close();
             }
             catch (Exception ex)
             {
                 if (_bigLogger != null) _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, this.GetType().Name, "GetSuiteIDByRoomID, exception: ", ex.Message);
-                b1 = false;
+                result = false;
             }
             finally
             {
@@ -483,7 +483,7 @@ namespace BIG.Database
                 if ((cnt != null) && (cnt.State != System.Data.ConnectionState.Closed)) cnt.Close();
             }
 
-            return b1;
+            return result;
         }
 
         /// <summary>

@@ -54,23 +54,23 @@ namespace BIG.Database
                         List<string> _sqlStatements = new List<string>();
                         for (int i = 1; i < (NumberOfStep + 1); i++)
                         {
-                            double tmp2 = Math.Round(FromV + (valueInterval * i), 5);
+                            double stepValue = Math.Round(FromV + (valueInterval * i), 5);
                             
                             if (HiLeveldataFormat == "INTEGER")
                             {
-                                tmp2=Math.Round(tmp2, 0);
+                                stepValue=Math.Round(stepValue, 0);
                             }
-                            DateTime tmp3 = tmp;
+                            DateTime stepTime = tmp;
                             switch (SplitBy)
                             {
                                 case Time_UM.Day:
-                                    tmp3 = tmp.AddDays(SplitByNumber * i);
+                                    stepTime = tmp.AddDays(SplitByNumber * i);
                                     break;
                                 case Time_UM.Hour:
-                                    tmp3 = tmp.AddHours(SplitByNumber * i);
+                                    stepTime = tmp.AddHours(SplitByNumber * i);
                                     break;
                                 case Time_UM.Minute:
-                                    tmp3 = tmp.AddMinutes(SplitByNumber * i);
+                                    stepTime = tmp.AddMinutes(SplitByNumber * i);
                                     break;
                                 case Time_UM.Month:
                                     break;
@@ -85,7 +85,7 @@ namespace BIG.Database
                                     _sqlStatements.Add("IF EXISTS (SELECT * FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_NAME='TREENODES' AND COLUMN_NAME='FULL_NAME') " +
                                                        "INSERT INTO LOG_TELEGRAMS (SOURCE_ADDRESS, DESCRIPTION_SOURCE_ADDRESS, ADDRESS, DESCRIPTION_ADDRESS, DESCRIPTION_ADDRESS_FULL, INSTANCEGUID, DESCRIPTION_GATEWAY, STATE, LOG_DATETIME, UPDATECASE, ID_DEVICE_KIND,MANUALINSERTED) " +
                                                        "SELECT ISNULL(DEVICES.PHYSICAL_ADDRESS, '0.0.0'), ISNULL(DEVICES.DESCRIPTION, 'NOT FOUND'), '" + Conversion.StrToSQL(Address) + "',ISNULL(ADDRESSES.NAME, 'NOT FOUND'), ISNULL(TREENODES.FULL_NAME, ISNULL(ADDRESSES.NAME, 'NOT FOUND')),'" + Conversion.StrToSQL(InstanceGUID) + "'," +
-                                                       "ISNULL(GATEWAYS.DESCRIPTION, 'NOT FOUND'),'" + Conversion.FloatToSQL(tmp2) + "'," + Conversion.DateTimeToSQL(tmp3) + "," + ((int)UpdateCase).ToString() + ", ISNULL(ADDRESSES.ID_DEVICE_KIND, 'NOT FOUND'), 1 FROM ADDRESSES " +
+                                                       "ISNULL(GATEWAYS.DESCRIPTION, 'NOT FOUND'),'" + Conversion.FloatToSQL(stepValue) + "'," + Conversion.DateTimeToSQL(stepTime) + "," + ((int)UpdateCase).ToString() + ", ISNULL(ADDRESSES.ID_DEVICE_KIND, 'NOT FOUND'), 1 FROM ADDRESSES " +
                                                        "LEFT OUTER JOIN TREENODES ON TREENODES.[ID_ADDRESS]=ADDRESSES.ID " +
                                                        "LEFT OUTER JOIN GATEWAYS ON GATEWAYS.[INSTANCEGUID]=ADDRESSES.INSTANCEGUID" +
                                                        " LEFT OUTER JOIN ADDRESSES_DEVICES ON ADDRESSES_DEVICES.[ID_ADDRESS]=ADDRESSES.ID " +

@@ -1,4 +1,4 @@
-using FMSC = BIG.Static;
+using BIGStatic = BIG.Static;
 using Enum = BIG.Static.Enum;
 using Conversion = BIG.Static.Conversion;
 using System;

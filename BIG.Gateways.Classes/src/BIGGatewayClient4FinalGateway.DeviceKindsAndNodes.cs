@@ -36,8 +36,8 @@ namespace BIG.Gateways.Classes
             // FindIndex takes the first.
             BIGQuery.GetDeviceKindByWhereClause("[GATEWAY_KIND]=" + (int)this.gatewayKind, out DevKinds);
 
-            var dd = DevKinds.FindIndex(devKind => devKind.HiLevellDataFormat == "BOOLEAN");
-            if (dd < 0)
+            var booleanKindIndex = DevKinds.FindIndex(devKind => devKind.HiLevellDataFormat == "BOOLEAN");
+            if (booleanKindIndex < 0)
             {
                 // Crea il tipo di dispositivo
                 BIGDeviceKindDB devKind = new BIGDeviceKindDB(ref this.bigLogger, BIGQuery.ConnectionString, "EN", BIGQuery.TraceActive);
@@ -75,7 +75,7 @@ namespace BIG.Gateways.Classes
             }
             else
             {
-                DevicekindBoolean = DevKinds[dd].ID;
+                DevicekindBoolean = DevKinds[booleanKindIndex].ID;
             }
 
             var idx = DevKinds.FindIndex(devKind => devKind.HiLevellDataFormat == "INTEGER");

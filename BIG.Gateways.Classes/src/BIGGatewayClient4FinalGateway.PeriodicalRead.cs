@@ -208,7 +208,7 @@ namespace BIG.Gateways.Classes
                         int breakUp = 5;
                         // Pauses up to 5 × 100 ms, about half a second, between passes, checking
                         // IsAlive every 100 ms so the wait can end early.
-                        for (int brrr = 0; brrr < breakUp && periodicalReadAddressThread.IsAlive; brrr++)
+                        for (int pause = 0; pause < breakUp && periodicalReadAddressThread.IsAlive; pause++)
                         {
                             Thread.Sleep(100);
                         }

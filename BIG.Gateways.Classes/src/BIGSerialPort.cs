@@ -517,11 +517,11 @@ namespace BIG.Gateways.Classes
                 log.Log(Logger.LogLevels.l1_info, "Thread:= " + System.Threading.Thread.CurrentThread.ManagedThreadId.ToString() + " - Lunghezza buffer seriale: " + SP.BytesToRead.ToString());
                 // Waits for the first byte of the modem's answer: 100 ms, then up to 100 polls of
                 // 100 ms, about 10.1 s in all. The second command is sent even if nothing arrived.
-                int aa = 0;
-                while (SP.BytesToRead <= 0 && aa < 100)
+                int polls = 0;
+                while (SP.BytesToRead <= 0 && polls < 100)
                 {
                     System.Threading.Thread.Sleep(100);
-                    aa++;
+                    polls++;
                 }
                 // Reset after the first answer so that answer cannot end the wait for the second
                 // command.

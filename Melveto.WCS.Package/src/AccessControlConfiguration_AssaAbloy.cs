@@ -1,7 +1,7 @@
 #region Using directives
 
 using System;
-using shortDev = System.Drawing;
+using Drawing = System.Drawing;
 
 using System.Windows.Forms;
 
@@ -769,11 +769,11 @@ namespace Melveto.WCS.Package
         private void InitializeComponent()
         {
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(AccessControlConfiguration_AssaAbloy));
-            shortDev.Color foreColor = shortDev.Color.FromArgb(0, 18, 96);
+            Drawing.Color foreColor = Drawing.Color.FromArgb(0, 18, 96);
 
             void SetAppearance(DevExpress.Utils.AppearanceObject appearance, string fontKey)
             {
-                appearance.Font = (shortDev.Font)resources.GetObject(fontKey);
+                appearance.Font = (Drawing.Font)resources.GetObject(fontKey);
                 appearance.ForeColor = foreColor;
                 appearance.Options.UseFont = true;
                 appearance.Options.UseForeColor = true;
@@ -862,7 +862,7 @@ namespace Melveto.WCS.Package
             SuspendLayout();
 
             // ribbon
-            ribbon.ApplicationButtonImageOptions.Image = (shortDev.Image)resources.GetObject("ribbon.ApplicationButtonImageOptions.Image");
+            ribbon.ApplicationButtonImageOptions.Image = (Drawing.Image)resources.GetObject("ribbon.ApplicationButtonImageOptions.Image");
             resources.ApplyResources(ribbon, "ribbon");
             ribbon.EmptyAreaImageOptions.ImagePadding = new Padding(35, 37, 35, 37);
             ribbon.ExpandCollapseItem.Id = 0;
@@ -891,9 +891,9 @@ namespace Melveto.WCS.Package
             clientPanel.Name = "clientPanel";
 
             // grptabsConfiguration
-            grptabsConfiguration.Appearance.Font = (shortDev.Font)resources.GetObject("grptabsConfiguration.Appearance.Font");
+            grptabsConfiguration.Appearance.Font = (Drawing.Font)resources.GetObject("grptabsConfiguration.Appearance.Font");
             grptabsConfiguration.Appearance.Options.UseFont = true;
-            grptabsConfiguration.AppearancePage.Header.Font = (shortDev.Font)resources.GetObject("grptabsConfiguration.AppearancePage.Header.Font");
+            grptabsConfiguration.AppearancePage.Header.Font = (Drawing.Font)resources.GetObject("grptabsConfiguration.AppearancePage.Header.Font");
             grptabsConfiguration.AppearancePage.Header.ForeColor = foreColor;
             grptabsConfiguration.AppearancePage.Header.Options.UseFont = true;
             grptabsConfiguration.AppearancePage.Header.Options.UseForeColor = true;
@@ -903,7 +903,7 @@ namespace Melveto.WCS.Package
             grptabsConfiguration.TabPages.AddRange(new DevExpress.XtraTab.XtraTabPage[] { tabGeneral, tabAssaAbloyEvents });
 
             // tabGeneral
-            tabGeneral.Appearance.Header.Font = (shortDev.Font)resources.GetObject("tabGeneral.Appearance.Header.Font");
+            tabGeneral.Appearance.Header.Font = (Drawing.Font)resources.GetObject("tabGeneral.Appearance.Header.Font");
             tabGeneral.Appearance.Header.Options.UseFont = true;
             tabGeneral.Controls.Add(chkActive);
             tabGeneral.Controls.Add(pnGeneral);
@@ -916,7 +916,7 @@ namespace Melveto.WCS.Package
 
             // pnGeneral
             resources.ApplyResources(pnGeneral, "pnGeneral");
-            pnGeneral.Appearance.BackColor = shortDev.Color.Transparent;
+            pnGeneral.Appearance.BackColor = Drawing.Color.Transparent;
             pnGeneral.Appearance.Options.UseBackColor = true;
             pnGeneral.BorderStyle = DevExpress.XtraEditors.Controls.BorderStyles.NoBorder;
             pnGeneral.Controls.Add(chkAlarmLostCommunication);
@@ -978,7 +978,7 @@ namespace Melveto.WCS.Package
             SetupLabel(lblGeneralTitle, "lblGeneralTitle");
 
             // tabAssaAbloyEvents
-            tabAssaAbloyEvents.Appearance.Header.Font = (shortDev.Font)resources.GetObject("tabAssaAbloyEvents.Appearance.Header.Font");
+            tabAssaAbloyEvents.Appearance.Header.Font = (Drawing.Font)resources.GetObject("tabAssaAbloyEvents.Appearance.Header.Font");
             tabAssaAbloyEvents.Appearance.Header.Options.UseFont = true;
             tabAssaAbloyEvents.Controls.Add(grdAssaAbloyEventsControl);
             resources.ApplyResources(tabAssaAbloyEvents, "tabAssaAbloyEvents");
@@ -1010,7 +1010,7 @@ namespace Melveto.WCS.Package
             SetAppearance(btnExit.Appearance, "btnExit.Appearance.Font");
             btnExit.DialogResult = DialogResult.Cancel;
             resources.ApplyResources(btnExit, "btnExit");
-            btnExit.ImageOptions.Image = (shortDev.Image)resources.GetObject("btnExit.ImageOptions.Image");
+            btnExit.ImageOptions.Image = (Drawing.Image)resources.GetObject("btnExit.ImageOptions.Image");
             btnExit.Name = "btnExit";
             btnExit.Click += new EventHandler(BtnExit_Click);
 

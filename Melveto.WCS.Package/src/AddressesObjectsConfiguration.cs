@@ -372,10 +372,10 @@ namespace Melveto.WCS.Package
                 {
                     // The object is taken from the focused row, not from e.RowHandle, so this
                     // relies on the edited row being the focused one.
-                    BIGAddressDB objAddressw = (BIGAddressDB)ObjectgrdAddressesObjects[grdAddressesObjectsView.GetFocusedRowCellValue(grdAddressesObjects_Col_Guid)];
-                    objAddressw.ReadInterval = Convert.ToInt32(e.Value);
-                    objAddressw.Updated = true;
-                    objAddressw.SaveChanges(Globals.CurrentUserLogged.Username, false);
+                    BIGAddressDB focusedAddress = (BIGAddressDB)ObjectgrdAddressesObjects[grdAddressesObjectsView.GetFocusedRowCellValue(grdAddressesObjects_Col_Guid)];
+                    focusedAddress.ReadInterval = Convert.ToInt32(e.Value);
+                    focusedAddress.Updated = true;
+                    focusedAddress.SaveChanges(Globals.CurrentUserLogged.Username, false);
                 }
             }
             catch (Exception exc)
@@ -418,24 +418,24 @@ namespace Melveto.WCS.Package
                 // periodic reading off.
                 if ((bool)e.NewValue == false)
                 {
-                    BIGAddressDB objAddressw = (BIGAddressDB)ObjectgrdAddressesObjects[grdAddressesObjectsView.GetFocusedRowCellValue(grdAddressesObjects_Col_Guid)];
-                    objAddressw.ReadInterval = 0;
-                    objAddressw.Updated = true;
+                    BIGAddressDB focusedAddress = (BIGAddressDB)ObjectgrdAddressesObjects[grdAddressesObjectsView.GetFocusedRowCellValue(grdAddressesObjects_Col_Guid)];
+                    focusedAddress.ReadInterval = 0;
+                    focusedAddress.Updated = true;
                     // Writing the interval cell from code also raises CellValueChanged for that
                     // column. That handler then writes the same 0 to the object and saves it
                     // again.
                     grdAddressesObjectsView.SetFocusedRowCellValue(grdAddressesObjects_Col_ReadIntervalValue, 0);
-                    objAddressw.SaveChanges(Globals.CurrentUserLogged.Username, false);
+                    focusedAddress.SaveChanges(Globals.CurrentUserLogged.Username, false);
                 }
                 else
                 {
-                    BIGAddressDB objAddresswtwo = (BIGAddressDB)ObjectgrdAddressesObjects[grdAddressesObjectsView.GetFocusedRowCellValue(grdAddressesObjects_Col_Guid)];
+                    BIGAddressDB focusedAddress = (BIGAddressDB)ObjectgrdAddressesObjects[grdAddressesObjectsView.GetFocusedRowCellValue(grdAddressesObjects_Col_Guid)];
                     // Turning periodic reading on always starts from 10 seconds. An interval used
                     // before it was last turned off is not restored.
-                    objAddresswtwo.ReadInterval = 10;
-                    objAddresswtwo.Updated = true;
+                    focusedAddress.ReadInterval = 10;
+                    focusedAddress.Updated = true;
                     grdAddressesObjectsView.SetFocusedRowCellValue(grdAddressesObjects_Col_ReadIntervalValue, 10);
-                    objAddresswtwo.SaveChanges(Globals.CurrentUserLogged.Username, false);
+                    focusedAddress.SaveChanges(Globals.CurrentUserLogged.Username, false);
                 }
             }
             catch (Exception exc)
@@ -449,12 +449,12 @@ namespace Melveto.WCS.Package
         {
             try
             {
-                BIGAddressDB objAddressw = (BIGAddressDB)ObjectgrdAddressesObjects[grdAddressesObjectsView.GetFocusedRowCellValue(grdAddressesObjects_Col_Guid)];
+                BIGAddressDB focusedAddress = (BIGAddressDB)ObjectgrdAddressesObjects[grdAddressesObjectsView.GetFocusedRowCellValue(grdAddressesObjects_Col_Guid)];
                 // Saved while the value is changing, so the database is updated before the grid
                 // commits the new cell value.
-                objAddressw.ServiceRead = (bool)e.NewValue;
-                objAddressw.Updated = true;
-                objAddressw.SaveChanges(Globals.CurrentUserLogged.Username, false);
+                focusedAddress.ServiceRead = (bool)e.NewValue;
+                focusedAddress.Updated = true;
+                focusedAddress.SaveChanges(Globals.CurrentUserLogged.Username, false);
             }
             catch (Exception exc)
             {

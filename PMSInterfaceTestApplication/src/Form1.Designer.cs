@@ -262,7 +262,7 @@ namespace PMSInterfaceTestApplication {
             label102 = new System.Windows.Forms.Label();
             EditReservationCode_GetReservationData1 = new System.Windows.Forms.TextBox();
             GetReservationDatav2Tab = new System.Windows.Forms.TabPage();
-            asdfsdfsdfsdfnData2 = new System.Windows.Forms.Label();
+            labelCustomerCode_GetReservationData2 = new System.Windows.Forms.Label();
             EditCustomerCode_GetReservationData2 = new System.Windows.Forms.TextBox();
             LabelCustomerTitle_GetReservationData2 = new System.Windows.Forms.Label();
             label104 = new System.Windows.Forms.Label();
@@ -277,7 +277,7 @@ namespace PMSInterfaceTestApplication {
             LabelArrivalDate_GetReservationData2 = new System.Windows.Forms.Label();
             label122 = new System.Windows.Forms.Label();
             button5 = new System.Windows.Forms.Button();
-            dfsdafsdfsdf = new System.Windows.Forms.Label();
+            labelRoomNumber_GetReservationData2 = new System.Windows.Forms.Label();
             EditRoomNumber_GetReservationData2 = new System.Windows.Forms.TextBox();
             GetReservationDatav3Tab = new System.Windows.Forms.TabPage();
             LabelCustomerTitle_GetReservationData3 = new System.Windows.Forms.Label();
@@ -2818,7 +2818,7 @@ namespace PMSInterfaceTestApplication {
             // 
             // GetReservationDatav2Tab
             // 
-            GetReservationDatav2Tab.Controls.Add(asdfsdfsdfsdfnData2);
+            GetReservationDatav2Tab.Controls.Add(labelCustomerCode_GetReservationData2);
             GetReservationDatav2Tab.Controls.Add(EditCustomerCode_GetReservationData2);
             GetReservationDatav2Tab.Controls.Add(LabelCustomerTitle_GetReservationData2);
             GetReservationDatav2Tab.Controls.Add(label104);
@@ -2833,7 +2833,7 @@ namespace PMSInterfaceTestApplication {
             GetReservationDatav2Tab.Controls.Add(LabelArrivalDate_GetReservationData2);
             GetReservationDatav2Tab.Controls.Add(label122);
             GetReservationDatav2Tab.Controls.Add(button5);
-            GetReservationDatav2Tab.Controls.Add(dfsdafsdfsdf);
+            GetReservationDatav2Tab.Controls.Add(labelRoomNumber_GetReservationData2);
             GetReservationDatav2Tab.Controls.Add(EditRoomNumber_GetReservationData2);
             GetReservationDatav2Tab.Location = new System.Drawing.Point(4, 22);
             GetReservationDatav2Tab.Name = "GetReservationDatav2Tab";
@@ -2842,14 +2842,14 @@ namespace PMSInterfaceTestApplication {
             GetReservationDatav2Tab.Text = "GetReservationData v2";
             GetReservationDatav2Tab.UseVisualStyleBackColor = true;
             // 
-            // asdfsdfsdfsdfnData2
+            // labelCustomerCode_GetReservationData2
             // 
-            asdfsdfsdfsdfnData2.AutoSize = true;
-            asdfsdfsdfsdfnData2.Location = new System.Drawing.Point(6, 42);
-            asdfsdfsdfsdfnData2.Name = "asdfsdfsdfsdfnData2";
-            asdfsdfsdfsdfnData2.Size = new System.Drawing.Size(79, 13);
-            asdfsdfsdfsdfnData2.TabIndex = 210;
-            asdfsdfsdfsdfnData2.Text = "Customer Code";
+            labelCustomerCode_GetReservationData2.AutoSize = true;
+            labelCustomerCode_GetReservationData2.Location = new System.Drawing.Point(6, 42);
+            labelCustomerCode_GetReservationData2.Name = "labelCustomerCode_GetReservationData2";
+            labelCustomerCode_GetReservationData2.Size = new System.Drawing.Size(79, 13);
+            labelCustomerCode_GetReservationData2.TabIndex = 210;
+            labelCustomerCode_GetReservationData2.Text = "Customer Code";
             // 
             // EditCustomerCode_GetReservationData2
             // 
@@ -2976,14 +2976,14 @@ namespace PMSInterfaceTestApplication {
             button5.UseVisualStyleBackColor = true;
             button5.Click += button5_Click;
             // 
-            // dfsdafsdfsdf
+            // labelRoomNumber_GetReservationData2
             // 
-            dfsdafsdfsdf.AutoSize = true;
-            dfsdafsdfsdf.Location = new System.Drawing.Point(6, 3);
-            dfsdafsdfsdf.Name = "dfsdafsdfsdf";
-            dfsdafsdfsdf.Size = new System.Drawing.Size(75, 13);
-            dfsdafsdfsdf.TabIndex = 193;
-            dfsdafsdfsdf.Text = "Room Number";
+            labelRoomNumber_GetReservationData2.AutoSize = true;
+            labelRoomNumber_GetReservationData2.Location = new System.Drawing.Point(6, 3);
+            labelRoomNumber_GetReservationData2.Name = "labelRoomNumber_GetReservationData2";
+            labelRoomNumber_GetReservationData2.Size = new System.Drawing.Size(75, 13);
+            labelRoomNumber_GetReservationData2.TabIndex = 193;
+            labelRoomNumber_GetReservationData2.Text = "Room Number";
             // 
             // EditRoomNumber_GetReservationData2
             // 

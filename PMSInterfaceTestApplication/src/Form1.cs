@@ -306,9 +306,9 @@ namespace PMSInterfaceTestApplication
         private Label LabelArrivalDate_GetReservationData2;
         private Label label122;
         private Button button5;
-        private Label dfsdafsdfsdf;
+        private Label labelRoomNumber_GetReservationData2;
         private TextBox EditRoomNumber_GetReservationData2;
-        private Label asdfsdfsdfsdfnData2;
+        private Label labelCustomerCode_GetReservationData2;
         private TextBox EditCustomerCode_GetReservationData2;
         private TextBox EditCustomerCity_GetReservationData3;
         private Label label96;

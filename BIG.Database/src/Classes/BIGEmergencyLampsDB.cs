@@ -47,8 +47,8 @@ namespace BIG.Database.Classes
         private BIGQuery bigQuery;
 
         private BIGQuery bigQuery1;
-        private object p;
-        private bool v;
+        private object loggerArgument;
+        private bool traceActiveArgument;
 
         #endregion
 
@@ -273,16 +273,17 @@ namespace BIG.Database.Classes
 
         #endregion
         /// <summary>
-        /// This constructor stores its arguments in bigQuery1, p and v and also fills bigQuery.
+        /// This constructor stores its arguments in bigQuery1, loggerArgument and
+        /// traceActiveArgument and also fills bigQuery.
         /// </summary>
-        public BIGEmergencyLampsDB(BIGQuery bigQuery1, object p, string connectionString, bool v) : base(connectionString, v)
+        public BIGEmergencyLampsDB(BIGQuery bigQuery, object logger, string connectionString, bool traceActive) : base(connectionString, traceActive)
         {
-            this.bigQuery1 = bigQuery1;
-            bigQuery = bigQuery1;
-            bigLogger = p as BIG.Shared.Classes.Logger;
-            this.p = p;
+            this.bigQuery1 = bigQuery;
+            this.bigQuery = bigQuery;
+            bigLogger = logger as BIG.Shared.Classes.Logger;
+            this.loggerArgument = logger;
             this.connectionString = connectionString;
-            this.v = v;
+            this.traceActiveArgument = traceActive;
         }
 
         #region Methods

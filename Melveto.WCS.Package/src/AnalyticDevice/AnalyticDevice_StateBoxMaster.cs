@@ -6,7 +6,7 @@ using BIG.Static.Enum;
 using BIGServer3;
 using DevExpress.XtraTreeList.Nodes;
 using Melveto.WCSComponents;
-using zIWCS = Melveto.WCS.Package;
+using WCSPackage = Melveto.WCS.Package;
 
 namespace Melveto.WCS.Package.AnalyticDevice
 {
@@ -188,7 +188,7 @@ namespace Melveto.WCS.Package.AnalyticDevice
                     {
                         // The master is passed by reference, so the dialog may replace
                         // mMasterFunction for this box.
-                        zIWCS.DALIGatewayPopup _DALIGateway = new zIWCS.DALIGatewayPopup(ref mMasterFunction);
+                        WCSPackage.DALIGatewayPopup _DALIGateway = new WCSPackage.DALIGatewayPopup(ref mMasterFunction);
                         // The dialog may close itself while being constructed; it is then only
                         // disposed, never shown.
                         if (_DALIGateway.ClosedOnConstructor == false)
@@ -203,7 +203,7 @@ namespace Melveto.WCS.Package.AnalyticDevice
                     }
                     else if(mStateBoxMaster.IsBlindShutterActuator == true)
                     {
-                        zIWCS.BlindShutterActuatorPopup _BlindShutterActuatorPopup = new zIWCS.BlindShutterActuatorPopup(ref mMasterFunction);
+                        WCSPackage.BlindShutterActuatorPopup _BlindShutterActuatorPopup = new WCSPackage.BlindShutterActuatorPopup(ref mMasterFunction);
                         if(_BlindShutterActuatorPopup.ClosedOnConstructor == false)
                         {
                             _BlindShutterActuatorPopup.ShowDialog();
