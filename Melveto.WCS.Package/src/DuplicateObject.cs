@@ -65,21 +65,21 @@ namespace Melveto.WCS.Package
         /// <summary>
         /// These indices match the order in which LoadSettingsDuplicationGrid adds the columns.
         /// </summary>
-        public const int grdLogicAlarm_Col_AddressKind_Index = 0;
-        public const int grdLogicAlarm_Col_MainGroupChange_Index = 1;
-        public const int grdLogicAlarm_Col_MainGroupParameter_Index = 2;
-        public const int grdLogicAlarm_Col_MiddleGroupChange_Index = 3;
-        public const int grdLogicAlarm_Col_MiddleGroupParameter_Index = 4;
-        public const int grdLogicAlarm_Col_SubGroupChange_Index = 5;
-        public const int grdLogicAlarm_Col_SubGroupParameter_Index = 6;
+        public const int grdDuplicate_Col_AddressKind_Index = 0;
+        public const int grdDuplicate_Col_MainGroupChange_Index = 1;
+        public const int grdDuplicate_Col_MainGroupParameter_Index = 2;
+        public const int grdDuplicate_Col_MiddleGroupChange_Index = 3;
+        public const int grdDuplicate_Col_MiddleGroupParameter_Index = 4;
+        public const int grdDuplicate_Col_SubGroupChange_Index = 5;
+        public const int grdDuplicate_Col_SubGroupParameter_Index = 6;
         /// <summary>
         /// These are row handles and equal the indices into _addressKind. That holds only while
         /// sorting, filtering and grouping stay disabled on the view, as they are here and in the
         /// designer.
         /// </summary>
-        public const int grdLogicAlarm_Row_3Level = 0;
-        public const int grdLogicAlarm_Row_2Level = 1;
-        public const int grdLogicAlarm_Row_FreeLevel = 2;
+        public const int grdDuplicate_Row_3Level = 0;
+        public const int grdDuplicate_Row_2Level = 1;
+        public const int grdDuplicate_Row_FreeLevel = 2;
 
         GridColumn grdDuplicate_Col_AddressKind = new GridColumn();
         GridColumn grdDuplicate_Col_MainGroupChange = new GridColumn();
@@ -365,9 +365,9 @@ namespace Melveto.WCS.Package
             // && binds tighter than ||, so there are three blocked cases: middle group on the
             // 2-level row, and main or middle group on the free row. GetDuplicationString never
             // reads these cells for those formats, so they keep their "Non modificare" default.
-            if ((grdDuplicationAddressView.FocusedColumn == grdDuplicate_Col_MiddleGroupChange || grdDuplicationAddressView.FocusedColumn == grdDuplicate_Col_MiddleGroupParameter) && grdDuplicationAddressView.FocusedRowHandle == grdLogicAlarm_Row_2Level ||
-    (grdDuplicationAddressView.FocusedColumn == grdDuplicate_Col_MainGroupChange || grdDuplicationAddressView.FocusedColumn == grdDuplicate_Col_MainGroupParameter) && grdDuplicationAddressView.FocusedRowHandle == grdLogicAlarm_Row_FreeLevel ||
-    (grdDuplicationAddressView.FocusedColumn == grdDuplicate_Col_MiddleGroupChange || grdDuplicationAddressView.FocusedColumn == grdDuplicate_Col_MiddleGroupParameter) && grdDuplicationAddressView.FocusedRowHandle == grdLogicAlarm_Row_FreeLevel)
+            if ((grdDuplicationAddressView.FocusedColumn == grdDuplicate_Col_MiddleGroupChange || grdDuplicationAddressView.FocusedColumn == grdDuplicate_Col_MiddleGroupParameter) && grdDuplicationAddressView.FocusedRowHandle == grdDuplicate_Row_2Level ||
+    (grdDuplicationAddressView.FocusedColumn == grdDuplicate_Col_MainGroupChange || grdDuplicationAddressView.FocusedColumn == grdDuplicate_Col_MainGroupParameter) && grdDuplicationAddressView.FocusedRowHandle == grdDuplicate_Row_FreeLevel ||
+    (grdDuplicationAddressView.FocusedColumn == grdDuplicate_Col_MiddleGroupChange || grdDuplicationAddressView.FocusedColumn == grdDuplicate_Col_MiddleGroupParameter) && grdDuplicationAddressView.FocusedRowHandle == grdDuplicate_Row_FreeLevel)
             {
                 e.Cancel = true;
             }

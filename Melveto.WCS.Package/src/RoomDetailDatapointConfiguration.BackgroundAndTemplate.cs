@@ -55,18 +55,18 @@ namespace Melveto.WCS.Package
 
         private void chkIsTemplate_Click(object sender, EventArgs e)
         {
-            IsTemplate(chkIsTemplate.Checked);
+            ShowTemplateControls(chkIsTemplate.Checked);
         }
 
         /// <summary>
         /// Shows the associated-environments tab and the template description only while the room
         /// is marked as a template; unchecking just hides them and leaves the text as it is.
         /// </summary>
-        private void IsTemplate(bool IsTemplate)
+        private void ShowTemplateControls(bool isTemplate)
         {
             try
             {
-                if (IsTemplate)
+                if (isTemplate)
                 {
                     tabAssociatedEnvironments.PageVisible = true;
                     lblTemplateDescription.Visible = true;

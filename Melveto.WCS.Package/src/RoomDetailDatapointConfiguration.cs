@@ -302,7 +302,7 @@ public partial class RoomDetailDatapointConfiguration : RibbonForm {
 
                 // The Virtual flag of the custom interface is what marks the room as a template.
                 chkIsTemplate.Checked = _thisCustomInterface.Virtual;
-                IsTemplate(chkIsTemplate.Checked);
+                ShowTemplateControls(chkIsTemplate.Checked);
 
                 LoadSettingsgrdThermostats();
                 LoadSettingsgrdDALIGateways();
