@@ -98,7 +98,7 @@ namespace BIG.Database
                     if (comm.ExecuteScalar() != null)
                     {
 
-                        if (comm.ExecuteScalar().ToString().ToString() == "TRUE")
+                        if (comm.ExecuteScalar().ToString() == "TRUE")
                         {
                             calendarList[i].Visible = true;
                         }

@@ -392,8 +392,7 @@ namespace BIG.Static
         public static bool Exist(string ServiceName)
         {
             ServiceController service = ServiceController.GetServices().FirstOrDefault(s => s.ServiceName.ToLower() == ServiceName.ToLower());
-            bool bRetVal = (service != null);
-            return bRetVal;
+            return service != null;
         }
 
         /// <summary>

@@ -212,49 +212,49 @@ namespace Melveto.WCS.Package
                 this.grdUsers_Col_Guid.VisibleIndex = 0;
                 this.grdUsers_Col_Guid.Width = 20;
 
-                this.grdUsers_Col_Username.Caption = MultiLang.ml.ml_string(879, System.Convert.ToString((object)"Username"));
+                this.grdUsers_Col_Username.Caption = MultiLang.ml.ml_string(879, "Username");
                 this.grdUsers_Col_Username.FieldName = "Username";
                 this.grdUsers_Col_Username.Name = "grdUsers_Col_Username";
                 this.grdUsers_Col_Username.Visible = true;
                 this.grdUsers_Col_Username.VisibleIndex = 1;
                 this.grdUsers_Col_Username.Width = 40;
 
-                this.grdUsers_Col_Surname.Caption = MultiLang.ml.ml_string(341, System.Convert.ToString((object)"Cognome"));
+                this.grdUsers_Col_Surname.Caption = MultiLang.ml.ml_string(341, "Cognome");
                 this.grdUsers_Col_Surname.FieldName = "Surname";
                 this.grdUsers_Col_Surname.Name = "grdUsers_Col_Surname";
                 this.grdUsers_Col_Surname.Visible = true;
                 this.grdUsers_Col_Surname.VisibleIndex = 2;
                 this.grdUsers_Col_Surname.Width = 40;
 
-                this.grdUsers_Col_Name.Caption = MultiLang.ml.ml_string(56, System.Convert.ToString((object)"Nome"));
+                this.grdUsers_Col_Name.Caption = MultiLang.ml.ml_string(56, "Nome");
                 this.grdUsers_Col_Name.FieldName = "Name";
                 this.grdUsers_Col_Name.Name = "grdUsers_Col_Name";
                 this.grdUsers_Col_Name.Visible = true;
                 this.grdUsers_Col_Name.VisibleIndex = 3;
                 this.grdUsers_Col_Name.Width = 40;
 
-                this.grdUsers_Col_Tel1.Caption = MultiLang.ml.ml_string(984, System.Convert.ToString((object)"Tel1"));
+                this.grdUsers_Col_Tel1.Caption = MultiLang.ml.ml_string(984, "Tel1");
                 this.grdUsers_Col_Tel1.FieldName = "Telephone1";
                 this.grdUsers_Col_Tel1.Name = "grdUsers_Col_Tel1";
                 this.grdUsers_Col_Tel1.Visible = true;
                 this.grdUsers_Col_Tel1.VisibleIndex = 4;
                 this.grdUsers_Col_Tel1.Width = 35;
 
-                this.grdUsers_Col_Tel2.Caption = MultiLang.ml.ml_string(985, System.Convert.ToString((object)"Tel2"));
+                this.grdUsers_Col_Tel2.Caption = MultiLang.ml.ml_string(985, "Tel2");
                 this.grdUsers_Col_Tel2.FieldName = "Telephone2";
                 this.grdUsers_Col_Tel2.Name = "grdUsers_Col_Tel2";
                 this.grdUsers_Col_Tel2.Visible = true;
                 this.grdUsers_Col_Tel2.VisibleIndex = 5;
                 this.grdUsers_Col_Tel2.Width = 35;
 
-                this.grdUsers_Col_Email.Caption = MultiLang.ml.ml_string(986, System.Convert.ToString((object)"Email"));
+                this.grdUsers_Col_Email.Caption = MultiLang.ml.ml_string(986, "Email");
                 this.grdUsers_Col_Email.FieldName = "Email";
                 this.grdUsers_Col_Email.Name = "grdUsers_Col_Email";
                 this.grdUsers_Col_Email.Visible = true;
                 this.grdUsers_Col_Email.VisibleIndex = 6;
                 this.grdUsers_Col_Email.Width = 40;
 
-                this.grdUsers_Col_Level.Caption = MultiLang.ml.ml_string(199, System.Convert.ToString((object)"Livello"));
+                this.grdUsers_Col_Level.Caption = MultiLang.ml.ml_string(199, "Livello");
                 this.grdUsers_Col_Level.FieldName = "IDLevelProtection";
                 this.grdUsers_Col_Level.Name = "grdUsers_Col_Level";
                 this.grdUsers_Col_Level.Visible = true;
@@ -280,7 +280,7 @@ namespace Melveto.WCS.Package
             {
                 if (this.grdUsersView.FocusedRowHandle >= 0)
                 {
-                    this.grpUserDetails.Text = MultiLang.ml.ml_string(987, System.Convert.ToString((object)"Username: ")) + this.grdUsersView.GetFocusedRowCellValue(this.grdUsers_Col_Username)?.ToString();
+                    this.grpUserDetails.Text = MultiLang.ml.ml_string(987, "Username: ") + this.grdUsersView.GetFocusedRowCellValue(this.grdUsers_Col_Username)?.ToString();
                     this.txtConfermNewPassword.Text = string.Empty;
                     this.txtNewPassword.Text = string.Empty;
                     int index = this.allUsers.FindIndex(user => user.ID == System.Convert.ToInt32(this.grdUsersView.GetFocusedRowCellValue(this.grdUsers_Col_Guid)));
@@ -310,14 +310,14 @@ namespace Melveto.WCS.Package
             {
                 if ((e.Column.FieldName == "Username" && System.Convert.ToString(e.Value) == "") || (e.Column.FieldName == "Password" && System.Convert.ToString(e.Value) == ""))
                 {
-                    MessageBox.Show(MultiLang.ml.ml_string(988, System.Convert.ToString((object)"I campi Username e Password non possono essere vuoti!!!")));
+                    MessageBox.Show(MultiLang.ml.ml_string(988, "I campi Username e Password non possono essere vuoti!!!"));
                     this.grdUsersView.SetRowCellValue(e.RowHandle, e.Column, this.UsernameOnEdit);
                 }
                 else if (e.Column.FieldName == "Username" && System.Convert.ToString(e.Value) != UsernameOnEdit)
                 {
                     if (System.Convert.ToInt32(Globals.BigQuery.GetScalarRequestValue("COUNT(ID)", "USERS", "USERNAME='" + BIG.Static.Conversion.StrToSQL(e.Value?.ToString()) + "'")) > 0)
                     {
-                        MessageBox.Show(MultiLang.ml.ml_string(990, System.Convert.ToString((object)"Esiste già un altro utente con lo stesso Username")));
+                        MessageBox.Show(MultiLang.ml.ml_string(990, "Esiste già un altro utente con lo stesso Username"));
                         this.grdUsersView.SetRowCellValue(e.RowHandle, e.Column, this.UsernameOnEdit);
                     }
                     else
@@ -328,10 +328,10 @@ namespace Melveto.WCS.Package
                             this.allUsers[index].Username = System.Convert.ToString(e.Value);
                             if (!(this.allUsers[index].SaveChanges(Globals.CurrentUserLogged.Username)))
                             {
-                                MessageBox.Show(MultiLang.ml.ml_string(989, System.Convert.ToString((object)"Un altro utente ha modificato lo stesso account...verrà effettuato un aggiornamento dell'elenco")));
+                                MessageBox.Show(MultiLang.ml.ml_string(989, "Un altro utente ha modificato lo stesso account...verrà effettuato un aggiornamento dell'elenco"));
                                 this.LoadUsers();
                             }
-                            else this.grpUserDetails.Text = MultiLang.ml.ml_string(987, System.Convert.ToString((object)"Username: ")) + this.grdUsersView.GetFocusedRowCellValue(this.grdUsers_Col_Username)?.ToString();
+                            else this.grpUserDetails.Text = MultiLang.ml.ml_string(987, "Username: ") + this.grdUsersView.GetFocusedRowCellValue(this.grdUsers_Col_Username)?.ToString();
                         }
                     }
                 }
@@ -349,7 +349,7 @@ namespace Melveto.WCS.Package
                         this.btnEnvironmentVisibility.Enabled = (this.allUsers[index].IDLevelProtection == 1 ? false : true); //non è possibile modificare gli administrator
                         if (!(this.allUsers[index].SaveChanges(Globals.CurrentUserLogged.Username)))
                         {
-                            MessageBox.Show(MultiLang.ml.ml_string(989, System.Convert.ToString((object)"Un altro utente ha modificato lo stesso account...verrà effettuato un aggiornamento dell'elenco")));
+                            MessageBox.Show(MultiLang.ml.ml_string(989, "Un altro utente ha modificato lo stesso account...verrà effettuato un aggiornamento dell'elenco"));
                             this.LoadUsers();
                         }
                     }
@@ -369,7 +369,7 @@ namespace Melveto.WCS.Package
 
                 if (this.UsernameOnEdit == "Administrator")
                 {
-                    MessageBox.Show(MultiLang.ml.ml_string(991, System.Convert.ToString((object)"L'utente Administrator non può essere modificato poichè è un utente definito dal sistema")));
+                    MessageBox.Show(MultiLang.ml.ml_string(991, "L'utente Administrator non può essere modificato poichè è un utente definito dal sistema"));
                     e.Cancel = true;
                 }
 
@@ -510,7 +510,7 @@ namespace Melveto.WCS.Package
                             BIG.Database.Classes.BIGLevelFunctionDB lfDB = null;
                             if (Globals.BigQuery.GetLevelFunctionByIDLevelAndIDFunction(System.Convert.ToInt32(this.grdUsersLevelView.FocusedColumn.Tag), this.allFunctions[indexFunction].ID, out lfDB))
                             {
-                                MessageBox.Show(MultiLang.ml.ml_string(992, System.Convert.ToString((object)"Il permesso era già stato aggiunto da un altro utente")));
+                                MessageBox.Show(MultiLang.ml.ml_string(992, "Il permesso era già stato aggiunto da un altro utente"));
                                 return;
                             }
                             else
@@ -530,7 +530,7 @@ namespace Melveto.WCS.Package
                             }
                             else
                             {
-                                MessageBox.Show(MultiLang.ml.ml_string(993, System.Convert.ToString((object)"Il permesso era già stato eliminato da un altro utente")));
+                                MessageBox.Show(MultiLang.ml.ml_string(993, "Il permesso era già stato eliminato da un altro utente"));
                                 return;
                             }
                         }
@@ -602,7 +602,7 @@ namespace Melveto.WCS.Package
                 this.grdUsersLevel_Col_Guid.Width = 20;
 
                 //colonna descrizione
-                this.grdUsersLevel_Col_Function.Caption = MultiLang.ml.ml_string(303, System.Convert.ToString((object)"Funzione"));
+                this.grdUsersLevel_Col_Function.Caption = MultiLang.ml.ml_string(303, "Funzione");
                 this.grdUsersLevel_Col_Function.FieldName = "Description";
                 this.grdUsersLevel_Col_Function.Name = "grdUsersLevel_Col_Function";
                 this.grdUsersLevel_Col_Function.Visible = true;
@@ -775,7 +775,7 @@ namespace Melveto.WCS.Package
                     filterLevel = "LEVEL_PROTECTION=5 AND Version=1";
                 int IDProtectionDefault = System.Convert.ToInt32(Globals.BigQuery.GetScalarRequestValue("ID", "LEVELS_PROTECTION", filterLevel));
                 BIG.Database.Classes.BIGUserDB newUserDB = new BIG.Database.Classes.BIGUserDB(ref Globals.BigLogger, Globals.BigQuery.ConnectionString, Globals.TraceActive, false);
-                InputBox iBox = new InputBox(MultiLang.ml.ml_string(379, System.Convert.ToString((object)"Nuovo Utente")), MultiLang.ml.ml_string(994, System.Convert.ToString((object)"Inserisci lo Username per il Nuovo Utente")));
+                InputBox iBox = new InputBox(MultiLang.ml.ml_string(379, "Nuovo Utente"), MultiLang.ml.ml_string(994, "Inserisci lo Username per il Nuovo Utente"));
                 iBox.ShowDialog();
                 if (iBox.Confirmation)
                 {
@@ -789,11 +789,11 @@ namespace Melveto.WCS.Package
                         Globals.BigQuery.ExecuteNonQueryRequest("INSERT INTO USERS_USERGROUPS (ID_USER,ID_USERGROUP) VALUES (" + newUserDB.ID.ToString() + ",1);", 30);
                         BIG.Static.DB.SetDatabaseParameter(Globals.BigQuery.ConnectionString, "SETTINGS", new string[] { "ID_USER" }, new string[] { newUserDB.ID.ToString() }, "NAME", "DefaultLanguage", "Value", "it-IT");
                         this.LoadUsers();
-                        MessageBox.Show(MultiLang.ml.ml_string(995, System.Convert.ToString((object)"Il nuovo utente è stato creato con password inziale: 1234")).Replace("1234", initialPassword));
+                        MessageBox.Show(MultiLang.ml.ml_string(995, "Il nuovo utente è stato creato con password inziale: 1234").Replace("1234", initialPassword));
                     }
                     else
                     {
-                        MessageBox.Show(MultiLang.ml.ml_string(990, System.Convert.ToString((object)"Esiste già un altro utente con lo stesso Username")));
+                        MessageBox.Show(MultiLang.ml.ml_string(990, "Esiste già un altro utente con lo stesso Username"));
                     }
                 }
                 iBox.Close();
@@ -837,7 +837,7 @@ namespace Melveto.WCS.Package
                             this.LoadUsers();
                         }
                     }
-                    else MessageBox.Show(MultiLang.ml.ml_string(997, System.Convert.ToString((object)"Impossibile eliminare l'utente Administrator")));
+                    else MessageBox.Show(MultiLang.ml.ml_string(997, "Impossibile eliminare l'utente Administrator"));
                 }
             }
             catch (Exception ex)
@@ -863,31 +863,31 @@ namespace Melveto.WCS.Package
                                 this.allUsers[index].Password = BIG.Static.BIG.GetMd5Hash(this.txtNewPassword.Text);
                                 if (!(this.allUsers[index].SaveChanges(Globals.CurrentUserLogged.Username)))
                                 {
-                                    MessageBox.Show(MultiLang.ml.ml_string(989, System.Convert.ToString((object)"Un altro utente ha modificato lo stesso account...verrà effettuato un aggiornamento dell'elenco")));
+                                    MessageBox.Show(MultiLang.ml.ml_string(989, "Un altro utente ha modificato lo stesso account...verrà effettuato un aggiornamento dell'elenco"));
                                     this.LoadUsers();
                                 }
                                 else
                                 {
-                                    MessageBox.Show(MultiLang.ml.ml_string(998, System.Convert.ToString((object)"Password modificata")));
+                                    MessageBox.Show(MultiLang.ml.ml_string(998, "Password modificata"));
                                     this.txtNewPassword.Text = string.Empty;
                                     this.txtConfermNewPassword.Text = string.Empty;
                                 }
                             }
                             else
                             {
-                                MessageBox.Show(MultiLang.ml.ml_string(999, System.Convert.ToString((object)"La Nuova Password deve avere un minimo di 4 caratteri e un massimo di 20 caratteri")));
+                                MessageBox.Show(MultiLang.ml.ml_string(999, "La Nuova Password deve avere un minimo di 4 caratteri e un massimo di 20 caratteri"));
                             }
 
                         }
                         else
                         {
-                            MessageBox.Show(MultiLang.ml.ml_string(1000, System.Convert.ToString((object)"La Nuova Password è diversa da quella di conferma")));
+                            MessageBox.Show(MultiLang.ml.ml_string(1000, "La Nuova Password è diversa da quella di conferma"));
                         }
                     }
                 }
                 else
                 {
-                    MessageBox.Show(MultiLang.ml.ml_string(1001, System.Convert.ToString((object)"E' necessario compilare tutti e due i campi")));
+                    MessageBox.Show(MultiLang.ml.ml_string(1001, "E' necessario compilare tutti e due i campi"));
                 }
             }
             catch (Exception ex)

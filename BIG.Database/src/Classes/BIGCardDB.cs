@@ -1040,7 +1040,7 @@ namespace BIG.Database.Classes
                                                                                    + ",GETDATE(),'"
                                                                                    + isValid.ToString() + "',"
                                                                                    + BIG.Static.Conversion.DateTimeToSQL(expirationDate) + ",'"
-                                                                                   + ((int)Convert.ToInt32(state)).ToString() + "','"
+                                                                                   + Convert.ToInt32(state).ToString() + "','"
                                                                                    + busWritten.ToString() + "','"
                                                                                    + lost.ToString() + "','"
                                                                                    + SQLText(cardCode) + "','"
@@ -1141,7 +1141,7 @@ namespace BIG.Database.Classes
                                                                                    + "', EXPIRATION_DATE="
                                                                                    + BIG.Static.Conversion.DateTimeToSQL(ExpirationDate)
                                                                                    + ", STATE='"
-                                                                                   + ((int)Convert.ToInt32(state)).ToString()
+                                                                                   + Convert.ToInt32(state).ToString()
                                                                                    + "', BUS_WRITTEN='"
                                                                                    + busWritten.ToString()
                                                                                    + "', LOST='"

@@ -103,8 +103,8 @@ namespace BIG.Database.Classes
         //
         protected override void SetTraceDetails()
         {
-            traceArea = (BIG.Static.Enum.BlackBox.Area)BIG.Static.Enum.BlackBox.Area.AreaDevices;
-            traceSection = (BIG.Static.Enum.BlackBox.Section)BIG.Static.Enum.BlackBox.Section.Cloud_Commands;
+            traceArea = BIG.Static.Enum.BlackBox.Area.AreaDevices;
+            traceSection = BIG.Static.Enum.BlackBox.Section.Cloud_Commands;
             // The category is taken from a SubCategory member and cast to Category, so the stored
             // number is that member's integer value.
             traceCategory = (BIG.Static.Enum.BlackBox.Category)BIG.Static.Enum.BlackBox.SubCategory.BlackBox_Category_Anagraphics;

@@ -17,9 +17,9 @@ namespace BIG.Database.Classes
         /// date keeps the current time of day.
         /// </summary>
         private DateTime startDate = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day);
-        private BIG.Static.Enum.CalendarSerieRepeatKind repeatKind = (BIG.Static.Enum.CalendarSerieRepeatKind)(BIG.Static.Enum.CalendarSerieRepeatKind.DAY);
+        private BIG.Static.Enum.CalendarSerieRepeatKind repeatKind = BIG.Static.Enum.CalendarSerieRepeatKind.DAY;
         private int repeatEvery = 1;
-        private BIG.Static.Enum.CalendarSerieRepeatEndKind repeatEndKind = (BIG.Static.Enum.CalendarSerieRepeatEndKind)(BIG.Static.Enum.CalendarSerieRepeatEndKind.NEVER);
+        private BIG.Static.Enum.CalendarSerieRepeatEndKind repeatEndKind = BIG.Static.Enum.CalendarSerieRepeatEndKind.NEVER;
         private int repeatEndTimes = 0;
         private DateTime repeatEndDate = DateTime.Now;
         private bool repeatWeekDay_Monday = false;
@@ -29,7 +29,7 @@ namespace BIG.Database.Classes
         private bool repeatWeekDay_Friday = false;
         private bool repeatWeekDay_Saturday = false;
         private bool repeatWeekDay_Sunday = false;
-        private BIG.Static.Enum.CalendarSerieMonthRepeatKind monthRepeatKind = (BIG.Static.Enum.CalendarSerieMonthRepeatKind)(BIG.Static.Enum.CalendarSerieMonthRepeatKind.SAME_DAY);
+        private BIG.Static.Enum.CalendarSerieMonthRepeatKind monthRepeatKind = BIG.Static.Enum.CalendarSerieMonthRepeatKind.SAME_DAY;
         private string previous_name = "";
         private int previous_idCalendar = 0;
         private DateTime previous_startDate = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day);

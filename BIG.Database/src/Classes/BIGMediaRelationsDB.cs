@@ -161,8 +161,7 @@ namespace BIG.Database.Classes
             // Builds the search key from the three fields. For example, media 12, object 40 gives
             // "12, <kind>, 40", where the kind is the enum's name (or its number if the value has
             // no name).
-            string objValue = idMedia.ToString() + ", " + objectKind.ToString() + ", " + objectID.ToString();
-            return objValue;
+            return idMedia.ToString() + ", " + objectKind.ToString() + ", " + objectID.ToString();
         }
 
         /// <summary>

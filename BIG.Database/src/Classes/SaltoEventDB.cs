@@ -156,8 +156,7 @@ namespace BIG.Database.Classes
         protected override string GetTraceKeywords()
         {
             // For example, code 17 named "Door open" gives the keywords "17|Door open".
-            string sReturn = _eventCode.ToString() + "|" + _eventName;
-            return sReturn;
+            return _eventCode.ToString() + "|" + _eventName;
         }
 
         public bool SaveChanges(ref System.Data.SqlClient.SqlConnection Connection, string CurrentUsernameEdit)

@@ -53,13 +53,13 @@ namespace BIG.Database.Classes.Web
 
             // name, description and executionCode are fields inherited from BIGScenarioSimple.
             if (!System.DBNull.Value.Equals(Reader["NAME"]))
-            { name = Conversion.SQLToStr((string)Reader["NAME"].ToString()); }
+            { name = Conversion.SQLToStr(Reader["NAME"].ToString()); }
 
             if (!System.DBNull.Value.Equals(Reader["DESCRIPTION"]))
-            { description = Conversion.SQLToStr((string)Reader["DESCRIPTION"].ToString()); }
+            { description = Conversion.SQLToStr(Reader["DESCRIPTION"].ToString()); }
 
             if (!System.DBNull.Value.Equals(Reader["TXT"]))
-            { executionCode = Conversion.SQLToStr((string)Reader["TXT"].ToString()); }
+            { executionCode = Conversion.SQLToStr(Reader["TXT"].ToString()); }
 
             // Any positive value counts as running, so 2 gives true, while 0 or a negative value
             // gives false.

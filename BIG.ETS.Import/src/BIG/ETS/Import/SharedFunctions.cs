@@ -577,7 +577,7 @@ namespace BIG.ETS.Import
                     
                             if (DBNull.Value.Equals(rsDataReader["ID_PARENT_TREENODE"]))
                             {
-                                sqlCommand2.CommandText = "UPDATE TREENODES SET HANDLE=" + TokenAddress[0] + " WHERE ID=" + (string)rsDataReader["ID"].ToString() + ";";
+                                sqlCommand2.CommandText = "UPDATE TREENODES SET HANDLE=" + TokenAddress[0] + " WHERE ID=" + rsDataReader["ID"].ToString() + ";";
                                 sqlCommand2.ExecuteNonQuery();
                             }
                             else
@@ -587,7 +587,7 @@ namespace BIG.ETS.Import
                                 // converted address.
                                 if (!(Convert.ToInt32(rsDataReader["HANDLE"]) == -2) && !(Convert.ToInt32(rsDataReader["HANDLE"]) == -5) && !(Convert.ToInt32(rsDataReader["HANDLE"]) == -6) && !(Convert.ToInt32(rsDataReader["HANDLE"]) == -7) && !(Convert.ToInt32(rsDataReader["HANDLE"]) == -4) && !(Convert.ToInt32(rsDataReader["HANDLE"]) == -3))
                                 {
-                                    sqlCommand2.CommandText = "UPDATE TREENODES SET HANDLE=" + TokenAddress[TokenAddress.GetUpperBound(0) - 1] + " WHERE ID=" + (string)rsDataReader["ID"].ToString() + ";";
+                                    sqlCommand2.CommandText = "UPDATE TREENODES SET HANDLE=" + TokenAddress[TokenAddress.GetUpperBound(0) - 1] + " WHERE ID=" + rsDataReader["ID"].ToString() + ";";
                                     sqlCommand2.ExecuteNonQuery();
                                 }
                             }

@@ -100,8 +100,7 @@ namespace com.Melveto.qualara.WCStoPMSInterface.Communication.Connection.Socket.
 
         protected override CGenericPMSBaseMessage CreateMessage(CDataMessage dataMessage, CFileARCElement fileARCElement)
         {
-            CGenericPMSBaseMessage lGenericPMSMessage = new CGenericPMSPMSFactory().CreateMessage(dataMessage, fileARCElement);
-            return lGenericPMSMessage;
+            return new CGenericPMSPMSFactory().CreateMessage(dataMessage, fileARCElement);
         }
 
         protected override CFileManagerElement GetCFileManagerElement()

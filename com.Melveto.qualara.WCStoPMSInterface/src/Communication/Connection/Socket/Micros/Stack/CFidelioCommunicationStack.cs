@@ -101,8 +101,7 @@ namespace com.Melveto.qualara.WCStoPMSInterface.Communication.Connection.Socket.
                     throw new Exception();
                 }
 
-                var l_objLowLevel = new CFidelioLowLevel(l_objCommunicationStack);
-                return l_objLowLevel;
+                return new CFidelioLowLevel(l_objCommunicationStack);
             }
 
             //INetConnectionManager
