@@ -54,7 +54,7 @@ namespace Melveto.WCS.Package
         DevExpress.XtraGrid.Columns.GridColumn grdAddressesObjects_Col_Guid = new GridColumn();
         /// <summary>
         /// These index constants follow the order in which the columns are added below. The literal
-        /// Columns[0], [2], [3] and [4] lookups depend on that same order.
+        /// Columns[0] and [2] lookups depend on that same order.
         /// </summary>
         public const int grdAddressesObjects_Col_Guid_Index = 0;
 
@@ -287,7 +287,7 @@ namespace Melveto.WCS.Package
                 CKDisplayedRead.AutoHeight = false;
                 CKDisplayedRead.Name = "ckReadInterval";
                 CKDisplayedRead.EditValueChanging += new ChangingEventHandler(ckReadInterval_EditValueChanging);
-                this.grdAddressesObjectsView.Columns[3].ColumnEdit = CKDisplayedRead;
+                this.grdAddressesObjectsView.Columns[grdAddressesObjects_Col_ReadInterval_Index].ColumnEdit = CKDisplayedRead;
 
                 // The interval is in whole seconds ("n0"), from 1 up to one day: 24 * 3600 = 86400
                 // s.
@@ -297,7 +297,7 @@ namespace Melveto.WCS.Package
                 riSpinEdit.MinValue = 1;
                 riSpinEdit.MaxValue = 24 * 3600;
                 riSpinEdit.TextEditStyle = TextEditStyles.Standard;
-                this.grdAddressesObjectsView.Columns[4].ColumnEdit = riSpinEdit;
+                this.grdAddressesObjectsView.Columns[grdAddressesObjects_Col_ReadIntervalValue_Index].ColumnEdit = riSpinEdit;
 
                 this.grdAddressesObjectsView.ShowingEditor += new System.ComponentModel.CancelEventHandler(this.grdAddressesObjectsView_ShowingEditor);
                 this.grdAddressesObjectsView.CellValueChanged += new DevExpress.XtraGrid.Views.Base.CellValueChangedEventHandler(this.grdAddressesObjectsView_CellValueChanged);

@@ -871,8 +871,8 @@ namespace Melveto.WCS.Package
                 grdANDConditionsView.Columns.Add(grdANDConditions_Col_Deny);
 
 
-                // Columns[0], [2] and [4] are the Guid, Operator and Deny columns, following the
-                // Columns.Add order above.
+                // Columns[0] and [2] are the Guid and Operator columns, following the Columns.Add
+                // order above.
                 grdANDConditionsView.Columns[0].Visible = false;
 
                 grdANDConditions_cboOperator = new RepositoryItemImageComboBox();
@@ -886,7 +886,7 @@ namespace Melveto.WCS.Package
                 RepositoryItemCheckEdit grdANDConditions_ckDeny = new RepositoryItemCheckEdit();
                 grdANDConditions_ckDeny.AutoHeight = false;
                 grdANDConditions_ckDeny.Name = "grdANDConditions_ckDeny";
-                grdANDConditionsView.Columns[4].ColumnEdit = grdANDConditions_ckDeny;
+                grdANDConditionsView.Columns[grdANDConditions_Col_Deny_Index].ColumnEdit = grdANDConditions_ckDeny;
 
 
 
@@ -1134,7 +1134,7 @@ namespace Melveto.WCS.Package
                 RepositoryItemCheckEdit grdORConditions_ckDeny = new RepositoryItemCheckEdit();
                 grdORConditions_ckDeny.AutoHeight = false;
                 grdORConditions_ckDeny.Name = "grdORConditions_ckDeny";
-                grdORConditionsView.Columns[4].ColumnEdit = grdORConditions_ckDeny;
+                grdORConditionsView.Columns[grdORConditions_Col_Deny_Index].ColumnEdit = grdORConditions_ckDeny;
 
 
                 grdORConditionsView.Appearance.FocusedCell.ForeColor = global::WCS.Globals.WCSStyle.GeneralForeColor;

@@ -1017,15 +1017,13 @@ public partial class ConfigurationTemplateFunctions : DevExpress.XtraBars.Ribbon
             grdBlindShutterActuatorsView.Columns.Add(grdBlindShutterActuators_Col_Output);
             grdBlindShutterActuatorsView.Columns.Add(grdBlindShutterActuators_Col_Function);
             grdBlindShutterActuatorsView.Columns.Add(grdBlindShutterActuators_Col_Template);
-            // Index 8 is the function column, matching
-            // grdBlindShutterActuators_Col_Function_Index.
-            grdBlindShutterActuatorsView.Columns[8].ColumnEdit = grdBlindShutterActuators_cboFunction;
+            grdBlindShutterActuatorsView.Columns[grdBlindShutterActuators_Col_Function_Index].ColumnEdit = grdBlindShutterActuators_cboFunction;
             // Set not visible columns
             grdBlindShutterActuatorsView.Columns[0].Visible = false;
             grdBlindShutterActuatorsView.Columns[1].Visible = false;
             grdBlindShutterActuatorsView.Columns[2].Visible = false;
-            grdBlindShutterActuatorsView.Columns[3].Visible = false;
-            grdBlindShutterActuatorsView.Columns[4].Visible = false;
+            grdBlindShutterActuatorsView.Columns[grdBlindShutterActuators_Col_IDCustomInterface_Index].Visible = false;
+            grdBlindShutterActuatorsView.Columns[grdBlindShutterActuators_Col_IDTemplate_Index].Visible = false;
 
 
             // Initialize the Types

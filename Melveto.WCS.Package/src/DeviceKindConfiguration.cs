@@ -29,8 +29,8 @@ namespace Melveto.WCS.Package
 
 
         /// <summary>
-        /// These indices follow the order in which the columns are added to the view. Columns[5],
-        /// [6] and [7] below rely on that same order.
+        /// These indices follow the order in which the columns are added to the view. The editors
+        /// attached below through them rely on that same order.
         /// </summary>
         public const int grdDeviceKinds_Col_Guid_Index = 0;
         public const int grdDeviceKinds_Col_Name_Index = 1;
@@ -270,9 +270,7 @@ namespace Melveto.WCS.Package
 				// Clip draws the image at its own size, cut to the cell, without scaling.
 				repId.SizeMode = PictureSizeMode.Clip;
 				repId.Click += new EventHandler(this.pctImageOn_Click);
-				// Index 6 is the on-image column only because of the Add order above. Reordering
-				// the Adds would attach this editor to another column.
-				grdDeviceKindsView.Columns[6].ColumnEdit = repId;
+				grdDeviceKindsView.Columns[grdDeviceKinds_Col_ImageOn_Index].ColumnEdit = repId;
 
 				RepositoryItemPictureEdit repIs = new RepositoryItemPictureEdit();
 				repIs.Name = "pctImageOff";
@@ -280,15 +278,14 @@ namespace Melveto.WCS.Package
 				repIs.ShowMenu = false;
 				repIs.SizeMode = PictureSizeMode.Clip;
 				repIs.Click += new EventHandler(this.pctImageOff_Click);
-				// Index 7 is the off-image column, by the same Add order.
-				grdDeviceKindsView.Columns[7].ColumnEdit = repIs;
+				grdDeviceKindsView.Columns[grdDeviceKinds_Col_ImageOff_Index].ColumnEdit = repIs;
 
 				RepositoryItemCheckEdit repCk = new RepositoryItemCheckEdit();
 				repCk.AutoHeight = false;
 				repCk.Name = "ckDisplayed";
                 repCk.EditValueChanging += new ChangingEventHandler(ckDisplayed_EditValueChanging);
-				// Index 5 is the Displayed column. The handler persists the change immediately.
-				grdDeviceKindsView.Columns[5].ColumnEdit = repCk;
+				// The handler persists the change immediately.
+				grdDeviceKindsView.Columns[grdDeviceKinds_Col_Displayed_Index].ColumnEdit = repCk;
 
 				grdDeviceKindsView.CustomDrawCell += new DevExpress.XtraGrid.Views.Base.RowCellCustomDrawEventHandler(this.ggrdDeviceKindsView_CustomDrawCell);
 			}

@@ -346,11 +346,10 @@ namespace Melveto.WCS.Package
                 grdDuplicate_cmbChangeKind.AppearanceDropDown.ForeColor = Color.FromArgb(0, 18, 96);
                 grdDuplicate_cmbChangeKind.AppearanceFocused.Font = new Font("Calibri", 10F);
                 grdDuplicate_cmbChangeKind.AppearanceFocused.ForeColor = Color.FromArgb(0, 18, 96);
-                // Indices 1, 3 and 5 are the main, middle and sub change-method columns, following
-                // the Add order above. All three share one combo item.
-                grdDuplicationAddressView.Columns[1].ColumnEdit = grdDuplicate_cmbChangeKind;
-                grdDuplicationAddressView.Columns[3].ColumnEdit = grdDuplicate_cmbChangeKind;
-                grdDuplicationAddressView.Columns[5].ColumnEdit = grdDuplicate_cmbChangeKind;
+                // All three share one combo item.
+                grdDuplicationAddressView.Columns[grdDuplicate_Col_MainGroupChange_Index].ColumnEdit = grdDuplicate_cmbChangeKind;
+                grdDuplicationAddressView.Columns[grdDuplicate_Col_MiddleGroupChange_Index].ColumnEdit = grdDuplicate_cmbChangeKind;
+                grdDuplicationAddressView.Columns[grdDuplicate_Col_SubGroupChange_Index].ColumnEdit = grdDuplicate_cmbChangeKind;
                 grdDuplicationAddressView.ShowingEditor += GrdDuplicationAddressView_ShowingEditor;
 
             }

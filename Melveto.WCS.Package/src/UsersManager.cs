@@ -264,8 +264,8 @@ namespace Melveto.WCS.Package
 
                 this.grdUsersView.Columns.AddRange(new DevExpress.XtraGrid.Columns.GridColumn[] { this.grdUsers_Col_Guid, this.grdUsers_Col_Username, this.grdUsers_Col_Surname, this.grdUsers_Col_Name, this.grdUsers_Col_Tel1, this.grdUsers_Col_Tel2, this.grdUsers_Col_Email, this.grdUsers_Col_Level });
 
-                this.grdUsersView.Columns[0].Visible = false; //colonna ID nascosta
-                this.grdUsersView.Columns[7].ColumnEdit = this.grdUsers_cboLevel;
+                this.grdUsersView.Columns[grdUsers_Col_Guid_Index].Visible = false;
+                this.grdUsersView.Columns[grdUsers_Col_Level_Index].ColumnEdit = this.grdUsers_cboLevel;
             }
             catch (Exception ex)
             {
