@@ -148,7 +148,7 @@ namespace Melveto.WCS.Package
                                     {
                                         long lErrc;
 
-                                        // B002 #8377: Modfica per resentare priorità alla tabella dei refresh.
+                                        // Modfica per resentare priorità alla tabella dei refresh.
                                         Globals.BIGSrv3.Refresh("11111111-1111-1111-1111-111111111111", "RESERVED_DB_ACCESSCONTROL_FAILEDOPERATION_INSERTED", Globals.CurrentFalconGatewayInstanceGuid, 0, "STRING", out lErrc, BIGServer3.Priority.prLow, "srvWCSService");
                                     }
                                 }
@@ -274,7 +274,7 @@ namespace Melveto.WCS.Package
                     if (SendRefresh)
                     {
                         long lErrc;
-                        // B002 #8377: Modfica per resentare priorità alla tabella dei refresh.
+                        // Modfica per resentare priorità alla tabella dei refresh.
                         Globals.BIGSrv3.Refresh("11111111-1111-1111-1111-111111111111", "RESERVED_DB_ACCESSCONTROL_FAILEDOPERATION_INSERTED", Globals.CurrentFalconGatewayInstanceGuid, 0, "STRING", out lErrc, BIGServer3.Priority.prLow, "srvWCSService");
                     }
 
@@ -346,7 +346,7 @@ namespace Melveto.WCS.Package
                                 if (SendRefresh)
                                 {
                                     long lErrc;
-                                    // B002 #8377: Modfica per resentare priorità alla tabella dei refresh.
+                                    // Modfica per resentare priorità alla tabella dei refresh.
                                     Globals.BIGSrv3.Refresh("11111111-1111-1111-1111-111111111111", "RESERVED_DB_ACCESSCONTROL_FAILEDOPERATION_INSERTED", Globals.CurrentFalconGatewayInstanceGuid, 0, "STRING", out lErrc, BIGServer3.Priority.prLow, "srvWCSService");
                                 }
                             }
