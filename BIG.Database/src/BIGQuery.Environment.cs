@@ -141,7 +141,7 @@ namespace BIG.Database
                                     }
                                     #endregion
 
-                                    // A false found ends in NOT_ALLOWED, the same code as an unknown
+                                    // No card environment found ends in NOT_ALLOWED, the same code as an unknown
                                     // card, so the two cases are distinguishable only in the log.
                                     items = null;
                                 }

@@ -176,7 +176,7 @@ namespace BIG.Database
                 }
 
                 // Only time slots of KIND 0 are ever returned.
-                DatabaseCommand.CommandText += " TIME_SLOTS.KIND = " + "0";
+                DatabaseCommand.CommandText += " TIME_SLOTS.KIND = 0";
 
                 DataReader = DatabaseCommand.ExecuteReader();
 

@@ -53,8 +53,7 @@ namespace Melveto.WCS.Package
 
         DevExpress.XtraGrid.Columns.GridColumn grdAddressesObjects_Col_Guid = new GridColumn();
         /// <summary>
-        /// These index constants follow the order in which the columns are added below. The literal
-        /// Columns[0] and [2] lookups depend on that same order.
+        /// These index constants follow the order in which the columns are added below.
         /// </summary>
         public const int grdAddressesObjects_Col_Guid_Index = 0;
 
@@ -274,14 +273,13 @@ namespace Melveto.WCS.Package
                 grdAddressesObjectsView.Columns.Add(grdAddressesObjects_Col_ReadInterval);
                 grdAddressesObjectsView.Columns.Add(grdAddressesObjects_Col_ReadIntervalValue);
 
-                this.grdAddressesObjectsView.Columns[0].Visible = false;
+                this.grdAddressesObjectsView.Columns[grdAddressesObjects_Col_Guid_Index].Visible = false;
                 RepositoryItemCheckEdit CKDisplayed = new RepositoryItemCheckEdit();
                 CKDisplayed.AutoHeight = false;
                 CKDisplayed.Name = "ckDisplayed";
                 CKDisplayed.EditValueChanging += new ChangingEventHandler(ckServiceRead_EditValueChanging);
-                // Columns[2] is SERVICEREAD, so its checkbox saves on every toggle through
-                // ckServiceRead_EditValueChanging.
-                this.grdAddressesObjectsView.Columns[2].ColumnEdit = CKDisplayed;
+                // The SERVICEREAD checkbox saves on every toggle through ckServiceRead_EditValueChanging.
+                this.grdAddressesObjectsView.Columns[grdAddressesObjects_Col_ServiceRead_Index].ColumnEdit = CKDisplayed;
 
                 RepositoryItemCheckEdit CKDisplayedRead = new RepositoryItemCheckEdit();
                 CKDisplayedRead.AutoHeight = false;

@@ -871,16 +871,14 @@ namespace Melveto.WCS.Package
                 grdANDConditionsView.Columns.Add(grdANDConditions_Col_Deny);
 
 
-                // Columns[0] and [2] are the Guid and Operator columns, following the Columns.Add
-                // order above.
-                grdANDConditionsView.Columns[0].Visible = false;
+                grdANDConditionsView.Columns[grdANDConditions_Col_Guid_Index].Visible = false;
 
                 grdANDConditions_cboOperator = new RepositoryItemImageComboBox();
                 grdANDConditions_cboOperator.AppearanceDropDown.TextOptions.HAlignment = HorzAlignment.Center;
                 grdANDConditions_cboOperator.Appearance.TextOptions.HAlignment = HorzAlignment.Center;
                 grdANDConditions_cboOperator.AppearanceFocused.TextOptions.HAlignment = HorzAlignment.Center;
                 grdANDConditions_cboOperator.DropDownItemHeight = 30;
-                grdANDConditionsView.Columns[2].ColumnEdit = grdANDConditions_cboOperator;
+                grdANDConditionsView.Columns[grdANDConditions_Col_Operator_Index].ColumnEdit = grdANDConditions_cboOperator;
 
 
                 RepositoryItemCheckEdit grdANDConditions_ckDeny = new RepositoryItemCheckEdit();
@@ -1119,7 +1117,7 @@ namespace Melveto.WCS.Package
                 grdORConditionsView.Columns.Add(grdORConditions_Col_Deny);
 
 
-                grdORConditionsView.Columns[0].Visible = false;
+                grdORConditionsView.Columns[grdORConditions_Col_Guid_Index].Visible = false;
 
                 grdORConditions_cboOperator = new RepositoryItemImageComboBox();
                 grdORConditions_cboOperator.AppearanceDropDown.TextOptions.HAlignment = HorzAlignment.Center;
@@ -1128,7 +1126,7 @@ namespace Melveto.WCS.Package
                 grdORConditions_cboOperator.Appearance.Options.UseForeColor = true;
                 grdORConditions_cboOperator.AppearanceFocused.TextOptions.HAlignment = HorzAlignment.Center;
                 grdORConditions_cboOperator.DropDownItemHeight = 30;
-                grdORConditionsView.Columns[2].ColumnEdit = grdORConditions_cboOperator;
+                grdORConditionsView.Columns[grdORConditions_Col_Operator_Index].ColumnEdit = grdORConditions_cboOperator;
 
 
                 RepositoryItemCheckEdit grdORConditions_ckDeny = new RepositoryItemCheckEdit();

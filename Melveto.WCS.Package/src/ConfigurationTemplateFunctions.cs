@@ -1019,9 +1019,9 @@ public partial class ConfigurationTemplateFunctions : DevExpress.XtraBars.Ribbon
             grdBlindShutterActuatorsView.Columns.Add(grdBlindShutterActuators_Col_Template);
             grdBlindShutterActuatorsView.Columns[grdBlindShutterActuators_Col_Function_Index].ColumnEdit = grdBlindShutterActuators_cboFunction;
             // Set not visible columns
-            grdBlindShutterActuatorsView.Columns[0].Visible = false;
-            grdBlindShutterActuatorsView.Columns[1].Visible = false;
-            grdBlindShutterActuatorsView.Columns[2].Visible = false;
+            grdBlindShutterActuatorsView.Columns[grdBlindShutterActuators_Col_IDStateBox_Index].Visible = false;
+            grdBlindShutterActuatorsView.Columns[grdBlindShutterActuators_Col_IDDevice_Index].Visible = false;
+            grdBlindShutterActuatorsView.Columns[grdBlindShutterActuators_Col_IDEnvironment_Index].Visible = false;
             grdBlindShutterActuatorsView.Columns[grdBlindShutterActuators_Col_IDCustomInterface_Index].Visible = false;
             grdBlindShutterActuatorsView.Columns[grdBlindShutterActuators_Col_IDTemplate_Index].Visible = false;
 

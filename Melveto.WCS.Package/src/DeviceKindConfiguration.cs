@@ -258,9 +258,8 @@ namespace Melveto.WCS.Package
 				grdDeviceKindsView.Columns.Add(grdDeviceKinds_Col_ImageOn);
 				grdDeviceKindsView.Columns.Add(grdDeviceKinds_Col_ImageOff);
 				grdDeviceKindsView.Columns.Add(grdDeviceKinds_Col_DefaultClickAction);
-				// Index 0 is the ID column. It stays hidden but is still read to identify the
-				// focused row.
-				grdDeviceKindsView.Columns[0].Visible = false; // ID
+				// The ID column stays hidden but is still read to identify the focused row.
+				grdDeviceKindsView.Columns[grdDeviceKinds_Col_Guid_Index].Visible = false;
 
 				RepositoryItemPictureEdit repId = new RepositoryItemPictureEdit();
 				repId.Name = "pctImageOn";

@@ -692,7 +692,7 @@ namespace Melveto.WCS.Package
                     this.grdUsersLevelView.Columns.AddRange(new DevExpress.XtraGrid.Columns.GridColumn[] { this.grdUsersLevel_Col_Level6, this.grdUsersLevel_Col_Level7 });
                 }
 
-                this.grdUsersLevelView.Columns[0].Visible = false; //colonna ID nascosta
+                this.grdUsersLevelView.Columns[grdUsersLevel_Col_Guid_Index].Visible = false;
             }
             catch (Exception ex)
             {

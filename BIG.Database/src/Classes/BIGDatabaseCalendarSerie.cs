@@ -33,9 +33,9 @@ namespace BIG.Database.Classes
         private string previous_name = "";
         private int previous_idCalendar = 0;
         private DateTime previous_startDate = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day);
-        private BIG.Static.Enum.CalendarSerieRepeatKind previous_repeatKind = (BIG.Static.Enum.CalendarSerieRepeatKind)(BIG.Static.Enum.CalendarSerieRepeatKind.DAY);
+        private BIG.Static.Enum.CalendarSerieRepeatKind previous_repeatKind = BIG.Static.Enum.CalendarSerieRepeatKind.DAY;
         private int previous_repeatEvery = 1;
-        private BIG.Static.Enum.CalendarSerieRepeatEndKind previous_repeatEndKind = (BIG.Static.Enum.CalendarSerieRepeatEndKind)(BIG.Static.Enum.CalendarSerieRepeatEndKind.NEVER);
+        private BIG.Static.Enum.CalendarSerieRepeatEndKind previous_repeatEndKind = BIG.Static.Enum.CalendarSerieRepeatEndKind.NEVER;
         private int previous_repeatEndTimes = 0;
         private DateTime previous_repeatEndDate = DateTime.Now;
         private bool previousRepeatWeekDay_Monday = false;
@@ -45,7 +45,7 @@ namespace BIG.Database.Classes
         private bool previousRepeatWeekDay_Friday = false;
         private bool previousRepeatWeekDay_Saturday = false;
         private bool previousRepeatWeekDay_Sunday = false;
-        private BIG.Static.Enum.CalendarSerieMonthRepeatKind previous_monthRepeatKind = (BIG.Static.Enum.CalendarSerieMonthRepeatKind)(BIG.Static.Enum.CalendarSerieMonthRepeatKind.SAME_DAY);
+        private BIG.Static.Enum.CalendarSerieMonthRepeatKind previous_monthRepeatKind = BIG.Static.Enum.CalendarSerieMonthRepeatKind.SAME_DAY;
         #endregion
 
 
