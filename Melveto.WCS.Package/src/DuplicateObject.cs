@@ -375,7 +375,7 @@ namespace Melveto.WCS.Package
         /// <summary>
         /// Data rows get 30 pixels here, whatever RowHeight is set in LoadSettingsDuplicationGrid.
         /// </summary>
-        private void grdLogicAlarmGridView_CalcRowHeight(object sender, RowHeightEventArgs e)
+        private void grdDuplicationAddressView_CalcRowHeight(object sender, RowHeightEventArgs e)
         {
 
             if (!(sender as GridView).IsGroupRow(e.RowHandle))
@@ -1367,7 +1367,7 @@ namespace Melveto.WCS.Package
             this.grdDuplicationAddressView.GridControl = this.grdDuplicationAddressControl;
             this.grdDuplicationAddressView.Name = "grdDuplicationAddressView";
             this.grdDuplicationAddressView.OptionsCustomization.AllowSort = false;
-            this.grdDuplicationAddressView.CalcRowHeight += new DevExpress.XtraGrid.Views.Grid.RowHeightEventHandler(this.grdLogicAlarmGridView_CalcRowHeight);
+            this.grdDuplicationAddressView.CalcRowHeight += new DevExpress.XtraGrid.Views.Grid.RowHeightEventHandler(this.grdDuplicationAddressView_CalcRowHeight);
             // 
             // pnButtons
             // 
