@@ -305,8 +305,8 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                                 ",[UPDATED_TIMESTAMP]=GETDATE() WHERE ID=" + KRs[i].ID, 30);
                                 }
                                 // bigCustomerStaff is only filled when the lookup succeeds; the
-                                // plate step uses it either way.
-                                if (canCreatePlates && bigCustomerStaff.Plate1.Trim() != "")
+                                // plate step is skipped when it is not.
+                                if (canCreatePlates && bigCustomerStaff != null && bigCustomerStaff.Plate1.Trim() != "")
                                 {
                                     AddCardPlateToReservation(KRs[i].Workstation,
                                         KRs[i].ReservationNumber.ToString(), bigCustomerStaff.Plate1, "Oracle", "");
@@ -338,7 +338,7 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                                     bigQuery.ExecuteNonQueryRequest("UPDATE [PMS_FIAS_KR] SET [STATE]=" + 2 +
                                     ",[UPDATED_TIMESTAMP]=GETDATE() WHERE ID=" + KRs[i].ID, 30);
                                 }
-                                if (canCreatePlates && bigCustomerStaff.Plate1.Trim() != "")
+                                if (canCreatePlates && bigCustomerStaff != null && bigCustomerStaff.Plate1.Trim() != "")
                                 {
                                     AddCardPlateToReservation(KRs[i].Workstation,
                                         KRs[i].ReservationNumber.ToString(), bigCustomerStaff.Plate1, "Oracle", "");
@@ -362,7 +362,7 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                                     bigQuery.ExecuteNonQueryRequest("UPDATE [PMS_FIAS_KR] SET [STATE]=" + 2 +
                                     ",[UPDATED_TIMESTAMP]=GETDATE() WHERE ID=" + KRs[i].ID, 30);
                                }
-                                if (canCreatePlates && bigCustomerStaff.Plate1.Trim() != "")
+                                if (canCreatePlates && bigCustomerStaff != null && bigCustomerStaff.Plate1.Trim() != "")
                                 {
                                     AddCardPlateToReservation(KRs[i].Workstation,
                                         KRs[i].ReservationNumber.ToString(), bigCustomerStaff.Plate1, "Oracle", "");
