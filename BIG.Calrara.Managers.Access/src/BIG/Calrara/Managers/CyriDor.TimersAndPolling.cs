@@ -283,12 +283,15 @@ namespace BIG.Calrara.Managers
                 {
                     bigLogger.Log(1, "TimerSendNotificationExpiringCard_Elapsed: no cards found expiring in the next " + daysBefore + " days...");
                 }
-                timerSendNotificationExpiringTags.Interval = 86400000;         // 1 giorno
-                timerSendNotificationExpiringTags.Start();
             }
             catch (System.Exception ex)
             {
                 bigLogger.Log(99, GetType().Name, System.Reflection.MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+            finally
+            {
+                timerSendNotificationExpiringTags.Interval = 86400000;         // 1 giorno
+                timerSendNotificationExpiringTags.Start();
             }
 
 

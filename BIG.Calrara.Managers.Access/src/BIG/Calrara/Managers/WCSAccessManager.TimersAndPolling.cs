@@ -209,8 +209,8 @@ namespace BIG.Calrara.Managers
         /// <param name="e"></param>
         private void TimerSendNotificationExpiringCard_Elapsed(object sender, ElapsedEventArgs e)
         {
-            // The timer is turned off while the run executes. It is started again only on the
-            // success path, so after an exception it stays stopped.
+            // The timer is turned off while the run executes. The finally block starts it again,
+            // even after an exception.
             timerSendNotificationExpiringTags.Enabled = false;
             try
             {
@@ -239,15 +239,17 @@ namespace BIG.Calrara.Managers
                 {
                     bigLogger.Log(1, "TimerSendNotificationExpiringCard_Elapsed: no cards found expiring in the next " + daysBefore.ToString() + " days...");
                 }
-
-                // 86400000 ms is 24 hours, so later runs happen roughly at the same time of day as
-                // this run finished.
-                timerSendNotificationExpiringTags.Interval = 86400000; //once a day
-                timerSendNotificationExpiringTags.Start();
             }
             catch (Exception ex)
             {
                 bigLogger.Log(99, this.GetType().Name, "TimerSendNotificationExpiringCard_Elapsed", ex.Message);
+            }
+            finally
+            {
+                // 86400000 ms is 24 hours, so later runs happen roughly at the same time of day as
+                // this run finished.
+                timerSendNotificationExpiringTags.Interval = 86400000; //once a day
+                timerSendNotificationExpiringTags.Start();
             }
 
             bigLogger.Log(1, "TimerSendNotificationExpiringCard_Elapsed: end!");
