@@ -123,5 +123,20 @@ namespace BIG.Tests
             logic.Evaluate(true);
             Assert.True(logic.CurrentValue);
         }
+
+        // IF takes the condition from the top, then the true and the false value.
+        [Fact]
+        public void ALogicUsingIfTakesTheValueOfItsCondition()
+        {
+            Logger logger = new Logger(Path.GetTempPath(), "LogicManagerTests", 0);
+            BIGQuery query = new BIGQuery(ref logger, TestDatabase.ConnectionString);
+            BIGServer server = new BIGServer();
+            CultureInfo culture = new CultureInfo(1033, false);
+            List<BIGCalendarDB> calendars = new List<BIGCalendarDB>();
+            BIG.Calrara.Managers.LogicManager.Models.BIGLogic logic = new BIG.Calrara.Managers.LogicManager.Models.BIGLogic(ref logger, ref query, ref server, ref culture, ref calendars);
+            logic.LogicFunctionToEvaluate = "0 1 TRUE IF";
+            logic.Evaluate(true);
+            Assert.True(logic.CurrentValue);
+        }
     }
 }

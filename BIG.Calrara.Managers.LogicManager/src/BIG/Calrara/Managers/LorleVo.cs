@@ -963,7 +963,7 @@ namespace BIG.Calrara.Managers
                         {
                             ris = rpnEvaluate.Function_Not();
                         }
-                        else if (arrayRPNFields[arrayRPNFieldsPosition] == "ID")
+                        else if (arrayRPNFields[arrayRPNFieldsPosition] == "IF")
                         {
                             ris = rpnEvaluate.Function_If();
                         }

@@ -752,7 +752,7 @@ namespace BIG.Calrara.Managers
                         { RPNEvaluate = rpnEvaluate.Function_Or(); }
                         else if (arrayRPNFields[arrayRPNFieldsPosition] == "NOT")
                         { RPNEvaluate = rpnEvaluate.Function_Not(); }
-                        else if (arrayRPNFields[arrayRPNFieldsPosition] == "ID")
+                        else if (arrayRPNFields[arrayRPNFieldsPosition] == "IF")
                         { RPNEvaluate = rpnEvaluate.Function_If(); }
                         else if (arrayRPNFields[arrayRPNFieldsPosition] == "SET")
                         { RPNEvaluate = rpnEvaluate.Function_Set(); }

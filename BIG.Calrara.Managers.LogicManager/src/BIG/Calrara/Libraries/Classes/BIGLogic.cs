@@ -821,7 +821,7 @@ namespace BIG.Calrara.Libraries.Classes
                         {
                             correctSyntax = rpnEvaluate.Function_Not();
                         }
-                        else if (arrayRPNFields[arrayRPNFieldsPosition] == "ID")
+                        else if (arrayRPNFields[arrayRPNFieldsPosition] == "IF")
                         {
                             correctSyntax = rpnEvaluate.Function_If();
                         }

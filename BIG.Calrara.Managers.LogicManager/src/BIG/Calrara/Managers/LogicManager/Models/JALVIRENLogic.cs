@@ -1084,7 +1084,7 @@ namespace BIG.Calrara.Managers.LogicManager.Models
                                 correctSyntax = rpnEvaluate.Function_Not();
                             else
 
-                            if (arrayRPNFields[arrayRPNFieldsPosition] == "ID")
+                            if (arrayRPNFields[arrayRPNFieldsPosition] == "IF")
                                 correctSyntax = rpnEvaluate.Function_If();
                             else
 
