@@ -138,5 +138,20 @@ namespace BIG.Tests
             logic.Evaluate(true);
             Assert.True(logic.CurrentValue);
         }
+
+        // An IF whose condition cannot be read gives TYPE_MISMATCH, which a true operand of OR still decides.
+        [Fact]
+        public void AnIfWhoseConditionCannotBeReadLeavesTheRestOfTheLogicItsOperands()
+        {
+            Logger logger = new Logger(Path.GetTempPath(), "LogicManagerTests", 0);
+            BIGQuery query = new BIGQuery(ref logger, TestDatabase.ConnectionString);
+            BIGServer server = new BIGServer();
+            CultureInfo culture = new CultureInfo(1033, false);
+            List<BIGCalendarDB> calendars = new List<BIGCalendarDB>();
+            BIG.Calrara.Managers.LogicManager.Models.BIGLogic logic = new BIG.Calrara.Managers.LogicManager.Models.BIGLogic(ref logger, ref query, ref server, ref culture, ref calendars);
+            logic.LogicFunctionToEvaluate = "TRUE 0 1 OPEN IF OR";
+            logic.Evaluate(true);
+            Assert.True(logic.CurrentValue);
+        }
     }
 }

@@ -1646,16 +1646,22 @@ namespace BIG.Calrara.Managers.LogicManager.Models
                 if (ControlStack("IF", 3))
                 {
                     bool condition = false;
-                    stack.PopAsBoolean(2, out condition);
-                    string valueTrue = stack.Pop().ToString();
-                    string valueFalse = stack.Pop().ToString();
-                    if (condition)
+                    if (stack.PopAsBoolean(2, out condition))
                     {
-                        stack.Push(valueTrue);
+                        string valueTrue = stack.Pop().ToString();
+                        string valueFalse = stack.Pop().ToString();
+                        if (condition)
+                        {
+                            stack.Push(valueTrue);
+                        }
+                        else
+                        {
+                            stack.Push(valueFalse);
+                        }
                     }
                     else
                     {
-                        stack.Push(valueFalse);
+                        stack.Push(TYPE_MISMATCH);
                     }
                 }
                 else
