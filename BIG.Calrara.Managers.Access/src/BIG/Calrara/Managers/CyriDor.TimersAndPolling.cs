@@ -147,7 +147,7 @@ namespace BIG.Calrara.Managers
                                             {
                                                 bigQuery.AccessControl_AddAccess("Reactivate", "",
                                                     false, list[el], cardsList[c],
-                                                    out customOperationsToInsert, out BIG.Static.Enum.ManufacturerSystem manufacturerSystem,
+                                                    ref customOperationsToInsert, out BIG.Static.Enum.ManufacturerSystem manufacturerSystem,
                                                     false, true);
                                             }
                                         }
@@ -529,7 +529,7 @@ namespace BIG.Calrara.Managers
                                                                                                      cardsEnvironmentList[ce].IDEnvironment,
                                                                                                      cards[i].CardNumber,
                                                                                                      BIG.Static.Enum.FailedBusOperation_Priority.Generic,
-                                                                                                     out customOperationsToInsert, "");
+                                                                                                     ref customOperationsToInsert, "");
                                         }
                                     }
                                     for (int op = 0; op < customOperationsToInsert.Count; op++)
@@ -623,7 +623,7 @@ namespace BIG.Calrara.Managers
                                                                                              cardsEnvironmentList[ce].IDEnvironment,
                                                                                              cardsExpiredMelveto[index].CardNumber,
                                                                                              BIG.Static.Enum.FailedBusOperation_Priority.NoPriority,
-                                                                                             out customOperationsToInsert, cardsExpiredMelveto[index].CardCode);
+                                                                                             ref customOperationsToInsert, cardsExpiredMelveto[index].CardCode);
                                 }
                             }
                             for (int op = 0; op < customOperationsToInsert.Count; op++)
