@@ -35,9 +35,9 @@ namespace com.Melveto.qualara.WCStoPMSInterface.Communication.FieldTypes.WCS
         /// <param name="data">Valore del campo come stringa</param>
         internal CGenericPMSBaseField(string data)
         {
-            // This constructor never sets zFieldElement. The setter only indexes by Position when
-            // the data contains a separator.
-            this.Value = data; 
+            // Without a field element there is no Position to cut a record by, so the whole data,
+            // trimmed, is the value.
+            zValue = data.Trim();
         }
 
         /// <summary>
