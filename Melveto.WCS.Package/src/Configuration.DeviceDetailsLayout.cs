@@ -187,14 +187,22 @@ namespace Melveto.WCS.Package
                     {
                         _anotherFunctionIsRunning = true;
                         BIGAddressDB tempAddress = null;
-                        Globals.BigQuery.GetAddressByInstanceGUIDAndAddress(CurrentDevice.AccessCode, CurrentDevice.InstanceGUID, out tempAddress);
-                        // The item text is built as the address, a space, then the name. This has
-                        // to match the format of the loaded items, or nothing is selected.
-                        cmbDeviceAccessCode.SelectedItem = tempAddress.Address + " " + tempAddress.Name;
+                        // Each combo is cleared first, so an address the lookup does not find
+                        // leaves it empty rather than showing the previous device's value.
+                        cmbDeviceAccessCode.Text = string.Empty;
+                        if (Globals.BigQuery.GetAddressByInstanceGUIDAndAddress(CurrentDevice.AccessCode, CurrentDevice.InstanceGUID, out tempAddress))
+                        {
+                            // The item text is built as the address, a space, then the name. This has
+                            // to match the format of the loaded items, or nothing is selected.
+                            cmbDeviceAccessCode.SelectedItem = tempAddress.Address + " " + tempAddress.Name;
+                        }
                         // The same reference is filled again for the guest-data address, so the
                         // access-code text has to be taken from it before this call.
-                        Globals.BigQuery.GetAddressByInstanceGUIDAndAddress(CurrentDevice.GuestData, CurrentDevice.InstanceGUID, out tempAddress);
-                        cmbDeviceGuestData.SelectedItem = tempAddress.Address + " " + tempAddress.Name;
+                        cmbDeviceGuestData.Text = string.Empty;
+                        if (Globals.BigQuery.GetAddressByInstanceGUIDAndAddress(CurrentDevice.GuestData, CurrentDevice.InstanceGUID, out tempAddress))
+                        {
+                            cmbDeviceGuestData.SelectedItem = tempAddress.Address + " " + tempAddress.Name;
+                        }
                         cmbDeviceAccessCode.Enabled = true;
                         cmbDeviceGuestData.Enabled = true;
                         _anotherFunctionIsRunning = false;

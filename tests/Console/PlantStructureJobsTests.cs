@@ -493,6 +493,49 @@ namespace BIG.Tests
             Assert.Equal(number, ConsoleJobs.Scalar("SELECT N_ROOM FROM ENVIRONMENT WHERE ID=@p0", id));
         }
 
+        // A card holder whose access code is not chosen yet: the access code then picked in its
+        // details is saved.
+        [UIFact]
+        public void AnAccessCodePickedForACardHolderWithoutOneInConfigurationIsSaved()
+        {
+            ConsoleJobs.LogIn();
+            WithPlant();
+            BIGEnvironmentDB room = ConsoleJobs.NewRoom("A");
+            // Opened once for the bus gateway it works on, whose devices its tree lists.
+            using (Configuration form = new Configuration(new System.Drawing.Size(1024, 768)))
+            {
+                Open(form);
+                CloseConfiguration(form);
+            }
+            // The holder model's access-code and guest-data properties, for the time of the test.
+            ConsoleJobs.Scalar("UPDATE KNOWN_DEVICES SET PROPERTY_ACCESS_CODE=41, PROPERTY_GUEST_DATA=42 WHERE ID=@p0", Globals.IDMelvetoHolderDevice);
+            try
+            {
+                string instance;
+                int id = ConsoleJobs.NewDevice(room, Globals.IDMelvetoHolderDevice, out instance,
+                    41, "6/4/1", "HolderPID_AccessCode", 42, "6/4/2", "HolderPID_GuestData");
+                // On the gateway, whose group-address tree has a main group.
+                ConsoleJobs.Scalar("UPDATE DEVICES SET INSTANCEGUID=@p0 WHERE ID=@p1", Globals.CurrentFalconGatewayInstanceGuid, id);
+                ConsoleJobs.Insert("INSERT INTO TREENODES (HANDLE, ID_ADDRESS, ID_PARENT_TREENODE, INSTANCEGUID, ISVARIABLE, NODE_NAME, FROM_ETS) VALUES (6, -1, NULL, @p0, 0, 'Access', 1)", Globals.CurrentFalconGatewayInstanceGuid);
+                using (Configuration form = new Configuration(new System.Drawing.Size(1024, 768)))
+                {
+                    Open(form);
+                    Globals.frmMessageWaiting.Hide();
+                    TreeList devices = ConsoleJobs.Field<TreeList>(form, "trlDispositivi");
+                    devices.FocusedNode = Nodes(devices.Nodes).Single(n => n.Tag is BIGDeviceDB && ((BIGDeviceDB)n.Tag).ID == id);
+                    ComboBoxEdit accessCode = ConsoleJobs.Field<ComboBoxEdit>(form, "cmbDeviceAccessCode");
+                    Assert.True(accessCode.Enabled);
+                    accessCode.Text = "6/4/1 HolderPID_AccessCode";
+                    CloseConfiguration(form);
+                }
+                Assert.Equal("6/4/1", ConsoleJobs.Scalar("SELECT ACCESS_CODE FROM DEVICES WHERE ID=@p0", id));
+            }
+            finally
+            {
+                ConsoleJobs.Scalar("UPDATE KNOWN_DEVICES SET PROPERTY_ACCESS_CODE=NULL, PROPERTY_GUEST_DATA=NULL WHERE ID=@p0", Globals.IDMelvetoHolderDevice);
+            }
+        }
+
         [UIFact]
         public void TheDateTimeSendingSetInGenericConfigurationIsReadBackAndAZeroIntervalGetsTheFormsMessage()
         {
