@@ -2280,7 +2280,7 @@ namespace BIG.Gateways
                             if (index > -1 && index < this.listMessagesObjects.Count)
                             {
                                 if (this.listMessagesObjects[index].Client != null)
-                                    this.listMessagesObjects[index].Client.SendData(MakeMessage.MakeInfoMessage(this.listMessagesObjects[index].IDMessageFinalgateway, SpontaneousEmission, InstanceGUID,
+                                    this.listMessagesObjects[index].Client.SendData(MakeMessage.MakeInfoMessage(this.listMessagesObjects[index].IDMessageMaster, SpontaneousEmission, InstanceGUID,
                                         InfoLevel, InfoCode, InfoDescription, InfoParameters), (int)TCPMessageAttribute.Format_XML_Metadata_LZMACompression);
 
                                 // remove processed object

@@ -184,7 +184,7 @@ namespace BIG.Gateways
 
                         if (numMessageToSend > -1 && numMessageToSend < _listMessagesObjects.Count)
                         {
-                            _listMessagesObjects[numMessageToSend].Client?.SendData(MakeMessage.MakeInfoMessage(_listMessagesObjects[numMessageToSend].IDMessageFinalgateway, SpontaneousEmission, InstanceGUID, InfoLevel, InfoCode, InfoDescription, InfoParameters));
+                            _listMessagesObjects[numMessageToSend].Client?.SendData(MakeMessage.MakeInfoMessage(_listMessagesObjects[numMessageToSend].IDMessageMaster, SpontaneousEmission, InstanceGUID, InfoLevel, InfoCode, InfoDescription, InfoParameters));
                             // rimuovo dalla lista
                             _listMessagesObjects.RemoveAt(numMessageToSend);
                         }

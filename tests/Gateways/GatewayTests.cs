@@ -12,6 +12,7 @@ using Knx.Bus.Common;
 using Knx.Bus.Common.Configuration;
 using Knx.Bus.Common.GroupValues;
 using Knx.Falcon.Sdk;
+using Melveto.TalteTiaPlus;
 using Xunit;
 
 namespace BIG.Tests
@@ -158,6 +159,50 @@ namespace BIG.Tests
                 device.Disconnect();
                 master.Stop();
                 falcon.Stop();
+            }
+        }
+
+        // A GetInfo a client sends through the master to a final gateway (the card programmer,
+        // with no programmer present) comes back under the client's own message ID.
+        [Fact]
+        public void AnInfoAnswerRoutedByTheMasterKeepsTheClientsMessageID()
+        {
+            string cs = TestDatabase.ConnectionString;
+            string finalGuid = Guid.NewGuid().ToString().ToUpper(), masterGuid = Guid.NewGuid().ToString().ToUpper();
+            int finalPort = FreePort(), masterPort = FreePort();
+            int finalId = Convert.ToInt32(Scalar("INSERT INTO GATEWAYS (ACTIVE, INSTANCEGUID, KIND, PC_NAME, PORT, DESCRIPTION) VALUES (1, '" + finalGuid + "', 20, 'LOCALHOST', " + finalPort + ", 'Card programmer'); SELECT SCOPE_IDENTITY()"));
+            int masterId = Convert.ToInt32(Scalar("INSERT INTO GATEWAYS (ACTIVE, INSTANCEGUID, KIND, PC_NAME, PORT, DESCRIPTION) VALUES (1, '" + masterGuid + "', 1, 'LOCALHOST', " + masterPort + ", 'Master'); SELECT SCOPE_IDENTITY()"));
+            Scalar("INSERT INTO GATEWAYS_RELATIONS (ID_MASTERGATEWAY, ID_FINALGATEWAY, FG_HOST, FG_PORT) VALUES (" + masterId + ", " + finalId + ", '127.0.0.1', " + finalPort + ")");
+
+            Logger logger = new Logger(Path.GetTempPath(), "GatewayTests", 0);
+            CardProgrammerGateway final = new CardProgrammerGateway(ref logger, cs, finalPort, finalId, finalGuid);
+            MasterGateway master = new MasterGateway(ref logger, cs, masterPort, masterId, masterGuid);
+            BIGGatewayClient client = new BIGGatewayClient(logger, "tests");
+            try
+            {
+                Assert.True(final.Start(true));
+                Assert.True(master.Start(true));
+                long answerID = -1;
+                ManualResetEvent answered = new ManualResetEvent(false);
+                client.OnGatewayClientInfoMessage += (s, id, guid, code, level, description, parameters, spontaneous) =>
+                {
+                    if (!spontaneous && (code == 3000 || code == 3001)) { answerID = id; answered.Set(); }
+                };
+                client.Host = "127.0.0.1";
+                client.Port = masterPort;
+                Assert.True(client.Connect());
+                Thread.Sleep(3000);
+
+                long requestID;
+                Assert.True(client.GetInfo(out requestID, finalGuid, 5001));
+                Assert.True(answered.WaitOne(15000), "no answer to the GetInfo");
+                Assert.Equal(requestID, answerID);
+            }
+            finally
+            {
+                client.Disconnect();
+                master.Stop();
+                final.Stop();
             }
         }
     }
