@@ -680,7 +680,7 @@ namespace BIG.Gateways.Classes
                 switch (this.gatewayKind)
                 {
                     case BIG.Static.Enum.GatewayKind.Master:
-                        FileName = "BIGBlueWaveGateway_settings.xml";
+                        FileName = "MasterGateway_settings.xml";
 
                         break;
                     case BIG.Static.Enum.GatewayKind.KNX:
@@ -726,7 +726,7 @@ namespace BIG.Gateways.Classes
                                 switch (this.gatewayKind)
                                 {
                                     case BIG.Static.Enum.GatewayKind.Master:
-                                        this.ArrayAttachedGateways.Add(new BlueWaveGatewaySettings(el.Attribute("InstanceGUID").Value, this.SettingsFromDB, this.settingsFolder));
+                                        this.ArrayAttachedGateways.Add(new MasterGatewaySettings(el.Attribute("InstanceGUID").Value, this.SettingsFromDB, this.settingsFolder));
                                         break;
                                     case BIG.Static.Enum.GatewayKind.KNX:
                                         this.ArrayAttachedGateways.Add(new FalconGatewaySettings(el.Attribute("InstanceGUID").Value, this.SettingsFromDB, this.settingsFolder));

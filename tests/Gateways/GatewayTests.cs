@@ -38,6 +38,21 @@ namespace BIG.Tests
             }
         }
 
+        // The master kind with settings from file reads the master's own settings file.
+        [Fact]
+        public void TheMasterKindFromFileReadsTheMasterSettingsFile()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "MasterGateway_settings.xml"), "<Settings><Gateway InstanceGUID=\"M1\" Pc_Name=\"\" Description=\"Master\"/></Settings>");
+
+            BIGGatewayKind kind = new BIGGatewayKind("Master", 5, false, "", folder, "Advanced", BIG.Static.Enum.GatewayKind.Master);
+
+            BasicGatewaySettings gateway = Assert.Single(kind.ArrayAttachedGateways);
+            Assert.Equal((int)BIG.Static.Enum.GatewayKind.Master, gateway.Kind);
+            Assert.Equal("Master", gateway.Description);
+        }
+
         [Fact]
         public void TCPServerAndClientExchangeLines()
         {
