@@ -91,9 +91,12 @@ namespace BIG.Gateways.Classes
                     CreateVariablesAddressesAndTreeNodes(ref bigQueryDatabase, deviceKindID, deviceKindSectionID, deviceKindValueID);
                 }
 
-                // Reading from the master only begins when settings come from the database. With
-                // file settings, Start begins no reads.
-                this._BIGtcpClient.BeginRead();
+                // Reading from the master only begins when settings come from the database and the
+                // master was reached at construction. With file settings, Start begins no reads.
+                if (this._BIGtcpClient != null)
+                {
+                    this._BIGtcpClient.BeginRead();
+                }
                 bigQueryDatabase = null;
             }
             #endregion SET GATEWAYS DATABASE PARAMETERS

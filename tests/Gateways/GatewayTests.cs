@@ -53,6 +53,23 @@ namespace BIG.Tests
             Assert.Equal("Master", gateway.Description);
         }
 
+        // A final gateway's client built while the master is unreachable still starts from the
+        // database.
+        [Fact]
+        public void AFinalGatewayClientStartsWhenTheMasterWasUnreachable()
+        {
+            Logger logger = new Logger(Path.GetTempPath(), "GatewayTests", 0);
+            BIGGatewayClient4FinalGateway gateway = new BIGGatewayClient4FinalGateway(BIG.Static.Enum.GatewayKind.Crestron, ref logger, TestDatabase.ConnectionString, 0, Guid.NewGuid().ToString().ToUpper());
+            try
+            {
+                Assert.True(gateway.Start(true));
+            }
+            finally
+            {
+                gateway.Stop();
+            }
+        }
+
         [Fact]
         public void TCPServerAndClientExchangeLines()
         {
