@@ -298,8 +298,8 @@ namespace BIG.Static
         // The query runs against a new document built from the current node's OuterXml, so that
         // node becomes the document element and absolute paths start from it. With a current node
         // of <Gateway Host="a"/>, "/Gateway" selects it, while "/Root/Gateway" matches nothing.
-        // XmlDocument is used because its navigators accept SetValue, while XPathDocument
-        // navigators are read-only.
+        // Whitespace is kept so the copy holds the same nodes as the current node.
+        xmldoc.PreserveWhitespace = true;
         xmldoc.LoadXml(currentiterator.Current.OuterXml);
 
         var xPathNavigator = xmldoc.CreateNavigator();
@@ -313,8 +313,18 @@ namespace BIG.Static
         // Only the first matching node is written; any further matches keep their values.
         xPathIter.MoveNext();
 
+        // The value is set on the node at the same place under the caller's current node: the
+        // same count of nodes before it in document order (for an attribute, its element's, then
+        // the attribute by name). The caller's document must be editable (an XmlDocument's);
+        // an XPathDocument's navigator throws on SetValue and false is returned.
+        var found = xPathIter.Current.Clone();
+        var attribute = found.NodeType == XPathNodeType.Attribute ? found.Clone() : null;
+        if (attribute != null) found.MoveToParent();
+        var node = currentiterator.Current.SelectSingleNode("descendant-or-self::node()[" + found.Evaluate("count(ancestor::node()) + count(preceding::node())") + "]");
+        if (attribute != null) node.MoveToAttribute(attribute.LocalName, attribute.NamespaceURI);
+
         //Node è il figlio di Root, risultato della query
-        xPathIter.Current.SetValue(Value);        
+        node.SetValue(Value);        
         ret = true;
       }
       catch (System.Exception)

@@ -70,6 +70,22 @@ namespace BIG.Tests
             }
         }
 
+        // A value set through a query on each node of an iterator lands in the iterated document,
+        // and the iteration goes on.
+        [Fact]
+        public void AValueSetByXMLQueryLandsInTheIteratedDocument()
+        {
+            System.Xml.XmlDocument document = new System.Xml.XmlDocument();
+            document.LoadXml("<Root><Gateway Host=\"a\"><Port>1</Port></Gateway><Gateway Host=\"c\"><Port>2</Port></Gateway></Root>");
+            System.Xml.XPath.XPathNodeIterator gateways = document.CreateNavigator().Select("/Root/Gateway");
+            while (gateways.MoveNext())
+            {
+                Assert.True(BIG.Static.XML.SetXMLValueByXMLQuery(ref gateways, "/Gateway/@Host", "b"));
+                Assert.True(BIG.Static.XML.SetXMLValueByXMLQuery(ref gateways, "/Gateway/Port", "9"));
+            }
+            Assert.Equal("<Root><Gateway Host=\"b\"><Port>9</Port></Gateway><Gateway Host=\"b\"><Port>9</Port></Gateway></Root>", document.OuterXml);
+        }
+
         [Fact]
         public void TCPServerAndClientExchangeLines()
         {
