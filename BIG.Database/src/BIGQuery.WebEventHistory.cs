@@ -336,14 +336,20 @@ namespace BIG.Database
                 if (FromDay.Length > 0)
                 {
                     if (FromDay.Contains("CONVERT"))
-                        command.CommandText += $" AND StartTable.[TIMESTAMP] >= " + FromDay;
+                    {
+                        command.CommandText += $" AND StartTable.[TIMESTAMP] >= @FromDay";
+                        command.Parameters.AddWithValue("@FromDay", DateTime.Parse(FromDay.Split('\'')[1], System.Globalization.CultureInfo.InvariantCulture));
+                    }
                     else
                         command.CommandText += $" AND StartTable.[TIMESTAMP] >= " + Conversion.DateTimeToSQL(BIG.Static.BIG.GetDateTimeWelbeRiaFormat(FromDay));
                 }
                 if (ToDay.Length > 0)
                 {
                     if (ToDay.Contains("CONVERT"))
-                        command.CommandText += $" AND StartTable.[TIMESTAMP] <= " + ToDay;
+                    {
+                        command.CommandText += $" AND StartTable.[TIMESTAMP] <= @ToDay";
+                        command.Parameters.AddWithValue("@ToDay", DateTime.Parse(ToDay.Split('\'')[1], System.Globalization.CultureInfo.InvariantCulture));
+                    }
                     else
                         command.CommandText += $" AND StartTable.[TIMESTAMP] <= " + Conversion.DateTimeToSQL(BIG.Static.BIG.GetDateTimeWelbeRiaFormat(ToDay));
                 }

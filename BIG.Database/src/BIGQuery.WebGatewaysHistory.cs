@@ -459,7 +459,8 @@ namespace BIG.Database
                 {
                     if (FromDay.Contains("CONVERT"))
                     {
-                        comm.CommandText += " AND ACCESS_HISTORY.[TIMESTAMP] >= " + FromDay;
+                        comm.CommandText += " AND ACCESS_HISTORY.[TIMESTAMP] >= @FromDay";
+                        comm.Parameters.AddWithValue("@FromDay", DateTime.Parse(FromDay.Split('\'')[1], System.Globalization.CultureInfo.InvariantCulture));
                     }
                     else
                     {
@@ -470,7 +471,8 @@ namespace BIG.Database
                 {
                     if (ToDay.Contains("CONVERT"))
                     {
-                        comm.CommandText += " AND ACCESS_HISTORY.[TIMESTAMP] <= " + ToDay;
+                        comm.CommandText += " AND ACCESS_HISTORY.[TIMESTAMP] <= @ToDay";
+                        comm.Parameters.AddWithValue("@ToDay", DateTime.Parse(ToDay.Split('\'')[1], System.Globalization.CultureInfo.InvariantCulture));
                     }
                     else
                     {
