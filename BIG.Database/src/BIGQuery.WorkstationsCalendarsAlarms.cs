@@ -996,6 +996,7 @@ namespace BIG.Database
             // slaves.
             SqlConnection myConnection = new SqlConnection();
             SqlCommand myCommand;
+            SqlTransaction myTransaction = null;
 
             try
             {
@@ -1009,7 +1010,10 @@ namespace BIG.Database
 
                 myConnection.Open();
 
-
+                // The delete and the inserts run in one transaction, so a failed insert leaves
+                // the master's links as they were.
+                myTransaction = myConnection.BeginTransaction();
+                myCommand.Transaction = myTransaction;
                 myCommand.CommandText = "DELETE FROM CALENDARS_CALENDARS WHERE ID_CALENDAR_MASTER = " + idCalendar.ToString();
                 myCommand.ExecuteNonQuery();
 
@@ -1037,10 +1041,15 @@ namespace BIG.Database
                     }
                 }
 
+                myTransaction.Commit();
                 myConnection.Close();
             }
             catch (Exception ex)
             {
+                if (myTransaction != null && myTransaction.Connection != null)
+                {
+                    myTransaction.Rollback();
+                }
                 if (_bigLogger != null)
                 {
                     _bigLogger.Log(global::BIG.Shared.Classes.Logger.LOG_ERROR, GetType().Name, "SaveLogicScenariosRelation, exception: ", ex.Message);
