@@ -246,6 +246,7 @@ namespace BIG.Database {
             SqlConnection oDbConnection = new SqlConnection();
             SqlCommand oDbCommand = null;
             SqlDataReader oDbDataReader = null;
+            SqlTransaction oDbTransaction = null;
 
             try {
                 oDbConnection.ConnectionString = this._connectionString;
@@ -365,6 +366,10 @@ namespace BIG.Database {
                                         }
                                     }
                                     int iDelCounter = 0;
+                                    // The delete and the inserts that replace the rows run in one
+                                    // transaction, so a failed insert leaves the rows as they were.
+                                    oDbTransaction = oDbConnection.BeginTransaction();
+                                    oDbCommand.Transaction = oDbTransaction;
                                     oDbCommand.CommandText = "DELETE FROM [FAILED_BUS_OPERATION] WHERE ID<=" + iMaxID.ToString() + " AND OPERATION=" + ((int)BIG.Static.Enum.OperationKind.Write).ToString() + " AND KIND=" + ((int)BIG.Static.Enum.FailedBusOperation_Kind.AccessControls).ToString() + " AND [INSTANCEGUID]=@InstanceGUID";
                                     oDbCommand.ExecuteNonQuery();
                                     oDbCommand.CommandText = "";
@@ -378,6 +383,7 @@ namespace BIG.Database {
                                     if(oDbCommand.CommandText != "") {
                                         oDbCommand.ExecuteNonQuery();
                                     }
+                                    oDbTransaction.Commit();
                                     if (_bigLogger != null) {
                                         _bigLogger.Log(99, "AccessControlFailedBusOperationOptimization, OPTIMIZATION END (number of new records: " + lstBIGAccessControlFailedBusOperationToWrite.Count.ToString() + ")...");
                                     }
@@ -400,6 +406,9 @@ namespace BIG.Database {
 
                 oDbConnection.Close();
             } catch (Exception E) {
+                if (oDbTransaction != null && oDbTransaction.Connection != null) {
+                    oDbTransaction.Rollback();
+                }
                 if (_bigLogger != null) {
                     _bigLogger.Log(99, GetType().Name, "AccessControlFailedBusOperationOptimization, exception: ", E.Message);
                 }
