@@ -150,5 +150,17 @@ namespace BIG.Tests
             Assert.False(readBack.IsDayInCalendar(day.AddDays(-1)));
             Assert.True(readBack.IsDayInCalendar(day.AddDays(1)));
         }
+
+        [Fact]
+        public void ADeviceKindWithNoItalianMethodsKeepsItsDefaultClickAction()
+        {
+            Logger logger = new Logger(Path.GetTempPath(), "BIGQueryTests", 0);
+            BIGQuery query = new BIGQuery(ref logger, TestDatabase.ConnectionString);
+            int id = ConsoleJobs.Insert("INSERT INTO DEVICE_KINDS (NAME_1033, METHODS_1033, DEFAULTCLICKACTION) VALUES ('Switch', 'On=1|Off=0', 'Off')");
+
+            BIGDeviceKindDB kind;
+            Assert.True(query.GetDeviceKindByID(id, out kind));
+            Assert.Equal("Off", kind.DefaultClickAction);
+        }
     }
 }

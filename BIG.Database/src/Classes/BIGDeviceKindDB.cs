@@ -591,7 +591,8 @@ namespace BIG.Database.Classes
         /// position in the current language's Methods, and that position is read from _methods1040.
         /// For example, with Methods "On=1|Off=0", _methods1040 "Acceso=1|Spento=0" and value
         /// "Off", position 1 is chosen and "Spento" is stored. The languages must list methods in
-        /// the same order.
+        /// the same order. If the 1040 list has no method at that position, the value is stored
+        /// unchanged.
         /// </summary>
         public string DefaultClickAction
         {
@@ -616,7 +617,7 @@ namespace BIG.Database.Classes
                     if (methodI > -1)
                     {
                         methodsArray = _methods1040.Split('|');
-                        _defaultClickAction = methodsArray[methodI].Split('=')[0];
+                        _defaultClickAction = methodI <= methodsArray.GetUpperBound(0) && methodsArray[methodI].Length > 0 ? methodsArray[methodI].Split('=')[0] : Conversion.DelphiValueToString(value);
                     }
                     else
                     {
