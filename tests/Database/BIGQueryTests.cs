@@ -162,5 +162,22 @@ namespace BIG.Tests
             Assert.True(query.GetDeviceKindByID(id, out kind));
             Assert.Equal("Off", kind.DefaultClickAction);
         }
+
+        [Fact]
+        public void ALevelFunctionLinkSavedWithTracingLeavesATraceOfTheInsertAndTheUpdate()
+        {
+            Logger logger = new Logger(Path.GetTempPath(), "BIGQueryTests", 0);
+            int traces = Convert.ToInt32(ConsoleJobs.Scalar("SELECT COUNT(*) FROM BLACK_BOX WHERE TABLE_NAME = 'LEVELS_FUNCTIONS'"));
+
+            BIGLevelFunctionDB link = new BIGLevelFunctionDB(ref logger, TestDatabase.ConnectionString, true);
+            link.IDLevel = 7;
+            link.IDFunction = 9;
+            string error;
+            Assert.True(link.SaveChanges("Administrator", out error), error);
+            link.IDFunction = 10;
+            Assert.True(link.SaveChanges("Administrator", out error), error);
+
+            Assert.Equal(traces + 2, Convert.ToInt32(ConsoleJobs.Scalar("SELECT COUNT(*) FROM BLACK_BOX WHERE TABLE_NAME = 'LEVELS_FUNCTIONS'")));
+        }
     }
 }

@@ -117,6 +117,10 @@ namespace BIG.Database.Classes
                     // and only the username is a parameter.
                     myCommand.CommandText = "SET NOCOUNT ON; INSERT INTO LEVELS_FUNCTIONS(ID_LEVEL, ID_FUNCTION, USERNAME, [TIMESTAMP]) VALUES(" + idLevel.ToString() + ", " + idFunction.ToString() + ", @USERNAME, GETDATE()) SELECT SCOPE_IDENTITY() AS ANAID;";
                     fi = Convert.ToInt32(myCommand.ExecuteScalar());
+                    if (traceActive)
+                    {
+                        SaveTrace(CurrentUsernameEdit, BIG.Static.Enum.BlackBox.Action.INSERT, myCommand.CommandText, "New record ID = " + fi.ToString() + " " + GetSaveChangesTraceNotes());
+                    }
                     usernameEdit = CurrentUsernameEdit;
                     retVal = true;
                 }
@@ -128,6 +132,10 @@ namespace BIG.Database.Classes
                     {
                         myCommand.CommandText = "UPDATE LEVELS_FUNCTIONS SET ID_LEVEL=" + idLevel.ToString() + ", ID_FUNCTION=" + idFunction.ToString() + ", USERNAME = @USERNAME, [TIMESTAMP] = GETDATE() WHERE ID=" + ID.ToString() + ";";
                         retVal = myCommand.ExecuteNonQuery() > 0;
+                        if (traceActive)
+                        {
+                            SaveTrace(CurrentUsernameEdit, BIG.Static.Enum.BlackBox.Action.UPDATE, myCommand.CommandText, GetSaveChangesTraceNotes());
+                        }
                     }
                     else
                     {
