@@ -582,7 +582,7 @@ namespace BIG.Database
                 s += " AND KNOWN_DEVICES.DEVICE_FAMILY = " + ((int)TypeDB).ToString();
             }
 
-            s += " AND KNOWN_DEVICES.[GATEWAY_KIND] = " + DEFAULT_REFRESH_DELAY.ToString();
+            s += " AND KNOWN_DEVICES.[GATEWAY_KIND] = " + ((int)GatewayKind.KNX).ToString();
 
             return GetDevicesByWhereClause(s, out DeviceOfManufacturerSystem);
         }
