@@ -113,35 +113,25 @@ namespace BIG.Tests
         [Fact]
         public void ALogicUsingTodayWithoutYearEvaluates()
         {
-            Logger logger = new Logger(Path.GetTempPath(), "LogicManagerTests", 0);
-            BIGQuery query = new BIGQuery(ref logger, TestDatabase.ConnectionString);
-            BIGServer server = new BIGServer();
-            CultureInfo culture = new CultureInfo(1033, false);
-            List<BIGCalendarDB> calendars = new List<BIGCalendarDB>();
-            BIG.Calrara.Managers.LogicManager.Models.BIGLogic logic = new BIG.Calrara.Managers.LogicManager.Models.BIGLogic(ref logger, ref query, ref server, ref culture, ref calendars);
-            logic.LogicFunctionToEvaluate = "TODAY_NOYEAR TODAY_NOYEAR DATE=";
-            logic.Evaluate(true);
-            Assert.True(logic.CurrentValue);
+            Assert.True(Evaluated("TODAY_NOYEAR TODAY_NOYEAR DATE=").CurrentValue);
         }
 
         // IF takes the condition from the top, then the true and the false value.
         [Fact]
         public void ALogicUsingIfTakesTheValueOfItsCondition()
         {
-            Logger logger = new Logger(Path.GetTempPath(), "LogicManagerTests", 0);
-            BIGQuery query = new BIGQuery(ref logger, TestDatabase.ConnectionString);
-            BIGServer server = new BIGServer();
-            CultureInfo culture = new CultureInfo(1033, false);
-            List<BIGCalendarDB> calendars = new List<BIGCalendarDB>();
-            BIG.Calrara.Managers.LogicManager.Models.BIGLogic logic = new BIG.Calrara.Managers.LogicManager.Models.BIGLogic(ref logger, ref query, ref server, ref culture, ref calendars);
-            logic.LogicFunctionToEvaluate = "0 1 TRUE IF";
-            logic.Evaluate(true);
-            Assert.True(logic.CurrentValue);
+            Assert.True(Evaluated("0 1 TRUE IF").CurrentValue);
         }
 
         // An IF whose condition cannot be read gives TYPE_MISMATCH, which a true operand of OR still decides.
         [Fact]
         public void AnIfWhoseConditionCannotBeReadLeavesTheRestOfTheLogicItsOperands()
+        {
+            Assert.True(Evaluated("TRUE 0 1 OPEN IF OR").CurrentValue);
+        }
+
+        // A logic of the logic manager's own model with the given function, evaluated once.
+        static BIG.Calrara.Managers.LogicManager.Models.BIGLogic Evaluated(string function)
         {
             Logger logger = new Logger(Path.GetTempPath(), "LogicManagerTests", 0);
             BIGQuery query = new BIGQuery(ref logger, TestDatabase.ConnectionString);
@@ -149,9 +139,9 @@ namespace BIG.Tests
             CultureInfo culture = new CultureInfo(1033, false);
             List<BIGCalendarDB> calendars = new List<BIGCalendarDB>();
             BIG.Calrara.Managers.LogicManager.Models.BIGLogic logic = new BIG.Calrara.Managers.LogicManager.Models.BIGLogic(ref logger, ref query, ref server, ref culture, ref calendars);
-            logic.LogicFunctionToEvaluate = "TRUE 0 1 OPEN IF OR";
+            logic.LogicFunctionToEvaluate = function;
             logic.Evaluate(true);
-            Assert.True(logic.CurrentValue);
+            return logic;
         }
     }
 }
