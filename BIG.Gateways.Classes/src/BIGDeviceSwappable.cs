@@ -105,13 +105,12 @@ namespace BIG.Gateways.Classes
                     // Wraps to the primary address after the last one; with 3 addresses, index 2
                     // gives (2+1)%3 = 0.
                     int _newConnectionIndex = (_indexCurrentPhysicalAddress + 1) % _devicePhysicalAddresses.Length;
-                    // A blank next address leaves the index and the counter unchanged, so every
-                    // later disconnect skips the wait and reconnects at once to the same address.
+                    //Redefine the retry counter to zero
+                    ConnectionRetryCount = 0;
+                    // A blank next address leaves the index unchanged, so the retries start again
+                    // on the same address.
                     if (_devicePhysicalAddresses[_newConnectionIndex].Trim() != "")
                     {
-                        //Redefine the retry counter to zero
-                        ConnectionRetryCount = 0;
-
                         //Only change the link if the new device is different from the previous one
                         if (_newConnectionIndex > 0)
                         {

@@ -53,6 +53,24 @@ namespace BIG.Tests
             Assert.Equal("Master", gateway.Description);
         }
 
+        // When the retries on an address run out and the next address is blank, the next
+        // disconnect again waits before it reconnects.
+        [Fact]
+        public void ADisconnectAfterTheRetriesRanOutOnABlankNextAddressWaitsAgain()
+        {
+            Logger logger = null;
+            BIGDeviceSwappable device = new BIGDeviceSwappable(ref logger, 1);
+            device._devicePhysicalAddresses = new[] { "10.0.0.1", "" };
+            device.MaxConnectionRetry = 2;
+            device.WaitTimeBetweenConnectionRetry = 300;
+            device.CurrentDeviceDisconnected();
+            device.CurrentDeviceDisconnected();
+
+            System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew();
+            device.CurrentDeviceDisconnected();
+            Assert.True(watch.ElapsedMilliseconds >= 250, "reconnected without waiting");
+        }
+
         // A final gateway's client built while the master is unreachable still starts from the
         // database.
         [Fact]
