@@ -132,6 +132,46 @@ namespace BIG.Tests
             }
         }
 
+        // A request file left under its in-progress name is answered too when a new request file
+        // comes in, instead of being dropped.
+        [Fact]
+        public void AnInProgressRequestFileLeftBehindIsAnsweredWhenANewOneComesIn()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "genericpms-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            Action<string, string> drop = (name, record) =>
+            {
+                File.WriteAllText(Path.Combine(dir, "drop.tmp"), record + "\r\n");
+                File.Move(Path.Combine(dir, "drop.tmp"), Path.Combine(dir, name));
+            };
+            Func<bool> waitArchived = () =>
+            {
+                for (int i = 0; i < 100 && Directory.GetFiles(dir, "*KEYMANAGE*").Length > 0; i++)
+                    Thread.Sleep(100);
+                return Directory.GetFiles(dir, "*KEYMANAGE*").Length == 0;
+            };
+            CGenericPMSSocketManager manager = new CGenericPMSSocketManager();
+            Thread service = new Thread(() => manager.Start(new CGenericPMSCommunicationParameters(dir)));
+            service.IsBackground = true;
+            service.Start();
+            try
+            {
+                // The first request, answered once the service runs; then one left behind in progress.
+                drop("KEYMANAGE.TXT", "CREATEKEY||101|RES1|20300101|1200|T1|");
+                Assert.True(waitArchived());
+                drop("ELAB_KEYMANAGE.TXT", "CREATEKEY||102|RES2|20300101|1200|T1|");
+                drop("KEYMANAGE.TXT", "CREATEKEY||103|RES3|20300101|1200|T1|");
+                Assert.True(waitArchived());
+                Assert.Equal(3, File.ReadAllLines(Path.Combine(dir, "KEYRESPONSE.TXT")).Length);
+            }
+            finally
+            {
+                manager.Stop();
+                service.Join(5000);
+                Directory.Delete(dir, true);
+            }
+        }
+
         // Leonardo check-in records are fixed-width: each field at its configured start index and length.
         [Fact]
         public void LeonardoCheckInRecordIsReadAndAShortRecordIsRefused()

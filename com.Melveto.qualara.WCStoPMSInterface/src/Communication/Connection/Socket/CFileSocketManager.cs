@@ -320,8 +320,13 @@ namespace com.Melveto.qualara.WCStoPMSInterface.Communication.Connection.Socket
                             else
                             {
                                 // A stale in-progress file with the same name blocks MoveTo, so it
-                                // is deleted and the next attempt tries the rename again.
-                                File.Delete(fileNameToCheck.GetElaboratingFileName());
+                                // is processed again first; once archived, the next attempt tries
+                                // the rename again, else the new file is parsed under its own name.
+                                FileDataElaboration(fileNameToCheck.GetElaboratingFileName(), fileNameToCheck);
+                                if (File.Exists(fileNameToCheck.GetElaboratingFileName()))
+                                {
+                                    break;
+                                }
                             }
                         }
                         catch (Exception exc)
