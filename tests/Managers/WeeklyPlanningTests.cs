@@ -27,6 +27,38 @@ namespace BIG.Tests
             }
         }
 
+        // Runs the test on a load control handler that has loaded a new control group (minimum 10,
+        // threshold 1000) reading its total power on the address given; the group is active in
+        // the database only while the handler loads it.
+        static void WithControlGroup(string address, Action<BIGLoadControlHandler, int, string> test)
+        {
+            string guid = Guid.NewGuid().ToString().ToUpper();
+            int id = Insert("INSERT INTO CONTROL_GROUP (NAME, ACTIVE, INSTANCEGUID_TOTAL_POWER_USED, TOTAL_POWER_USED_ADDRESS, MIN_POWER, P0, USE_P1, USE_P2) VALUES ('load control test', 1, @GUID, @ADDRESS, 10, 1000, 0, 0)",
+                new SqlParameter("@GUID", guid), new SqlParameter("@ADDRESS", address));
+            Logger logger = new Logger(Path.GetTempPath(), "WeeklyPlanningTests", 0);
+            BIGQuery query = new BIGQuery(ref logger, TestDatabase.ConnectionString);
+            BIGLoadControlHandler handler = new BIGLoadControlHandler(ref logger, ref query);
+            using (SqlConnection cn = new SqlConnection(TestDatabase.ConnectionString))
+            using (SqlCommand cmd = new SqlCommand("UPDATE CONTROL_GROUP SET ACTIVE = 0 WHERE ID = " + id, cn))
+            {
+                cn.Open();
+                cmd.ExecuteNonQuery();
+            }
+            test(handler, id, guid);
+        }
+
+        // A power reading on an address of fewer than three segments reaches the control group
+        // that reads its power there.
+        [Fact]
+        public void AControlGroupGetsItsPowerReadingOnATwoLevelAddress()
+        {
+            WithControlGroup("1/4", (handler, id, guid) =>
+            {
+                handler.OnAddressReceived(guid, "1/4", "500");
+                Assert.Equal(500.0, handler.ControlGroups.Find(g => g.ControlGroupDB.ID == id).TotPowerUsed);
+            });
+        }
+
         [Fact]
         public void AWeeklyPlanningActionFallsDueAndIsApplied()
         {

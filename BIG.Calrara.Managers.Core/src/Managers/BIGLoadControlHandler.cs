@@ -185,9 +185,9 @@ namespace BIG.Calrara.Managers
                 string[] _addressSplit;
                 _addressSplit = Address.Split('/');
                 // The address is read as segments split on '/': segment 1 is the group ID and
-                // segment 2 the property name. An address with fewer than three segments throws,
-                // gets logged, and skips the state-address loop below.
-                if (_addressSplit[2] == ACTIVE)
+                // segment 2 the property name. An address with fewer than three segments goes
+                // straight to the state-address loop below.
+                if (_addressSplit.Length > 2 && _addressSplit[2] == ACTIVE)
                 {
                     // A non-numeric ID segment makes Convert.ToInt32 throw, which is caught and
                     // logged below.
