@@ -59,6 +59,17 @@ namespace BIG.Tests
             });
         }
 
+        // A power reading over the threshold turns the control group to its switching-off state.
+        [Fact]
+        public void AControlGroupOverItsThresholdTurnsToSwitchingOff()
+        {
+            WithControlGroup("1/4/5", (handler, id, guid) =>
+            {
+                handler.OnAddressReceived(guid, "1/4/5", "1500");
+                Assert.IsType<BIGControlGroupOff>(Assert.Single(handler.ControlGroups));
+            });
+        }
+
         [Fact]
         public void AWeeklyPlanningActionFallsDueAndIsApplied()
         {

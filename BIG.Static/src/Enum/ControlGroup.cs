@@ -9,13 +9,14 @@ namespace BIG.Static.Enum
         Starting = -1,
         Deactivating = 0,
         Activating = 1,
-        // Names used by the core manager (026).
+        // Names used by the core manager (026): the control groups pass the first three, the load
+        // control handler builds the group class of the same state from the last three.
         UndetermState = Starting,
         OffState = Deactivating,
         ActiveState = Activating,
-        Standard = 2,
-        On = 3,
-        Off = 4
+        Standard = UndetermState,
+        On = ActiveState,
+        Off = OffState
     }
 
     /// <summary>
