@@ -463,11 +463,9 @@ namespace Melveto.WCS.Package
                         }
                         else
                         {
-                            // States other than the three listed hide both buttons instead of
-                            // disabling them. Nothing in this handler makes them visible again, so
-                            // they stay hidden after focus moves to another row.
-                            btnDeleteRowRoom.Visible = false;
-                            this.btnOpenSearchRoom.Visible = false;
+                            // States other than the three listed disable the delete button, as a
+                            // check-in does; the next focused row sets it again.
+                            this.btnDeleteRowRoom.Enabled = false;
                         }
                     }
                     else
@@ -491,8 +489,7 @@ namespace Melveto.WCS.Package
                     }
                     else
                     {
-                        btnDeleteRowRoom.Visible = false;
-                        this.btnOpenSearchRoom.Visible = false;
+                        this.btnDeleteRowRoom.Enabled = false;
                     }
                 }
             }

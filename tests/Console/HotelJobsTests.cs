@@ -287,6 +287,34 @@ namespace BIG.Tests
             Assert.Equal(1, Convert.ToInt32(ConsoleJobs.Scalar("SELECT ID_TIMESLOT FROM CARD_ENVIRONMENT WHERE ID=@p0", onSlot)));
         }
 
+        [UIFact]
+        public void TheBookedRoomsButtonsAreShownAgainForATemporaryBookingAfterABookedOne()
+        {
+            ConsoleJobs.LogIn();
+            using (MainForm main = new MainForm())
+            {
+                main.Load -= (EventHandler)Delegate.CreateDelegate(typeof(EventHandler), main, "MainForm_Load");
+                main.Show();
+                // The customer's bookings, in the table the main window's load makes.
+                System.Data.DataTable bookings = ConsoleJobs.Field<System.Data.DataSet>(main, "_mDataSet").Tables.Add(Globals.NameDataSetRoomBookedList);
+                foreach (string column in new[] { "Guid", "Room", "ArrivalDate", "ArrivalTime", "DepartureDate", "DepartureTime", "AutomaticCheckOut", "AutomaticCheckIn", "StateBooking" })
+                    bookings.Columns.Add(column, column.StartsWith("Automatic") ? typeof(bool) : typeof(string));
+                bookings.Rows.Add("1", "101", "01/01/2030", "14:00", "02/01/2030", "10:00", false, false, (int)ReservationState.Booked);
+                bookings.Rows.Add("2", "102", "01/01/2030", "14:00", "02/01/2030", "10:00", false, false, (int)ReservationState.Temporary);
+                typeof(MainForm).GetMethod("LoadSettingsgrdRoomBooked", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(main, null);
+                // The buttons as the hotel licence shows them with the customer's details.
+                Control delete = ConsoleJobs.Field<Control>(main, "btnDeleteRowRoom"), search = ConsoleJobs.Field<Control>(main, "btnOpenSearchRoom");
+                for (Control c = delete; c != null; c = c.Parent)
+                    c.Visible = search.Visible = true;
+                GridView view = ConsoleJobs.Field<GridView>(main, "grdRoomBookedView");
+                // The operator goes from the temporary booking to the booked one and back.
+                foreach (string guid in new[] { "2", "1", "2" })
+                    view.FocusedRowHandle = RowOf(view, "Guid", guid);
+                Assert.True(delete.Visible && delete.Enabled && search.Visible);
+                main.Close();
+            }
+        }
+
         static IEnumerable<DevExpress.XtraTreeList.Nodes.TreeListNode> Flatten(IEnumerable<DevExpress.XtraTreeList.Nodes.TreeListNode> nodes)
         {
             foreach (DevExpress.XtraTreeList.Nodes.TreeListNode node in nodes)
