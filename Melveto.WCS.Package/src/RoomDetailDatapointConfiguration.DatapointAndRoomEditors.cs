@@ -31,29 +31,25 @@ namespace Melveto.WCS.Package
                 
                 if (ImageSelection.ShowDialog() == DialogResult.OK)
                 {
-                    // The image gets its own database record here, and the state box stores only
-                    // its ID and bytes.
-                    BIGImageDB image = new BIGImageDB(ref Globals.BigLogger, Globals.BigQuery.ConnectionString, Globals.TraceActive);
-                    image.LoadFromFile(ImageSelection.FileName);
-                    image.Name = Path.GetFileName(ImageSelection.FileName);
-                    // Remove(0,1) drops the leading dot, so ".png" becomes "png". A file with no
-                    // extension gives an empty string, and Remove then throws; the catch logs it.
-                    image.Format = Path.GetExtension(ImageSelection.FileName).Remove(0,1);
-                    image.SaveChanges(Globals.CurrentUserLogged.Username);
-
-                    // The focused row is matched to its object in _stateBoxes. The image
-                    // is already saved to the database before this lookup, so a miss still leaves
-                    // a stored image.
+                    // The focused row is matched to its object in _stateBoxes before the image is
+                    // saved, so a miss stores no image and changes nothing.
                     int position = _stateBoxes.FindIndex(stateBox => ReferenceEquals(stateBox, grdDatapointView.GetFocusedRow())); 
                     if (position > -1)
                     {
+                        // The image gets its own database record here, and the state box stores only
+                        // its ID and bytes.
+                        BIGImageDB image = new BIGImageDB(ref Globals.BigLogger, Globals.BigQuery.ConnectionString, Globals.TraceActive);
+                        image.LoadFromFile(ImageSelection.FileName);
+                        image.Name = Path.GetFileName(ImageSelection.FileName);
+                        // Remove(0,1) drops the leading dot, so ".png" becomes "png". A file with no
+                        // extension gives an empty string, and Remove then throws; the catch logs it.
+                        image.Format = Path.GetExtension(ImageSelection.FileName).Remove(0,1);
+                        image.SaveChanges(Globals.CurrentUserLogged.Username);
+
                         _stateBoxes[position].IDImageOn = image.ID;
                         _stateBoxes[position].ImageByteArrayOn = image.GetByteArray();
+                        grdDatapointView.SetFocusedRowCellValue(grdDatapoint_Col_ImageOn, _stateBoxes[position].ImageOn);
                     }
-
-                    // Runs even when no state box matched the focused row; with position at -1
-                    // this indexer throws, and the catch below only logs it.
-                    grdDatapointView.SetFocusedRowCellValue(grdDatapoint_Col_ImageOn, _stateBoxes[position].ImageOn);
                 }
             }
             catch (Exception ex)
@@ -72,22 +68,19 @@ namespace Melveto.WCS.Package
                 ImageSelection.RestoreDirectory = true;
                 if (ImageSelection.ShowDialog() == DialogResult.OK)
                 {
-                    BIGImageDB image = new BIGImageDB(ref Globals.BigLogger, Globals.BigQuery.ConnectionString, Globals.TraceActive);
-                    image.LoadFromFile(ImageSelection.FileName);
-                    image.Name = Path.GetFileName(ImageSelection.FileName);
-                    image.Format = Path.GetExtension(ImageSelection.FileName).Remove(0, 1);
-                    image.SaveChanges(Globals.CurrentUserLogged.Username);
-
                     int position = _stateBoxes.FindIndex(stateBox => ReferenceEquals(stateBox, grdDatapointView.GetFocusedRow())); 
                     if (position > -1)
                     {
+                        BIGImageDB image = new BIGImageDB(ref Globals.BigLogger, Globals.BigQuery.ConnectionString, Globals.TraceActive);
+                        image.LoadFromFile(ImageSelection.FileName);
+                        image.Name = Path.GetFileName(ImageSelection.FileName);
+                        image.Format = Path.GetExtension(ImageSelection.FileName).Remove(0, 1);
+                        image.SaveChanges(Globals.CurrentUserLogged.Username);
+
                         _stateBoxes[position].IDImageOff = image.ID;
                         _stateBoxes[position].ImageByteArrayOff = image.GetByteArray();
+                        grdDatapointView.SetFocusedRowCellValue(grdDatapoint_Col_ImageOff, _stateBoxes[position].ImageOff);
                     }
-
-                    // Runs even when no state box matched the focused row; with position at -1
-                    // this indexer throws, and the catch below only logs it.
-                    grdDatapointView.SetFocusedRowCellValue(grdDatapoint_Col_ImageOff, _stateBoxes[position].ImageOff);
                 }
             }
             catch (Exception ex)
