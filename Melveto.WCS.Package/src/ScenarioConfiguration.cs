@@ -647,8 +647,11 @@ namespace Melveto.WCS.Package
         {
             int errorCode;
             // Every edit in this form saves at once. IsModified is set after each call whatever
-            // errorCode holds.
-            CurrentScenario.Save(out errorCode);
+            // errorCode holds; a save the server refuses gets the form's message.
+            if (!CurrentScenario.Save(out errorCode))
+            {
+                MessageBox.Show(MultiLang.ml.ml_string(10626, "Errore nel salvataggio dello scenario!!!"));
+            }
             this._isModified = true;
         }
 
@@ -941,7 +944,10 @@ namespace Melveto.WCS.Package
                             //Nuovo scenario
                             BIGServer3.Scenario NewScenarioToCreate = Globals.BIGSrv3.NewScenario();
                             NewScenarioToCreate.Name = dlg.Value;
-                            NewScenarioToCreate.Save(out ErrorCode);
+                            if (!NewScenarioToCreate.Save(out ErrorCode))
+                            {
+                                MessageBox.Show(MultiLang.ml.ml_string(10626, "Errore nel salvataggio dello scenario!!!"));
+                            }
                             this._isModified = true;
                             cboScenari.Properties.Items.Add(NewScenarioToCreate.Name);
                             // The key is the current count, which equals the new combo index
@@ -1014,7 +1020,10 @@ namespace Melveto.WCS.Package
                     if (dlg.Confirmation)
                     {
                         CurrentScenario.Name = dlg.Value;
-                        CurrentScenario.Save(out ErrorCode);
+                        if (!CurrentScenario.Save(out ErrorCode))
+                        {
+                            MessageBox.Show(MultiLang.ml.ml_string(10626, "Errore nel salvataggio dello scenario!!!"));
+                        }
                         this._isModified = true;
                         cboScenari.Properties.Items[cboScenari.SelectedIndex] = dlg.Value;
                         cboScenariObj[cboScenari.SelectedIndex] = CurrentScenario;

@@ -98,6 +98,41 @@ namespace BIG.Tests
         }
 
         [UIFact]
+        public void ACommandEditTheServerFailsToSaveInScenarioConfigurationGetsTheFormsMessage()
+        {
+            ConsoleJobs.LogIn();
+            int main, middle;
+            string groupAddress;
+            int address = NewAddress(out groupAddress, out main, out middle);
+            using (ScenarioConfiguration form = new ScenarioConfiguration())
+            {
+                form.Show();
+                Application.DoEvents();
+                ConsoleJobs.WhileModal(f => f is InputBox, box =>
+                {
+                    ((InputBox)box).TextBoxValue = Unique("Scenario");
+                    box.Controls.OfType<Button>().Single(b => b.Text == "OK").PerformClick();
+                }, ConsoleJobs.Find<SimpleButton>(form, "btnNewScenario").PerformClick);
+                FocusAddress(form, main, middle, address);
+                ConsoleJobs.Raise(form, "grdScenariControl_DragDrop", null, Drop());
+                GridView view = View(form, "grdScenariControl");
+                view.FocusedRowHandle = 0;
+                // The server can no longer reach its database when the command's value is changed.
+                string database = Globals.BIGSrv3.DBConnectionString;
+                Globals.BIGSrv3.DBConnectionString = "Data Source=127.0.0.1,1;Initial Catalog=BIG;User ID=sa;Password=x;Connect Timeout=2;";
+                try
+                {
+                    Assert.Equal("Errore nel salvataggio dello scenario!!!", ConsoleJobs.MessageOf(() => view.SetRowCellValue(0, "Value", "1")));
+                }
+                finally
+                {
+                    Globals.BIGSrv3.DBConnectionString = database;
+                }
+                form.Close();
+            }
+        }
+
+        [UIFact]
         public void AScenarioSavedInScenarioConfigurationRunsThroughTheServerAndATakenNameGetsTheFormsMessage()
         {
             ConsoleJobs.LogIn();
