@@ -2,7 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.IO;
+using System.Reflection;
 using BIG.Calrara.Managers;
+using BIG.Calrara.Managers.AcccessManager.PMS;
+using BIG.Calrara.Managers.AccessManager.Models.CiaoManager;
 using BIG.Database;
 using BIG.Database.Classes;
 using BIG.Shared.Classes;
@@ -51,6 +54,35 @@ namespace BIG.Tests
             manager.ExecActionAfterAccessOnDevice(device, (int)MelvetoWCS_AccessControlResult.CardOut, 2, 0, 1002, CardType.BIGCard, null, DateTime.Now);
 
             Assert.Equal(new[] { scenario, scenario }, run);
+        }
+
+        // A room of this run, known to the PMS by its number.
+        static string Room(Logger logger, BIGQuery query)
+        {
+            BIGEnvironmentDB room = new BIGEnvironmentDB(logger, query);
+            room.NRoom = room.PMSNRoom = new Random().Next(1000, 6999).ToString();
+            room.TypeEnvironment = EnvironmentType.Room;
+            string error;
+            Assert.True(room.SaveChanges("tests", out error), error);
+            return room.NRoom;
+        }
+
+        // A CiaoManager reservation whose date cannot be read does not keep the next one of the same response from being booked.
+        [Fact]
+        public void ACiaoManagerReservationWithAnUnreadableDateLeavesTheNextOneBooked()
+        {
+            Logger logger = new Logger(Path.GetTempPath(), "AccessManagerTests", 0);
+            BIGQuery query = new BIGQuery(ref logger, TestDatabase.ConnectionString);
+            BIGServer server = new BIGServer();
+            string room = Room(logger, query);
+            int code = new Random().Next(10000000, 99999999);
+            CiaoManagerInterface ciao = new CiaoManagerInterface(ref logger, ref server, ref query);
+            typeof(CiaoManagerInterface).GetMethod("HandleCiaoManagerRequest", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(ciao, new object[] { new CiaoManagerResponse { Reservations = new[] {
+                new CiaoManagerReservation { Id = code, Valid = true, From_date = "1/1/2030", To_date = "3/1/2030", Guest_last_name = "Rossi", Room_id = "1", Room_name = room },
+                new CiaoManagerReservation { Id = code + 1, Valid = true, From_date = "2030-01-01", To_date = "2030-01-03", Guest_last_name = "Bianchi", Room_id = "1", Room_name = room } } } });
+
+            List<SelraLio> booked;
+            Assert.True(query.GetReservationByReservationCode((code + 1).ToString(), out booked));
         }
     }
 }

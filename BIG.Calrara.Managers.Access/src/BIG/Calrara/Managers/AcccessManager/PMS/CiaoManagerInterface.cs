@@ -98,9 +98,9 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
         private void HandleCiaoManagerRequest(CiaoManagerResponse data)
         {
             List<BIG.Database.Classes.SelraLio> bigRes = null;
-            try
+            foreach (var res in data.Reservations)
             {
-                foreach (var res in data.Reservations)
+                try
                 {
                     // Entries with an empty guest last name or room id are skipped and never
                     // logged.
@@ -132,8 +132,8 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                         {
                             // Dates are read by fixed positions as yyyy-MM-dd, and the time is
                             // pinned to 14:00. A shorter or differently shaped string throws here.
-                            // The outer catch then ends processing of every reservation left in
-                            // this response.
+                            // The catch then skips only this reservation; the rest of the response
+                            // is still handled.
                             DateTime start = new DateTime(Convert.ToInt32(res.From_date.Substring(0, 4)), Convert.ToInt32(res.From_date.Substring(5, 2)), Convert.ToInt32(res.From_date.Substring(8, 2)), 14, 0, 0);
                             DateTime end = new DateTime(Convert.ToInt32(res.To_date.Substring(0, 4)), Convert.ToInt32(res.To_date.Substring(5, 2)), Convert.ToInt32(res.To_date.Substring(8, 2)), 14, 0, 0);
 
@@ -181,10 +181,10 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
 
                     }
                 }
-            }
-            catch (Exception e)
-            {
-                bigLogger.Log(99, this.GetType().Name, "handleCiaoManagerRequest", e.Message);
+                catch (Exception e)
+                {
+                    bigLogger.Log(99, this.GetType().Name, "handleCiaoManagerRequest", e.Message);
+                }
             }
         }
 
@@ -227,7 +227,7 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                                 if (response.IsSuccessStatusCode)
                                 {
                                     // A response whose Reservations array is missing makes the
-                                    // length check below throw. The outer catch logs it, and the
+                                    // handling below throw. The outer catch logs it, and the
                                     // stamp is not saved for this poll.
                                     var data = JsonConvert.DeserializeObject<CiaoManagerResponse>(response.Content.ReadAsStringAsync().Result);
                                     HandleCiaoManagerRequest(data);
