@@ -6,6 +6,7 @@ using System.Reflection;
 using BIG.Calrara.Managers;
 using BIG.Calrara.Managers.AcccessManager.PMS;
 using BIG.Calrara.Managers.AccessManager.Models.CiaoManager;
+using BIG.Calrara.Managers.AccessManager.Models.SysDat;
 using BIG.Database;
 using BIG.Database.Classes;
 using BIG.Shared.Classes;
@@ -83,6 +84,25 @@ namespace BIG.Tests
 
             List<SelraLio> booked;
             Assert.True(query.GetReservationByReservationCode((code + 1).ToString(), out booked));
+        }
+
+        // A SysDat record without a room type does not keep the next record of the same batch from being booked.
+        [Fact]
+        public void ASysDatRecordWithoutARoomTypeLeavesTheNextOneBooked()
+        {
+            Logger logger = new Logger(Path.GetTempPath(), "AccessManagerTests", 0);
+            BIGQuery query = new BIGQuery(ref logger, TestDatabase.ConnectionString);
+            BIGServer server = new BIGServer();
+            string room = Room(logger, query);
+            string code = new Random().Next(10000000, 99999999).ToString();
+            SysDatInterface sysDat = new SysDatInterface(ref logger, ref server, ref query);
+            typeof(SysDatInterface).GetMethod("HandleSysDatRequest", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(sysDat, new object[] { new[] {
+                new SysDatReservationData { Number = code + "0", Name = "Rossi", Status = "I", Validity = SysDatReservationValidity.VALID_BOOKING, Arrival = DateTime.Today.AddDays(1), Departure = DateTime.Today.AddDays(3) },
+                new SysDatReservationData { Number = code + "1", Name = "Bianchi", Status = "I", Validity = SysDatReservationValidity.VALID_BOOKING, Arrival = DateTime.Today.AddDays(1), Departure = DateTime.Today.AddDays(3),
+                    Roomtypes = new[] { new SysDatRoomTypes { RoomNum = room } } } } });
+
+            List<SelraLio> booked;
+            Assert.True(query.GetReservationByReservationCode(code + "1", out booked));
         }
     }
 }

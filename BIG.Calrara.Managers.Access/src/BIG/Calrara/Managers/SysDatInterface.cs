@@ -104,14 +104,14 @@ namespace BIG.Calrara.Managers
         /// reservation. Status "M" checks in, checks out when cancelled, or changes or creates the
         /// reservation depending on whether its code already exists. Status "C" checks out. Any
         /// other status is ignored. Only the first room type of each record is used. An exception
-        /// on one record skips the rest of the batch. It is logged and not rethrown, so the caller
+        /// on one record skips only that record. It is logged and not rethrown, so the caller
         /// still clears the first-call flag.
         /// </summary>
         private void HandleSysDatRequest(SysDatReservationData[] data)
         {
-            try
+            foreach (SysDatReservationData reservation in data)
             {
-                foreach (SysDatReservationData reservation in data)
+                try
                 {
                     this.bigLogger.Log((int)BIGLogger.BIGLoggerMessage.DEBUG, "SysDat-> Received " + reservation.Status + " with code " + reservation.Number + " (" + reservation.Name + ") " + reservation.Roomtypes[0].RoomNum);
 
@@ -126,7 +126,7 @@ namespace BIG.Calrara.Managers
                     // Only the date part from SysDat is kept. The time comes from
                     // defaultArrivalTime and defaultDepartureTime, which must be "HH:mm": "14:30"
                     // gives 14:30:00 on the arrival date. A value without ':' makes Split(':')[1]
-                    // throw, which ends the whole batch.
+                    // throw, which skips the record.
                     reservation.Arrival = new DateTime(reservation.Arrival.Year, reservation.Arrival.Month, reservation.Arrival.Day,
                         Convert.ToInt32(defaultArrivalTime.Split(':')[0]), Convert.ToInt32(defaultArrivalTime.Split(':')[1]), 0);
                     reservation.Departure = new DateTime(reservation.Departure.Year, reservation.Departure.Month, reservation.Departure.Day,
@@ -207,10 +207,10 @@ namespace BIG.Calrara.Managers
                         this.CheckOut(0, WORKSTATION_NAME, reservation.Roomtypes[0].RoomNum, reservation.Number, true);
                     }
                 }
-            }
-            catch (Exception de)
-            {
-                this.bigLogger.Log((int)BIGLogger.BIGLoggerMessage.ERROR, this.GetType().Name, "handleSysDatRequest", de.Message);
+                catch (Exception de)
+                {
+                    this.bigLogger.Log((int)BIGLogger.BIGLoggerMessage.ERROR, this.GetType().Name, "handleSysDatRequest", de.Message);
+                }
             }
         }
 

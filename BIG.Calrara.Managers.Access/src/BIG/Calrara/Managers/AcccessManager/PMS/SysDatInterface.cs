@@ -62,12 +62,12 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
 
         private void HandleSysDatRequest(SysDatReservationData[] data)
         {
-            try
+            foreach (SysDatReservationData d in data)
             {
-                foreach (SysDatReservationData d in data)
+                try
                 {
                     // Only the first room type is used for the whole booking, and an empty
-                    // Roomtypes array throws and stops the remaining entries of this batch.
+                    // Roomtypes array throws and skips this entry.
                     bigLogger.Log((int)BIG.Static.Enum.LogLevel.NORMAL, "SysDat-> Received " + d.Status + " with code " + d.Number + " (" + d.Name + ") " + d.Roomtypes[0].RoomNum);
 
                     string roomNumber = d.Roomtypes[0].RoomNum;
@@ -80,8 +80,8 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
 
                     // The date from the PMS is kept and its time of day is replaced by the
                     // configured default, so "14:30" on the arrival day gives 14:30:00. Both
-                    // defaults must be "HH:mm"; a value without ':' throws and ends the rest of
-                    // the batch.
+                    // defaults must be "HH:mm"; a value without ':' throws and skips the
+                    // entry.
                     d.Arrival = new DateTime(d.Arrival.Year, d.Arrival.Month, d.Arrival.Day, Convert.ToInt32(defaultArrivalTime.Split(':')[0]), Convert.ToInt32(defaultArrivalTime.Split(':')[1]), 0);
                     d.Departure = new DateTime(d.Departure.Year, d.Departure.Month, d.Departure.Day, Convert.ToInt32(defaultDepartureTime.Split(':')[0]), Convert.ToInt32(defaultDepartureTime.Split(':')[1]), 0);
 
@@ -138,10 +138,10 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                         CheckOut(0, "SysDatInterface", d.Roomtypes[0].RoomNum, d.Number, true);
                     }
                 }
-            }
-            catch (Exception ex)
-            {
-                bigLogger.Log((int)BIG.Static.Enum.LogLevel.ERROR, this.GetType().Name, "handleSysDatRequest", ex.Message);
+                catch (Exception ex)
+                {
+                    bigLogger.Log((int)BIG.Static.Enum.LogLevel.ERROR, this.GetType().Name, "handleSysDatRequest", ex.Message);
+                }
             }
         }
 
