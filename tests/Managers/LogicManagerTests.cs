@@ -130,6 +130,31 @@ namespace BIG.Tests
             Assert.True(Evaluated("TRUE 0 1 OPEN IF OR").CurrentValue);
         }
 
+        // A SELECT one of whose values, not the deepest, cannot be read gives TYPE_MISMATCH and leaves the entry below its operands.
+        [Fact]
+        public void ASelectWithAValueThatCannotBeReadLeavesTheEntryBelowItsOperands()
+        {
+            Assert.Equal(new[] { BIG.Calrara.Managers.LogicManager.Models.BIGRPNEvaluate.TYPE_MISMATCH, "7" }, Selected("7", "10", "OPEN", "30", "15", "3", "0"));
+        }
+
+        // The stack, top first, after SELECT over the operands pushed in the given order (its values, then target, count and direction).
+        static string[] Selected(params string[] operands)
+        {
+            Logger logger = new Logger(Path.GetTempPath(), "LogicManagerTests", 0);
+            BIGQuery query = new BIGQuery(ref logger, TestDatabase.ConnectionString);
+            BIGServer server = new BIGServer();
+            CultureInfo culture = new CultureInfo(1033, false);
+            List<BIGCalendarDB> calendars = new List<BIGCalendarDB>();
+            BIG.Calrara.Managers.LogicManager.Models.BIGRPNEvaluate rpn = new BIG.Calrara.Managers.LogicManager.Models.BIGRPNEvaluate(null, ref logger, ref server, ref query, ref culture, ref calendars);
+            foreach (string operand in operands)
+                rpn.Push(operand);
+            Assert.True(rpn.Function_Select());
+            List<string> stack = new List<string>();
+            while (rpn.StackCount > 0)
+                stack.Add(rpn.Pop());
+            return stack.ToArray();
+        }
+
         // A logic of the logic manager's own model with the given function, evaluated once.
         static BIG.Calrara.Managers.LogicManager.Models.BIGLogic Evaluated(string function)
         {

@@ -1708,7 +1708,7 @@ namespace BIG.Calrara.Managers.LogicManager.Models
                                 bool allValid = true;
                                 // Values are filled from the highest index down, so the deepest
                                 // operand lands at index 0. Sorting makes that order irrelevant.
-                                for (; index >= 0; index--)
+                                for (; allValid && index >= 0; index--)
                                 {
                                     allValid = stack.PopAsFloat(index, out values[index]);
                                 }
@@ -1762,6 +1762,10 @@ namespace BIG.Calrara.Managers.LogicManager.Models
                                     {
                                         stack.Push(TYPE_MISMATCH);
                                     }
+                                }
+                                else
+                                {
+                                    stack.Push(TYPE_MISMATCH);
                                 }
                             }
                             else
