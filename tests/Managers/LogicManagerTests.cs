@@ -137,6 +137,13 @@ namespace BIG.Tests
             Assert.Equal(new[] { BIG.Calrara.Managers.LogicManager.Models.BIGRPNEvaluate.TYPE_MISMATCH, "7" }, Selected("7", "10", "OPEN", "30", "15", "3", "0"));
         }
 
+        // A SELECT whose target cannot be read gives TYPE_MISMATCH and leaves the entry below its operands.
+        [Fact]
+        public void ASelectWithATargetThatCannotBeReadLeavesTheEntryBelowItsOperands()
+        {
+            Assert.Equal(new[] { BIG.Calrara.Managers.LogicManager.Models.BIGRPNEvaluate.TYPE_MISMATCH, "7" }, Selected("7", "10", "20", "30", "OPEN", "3", "0"));
+        }
+
         // The stack, top first, after SELECT over the operands pushed in the given order (its values, then target, count and direction).
         static string[] Selected(params string[] operands)
         {

@@ -1699,9 +1699,9 @@ namespace BIG.Calrara.Managers.LogicManager.Models
                         {
                             int count = Convert.ToInt32(countValue);
                             double target;
-                            // On failure, the count values below the target and one more entry are
-                            // discarded, so the whole argument block is removed.
-                            if (stack.PopAsFloat(1 + count, out target))
+                            // On failure, the count values below the target are discarded, so the
+                            // whole argument block is removed.
+                            if (stack.PopAsFloat(count, out target))
                             {
                                 int index = count - 1;
                                 double[] values = new double[count];
