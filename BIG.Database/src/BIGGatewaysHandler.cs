@@ -356,6 +356,9 @@ namespace BIG.Database
                         break;
                 }
                 Boolean findedPort = true;
+                // The search covers the gateways of every kind saved in the database as well as this handler's.
+                List<BIGGatewayDB> allGateways;
+                bigquery.GetGateways(bigquery.ConnectionString, out allGateways);
                 // First throws when no gateway uses the port, which ends the search. The finally
                 // block runs on that exit too, so the catch steps back first and the port is the
                 // free one. Example: base 6501 with 6501 taken gives 6502.
@@ -363,7 +366,7 @@ namespace BIG.Database
                 {
                     try
                     {
-                        this.gateways.First(g => g.Value.Port == newPort);
+                        this.gateways.Values.Concat(allGateways).First(g => g.Port == newPort);
                     }
                     catch (Exception ex)
                     {

@@ -179,5 +179,18 @@ namespace BIG.Tests
 
             Assert.Equal(traces + 2, Convert.ToInt32(ConsoleJobs.Scalar("SELECT COUNT(*) FROM BLACK_BOX WHERE TABLE_NAME = 'LEVELS_FUNCTIONS'")));
         }
+
+        [Fact]
+        public void ANewGatewayTakesNoPortThatAGatewayOfAnotherKindUses()
+        {
+            Logger logger = new Logger(Path.GetTempPath(), "BIGQueryTests", 0);
+            BIGQuery query = new BIGQuery(ref logger, TestDatabase.ConnectionString);
+
+            // BACnet and Heos gateways both start their search at port 8001.
+            BIGGatewaysHandler bacnet = new BIGGatewaysHandler(GatewayKind.BACnetGateway, ref logger, query).AddNewGateway("Administrator");
+            BIGGatewaysHandler heos = new BIGGatewaysHandler(GatewayKind.Heos, ref logger, query).AddNewGateway("Administrator");
+
+            Assert.NotEqual(bacnet.GetGateway(0).Port, heos.GetGateway(0).Port);
+        }
     }
 }
