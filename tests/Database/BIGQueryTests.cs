@@ -192,5 +192,24 @@ namespace BIG.Tests
 
             Assert.NotEqual(bacnet.GetGateway(0).Port, heos.GetGateway(0).Port);
         }
+
+        [Fact]
+        public void AFailedCardWriteOutlivesTheOptimizationWhenAnotherInstanceHasTheSameCardLater()
+        {
+            Logger logger = new Logger(Path.GetTempPath(), "BIGQueryTests", 0);
+            BIGQuery query = new BIGQuery(ref logger, TestDatabase.ConnectionString);
+            string instance = Guid.NewGuid().ToString().ToUpper(), other = Guid.NewGuid().ToString().ToUpper();
+            string address = "A" + instance.Substring(0, 8), related = "R" + instance.Substring(0, 8);
+            ConsoleJobs.Insert("INSERT INTO SETTINGS (NAME, VALUE) VALUES (@p0, '0')", instance + "_CoreManager_AccessControlFailedBusOperation_MinRecords");
+            ConsoleJobs.Insert("INSERT INTO ADDRESSES (ADDRESS, INSTANCEGUID, RELATED_ADDRESSES) VALUES (@p0, @p1, @p2)", address, instance, related);
+            string write = "INSERT INTO FAILED_BUS_OPERATION (ADDRESS, INSTANCEGUID, VALUE, OPERATION, KIND, PRIORITY) VALUES (@p0, @p1, @p2, 0, 3, 1)";
+            ConsoleJobs.Insert(write, address, instance, 12345601);
+            ConsoleJobs.Insert(write, address, instance, 65432101);
+            ConsoleJobs.Insert(write, address, other, 12345602);
+
+            Assert.True(query.AccessControlFailedBusOperationOptimization(instance));
+
+            Assert.Equal(1, Convert.ToInt32(ConsoleJobs.Scalar("SELECT COUNT(*) FROM FAILED_BUS_OPERATION WHERE INSTANCEGUID = @p0 AND VALUE = 12345601", instance)));
+        }
     }
 }
