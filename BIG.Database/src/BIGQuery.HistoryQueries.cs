@@ -321,7 +321,7 @@ namespace BIG.Database
                 {
                     while (SqlConnDataReader.Read() == true)
                     {
-                        if ((this.currentUserID > -1 && GetPermissionObjectByIDUserObjectID(this.currentUserID, System.Convert.ToInt32(SqlConnDataReader["ID_ENVIRONMENT"]), BIG.Static.Enum.PermissionObjectKind.ENVIRONMENT)) || this.currentUserID == -1)
+                        if ((this.currentUserID > -1 && !System.DBNull.Value.Equals(SqlConnDataReader["ID_ENVIRONMENT"]) && GetPermissionObjectByIDUserObjectID(this.currentUserID, System.Convert.ToInt32(SqlConnDataReader["ID_ENVIRONMENT"]), BIG.Static.Enum.PermissionObjectKind.ENVIRONMENT)) || this.currentUserID == -1)
                         {
                             AccessesHistory.Add(AccessHistoryData(ref SqlConnDataReader, SensitiveData));
                         }
@@ -413,7 +413,7 @@ namespace BIG.Database
                 {
                     while (SqlConnDataReader.Read() == true)
                     {
-                        if ((this.currentUserID > -1 && GetPermissionObjectByIDUserObjectID(this.currentUserID, System.Convert.ToInt32(SqlConnDataReader["ID_ENVIRONMENT"]), BIG.Static.Enum.PermissionObjectKind.ENVIRONMENT)) || this.currentUserID == -1)
+                        if ((this.currentUserID > -1 && !System.DBNull.Value.Equals(SqlConnDataReader["ID_ENVIRONMENT"]) && GetPermissionObjectByIDUserObjectID(this.currentUserID, System.Convert.ToInt32(SqlConnDataReader["ID_ENVIRONMENT"]), BIG.Static.Enum.PermissionObjectKind.ENVIRONMENT)) || this.currentUserID == -1)
                         {
                             AccessesHistory.Add(AccessHistoryData(ref SqlConnDataReader, SensitiveData));
                         }

@@ -211,5 +211,27 @@ namespace BIG.Tests
 
             Assert.Equal(1, Convert.ToInt32(ConsoleJobs.Scalar("SELECT COUNT(*) FROM FAILED_BUS_OPERATION WHERE INSTANCEGUID = @p0 AND VALUE = 12345601", instance)));
         }
+
+        [Fact]
+        public void ALoggedInUserReadsTheAccessHistoryPastARowWhoseRoomIsGone()
+        {
+            Logger logger = new Logger(Path.GetTempPath(), "BIGQueryTests", 0);
+            BIGQuery query = new BIGQuery(ref logger, TestDatabase.ConnectionString);
+            BIGEnvironmentDB room = new BIGEnvironmentDB(logger, query);
+            room.EnvironmentDescription = "Room 103";
+            string error;
+            Assert.True(room.SaveChanges("Administrator", out error), error);
+            string nRoom = Guid.NewGuid().ToString("N"), where = "ACCESS_HISTORY.N_ROOM = '" + nRoom + "'";
+            string access = "INSERT INTO ACCESS_HISTORY (EVENT, ID_ENVIRONMENT, N_ROOM, TIMESTAMP) VALUES (1, @p0, @p1, @p2)";
+            ConsoleJobs.Insert(access, room.ID, nRoom, DateTime.Now.AddMinutes(-2));
+            ConsoleJobs.Insert(access, room.ID + 100000, nRoom, DateTime.Now.AddMinutes(-1));
+            query.CurrentUserID = ConsoleJobs.Insert("INSERT INTO USERS (USERNAME, PASSWORD, DELETED) VALUES ('Reception', '', 0)");
+
+            List<HistoryAccess> history;
+            Assert.True(query.GetAccessesHistoryByWhereClause(where, out history));
+            Assert.Single(history);
+            Assert.True(query.GetAccessesHistoryByWhereClauseTop400(where, out history));
+            Assert.Single(history);
+        }
     }
 }
