@@ -295,8 +295,8 @@ namespace BIG.Database
         /// whose version is higher than the requested one. This assumes the known-device list holds
         /// those entries in ascending version order. Example: versions 1, 3, 5 and request 4 gives
         /// the entry with version 3. A request of 0 gives the version 1 entry, because the scan
-        /// starts at index 1. A request of 6 finds nothing higher, so the unknown-device ID is
-        /// returned.
+        /// starts at index 1. A request of 6 finds nothing higher, so the last entry, version 5,
+        /// is returned.
         /// </summary>
         public int IDKnowDevice(string Manufacturer, BIG.Static.Enum.DeviceFamily DeviceFamily, BIG.Static.Enum.ManufacturerSystem ManufacturerSystem, int DeviceType, int Version)
         {
@@ -318,8 +318,8 @@ namespace BIG.Database
 
                 //se non ho trovato il dispositivo lo associo alla prima versione precedente che trovo
                 if (foundByVersion == false)
-                    for (int i = 1; i < foundDeviceByType.Count; i++)
-                        if (foundDeviceByType[i].ProgramVersion > Version)
+                    for (int i = 1; i <= foundDeviceByType.Count; i++)
+                        if (i == foundDeviceByType.Count || foundDeviceByType[i].ProgramVersion > Version)
                         {
                             idDevice = foundDeviceByType[i - 1].ID;
                             break;
@@ -348,8 +348,8 @@ namespace BIG.Database
 
                 //se non ho trovato il dispositivo lo associo alla prima versione precedente che trovo
                 if (foundByVersion == false)
-                    for (int i = 1; i < foundDeviceByType.Count; i++)
-                        if (foundDeviceByType[i].ProgramVersion > Version)
+                    for (int i = 1; i <= foundDeviceByType.Count; i++)
+                        if (i == foundDeviceByType.Count || foundDeviceByType[i].ProgramVersion > Version)
                         {
                             idDevice = foundDeviceByType[i - 1].ID;
                             break;

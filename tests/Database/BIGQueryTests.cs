@@ -233,5 +233,18 @@ namespace BIG.Tests
             Assert.True(query.GetAccessesHistoryByWhereClauseTop400(where, out history));
             Assert.Single(history);
         }
+
+        [Fact]
+        public void AFirmwareNewerThanEveryCataloguedVersionIsMatchedToTheLatestOne()
+        {
+            string maker = "Maker " + Guid.NewGuid().ToString("N");
+            string device = "INSERT INTO KNOWN_DEVICES (MANUFACTURER, DEVICE_FAMILY, MANUFACTURER_SYSTEM, DEVICE_TYPE, PROGRAM_VERSION, PROPERTY_ACCESS_CODE, PROPERTY_GUEST_DATA, PROPERTY_SERVER_CONFIRMATION, GATEWAY_KIND) VALUES (@p0, @p1, @p2, 1587, @p3, 0, 0, 0, 0)";
+            ConsoleJobs.Insert(device, maker, (int)DeviceFamily.BlindShutterActuator, (int)ManufacturerSystem.MELVETO, 16);
+            int latest = ConsoleJobs.Insert(device, maker, (int)DeviceFamily.BlindShutterActuator, (int)ManufacturerSystem.MELVETO, 32);
+            Logger logger = new Logger(Path.GetTempPath(), "BIGQueryTests", 0);
+            BIGQuery query = new BIGQuery(ref logger, TestDatabase.ConnectionString);
+
+            Assert.Equal(latest, query.IDKnowDevice(maker, DeviceFamily.BlindShutterActuator, ManufacturerSystem.MELVETO, 1587, 48));
+        }
     }
 }
