@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.IO;
 using System.IO.Compression;
 using System.Text;
@@ -101,6 +102,27 @@ namespace BIG.Tests
 
             // The console shows its "cannot open the ETS project file" message for this result.
             Assert.Equal(ETSImportResult.FileOpenException, import.Import(out string message));
+        }
+
+        [Fact]
+        public void TheRestoreAfterAnImportLeavesTheSameAddressOfAnotherGatewayAlone()
+        {
+            string folder = NewFolder();
+            string instance = Guid.NewGuid().ToString("D"), other = Guid.NewGuid().ToString("D");
+            NewImport(folder, instance, out BIGQuery query);
+            foreach (string gateway in new[] { instance, other })
+                ConsoleJobs.Insert("INSERT INTO ADDRESSES (ADDRESS, INSTANCEGUID, REQUIRE_CONFIRMATION, ID_DEVICE_KIND, USER_LOCKED) VALUES ('29/6/201', @p0, 2, 5, 0)", gateway);
+            Hashtable backup = new Hashtable { { "29/6/201", "17|0" } };
+            Assert.True(query.GetBIGUserByUserName("Administrator", out BIGUserDB user));
+            Logger logger = new Logger(folder, "ETSImportTests", 0);
+
+            Assert.True(BIG.ETS.Import.SharedFunctions.RestoreFromBackupAddressData(instance, ref backup, ref user, ref query, ref logger, false, out string error), error);
+
+            Assert.True(query.GetAddressByInstanceGUIDAndAddress("29/6/201", instance, out BIGAddressDB restored));
+            Assert.Equal(17, restored.IDDeviceKind);
+            Assert.True(query.GetAddressByInstanceGUIDAndAddress("29/6/201", other, out BIGAddressDB kept));
+            Assert.Equal(5, kept.IDDeviceKind);
+            Assert.Equal(2, kept.RequireConfirmation);
         }
     }
 }

@@ -681,7 +681,7 @@ namespace BIG.ETS.Import
                     {
                         for (int AddressIndex = 0; AddressIndex < AddressList.Count; AddressIndex++)
                         {
-                            if (AddressList[AddressIndex] != null && BackupAddressData != null && BackupAddressData.ContainsKey(AddressList[AddressIndex].Address))
+                            if (AddressList[AddressIndex] != null && BackupAddressData != null && BackupAddressData.ContainsKey(AddressList[AddressIndex].Address) && string.Equals(AddressList[AddressIndex].InstanceGUID, CurrentFalconGatewayInstanceGuid, StringComparison.OrdinalIgnoreCase))
                             {
                                 // Each backup entry is keyed by the address string and holds
                                 // "IDDeviceKind|RequireConfirmation". For example, "17|0" sets
