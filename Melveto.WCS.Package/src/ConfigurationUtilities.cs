@@ -204,11 +204,11 @@ namespace Melveto.WCS.Package
                                 // node that was already appended without a label.
                                 if (Address != null && Address.IsVariable == false)
                                 {
-                                    LoadNodeAddress(ParentNode.LastNode, Address);
+                                    LoadNodeAddress(CurrentNode, Address);
 
                                     if (Globals.SelectedAddress != null && Address.ID == Globals.SelectedAddress.ID)
                                     {
-                                        ParentNode.LastNode.Selected = true;
+                                        CurrentNode.Selected = true;
                                     }
 
                                     // Only addresses that were fetched here are added, so the

@@ -193,33 +193,30 @@ namespace Melveto.WCS.Package
                         }
                         else if (Globals.BigQuery.GetAddressByID(TreeNodes[idx].IDAddress, out address))
                         {
-                            ParentNode.LastNode.SetValue("TREE_NODE", address.Address + " " + address.Name);
+                            trlTreeNodes.Nodes.LastNode.SetValue("TREE_NODE", address.Address + " " + address.Name);
 
                             if (address.UserLocked)
                             {
-                                ParentNode.LastNode.Checked = true;
-                                ParentNode.LastNode.SetValue("USER_LOCKED", "1");
+                                trlTreeNodes.Nodes.LastNode.Checked = true;
+                                trlTreeNodes.Nodes.LastNode.SetValue("USER_LOCKED", "1");
                             }
 
                             // Icon indices follow imgcolConfiguration: 0 incomplete, 1 ok, 2
-                            // warning. A nonzero RequireConfirmation marks the address and also
-                            // its parent and grandparent. A later sibling with 0 does not reset
-                            // them, and among nonzero siblings the last one loaded decides.
+                            // warning. A nonzero RequireConfirmation marks the address, and a
+                            // nested one (branch below) also its parent and grandparent. A later
+                            // sibling with 0 does not reset them, and among nonzero siblings the
+                            // last one loaded decides.
                             if (address.RequireConfirmation > 0)
                             {
-                                ParentNode.LastNode.StateImageIndex = 0;
-                                ParentNode.StateImageIndex = 0;
-                                ParentNode.ParentNode.StateImageIndex = 0;
+                                trlTreeNodes.Nodes.LastNode.StateImageIndex = 0;
                             }
                             else if (address.RequireConfirmation < 0)
                             {
-                                ParentNode.LastNode.StateImageIndex = 2;
-                                ParentNode.StateImageIndex = 2;
-                                ParentNode.ParentNode.StateImageIndex = 2;
+                                trlTreeNodes.Nodes.LastNode.StateImageIndex = 2;
                             }
                             else
                             {
-                                ParentNode.LastNode.StateImageIndex = 1;
+                                trlTreeNodes.Nodes.LastNode.StateImageIndex = 1;
                             }
                         }
                     }

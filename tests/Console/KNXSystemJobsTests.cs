@@ -253,6 +253,43 @@ namespace BIG.Tests
             Assert.Equal(new[] { true, false }, shown);
         }
 
+        // The texts the import's rules (ETSImportAddressLock) show for the tree of the gateway
+        // instance, in tree order.
+        static string[] ShownRules(string instance)
+        {
+            string previous = Globals.CurrentFalconGatewayInstanceGuid;
+            Globals.CurrentFalconGatewayInstanceGuid = instance;
+            try
+            {
+                using (ETSImportAddressLock form = new ETSImportAddressLock())
+                {
+                    form.Show();
+                    Application.DoEvents();
+                    Globals.frmMessageWaiting.Hide();
+                    return All(ConsoleJobs.Find<DevExpress.XtraTreeList.TreeList>(form, "trlTreeNodes").Nodes.Cast<TreeListNode>())
+                        .Select(n => Convert.ToString(n.GetValue("TREE_NODE"))).ToArray();
+                }
+            }
+            finally
+            {
+                Globals.CurrentFalconGatewayInstanceGuid = previous;
+            }
+        }
+
+        const string TreeNode = "INSERT INTO TREENODES (HANDLE, ID_ADDRESS, ID_PARENT_TREENODE, INSTANCEGUID, ISVARIABLE, NODE_NAME, FROM_ETS) VALUES (@p0, @p1, @p2, @p3, 0, @p4, 1)";
+        const string Address = "INSERT INTO ADDRESSES (ADDRESS, INSTANCEGUID, NAME, REQUIRE_CONFIRMATION, ISVARIABLE, DELETED) VALUES (@p0, @p1, @p2, 1, 0, 0)";
+
+        [UIFact]
+        public void AnAddressAtTheTopOfTheTreeIsShownInTheImportsRulesAndSoAreTheNodesAfterIt()
+        {
+            ConsoleJobs.LogIn();
+            // A gateway's tree with an address (still to be confirmed) at its top and a group after it.
+            string instance = Guid.NewGuid().ToString();
+            ConsoleJobs.Insert(TreeNode, 1, ConsoleJobs.Insert(Address, "1", instance, "Light"), DBNull.Value, instance, "Light");
+            ConsoleJobs.Insert(TreeNode, 2, -1, DBNull.Value, instance, "Floor");
+            Assert.Equal(new[] { "1 Light", "2 - Floor" }, ShownRules(instance));
+        }
+
         [UIFact]
         public void ABackupWrittenFromTheMainWindowIsRestoredAndARestoreWithoutWCSServiceGetsTheConsolesMessage()
         {

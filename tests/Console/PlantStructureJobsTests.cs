@@ -347,6 +347,26 @@ namespace BIG.Tests
         }
 
         [UIFact]
+        public void AnAddressAtTheTopOfTheTreeIsGivenItsNodeInTheAddressPicker()
+        {
+            // A gateway instance whose tree has an address at its top.
+            string instance = Guid.NewGuid().ToString();
+            int address = ConsoleJobs.Insert("INSERT INTO ADDRESSES (ADDRESS, INSTANCEGUID, NAME, ISVARIABLE, DELETED) VALUES ('1', @p0, 'Light', 0, 0)", instance);
+            ConsoleJobs.Insert("INSERT INTO TREENODES (HANDLE, ID_ADDRESS, INSTANCEGUID, ISVARIABLE, NODE_NAME, FROM_ETS) VALUES (1, @p0, @p1, 0, 'Light', 1)", address, instance);
+            ConsoleJobs.LogIn();
+            OnGatewayInstance(instance, () =>
+            {
+                using (AddressSelection picker = new AddressSelection())
+                {
+                    picker.Show();
+                    Application.DoEvents();
+                    DevExpress.XtraTreeList.Nodes.TreeListNode node = Assert.Single(picker.Controls.OfType<TreeList>().Single().Nodes.Cast<DevExpress.XtraTreeList.Nodes.TreeListNode>());
+                    Assert.Equal(address, Assert.IsType<BIGAddressDB>(node.Tag).ID);
+                }
+            });
+        }
+
+        [UIFact]
         public void ARoomsBedsAndClassificationSetInRoomSettingsAreReadBack()
         {
             ConsoleJobs.LogIn();
