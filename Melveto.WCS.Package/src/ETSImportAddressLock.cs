@@ -203,7 +203,7 @@ namespace Melveto.WCS.Package
 
                             // Icon indices follow imgcolConfiguration: 0 incomplete, 1 ok, 2
                             // warning. A nonzero RequireConfirmation marks the address, and a
-                            // nested one (branch below) also its parent and grandparent. A later
+                            // nested one (branch below) also its parent and any grandparent. A later
                             // sibling with 0 does not reset them, and among nonzero siblings the
                             // last one loaded decides.
                             if (address.RequireConfirmation > 0)
@@ -248,13 +248,15 @@ namespace Melveto.WCS.Package
                             {
                                 ParentNode.LastNode.StateImageIndex = 0;
                                 ParentNode.StateImageIndex = 0;
-                                ParentNode.ParentNode.StateImageIndex = 0;
+                                if (ParentNode.ParentNode != null)
+                                    ParentNode.ParentNode.StateImageIndex = 0;
                             }
                             else if (address.RequireConfirmation < 0)
                             {
                                 ParentNode.LastNode.StateImageIndex = 2;
                                 ParentNode.StateImageIndex = 2;
-                                ParentNode.ParentNode.StateImageIndex = 2;
+                                if (ParentNode.ParentNode != null)
+                                    ParentNode.ParentNode.StateImageIndex = 2;
                             }
                             else
                             {

@@ -291,6 +291,19 @@ namespace BIG.Tests
         }
 
         [UIFact]
+        public void AllAddressesOfATwoLevelGroupAreShownInTheImportsRules()
+        {
+            ConsoleJobs.LogIn();
+            // A main group holding its addresses (still to be confirmed) itself, as a two-level
+            // ETS project is imported.
+            string instance = Guid.NewGuid().ToString();
+            int main = ConsoleJobs.Insert(TreeNode, 1, -1, DBNull.Value, instance, "Floor");
+            ConsoleJobs.Insert(TreeNode, 1, ConsoleJobs.Insert(Address, "1/1", instance, "Light"), main, instance, "Light");
+            ConsoleJobs.Insert(TreeNode, 2, ConsoleJobs.Insert(Address, "1/2", instance, "Dimmer"), main, instance, "Dimmer");
+            Assert.Equal(new[] { "1 - Floor", "1/1 Light", "1/2 Dimmer" }, ShownRules(instance));
+        }
+
+        [UIFact]
         public void ABackupWrittenFromTheMainWindowIsRestoredAndARestoreWithoutWCSServiceGetsTheConsolesMessage()
         {
             ConsoleJobs.LogIn();
