@@ -837,11 +837,14 @@ def flat(items, out=None):
 
 
 def emit(items):
-    parts = []
+    parts, prev = [], None
     for i, t in enumerate(flat(items)):
-        if i and t.sp:
+        # T-SQL ends a number where a letter follows ("ID=5AND" reads as "ID=5 AND"); SQLite
+        # needs the space.
+        if i and (t.sp or (prev.k == 'num' and t.k == 'id')):
             parts.append(' ')
         parts.append(render(t))
+        prev = t
     return ''.join(parts)
 
 

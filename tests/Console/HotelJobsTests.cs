@@ -315,6 +315,58 @@ namespace BIG.Tests
             }
         }
 
+        // A customer in the state, with a reservation in the reservation state.
+        static int NewCustomer(CustomerStaffState state, ReservationState reservation)
+        {
+            BIGCustomerStaffDB customer = new BIGCustomerStaffDB(Globals.BigLogger, Globals.BigQuery);
+            customer.Surname = Unique("Guest ");
+            customer.IDType = 1;
+            customer.State = state;
+            string error;
+            Assert.True(customer.SaveChanges("Administrator", out error), error);
+            ConsoleJobs.Insert("INSERT INTO ENVIRONMENT_CUSTOMERS (ID_CUSTOMER, STATE) VALUES (@p0, @p1)", customer.ID, BIG.Static.EnumToString.ReservationStateAsString(reservation));
+            return customer.ID;
+        }
+
+        // Whether the main window sets its control to show (Mono keeps that in is_visible: Visible
+        // also asks the parents, and the window is not shown here).
+        static bool Shows(MainForm main, string control)
+        {
+            return (bool)typeof(Control).GetField("is_visible", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(ConsoleJobs.Field<Control>(main, control));
+        }
+
+        [UIFact]
+        public void ACheckedOutCustomerWithAnArchivedReservationIsOfferedTheRoomCheckIn()
+        {
+            ConsoleJobs.LogIn();
+            ConsoleJobs.Icons();
+            BIGCustomerStaffDB customer;
+            Assert.True(Globals.BigQuery.GetCustomerStaffByID(NewCustomer(CustomerStaffState.Archived, ReservationState.Archived), out customer, false));
+            using (MainForm main = new MainForm())
+            {
+                // The toolbar as the main window lays it out for the customer it has loaded.
+                typeof(MainForm).GetField("CustomerLoaded", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(main, customer);
+                ConsoleJobs.Field<Control>(main, "btnCheckInRoom").Visible = false;
+                typeof(MainForm).GetMethod("SetCustomerToolbarLayout", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(main, null);
+                Assert.True(Shows(main, "btnCheckInRoom"));
+            }
+        }
+
+        [UIFact]
+        public void ACheckedInCustomerChosenWithABookedReservationIsOfferedTheRoomCheckIn()
+        {
+            ConsoleJobs.LogIn();
+            ConsoleJobs.Icons();
+            int customer = NewCustomer(CustomerStaffState.CheckIn, ReservationState.Booked);
+            using (MainForm main = new MainForm())
+            {
+                ConsoleJobs.Field<Control>(main, "btnCheckInRoom").Visible = false;
+                // The operator picks the customer in the surname field.
+                ConsoleJobs.Field<DevExpress.XtraEditors.LookUpEdit>(main, "lueSurname").EditValue = customer;
+                Assert.True(Shows(main, "btnCheckInRoom"));
+            }
+        }
+
         static IEnumerable<DevExpress.XtraTreeList.Nodes.TreeListNode> Flatten(IEnumerable<DevExpress.XtraTreeList.Nodes.TreeListNode> nodes)
         {
             foreach (DevExpress.XtraTreeList.Nodes.TreeListNode node in nodes)
