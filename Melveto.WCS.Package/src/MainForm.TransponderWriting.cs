@@ -72,11 +72,12 @@ namespace Melveto.WCS.Package
 
                                     if (CardCustomer != null)
                                     {
-                                        // This is the same lookup as above, but it only runs if
-                                        // the card's own customer or staff record can be loaded.
+                                        // This is the same lookup as above, for the card's own
+                                        // customer or staff record, and it only runs if that
+                                        // record can be loaded.
                                         // If it cannot, DttmStart stays at the 1900 default, which
                                         // the 2005 check below then replaces.
-                                        if (Globals.BigQuery.GetMinDepartureDateByIDCustomerAndIDEnvironmentAndIDCard(CustomerLoaded.ID, Reservation.IDEnvironment, Reservation.IDCard, out DttmStart) == false)
+                                        if (Globals.BigQuery.GetMinDepartureDateByIDCustomerAndIDEnvironmentAndIDCard(CardCustomer.ID, Reservation.IDEnvironment, Reservation.IDCard, out DttmStart) == false)
                                         {
                                             if (CardLoaded != null)
                                                 DttmStart = CardLoaded.ExpirationDate;

@@ -367,6 +367,47 @@ namespace BIG.Tests
             }
         }
 
+        [UIFact]
+        public void ACardOfAnotherCustomerIsWrittenOnTheTranspondersUntilItsOwnCustomersDeparture()
+        {
+            ConsoleJobs.LogIn();
+            // An access-controlled door with a card holder, and the card of a customer who leaves
+            // it on the departure; another customer is the one loaded in the main window.
+            BIGEnvironmentDB door = new BIGEnvironmentDB(Globals.BigLogger, Globals.BigQuery);
+            door.NRoom = Unique("A");
+            door.TypeEnvironment = EnvironmentType.AccessControl;
+            string error;
+            Assert.True(door.SaveChanges("Administrator", out error), error);
+            string holder = Unique("HOLDER/");
+            ConsoleJobs.Insert("INSERT INTO ENVIRONMENT_DEVICES (ID_DEVICE, ID_ENVIRONMENT) VALUES (@p0, @p1)",
+                ConsoleJobs.Insert("INSERT INTO DEVICES (ID_MELVETO_DEVICE, DESCRIPTION, GUEST_DATA) VALUES (@p0, 'Holder', @p1)", Globals.IDMelvetoHolderDevice, holder), door.ID);
+            DateTime departure = DateTime.Today.AddDays(3).AddHours(10);
+            int owner = NewCustomer(CustomerStaffState.CheckIn, ReservationState.CheckIn);
+            ConsoleJobs.Scalar("UPDATE ENVIRONMENT_CUSTOMERS SET ID_ENVIRONMENT=@p0, DATE_DEPARTURE=@p1 WHERE ID_CUSTOMER=@p2", door.ID, departure, owner);
+            // Without a first name, the card is read without its owner's (encrypted) name.
+            ConsoleJobs.Scalar("UPDATE CUSTOMERS_STAFF SET NAME=NULL WHERE ID=@p0", owner);
+            ulong number = (ulong)new Random().Next(100000, 999999);
+            int card = ConsoleJobs.Insert("INSERT INTO CARDS (CARD_NUMBER, ID_CUSTOMER, VALID, BUS_WRITTEN) VALUES (@p0, @p1, 1, 1)", (long)number, owner);
+            int access = ConsoleJobs.Insert("INSERT INTO CARD_ENVIRONMENT (ID_CARD, ID_ENVIRONMENT, ID_TIMESLOT, VALID) VALUES (@p0, @p1, 1, 1)", card, door.ID);
+            BIGCustomerStaffDB loaded;
+            Assert.True(Globals.BigQuery.GetCustomerStaffByID(NewCustomer(CustomerStaffState.CheckIn, ReservationState.CheckIn), out loaded, false));
+            BIGCardDB cardDB;
+            BIGCardEnvironmentDB accessDB;
+            Assert.True(Globals.BigQuery.GetCardByIDCard(card, out cardDB));
+            Assert.True(Globals.BigQuery.GetCardEnvironmentByID(access, out accessDB));
+            if (Globals.Transponder == null)
+                Globals.Transponder = new BIG.Static.AccessControl.BIGTransponder();
+
+            using (MainForm main = new MainForm())
+            {
+                typeof(MainForm).GetField("CustomerLoaded", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(main, loaded);
+                Assert.True((bool)typeof(MainForm).GetMethod("WriteAccessOnTransponder", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                    .Invoke(main, new object[] { accessDB, cardDB, false, false }));
+            }
+            Assert.Equal(BIG.Static.BIG.GetHexStringFromByteArray(Globals.Transponder.GetArrayForAddTag(number, departure), false, false),
+                ConsoleJobs.Scalar("SELECT VALUE FROM FAILED_BUS_OPERATION WHERE ADDRESS=@p0", holder));
+        }
+
         static IEnumerable<DevExpress.XtraTreeList.Nodes.TreeListNode> Flatten(IEnumerable<DevExpress.XtraTreeList.Nodes.TreeListNode> nodes)
         {
             foreach (DevExpress.XtraTreeList.Nodes.TreeListNode node in nodes)
