@@ -171,21 +171,21 @@ namespace Melveto.WCS.Package
                                                                                     " AND TEMPORARILY_LOCKED_PCNAME='" + Environment.MachineName.Replace("'", "''") + "';");
 
 
-                                    // The lock is then written back through the object. If
+                                    // The lock is then taken on the target room. If
                                     // SaveChanges fails because of a concurrent change, the row is
                                     // reloaded and the save is tried once more. If the second save
                                     // also fails, the method aborts with a message.
-                                    BigSourceEnv.TemporarilyLockedUsername = Globals.CurrentUserLogged.Username;
-                                    BigSourceEnv.TemporarilyLockedPCName = Environment.MachineName;
+                                    bigEnv.TemporarilyLockedUsername = Globals.CurrentUserLogged.Username;
+                                    bigEnv.TemporarilyLockedPCName = Environment.MachineName;
 
-                                    if (!BigSourceEnv.SaveChanges(Globals.CurrentUserLogged.Username))
+                                    if (!bigEnv.SaveChanges(Globals.CurrentUserLogged.Username))
                                     {
-                                        Globals.BigQuery.GetEnvironmentByID(BigSourceEnv.ID, out BigSourceEnv);
+                                        Globals.BigQuery.GetEnvironmentByID(bigEnv.ID, out bigEnv);
 
-                                        BigSourceEnv.TemporarilyLockedUsername = Globals.CurrentUserLogged.Username;
-                                        BigSourceEnv.TemporarilyLockedPCName = Environment.MachineName;
+                                        bigEnv.TemporarilyLockedUsername = Globals.CurrentUserLogged.Username;
+                                        bigEnv.TemporarilyLockedPCName = Environment.MachineName;
 
-                                        if (!BigSourceEnv.SaveChanges(Globals.CurrentUserLogged.Username))
+                                        if (!bigEnv.SaveChanges(Globals.CurrentUserLogged.Username))
                                         {
                                             MessageBox.Show(MultiLang.ml.ml_string(840, "ERRORE!!! Ci sono state modifiche da altri utenti"));
                                             return false;

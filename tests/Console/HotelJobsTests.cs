@@ -408,6 +408,32 @@ namespace BIG.Tests
                 ConsoleJobs.Scalar("SELECT VALUE FROM FAILED_BUS_OPERATION WHERE ADDRESS=@p0", holder));
         }
 
+        [UIFact]
+        public void ATemporaryReservationMovedToAnotherRoomInThePlannerTakesItsRoomLockWithIt()
+        {
+            ConsoleJobs.LogIn();
+            // The operator's temporary hold on a room, which locks the room to the operator on this PC.
+            BIGEnvironmentDB from = NewRoom(Unique("M")), to = NewRoom(Unique("M"));
+            ConsoleJobs.Scalar("UPDATE ENVIRONMENT SET TEMPORARILY_LOCKED_USERNAME=@p0, TEMPORARILY_LOCKED_PCNAME=@p1 WHERE ID=@p2", Globals.CurrentUserLogged.Username, Environment.MachineName, from.ID);
+            DateTime arrival = DateTime.Today.AddDays(20).AddHours(14);
+            int hold = ConsoleJobs.Insert("INSERT INTO ENVIRONMENT_CUSTOMERS (ID_ENVIRONMENT, DATE_ARRIVAL, DATE_DEPARTURE, STATE, RESERVATION_CODE) VALUES (@p0, @p1, @p2, @p3, @p4)",
+                from.ID, arrival, arrival.AddHours(20), BIG.Static.EnumToString.ReservationStateAsString(ReservationState.Temporary), Unique("R"));
+
+            using (MainForm main = new MainForm())
+            {
+                DevExpress.XtraScheduler.SchedulerStorage planner = ConsoleJobs.Field<DevExpress.XtraScheduler.SchedulerStorage>(main, "PlannerStorage");
+                DevExpress.XtraScheduler.Appointment appointment = planner.CreateAppointment(DevExpress.XtraScheduler.AppointmentType.Normal);
+                appointment.Description = "<?xml version=\"1.0\" encoding=\"UTF-8\"?><ENVIRONMENT_CUSTOMER ID=\"" + hold + "\"><ID_CUSTOMER>#</ID_CUSTOMER><ID_SUITE_RESERVATION>0</ID_SUITE_RESERVATION></ENVIRONMENT_CUSTOMER>";
+                planner.Appointments.Add(appointment);
+                // The operator moves it to the other room.
+                Assert.True((bool)typeof(MainForm).GetMethod("MoveReservationInPlanner", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                    .Invoke(main, new object[] { appointment, to.ID, arrival, arrival.AddHours(20) }));
+            }
+            Assert.Equal(to.ID, Convert.ToInt32(ConsoleJobs.Scalar("SELECT ID_ENVIRONMENT FROM ENVIRONMENT_CUSTOMERS WHERE ID=@p0", hold)));
+            Assert.Equal("", ConsoleJobs.Scalar("SELECT TEMPORARILY_LOCKED_USERNAME FROM ENVIRONMENT WHERE ID=@p0", from.ID));
+            Assert.Equal(Globals.CurrentUserLogged.Username, ConsoleJobs.Scalar("SELECT TEMPORARILY_LOCKED_USERNAME FROM ENVIRONMENT WHERE ID=@p0", to.ID));
+        }
+
         static IEnumerable<DevExpress.XtraTreeList.Nodes.TreeListNode> Flatten(IEnumerable<DevExpress.XtraTreeList.Nodes.TreeListNode> nodes)
         {
             foreach (DevExpress.XtraTreeList.Nodes.TreeListNode node in nodes)
