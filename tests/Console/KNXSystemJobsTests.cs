@@ -44,7 +44,7 @@ namespace BIG.Tests
         }
 
         // Answers the file dialog (Mono's own) that a step opens with the given path.
-        internal static void WhileChoosing(FileDialog dialog, string path, Action action)
+        static void WhileChoosing(FileDialog dialog, string path, Action action)
         {
             ConsoleJobs.WhileModal(f => f.Modal && f.GetType().Name == "DialogForm", box =>
             {

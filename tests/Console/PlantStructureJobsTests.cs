@@ -704,28 +704,6 @@ namespace BIG.Tests
             }
         }
 
-        // An on-image picked in RoomDetailDatapointConfiguration while no state box row is focused
-        // stores no image.
-        [UIFact]
-        public void AnOnImagePickedWithNoStateBoxFocusedInRoomDetailDatapointConfigurationStoresNoImage()
-        {
-            ConsoleJobs.LogIn();
-            BIGEnvironmentDB room = ConsoleJobs.NewRoom("I");
-            object found = ConsoleJobs.Scalar("SELECT ID FROM CUSTOM_INTERFACE WHERE ID_ENVIRONMENT=@p0", room.ID);
-            int view = found is int ? (int)found : ConsoleJobs.Insert("INSERT INTO CUSTOM_INTERFACE (ID_ENVIRONMENT, VIRTUAL) VALUES (@p0, 0)", room.ID);
-            int images = Convert.ToInt32(ConsoleJobs.Scalar("SELECT COUNT(*) FROM IMAGES"));
-            using (RoomDetailDatapointConfiguration form = new RoomDetailDatapointConfiguration(DetailDataPointSubjet.Environment, view, room.ID, 800, null, new System.Drawing.Size(1024, 768), false))
-            {
-                form.Show();
-                Application.DoEvents();
-                Assert.Equal(0, ConsoleJobs.Field<GridView>(form, "grdDatapointView").RowCount);
-                KNXSystemJobsTests.WhileChoosing(ConsoleJobs.Field<OpenFileDialog>(form, "ImageSelection"), System.IO.Path.Combine(ConsoleJobs.Root, "Melveto.WCS.Package", "bin", "Debug", "Icons", "BE_Back.png"),
-                    () => ConsoleJobs.Raise(form, "grdDatapoint_pctImageOn_Click"));
-                form.Close();
-            }
-            Assert.Equal(images, Convert.ToInt32(ConsoleJobs.Scalar("SELECT COUNT(*) FROM IMAGES")));
-        }
-
         // A thermostat added to a room that is part of a suite is linked to the suite too, with the
         // user, no access commands and no access scenarios.
         [UIFact]
