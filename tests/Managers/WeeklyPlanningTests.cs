@@ -38,12 +38,7 @@ namespace BIG.Tests
             Logger logger = new Logger(Path.GetTempPath(), "WeeklyPlanningTests", 0);
             BIGQuery query = new BIGQuery(ref logger, TestDatabase.ConnectionString);
             BIGLoadControlHandler handler = new BIGLoadControlHandler(ref logger, ref query);
-            using (SqlConnection cn = new SqlConnection(TestDatabase.ConnectionString))
-            using (SqlCommand cmd = new SqlCommand("UPDATE CONTROL_GROUP SET ACTIVE = 0 WHERE ID = " + id, cn))
-            {
-                cn.Open();
-                cmd.ExecuteNonQuery();
-            }
+            ConsoleJobs.Scalar("UPDATE CONTROL_GROUP SET ACTIVE = 0 WHERE ID = @p0", id);
             test(handler, id, guid);
         }
 
