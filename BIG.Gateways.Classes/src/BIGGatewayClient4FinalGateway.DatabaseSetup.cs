@@ -44,8 +44,9 @@ namespace BIG.Gateways.Classes
         protected bool notifyUndefinedGroups = true;
         /// <summary>
         /// Connects to the master gateway, applies cryptography settings and starts the worker
-        /// threads. This overload loads no read or log settings. Exceptions are only logged, so a
-        /// failed connection leaves the object without threads.
+        /// threads. The GATEWAYS id, which the cryptography read uses, is looked up by
+        /// InstanceGUID. This overload loads no read or log settings. Exceptions are only logged,
+        /// so a failed connection leaves the object without threads.
         /// </summary>
         public BIGGatewayClient4FinalGateway(GatewayKind Kind, ref Logger BIGLogger, string DBConnectionString, int TCPPort, string InstanceGUID, bool ForceCrypto = false, bool UseCrypto = false, string CryptoKey = "", bool KeepAliveHelloMessageEnabled = false, int KeepAliveHelloIntervalSeconds = 60)
         {
@@ -55,6 +56,7 @@ namespace BIG.Gateways.Classes
                 gatewayKind = Kind;
                 instanceGUID = InstanceGUID;
                 dbConnectionString = DBConnectionString;
+                mDBID = DB.GetDatabaseParameterAsInt(dbConnectionString, "GATEWAYS", new string[] { }, new string[] { }, "INSTANCEGUID", instanceGUID, "ID");
 
                 CheckLicence();
 
@@ -116,8 +118,8 @@ namespace BIG.Gateways.Classes
         }
 
         /// <summary>
-        /// Same as the other constructor but with a GATEWAYS id, which the cryptography read uses.
-        /// Read and log settings are loaded before the threads start.
+        /// Same as the other constructor but with the GATEWAYS id given. Read and log settings are
+        /// loaded before the threads start.
         /// </summary>
         public BIGGatewayClient4FinalGateway(GatewayKind Kind, ref Logger BIGLogger, string DBConnectionString, int TCPPort, int DBID, string InstanceGUID, bool ForceCrypto = false, bool UseCrypto = false, string CryptoKey = "")
         {

@@ -913,6 +913,7 @@ namespace BIG.Gateways.Classes
                 this.gatewayKind = Kind;
                 this.instanceGUID = InstanceGUID;
                 this.dbConnectionString = DBConnectionString;
+                this.mDBID = DB.GetDatabaseParameterAsInt(DBConnectionString, "GATEWAYS", new string[] { }, new string[] { }, "INSTANCEGUID", InstanceGUID, "ID");
                 this.toDelete = false;
 
                 this.messages = new Queue();

@@ -88,6 +88,39 @@ namespace BIG.Tests
             }
         }
 
+        // A final gateway's client built with its instance GUID alone takes the cryptography its
+        // gateway row turns on.
+        [Fact]
+        public void AFinalGatewayClientBuiltWithItsInstanceGUIDUsesTheCryptographyOfItsGatewayRow()
+        {
+            string guid = Guid.NewGuid().ToString().ToUpper();
+            string key = BIG.Static.Cryptography.EncryptMessage(BIG.Static.Enum.CryptographyAlgorithm.RijndaelCSP, "FinalGatewayKey", "PLACEHOLDERKEY16");
+            Scalar("INSERT INTO GATEWAYS (ACTIVE, INSTANCEGUID, KIND, PC_NAME, PORT, DESCRIPTION, USECRYPTOGRAPHY, CRYPTOKEY) VALUES (1, '" + guid + "', 70, 'LOCALHOST', 0, 'Crestron', 1, '" + key + "')");
+            TcpListener master = new TcpListener(IPAddress.Loopback, 0);
+            master.Start();
+            Logger logger = new Logger(Path.GetTempPath(), "GatewayTests", 0);
+            BIGGatewayClient4FinalGateway gateway = null;
+            // The client finds the master through the registry; this machine's values come back after.
+            using (Microsoft.Win32.RegistryKey registry = Microsoft.Win32.Registry.LocalMachine.CreateSubKey("SOFTWARE\\BIG\\WelbeRia2"))
+            {
+                object host = registry.GetValue("MasterGatewayHost"), port = registry.GetValue("MasterGatewayPort");
+                registry.SetValue("MasterGatewayHost", "127.0.0.1");
+                registry.SetValue("MasterGatewayPort", ((IPEndPoint)master.LocalEndpoint).Port);
+                try
+                {
+                    gateway = new BIGGatewayClient4FinalGateway(BIG.Static.Enum.GatewayKind.Crestron, ref logger, TestDatabase.ConnectionString, 0, guid);
+                    Assert.Equal("FinalGatewayKey", gateway.GatewayCryptoKey);
+                }
+                finally
+                {
+                    if (gateway != null) gateway.Stop();
+                    master.Stop();
+                    if (host == null) registry.DeleteValue("MasterGatewayHost", false); else registry.SetValue("MasterGatewayHost", host);
+                    if (port == null) registry.DeleteValue("MasterGatewayPort", false); else registry.SetValue("MasterGatewayPort", port);
+                }
+            }
+        }
+
         // A value set through a query on each node of an iterator lands in the iterated document,
         // and the iteration goes on.
         [Fact]
