@@ -463,7 +463,7 @@ namespace BIG.Gateways.Classes
         {
             if (GatewayKind.Attribute("Kind") != null)
             {
-                // The Kind attribute must be an integer; only the five values listed here change
+                // The Kind attribute must be an integer; only the eight values listed here change
                 // the kind, any other value leaves it as it was.
                 switch (Convert.ToInt32(GatewayKind.Attribute("Kind").Value))
                 {
@@ -481,6 +481,15 @@ namespace BIG.Gateways.Classes
                         break;
                     case (int)(BIG.Static.Enum.GatewayKind.CardPrg5577):
                         this.gatewayKind = BIG.Static.Enum.GatewayKind.CardPrg5577;
+                        break;
+                    case (int)(BIG.Static.Enum.GatewayKind.Crestron):
+                        this.gatewayKind = BIG.Static.Enum.GatewayKind.Crestron;
+                        break;
+                    case (int)(BIG.Static.Enum.GatewayKind.BlueWave):
+                        this.gatewayKind = BIG.Static.Enum.GatewayKind.BlueWave;
+                        break;
+                    case (int)(BIG.Static.Enum.GatewayKind.Modbus):
+                        this.gatewayKind = BIG.Static.Enum.GatewayKind.Modbus;
                         break;
 
                 }

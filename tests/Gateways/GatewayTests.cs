@@ -53,6 +53,18 @@ namespace BIG.Tests
             Assert.Equal("Master", gateway.Description);
         }
 
+        // A Crestron kind's XML details, loaded back, give the Crestron kind and its service.
+        [Fact]
+        public void ACrestronKindLoadedFromItsXMLDetailsKeepsTheCrestronService()
+        {
+            BIGGatewayKind kind = new BIGGatewayKind("Crestron", 5, false, "", Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString()), "Advanced", BIG.Static.Enum.GatewayKind.Crestron);
+
+            BIGGatewayKind loaded = new BIGGatewayKind(System.Xml.Linq.XElement.Parse(kind.GetXMLDetails()));
+
+            Assert.Equal(BIG.Static.Enum.GatewayKind.Crestron, loaded.Kind);
+            Assert.Equal("srvBIGCrestronGateway", loaded.WindowsServiceName);
+        }
+
         // When the retries on an address run out and the next address is blank, the next
         // disconnect again waits before it reconnects.
         [Fact]
