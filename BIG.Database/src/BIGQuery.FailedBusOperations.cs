@@ -316,7 +316,7 @@ namespace BIG.Database {
                                             sRelatedAddressAssignedTo = oRelatedAddress[lstBIGAccessControlFailedBusOperations[i].RelatedAddress].ToString();
                                         } else {
                                             string sRelatedAddressSQL = lstBIGAccessControlFailedBusOperations[i].RelatedAddress.Replace("'", "''");
-                                            sRelatedAddressAssignedTo = GetScalarRequestValue("SELECT STUFF((SELECT ' '+[ADDRESS] FROM [ADDRESSES] WHERE CONVERT(VARCHAR, RELATED_ADDRESSES)='" + sRelatedAddressSQL + "' OR CONVERT(VARCHAR, RELATED_ADDRESSES) LIKE '" + sRelatedAddressSQL + " %' OR CONVERT(VARCHAR, RELATED_ADDRESSES) LIKE '% " + sRelatedAddressSQL + " %' OR CONVERT(VARCHAR, RELATED_ADDRESSES) LIKE '% " + sRelatedAddressSQL + "'FOR XML PATH('')),1,1,'')");
+                                            sRelatedAddressAssignedTo = GetScalarRequestValue("SELECT STUFF((SELECT ' '+[ADDRESS] FROM [ADDRESSES] WHERE CONVERT(VARCHAR(MAX), RELATED_ADDRESSES)='" + sRelatedAddressSQL + "' OR CONVERT(VARCHAR(MAX), RELATED_ADDRESSES) LIKE '" + sRelatedAddressSQL + " %' OR CONVERT(VARCHAR(MAX), RELATED_ADDRESSES) LIKE '% " + sRelatedAddressSQL + " %' OR CONVERT(VARCHAR(MAX), RELATED_ADDRESSES) LIKE '% " + sRelatedAddressSQL + "'FOR XML PATH('')),1,1,'')");
                                             oRelatedAddress.Add(lstBIGAccessControlFailedBusOperations[i].RelatedAddress, sRelatedAddressAssignedTo);
                                         }
                                         bool bOptimizable = true;

@@ -213,6 +213,23 @@ namespace BIG.Tests
         }
 
         [Fact]
+        public void AFailedCardWriteIsNotMovedToARelatedAddressThatALongListOfAnotherAddressAlsoNames()
+        {
+            Logger logger = new Logger(Path.GetTempPath(), "BIGQueryTests", 0);
+            BIGQuery query = new BIGQuery(ref logger, TestDatabase.ConnectionString);
+            string instance = Guid.NewGuid().ToString().ToUpper();
+            string address = "A" + instance.Substring(0, 8), other = "B" + instance.Substring(0, 8), related = "R" + instance.Substring(0, 8);
+            ConsoleJobs.Insert("INSERT INTO SETTINGS (NAME, VALUE) VALUES (@p0, '0')", instance + "_CoreManager_AccessControlFailedBusOperation_MinRecords");
+            ConsoleJobs.Insert("INSERT INTO ADDRESSES (ADDRESS, INSTANCEGUID, RELATED_ADDRESSES) VALUES (@p0, @p1, @p2)", address, instance, related);
+            ConsoleJobs.Insert("INSERT INTO ADDRESSES (ADDRESS, INSTANCEGUID, RELATED_ADDRESSES) VALUES (@p0, @p1, @p2)", other, instance, "1/1/1 1/1/2 1/1/3 1/1/4 1/1/5 1/1/6 " + related);
+            ConsoleJobs.Insert("INSERT INTO FAILED_BUS_OPERATION (ADDRESS, INSTANCEGUID, VALUE, OPERATION, KIND, PRIORITY) VALUES (@p0, @p1, 12345601, 0, 3, 1)", address, instance);
+
+            Assert.True(query.AccessControlFailedBusOperationOptimization(instance));
+
+            Assert.Equal(address, ConsoleJobs.Scalar("SELECT ADDRESS FROM FAILED_BUS_OPERATION WHERE INSTANCEGUID = @p0", instance));
+        }
+
+        [Fact]
         public void ALoggedInUserReadsTheAccessHistoryPastARowWhoseRoomIsGone()
         {
             Logger logger = new Logger(Path.GetTempPath(), "BIGQueryTests", 0);
