@@ -839,9 +839,10 @@ def flat(items, out=None):
 def emit(items):
     parts, prev = [], None
     for i, t in enumerate(flat(items)):
-        # T-SQL ends a number where a letter follows ("ID=5AND" reads as "ID=5 AND"); SQLite
-        # needs the space.
-        if i and (t.sp or (prev.k == 'num' and t.k == 'id')):
+        # T-SQL ends a number where a letter follows ("ID=5AND" reads as "ID=5 AND"), and reads
+        # adjoining bracketed names as two ("[BIGLOGICS][Activation]", a table and its alias);
+        # SQLite needs the space.
+        if i and (t.sp or (prev.k == 'num' and t.k == 'id') or (prev.k == 'qid' and t.k == 'qid')):
             parts.append(' ')
         parts.append(render(t))
         prev = t
