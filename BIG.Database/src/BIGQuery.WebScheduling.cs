@@ -62,7 +62,7 @@ namespace BIG.Database
                 {
                     while (dr.Read())
                     {
-                        if (((IDUser > -1) && (GetPermissionObjectByIDUserObjectID(IDUser, Convert.ToInt32(dr["ID"]), BIG.Static.Enum.PermissionObjectKind.Logic))) || (IDUser == -1))
+                        if (((IDUser > -1) && (GetPermissionObjectByIDUserObjectID(IDUser, Convert.ToInt32(dr["IDLogic"]), BIG.Static.Enum.PermissionObjectKind.Logic))) || (IDUser == -1))
                         {
                             Schedulings.Add(new BIGScheduling(ref dr));
                         }

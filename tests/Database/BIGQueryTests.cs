@@ -230,6 +230,19 @@ namespace BIG.Tests
         }
 
         [Fact]
+        public void AUserListsTheSchedulingsPastAScheduleLogicThatHasNoTimesYet()
+        {
+            Logger logger = new Logger(Path.GetTempPath(), "BIGQueryTests", 0);
+            BIGQuery query = new BIGQuery(ref logger, TestDatabase.ConnectionString);
+            int logic = ConsoleJobs.Insert("INSERT INTO BIGLOGICS (DESCRIPTION, KIND, ACTIVE, DELETED) VALUES ('Night lights', @p0, 1, 0)", (int)NotificationObjectKind.Schedule);
+            int user = ConsoleJobs.Insert("INSERT INTO USERS (USERNAME, PASSWORD, DELETED) VALUES ('Planner', '', 0)");
+
+            List<BIGScheduling> schedulings;
+            Exception exception;
+            Assert.True(query.WWW_GetSchedulingByWhereClause(" AND T4.IDLogic = " + logic, out schedulings, out exception, user), exception?.Message);
+        }
+
+        [Fact]
         public void ALoggedInUserReadsTheAccessHistoryPastARowWhoseRoomIsGone()
         {
             Logger logger = new Logger(Path.GetTempPath(), "BIGQueryTests", 0);
