@@ -383,6 +383,10 @@ namespace BIG.Database
         public bool LoadEnvironmentByTypeAndWhereWithRoomStatus(long Type, string Where)
         {
             ClearEnvironmentList();
+            if (Type >= 0)
+            {
+                Where = $"ENVIRONMENT.TYPE_ENVIRONMENT={Convert.ToInt32((EnvironmentType)((int)Type))}" + (string.IsNullOrEmpty(Where) ? "" : " and " + Where);
+            }
             return bigQuery != null && bigQuery.GetEnvironmentsByWhereClauseWithRoomStatus(Where, out this.listEnvironment);
         }
 
