@@ -74,10 +74,10 @@ namespace BIG.Database.Classes
         }
 
 		/// <summary>
-		/// The hash is computed as in images: 16 MD5 bytes make 32 hex characters. Errors are
-		/// swallowed and clear the bytes and hash, so the earlier state is not kept.
+		/// The hash is computed as in images: 16 MD5 bytes make 32 hex characters. Errors clear
+		/// the bytes and hash, so the earlier state is not kept, and return false.
 		/// </summary>
-		public void LoadFromFile(string FilePath)
+		public bool LoadFromFile(string FilePath)
 		{
 			try
 			{
@@ -86,7 +86,9 @@ namespace BIG.Database.Classes
 			catch (Exception)
 			{
 				SetByteArray(null);
+				return false;
 			}
+			return true;
 		}	
 	
 
