@@ -144,6 +144,29 @@ namespace BIG.Tests
             Assert.Equal(new[] { BIG.Calrara.Managers.LogicManager.Models.BIGRPNEvaluate.TYPE_MISMATCH, "7" }, Selected("7", "10", "20", "30", "OPEN", "3", "0"));
         }
 
+        // A secondary alarm going back to false with a log row still open reports the alarm solved.
+        [Fact]
+        public void ASecondaryAlarmGoingBackToFalseWithAnOpenLogRowReportsItSolved()
+        {
+            Logger logger = new Logger(Path.GetTempPath(), "LogicManagerTests", 0);
+            BIGQuery query = new BIGQuery(ref logger, TestDatabase.ConnectionString);
+            BIGServer server = new BIGServer();
+            CultureInfo culture = new CultureInfo(1033, false);
+            List<BIGCalendarDB> calendars = new List<BIGCalendarDB>();
+            BIG.Calrara.Managers.LogicManager.Models.BIGLogic logic = new BIG.Calrara.Managers.LogicManager.Models.BIGLogic(ref logger, ref query, ref server, ref culture, ref calendars);
+            logic.ID = Insert("INSERT INTO BIGLOGICS (DESCRIPTION) VALUES ('logic test secondary alarm')");
+            logic.Kind = BIGLogicKind.SecondaryAlarm;
+            Insert("INSERT INTO BIGLOGICS_LOG (ID_BIGLOGIC, STATE, [TIMESTAMP]) VALUES (@LOGIC, @STATE, @TIMESTAMP)",
+                new SqlParameter("@LOGIC", logic.ID), new SqlParameter("@STATE", (object)(int)BIGLogicLogState.BIGLOGIC_STATE_NONE), new SqlParameter("@TIMESTAMP", DateTime.Now.AddMinutes(-1)));
+            List<string> notes = new List<string>();
+            logic.OnNotificationRequest += (id, alarm, kind, description, solution, timestamp, value) => notes.Add(solution);
+
+            logic.CurrentValue = false;
+            logic.LogicEvaluationValueChange();
+
+            Assert.Equal(new[] { "Alarm solved." }, notes);
+        }
+
         // The stack, top first, after SELECT over the operands pushed in the given order (its values, then target, count and direction).
         static string[] Selected(params string[] operands)
         {

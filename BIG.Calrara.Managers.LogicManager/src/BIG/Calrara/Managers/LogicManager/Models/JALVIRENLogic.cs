@@ -520,14 +520,14 @@ namespace BIG.Calrara.Managers.LogicManager.Models
                             SolutionNotes = "Alarm solved.";
 
                             // Segnalazione solo se allarme diverso
-
+                            // The count must be read before LogLogic closes the open rows, or it
+                            // would always be zero and the solved notification never sent.
+                            int currentLogicNotSolved = Convert.ToInt32(_bigQuery.GetScalarRequestValue(whereClause));
                             LogLogic(ID, SolutionNotes, DateTime.Now, out SolutionNotes);
 
                             bigSrv3.Refresh("11111111-1111-1111-1111-111111111111", "RESERVED_ALARM_TRIP", ID, 0, "STRING", out _, BIGServer3.Priority.prLow);
 
-                            // This count runs after LogLogic has closed the open rows, so it only
-                            // finds entries that were still open afterwards.
-                            if (Convert.ToInt32(_bigQuery.GetScalarRequestValue(whereClause)) > 0)
+                            if (currentLogicNotSolved > 0)
                                 OnNotificationRequest?.Invoke(ID, IDTypeAlarm, Kind, Description, SolutionNotes, DateTime.Now, currentValue);
                         }
                     }
