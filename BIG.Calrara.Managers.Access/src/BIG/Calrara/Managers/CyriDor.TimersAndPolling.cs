@@ -509,7 +509,7 @@ namespace BIG.Calrara.Managers
                                 // A guest card that belongs to a guest customer has all its access
                                 // denied and is saved. ExpiredAndRemoved is not set on this
                                 // branch.
-                                if (cards[i].CardType == BIG.Static.Enum.CardType.Guest && customer.IDType == (int)BIG.Static.Enum.CustomerType.Guest)
+                                if (cards[i].CardType == BIG.Static.Enum.CardType.Guest && customer != null && customer.IDType == (int)BIG.Static.Enum.CustomerType.Guest)
                                 {
                                     BIG.Calrara.BIGPMSInterface.Static.AccessControl.DenyAllAccessToCard(userName, false, ref card, ref bigLogger, ref bigQuery, ref bigSrv3);
                                     cards[i].SaveChanges(userName);
