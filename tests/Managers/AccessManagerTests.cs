@@ -57,6 +57,24 @@ namespace BIG.Tests
             Assert.Equal(new[] { scenario, scenario }, run);
         }
 
+        // The mail of the cards about to expire goes out when one of them belongs to a customer who is gone.
+        [Fact]
+        public void TheExpiringCardsMailGoesOutWhenACardsCustomerIsGone()
+        {
+            Logger logger = new Logger(Path.GetTempPath(), "AccessManagerTests", 0);
+            BIGQuery query = new BIGQuery(ref logger, TestDatabase.ConnectionString);
+            BIGServer server = new BIGServer();
+            string drop = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "AccessManagerTests-" + Guid.NewGuid())).FullName;
+            Insert("DELETE FROM SETTINGS WHERE NAME IN ('EMail_Server', 'EMail_SenderMail'); INSERT INTO SETTINGS (NAME, VALUE) VALUES ('EMail_Server', @DROP), ('EMail_SenderMail', 'wcs@example.com')", new SqlParameter("@DROP", drop));
+            BIGNotificationDB notification = new BIGNotificationDB(ref logger, TestDatabase.ConnectionString, false) { WithMail = true, MailReceivers = "desk@example.com" };
+            BIGCardDB card = new BIGCardDB(ref logger, TestDatabase.ConnectionString, false) { IDCustomer = int.MaxValue, CardNumber = 4711 };
+
+            WCSAccessManager manager = new WCSAccessManager(ref logger, ref server, ref query, false);
+            typeof(WCSAccessManager).GetMethod("SendNotificationForExpiringCards", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(manager, new object[] { notification, new List<BIGCardDB> { card } });
+
+            Assert.Single(Directory.GetFiles(drop, "*.eml"));
+        }
+
         // A room of this run, known to the PMS by its number.
         static string Room(Logger logger, BIGQuery query)
         {

@@ -318,7 +318,7 @@ namespace BIG.Calrara.Managers
                 {
                     BIG.Database.Classes.BIGCustomerStaffDB customerStaff;
                     bigQuery.GetCustomerStaffByID(cardsExpiring[i].IDCustomer, out customerStaff, false);
-                    notificationText = notificationText + "Card number: " + cardsExpiring[i].CardNumber + " (Customer: " + customerStaff.Surname + " " + customerStaff.Name + "); " + System.Environment.NewLine;
+                    notificationText = notificationText + "Card number: " + cardsExpiring[i].CardNumber + " (Customer: " + customerStaff?.Surname + " " + customerStaff?.Name + "); " + System.Environment.NewLine;
                 }
 
                 if (runningAsBIG)

@@ -280,7 +280,7 @@ namespace BIG.Calrara.Managers
                     // The customer is looked up per card to print the surname and name beside each
                     // card number.
                     bigQuery.GetCustomerStaffByID(cardsExpiring[i].IDCustomer, out lBIGCustomerStaffDB, false);
-                    body += "Card number: " + cardsExpiring[i].CardNumber.ToString() + " (Customer: " + lBIGCustomerStaffDB.Surname + " " + lBIGCustomerStaffDB.Name + "); " + Environment.NewLine;
+                    body += "Card number: " + cardsExpiring[i].CardNumber.ToString() + " (Customer: " + lBIGCustomerStaffDB?.Surname + " " + lBIGCustomerStaffDB?.Name + "); " + Environment.NewLine;
                 }
 
                 if (notificationToSend.WithMail)
