@@ -108,35 +108,35 @@ namespace Melveto.WCS.Package
                                         CardModel.CardNumber = Globals.BigQuery.GetNewCardNumberByCardType(CardType.Guest);
 
                                         // A number of 0 means no numbers are left for the type,
-                                        // and no card is saved. The message names the type of the
-                                        // selected card.
+                                        // and no card is saved. The message names the type asked
+                                        // for, GUEST.
                                         if (CardModel.CardNumber == 0)
                                         {
-                                            if (CardLoaded.CardType == CardType.Guest)
+                                            if (CardModel.CardType == CardType.Guest)
                                             {
                                                 MessageBox.Show(MultiLang.ml.ml_string(1549, "Codici tessera esauriti per il tipo ") + MultiLang.ml.ml_string(1348, "Ospite"));
                                             }
-                                            else if (CardLoaded.CardType == CardType.Service)
+                                            else if (CardModel.CardType == CardType.Service)
                                             {
                                                 MessageBox.Show(MultiLang.ml.ml_string(1549, "Codici tessera esauriti per il tipo ") + MultiLang.ml.ml_string(523, "Servizio"));
                                             }
-                                            else if (CardLoaded.CardType == CardType.Maintenance)
+                                            else if (CardModel.CardType == CardType.Maintenance)
                                             {
                                                 MessageBox.Show(MultiLang.ml.ml_string(1549, "Codici tessera esauriti per il tipo ") + MultiLang.ml.ml_string(28, "Manutenzione"));
                                             }
-                                            else if (CardLoaded.CardType == CardType.Installer)
+                                            else if (CardModel.CardType == CardType.Installer)
                                             {
                                                 MessageBox.Show(MultiLang.ml.ml_string(1549, "Codici tessera esauriti per il tipo ") + MultiLang.ml.ml_string(525, "Installatore"));
                                             }
-                                            else if (CardLoaded.CardType == CardType.Security)
+                                            else if (CardModel.CardType == CardType.Security)
                                             {
                                                 MessageBox.Show(MultiLang.ml.ml_string(1549, "Codici tessera esauriti per il tipo ") + MultiLang.ml.ml_string(526, "Sicurezza"));
                                             }
-                                            else if (CardLoaded.CardType == CardType.Assistance)
+                                            else if (CardModel.CardType == CardType.Assistance)
                                             {
                                                 MessageBox.Show(MultiLang.ml.ml_string(1549, "Codici tessera esauriti per il tipo ") + MultiLang.ml.ml_string(1144, "Assistenza"));
                                             }
-                                            else if (CardLoaded.CardType == CardType.Administrator)
+                                            else if (CardModel.CardType == CardType.Administrator)
                                             {
                                                 MessageBox.Show(MultiLang.ml.ml_string(1549, "Codici tessera esauriti per il tipo ") + MultiLang.ml.ml_string(1145, "Amministratore"));
                                             }
@@ -406,31 +406,31 @@ namespace Melveto.WCS.Package
 
                                         if (CardModel.CardNumber == 0)  // fallback numero tessera a zero quindi a codici esauriti
                                         {
-                                            if (CardLoaded.CardType == CardType.Guest)
+                                            if (CardModel.CardType == CardType.Guest)
                                             {
                                                 MessageBox.Show(MultiLang.ml.ml_string(1549, "Codici tessera esauriti per il tipo ") + MultiLang.ml.ml_string(1348, "Ospite"));
                                             }
-                                            else if (CardLoaded.CardType == CardType.Service)
+                                            else if (CardModel.CardType == CardType.Service)
                                             {
                                                 MessageBox.Show(MultiLang.ml.ml_string(1549, "Codici tessera esauriti per il tipo ") + MultiLang.ml.ml_string(523, "Servizio"));
                                             }
-                                            else if (CardLoaded.CardType == CardType.Maintenance)
+                                            else if (CardModel.CardType == CardType.Maintenance)
                                             {
                                                 MessageBox.Show(MultiLang.ml.ml_string(1549, "Codici tessera esauriti per il tipo ") + MultiLang.ml.ml_string(28, "Manutenzione"));
                                             }
-                                            else if (CardLoaded.CardType == CardType.Installer)
+                                            else if (CardModel.CardType == CardType.Installer)
                                             {
                                                 MessageBox.Show(MultiLang.ml.ml_string(1549, "Codici tessera esauriti per il tipo ") + MultiLang.ml.ml_string(525, "Installatore"));
                                             }
-                                            else if (CardLoaded.CardType == CardType.Security)
+                                            else if (CardModel.CardType == CardType.Security)
                                             {
                                                 MessageBox.Show(MultiLang.ml.ml_string(1549, "Codici tessera esauriti per il tipo ") + MultiLang.ml.ml_string(526, "Sicurezza"));
                                             }
-                                            else if (CardLoaded.CardType == CardType.Assistance)
+                                            else if (CardModel.CardType == CardType.Assistance)
                                             {
                                                 MessageBox.Show(MultiLang.ml.ml_string(1549, "Codici tessera esauriti per il tipo ") + MultiLang.ml.ml_string(1144, "Assistenza"));
                                             }
-                                            else if (CardLoaded.CardType == CardType.Administrator)
+                                            else if (CardModel.CardType == CardType.Administrator)
                                             {
                                                 MessageBox.Show(MultiLang.ml.ml_string(1549, "Codici tessera esauriti per il tipo ") + MultiLang.ml.ml_string(1145, "Amministratore"));
                                             }

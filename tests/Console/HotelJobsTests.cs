@@ -434,6 +434,30 @@ namespace BIG.Tests
             Assert.Equal(Globals.CurrentUserLogged.Username, ConsoleJobs.Scalar("SELECT TEMPORARILY_LOCKED_USERNAME FROM ENVIRONMENT WHERE ID=@p0", to.ID));
         }
 
+        [UIFact]
+        public void AStaffMembersFirstCardIsMadeAfterTheFormsMessageWhenTheServiceCardNumbersAreUsedUp()
+        {
+            ConsoleJobs.LogIn();
+            // A staff member with no card yet; the service card numbers are used up (the plant's
+            // numbering gives none for that type).
+            BIGCustomerStaffDB staff = new BIGCustomerStaffDB(Globals.BigLogger, Globals.BigQuery);
+            staff.Surname = Unique("Staff ");
+            staff.IDType = (int)CustomerStaffTypeID.Staff;
+            staff.State = CustomerStaffState.CheckIn;
+            string error;
+            Assert.True(staff.SaveChanges("Administrator", out error), error);
+            Assert.Equal(0UL, Globals.BigQuery.GetNewCardNumberByCardType(CardType.Service));
+
+            using (MainForm main = new MainForm())
+            {
+                ConsoleJobs.Field<System.Data.DataSet>(main, "_mDataSet").Tables.Add(Globals.NameDataSetRoomBookedList);
+                typeof(MainForm).GetField("CustomerLoaded", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(main, staff);
+                // The operator adds a card with none selected.
+                Assert.Equal("Codici tessera esauriti per il tipo Servizio", ConsoleJobs.MessageOf(() => ConsoleJobs.Raise(main, "btnAddCard_Click")));
+            }
+            Assert.Equal(1, Convert.ToInt32(ConsoleJobs.Scalar("SELECT COUNT(*) FROM CARDS WHERE ID_CUSTOMER=@p0 AND VALID=1", staff.ID)));
+        }
+
         static IEnumerable<DevExpress.XtraTreeList.Nodes.TreeListNode> Flatten(IEnumerable<DevExpress.XtraTreeList.Nodes.TreeListNode> nodes)
         {
             foreach (DevExpress.XtraTreeList.Nodes.TreeListNode node in nodes)
