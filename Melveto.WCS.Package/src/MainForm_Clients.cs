@@ -234,10 +234,11 @@ namespace Melveto.WCS.Package
 
                                                                 Globals.BigQuery.GetEnvironmentByID(CardEnvironmentList[d].IDEnvironment, out tmp);
                                                                 // This records whether the card still holds a valid
-                                                                // permission for a public environment. A card with
-                                                                // such a permission is kept, even when its room
-                                                                // access is gone.
-                                                                if (tmp.TypeEnvironment == EnvironmentType.CommonArea && CardEnvironmentList[d].IsValid == true)
+                                                                // permission for a public environment or for a room
+                                                                // the customer still has booked. A card with such a
+                                                                // permission is kept, even when its room access is
+                                                                // gone.
+                                                                if ((tmp.TypeEnvironment == EnvironmentType.CommonArea || CustomerHaveActiveBookingForThisEnvironment(this.CustomerLoaded.ID, CardEnvironmentList[d].IDEnvironment)) && CardEnvironmentList[d].IsValid == true)
                                                                 {
                                                                     b = true;
                                                                 }
@@ -246,8 +247,9 @@ namespace Melveto.WCS.Package
                                                         }
                                                         // The whole card is deleted only when no active
                                                         // booking remains for this room and the card has no
-                                                        // valid public permission. It is wiped from the
-                                                        // transponder first if it was bus-written.
+                                                        // valid permission for a public environment or another
+                                                        // booked room. It is wiped from the transponder first
+                                                        // if it was bus-written.
                                                         if (!CustomerHaveActiveBookingForThisEnvironment(this.CustomerLoaded.ID, BookedList[i].IDEnvironment) && !b)
                                                         {
                                                             //Cancello le tessere solo se non hanno piu permessi

@@ -368,6 +368,47 @@ namespace BIG.Tests
         }
 
         [UIFact]
+        public void ANotArrivedBookingDeletedByTheOperatorLeavesTheCardOfTheCustomersOtherBookedRoom()
+        {
+            ConsoleJobs.LogIn();
+            ConsoleJobs.Icons();
+            // A customer checked in on a room since yesterday but not arrived, with a booking of
+            // another room, and a card for each room.
+            BIGEnvironmentDB notArrived = NewRoom(Unique("N")), booked = NewRoom(Unique("N"));
+            int customer = NewCustomer(CustomerStaffState.CheckIn, ReservationState.CheckIn);
+            // Without a first name, the cards are read without their owner's (encrypted) name.
+            ConsoleJobs.Scalar("UPDATE CUSTOMERS_STAFF SET NAME=NULL WHERE ID=@p0", customer);
+            ConsoleJobs.Scalar("UPDATE ENVIRONMENT_CUSTOMERS SET ID_ENVIRONMENT=@p0, DATE_ARRIVAL=@p1, DATE_DEPARTURE=@p2 WHERE ID_CUSTOMER=@p3",
+                notArrived.ID, DateTime.Today.AddDays(-1).AddHours(14), DateTime.Today.AddDays(2).AddHours(10), customer);
+            ConsoleJobs.Insert("INSERT INTO ENVIRONMENT_CUSTOMERS (ID_CUSTOMER, ID_ENVIRONMENT, DATE_ARRIVAL, DATE_DEPARTURE, STATE) VALUES (@p0, @p1, @p2, @p3, @p4)",
+                customer, booked.ID, DateTime.Today.AddDays(5).AddHours(14), DateTime.Today.AddDays(7).AddHours(10), BIG.Static.EnumToString.ReservationStateAsString(ReservationState.Booked));
+            int[] cards = new int[2];
+            BIGEnvironmentDB[] rooms = { notArrived, booked };
+            for (int i = 0; i < 2; i++)
+            {
+                cards[i] = ConsoleJobs.Insert("INSERT INTO CARDS (ID_CUSTOMER, VALID, BUS_WRITTEN) VALUES (@p0, 1, 0)", customer);
+                ConsoleJobs.Insert("INSERT INTO CARD_ENVIRONMENT (ID_CARD, ID_ENVIRONMENT, ID_TIMESLOT, VALID) VALUES (@p0, @p1, 1, 1)", cards[i], rooms[i].ID);
+            }
+
+            BIGCustomerStaffDB loaded;
+            Assert.True(Globals.BigQuery.GetCustomerStaffByID(customer, out loaded, false));
+
+            using (MainForm main = new MainForm())
+            {
+                // The customer's bookings as the main window lists them when the operator opens the
+                // customer from the customers' list; the operator has the not-arrived one deleted.
+                typeof(MainForm).GetField("CustomerLoaded", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(main, loaded);
+                System.Data.DataTable bookings = ConsoleJobs.Field<System.Data.DataSet>(main, "_mDataSet").Tables.Add(Globals.NameDataSetRoomBookedList);
+                foreach (string column in new[] { "Guid", "Room", "ArrivalDate", "ArrivalTime", "DepartureDate", "DepartureTime", "AutomaticCheckOut", "AutomaticCheckIn", "StateBooking" })
+                    bookings.Columns.Add(column, column.StartsWith("Automatic") ? typeof(bool) : typeof(string));
+                PlantStructureJobsTests.Answering("La prenotazione alla Camera", DialogResult.Yes, PlantStructureJobsTests.Answering("La/e Prenotazione/i", DialogResult.OK,
+                    () => typeof(MainForm).GetMethod("LoadCustomerRoomBooked", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(main, null)))();
+            }
+            Assert.Equal(0, Convert.ToInt32(ConsoleJobs.Scalar("SELECT COUNT(*) FROM CARDS WHERE ID=@p0", cards[0])));
+            Assert.Equal(1, Convert.ToInt32(ConsoleJobs.Scalar("SELECT COUNT(*) FROM CARD_ENVIRONMENT WHERE ID_CARD=@p0 AND ID_ENVIRONMENT=@p1 AND VALID=1", cards[1], booked.ID)));
+        }
+
+        [UIFact]
         public void ACardOfAnotherCustomerIsWrittenOnTheTranspondersUntilItsOwnCustomersDeparture()
         {
             ConsoleJobs.LogIn();

@@ -741,7 +741,7 @@ namespace BIG.Tests
         }
 
         // The answer to the message box whose text starts with question.
-        static Action Answering(string question, DialogResult answer, Action action)
+        internal static Action Answering(string question, DialogResult answer, Action action)
         {
             return () => ConsoleJobs.WhileModal(f => f.GetType().Name == "MessageBoxForm" && ((string)f.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(f)).StartsWith(question),
                 box => box.DialogResult = answer, action);
