@@ -321,11 +321,12 @@ namespace Melveto.WCS.Package
         /// <summary>
         /// Blocks the form until the address update ends. The work runs on a pool thread while this
         /// thread pumps messages every 10 ms, so the waiting window keeps painting. Input is
-        /// refused while Enabled is false. It does nothing unless something changed.
+        /// refused while Enabled is false. It does nothing unless something changed or the interface
+        /// has just been switched on.
         /// </summary>
         private void ExecTask_UpdateAssaAbloyAddresses()
         {
-            if (!_somethingChanged) return;
+            if (!_somethingChanged && chkActive.Checked == Convert.ToBoolean(chkActive.Tag)) return;
 
             Enabled = false;
             Globals.frmMessageWaiting.DisplayFormShow(ConstantsTranslatable.MessageHeaderLoadingConfiguration,

@@ -291,9 +291,10 @@ namespace Melveto.WCS.Package
 
 		private void ExecTask_UpdateSaltoAddresses()
 		{
-			// _somethingChanged is set only by grid edits and alarm default changes. Toggling the
-			// interface or editing server and port alone does not run the address update.
-			if(!_somethingChanged)
+			// _somethingChanged is set only by grid edits and alarm default changes. Switching the
+			// interface on always runs the address update; editing server and port alone does
+			// not.
+			if(!_somethingChanged && chkActive.Checked == Convert.ToBoolean(chkActive.Tag))
 				return;
 
 			//Disabilita la form corrente.

@@ -135,6 +135,32 @@ namespace BIG.Tests
             }
         }
 
+        // Salto switched on for the first time and closed with nothing else edited: the addresses of
+        // the plant's Salto locks are made for the new interface.
+        [UIFact]
+        public void SaltoSwitchedOnAndClosedWithNothingElseEditedMakesTheAddressesOfTheSaltoLocks()
+        {
+            ConsoleJobs.LogIn();
+            // A Salto lock model with its door-open state, and a lock of that model on a door.
+            int model = ConsoleJobs.Insert("INSERT INTO KNOWN_DEVICES (MANUFACTURER, DEVICE_FAMILY, MANUFACTURER_SYSTEM, DEVICE_TYPE, DEVICE_DESCRIPTION, VENDOR) VALUES ('SALTO', @p0, @p1, @p2, 'Salto lock', 'SALTO')",
+                (int)BIG.Static.Enum.DeviceFamily.Lock, (int)BIG.Static.Enum.ManufacturerSystem.Salto, new Random().Next(100000, 900000));
+            int kind = ConsoleJobs.Insert("INSERT INTO DEVICE_KINDS (NAME, HILEVELDATAFORMAT) VALUES ('DoorOpen', 'DPT1.001')");
+            ConsoleJobs.Insert("INSERT INTO MELVETO_DEVICE_DEVICE_KIND (DESCRIPTION, ID_DEVICE_KIND, ID_MELVETO_DEVICE, PROPERTY_IDENTIFICATION, FROMDATABANK) VALUES ('Door open', @p0, @p1, 1, 1)", kind, model);
+            Globals.IDSaltoLock = model;
+            string instance = "{" + Guid.NewGuid().ToString().ToUpper() + "}";
+            string door = new Random().Next(4000, 5000).ToString();
+            ConsoleJobs.Insert("INSERT INTO DEVICES (ID_MELVETO_DEVICE, DESCRIPTION, INSTANCEGUID, PHYSICAL_ADDRESS) VALUES (@p0, 'Door', @p1, @p2)", model, instance, door);
+            Globals.Salto_AccessControlInterfaceActive = false;
+            Globals.ExistSaltoDevice = false;
+
+            using (AccessControlConfiguration_Salto form = Open(() => new AccessControlConfiguration_Salto()))
+            {
+                ConsoleJobs.Find<CheckEdit>(form, "chkActive").Checked = true;
+                ConsoleJobs.Find<SimpleButton>(form, "btnExit").PerformClick();
+            }
+            Assert.Equal(1, Convert.ToInt32(ConsoleJobs.Scalar("SELECT COUNT(*) FROM ADDRESSES WHERE INSTANCEGUID=@p0 AND ADDRESS=@p1", instance, door + "/DoorOpen")));
+        }
+
         // Salto events and default alarms: an event switched on (and its alarm) in the events grid and
         // two default alarms are saved at once; closing then tells the Salto gateway to reload its
         // settings through the server. Opened again, the form shows them, and closed with nothing
