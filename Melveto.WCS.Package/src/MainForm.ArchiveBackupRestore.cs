@@ -424,6 +424,7 @@ namespace Melveto.WCS.Package {
 			int dbMinorReleaseVersionBackup;
 			string messageError;
 			BIGGatewayDB gw = default(BIGGatewayDB);
+			bool timersStopped = false;
 
 			// A restore needs a connection to WCS Service or BIG Omnia. Even for a local file, the
 			// restore itself is requested from the server.
@@ -493,17 +494,19 @@ namespace Melveto.WCS.Package {
 										ShowClientPanel();
 
 										// When the restore is refused, the card programmer
-										// handlers removed above are attached again. The gateway
-										// itself stays disconnected.
+										// handlers removed above are attached again and the
+										// gateway is connected again.
 										Globals.CardProgrammerGateway.OnGatewayClientConnectionStatusChange += new BIG.Gateways.Classes.GatewayClientConnectionStatusChangeDelegate(CPGateway_OnGatewayClientConnectionStatusChange);
 										Globals.CardProgrammerGateway.OnGatewayClientConfirmationMessage += new BIG.Gateways.Classes.GatewayClientConfirmationMessageDelegate(CPGateway_GatewayClientConfirmationMessage);
 										Globals.CardProgrammerGateway.OnGatewayClientDataMessage += new BIG.Gateways.Classes.GatewayClientDataMessageDelegate(CPGateway_GatewayClientDataMessage);
 										Globals.CardProgrammerGateway.OnGatewayClientError += new BIG.Gateways.Classes.GatewayClientErrorDelegate(CPGateway_GatewayClientError);
 										Globals.CardProgrammerGateway.OnGatewayClientInfoMessage += new BIG.Gateways.Classes.GatewayClientInfoMessageDelegate(CPGateway_OnGatewayClientInfoMessage);
 										Globals.CardProgrammerGateway.OnGatewayClientUnformattedMessage += new BIG.Gateways.Classes.GatewayClientUnformattedMessageDelegate(CPGateway_OnGatewayClientUnformattedMessage);
+										Globals.CardProgrammerGateway.Connect();
 									}
 									else {
 										// Sospendo tutti i timers...
+										timersStopped = true;
 										Globals.CanElapsTimer = false;
 										_timerControlAlarmActive.Stop();
 										_timerControlHardwareKeys.Stop();
@@ -583,8 +586,34 @@ namespace Melveto.WCS.Package {
 										}
 									}
 								}
-								catch (Exception) {
-
+								catch (Exception ex) {
+									if (Globals.BigLogger != null)
+										Globals.BigLogger.LogException(ex, null);
+									// A failed copy, version read or result read is shown, and
+									// what was stopped for the restore is started again: the card
+									// programmer, and the timers and event sinks if they were
+									// stopped.
+									CloseFormWaiting();
+									MessageBox.Show(MultiLang.ml.ml_string(1213, "Si sono verificati degli errori nella procedura di ") + "restore" + MultiLang.ml.ml_string(1214, " del database!\n") + ex.Message, MultiLang.ml.ml_string(1218, "Risultato operazione ") + "RESTORE", MessageBoxButtons.OK, MessageBoxIcon.Error);
+									ShowClientPanel();
+									Globals.CardProgrammerGateway.OnGatewayClientConnectionStatusChange += new BIG.Gateways.Classes.GatewayClientConnectionStatusChangeDelegate(CPGateway_OnGatewayClientConnectionStatusChange);
+									Globals.CardProgrammerGateway.OnGatewayClientConfirmationMessage += new BIG.Gateways.Classes.GatewayClientConfirmationMessageDelegate(CPGateway_GatewayClientConfirmationMessage);
+									Globals.CardProgrammerGateway.OnGatewayClientDataMessage += new BIG.Gateways.Classes.GatewayClientDataMessageDelegate(CPGateway_GatewayClientDataMessage);
+									Globals.CardProgrammerGateway.OnGatewayClientError += new BIG.Gateways.Classes.GatewayClientErrorDelegate(CPGateway_GatewayClientError);
+									Globals.CardProgrammerGateway.OnGatewayClientInfoMessage += new BIG.Gateways.Classes.GatewayClientInfoMessageDelegate(CPGateway_OnGatewayClientInfoMessage);
+									Globals.CardProgrammerGateway.OnGatewayClientUnformattedMessage += new BIG.Gateways.Classes.GatewayClientUnformattedMessageDelegate(CPGateway_OnGatewayClientUnformattedMessage);
+									Globals.CardProgrammerGateway.Connect();
+									if (timersStopped) {
+										restoreInProgress = false;
+										_timerDataChangeDB.Start();
+										AttachBigSrv3EventSinkEvents();
+										Globals.CanElapsTimer = true;
+										_timerControlAlarmActive.Start();
+										_ignoreInsertingCard = false;
+										_timerControlHardwareKeys.Start();
+										if (Globals.HistoryRefresh)
+											_timerRefreshEventsList.Start();
+									}
 								}
 								finally {
 									// --
