@@ -597,9 +597,14 @@ namespace Melveto.WCS.Package
             }
             catch (Exception ex)
             {
-                // Any exception is only logged. The view, ribbon and buttons keep whatever state
-                // they had at that moment, which can be hidden or disabled.
+                // Any exception is logged, and the view, ribbon and buttons hidden or disabled for
+                // the save are given back with the waiting form closed. Widgets written before the
+                // exception stay saved, and those not reached stay hidden in the database.
                 Globals.BigLogger?.LogException(ex, null);
+                scrlcVistaDettaglioCamera.Visible = true;
+                pnButtonsRoomDetails.Enabled = true;
+                CloseFormWaiting();
+                ribbon.Enabled = true;
             }
         }
 
