@@ -322,7 +322,7 @@ namespace Melveto.WCS.Package
         /// Blocks the form until the address update ends. The work runs on a pool thread while this
         /// thread pumps messages every 10 ms, so the waiting window keeps painting. Input is
         /// refused while Enabled is false. It does nothing unless something changed or the interface
-        /// has just been switched on.
+        /// has just been switched on or off.
         /// </summary>
         private void ExecTask_UpdateAssaAbloyAddresses()
         {

@@ -292,8 +292,8 @@ namespace Melveto.WCS.Package
 		private void ExecTask_UpdateSaltoAddresses()
 		{
 			// _somethingChanged is set only by grid edits and alarm default changes. Switching the
-			// interface on always runs the address update; editing server and port alone does
-			// not.
+			// interface on or off always runs the address update; editing server and port alone
+			// does not.
 			if(!_somethingChanged && chkActive.Checked == Convert.ToBoolean(chkActive.Tag))
 				return;
 
