@@ -106,7 +106,7 @@ namespace Melveto.WCS.Package
                 if (BIGLogicLogDB.IDTypeAlarm  > 0)
                 {
                     BIGTypeAlarmDB TypeAlarm = null;
-                    if (Globals.BigQuery.GetTypeAlarmByID(BIGLogic.IDTypeAlarm, out TypeAlarm))
+                    if (Globals.BigQuery.GetTypeAlarmByID(BIGLogicLogDB.IDTypeAlarm, out TypeAlarm))
                     {
                         TypeAlarm.UserLanguage = Globals.CurrentUserLogged.DefaultLanguage;
                         if (TypeAlarm != null)

@@ -528,5 +528,24 @@ namespace BIG.Tests
             Assert.Equal(3, form.ActionClosing);
             Assert.Equal((long)BIGLogicLogState.Solved, Convert.ToInt64(ConsoleJobs.Scalar("SELECT STATE FROM BIGLOGICS_LOG WHERE ID = @p0", alarm.ID)));
         }
+
+        [UIFact]
+        public void TheArchivedDetailOfAnAlarmOfARuleNoLongerThereShowsItsTypesMessagesAndItsRoom()
+        {
+            ConsoleJobs.LogIn();
+            BIGEnvironmentDB room = ConsoleJobs.NewRoom("Y");
+            int rule;
+            BIGLogicLogDB alarm;
+            Assert.True(Globals.BigQuery.GetBIGLogicLogByID(NewAlarm(room, out rule), out alarm));
+            ConsoleJobs.Scalar("DELETE FROM BIGLOGICS WHERE ID = @p0", rule);
+            using (AlarmDetail form = new AlarmDetail(alarm, "Plumber called"))
+            {
+                form.Show();
+                Application.DoEvents();
+                Assert.Equal("Water on the floor", ConsoleJobs.Find<Control>(form, "lblMessage").Text);
+                Assert.Equal("Close the main valve", ConsoleJobs.Find<Control>(form, "lblMessageSolution").Text);
+                Assert.Equal("Room " + room.NRoom, ConsoleJobs.Find<Control>(form, "lblEnvironment").Text);
+            }
+        }
     }
 }
