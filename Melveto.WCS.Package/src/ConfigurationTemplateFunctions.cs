@@ -635,16 +635,16 @@ public partial class ConfigurationTemplateFunctions : DevExpress.XtraBars.Ribbon
                                 // Only thermostat edits set ThermostatsChanged; dimmer and blind
                                 // edits set only SomethingIsChanged.
                                 _thermostatsChanged = true;
-                                grdThermostatsView.SetRowCellValue(selectedRows[i], grdThermostats_Col_Function, ((DevExpress.XtraEditors.Controls.ChangingEventArgs)e).NewValue);
+                                grdThermostatsView.SetRowCellValue(selectedRows[i], grdThermostats_Col_Function, idSelectedFunction);
                             }
                             else
                             {
-                                grdThermostatsView.SetRowCellValue(selectedRows[i], grdThermostats_Col_Function, ((DevExpress.XtraEditors.Controls.ChangingEventArgs)e).OldValue);
+                                grdThermostatsView.SetRowCellValue(selectedRows[i], grdThermostats_Col_Function, grdThermostatsView.GetRowCellValue(selectedRows[i], grdThermostats_Col_Function));
                             }
                         }
                         else
                         {
-                            grdThermostatsView.SetRowCellValue(selectedRows[i], grdThermostats_Col_Function, ((DevExpress.XtraEditors.Controls.ChangingEventArgs)e).OldValue);
+                            grdThermostatsView.SetRowCellValue(selectedRows[i], grdThermostats_Col_Function, grdThermostatsView.GetRowCellValue(selectedRows[i], grdThermostats_Col_Function));
                         }
                     }
                     else
@@ -652,7 +652,7 @@ public partial class ConfigurationTemplateFunctions : DevExpress.XtraBars.Ribbon
                         WCSStateBoxManager.UpdateStateBoxFunction(MelvetoWCS_WidgetKind.Thermostat, idSb, idSelectedFunction);
                         _somethingChanged = true;
                         _thermostatsChanged = true;
-                        grdThermostatsView.SetRowCellValue(selectedRows[i], grdThermostats_Col_Function, ((DevExpress.XtraEditors.Controls.ChangingEventArgs)e).NewValue);
+                        grdThermostatsView.SetRowCellValue(selectedRows[i], grdThermostats_Col_Function, idSelectedFunction);
                     }
 
                 }
@@ -1125,23 +1125,23 @@ public partial class ConfigurationTemplateFunctions : DevExpress.XtraBars.Ribbon
                             {
                                 WCSStateBoxManager.UpdateStateBoxFunction(MelvetoWCS_WidgetKind.BlindShutterActuator, idSb, idSelectedFunction);
                                 _somethingChanged = true;
-                                grdBlindShutterActuatorsView.SetRowCellValue(selectedRows[i], grdBlindShutterActuators_Col_Function, ((DevExpress.XtraEditors.Controls.ChangingEventArgs)e).NewValue);
+                                grdBlindShutterActuatorsView.SetRowCellValue(selectedRows[i], grdBlindShutterActuators_Col_Function, idSelectedFunction);
                             }
                             else
                             {
-                                grdBlindShutterActuatorsView.SetRowCellValue(selectedRows[i], grdBlindShutterActuators_Col_Function, ((DevExpress.XtraEditors.Controls.ChangingEventArgs)e).OldValue);
+                                grdBlindShutterActuatorsView.SetRowCellValue(selectedRows[i], grdBlindShutterActuators_Col_Function, grdBlindShutterActuatorsView.GetRowCellValue(selectedRows[i], grdBlindShutterActuators_Col_Function));
                             }
                         }
                         else
                         {
-                            grdBlindShutterActuatorsView.SetRowCellValue(selectedRows[i], grdBlindShutterActuators_Col_Function, ((DevExpress.XtraEditors.Controls.ChangingEventArgs)e).OldValue);
+                            grdBlindShutterActuatorsView.SetRowCellValue(selectedRows[i], grdBlindShutterActuators_Col_Function, grdBlindShutterActuatorsView.GetRowCellValue(selectedRows[i], grdBlindShutterActuators_Col_Function));
                         }
                     }
                     else
                     {
                         WCSStateBoxManager.UpdateStateBoxFunction(MelvetoWCS_WidgetKind.BlindShutterActuator, idSb, idSelectedFunction);
                         _somethingChanged = true;
-                        grdBlindShutterActuatorsView.SetRowCellValue(selectedRows[i], grdBlindShutterActuators_Col_Function, ((DevExpress.XtraEditors.Controls.ChangingEventArgs)e).NewValue);
+                        grdBlindShutterActuatorsView.SetRowCellValue(selectedRows[i], grdBlindShutterActuators_Col_Function, idSelectedFunction);
                     }
 
                 }

@@ -967,6 +967,40 @@ namespace BIG.Tests
         }
 
         [UIFact]
+        public void AThermostatFunctionPickedForTwoSelectedRowsInConfigurationTemplateFunctionsIsSavedForBoth()
+        {
+            ConsoleJobs.LogIn();
+            // A template with a thermostat function, followed by two rooms whose thermostats have none.
+            int function = ConsoleJobs.Insert("INSERT INTO ADDRESS_FUNCTION (NAME, ID_CATEGORY, HIDDEN) VALUES (@p0, 100, 0)", Unique("Bedroom "));
+            BIGEnvironmentDB template = ConsoleJobs.NewRoom("P"), first = ConsoleJobs.NewRoom("Q"), second = ConsoleJobs.NewRoom("R");
+            const string view = "INSERT INTO CUSTOM_INTERFACE (ID_ENVIRONMENT, VIRTUAL, TEMPLATE_DESCRIPTION, ASSOCIATED_ROOMS) VALUES (@p0, @p1, @p2, @p3)";
+            int templateView = ConsoleJobs.Insert(view, template.ID, true, Unique("Template "), first.ID + "," + second.ID);
+            int model = Convert.ToInt32(ConsoleJobs.Scalar("SELECT MIN(ID) FROM KNOWN_DEVICES WHERE DEVICE_FAMILY=@p0", (int)DeviceFamily.Thermostat));
+            const string device = "INSERT INTO DEVICES (ID_MELVETO_DEVICE, DESCRIPTION) VALUES (@p0, @p1)";
+            const string widget = "INSERT INTO WCS_THERMOSTAT_STATEBOX (ID_DEVICE, ID_CUSTOM_INTERFACE, AB_THERMOSTAT, [FUNCTION]) VALUES (@p0, @p1, '', @p2)";
+            ConsoleJobs.Insert(widget, ConsoleJobs.Insert(device, model, "Thermostat " + template.NRoom), templateView, function);
+            int[] widgets = new[] { first, second }.Select(room => ConsoleJobs.Insert(widget, ConsoleJobs.Insert(device, model, "Thermostat " + room.NRoom), ConsoleJobs.Insert(view, room.ID, false, "", ""), -1)).ToArray();
+
+            using (ConfigurationTemplateFunctions form = new ConfigurationTemplateFunctions(new System.Drawing.Size(1024, 768), MelvetoWCS_WidgetKind.Thermostat))
+            {
+                form.Show();
+                Application.DoEvents();
+                Globals.frmMessageWaiting.Hide();
+                // Both rows selected, the function picked in the list of the first.
+                GridView thermostats = ConsoleJobs.Field<GridView>(form, "grdThermostatsView");
+                int[] rows = widgets.Select(w => RowOf(thermostats, "IdStateBox", w)).OrderBy(r => r).ToArray();
+                thermostats.FocusedRowHandle = rows[0];
+                thermostats.SelectRow(rows[1]);
+                Assert.Equal(rows, thermostats.GetSelectedRows());
+                LookUpEdit picked = new LookUpEdit();
+                picked.EditValue = function;
+                ConsoleJobs.Raise(form, "grdThermostatsView_cboFunction_EditValueChanged", picked);
+                form.Close();
+            }
+            Assert.All(widgets, w => Assert.Equal(function, Convert.ToInt32(ConsoleJobs.Scalar("SELECT [FUNCTION] FROM WCS_THERMOSTAT_STATEBOX WHERE ID=@p0", w))));
+        }
+
+        [UIFact]
         public void AddressesGivenToTwoRoomsOfATemplateInConfigurationTemplateFunctionsFollowTheDuplicationRule()
         {
             ConsoleJobs.LogIn();
