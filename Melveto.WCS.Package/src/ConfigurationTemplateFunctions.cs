@@ -843,23 +843,23 @@ public partial class ConfigurationTemplateFunctions : DevExpress.XtraBars.Ribbon
                             {
                                  WCSStateBoxManager.UpdateStateBoxFunction(MelvetoWCS_WidgetKind.Dimmer, idSb, idSelectedFunction);
                                 _somethingChanged = true;
-                                grdDimmersView.SetRowCellValue(selectedRows[i], grdDimmers_Col_Function, ((DevExpress.XtraEditors.Controls.ChangingEventArgs)e).NewValue);
+                                grdDimmersView.SetRowCellValue(selectedRows[i], grdDimmers_Col_Function, idSelectedFunction);
                             }
                             else
                             {
-                                grdDimmersView.SetRowCellValue(selectedRows[i], grdDimmers_Col_Function, ((DevExpress.XtraEditors.Controls.ChangingEventArgs)e).OldValue);
+                                grdDimmersView.SetRowCellValue(selectedRows[i], grdDimmers_Col_Function, grdDimmersView.GetRowCellValue(selectedRows[i], grdDimmers_Col_Function));
                             }
                         }
                         else
                         {
-                            grdDimmersView.SetRowCellValue(selectedRows[i], grdDimmers_Col_Function, ((DevExpress.XtraEditors.Controls.ChangingEventArgs)e).OldValue);
+                            grdDimmersView.SetRowCellValue(selectedRows[i], grdDimmers_Col_Function, grdDimmersView.GetRowCellValue(selectedRows[i], grdDimmers_Col_Function));
                         }
                     }
                     else
                     {
                          WCSStateBoxManager.UpdateStateBoxFunction(MelvetoWCS_WidgetKind.Dimmer, idSb, idSelectedFunction);
                         _somethingChanged = true;
-                        grdDimmersView.SetRowCellValue(selectedRows[i], grdDimmers_Col_Function, ((DevExpress.XtraEditors.Controls.ChangingEventArgs)e).NewValue);
+                        grdDimmersView.SetRowCellValue(selectedRows[i], grdDimmers_Col_Function, idSelectedFunction);
                     }
 
                 }

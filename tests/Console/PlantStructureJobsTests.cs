@@ -1001,6 +1001,40 @@ namespace BIG.Tests
         }
 
         [UIFact]
+        public void ADimmerFunctionPickedForTwoSelectedRowsInConfigurationTemplateFunctionsIsSavedForBoth()
+        {
+            ConsoleJobs.LogIn();
+            // A template with a dimmer function, followed by two rooms whose dimmers have none.
+            int function = ConsoleJobs.Insert("INSERT INTO ADDRESS_FUNCTION (NAME, ID_CATEGORY, HIDDEN) VALUES (@p0, 100, 0)", Unique("Ceiling "));
+            BIGEnvironmentDB template = ConsoleJobs.NewRoom("P"), first = ConsoleJobs.NewRoom("Q"), second = ConsoleJobs.NewRoom("R");
+            const string view = "INSERT INTO CUSTOM_INTERFACE (ID_ENVIRONMENT, VIRTUAL, TEMPLATE_DESCRIPTION, ASSOCIATED_ROOMS) VALUES (@p0, @p1, @p2, @p3)";
+            int templateView = ConsoleJobs.Insert(view, template.ID, true, Unique("Template "), first.ID + "," + second.ID);
+            int model = Globals.IDMelvetoDALIGatewayDevice;
+            const string device = "INSERT INTO DEVICES (ID_MELVETO_DEVICE, DESCRIPTION) VALUES (@p0, @p1)";
+            const string widget = "INSERT INTO WCS_DALIGATEWAY_STATEBOX (ID_DEVICE, ID_CUSTOM_INTERFACE, CHANNEL, [FUNCTION]) VALUES (@p0, @p1, 0, @p2)";
+            ConsoleJobs.Insert(widget, ConsoleJobs.Insert(device, model, "Dimmer " + template.NRoom), templateView, function);
+            int[] widgets = new[] { first, second }.Select(room => ConsoleJobs.Insert(widget, ConsoleJobs.Insert(device, model, "Dimmer " + room.NRoom), ConsoleJobs.Insert(view, room.ID, false, "", ""), -1)).ToArray();
+
+            using (ConfigurationTemplateFunctions form = new ConfigurationTemplateFunctions(new System.Drawing.Size(1024, 768), MelvetoWCS_WidgetKind.Dimmer))
+            {
+                form.Show();
+                Application.DoEvents();
+                Globals.frmMessageWaiting.Hide();
+                // Both rows selected, the function picked in the list of the first.
+                GridView dimmers = ConsoleJobs.Field<GridView>(form, "grdDimmersView");
+                int[] rows = widgets.Select(w => RowOf(dimmers, "IdStateBox", w)).OrderBy(r => r).ToArray();
+                dimmers.FocusedRowHandle = rows[0];
+                dimmers.SelectRow(rows[1]);
+                Assert.Equal(rows, dimmers.GetSelectedRows());
+                LookUpEdit picked = new LookUpEdit();
+                picked.EditValue = function;
+                ConsoleJobs.Raise(form, "grdDimmersView_cboFunction_EditValueChanged", picked);
+                form.Close();
+            }
+            Assert.All(widgets, w => Assert.Equal(function, Convert.ToInt32(ConsoleJobs.Scalar("SELECT [FUNCTION] FROM WCS_DALIGATEWAY_STATEBOX WHERE ID=@p0", w))));
+        }
+
+        [UIFact]
         public void AddressesGivenToTwoRoomsOfATemplateInConfigurationTemplateFunctionsFollowTheDuplicationRule()
         {
             ConsoleJobs.LogIn();
