@@ -156,10 +156,9 @@ namespace Melveto.WCS.Package
                                 address = null;
 
                                 // The array always starts with "No Actions", and gets "Popup" only
-                                // when the address is writable or has methods. With two entries or
-                                // fewer the popup is never shown, so a writable address without
-                                // methods gets no choice.
-                                if (listaMetodi.Length > 2)
+                                // when the address is writable or has methods. With "No Actions"
+                                // alone the popup is never shown.
+                                if (listaMetodi.Length > 1)
                                 {
                                     string methodValue = _stateBoxes[position].OnClick;
                                     // A stored OnClick can look like "name=value"; only the text

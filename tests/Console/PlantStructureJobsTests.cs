@@ -740,6 +740,39 @@ namespace BIG.Tests
             Assert.Equal(-1, Convert.ToInt32(ConsoleJobs.Scalar(string.Format(link, "INVALID_ACCESS_IDSCENARIO"), suite.ID, thermostat)));
         }
 
+        [UIFact]
+        public void PopupCanBeChosenInRoomDetailDatapointConfigurationAsTheClickActionOfAWritableAddressWithoutMethods()
+        {
+            ConsoleJobs.LogIn();
+            BIGEnvironmentDB room = ConsoleJobs.NewRoom("W");
+            object found = ConsoleJobs.Scalar("SELECT ID FROM CUSTOM_INTERFACE WHERE ID_ENVIRONMENT=@p0", room.ID);
+            int view = found is int ? (int)found : ConsoleJobs.Insert("INSERT INTO CUSTOM_INTERFACE (ID_ENVIRONMENT, VIRTUAL) VALUES (@p0, 0)", room.ID);
+            // A setpoint on the bus (writable, of no kind with methods), the command of a box of the room.
+            string instance = "{" + Guid.NewGuid().ToString().ToUpper() + "}";
+            ConsoleJobs.Insert("INSERT INTO ADDRESSES (ADDRESS, INSTANCEGUID, NAME, ISVARIABLE, DELETED, ACTIVE, READONLY) VALUES ('1/6/1', @p0, 'Setpoint', 0, 0, 1, 0)", instance);
+            int box = ConsoleJobs.Insert("INSERT INTO WCS_STATEBOX (ID_CUSTOM_INTERFACE, ADDRESS_COMMAND, ADDRESS_STATE, INSTANCEGUID, ON_CLICK, VISIBLE) VALUES (@p0, '1/6/1', '', @p1, @p2, 1)", view, instance, Globals.Method_NoActions);
+            Assert.True(Globals.BIGSrv3.PopulateTree(true, true));
+
+            using (RoomDetailDatapointConfiguration form = new RoomDetailDatapointConfiguration(DetailDataPointSubjet.Environment, view, room.ID, 800, null, new System.Drawing.Size(1024, 768), false))
+            {
+                form.Show();
+                Application.DoEvents();
+                GridView boxes = ConsoleJobs.Field<GridView>(form, "grdDatapointView");
+                boxes.FocusedRowHandle = RowOf(boxes, "ID", box);
+                boxes.FocusedColumn = ConsoleJobs.Field<GridColumn>(form, "grdDatapoint_Col_ClickActionName");
+                // The click-action cell opens the action picker instead of an editor.
+                ConsoleJobs.WhileModal(f => f is ClickActionPopup, popup =>
+                {
+                    ListBox list = popup.Controls.OfType<ListBox>().Single();
+                    list.SelectedItem = list.Items.Cast<ClickActionPopup.ClickMethod>().Single(m => m.Value == Globals.Method_Popup);
+                    popup.Controls.OfType<Button>().Single(b => b.Text == "OK").PerformClick();
+                }, () => ConsoleJobs.Raise(form, "grdDatapointView_ShowingEditor", boxes, new CancelEventArgs()));
+                ConsoleJobs.Field<SimpleButton>(form, "btnConfirmation").PerformClick();
+                Assert.True(form.Confirmation);
+            }
+            Assert.Equal(Globals.Method_Popup, ConsoleJobs.Scalar("SELECT ON_CLICK FROM WCS_STATEBOX WHERE ID=@p0", box));
+        }
+
         // The answer to the message box whose text starts with question.
         internal static Action Answering(string question, DialogResult answer, Action action)
         {
