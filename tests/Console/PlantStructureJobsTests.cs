@@ -1003,68 +1003,46 @@ namespace BIG.Tests
         public void AThermostatFunctionPickedForTwoSelectedRowsInConfigurationTemplateFunctionsIsSavedForBoth()
         {
             ConsoleJobs.LogIn();
-            // A template with a thermostat function, followed by two rooms whose thermostats have none.
-            int function = ConsoleJobs.Insert("INSERT INTO ADDRESS_FUNCTION (NAME, ID_CATEGORY, HIDDEN) VALUES (@p0, 100, 0)", Unique("Bedroom "));
-            BIGEnvironmentDB template = ConsoleJobs.NewRoom("P"), first = ConsoleJobs.NewRoom("Q"), second = ConsoleJobs.NewRoom("R");
-            const string view = "INSERT INTO CUSTOM_INTERFACE (ID_ENVIRONMENT, VIRTUAL, TEMPLATE_DESCRIPTION, ASSOCIATED_ROOMS) VALUES (@p0, @p1, @p2, @p3)";
-            int templateView = ConsoleJobs.Insert(view, template.ID, true, Unique("Template "), first.ID + "," + second.ID);
-            int model = Convert.ToInt32(ConsoleJobs.Scalar("SELECT MIN(ID) FROM KNOWN_DEVICES WHERE DEVICE_FAMILY=@p0", (int)DeviceFamily.Thermostat));
-            const string device = "INSERT INTO DEVICES (ID_MELVETO_DEVICE, DESCRIPTION) VALUES (@p0, @p1)";
-            const string widget = "INSERT INTO WCS_THERMOSTAT_STATEBOX (ID_DEVICE, ID_CUSTOM_INTERFACE, AB_THERMOSTAT, [FUNCTION]) VALUES (@p0, @p1, '', @p2)";
-            ConsoleJobs.Insert(widget, ConsoleJobs.Insert(device, model, "Thermostat " + template.NRoom), templateView, function);
-            int[] widgets = new[] { first, second }.Select(room => ConsoleJobs.Insert(widget, ConsoleJobs.Insert(device, model, "Thermostat " + room.NRoom), ConsoleJobs.Insert(view, room.ID, false, "", ""), -1)).ToArray();
-
-            using (ConfigurationTemplateFunctions form = new ConfigurationTemplateFunctions(new System.Drawing.Size(1024, 768), MelvetoWCS_WidgetKind.Thermostat))
-            {
-                form.Show();
-                Application.DoEvents();
-                Globals.frmMessageWaiting.Hide();
-                // Both rows selected, the function picked in the list of the first.
-                GridView thermostats = ConsoleJobs.Field<GridView>(form, "grdThermostatsView");
-                int[] rows = widgets.Select(w => RowOf(thermostats, "IdStateBox", w)).OrderBy(r => r).ToArray();
-                thermostats.FocusedRowHandle = rows[0];
-                thermostats.SelectRow(rows[1]);
-                Assert.Equal(rows, thermostats.GetSelectedRows());
-                LookUpEdit picked = new LookUpEdit();
-                picked.EditValue = function;
-                ConsoleJobs.Raise(form, "grdThermostatsView_cboFunction_EditValueChanged", picked);
-                form.Close();
-            }
-            Assert.All(widgets, w => Assert.Equal(function, Convert.ToInt32(ConsoleJobs.Scalar("SELECT [FUNCTION] FROM WCS_THERMOSTAT_STATEBOX WHERE ID=@p0", w))));
+            FunctionPickedForTwoSelectedRowsIsSavedForBoth(MelvetoWCS_WidgetKind.Thermostat, Convert.ToInt32(ConsoleJobs.Scalar("SELECT MIN(ID) FROM KNOWN_DEVICES WHERE DEVICE_FAMILY=@p0", (int)DeviceFamily.Thermostat)),
+                "WCS_THERMOSTAT_STATEBOX", "AB_THERMOSTAT", "''", "grdThermostatsView", "Thermostat ");
         }
 
         [UIFact]
         public void ADimmerFunctionPickedForTwoSelectedRowsInConfigurationTemplateFunctionsIsSavedForBoth()
         {
             ConsoleJobs.LogIn();
-            // A template with a dimmer function, followed by two rooms whose dimmers have none.
-            int function = ConsoleJobs.Insert("INSERT INTO ADDRESS_FUNCTION (NAME, ID_CATEGORY, HIDDEN) VALUES (@p0, 100, 0)", Unique("Ceiling "));
+            FunctionPickedForTwoSelectedRowsIsSavedForBoth(MelvetoWCS_WidgetKind.Dimmer, Globals.IDMelvetoDALIGatewayDevice, "WCS_DALIGATEWAY_STATEBOX", "CHANNEL", "0", "grdDimmersView", "Dimmer ");
+        }
+
+        // A template with a function on its widget of the kind, followed by two rooms whose widgets
+        // have none; both rows selected, the function picked in the list of the first.
+        static void FunctionPickedForTwoSelectedRowsIsSavedForBoth(MelvetoWCS_WidgetKind kind, int model, string table, string column, string columnValue, string grid, string name)
+        {
+            int function = ConsoleJobs.Insert("INSERT INTO ADDRESS_FUNCTION (NAME, ID_CATEGORY, HIDDEN) VALUES (@p0, 100, 0)", Unique(name));
             BIGEnvironmentDB template = ConsoleJobs.NewRoom("P"), first = ConsoleJobs.NewRoom("Q"), second = ConsoleJobs.NewRoom("R");
             const string view = "INSERT INTO CUSTOM_INTERFACE (ID_ENVIRONMENT, VIRTUAL, TEMPLATE_DESCRIPTION, ASSOCIATED_ROOMS) VALUES (@p0, @p1, @p2, @p3)";
             int templateView = ConsoleJobs.Insert(view, template.ID, true, Unique("Template "), first.ID + "," + second.ID);
-            int model = Globals.IDMelvetoDALIGatewayDevice;
             const string device = "INSERT INTO DEVICES (ID_MELVETO_DEVICE, DESCRIPTION) VALUES (@p0, @p1)";
-            const string widget = "INSERT INTO WCS_DALIGATEWAY_STATEBOX (ID_DEVICE, ID_CUSTOM_INTERFACE, CHANNEL, [FUNCTION]) VALUES (@p0, @p1, 0, @p2)";
-            ConsoleJobs.Insert(widget, ConsoleJobs.Insert(device, model, "Dimmer " + template.NRoom), templateView, function);
-            int[] widgets = new[] { first, second }.Select(room => ConsoleJobs.Insert(widget, ConsoleJobs.Insert(device, model, "Dimmer " + room.NRoom), ConsoleJobs.Insert(view, room.ID, false, "", ""), -1)).ToArray();
+            string widget = "INSERT INTO " + table + " (ID_DEVICE, ID_CUSTOM_INTERFACE, " + column + ", [FUNCTION]) VALUES (@p0, @p1, " + columnValue + ", @p2)";
+            ConsoleJobs.Insert(widget, ConsoleJobs.Insert(device, model, name + template.NRoom), templateView, function);
+            int[] widgets = new[] { first, second }.Select(room => ConsoleJobs.Insert(widget, ConsoleJobs.Insert(device, model, name + room.NRoom), ConsoleJobs.Insert(view, room.ID, false, "", ""), -1)).ToArray();
 
-            using (ConfigurationTemplateFunctions form = new ConfigurationTemplateFunctions(new System.Drawing.Size(1024, 768), MelvetoWCS_WidgetKind.Dimmer))
+            using (ConfigurationTemplateFunctions form = new ConfigurationTemplateFunctions(new System.Drawing.Size(1024, 768), kind))
             {
                 form.Show();
                 Application.DoEvents();
                 Globals.frmMessageWaiting.Hide();
-                // Both rows selected, the function picked in the list of the first.
-                GridView dimmers = ConsoleJobs.Field<GridView>(form, "grdDimmersView");
-                int[] rows = widgets.Select(w => RowOf(dimmers, "IdStateBox", w)).OrderBy(r => r).ToArray();
-                dimmers.FocusedRowHandle = rows[0];
-                dimmers.SelectRow(rows[1]);
-                Assert.Equal(rows, dimmers.GetSelectedRows());
+                GridView rowsView = ConsoleJobs.Field<GridView>(form, grid);
+                int[] rows = widgets.Select(w => RowOf(rowsView, "IdStateBox", w)).OrderBy(r => r).ToArray();
+                rowsView.FocusedRowHandle = rows[0];
+                rowsView.SelectRow(rows[1]);
+                Assert.Equal(rows, rowsView.GetSelectedRows());
                 LookUpEdit picked = new LookUpEdit();
                 picked.EditValue = function;
-                ConsoleJobs.Raise(form, "grdDimmersView_cboFunction_EditValueChanged", picked);
+                ConsoleJobs.Raise(form, grid + "_cboFunction_EditValueChanged", picked);
                 form.Close();
             }
-            Assert.All(widgets, w => Assert.Equal(function, Convert.ToInt32(ConsoleJobs.Scalar("SELECT [FUNCTION] FROM WCS_DALIGATEWAY_STATEBOX WHERE ID=@p0", w))));
+            Assert.All(widgets, w => Assert.Equal(function, Convert.ToInt32(ConsoleJobs.Scalar("SELECT [FUNCTION] FROM " + table + " WHERE ID=@p0", w))));
         }
 
         [UIFact]
