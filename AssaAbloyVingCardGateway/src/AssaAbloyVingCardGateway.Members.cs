@@ -1,3 +1,4 @@
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
@@ -20,7 +21,7 @@ namespace Melveto.TalteTia.Gateways
         private Task _connectionTask;
         private CancellationTokenSource _ctConnectionTask;
         private bool executingConnectionAfterSettingsChanged;
-        private bool _lastCardAcceptedIsGuest;
+        private readonly ConcurrentDictionary<int, bool> _lastCardAcceptedIsGuest = new ConcurrentDictionary<int, bool>();
 
         private readonly List<BIGGatewayAddress> _listGatewayAddresses = new List<BIGGatewayAddress>();
         private readonly object _lockListGatewayAddresses = new object();

@@ -153,14 +153,13 @@ namespace Melveto.TalteTia.Gateways
                             case DefaultEvents.M_EMPLOYEE_CARD_ACCEPTED:
                                 // This remembers which kind of card opened the door last. A later
                                 // latch open or close uses it to decide whether IsMaid or
-                                // IsEmployee is set. The value is kept for the whole gateway, not
-                                // for each door.
-                                _lastCardAcceptedIsGuest = false;
+                                // IsEmployee is set. The value is kept for each door.
+                                _lastCardAcceptedIsGuest[DoorID] = false;
                                 break;
                             case DefaultEvents.M_CARD_ACCEPTED:
                             case DefaultEvents.M_GUEST_CARD_ACCEPTED:
                             case DefaultEvents.M_FIRST_GUEST_CARD_ACCEPTED:
-                                _lastCardAcceptedIsGuest = true;
+                                _lastCardAcceptedIsGuest[DoorID] = true;
                                 break;
 
                             case DefaultEvents.LOCK_IN:
@@ -177,7 +176,7 @@ namespace Melveto.TalteTia.Gateways
                                 destinationAddress = DefaultAddressString(DoorID, LockPropertyIdentification.IsGuestMode);
                                 SetAddressValue(destinationAddress, "1");
 
-                                if (_lastCardAcceptedIsGuest)
+                                if (_lastCardAcceptedIsGuest.TryGetValue(DoorID, out bool lastCardAcceptedIsGuest) && lastCardAcceptedIsGuest)
                                 {
                                     destinationAddress = DefaultAddressString(DoorID, LockPropertyIdentification.IsMaid);
                                     SetAddressValue(destinationAddress, "1");

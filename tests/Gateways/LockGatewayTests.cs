@@ -210,6 +210,40 @@ namespace BIG.Tests
             }
         }
 
+        // An employee card opens door 12 (event 0x1002), a maid card is taken at door 13 (0x1003)
+        // before door 12's latch opens (0x100B): door 12 is marked as opened by an employee.
+        [Fact]
+        public void VingCardLatchAtADoorTakesTheCardOfThatDoor()
+        {
+            string guid = Guid.NewGuid().ToString().ToUpper();
+            int port = FreePort();
+            int id = LockRows(380, guid, port, "12", null, "12/IsGuestMode", "12/IsMaid", "12/IsEmployee");
+            Insert("INSERT INTO DEVICES (ACTIVE, INSTANCEGUID, PHYSICAL_ADDRESS, ID_MELVETO_DEVICE, DESCRIPTION) VALUES (1, @p0, '13', @p1, 'Door')", guid, Sql("SELECT ID_MELVETO_DEVICE FROM DEVICES WHERE INSTANCEGUID = @p0", guid));
+            Setting("AssaAbloyActive", "0");
+
+            Logger logger = new Logger(Path.GetTempPath(), "LockGatewayTests", 0);
+            AssaAbloyVingCardGateway gateway = new AssaAbloyVingCardGateway(ref logger, TestDatabase.ConnectionString, port, id, guid);
+            BIGGatewayClient client = null;
+            try
+            {
+                Assert.True(gateway.Start(true));
+                ConcurrentDictionary<string, string> values = new ConcurrentDictionary<string, string>();
+                client = Client(port, values);
+                long writeID;
+                Assert.True(client.Write(out writeID, guid, "12/4098", "1", Priority.PriorityLow, WriteCase.Write, 0, ""));
+                Assert.True(client.Write(out writeID, guid, "13/4099", "1", Priority.PriorityLow, WriteCase.Write, 0, ""));
+                Assert.True(client.Write(out writeID, guid, "12/4107", "1", Priority.PriorityLow, WriteCase.Write, 0, ""));
+                Assert.True(WaitUntil(() => values.ContainsKey("12/IsEmployee") || values.ContainsKey("12/IsMaid"), 10000), "the latch did not come back");
+                Assert.False(values.ContainsKey("12/IsMaid"));
+                Assert.Equal("1", values["12/IsEmployee"]);
+            }
+            finally
+            {
+                client?.Disconnect();
+                gateway.Stop();
+            }
+        }
+
         // A key held at door 101 goes from the Salto host to the gateway's listening port; the
         // gateway sets the door's event address: 17 opened with the key, 92 not authorized.
         [Fact]
