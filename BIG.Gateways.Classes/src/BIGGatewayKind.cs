@@ -264,6 +264,8 @@ namespace BIG.Gateways.Classes
             }
             catch (Exception)
             {
+                // The caller learns that the cleanup failed; deletes already run stay done.
+                throw;
             }
             finally
             {

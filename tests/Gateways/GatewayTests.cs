@@ -65,6 +65,17 @@ namespace BIG.Tests
             Assert.Equal("srvBIGCrestronGateway", loaded.WindowsServiceName);
         }
 
+        // Removing the other gateways of a kind from a database that cannot be reached fails
+        // to its caller instead of returning as if they were gone.
+        [Fact]
+        public void RemovingTheOtherGatewaysFromADatabaseThatCannotBeReachedFails()
+        {
+            string unreachable = "Data Source=127.0.0.1," + FreePort() + ";Initial Catalog=BIG;User ID=sa;Password=x;Connect Timeout=2;";
+            BIGGatewayKind kind = new BIGGatewayKind("Salto", 5, true, unreachable, "", "Advanced", BIG.Static.Enum.GatewayKind.SaltoIS);
+
+            Assert.ThrowsAny<Exception>(() => kind.RemoveOtherGateways("G1"));
+        }
+
         // When the retries on an address run out and the next address is blank, the next
         // disconnect again waits before it reconnects.
         [Fact]
