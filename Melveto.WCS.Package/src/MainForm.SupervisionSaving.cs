@@ -630,13 +630,13 @@ namespace Melveto.WCS.Package
                         {
                             // First pass: every pending change whose saved function is above zero
                             // gets its new function written as the negative value -(new + 1). New
-                            // function 0 becomes -1 and new function 3 becomes -4, so for a new
-                            // function of zero or more the temporary value is never zero or
-                            // positive. Swaps between widgets therefore cannot meet a function
-                            // number still held by another widget of the template while the passes
-                            // run.
+                            // function 3 becomes -4, so the temporary value is never zero or
+                            // positive; "no function" (-1) is written as -1 itself, as it would
+                            // become 0, which SaveFunctionChange never turns back. Swaps between
+                            // widgets therefore cannot meet a function number still held by another
+                            // widget of the template while the passes run.
                             WCSStateBoxManager.ChangeTemplateStateboxFunction(_currentCustomInterface.AssociatedRooms, operation.StateboxID,
-                                operation.StateboxSavedFunction, -(operation.StateboxNewFunction + 1), operation.WidgetKind);
+                                operation.StateboxSavedFunction, operation.StateboxNewFunction == -1 ? -1 : -(operation.StateboxNewFunction + 1), operation.WidgetKind);
                         }
                     }
 

@@ -1014,6 +1014,35 @@ namespace BIG.Tests
             FunctionPickedForTwoSelectedRowsIsSavedForBoth(MelvetoWCS_WidgetKind.Dimmer, Globals.IDMelvetoDALIGatewayDevice, "WCS_DALIGATEWAY_STATEBOX", "CHANNEL", "0", "grdDimmersView", "Dimmer ");
         }
 
+        [UIFact]
+        public void AFunctionTakenOffATemplateWidgetIsSavedAsNoFunction()
+        {
+            ConsoleJobs.LogIn();
+            // A template and its room, each with a thermostat of the same function.
+            int function = ConsoleJobs.Insert("INSERT INTO ADDRESS_FUNCTION (NAME, ID_CATEGORY, HIDDEN) VALUES (@p0, 100, 0)", Unique("Bedroom "));
+            BIGEnvironmentDB template = ConsoleJobs.NewRoom("P"), room = ConsoleJobs.NewRoom("Q");
+            const string view = "INSERT INTO CUSTOM_INTERFACE (ID_ENVIRONMENT, VIRTUAL, TEMPLATE_DESCRIPTION, ASSOCIATED_ROOMS) VALUES (@p0, @p1, @p2, @p3)";
+            int templateView = ConsoleJobs.Insert(view, template.ID, true, Unique("Template "), room.ID.ToString());
+            int model = Convert.ToInt32(ConsoleJobs.Scalar("SELECT MIN(ID) FROM KNOWN_DEVICES WHERE DEVICE_FAMILY=@p0", (int)DeviceFamily.Thermostat));
+            const string device = "INSERT INTO DEVICES (ID_MELVETO_DEVICE, DESCRIPTION) VALUES (@p0, @p1)";
+            const string widget = "INSERT INTO WCS_THERMOSTAT_STATEBOX (ID_DEVICE, ID_CUSTOM_INTERFACE, AB_THERMOSTAT, [FUNCTION]) VALUES (@p0, @p1, '', @p2)";
+            int[] widgets = { ConsoleJobs.Insert(widget, ConsoleJobs.Insert(device, model, "Thermostat " + template.NRoom), templateView, function),
+                ConsoleJobs.Insert(widget, ConsoleJobs.Insert(device, model, "Thermostat " + room.NRoom), ConsoleJobs.Insert(view, room.ID, false, "", ""), function) };
+            System.Collections.Generic.List<BIGCustomInterfaceDB> views;
+            Assert.True(Globals.BigQuery.GetCustomInterfacesDBByWhereClause("CUSTOM_INTERFACE.ID = " + templateView, out views));
+
+            // The template's function label set to "not assigned" (-1), then saved.
+            using (MainForm main = new MainForm())
+            {
+                typeof(MainForm).GetField("_currentCustomInterface", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(main, views[0]);
+                WCSAddressManager.FunctionOperationsPending.Clear();
+                WCSAddressManager.FunctionOperationsPending.Add(new TemplateFunctionOperation(MelvetoWCS_WidgetKind.Thermostat, widgets[0], function, -1));
+                typeof(MainForm).GetMethod("SaveFunctions", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(main, null);
+                WCSAddressManager.FunctionOperationsPending.Clear();
+            }
+            Assert.All(widgets, w => Assert.Equal(-1, Convert.ToInt32(ConsoleJobs.Scalar("SELECT [FUNCTION] FROM WCS_THERMOSTAT_STATEBOX WHERE ID=@p0", w))));
+        }
+
         // A template with a function on its widget of the kind, followed by two rooms whose widgets
         // have none; both rows selected, the function picked in the list of the first.
         static void FunctionPickedForTwoSelectedRowsIsSavedForBoth(MelvetoWCS_WidgetKind kind, int model, string table, string column, string columnValue, string grid, string name)
