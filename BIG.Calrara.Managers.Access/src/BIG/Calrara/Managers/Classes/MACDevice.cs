@@ -997,7 +997,7 @@ namespace BIG.Calrara.Managers.Classes
                                         environments[i].IsClean = !PBI_RoomDirty;
                                         environments[i].IsMinibarOK = PBI_MiniBarFull;
                                         environments[i].IsMaintenanceRequired = !PBI_MaintenanceNotRequired;
-                                        environments[i].IsRoomAvailable = !PBI_RoomAvailable;
+                                        environments[i].IsRoomAvailable = PBI_RoomAvailable;
                                         environments[i].SaveChanges("System");
                                     }
                                 }
