@@ -37,7 +37,7 @@ namespace BIG.Calrara.Managers
                                 // marked as delayed check-in. They must also be written to the
                                 // bus, archived, valid, already past their validity start and not
                                 // yet expired.
-                                if (bigQuery.GetCardsByWhereClause(" PMS_CHECKIN = 0 AND DELAYED_CHECKIN = FALSE" +
+                                if (bigQuery.GetCardsByWhereClause(" PMS_CHECKIN = 0 AND DELAYED_CHECKIN = 0" +
                                                                    " AND BUS_WRITTEN = 1 AND VALIDITY_START_DATE < GETDATE() AND STATE = " + ((int)BIG.Static.Enum.CardState.Archived).ToString() +
                                                                    " AND VALID = 1 AND EXPIRATION_DATE > GETDATE()", out cards))
                                 {
