@@ -158,5 +158,45 @@ namespace BIG.Tests
                 manager.Stop();
             }
         }
+
+        // A data process whose source is another data process closes its window 15 minutes after its end and then
+        // refreshes its output variable live: a one-minute window that ended 16 minutes ago is published.
+        [Fact]
+        public void ADataProcessOnADataProcessRefreshesItsOutputVariable()
+        {
+            string cn = TestDatabase.ConnectionString;
+            string output = "DP/" + Guid.NewGuid().ToString().ToUpper();
+            DateTime now = DateTime.Now.AddMinutes(-17);
+            DateTime start = new DateTime(now.Year, now.Month, now.Day, now.Hour, now.Minute, 0);
+            int source = Insert("INSERT INTO DATA_PROCESS (NAME, ACTIVE, DELETED, UPDATED) VALUES ('data process source test', 0, 0, 0)");
+            Insert("INSERT INTO LOG_DATA_PROCESSED (ID_DATAPROCESS, STARTPROCESS, ENDPROCESS, [VALUE], TEMP) VALUES (@ID, @START, @END, '7', 0)",
+                new SqlParameter("@ID", source), new SqlParameter("@START", start), new SqlParameter("@END", start.AddSeconds(30)));
+            // Average (1) over 1 minute (0) of the results of the data process (2) source, into the output variable.
+            Insert("INSERT INTO DATA_PROCESS (NAME, ACTIVE, DELETED, UPDATED, KIND, [FUNCTION], OBJECTKIND, OBJECTID, OUTPUT_VARIABLE, RANGE, RANGE_UM, REPEATELABORATION_WITHOUTVALUE) "
+                + "VALUES ('data process on data process test', 1, 0, 0, 0, 1, 2, @SOURCE, @OUTPUT, 1, 0, 0)", new SqlParameter("@SOURCE", source), new SqlParameter("@OUTPUT", output));
+
+            BIGServer server = new BIGServer();
+            server.DBConnectionString = cn;
+            server.UpdateNotTreeAddresses = true;
+            Assert.True(server.ConnectToMasterGateway());
+            Logger logger = new Logger(Path.GetTempPath(), "WeeklyPlanningTests", 0);
+            BIGQuery query = new BIGQuery(ref logger, cn);
+            DalsaLix manager = new DalsaLix(ref logger, ref query, ref server);
+            try
+            {
+                Assert.True(manager.Start());
+                string value = null;
+                for (int i = 0; i < 150 && value != "7"; i++)
+                {
+                    Thread.Sleep(100);
+                    server.GetAddressValue("22222222-2222-2222-2222-222222222222", output, out value);
+                }
+                Assert.Equal("7", value);
+            }
+            finally
+            {
+                manager.Stop();
+            }
+        }
     }
 }

@@ -552,11 +552,11 @@ namespace BIG.Calrara.Libraries.Classes {
             }
             finally {
 
-                // Treats the process as caught up once the window just handled ended less than 5
-                // minutes ago. A window ending in the future also counts, since the difference is
-                // then negative. Only this branch clears CalculatingOldDataProcess and publishes
-                // the value through Refresh.
-                if ((DateTime.Now - datetimeToCalculate).TotalMinutes < 5) {
+                // Treats the process as caught up once the window just handled became closable
+                // (its end plus the grace minutes) less than 5 minutes ago. A window ending in the
+                // future also counts, since the difference is then negative. Only this branch
+                // clears CalculatingOldDataProcess and publishes the value through Refresh.
+                if ((DateTime.Now - datetimeToCalculate).TotalMinutes < exceptionForFromSchedulingEventsFor + 5) {
                     this.CalculatingOldDataProcess = false;
                     if (!exceptionHappened) {
 
@@ -636,7 +636,7 @@ namespace BIG.Calrara.Libraries.Classes {
                     }
 
                     // Still behind, so fire again after 100 ms. Old windows are then processed
-                    // back to back until the 5-minute check above succeeds.
+                    // back to back until the caught-up check above succeeds.
                     this.internalTimer.Interval = 100;
                 }
 

@@ -551,7 +551,7 @@ namespace BIG.Calrara.Managers.CoreManager.Models
 			}
 			finally
 			{
-				HandleFinallyCalculationTimerElapsed(value, StoreLastProcessedTimeStampOriginal, exceptionOccurred, elaborated);
+				HandleFinallyCalculationTimerElapsed(value, StoreLastProcessedTimeStampOriginal, exceptionOccurred, elaborated, GapInMinutesBetweenAddressAndDataProcessType);
 			}
 			}
 		}
@@ -560,7 +560,7 @@ namespace BIG.Calrara.Managers.CoreManager.Models
 		/// Always runs after a tick: updates the catch-up flag, publishes the result, and
 		/// reschedules the timer.
 		/// </summary>
-		private void HandleFinallyCalculationTimerElapsed(String value, DateTime LastProcessedTimeStampOriginal, bool exception, bool elaborated)
+		private void HandleFinallyCalculationTimerElapsed(String value, DateTime LastProcessedTimeStampOriginal, bool exception, bool elaborated, int GapInMinutes)
 		{
 			SqlCommand sqlComm = new SqlCommand();
 			try
@@ -579,10 +579,10 @@ namespace BIG.Calrara.Managers.CoreManager.Models
 				else
 					CalculatingOldDataProcess = true;
 
-				// Results are only published live when the processed time is under 5 minutes old;
-				// older catch-up results are written to the log table instead for
+				// Results are only published live when the processed time is under 5 minutes past
+				// its elaboration gap; older catch-up results are written to the log table instead for
 				// consumption-by-configuration processes.
-				if ((DateTime.Now - LastProcessedTimeStamp).TotalMinutes < 5)
+				if ((DateTime.Now - LastProcessedTimeStamp).TotalMinutes < GapInMinutes + 5)
 				{
 					//Se non ci sono stati problemi di elaborazione e c'è un OutputVariable
 					if ((!exception) && (elaborated))
