@@ -144,6 +144,22 @@ namespace BIG.Tests
             Assert.Equal(new[] { BIG.Calrara.Managers.LogicManager.Models.BIGRPNEvaluate.TYPE_MISMATCH, "7" }, Selected("7", "10", "20", "30", "OPEN", "3", "0"));
         }
 
+        // A CALENDAR whose date cannot be read gives TYPE_MISMATCH, not the calendar's answer for a date in year one.
+        [Fact]
+        public void ACalendarWhoseDateCannotBeReadGivesTypeMismatch()
+        {
+            Logger logger = new Logger(Path.GetTempPath(), "LogicManagerTests", 0);
+            BIGQuery query = new BIGQuery(ref logger, TestDatabase.ConnectionString);
+            BIGServer server = new BIGServer();
+            CultureInfo culture = new CultureInfo(1033, false);
+            List<BIGCalendarDB> calendars = new List<BIGCalendarDB> { new BIGCalendarDB { ID = 5 } };
+            BIG.Calrara.Managers.LogicManager.Models.BIGRPNEvaluate rpn = new BIG.Calrara.Managers.LogicManager.Models.BIGRPNEvaluate(null, ref logger, ref server, ref query, ref culture, ref calendars);
+            rpn.Push("OPEN");
+            rpn.Push("5");
+            Assert.True(rpn.Function_Calendar());
+            Assert.Equal(BIG.Calrara.Managers.LogicManager.Models.BIGRPNEvaluate.TYPE_MISMATCH, rpn.Pop());
+        }
+
         // A secondary alarm going back to false with a log row still open reports the alarm solved.
         [Fact]
         public void ASecondaryAlarmGoingBackToFalseWithAnOpenLogRowReportsItSolved()

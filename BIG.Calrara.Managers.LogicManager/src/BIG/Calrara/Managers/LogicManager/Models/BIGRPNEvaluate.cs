@@ -1246,8 +1246,8 @@ namespace BIG.Calrara.Managers.LogicManager.Models
 
         /// <summary>
         /// Pops the calendar ID (top) and then the date in ticks. The result is 1 when that date
-        /// belongs to the calendar with the matching ID. An unknown ID or an empty calendar list
-        /// yields TYPE_MISMATCH.
+        /// belongs to the calendar with the matching ID. An unknown ID, a date that cannot be read or
+        /// an empty calendar list yields TYPE_MISMATCH.
         /// </summary>
         public bool Function_Calendar()
         {
@@ -1260,8 +1260,7 @@ namespace BIG.Calrara.Managers.LogicManager.Models
                     double dateTicks;
                     int idCalendar;
                     calendarIdText = stack.PopAsString();
-                    stack.PopAsFloat(0, out dateTicks);
-                    if (int.TryParse(calendarIdText, out idCalendar))
+                    if (stack.PopAsFloat(0, out dateTicks) && int.TryParse(calendarIdText, out idCalendar))
                     {
                         if (calendarIdText == TYPE_MISMATCH)
                         {
