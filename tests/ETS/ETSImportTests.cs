@@ -3,6 +3,8 @@ using System.Collections;
 using System.IO;
 using System.IO.Compression;
 using System.Text;
+using System.Xml;
+using System.Xml.XPath;
 using BIG.Database;
 using BIG.Database.Classes;
 using BIG.ETS.Import;
@@ -123,6 +125,32 @@ namespace BIG.Tests
             Assert.True(query.GetAddressByInstanceGUIDAndAddress("29/6/201", other, out BIGAddressDB kept));
             Assert.Equal(5, kept.IDDeviceKind);
             Assert.Equal(2, kept.RequireConfirmation);
+        }
+
+        // A device whose com object's application program is not in its program file still gets loaded, and so
+        // does the rest of its line (FromETS4, the ETS4 importer).
+        [Fact]
+        public void ADeviceWhoseApplicationProgramIsNotFoundLeavesTheRestOfItsLine()
+        {
+            string folder = NewFolder();
+            Directory.CreateDirectory(Path.Combine(folder, "M-0083"));
+            File.WriteAllText(Path.Combine(folder, "M-0083", "M-0083_A-0001-01-ABCD.xml"), "<KNX xmlns=\"" + Ns + "\"><ManufacturerData /></KNX>");
+            string line = "<KNX xmlns=\"" + Ns + "\"><Line Address=\"1\">" +
+                "<DeviceInstance Id=\"P-0001-0_DI-1\" Address=\"1\" ProductRefId=\"M-0083_H-1_P-1\"><ComObjectInstanceRefs>" +
+                "<ComObjectInstanceRef RefId=\"M-0083_A-0001-01-ABCD_O-1_R-1\" /></ComObjectInstanceRefs></DeviceInstance>" +
+                "<DeviceInstance Id=\"P-0001-0_DI-2\" Address=\"2\" ProductRefId=\"M-0083_H-1_P-1\" />" +
+                "</Line></KNX>";
+            XPathNavigator project = new XPathDocument(new StringReader(line)).CreateNavigator();
+            XmlNamespaceManager ns = new XmlNamespaceManager(project.NameTable);
+            ns.AddNamespace("ns", Ns);
+            XPathNodeIterator lines = project.Select("/ns:KNX/ns:Line", ns);
+            Assert.True(lines.MoveNext());
+            Hashtable manufacturers = new Hashtable { { "M-0083", "MDT technologies" } }, devices = new Hashtable(), groupAddresses = new Hashtable(), files = new Hashtable(), properties = new Hashtable();
+            BIG.Static.BIG.BIGHashTable related = new BIG.Static.BIG.BIGHashTable();
+
+            new FromETS4().LoadDeviceInstanceByLine("1", "1", lines, project, ns, folder, ref manufacturers, ref devices, ref groupAddresses, ref related, ref files, ref properties, out string error);
+
+            Assert.Equal(2, devices.Count);
         }
     }
 }

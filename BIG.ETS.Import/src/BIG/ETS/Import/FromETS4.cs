@@ -817,11 +817,10 @@ namespace BIG.ETS.Import
                                     CurrentComObj.Number = gooudProperty[9];
                                     CurrentComObj.Description = gooudProperty[10];
                                     // Program version and application number come from whichever
-                                    // com object is read last. They are parsed as integers, so an
-                                    // empty value throws and the catch ends this line's device
-                                    // loop.
-                                    CurrentDevice.ProgramVersion = Convert.ToInt32(gooudProperty[11]);
-                                    CurrentDevice.DeviceType = Convert.ToInt32(gooudProperty[12]);
+                                    // com object is read last. A value that is empty (program not
+                                    // found) or not an integer gives 0.
+                                    int.TryParse(gooudProperty[11], out CurrentDevice.ProgramVersion);
+                                    int.TryParse(gooudProperty[12], out CurrentDevice.DeviceType);
 
                                     // Attributes set on the instance override the program
                                     // defaults, but only when they are present and not empty.

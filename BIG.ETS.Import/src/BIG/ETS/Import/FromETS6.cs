@@ -497,7 +497,7 @@ namespace BIG.ETS.Import
 
                     xpIter = xpNavigator.Select("/ns:KNX/ns:ManufacturerData/ns:Manufacturer[@RefId='" + strManufacturerRefID + "']/ns:ApplicationPrograms/ns:ApplicationProgram[@Id='" + strHardwareId + "']", NsManager);
                     // ApplicationVersion and ApplicationNumber stay empty when the program is not
-                    // found; the caller converts them to int, and an empty value then throws.
+                    // found; the caller then takes 0 for them.
                     if (xpIter.Count > 0)
                     {
                         xpIter.MoveNext();
@@ -690,11 +690,10 @@ namespace BIG.ETS.Import
                                                     currentComObjectInstanceRef.FunctionText = strPropertyList[8];
                                                     currentComObjectInstanceRef.Number = strPropertyList[9];
                                                     currentComObjectInstanceRef.Description = strPropertyList[10];
-                                                    // Both values must parse as integers; a device whose
-                                                    // program was not found throws here and ends loading
-                                                    // of the area.
-                                                    currentDevice.ProgramVersion = System.Convert.ToInt32(strPropertyList[11]);
-                                                    currentDevice.DeviceType = System.Convert.ToInt32(strPropertyList[12]);
+                                                    // A value that is empty (program not found) or not
+                                                    // an integer gives 0.
+                                                    int.TryParse(strPropertyList[11], out currentDevice.ProgramVersion);
+                                                    int.TryParse(strPropertyList[12], out currentDevice.DeviceType);
 
                                                     // Non-empty instance attributes override the
                                                     // catalogue. Priority goes through the setter, so

@@ -552,9 +552,9 @@ namespace BIG.ETS.Import
                         }
 
                         // The device's program version and type come from the last ComObject
-                        // processed for it.
-                        newDevice.ProgramVersion = Convert.ToInt32(newObjRef.ApplicationVersion);
-                        newDevice.DeviceType = Convert.ToInt32(newObjRef.ApplicationNumber);
+                        // processed for it; an empty value (program not found) gives 0.
+                        newDevice.ProgramVersion = int.TryParse(newObjRef.ApplicationVersion, out int programVersion) ? programVersion : 0;
+                        newDevice.DeviceType = int.TryParse(newObjRef.ApplicationNumber, out int deviceType) ? deviceType : 0;
 
                         LoadLinkedGroupAddresses(iteratorComObjectInstanceRef.Current, ref newObjRef);
 
