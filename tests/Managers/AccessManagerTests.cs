@@ -122,5 +122,27 @@ namespace BIG.Tests
             List<SelraLio> booked;
             Assert.True(query.GetReservationByReservationCode(code + "1", out booked));
         }
+
+        // A SoftHotel polling pass that ends after Stop does not start the polling again: a file the PMS writes afterwards is not read.
+        [Fact]
+        public void ASoftHotelPollingPassEndingAfterStopLeavesThePollingStopped()
+        {
+            Logger logger = new Logger(Path.GetTempPath(), "AccessManagerTests", 0);
+            BIGQuery query = new BIGQuery(ref logger, TestDatabase.ConnectionString);
+            BIGServer server = new BIGServer();
+            string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "AccessManagerTests-" + Guid.NewGuid())).FullName;
+            Insert("DELETE FROM SETTINGS WHERE NAME IN ('PMS_SoftHotelPath', 'PMS_SoftHotelProtocol'); INSERT INTO SETTINGS (NAME, VALUE) VALUES ('PMS_SoftHotelPath', @PATH), ('PMS_SoftHotelProtocol', @POLLING)",
+                new SqlParameter("@PATH", folder), new SqlParameter("@POLLING", ((int)PMSExchangeProtocol.Polling).ToString()));
+            SoftHotelInterface softHotel = new SoftHotelInterface(ref logger, ref server, ref query);
+            Assert.True(softHotel.Start());
+            // Stop comes while a pass is running: the pass ends after it.
+            Assert.True(softHotel.Stop());
+            typeof(SoftHotelInterface).GetMethod("timerReloadFileITC_Elapsed", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(softHotel, new object[] { null, null });
+
+            string line = Guid.NewGuid() + ";1;1";
+            File.WriteAllText(Path.Combine(folder, "ITC.txt"), line);
+            System.Threading.Thread.Sleep(7000);
+            Assert.Equal(0, Insert("SELECT COUNT(*) FROM PMS_RAW_REQUESTS WHERE REQUEST=@REQUEST", new SqlParameter("@REQUEST", line)));
+        }
     }
 }

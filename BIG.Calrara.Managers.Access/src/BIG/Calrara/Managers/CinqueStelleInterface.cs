@@ -38,6 +38,7 @@ namespace BIG.Calrara.Managers
                     bigLogger.Log((int)BIG.Static.Enum.LogType.AidebugWSInternalFunctions, "CinqueStelleInterface: start timer for check file ITC...");
                     if (timerReloadFileITC != null)
                     {
+                        stopped = false;
                         timerReloadFileITC.Interval = 1000;
                         timerReloadFileITC.Enabled = true;
                         timerReloadFileITC.Start();
@@ -72,6 +73,8 @@ namespace BIG.Calrara.Managers
                     bigLogger.Log((int)BIG.Static.Enum.LogType.AidebugWSInternalFunctions, "CinqueStelleInterface: stop timer for check file ITC...");
                     if (timerReloadFileITC != null)
                     {
+                        lock (timerReloadFileITC)
+                            stopped = true;
                         timerReloadFileITC.Enabled = false;
                         timerReloadFileITC.Stop();
                     }
@@ -102,9 +105,16 @@ namespace BIG.Calrara.Managers
         {
             timerReloadFileITC.Enabled = false;
             FileMaintenance(false);
-            timerReloadFileITC.Interval = 5000;
-            timerReloadFileITC.Enabled = true;
-            timerReloadFileITC.Start();
+            // Held with Stop, so a pass that ends after Stop does not start the timer again.
+            lock (timerReloadFileITC)
+            {
+                if (!stopped)
+                {
+                    timerReloadFileITC.Interval = 5000;
+                    timerReloadFileITC.Enabled = true;
+                    timerReloadFileITC.Start();
+                }
+            }
         }
 
         private void OnFile_Created(object sender, FileSystemEventArgs e)

@@ -90,9 +90,13 @@ namespace BIG.Calrara.Managers
             try
             {
                 //Fideliio disable client
-                if (timerPollingDB != null)
-                    timerPollingDB.Stop();
-                timerPollingDB = null;
+                // The lock keeps a polling pass that ends meanwhile from starting the timer again.
+                lock (timerLock)
+                {
+                    if (timerPollingDB != null)
+                        timerPollingDB.Stop();
+                    timerPollingDB = null;
+                }
 
                 if (fiasClient != null)
                 {
@@ -198,8 +202,12 @@ namespace BIG.Calrara.Managers
                     Connection.Close();
 
                 // Restarts even after an exception, so the next poll comes one full interval after
-                // this one ends.
-                timerPollingDB.Start();
+                // this one ends, unless Stop has run meanwhile.
+                lock (timerLock)
+                {
+                    if (timerPollingDB != null)
+                        timerPollingDB.Start();
+                }
             }
         }
 

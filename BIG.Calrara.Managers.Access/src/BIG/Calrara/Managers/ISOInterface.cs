@@ -70,6 +70,7 @@ namespace BIG.Calrara.Managers
                     {
                         // The first check comes after 1 second, and the elapsed handler then
                         // switches to 5 seconds.
+                        stopped = false;
                         timerReloadFileITC.Interval = 1 * 1000;
                         timerReloadFileITC.Enabled = true;
                         timerReloadFileITC.Start();
@@ -348,6 +349,8 @@ Evaluting xerox report*/
                     bigLogger.Log((int)LogPriority.LOGPRIORITY_LOW, "ISOInterface: stop timer for check file ITC...");
                     if (timerReloadFileITC != null)
                     {
+                        lock (timerReloadFileITC)
+                            stopped = true;
                         timerReloadFileITC.Enabled = false;
                         timerReloadFileITC.Stop();
                     }
@@ -401,10 +404,17 @@ Evaluting xerox report*/
             timerReloadFileITC.Enabled = false;
 
             FileMaintenance();
-            timerReloadFileITC.Interval = 5 * 1000; // attendo prossimi 5 secondi
+            // Held with Stop, so a pass that ends after Stop does not start the timer again.
+            lock (timerReloadFileITC)
+            {
+                if (!stopped)
+                {
+                    timerReloadFileITC.Interval = 5 * 1000; // attendo prossimi 5 secondi
 
-            timerReloadFileITC.Enabled = true;
-            timerReloadFileITC.Start();
+                    timerReloadFileITC.Enabled = true;
+                    timerReloadFileITC.Start();
+                }
+            }
         }
 
         /// <summary>void OnFile_Created(object sender, FileSystemEventArgs args)

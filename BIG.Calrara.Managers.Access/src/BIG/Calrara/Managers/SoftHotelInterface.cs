@@ -40,6 +40,7 @@ namespace BIG.Calrara.Managers
                     {
                         // The first check for the file comes 1 s after start. Later checks use the
                         // 5 s interval set in the elapsed handler.
+                        stopped = false;
                         timerReloadFileITC.Interval = 1000;
                         timerReloadFileITC.Enabled = true;
                         timerReloadFileITC.Start();
@@ -78,6 +79,8 @@ namespace BIG.Calrara.Managers
                     bigLogger.Log(99, "SoftHotelInterface: stop timer for check file ITC...");
                     if (timerReloadFileITC != null)
                     {
+                        lock (timerReloadFileITC)
+                            stopped = true;
                         timerReloadFileITC.Enabled = false;
                         timerReloadFileITC.Stop();
                     }
@@ -116,9 +119,16 @@ namespace BIG.Calrara.Managers
 
             FileMaintenance();
 
-            timerReloadFileITC.Interval = 5000;
-            timerReloadFileITC.Enabled = true;
-            timerReloadFileITC.Start();
+            // Held with Stop, so a pass that ends after Stop does not start the timer again.
+            lock (timerReloadFileITC)
+            {
+                if (!stopped)
+                {
+                    timerReloadFileITC.Interval = 5000;
+                    timerReloadFileITC.Enabled = true;
+                    timerReloadFileITC.Start();
+                }
+            }
         }
 
         private void OnFile_Created(object sender, FileSystemEventArgs e)

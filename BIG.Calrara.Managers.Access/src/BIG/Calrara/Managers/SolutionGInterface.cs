@@ -48,6 +48,7 @@ namespace BIG.Calrara.Managers
                     {
                         // The first pass runs one second after start. The elapsed handler then
                         // switches to five seconds.
+                        stopped = false;
                         timerReloadExchangeFile.Interval = 1000;
                         timerReloadExchangeFile.Enabled = true;
                         timerReloadExchangeFile.Start();
@@ -87,6 +88,8 @@ namespace BIG.Calrara.Managers
                     bigLogger.Log((int)BIGLogLevelEnum.LEVEL_9_VERBOSE, "SolutionGInterface: stop timer for check exchange file...");
                     if (timerReloadExchangeFile != null)
                     {
+                        lock (timerReloadExchangeFile)
+                            stopped = true;
                         timerReloadExchangeFile.Enabled = false;
                         timerReloadExchangeFile.Stop();
                     }
@@ -130,9 +133,16 @@ namespace BIG.Calrara.Managers
             FileMaintenance();
 
             // Later passes start five seconds after the previous one ends, not on a fixed beat.
-            timerReloadExchangeFile.Interval = 5000;
-            timerReloadExchangeFile.Enabled = true;
-            timerReloadExchangeFile.Start();
+            // Held with Stop, so a pass that ends after Stop does not start the timer again.
+            lock (timerReloadExchangeFile)
+            {
+                if (!stopped)
+                {
+                    timerReloadExchangeFile.Interval = 5000;
+                    timerReloadExchangeFile.Enabled = true;
+                    timerReloadExchangeFile.Start();
+                }
+            }
         }
 
         /// <summary>

@@ -42,6 +42,7 @@ namespace BIG.Calrara.Managers
                     {
                         // The first poll comes after 1 second. The Elapsed handler then stretches
                         // the interval to 5 seconds.
+                        stopped = false;
                         timerReloadFileITC.Interval = 1000;
                         timerReloadFileITC.Enabled = true;
                         timerReloadFileITC.Start();
@@ -80,6 +81,8 @@ namespace BIG.Calrara.Managers
                     bigLogger.Log((int)BIG.Static.Enum.LogType.AidebugWSInternalFunctions, "VelmetraInterface: stop timer for check file ITC...");
                     if (timerReloadFileITC != null)
                     {
+                        lock (timerReloadFileITC)
+                            stopped = true;
                         timerReloadFileITC.Enabled = false;
                         timerReloadFileITC.Stop();
                     }
@@ -113,9 +116,16 @@ namespace BIG.Calrara.Managers
             // rate.
             timerReloadFileITC.Enabled = false;
             FileMaintenance(false);
-            timerReloadFileITC.Interval = 5000;
-            timerReloadFileITC.Enabled = true;
-            timerReloadFileITC.Start();
+            // Held with Stop, so a pass that ends after Stop does not start the timer again.
+            lock (timerReloadFileITC)
+            {
+                if (!stopped)
+                {
+                    timerReloadFileITC.Interval = 5000;
+                    timerReloadFileITC.Enabled = true;
+                    timerReloadFileITC.Start();
+                }
+            }
         }
 
         private void OnFile_Created(object sender, FileSystemEventArgs e)

@@ -47,6 +47,7 @@ namespace BIG.Calrara.Managers
                     {
                         // The first check runs after one second. Later checks are five seconds
                         // apart.
+                        stopped = false;
                         timerReloadFileITC.Interval = 1000;
                         timerReloadFileITC.Enabled = true;
                         timerReloadFileITC.Start();
@@ -86,6 +87,8 @@ namespace BIG.Calrara.Managers
                     bigLogger.Log((int)BIGLogLevelEnum.LEVEL_9_VERBOSE, "VelmetraInterface: stop timer for check file ITC...");
                     if (timerReloadFileITC != null)
                     {
+                        lock (timerReloadFileITC)
+                            stopped = true;
                         timerReloadFileITC.Enabled = false;
                         timerReloadFileITC.Stop();
                     }
@@ -127,9 +130,16 @@ namespace BIG.Calrara.Managers
             FileMaintenance();
 
             // The next pass begins five seconds after this one finishes.
-            timerReloadFileITC.Interval = 5000;
-            timerReloadFileITC.Enabled = true;
-            timerReloadFileITC.Start();
+            // Held with Stop, so a pass that ends after Stop does not start the timer again.
+            lock (timerReloadFileITC)
+            {
+                if (!stopped)
+                {
+                    timerReloadFileITC.Interval = 5000;
+                    timerReloadFileITC.Enabled = true;
+                    timerReloadFileITC.Start();
+                }
+            }
         }
 
         /// <summary>

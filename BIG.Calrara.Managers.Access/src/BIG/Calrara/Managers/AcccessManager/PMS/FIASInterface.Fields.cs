@@ -17,6 +17,10 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
         /// </summary>
         private System.Timers.Timer timerPollingDB;
         /// <summary>
+        /// Held by Stop and by a polling pass restarting the timer, so a pass cannot restart it after Stop.
+        /// </summary>
+        private readonly object timerLock = new object();
+        /// <summary>
         /// Time slot given to the cards of FIAS reservations: 1, the time slot always valid.
         /// </summary>
         private int idDefaultTimeSlot = 1;

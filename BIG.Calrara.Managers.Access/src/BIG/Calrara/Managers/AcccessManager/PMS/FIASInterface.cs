@@ -81,11 +81,15 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
 
             try
             {
-                if (timerPollingDB != null)
+                // The lock keeps a polling pass that ends meanwhile from starting the timer again.
+                lock (timerLock)
                 {
-                    timerPollingDB.Stop();
+                    if (timerPollingDB != null)
+                    {
+                        timerPollingDB.Stop();
+                    }
+                    timerPollingDB = null;
                 }
-                timerPollingDB = null;
 
                 if (fiasClient != null)
                 {
@@ -231,8 +235,14 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                 }
 
                 // This runs even after an exception, so a single failed pass does not stop
-                // polling. The next attempt comes one interval later.
-                timerPollingDB.Start();
+                // polling. The next attempt comes one interval later, unless Stop has run meanwhile.
+                lock (timerLock)
+                {
+                    if (timerPollingDB != null)
+                    {
+                        timerPollingDB.Start();
+                    }
+                }
             }
         }
 

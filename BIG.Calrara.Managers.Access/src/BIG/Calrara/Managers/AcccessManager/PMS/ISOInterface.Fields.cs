@@ -33,6 +33,10 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
         private FileSystemWatcher pathWatcher;
         private System.Timers.Timer timerReloadFileITC;
         /// <summary>
+        /// Set by Stop (and cleared by Start), so a pass that ends after Stop does not start the timer again.
+        /// </summary>
+        private bool stopped;
+        /// <summary>
         /// Handles the stored requests (started by Start).
         /// </summary>
         private Thread elaborateRequestsThread;

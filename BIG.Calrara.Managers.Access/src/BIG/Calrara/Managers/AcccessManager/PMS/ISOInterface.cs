@@ -82,6 +82,7 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                     {
                         // The first check runs after one second; the elapsed handler then resets
                         // the interval to five seconds.
+                        stopped = false;
                         timerReloadFileITC.Interval = 1000; //set one second for refresh
                         timerReloadFileITC.Enabled = true;
                         timerReloadFileITC.Start();
@@ -369,6 +370,8 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
 
                     if (timerReloadFileITC != null)
                     {
+                        lock (timerReloadFileITC)
+                            stopped = true;
                         timerReloadFileITC.Enabled = false;
                         timerReloadFileITC.Stop();
                     }
@@ -418,9 +421,16 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
             // the next tick.
             timerReloadFileITC.Enabled = false;
             FileMaintenance();
-            timerReloadFileITC.Interval = 5000; // Riporto a 5 secondi
-            timerReloadFileITC.Enabled = true;
-            timerReloadFileITC.Start();
+            // Held with Stop, so a pass that ends after Stop does not start the timer again.
+            lock (timerReloadFileITC)
+            {
+                if (!stopped)
+                {
+                    timerReloadFileITC.Interval = 5000; // Riporto a 5 secondi
+                    timerReloadFileITC.Enabled = true;
+                    timerReloadFileITC.Start();
+                }
+            }
         }
         /// <summary>
         ///     Invoked when the path watcher notify about an event.

@@ -72,10 +72,14 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
             bool ret = true;
             try
             {
-                // Polling stops before the client is torn down, so no tick uses a disposed client.
-                if (timerPollingDB != null)
-                    timerPollingDB.Stop();
-                timerPollingDB = null;
+                // Polling stops before the client is torn down, so no tick uses a disposed client;
+                // the lock keeps a pass that ends meanwhile from starting the timer again.
+                lock (timerLock)
+                {
+                    if (timerPollingDB != null)
+                        timerPollingDB.Stop();
+                    timerPollingDB = null;
+                }
 
                 if (null != oracleClient)
                 {
@@ -187,9 +191,13 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                     SQLReader.Close();
                 if (null != conn && conn.State != System.Data.ConnectionState.Closed)
                     conn.Close();
-                // Runs even after an exception so polling keeps going; if Stop has set the timer
-                // to null meanwhile, this line throws inside the timer thread.
-                timerPollingDB.Start();
+                // Runs even after an exception so polling keeps going, unless Stop has set the
+                // timer to null meanwhile.
+                lock (timerLock)
+                {
+                    if (timerPollingDB != null)
+                        timerPollingDB.Start();
+                }
             }
         }
 

@@ -41,6 +41,7 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                     bigLogger.Log(99, nameof(SoftHotelInterface) + ": start timer for check file ITC...");
                     if (timerReloadFileITC != null)
                     {
+                        stopped = false;
                         timerReloadFileITC.Interval = 1000;
                         timerReloadFileITC.Enabled = true;
                         timerReloadFileITC.Start();
@@ -77,6 +78,8 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                     bigLogger.Log(99, nameof(SoftHotelInterface) + ": stop timer for check file ITC...");
                     if (timerReloadFileITC != null)
                     {
+                        lock (timerReloadFileITC)
+                            stopped = true;
                         timerReloadFileITC.Enabled = false;
                         timerReloadFileITC.Stop();
                     }
@@ -114,9 +117,16 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
             timerReloadFileITC.Enabled = false;
             FileMaintenance();
 
-            timerReloadFileITC.Interval = 5000;
-            timerReloadFileITC.Enabled = true;
-            timerReloadFileITC.Start();
+            // Held with Stop, so a pass that ends after Stop does not start the timer again.
+            lock (timerReloadFileITC)
+            {
+                if (!stopped)
+                {
+                    timerReloadFileITC.Interval = 5000;
+                    timerReloadFileITC.Enabled = true;
+                    timerReloadFileITC.Start();
+                }
+            }
         }
 
         private void OnFile_Created(object sender, System.IO.FileSystemEventArgs e)

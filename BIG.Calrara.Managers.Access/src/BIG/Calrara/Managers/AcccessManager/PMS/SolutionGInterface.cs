@@ -38,6 +38,7 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                     {
                         // The first tick comes after one second. After that, the elapsed handler
                         // sets the interval to five seconds.
+                        this.stopped = false;
                         this.timerReloadExchangeFile.Interval = 1000.0;
                         this.timerReloadExchangeFile.Enabled = true;
                         this.timerReloadExchangeFile.Start();
@@ -78,6 +79,8 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                     this.bigLogger.Log(99, "SolutionGInterface: stop timer for check exchange file...");
                     if (this.timerReloadExchangeFile != null)
                     {
+                        lock (this.timerReloadExchangeFile)
+                            this.stopped = true;
                         this.timerReloadExchangeFile.Enabled = false;
                         this.timerReloadExchangeFile.Stop();
                     }
@@ -116,9 +119,16 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
         {
             this.timerReloadExchangeFile.Enabled = false;
             this.FileMaintenance();
-            this.timerReloadExchangeFile.Interval = 5 * 1000;
-            this.timerReloadExchangeFile.Enabled = true;
-            this.timerReloadExchangeFile.Start();
+            // Held with Stop, so a pass that ends after Stop does not start the timer again.
+            lock (this.timerReloadExchangeFile)
+            {
+                if (!this.stopped)
+                {
+                    this.timerReloadExchangeFile.Interval = 5 * 1000;
+                    this.timerReloadExchangeFile.Enabled = true;
+                    this.timerReloadExchangeFile.Start();
+                }
+            }
         }
 
         /// <summary>

@@ -70,6 +70,7 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                     {
                         // First check after one second; the Elapsed handler then widens the
                         // interval to five seconds.
+                        stopped = false;
                         timerReloadFileITC.Interval = 1000;
                         timerReloadFileITC.Enabled = true;
                         timerReloadFileITC.Start();
@@ -114,6 +115,8 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
 
                     if (timerReloadFileITC != null)
                     {
+                        lock (timerReloadFileITC)
+                            stopped = true;
                         timerReloadFileITC.Enabled = false;
                         timerReloadFileITC.Stop();
                     }
@@ -157,9 +160,16 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
             // overlap with the next tick.
             timerReloadFileITC.Enabled = false;
             FileMaintenance(false);
-            timerReloadFileITC.Interval = 5000;
-            timerReloadFileITC.Enabled = true;
-            timerReloadFileITC.Start();
+            // Held with Stop, so a pass that ends after Stop does not start the timer again.
+            lock (timerReloadFileITC)
+            {
+                if (!stopped)
+                {
+                    timerReloadFileITC.Interval = 5000;
+                    timerReloadFileITC.Enabled = true;
+                    timerReloadFileITC.Start();
+                }
+            }
         }
 
         /// <summary>

@@ -37,6 +37,7 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                     {
                         // The first check comes after one second. The elapsed handler then moves
                         // to a five-second interval.
+                        this.stopped = false;
                         this.timerReloadFileITC.Interval = 1000.0;
                         this.timerReloadFileITC.Enabled = true;
                         this.timerReloadFileITC.Start();
@@ -77,6 +78,8 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                     this.bigLogger.Log(99, "VelmetraInterface: stop timer for check file ITC...");
                     if (this.timerReloadFileITC != null)
                     {
+                        lock (this.timerReloadFileITC)
+                            this.stopped = true;
                         this.timerReloadFileITC.Enabled = false;
                         this.timerReloadFileITC.Stop();
                     }
@@ -114,9 +117,16 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
         {
             this.timerReloadFileITC.Enabled = false;
             this.FileMaintenance();
-            this.timerReloadFileITC.Interval = 5 * 1000;
-            this.timerReloadFileITC.Enabled = true;
-            this.timerReloadFileITC.Start();
+            // Held with Stop, so a pass that ends after Stop does not start the timer again.
+            lock (this.timerReloadFileITC)
+            {
+                if (!this.stopped)
+                {
+                    this.timerReloadFileITC.Interval = 5 * 1000;
+                    this.timerReloadFileITC.Enabled = true;
+                    this.timerReloadFileITC.Start();
+                }
+            }
         }
 
         /// <summary>
