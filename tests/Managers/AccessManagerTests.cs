@@ -123,6 +123,21 @@ namespace BIG.Tests
             Assert.True(query.GetReservationByReservationCode(code + "1", out booked));
         }
 
+        // An Oracle room move whose reservation code matches no reservation is marked handled, not left pending for every poll.
+        [Fact]
+        public void AnOracleRoomMoveForAnUnknownReservationIsMarkedHandled()
+        {
+            Logger logger = new Logger(Path.GetTempPath(), "AccessManagerTests", 0);
+            BIGQuery query = new BIGQuery(ref logger, TestDatabase.ConnectionString);
+            BIGServer server = new BIGServer();
+            int move = Insert("INSERT INTO PMS_FIAS_KM ([G#], RN, RO, WS, STATE, DA_TI) VALUES (@CODE, @ROOM, '7997', '', 1, GETDATE())",
+                new SqlParameter("@CODE", new Random().Next(100000000, 199999999)), new SqlParameter("@ROOM", Room(logger, query)));
+            OracleInterface oracle = new OracleInterface(ref logger, ref server, ref query);
+            typeof(OracleInterface).GetMethod("Elaborate_FiasKM_Requests", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(oracle, null);
+
+            Assert.Equal(2, Insert("SELECT STATE FROM PMS_FIAS_KM WHERE ID=@ID", new SqlParameter("@ID", move)));
+        }
+
         // A SoftHotel polling pass that ends after Stop does not start the polling again: a file the PMS writes afterwards is not read.
         [Fact]
         public void ASoftHotelPollingPassEndingAfterStopLeavesThePollingStopped()

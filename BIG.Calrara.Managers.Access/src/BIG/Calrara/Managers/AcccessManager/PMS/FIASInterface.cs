@@ -730,9 +730,9 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
 
                 sqlCommand.CommandText = "SELECT PMS_FIAS_KM.*, ENVIRONMENT.ID AS ID_ROOM, ENVIRONMENT_CUSTOMERS.ID_ENVIRONMENT AS ID_ROOM_RESERVATION, ENVIRONMENT_CUSTOMERS.ID_CUSTOMER, ENVIRONMENT_CUSTOMERS.ID AS ID_RESERVATION"
                                          + " FROM PMS_FIAS_KM LEFT OUTER JOIN ENVIRONMENT ON ENVIRONMENT.N_ROOM=PMS_FIAS_KM.RN"
-                                         + " LEFT OUTER JOIN ENVIRONMENT_CUSTOMERS ON ENVIRONMENT_CUSTOMERS.RESERVATION_CODE=PMS_FIAS_KM.[G#]"
+                                         + " LEFT OUTER JOIN ENVIRONMENT_CUSTOMERS ON ENVIRONMENT_CUSTOMERS.RESERVATION_CODE=PMS_FIAS_KM.[G#] AND ENVIRONMENT_CUSTOMERS.State != 'Archivio'"
                                          + " WHERE PMS_FIAS_KM.STATE=" + ((Int32)Static.Enum.FIASState.RECEIVE).ToString()
-                                         + " AND ENVIRONMENT_CUSTOMERS.State != 'Archivio' ORDER BY DA_TI;";
+                                         + " ORDER BY DA_TI;";
                 sqlReader = sqlCommand.ExecuteReader();
 
                 if (sqlReader.HasRows)

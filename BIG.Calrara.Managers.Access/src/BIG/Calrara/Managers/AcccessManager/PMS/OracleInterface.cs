@@ -392,8 +392,8 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
         }
 
         /// <summary>
-        /// Returns null on error. The Archivio filter sits in WHERE, so rows with no matching
-        /// reservation are dropped as well, not only archived ones.
+        /// Returns null on error. As in GetFiasKR, the Archivio filter sits in the join, so rows with
+        /// no matching or only an archived reservation come back with ID_RESERVATION null.
         /// </summary>
         private System.Collections.Generic.List<KM_Request> GetFiasKM()
         {
@@ -411,8 +411,8 @@ namespace BIG.Calrara.Managers.AcccessManager.PMS
                 conn.Open();
                 cmd.CommandText = "SELECT PMS_FIAS_KM.*, ENVIRONMENT.ID AS ID_ROOM, ENVIRONMENT_CUSTOMERS.ID_ENVIRONMENT AS ID_ROOM_RESERVATION, ENVIRONMENT_CUSTOMERS.ID_CUSTOMER, ENVIRONMENT_CUSTOMERS.ID AS ID_RESERVATION FROM PMS_FIAS_KM " +
                     "LEFT OUTER JOIN ENVIRONMENT ON ENVIRONMENT.N_ROOM=PMS_FIAS_KM.RN " +
-                    "LEFT OUTER JOIN ENVIRONMENT_CUSTOMERS ON ENVIRONMENT_CUSTOMERS.RESERVATION_CODE=PMS_FIAS_KM.[G#] " +
-                    "WHERE PMS_FIAS_KM.STATE=" + 1 + " AND ENVIRONMENT_CUSTOMERS.State != 'Archivio' ORDER BY DA_TI;";
+                    "LEFT OUTER JOIN ENVIRONMENT_CUSTOMERS ON ENVIRONMENT_CUSTOMERS.RESERVATION_CODE=PMS_FIAS_KM.[G#] AND ENVIRONMENT_CUSTOMERS.State != 'Archivio' " +
+                    "WHERE PMS_FIAS_KM.STATE=" + 1 + " ORDER BY DA_TI;";
                 SQLReader = cmd.ExecuteReader();
                 if (SQLReader.HasRows)
                 {
